@@ -1,0 +1,26 @@
+using PlayScript;
+using PlayScript.DynamicRuntime;
+using AS3.Interop;
+using System.Collections;
+
+namespace ANE
+{
+	/// <summary>
+	/// Wraps an existing enumerator; every GetEnumerator call returns that same instance, so it can
+	/// be walked only once.
+	/// </summary>
+	public class ObjectEnumerable : IEnumerable
+	{
+		private IEnumerator mIter;
+
+		public ObjectEnumerable(IEnumerator iter) : base()
+		{
+			mIter = iter;
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return mIter;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace ANE
+{
+	public	delegate	string	GetPendingExecDelegate();
+}

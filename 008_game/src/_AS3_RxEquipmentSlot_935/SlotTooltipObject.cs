@@ -1,0 +1,33 @@
+using System;
+using PlayScript.Dynamic;
+using PlayScript;
+using _root;
+using _as3;
+
+#if !UNIFIED
+	using game.ui3d.controls;
+#endif
+
+#line 1 "game/ui3d/controls/RxEquipmentSlot.cs"
+namespace _AS3_RxEquipmentSlot_935
+{
+	/** @private **/
+	public class SlotTooltipObject : _root.Object
+	{
+		private RxTooltipBase mObject;
+		
+		public SlotTooltipObject()
+		{
+		}
+		
+		public virtual RxTooltipBase Get()
+		{
+			return mObject;
+		}
+		
+		public virtual void Set(RxTooltipBase value)
+		{
+			mObject = value;
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using System;
+using PlayScript.DynamicRuntime;
+using flash.utils;
+using PlayScript;
+using _root;
+using _as3;
+
+#if !UNIFIED
+	using engine.math;
+	using game.ui3d.hud;
+#endif
+
+#line 1 "game/ui3d/hud/RxHud.cs"
+namespace _AS3_RxHud_1113
+{
+	/** @private **/
+	public class IntersectionPoint : _root.Object
+	{
+		public int x;
+		public int y;
+		/** left | right | top | bottom **/
+		public string edge;
+		
+		public IntersectionPoint(int x = 0, int y = 0, string edge = null)
+		{
+			this.x = x;
+			this.y = y;
+			this.edge = edge;
+		}
+	}
+}

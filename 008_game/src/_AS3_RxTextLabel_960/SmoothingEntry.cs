@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using PlayScript.Dynamic;
+using _root;
+using _as3;
+
+#if !UNIFIED
+	using engine.core.logging;
+	using engine.graphics.font.xml;
+	using game.ui3d.controls;
+	using engine.textureatlas;
+	using engine.math;
+	using engine.resource;
+	using game.ui3d.util;
+	using engine.resource.events;
+	using game.ui3d.core;
+#endif
+
+#line 1 "game/ui3d/text/RxTextLabel.cs"
+namespace _AS3_RxTextLabel_960
+{
+	/** @private **/
+	public class SmoothingEntry : _root.Object
+	{
+		/// the size (in px) of the letters; this value may or may not have been adjusted (by pre-scaling)
+		public int pointSize;
+	
+		/// a Dictionary that contains the smoothing for the Renderer in use
+		public object smoothingValues = Object_fn.Object();
+	}
+}

@@ -1,0 +1,30 @@
+using PlayScript;
+using engine.services.eventlogging.request;
+using game.analytics;
+using game.asset;
+using game.core;
+using game.data;
+using game.ui3d;
+using game.ui3d.controls;
+using game.ui3d.core;
+using PlayScript.DynamicRuntime;
+using AS3.Interop;
+
+namespace _AS3_RxWelcomeScreen_1380
+{
+	/// <summary>
+	/// A UI element carrying a region id and its locale id.
+	/// </summary>
+	public class RegionData : RxUI3DElement
+	{
+		public string regionId;
+
+		public string localeId;
+
+		public RegionData(string regionId, string localeId) : base()
+		{
+			this.regionId = regionId;
+			this.localeId = localeId;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+using PlayScript;
+using PlayScript.DynamicRuntime;
+using flash.text;
+using flash.filters;
+
+namespace _root{
+public class RxPackageInfo : Object{
+	public RxPackageInfo(){}
+
+	/// <summary>
+	/// Returns a new, empty configuration node on every call.
+	/// </summary>
+	static public engine.core.RxXMLNode GetXMLNode()
+	{
+		var config = new engine.core.RxXMLNode(null);
+		return config;
+	}
+
+}
+}

@@ -1,0 +1,18 @@
+using game.core;
+using game.pathfinding;
+using game.scene;
+using game.sim;
+using game.messages;
+
+namespace game.actor
+{
+	/// <summary>
+	/// Actor with no behaviour of its own; its per-frame update is left empty.
+	/// </summary>
+	public class RxNullActor : RxActor
+	{
+		public RxNullActor() : base(0, 13, null, 0x808080, null, -1) { }
+
+		override protected void Update(double deltaTime) { }
+	}
+}

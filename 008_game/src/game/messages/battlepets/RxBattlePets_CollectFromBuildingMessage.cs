@@ -1,0 +1,59 @@
+using PlayScript.Dynamic;
+using flash.utils;
+using PlayScript;
+using _root;
+using _as3;
+
+#if !UNIFIED
+	using game.messages.battlepets;
+	using engine.network;
+#endif
+
+#line 1 "game/messages/battlepets/RxBattlePets_CollectFromBuildingMessage.cs"
+namespace game.messages.battlepets
+{
+	/** @private **/
+	public class RxBattlePets_CollectFromBuildingMessage : RxNetMessageBase
+	{
+		
+		public string instanceId;
+		
+		public new const int messageId = 22403;
+		public new const bool fixedSize = false;
+		
+		public RxBattlePets_CollectFromBuildingMessage()
+		{
+		}
+		
+		public  override int GetBinarySize(double __referenceDate)
+		{
+			return GetSize_String(instanceId);		}
+		
+		public override int GetId ()
+		{
+			return messageId;
+		}
+		
+		public override bool IsFixedSize ()
+		{
+			
+			return fixedSize;
+		}
+		
+		public override bool IsCompressed ()
+		{
+			
+			return false;
+		}
+		
+		public override void ToBinary (ByteArray __data, double __referenceDate)
+		{
+			Write_String(__data, instanceId);
+		}
+		
+		public override void FromBinary ( ByteArray __data, double __referenceDate)
+		{
+			instanceId = Read_String(__data);
+		}
+	}
+}

@@ -1,0 +1,53 @@
+using flash.utils;
+using engine.network;
+
+namespace game.messages.buildings
+{
+	/// <summary>
+	/// Clears the upgrade-completed flag on a single building.
+	/// </summary>
+	public class RxBuildings_ClearUpgradeCompletedFlagMessage : RxNetMessageBase
+	{
+		public const int messageId = 51318;
+		public const bool fixedSize = false;
+
+		public string instanceId;
+
+		public RxBuildings_ClearUpgradeCompletedFlagMessage()
+		{
+		}
+
+		/// <summary>
+		/// The size is only that of the id string.
+		/// </summary>
+		public override int GetBinarySize(double __referenceDate)
+		{
+			return RxNetMessageBase.GetSize_String(instanceId);
+		}
+
+		public override int GetId()
+		{
+			return messageId;
+		}
+
+		public override bool IsFixedSize()
+		{
+			return fixedSize;
+		}
+
+		public override bool IsCompressed()
+		{
+			return false;
+		}
+
+		public override void ToBinary(ByteArray __data, double __referenceDate)
+		{
+			RxNetMessageBase.Write_String(__data, instanceId);
+		}
+
+		public override void FromBinary(ByteArray __data, double __referenceDate)
+		{
+			instanceId = RxNetMessageBase.Read_String(__data);
+		}
+	}
+}

@@ -1,0 +1,52 @@
+using engine.network;
+using flash.utils;
+
+namespace game.messages.buildings
+{
+	/// <summary>
+	/// Reply to a production request. It echoes the building's instance string.
+	/// </summary>
+	public class RxBuildings_RequestProductionResponseMessage : RxNetMessageBase
+	{
+		public const int messageId = 17265;
+
+		public string instanceId;
+
+		public const bool fixedSize = false;
+
+		public RxBuildings_RequestProductionResponseMessage()
+		{
+		}
+
+		override public int GetBinarySize(double __referenceDate)
+		{
+			return GetSize_String(instanceId);
+		}
+
+		override public int GetId()
+		{
+			return messageId;
+		}
+
+		override public bool IsFixedSize()
+		{
+			return false;
+		}
+
+		override public bool IsCompressed()
+		{
+			return false;
+		}
+
+		override public void ToBinary(ByteArray __data, double __referenceDate)
+		{
+			// The sole field, so the body size is just the string size.
+			Write_String(__data, instanceId);
+		}
+
+		override public void FromBinary(ByteArray __data, double __referenceDate)
+		{
+			instanceId = Read_String(__data);
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+using engine.network;
+using flash.utils;
+using game.messages;
+namespace game.messages.inAppPurchasing {
+/// <summary>
+/// Payload-free message: size 0, fixed size, with nothing written or read.
+/// </summary>
+public class RxInAppPurchasing_DEBUGClearPurchaseHistoryMessage:RxNetMessageBase {
+public const int messageId = 8798;
+public const int binarySize = 0;
+public const System.Boolean fixedSize = true;
+public override System.Int32 GetBinarySize(System.Double __referenceDate) {
+return 0;
+}
+public override System.Int32 GetId() {
+return messageId;
+}
+public override System.Boolean IsFixedSize() {
+return true;
+}
+public override System.Boolean IsCompressed() {
+return false;
+}
+public override void ToBinary(ByteArray __data, System.Double __referenceDate) {
+}
+public override void FromBinary(ByteArray __data, System.Double __referenceDate) {
+}
+public RxInAppPurchasing_DEBUGClearPurchaseHistoryMessage() {
+}
+} // end RxInAppPurchasing_DEBUGClearPurchaseHistoryMessage
+} // end package

@@ -1,0 +1,60 @@
+using System;
+using Scaleform.Dynamic.Generated;
+
+using engine.network;
+using flash.utils;
+using game.stats;
+using game.values;
+using game.items;
+using game.lootTables;
+using game.worlds;
+using game.abilities;
+using game.perks;
+using game.unlocks;
+using game.shared;
+using game.shared.behaviorLayers;
+using game.shared.targeting;
+using _root;
+
+namespace game.messages.inventory
+{
+	// Fixed Size RxInventory_CurrencyInfo = False
+	// typedef    RxInventory_CurrencyInfo
+	
+		public partial class RxInventory_CurrencyInfo : RxNetMessageBase
+		{
+		
+		public String	currencyPaid;
+		public uint	pricePaid;
+		
+		/// <summary>
+		/// Size is the string plus the variable-length encoding of pricePaid. It changes with the
+		/// price, so it has to be recomputed whenever pricePaid changes.
+		/// </summary>
+		public override int GetBinarySize( double __referenceDate )
+		{
+			return RxNetMessageBase.GetSize_String( currencyPaid ) + RxNetMessageBase.GetSize_uintv( pricePaid );
+		}
+	
+		
+		
+		/// <summary>
+		/// The currency string goes before the price, and FromBinary reads them in the same order.
+		/// </summary>
+		public override void ToBinary( ByteArray __data, double __referenceDate )
+		{
+			RxNetMessageBase.Write_String( __data, currencyPaid);
+			RxNetMessageBase.Write_uintv( __data, pricePaid);
+		}
+		
+		public override void FromBinary( ByteArray __data, double __referenceDate )
+		{
+			currencyPaid = RxNetMessageBase.Read_String( __data );
+			pricePaid = RxNetMessageBase.Read_uintv( __data );
+		}
+		
+		public RxInventory_CurrencyInfo():base()
+		{
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using engine.network;
+using System;
+using flash.utils;
+using game.data.vo;
+namespace game.messages.petraiding
+{
+/// <summary>
+/// Empty, fixed-size message with zero payload bytes. The message id alone conveys the request.
+/// </summary>
+public class RxPetRaiding_ClearMatch : RxNetMessageBase
+{
+public const int messageId = 42794;
+public const int binarySize = 0;
+public const bool fixedSize = true;
+public RxPetRaiding_ClearMatch() {}
+override public int GetBinarySize(Double __referenceDate) {return 0;}
+override public int GetId() {return messageId;}
+override public bool IsFixedSize() { return true; }
+override public bool IsCompressed() { return false; }
+
+override public void ToBinary(ByteArray __data, Double __referenceDate) {
+}
+
+override public void FromBinary(ByteArray __data, Double __referenceDate) {
+}
+}
+}

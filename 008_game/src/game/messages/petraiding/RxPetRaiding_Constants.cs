@@ -1,0 +1,15 @@
+using engine.network;
+using flash.utils;
+using game.data.vo;
+namespace game.messages.petraiding
+{
+public class RxPetRaiding_Constants : RxNetMessageBase
+{
+/// <summary>
+/// Slot name meaning no pet is assigned.
+/// </summary>
+public const string EMPTY_SLOT_NAME = "";
+
+public RxPetRaiding_Constants() {}
+}
+}

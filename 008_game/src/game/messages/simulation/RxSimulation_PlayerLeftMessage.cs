@@ -1,0 +1,43 @@
+using engine.network;
+using flash.utils;
+using _root;
+using game.main;
+using engine.core;
+namespace game.messages.simulation
+{
+    /// <summary>
+    /// Fixed one-byte message carrying only the departing player's signed index.
+    /// </summary>
+    public class RxSimulation_PlayerLeftMessage : RxNetMessageBase
+    {
+        public RxSimulation_PlayerLeftMessage() { }
+
+        public override int GetBinarySize(double __referenceDate) { return binarySize; }
+
+        public override int GetId() { return messageId; }
+
+        public int playerIndex;
+
+        public const int messageId = 48232;
+
+        public override bool IsFixedSize() { return fixedSize; }
+
+        public const int binarySize = 1;
+
+        public const bool fixedSize = true;
+
+        public override bool IsCompressed() { return false; }
+
+        public override void ToBinary(ByteArray __data, double __referenceDate)
+        {
+            // playerIndex is sent as a signed byte, so values outside -128 to 127 do not survive.
+            Write_int8(__data, this.playerIndex);
+        }
+        
+        public override void FromBinary(ByteArray __data, double __referenceDate)
+        {
+            this.playerIndex = Read_int8(__data);
+        }
+        
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using RalleLia.IAP;
+using PlayScript;
+using PlayScript.Dynamic;
+using PlayScript.DynamicRuntime;
+using _root;
+using engine;
+using engine.loader;
+using engine.events;
+using engine.core;
+using engine.sound;
+using engine.asset;
+using engine.script;
+using engine.ability;
+using engine.graphics;
+using engine.graphics.mesh;
+using engine.math;
+using engine.scene;
+using engine.stat;
+using engine.animation;
+using engine.stream;
+using engine.input;
+using engine.ui;
+using engine.graphics.resources;
+using engine.character;
+using engine.graphics.lighting;
+using engine.graphics.camera;
+using engine.graphics.light;
+using game;
+using game.core;
+using game.actor;
+using game.asset;
+using game.script;
+using game.content;
+using game.debug;
+using game.graphics;
+using game.graphics.vfx;
+using game.network;
+using game.scene;
+using game.tile;
+using game.ui;
+using game.ui3d;
+using game.ui3d.controls;
+using game.bot;
+using game.ui3d.model;
+using ZENLEVIO.Mobile.Interface.Inventory;
+using Ref = _root.__AS3__.vec.Vector;
+using flash.utils;
+using flash.system;
+using flash.html;
+using flash.errors;
+using flash.ui;
+using flash.text;
+using flash.events;
+using flash.geom;
+using flash.net;
+using ZENLEVIO.Mobile.Core.Util;
+
+namespace game.ui.core
+{
+	/// <summary>
+	/// The string values for the two button modes.
+	/// </summary>
+	public class RxButtonModeConstants : _root.Object
+	{
+		public const string NORMAL = "normal";
+		public const string TOGGLE = "toggle";
+	}
+}

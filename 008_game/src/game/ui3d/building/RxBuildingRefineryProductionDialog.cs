@@ -1,0 +1,110 @@
+using System;
+using PlayScript;
+using PlayScript.Code;
+using PlayScript.DynamicRuntime;
+using PlayScript.Expandos;
+using Math = System.Math;
+using Number = System.Double;
+using engine.core;
+using engine.debug;
+using engine.events;
+using engine.net;
+using engine.tween;
+using engine.utils;
+using game.actor;
+using game.asset;
+using game.building;
+using game.building.events;
+using game.core;
+using game.enums;
+using game.scene;
+using game.scripting;
+using game.ui3d.controls;
+using game.ui3d.core;
+using game.ui3d.events;
+using game.ui.data;
+using flash.events;
+using engine.localization;
+using _root;
+using game.audio;
+using flash.utils;
+namespace game.ui3d.building{
+	/// <summary>
+	/// Refinery production dialog with a dragon dust balance that refreshes whenever the player's
+	/// currency changes.
+	/// </summary>
+	public class RxBuildingRefineryProductionDialog : RxBuildingDialog
+	{
+		
+		private RxRefineryBuilding m_refinerybuilding;
+		
+		private RxCurrencyDisplay m_dragonDustCurrencyDisplay;
+		
+		private RxBuildingRefineryProductionView productionView;
+		
+		private RxHeroLocal m_hero;
+		
+		
+		public RxBuildingRefineryProductionDialog(RxRefineryBuilding building) : base(building, "building_dialog", "refinery_make")
+		{
+			m_refinerybuilding = building;
+		}
+		
+		override protected void OnSkinPartAdded(string name, RxUI3DElement element)
+		{
+			base.OnSkinPartAdded(name, element);
+			if ((name == "refineryProductionView"))
+			{
+				productionView = (element as RxBuildingRefineryProductionView);
+				// The view gets its building as soon as it is added, before the children finish
+				// creating.
+				productionView.SetRefineryBuilding(m_refinerybuilding);
+				productionView.visible = true;
+			}
+			else
+			{
+				if ((name == "dragonDustCurrencyDisplay"))
+				{
+					m_dragonDustCurrencyDisplay = (element as RxCurrencyDisplay);
+					m_dragonDustCurrencyDisplay.SetCurrencyItemName("dragonDust");
+					m_dragonDustCurrencyDisplay.SetCanPurchase(false);
+				}
+			}
+		}
+		
+		override protected void OnChildrenCreated(bool success)
+		{
+			base.OnChildrenCreated(success);
+			if (success)
+			{
+				trace_fn.trace("OnChildrenCreated");
+				if ((m_dragonDustCurrencyDisplay != null))
+				{
+					m_hero = RxHeroLocal.FindPlayer();
+					m_dragonDustCurrencyDisplay.SetHero(m_hero);
+					// Any currency update refreshes the list cells so costs and affordability stay
+					// current.
+					m_hero.addEventListener("RxCurrencyUpdated", new Action<Event>(OnCurrencyUpdated));
+				}
+				m_tipText.SetLocaleId("building_descriptionLocaleId_refinery", null, false);
+				m_tipText.visible = true;
+			}
+		}
+		
+		override protected void OnRemovedFromStage()
+		{
+			// The hero is set only when the dust display exists, so the removal is skipped
+			// otherwise.
+			if ((m_hero != null))
+			{
+				m_hero.removeEventListener("RxCurrencyUpdated", new Action<Event>(OnCurrencyUpdated));
+			}
+			base.OnRemovedFromStage();
+		}
+		
+		virtual protected void OnCurrencyUpdated(Event event_a)
+		{
+			productionView.RefreshListCells();
+		}
+	}
+}

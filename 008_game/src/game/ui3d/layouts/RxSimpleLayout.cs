@@ -1,0 +1,13 @@
+using PlayScript;
+using PlayScript.Expando;
+using _root;
+
+namespace game.ui3d.layouts
+{
+	public partial class RxSimpleLayout : RxLayoutBase
+	{
+		public RxSimpleLayout() : base()
+		{
+		}
+	}
+}

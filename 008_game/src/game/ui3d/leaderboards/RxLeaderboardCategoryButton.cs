@@ -1,0 +1,25 @@
+using _root;
+using PlayScript;
+using PlayScript.BuiltIns;
+using PlayScript.Callbacks;
+
+namespace game.ui3d.leaderboards
+{
+    using ui3d.controls;
+    
+    /// <summary>
+    /// Button for a leaderboard category; it only passes its data to RxButton and adds no behaviour
+    /// of its own.
+    /// </summary>
+    public class RxLeaderboardCategoryButton:RxButton
+    {
+        public RxLeaderboardCategoryButton() : 
+        base(null, null, false, 0)
+        {
+        }
+        public override void SetData(object data)
+        {
+			base.SetData(data);
+		}
+	}
+}

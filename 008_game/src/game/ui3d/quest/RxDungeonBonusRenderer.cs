@@ -1,0 +1,81 @@
+using game.ui3d.controls;
+using game.ui3d.core;
+using game.ui3d.graphics;
+using game.ui3d.graphics.ui;
+using game.ui3d.graphics.ui.elements;
+using game.ui3d.graphics.ui.exceptions;
+using game.ui3d.graphics.ui.skin;
+using game.ui3d.graphics.ui.data;
+using game.ui3d.graphics.ui.renderer;
+using game.ui3d.graphics.ui.component;
+using game.ui3d.graphics.ui.data.formatter;
+using game.ui3d.graphics.ui.component.accordion;
+using game.ui3d.graphics.ui.component.header;
+using game.ui3d.graphics.ui.component.headergroup;
+using game.ui3d.graphics.ui.component.headergroup.accordion;
+using game.ui3d.graphics.ui.component.scroll;
+using game.ui3d.graphics.ui.debug;
+using game.ui3d.graphics.ui.elements.platform;
+using game.ui3d.graphics.ui.elements.platform.mc;
+using game.ui3d.graphics.ui.elements.platform.graphics;
+using game.ui3d.graphics.ui.elements.platform.component.header;
+using game.ui3d.graphics.ui.elements.platform.controls;
+using game.ui3d.graphics.ui.elements.platform.controls.core;
+using game.ui3d.graphics.ui.elements.platform.controls.progress;
+using game.ui3d.graphics.ui.elements.platform.graphics.filters;
+using game.ui3d.graphics.ui.elements.platform.layout;
+using game.ui3d.graphics.ui.events;
+using game.ui3d.graphics.ui.interfaces;
+using game.ui3d.graphics.ui.layout;
+using game.ui3d.graphics.ui.layout.data;
+using game.ui3d.graphics.ui.loaders;
+using game.ui3d.graphics.ui.styles;
+using game.ui3d.graphics.ui.utils;
+
+using game.quest;
+
+namespace game.ui3d.quest
+{
+	/// <summary>
+	/// Grid row for one bonus objective: its description and a preview reward icon.
+	/// </summary>
+	public class RxDungeonBonusRenderer : RxButton
+	{
+		private RxEquipmentSlot m_bonusRewardIcon;
+		
+		public RxDungeonBonusRenderer(string xflFileName=null, string symbolName=null) : base(xflFileName, symbolName)
+		{
+		}
+		
+		protected override void OnSkinPartAdded(string name, RxUI3DElement element)
+		{
+			if (name == "bonusRewardIcon")
+			{
+				m_bonusRewardIcon = element as RxEquipmentSlot;
+			}
+			else
+			{
+				base.OnSkinPartAdded(name, element);
+			}
+		}
+		
+		override public void SetData(object value)
+		{
+			// Null or empty data leaves the row unchanged, as does an empty preview reward for the
+			// icon.
+			string bonusQuest = value as string;
+			if (bonusQuest != null && bonusQuest.Length > 0)
+			{
+				SetLocaleId(RxQuestManager.GetQuestDescriptionId(bonusQuest));
+				
+				string itemIcon = RxQuestManager.GetQuestPreviewReward(bonusQuest);
+				if (itemIcon != null && itemIcon.Length > 0)
+				{
+					// Assumes the skin supplied a bonusRewardIcon that is an RxEquipmentSlot.
+					m_bonusRewardIcon.SetData(itemIcon);
+					m_bonusRewardIcon.ConfigureFlags(16941u);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,74 @@
+using _root;
+using engine.ads;
+using engine.asset;
+using engine.core;
+using engine.localization;
+using engine.saga;
+using engine.ui;
+using engine.ui.data;
+using flash.display;
+using flash.errors;
+using flash.events;
+using flash.external;
+using flash.filters;
+using flash.geom;
+using flash.media;
+using flash.net;
+using flash.printing;
+using flash.system;
+using flash.text;
+using flash.ui;
+using flash.utils;
+using game.actor;
+using game.asset;
+using game.asset.auth;
+using game.cloud;
+using game.fte;
+using game.localization;
+using game.messages;
+using game.messages.game;
+using game.messages.mission;
+using game.messages.support;
+using game.modes;
+using game.network;
+using game.notification;
+using game.scene;
+using game.ui.controller;
+using game.ui.core;
+using game.ui.core.navigation;
+using game.ui.events;
+using game.ui.utils;
+using game.ui.viewregistry;
+using game.ui3d.controls;
+using game.ui3d.layouts;
+using game.mission;
+using PlayScript;
+using System;
+
+
+namespace game.ui3d.quest
+{	
+	/// <summary>
+	/// Plain data for one collapsible group: its name, the value passed to its header button, the
+	/// rows shown in its grid, and whether it starts open.
+	/// </summary>
+	public class RxEventListGroupData : _root.Object
+	{
+		public string groupName;
+		
+		/// <summary>
+		/// Passed to the header button's SetData, which treats a string as the event subtype and
+		/// anything else as no subtype.
+		/// </summary>
+		public object headerData;
+		
+		public RxArrayCollection viewData;
+		
+		public bool open;
+		
+		public RxEventListGroupData() : base()
+		{
+			return;
+		}
+	}
+}
