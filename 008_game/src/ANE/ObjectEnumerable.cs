@@ -1,6 +1,5 @@
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 using System.Collections;
 
 namespace ANE

@@ -3,7 +3,6 @@ using PlayScript;
 using Java.Interop;
 using System.Json;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 using Android.Webkit;
 
 namespace ANE

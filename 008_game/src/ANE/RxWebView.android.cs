@@ -6,7 +6,6 @@ using System.Drawing;
 using Android.Webkit;
 using Android.App;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace ANE
 {

@@ -1,7 +1,6 @@
 using PlayScript;
 using Android.Webkit;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace ANE
 {

@@ -3,7 +3,6 @@ using PlayScript;
 using game.building;
 using game.ui.core;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace _AS3_Rx3DDialogManager_1201
 {

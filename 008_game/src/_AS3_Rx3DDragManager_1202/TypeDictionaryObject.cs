@@ -1,6 +1,5 @@
 using System;
 using PlayScript;
-using AS3.Interop;
 using PlayScript.DynamicRuntime;
 
 namespace _AS3_Rx3DDragManager_1202

@@ -3,7 +3,6 @@ using PlayScript.Dynamic;
 using flash.utils;
 using PlayScript;
 using _root;
-using _as3;
 
 #line 1 "game/ui3d/core/Rx3DDragManager.cs"
 namespace _AS3_Rx3DDragManager_973

@@ -1,7 +1,6 @@
 using System;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace _AS3_RxBattlePetsInfoPanel_1066
 {

@@ -3,14 +3,11 @@ using PlayScript.Dynamic;
 using flash.utils;
 using PlayScript;
 using _root;
-using _as3;
 
 #if !UNIFIED
 	using engine.tween;
 	using game.ui3d.controls;
-	using engine.textureatlas;
 	using game.ui3d.util;
-	using engine.assetloader;
 	using game.ui3d.graphics.utils;
 	using game.ui.events;
 	using engine.resource;

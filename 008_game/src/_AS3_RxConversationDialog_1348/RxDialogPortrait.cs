@@ -5,7 +5,6 @@ using game.ui.events;
 using game.ui3d.controls;
 using game.ui3d.core;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace _AS3_RxConversationDialog_1348
 {

@@ -1,9 +1,6 @@
 using engine.core;
 using engine.tween;
 using engine.tween.easing;
-using game.curves;
-using game.types;
-using game.ui.earn;
 using game.ui.events;
 using game.ui3d.controls;
 using game.ui3d.core;

@@ -4,11 +4,6 @@ using game.asset;
 using game.ui3d.controls;
 using game.ui3d.core;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
-using game.ui3d.counterUI;
-using engine.counterUI;
-using game.ui3d.support;
-using engine.geom;
 
 namespace _AS3_RxDebugPanel_1222
 {

@@ -3,18 +3,11 @@ using PlayScript.DynamicRuntime;
 using flash.utils;
 using PlayScript;
 using _root;
-using _as3;
 
 #if !UNIFIED
-	using game.data.storage.battlepetsanalytics;
-	using game.ui.buffs;
-	using game.actor.group;
 	using engine.math;
 	using game.ui3d.controls;
-	using game.data.storage.application;
-	using game.data.storage.scenario;
 	using game.ui3d.core;
-	using game.actor.battlepets;
 #endif
 
 #line 1 "game/ui3d/controls/RxDebugPanel.cs"

@@ -1,7 +1,6 @@
 using System;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 using game.ui3d.controls;
 
 namespace _AS3_RxEquipmentSlot_1162

@@ -2,7 +2,6 @@ using System;
 using PlayScript.Dynamic;
 using PlayScript;
 using _root;
-using _as3;
 
 #if !UNIFIED
 	using game.ui3d.controls;

@@ -5,11 +5,9 @@ using flash.utils;
 using flash.errors;
 using PlayScript;
 using _root;
-using _as3;
 
 #if !UNIFIED
 	using game.ui3d.guilds;
-	using game.actor.group;
 	using engine.social;
 	using game.ui3d.graphics.utils;
 	using game.ui3d.controls;

@@ -7,7 +7,6 @@ using game.ui3d.core;
 using engine.social;
 using game.ui3d.guilds;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace _AS3_RxGuildDialog_1308
 {

@@ -1,12 +1,8 @@
 using System;
 using PlayScript;
-using engine.externalReferences;
-using game.analytics;
 using game.data;
-using game.ui.core.events;
 using game.ui.events;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace _AS3_RxHudButtonController_1352
 {

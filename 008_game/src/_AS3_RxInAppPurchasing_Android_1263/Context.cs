@@ -1,13 +1,9 @@
 using System;
 using PlayScript.Dynamic;
 using _root;
-using _as3;
 
 #if !UNIFIED
-	using _as3;
 	using engine.mobile;
-	using game.main;
-	using engine.analytic;
 #endif
 
 #line 1 "mobile/mono/engine/mobile/inapppurchasing/initializers/android/RxInAppPurchasing_Android.cs"

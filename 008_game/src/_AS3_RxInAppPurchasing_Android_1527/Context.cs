@@ -2,19 +2,14 @@ using System;
 using PlayScript;
 using engine.localization;
 using engine.mobile;
-using engine.storefronts;
-using game.analytics;
-using game.analytics.rollups;
 using game.asset;
 using game.constants;
 using game.core;
 using game.data;
 using game.ui.core;
-using game.ui.core.events;
 using game.ui3d.controls;
 using game.ui3d.dialogs;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace _AS3_RxInAppPurchasing_Android_1527
 

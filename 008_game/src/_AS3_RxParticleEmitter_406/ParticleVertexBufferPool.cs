@@ -1,7 +1,6 @@
 using System;
 
 using engine.core;
-using engine.render;
 using game.graphics.particles;
 
 namespace _AS3_RxParticleEmitter_406

@@ -2,7 +2,6 @@ using System;
 using PlayScript.Dynamic;
 using PlayScript;
 using _root;
-using _as3;
 
 #line 1 "game/data/storage/RxServerHostedTabularGameData.cs"
 namespace _AS3_RxServerHostedTabularGameData_816

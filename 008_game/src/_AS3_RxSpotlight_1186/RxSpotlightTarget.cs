@@ -4,7 +4,6 @@ using flash.geom;
 using game.actor;
 using game.ui3d.core;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace _AS3_RxSpotlight_1186
 {

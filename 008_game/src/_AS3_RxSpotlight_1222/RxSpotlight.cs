@@ -7,19 +7,14 @@ using PlayScript.DynamicRuntime;
 using flash.utils;
 
 using engine.core;
-using engine.core.geom;
 using engine.math;
-using engine.util;
 
 using game.actor;
-using game.rx;
 using game.ui3d.core;
 using game.ui3d.graphics;
 using game.ui.core;
-using game.ui.model;
 using game.ui.events;
 using game.data;
-using game.data.vo;
 
 using _AS3_RxSpotlight_1222;
 

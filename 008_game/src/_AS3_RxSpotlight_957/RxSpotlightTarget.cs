@@ -2,21 +2,15 @@ using System;
 using PlayScript.Dynamic;
 using flash.geom;
 using _root;
-using _as3;
 
 #if !UNIFIED
 	using game.ui3d.controls;
 	using game.ui3d.graphics.utils;
 	using engine.math;
-	using _as3;
 	using engine.graphics;
 	using game.ui.events;
-	using game.actor.group;
-	using game.utility;
 	using game.ui3d.core;
-	using game.actor.ui.spotlight;
 	using game.actor;
-	using game.ui.script;
 #endif
 
 #line 1 "game/ui3d/spotlight/RxSpotlight.cs"

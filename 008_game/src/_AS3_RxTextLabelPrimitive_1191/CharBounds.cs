@@ -2,11 +2,9 @@ using System;
 using PlayScript;
 using flash.geom;
 using engine.graphics;
-using engine.graphics.cache;
 using engine.math;
 using System.Runtime.CompilerServices;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace _AS3_RxTextLabelPrimitive_1191
 {

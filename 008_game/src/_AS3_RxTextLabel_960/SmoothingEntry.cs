@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using PlayScript.Dynamic;
 using _root;
-using _as3;
 
 #if !UNIFIED
-	using engine.core.logging;
-	using engine.graphics.font.xml;
 	using game.ui3d.controls;
-	using engine.textureatlas;
 	using engine.math;
 	using engine.resource;
 	using game.ui3d.util;
-	using engine.resource.events;
 	using game.ui3d.core;
 #endif
 

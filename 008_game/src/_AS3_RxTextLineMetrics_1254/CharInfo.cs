@@ -2,11 +2,9 @@ using System;
 using PlayScript.Dynamic;
 using flash.utils;
 using _root;
-using _as3;
 
 #if !UNIFIED
 	using engine.graphics;
-	using engine.graphics.font.xml;
 	using engine.math;
 	using game.ui3d.util;
 	using game.ui.events;

@@ -1,6 +1,5 @@
 using System;
 using PlayScript;
-using AS3.Interop;
 using engine.graphics.font;
 using game.ui3d.graphics.utils;
 using game.ui3d.util;

@@ -1,6 +1,4 @@
 using PlayScript;
-using engine.services.eventlogging.request;
-using game.analytics;
 using game.asset;
 using game.core;
 using game.data;
@@ -8,7 +6,6 @@ using game.ui3d;
 using game.ui3d.controls;
 using game.ui3d.core;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 
 namespace _AS3_RxWelcomeScreen_1380
 {

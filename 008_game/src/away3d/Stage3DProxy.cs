@@ -6,10 +6,8 @@ using flash.geom;
 using flash.utils;
 using engine.core;
 using engine.math;
-using engine.cache;
 using engine.graphics.shader;
 using engine.graphics.resources;
-using engine.graphics.resources.fonts;
 using engine.graphics.postfx;
 namespace away3d
 {

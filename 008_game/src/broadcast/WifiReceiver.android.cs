@@ -2,7 +2,6 @@ using PlayScript;
 using Android.Content;
 using System.Diagnostics;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 using Android.Net;
 
 namespace broadcast

@@ -1,15 +1,10 @@
 using System;
 using _root;
 using engine;
-using engine.actor;
 using engine.core;
-using engine.input;
-using engine.mission;
 using engine.network;
 using flash.display;
 using flash.events;
-using engine.task;
-using engine.service;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 using flash.geom;

@@ -9,12 +9,10 @@ using PlayScript.MovieClip;
 
 using engine.core;
 using engine.sound;
-using engine.util;
 
 using flash.events;
 using flash.utils;
 
-using game.data.item;
 using game.inventory;
 using game.mission;
 using game.network;

@@ -1,7 +1,6 @@
 using flash.geom;
 using game.ui3d.core;
 using game.ui3d.graphics.utils;
-using game.ui3d.core.display;
 using engine.core;
 using game.ui;
 

@@ -1,6 +1,5 @@
 using System;
 using engine.core;
-using engine.dynobj;
 using engine.profile;
 using flash.utils;
 using PlayScript.DynamicRuntime;

@@ -1,6 +1,5 @@
 using System;
 using engine.core;
-using engine.dynobj;
 
 
 namespace engine.asset

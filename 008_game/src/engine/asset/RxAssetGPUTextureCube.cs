@@ -1,7 +1,6 @@
 using System;
 using away3d;
 using engine.core;
-using engine.dynobj;
 using engine.graphics.resources;
 using engine.graphics.texture;
 using flash.utils;

@@ -7,10 +7,6 @@ using _root;
 
 using PlayScript;
 using engine.core;
-using GoCommand;
-using _root.go;
-using _root.view;
-using _root.model;
 
 namespace engine.asset
 {	

@@ -18,10 +18,6 @@ using engine.graphics.texture;
 
 
 using PlayScript;
-using GoCommand;
-using _root.go;
-using _root.view;
-using _root.model;
 
 namespace engine.asset
 {	

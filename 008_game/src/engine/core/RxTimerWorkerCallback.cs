@@ -1,6 +1,5 @@
 using System;
 using _root;
-using engine.timer;
 namespace engine.core
 {
 	#region using

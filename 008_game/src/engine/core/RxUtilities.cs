@@ -7,7 +7,6 @@ using flash.display;
 using flash.geom;
 using flash.system;
 using flash.utils;
-using engine.dynobj;
 using engine.graphics.shader;
 using engine.types;
 using PlayScript;

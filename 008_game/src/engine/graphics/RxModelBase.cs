@@ -8,7 +8,6 @@ using away3d.containers;
 using away3d.library.assets;
 using away3d.skeleton;
 using engine.asset;
-using engine.asset.types;
 using engine.core;
 using engine.graphics.camera;
 using engine.graphics.material;

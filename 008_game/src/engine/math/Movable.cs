@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 
 using flash.utils;
-using avm2.intrinsics.memory;
 
 using PlayScript;
 using PlayScript.DynamicRuntime;

@@ -5,7 +5,6 @@ namespace engine.math
 	/// </summary>
 	using System.Runtime.CompilerServices;
 	using _root;
-	using avm2.intrinsics.memory;
 	using Int8Vector = global::Vector<sbyte>;
 	using Int16Vector = global::Vector<short>;
 	using Int32Vector = global::Vector<int>;

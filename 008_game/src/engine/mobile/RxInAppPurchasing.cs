@@ -1,5 +1,4 @@
 using System;
-using _root.Proxy;
 using playscript.utils;
 using flash.events;
 using _root;
@@ -11,7 +10,6 @@ using flash.utils;
 using playscript.events;
 using game.ui3d.dialogs;
 using game.network;
-using _root.Event;
 using flash.external;
 using game.core;
 using PlayScript.DynamicRuntime;

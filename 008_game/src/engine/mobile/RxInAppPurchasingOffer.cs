@@ -1,5 +1,4 @@
 using System;
-using _root.Proxy;
 using _root;
 using game.localization;
 using PlayScript.DynamicRuntime;

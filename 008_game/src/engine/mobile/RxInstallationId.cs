@@ -1,6 +1,5 @@
 using System;
 using _root;
-using _root.Proxy;
 using engine.hash;
 using flash.system;
 using engine.core;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using flash.utils;
 using _root;
-using game.debug;
 using engine.core;
 using game.core;
 using flash.net;

@@ -1,8 +1,5 @@
-using Ziggy;
 using jabber;
 using System.Security.Cryptography;
-using ActionScript;
-using PlayerIOClient;
 using _root;
 using flash;
 using engine.core;
@@ -12,7 +9,6 @@ using flash.external;
 using flash.text;
 using flash.system;
 using flash.events;
-using engine.ent;
 
 namespace engine.social
 {

@@ -1,8 +1,5 @@
-using Ziggy;
 using _root;
 using engine.network;
-using engine.ent;
-using engine.helper;
 using jabber;
 using System.Linq;
 using PlayScript;

@@ -1,4 +1,3 @@
-using Ziggy;
 using System;
 using _root;
 using flash.external;

@@ -1,6 +1,5 @@
 using engine.core;
 using flash.events;
-using game.social;
 namespace engine.social
 {
 	/// <summary>

@@ -3,7 +3,6 @@ using _root;
 using engine.core;
 using flash.events;
 using game.core;
-using game.data.storage;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 using game.messages.guild;

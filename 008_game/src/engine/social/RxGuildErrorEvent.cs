@@ -2,7 +2,6 @@ using System;
 using engine.core;
 using flash.events;
 using _root;
-using game.data.text;
 using PlayScript.DynamicRuntime;
 
 namespace engine.social

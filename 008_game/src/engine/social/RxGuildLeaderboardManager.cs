@@ -5,18 +5,12 @@ using flash.display;
 using flash.events;
 using flash.text;
 using flash.utils;
-using com.adobe.serialization.json;
 using game.network;
 using game.core;
 using game.data;
 using engine.core;
-using game.display;
-using game.display.controls.itemRenderers;
-using engine.social.window;
 using game.messages.guild;
 using game.specialevents;
-using engine.display;
-using game.display.window;
 using engine.social;
 
 namespace engine.social

@@ -6,7 +6,6 @@ using PlayScript.DynamicRuntime;
 using Dynamic = PlayScript.Dynamic;
 
 using flash._classes;
-using engine._classes;
 
 using engine.core;
 using engine.math;

@@ -4,7 +4,6 @@ using PlayScript;
 using Dynamic = PlayScript.Dynamic;
 
 using flash._classes;
-using engine._classes;
 
 
 

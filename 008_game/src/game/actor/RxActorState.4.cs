@@ -1,16 +1,11 @@
 using engine.math;
-using engine.scene;
-using engine.entity;
-using engine.field;
 using engine.core;
 using engine.asset;
 using game.core;
 using game.messages;
 using game.messages.simulation;
-using game.state;
 using game.quest;
 using game.pathfinding;
-using engine.state;
 using game.asset;
 using PlayScript;
 using PlayScript.DynamicRuntime;

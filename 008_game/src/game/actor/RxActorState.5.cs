@@ -1,4 +1,3 @@
-using start;
 using System;
 using System.Diagnostics.CodeAnalysis;
 
@@ -13,10 +12,7 @@ using engine.math;
 using engine.asset;
 using engine.graphics;
 using engine.graphics.material;
-using engine.graphics.particle;
-using engine.util.bithacks;
 using _root;
-using engine.gp;
 
 using game.messages;
 using game.messages.simulation;
@@ -29,11 +25,8 @@ using game.quest;
 using game.ui;
 using game.network;
 using game.npcscripting;
-using game.statusbuffs;
-using game.spawner;
 using game.graphics.vfx;
 using game.pathfinding;
-using game.controller;
 
 namespace game.actor
 {

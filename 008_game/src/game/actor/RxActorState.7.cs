@@ -7,14 +7,10 @@ using engine.math;
 using game.actor;
 using game.asset;
 using game.core;
-using game.debug;
-using game.effects;
 using game.graphics;
 using game.messages.simulation;
 using game.network;
 using game.scene;
-using game.sound;
-using game.spawners;
 namespace game.actor
 {
 	public partial class RxActorState : RxActor

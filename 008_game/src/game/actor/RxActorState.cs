@@ -1,21 +1,14 @@
 using away3d;
-using engine.ai;
-using engine.ai.events;
-using engine.ai.goals;
-using engine.ai.steering;
 using engine.asset;
 using engine.core;
 using engine.graphics.material;
 using engine.math;
-using engine.physics;
 using flash.display;
 using flash.events;
 using flash.geom;
 using flash.net;
 using flash.utils;
 using game.asset;
-using game.camera;
-using game.camera.newcamera;
 using game.core;
 using game.graphics;
 using game.graphics.away3d;
@@ -25,18 +18,13 @@ using game.messages.simulation;
 using game.network;
 using game.npcscripting;
 using game.pathfinding;
-using game.rules;
 using game.scene;
-using game.state;
 using game.ui3d.hud;
 using game.ui;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 using PlayScript.Expando;
-using scaleform.clik.constants;
-using scaleform.clik.motion;
 using _root;
-using engine.graphics.particles;
 
 namespace game.actor
 {

@@ -17,7 +17,6 @@ using engine.math;
 using engine.graphics.camera;
 using engine.graphics;
 using game.ui.core;
-using game.ui.game;
 
 
 

@@ -1,7 +1,6 @@
 using game.core;
 using game.pathfinding;
 using game.scene;
-using game.sim;
 using game.messages;
 
 namespace game.actor

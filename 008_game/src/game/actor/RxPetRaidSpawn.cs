@@ -5,18 +5,12 @@ using away3d;
 using engine.core;
 using engine.graphics.material;
 using engine.math;
-using game.audio;
 using game.core;
 using game.graphics;
 using game.graphics.away3d;
-using game.graphics.particle;
 using game.messages;
 using game.pathfinding;
-using game.pathfinding.steer;
-using game.physics;
-using game.properties;
 using game.scene;
-using game.sim;
 using PlayScript.DynamicRuntime;
 
 namespace game.actor

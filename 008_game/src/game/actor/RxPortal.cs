@@ -13,7 +13,6 @@ using game.graphics.away3d;
 using game.messages;
 using game.messages.simulation;
 using game.pathfinding;
-using game.physics;
 using game.scene;
 using PlayScript.DynamicRuntime;
 

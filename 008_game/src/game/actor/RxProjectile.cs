@@ -14,9 +14,7 @@ using game.graphics.away3d;
 using game.messages;
 using game.messages.simulation;
 using game.pathfinding;
-using game.physics;
 using game.scene;
-using game.sim;
 
 namespace game.actor
 {

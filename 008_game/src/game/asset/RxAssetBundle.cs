@@ -1,6 +1,4 @@
 using System;
-using Union.AS3;
-using Union.Collections.Generic;
 using PlayScript.Dynamic;
 using flash.events;
 using flash.utils;

@@ -1,6 +1,4 @@
 using System;
-using Union.AS3;
-using Union.Collections.Generic;
 using PlayScript.Dynamic;
 using flash.events;
 using flash.utils;
@@ -13,8 +11,6 @@ using engine.math;
 using engine.graphics.shader;
 using game.actor;
 using game.graphics;
-using game.graphics.asset;
-using game.graphics.asset.primitive;
 
 namespace game.asset
 {

@@ -11,7 +11,6 @@ using engine.graphics.material;
 using engine.graphics.shader;
 using engine.loader;
 using engine.math;
-using engine.utils;
 
 using flash.events;
 using flash.utils;

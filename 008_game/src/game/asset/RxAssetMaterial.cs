@@ -7,7 +7,6 @@ using game.graphics.shader;
 using engine.asset;
 using engine.core;
 using engine.graphics.material;
-using engine.utils;
 
 using flash.utils;
 

@@ -13,7 +13,6 @@ using engine.graphics.material;
 using engine.graphics.resources;
 using engine.graphics.shader;
 using engine.loader;
-using engine.stats;
 
 using engine.graphics;
 

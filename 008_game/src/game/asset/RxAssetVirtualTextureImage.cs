@@ -6,7 +6,6 @@ using engine.graphics.resources;
 using flash.utils;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using _AS3_;
 using _root;
 
 namespace game.asset

@@ -9,18 +9,13 @@ using flash.geom;
 using flash.net;
 using flash.text;
 using flash.utils;
-using engine.io;
 using engine.asset;
 using game.messages.store;
 using game.messages.telemetry;
-using game.session;
 using game.store;
 using game.asset;
 using game.ui.core;
 using game.ui3d.classpromotion;
-using game.ui.popups;
-using game.ui.popups.notice;
-using game.executive;
 using game.messages.simulation;
 using game.messages.inventory;
 using game.messages.abilities;
@@ -31,7 +26,6 @@ using flash.errors;
 using flash.accessibility;
 using flash.printing;
 using game.network;
-using game.run;
 using game.actor;
 
 namespace game.classpromotion

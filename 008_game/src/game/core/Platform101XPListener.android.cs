@@ -10,7 +10,6 @@ using Com.Norlarix.Capivara.Sdk.External;
 using Android.Preferences;
 using Android.Locations;
 using PlayScript.DynamicRuntime;
-using AS3.Interop;
 using Android.Views;
 
 namespace game.core

@@ -4,7 +4,6 @@ using PlayScript.Dynamic;
 using PlayScript.DynamicRuntime;
 using System;
 using engine.core;
-using game.session;
 using game.actor;
 
 namespace game.core

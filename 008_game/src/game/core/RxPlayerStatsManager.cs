@@ -1,20 +1,11 @@
 using System;
 using PlayScript;
 using PlayScript.Expando;
-using _AS3.com.zenmetor.redcutter;
-using _AS3.com.melbeno.engine.serialization;
-using _AS3.com.melbeno.engine.util;
 using game.core;
 using game.messages.guild;
 using game.messages.playerStats;
 using game.network;
-using game.serialization;
-using game.serialization.playerStats;
-using game.serialization.playerStats.output;
 using engine.core;
-using _AS3.flash.utils;
-using _AS3.com.melbeno.engine.util.throttle;
-using ActionScript;
 
 namespace game.core {
 	/// <summary>

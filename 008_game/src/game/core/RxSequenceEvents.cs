@@ -9,31 +9,20 @@ using flash.geom;
 using flash.media;
 using flash.net;
 using flash.system;
-using engine.animation;
 using engine.core;
-using engine.debug;
-using engine.entity.component;
 using engine.math;
-using engine.net;
-using engine.physics;
 using engine.sound;
-using game.achievements;
 using game.actor;
 using game.asset;
-using game.bonus;
-using game.bet;
-using game.combos;
 using game.core;
 using game.events;
 using game.graphics;
-using game.graphics.color;
 using game.graphics.vfx;
 using game.localization;
 using game.network;
 using game.scene;
 using game.ui3d.controls;
 using game.ui3d.core;
-using game.world;
 namespace game.core
 {
 	public class RxSequenceEvents : _root.Object

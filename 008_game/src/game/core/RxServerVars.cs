@@ -1,25 +1,14 @@
 using engine.core;
-using engine.net;
 using PlayScript;
 using System;
-using ActionScript;
 using _root;
 using System.Runtime.CompilerServices;
-using GameLoader;
 using game.network;
-using engine.helpers;
 using game.inventory;
-using game.fort;
-using game.party;
-using game.W3Loader;
 using flash.events;
 using game.messages.gamedata;
-using engine.utils;
-using game.messages.shared;
 using game.actor;
 using game.graphics.vfx;
-using game.A3Loader;
-using GameLoader.Config;
 
 namespace game.core
 {

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using ActionScript;
 using _root;
 using System.Runtime.CompilerServices;
-using GameLoader;
 using engine.core;
 
 namespace game.core

@@ -1,9 +1,7 @@
 using PlayScript;
 using System;
-using ActionScript;
 using _root;
 using System.Runtime.CompilerServices;
-using GameLoader;
 
 namespace game.core
 {

@@ -1,13 +1,9 @@
 using engine.core;
-using engine.helpers;
-using game.utils;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 using System;
-using ActionScript;
 using _root;
 using System.Runtime.CompilerServices;
-using GameLoader;
 
 namespace game.core
 {

@@ -1,17 +1,9 @@
-using engine.utils;
 using game.actor;
 using game.@event;
-using game.graphics.tipfx;
-using game.party;
-using game.W3Loader;
-using game.W3Loader.fx;
-using game.W3Loader.w3;
 using PlayScript;
-using ActionScript;
 using _root;
 using System;
 using System.Runtime.CompilerServices;
-using GameLoader.Config;
 using game.inventory;
 using game.core;
 using game.graphics.vfx;

@@ -10,7 +10,6 @@ using engine.graphics;
 using engine.graphics.shader;
 using engine.graphics.resources;
 using engine.graphics.material;
-using engine.graphics.passes;
 using engine.resource;
 using engine.math;
 namespace game.graphics

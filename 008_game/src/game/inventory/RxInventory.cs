@@ -1,12 +1,9 @@
 using _root;
 using engine.ui;
-using engine.media;
 using engine.resource;
 using engine.core;
 using game.actor;
 using game.asset;
-using game.battle;
-using game.messages.client;
 using game.messages.inventory;
 using game.network;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using _root;
 using engine.core;
-using engine.helpers;
 using PlayScript;
 using System;
 using String = _root.String;

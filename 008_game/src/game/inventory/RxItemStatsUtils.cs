@@ -1,5 +1,4 @@
 using System;
-using ClientSharedLibrary;
 using engine.core;
 using game.actor;
 using game.asset;
@@ -8,8 +7,6 @@ using game.localization;
 using game.messages.abilities;
 using game.network;
 using game.specialevents;
-using game.ui.screen.inventory;
-using game.ui.util;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 using PlayScript.Expando;

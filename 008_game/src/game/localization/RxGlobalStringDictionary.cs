@@ -1,6 +1,5 @@
 // This is a generated file. Not intended for manual editing.
 namespace game.localization {
-	using engine.factory;
 	using engine.core;
 	using System;
 	using System.Linq;

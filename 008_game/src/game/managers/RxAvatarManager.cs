@@ -13,11 +13,7 @@ using game.core;
 using game.asset;
 using engine.asset;
 using game.actor;
-using game.ui3d.control;
-using engine.action;
 using game.ui;
-using engine.action.entry;
-using game.world.entity;
 using game.messages.simulation;
 using String = _root.String;
 namespace game.managers {

@@ -2,8 +2,6 @@ using System;
 using PlayScript;
 using PlayScript.Dynamic;
 using flash.utils;
-using system;
-using system.collections;
 using game.messages.login;
 using game.messages.simulation;
 using game.messages.crafting;

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using engine.core;
-using engine.factory;
 using engine.network;
 using engine.math;
 using engine.asset;
@@ -10,9 +9,7 @@ using flash.utils;
 using _root;
 
 using game.core;
-using game.sound;
 using game.scene;
-using game.prefs;
 using game.network;
 using game.messages.login;
 using game.messages.simulation;

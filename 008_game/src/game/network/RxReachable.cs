@@ -1,5 +1,4 @@
 using System;
-using ActionScriptBuiltins;
 using flash.events;
 using PlayScript;
 using PlayScript.DynamicRuntime;

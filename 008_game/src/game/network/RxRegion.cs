@@ -4,13 +4,10 @@ using engine.network;
 using engine.core;
 using engine.math;
 using engine.asset;
-using game.prefs;
 using game.core;
 using game.scene;
-using game.sound;
 using game.messages.platform;
 using game.messages.simulation;
-using staticdata.location;
 
 namespace game.network
 {

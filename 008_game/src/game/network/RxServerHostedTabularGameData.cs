@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using engine.asset;
 using flash.utils;
-using engine.attrib;
-using engine.factory;
 using engine.core;
 using engine.network;
 using engine.loader;

@@ -1,7 +1,6 @@
 using game.messages.log;
 using engine.core;
 using engine.asset;
-using engine.factory;
 
 namespace game.network
 {

@@ -14,14 +14,8 @@ using game.managers;
 
 using engine.core;
 using engine.math;
-using engine.physics;
 using engine.resource;
-using engine.anim;
-using engine.layout;
 using engine.localization;
-using engine.option;
-using engine.scene;
-using engine.user;
 
 using away3d.animators;
 using away3d.cameras.lenses;

@@ -7,13 +7,7 @@ using _root;
 
 using engine.core;
 using engine.math;
-using engine.physics;
 using engine.resource;
-using engine.anim;
-using engine.layout;
-using engine.option;
-using engine.scene;
-using engine.user;
 
 using away3d;
 using away3d.animators;

@@ -10,7 +10,6 @@ using engine.graphics.material;
 using flash.geom;
 using PlayScript;
 using flash.utils;
-using ActionScript;
 
 namespace game.pathfinding
 {

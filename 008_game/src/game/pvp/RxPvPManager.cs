@@ -9,23 +9,13 @@ using game.messages.mission;
 using game.network;
 using engine.math;
 using game.messages.quest;
-using engine.app;
 using game.messages;
 using game.quest;
 using engine.resource;
-using game.process;
-using game.cutscene;
-using game.ui3d.fui;
 using game.ui3d.core;
-using engine.helpers;
 using game.ui3d.pvp;
-using game.loading;
-using engine.reputation;
 using game.store;
-using game.ui3d.info;
-using game.clientsim;
 using game.core;
-using game.messages.sim;
 
 namespace game.pvp 
 {

@@ -1,6 +1,5 @@
 using flash.events;
 using _root;
-using engine.reputation;
 using game.messages.quest;
 using game.messages.simulation;
 

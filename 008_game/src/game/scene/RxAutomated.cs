@@ -1,17 +1,9 @@
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using _as3.flash.display;
-using _as3.flash.events;
-using _as3.flash.utils;
-using _as3.flash.geom;
-using _as3.flash.external;
-using _as3.flash.ui;
 
 
 
-using dynamic_flash.utils;
 using _root;
-using _as3.parsers;
 using engine.core;
 using game.actor;
 using game.core;

@@ -1,24 +1,18 @@
 using System;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using _as3.flash.geom;
-using _as3.flash.ui;
-using engine.input;
 using game.graphics.away3d;
 using game.actor;
 using game.pathfinding;
 using engine.core;
-using _as3.flash.display;
 using away3d;
 using game.core;
 using game.graphics;
 using engine.graphics;
 using engine.graphics.camera;
-using engine.graphics.transform;
 using engine.math;
 using engine.sound;
 using _root;
-using _as3.flash.geom;
 using game.ui.core;
 
 namespace game.scene {

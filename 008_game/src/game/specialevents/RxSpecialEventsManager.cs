@@ -1,19 +1,13 @@
-using engine.actor.icons;
-using engine.rest;
 using engine.core;
 using engine.social;
-using engine.core.localization;
 using game.events;
 using game.messages.specialevents;
 using game.messages.guild;
-using engine.core.events;
 using game.messages.login;
 using game.mission;
 using game.network;
-using game.mission.quest;
 using engine.network;
 using game.actor;
-using game.network.messages.udp;
 using game.ui3d.core;
 
 using System;
@@ -21,7 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using _root;
-using engine.core.serialization;
 using flash.events;
 using PlayScript;
 
@@ -35,7 +28,6 @@ using game.store;
 
 using flash.utils;
 
-using engine.rest.messages;
 using Array = _root.Array;
 using Boolean = System.Boolean;
 using Date = _root.Date;

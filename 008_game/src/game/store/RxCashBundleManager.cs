@@ -1,13 +1,10 @@
 using System;
-using game.security;
 using game.core;
 using game.network;
 using game.messages.inAppPurchasing;
 using game.data;
 using PlayScript.Dynamic;
 using engine.core;
-using engine.security;
-using playerio;
 using flash.utils;
 using _root;
 using PlayScript;

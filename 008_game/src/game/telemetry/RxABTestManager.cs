@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using PlayerIOClient;
 using PlayScript;
 using PlayScript.Dynamic;
 using PlayScript.Expando;

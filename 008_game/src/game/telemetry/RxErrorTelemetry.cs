@@ -2,7 +2,6 @@ using PlayScript;
 using System;
 using System.Collections;
 using PlayScript.Dynamic;
-using PlayerIOClient;
 using PlayScript.DynamicRuntime;
 using System.Collections.Generic;
 using PlayScript.Expando;

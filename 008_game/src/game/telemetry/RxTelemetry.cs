@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Text;
-using PlayerIOClient;
 using PlayScript;
 using PlayScript.Dynamic;
 using PlayScript.Expando;

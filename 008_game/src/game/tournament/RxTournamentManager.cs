@@ -1,10 +1,7 @@
 using game.actor;
 using game.core;
-using game.insight.tracker;
 using game.managers;
 using game.messages.mission;
-using game.plugins;
-using game.scenes;
 using engine.core;
 
 namespace game.tournament {

@@ -8,7 +8,6 @@ using engine.core;
 using game.ui;
 using game.ui.core;
 using engine.mobile;
-using game.ui.input;
 
 using Android.Widget;
 

@@ -1,5 +1,4 @@
 using away3d;
-using engine.appshell;
 using engine.resource;
 using engine.graphics.camera;
 using engine.graphics.lighting;

@@ -1,5 +1,4 @@
 using away3d;
-using engine.appshell;
 using engine.resource;
 using engine.graphics.material;
 using engine.graphics.resources;

@@ -13,12 +13,9 @@ using flash.display3D;
 using flash.display3D.textures;
 
 using engine.math;
-using engine.geom;
 using engine.core;
 using engine.resource;
-using engine.factory;
 
-using engine.graphics.utils;
 using engine.graphics.lighting;
 using engine.graphics.material;
 using engine.graphics.camera;

@@ -14,12 +14,9 @@ using flash.utils;
 using flash.events;
 
 using engine.math;
-using engine.geom;
 using engine.core;
 using engine.resource;
-using engine.factory;
 
-using engine.graphics.utils;
 using engine.graphics.lighting;
 using engine.graphics.material;
 using engine.graphics.camera;

@@ -13,12 +13,9 @@ using flash.events;
 using flash.display3D;
 
 using engine.math;
-using engine.geom;
 using engine.core;
 using engine.resource;
-using engine.factory;
 
-using engine.graphics.utils;
 using engine.graphics.lighting;
 
 namespace engine.graphics.shader

@@ -2,12 +2,8 @@
 
 using System;
 using engine.core;
-using engine.external;
 using engine.math;
 using engine.asset;
-using engine.character;
-using engine.scene;
-using engine.model;
 using engine.graphics;
 using engine.graphics.shader;
 using engine.graphics.animation;
@@ -16,7 +12,6 @@ using away3d.core.managers;
 using away3d.arcane;
 using engine.graphics.camera;
 using engine.graphics.lighting;
-using engine.effects;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 

@@ -1,7 +1,6 @@
 using System;
 
 using engine.math;
-using engine.render;
 
 namespace game.graphics.particles
 {

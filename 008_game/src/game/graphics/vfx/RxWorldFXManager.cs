@@ -13,7 +13,6 @@ using away3d.events;
 using engine.core;
 using engine.loader;
 using engine.asset;
-using engine.graphics.asset;
 using engine.graphics.shader;
 using engine.graphics.sprite;
 using engine.graphics.lighting;

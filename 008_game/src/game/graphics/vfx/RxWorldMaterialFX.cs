@@ -7,12 +7,9 @@ using away3d.primitives;
 using engine.graphics;
 using engine.graphics.camera;
 using engine.graphics.vfx;
-using engine.graphics.light;
 using engine.graphics.material;
 using engine.asset;
-using engine.parallax;
 using game.actor;
-using game.graphics.material;
 using game.graphics.shader;
 
 namespace game.graphics.vfx

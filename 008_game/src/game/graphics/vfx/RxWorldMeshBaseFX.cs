@@ -3,7 +3,6 @@ using PlayScript.DynamicRuntime;
 using _root;
 
 using away3d;
-using engine.baseengine;
 using engine.core;
 using engine.math;
 using engine.graphics;

@@ -8,7 +8,6 @@ using engine.graphics.vfx;
 using engine.graphics.material;
 using game.actor;
 using game.asset;
-using game.game;
 using game.graphics.shader;
 using PlayScript;
 using PlayScript.DynamicRuntime;

@@ -6,10 +6,8 @@ using _root;
 
 using engine.core;
 using away3d;
-using engine.debug;
 
 using engine.asset;
-using engine.attribs;
 using engine.graphics.camera;
 using engine.graphics.sprite;
 using engine.graphics.material;

@@ -3,8 +3,6 @@ using PlayScript;
 using PlayScript.Dynamic;
 using flash.utils;
 using flash.geom;
-using system;
-using system.collections;
 using engine.network;
 using game.messages;
 

@@ -2,7 +2,6 @@ using PlayScript.Dynamic;
 using flash.utils;
 using PlayScript;
 using _root;
-using _as3;
 
 #if !UNIFIED
 	using game.messages.battlepets;

@@ -2,7 +2,6 @@ using PlayScript;
 using System.Runtime.CompilerServices;
 using engine.network;
 using flash.utils;
-using game.entities;
 namespace game.messages.guild{
 	/// <summary>
 	/// Wraps one guild summary, whose own methods do the encoding.

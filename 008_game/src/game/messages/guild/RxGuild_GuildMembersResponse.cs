@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using engine.network;
 using flash.utils;
 using _root;
-using game.entities;
 namespace game.messages.guild{
 	/// <summary>
 	/// A guild gukey followed by its member list.

@@ -1,19 +1,7 @@
 using System;
-using Scaleform.Dynamic.Generated;
 
 using engine.network;
 using flash.utils;
-using game.stats;
-using game.values;
-using game.items;
-using game.lootTables;
-using game.worlds;
-using game.abilities;
-using game.perks;
-using game.unlocks;
-using game.shared;
-using game.shared.behaviorLayers;
-using game.shared.targeting;
 using _root;
 
 namespace game.messages.inventory

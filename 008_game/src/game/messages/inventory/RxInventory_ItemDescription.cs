@@ -1,6 +1,5 @@
 using flash.utils;
 using System;
-using _global;
 using _root;
 using game.messages.inventory;
 using game.messages.inventoryPresentation;

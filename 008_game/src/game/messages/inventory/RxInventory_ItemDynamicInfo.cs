@@ -1,5 +1,4 @@
 using flash.utils;
-using _global;
 using _root;
 using game.messages.inventory;
 using engine.network;

@@ -1,4 +1,3 @@
-using ss;
 using engine.network;
 namespace game.messages.inventory
 {

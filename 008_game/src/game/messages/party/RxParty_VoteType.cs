@@ -1,6 +1,5 @@
 using engine.network;
 using flash.utils;
-using game.data.vo;
 namespace game.messages.party
 {
 /// <summary>

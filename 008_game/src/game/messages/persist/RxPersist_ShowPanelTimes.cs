@@ -1,7 +1,6 @@
 using engine.network;
 using System;
 using flash.utils;
-using game.data.vo;
 using _root;
 namespace game.messages.persist
 {

@@ -1,6 +1,5 @@
 using engine.network;
 using flash.utils;
-using game.data.vo;
 namespace game.messages.petraiding
 {
 public class RxPetRaiding_Constants : RxNetMessageBase

@@ -1,7 +1,6 @@
 using engine.network;
 using flash.utils;
 using _root;
-using game.main;
 using engine.core;
 namespace game.messages.simulation
 {

@@ -1,6 +1,5 @@
 using _root;
 using flash.utils;
-using scene.game.playscript;
 using engine.network;
 using flash.display;
 using PlayScript;

@@ -1,7 +1,6 @@
 using System;
 using _root;
 using flash.utils;
-using scene.game.playscript;
 using engine.network;
 using flash.display;
 using PlayScript;

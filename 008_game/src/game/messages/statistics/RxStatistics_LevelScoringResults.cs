@@ -1,7 +1,6 @@
 using _root;
 using flash.utils;
 using game.messages.progression;
-using scene.game.playscript;
 using engine.network;
 using flash.display;
 using PlayScript;

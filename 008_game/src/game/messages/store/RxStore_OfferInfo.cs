@@ -2,7 +2,6 @@ using _root;
 using flash.utils;
 using engine.network;
 using game.messages.inventory;
-using game.messages.loot;
 
 namespace game.messages.store
 {

@@ -1,18 +1,14 @@
 using System;
 using away3d.utils;
 using engine.core;
-using engine.debug;
 using engine.graphics.camera;
 using engine.graphics.font;
-using engine.log;
 using engine.math;
 using engine.resource;
 using flash.display;
 using game.actor;
 using game.asset;
 using game.core;
-using game.messages.damageTaken;
-using game.messages.worldEffects;
 using game.ui.core;
 
 namespace game.ui.combattext

@@ -4,46 +4,20 @@ using game.ui.core;
 using flash.display;
 using game;
 using engine.core;
-using engine.robotlegs;
-using engine.messaging;
-using engine.utils;
 using Object=flash.desktop._Object;
-using bloom.core;
-using bloom.animation;
 using engine.resource;
 using flash.events;
-using game.messages.weapon;
-using game.messages.onscreenMessages;
-using game.messages.damageTaken;
 using game.actor;
-using game.item;
-using game.messages.healthMana;
 using game.ui.combattext;
 using game.managers;
 using game.graphics;
-using game.scenes;
-using engine.input;
-using game.insight.tracker;
-using engine.settings;
-using game.model.user.inventory;
-using game.messages.currency;
-using game.model.user.account;
-using game.ui.notifications;
-using engine.text;
-using game.ui.widget;
 
-using engine.debug;
-using engine.log;
 using away3d.core.managers;
 using engine.graphics.font;
 using engine.graphics.camera;
 using engine.math;
 
 using game.asset;
-using game.core.math;
-using game.managers.mega;
-using game.scenes.hub;
-using game.ui.inventory;
 
 using game.ui3d.combattext;
 

@@ -9,14 +9,11 @@ using game.actor;
 using game.asset;
 using game.data;
 using game.inventory;
-using game.enums;
 using game.network;
 using game.ui.data;
 using game.ui.events;
 using engine.core;
-using engine.fsm;
 using engine.math;
-using engine.net;
 
 namespace game.ui.data
 {

@@ -10,7 +10,6 @@ using game.messages.progression;
 using engine;
 using engine.asset;
 using engine.core;
-using engine.events;
 using game.network;
 using game.ui3d.core;
 using game.ui3d.tutorial.commands;

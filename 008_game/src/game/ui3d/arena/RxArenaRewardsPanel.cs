@@ -1,5 +1,4 @@
 using engine.core;
-using engine.telemetry;
 using engine.social;
 
 using game.ui3d.core;
@@ -8,27 +7,16 @@ using game.ui3d.events;
 using game.ui3d.arena;
 using game.ui.data;
 using game.core;
-using game.voicemanager;
 using game.mission;
 using game.actor;
 using game.network;
-using game.locale;
 using game.ui;
-using game.ui.data.converters;
-using game.fx;
 using game.inventory;
 using game.asset;
 using game.scene;
 using game.localization;
-using game.messages.missions;
-using game.localization.cs;
-using game.messages.drops;
-using game.messages.contracts;
 using game.messages.specialevents;
-using game.encounter;
-using game.dungeons;
 using game.specialevents;
-using game.analytics;
 using game.arena;
 
 using System;

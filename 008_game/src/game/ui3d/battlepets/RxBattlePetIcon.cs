@@ -6,7 +6,6 @@ using PlayScript.DynamicRuntime;
 using engine.core;
 using engine.asset;
 using game.ui3d.controls;
-using game.misc;
 using game.messages.battlepets;
 using game.asset;
 using game.scene;

@@ -6,13 +6,9 @@ using engine.asset;
 using game.actor;
 using game.battlepets;
 using game.asset;
-using game.citizen;
 using game.messages.battlepets;
 using game.ui3d.controls;
 using game.ui3d.core;
-using engine.ui3d;
-using game.ui3d.effect;
-using game.ui3d.spriteanim;
 using engine.tween;
 using engine.tween.easing;
 

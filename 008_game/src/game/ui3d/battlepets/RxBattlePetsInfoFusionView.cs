@@ -5,18 +5,13 @@ using _root;
 using engine.core;
 using game.battlepets;
 using game.actor;
-using game.content;
 using game.messages.store;
 using game.ui.controls;
 using game.ui.data;
-using game.ui.pstext;
-using game.skins;
-using game.ui3d.charts;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.dialogs;
 using game.ui3d.events;
-using game.ui3d.skins;
 using game.ui3d.store;
 
 namespace game.ui3d.battlepets

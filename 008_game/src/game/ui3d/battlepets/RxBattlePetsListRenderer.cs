@@ -13,7 +13,6 @@ using game.ui3d.graphics.utils;
 using game.inventory;
 using game.scene;
 using game.battlepets;
-using game.utils;
 
 namespace game.ui3d.battlepets
 {

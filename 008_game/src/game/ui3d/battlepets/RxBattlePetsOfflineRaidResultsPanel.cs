@@ -7,7 +7,6 @@ using engine.core;
 using game.ui.data;
 using game.ui3d.controls;
 using game.ui3d.core;
-using game.item;
 using game.actor;
 using game.battlepets;
 using game.messages.petraiding;

@@ -3,10 +3,7 @@ using PlayScript.DynamicRuntime;
 using PlayScript;
 using _root;
 using game.core;
-using game.sound;
 using engine.core;
-using engine.geom;
-using engine.display;
 using engine.tween;
 using engine.tween.easing;
 using game.ui.data;
@@ -14,7 +11,6 @@ using game.ui3d.core;
 using game.ui3d.controls;
 using game.asset;
 using game.actor;
-using game.item;
 using game.battlepets;
 using game.messages.battlepets;
 

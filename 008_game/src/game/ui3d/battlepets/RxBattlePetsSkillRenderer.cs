@@ -13,7 +13,6 @@ using game.messages.battlepets;
 using game.messages.inventory;
 using game.messages.telemetry;
 using game.ui.core;
-using game.siege;
 using game.inventory;
 using game.battlepets;
 using game.scene;

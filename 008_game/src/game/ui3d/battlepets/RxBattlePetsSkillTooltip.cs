@@ -5,7 +5,6 @@ using _root;
 using game.actor;
 using game.asset;
 using game.battlepets;
-using game.ui3d.abilities;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.skills;

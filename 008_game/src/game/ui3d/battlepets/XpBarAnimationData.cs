@@ -4,32 +4,20 @@ using PlayScript;
 using engine.asset;
 using engine.core;
 using engine.sound;
-using game.account;
 using game.battlepets;
-using game.battlepets.controls;
-using game.content;
-using game.messages.endpoint;
 using game.messages.store;
-using game.skins;
-using game.tip;
-using game.tip.client;
 using game.ui;
 using game.ui.core;
 using game.ui.data;
-using game.ui.pool;
-using game.ui.pstext;
-using game.ui.state;
 using game.ui3d;
 using game.ui3d.battlepets;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.dialogs;
-using game.ui3d.skins;
 using game.ui3d.store;
 using game.actor;
 using flash.display;
 using flash.events;
-using game.widgets;
 
 namespace game.ui3d.battlepets
 {

@@ -6,7 +6,6 @@ using _root;
 using PlayScript;
 using PlayScript.Expando;
 using game.ui3d.core;
-using game.ui3d.interfaces;
 
 namespace game.ui3d.building
 {

@@ -4,7 +4,6 @@ namespace game.ui3d.building
 	using engine.core;
 	using flash.events;
 	using game.scene;
-	using engine.scene.sprites;
 	using engine.asset;
 	using PlayScript;
 	using _root;
@@ -14,7 +13,6 @@ namespace game.ui3d.building
 	using game.managers;
 	using game.messages.platform;
 	using game.network;
-	using game.stat;
 	using game.ui;
 	using game.ui.data;
 	using game.ui.events;

@@ -6,19 +6,12 @@ using PlayScript.Expandos;
 using Math = System.Math;
 using Number = System.Double;
 using engine.core;
-using engine.debug;
-using engine.events;
-using engine.net;
 using engine.tween;
-using engine.utils;
 using game.actor;
 using game.asset;
 using game.building;
-using game.building.events;
 using game.core;
-using game.enums;
 using game.scene;
-using game.scripting;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.events;
@@ -26,7 +19,6 @@ using game.ui.data;
 using flash.events;
 using engine.localization;
 using _root;
-using game.audio;
 using flash.utils;
 namespace game.ui3d.building{
 	/// <summary>

@@ -1,26 +1,17 @@
 using System;
 
-using com.talnero.common;
 
 using game.actor;
 using game.building;
-using game.client;
 using game.core;
 using game.inventory;
 using game.localization;
 using game.ui3d.controls;
-using game.ui3d.style.map;
-using game.ui3d.style.xml;
-using engine.anonymous;
 using engine.core;
-using engine.net;
 using game.building;
 using game.localization;
 using engine.math;
 using engine.tween;
-using engine.net;
-using engine.global;
-using engine.scene3d;
 using game.ui3d.core;
 
 namespace game.ui3d.building

@@ -1,13 +1,10 @@
-using com.talnero.common;
 
-using engine.utils;
 using game.core;
 using game.actor;
 using game.building;
 using game.inventory;
 using game.ui3d.controls;
 using game.ui3d.core;
-using game.ui3d.style.xml;
 
 namespace game.ui3d.building
 {

@@ -1,6 +1,5 @@
 using System;
 
-using com.talnero.common;
 
 using PlayScript.DynamicRuntime;
 using engine.localization;

@@ -13,7 +13,6 @@ namespace game.ui3d.building
 	using game.building;
 	using game.messages.store;
 	using game.ui3d;
-	using gs.util;
 	using game.ui3d.controls;
 	using game.ui3d.core;
 	using game.ui3d.dialogs;

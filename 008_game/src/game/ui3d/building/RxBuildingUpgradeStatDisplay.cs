@@ -7,32 +7,13 @@ using PlayScript.RegExp;
 using _root;
 using engine.core;
 using game.ui3d.core;
-using game.ui3d.building.events;
 using game.ui3d.controls;
 using game.scene;
-using game.actions;
 using game.building;
-using game.characters;
-using game.conf;
-using game.conf.json;
-using game.data.xblinding;
 using game.inventory;
-using game.locale;
 using game.managers;
-using game.projectLegacy;
-using game.scene.controls;
-using game.scene.characters;
-using game.scene.events;
-using game.scene.fx;
-using RxEngine.media;
-using game.tutorial;
-using game.tutorial.markers;
-using game.tutorial.triggers;
 using game.ui.data;
-using game.ui.talkeroverlay;
 using game.ui.@event;
-using game.ui.notification.events;
-using game.ui.notification;
 
 namespace game.ui3d.building
 {

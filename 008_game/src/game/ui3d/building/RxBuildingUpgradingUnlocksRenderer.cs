@@ -9,7 +9,6 @@ using engine.core;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.building;
-using game.conf;
 
 namespace game.ui3d.building
 {

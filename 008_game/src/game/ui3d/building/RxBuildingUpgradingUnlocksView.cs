@@ -10,8 +10,6 @@ using game.ui.data;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.building;
-using game.utils;
-using game.conf;
 
 namespace game.ui3d.building
 {

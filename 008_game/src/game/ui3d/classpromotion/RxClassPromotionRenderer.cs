@@ -3,7 +3,6 @@ using engine.core;
 using game.actor;
 using game.asset;
 using game.classpromotion;
-using game.controller;
 using game.core;
 using game.inventory;
 using game.ui3d.core;

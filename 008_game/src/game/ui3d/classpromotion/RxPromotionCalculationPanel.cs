@@ -1,5 +1,4 @@
 using game.actor;
-using game.controller;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.inventory;

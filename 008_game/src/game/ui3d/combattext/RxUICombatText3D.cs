@@ -4,9 +4,6 @@ using System.Linq;
 using playscript;
 using playscript.events;
 
-using _root.flash.geom;
-using _root.flash.display;
-using _root.flash.utils;
 
 using _root;
 

@@ -43,7 +43,6 @@ namespace game.ui3d.controls
     using game.ui3d.core;
     using game.ui3d.graphics.utils;
     using System.Runtime.CompilerServices;
-    using _root.PlayScript;
     using PlayScript.Expando;
     
     public class RxBitmap : RxShape

@@ -10,8 +10,6 @@ using game.actor;
 using game.core;
 using game.ui.data;
 using game.ui3d.core;
-using game.ui3d.display;
-using game.ui3d.managers;
 using _root;
 using engine.core;
 using game.ui.core;

@@ -14,15 +14,8 @@ using game.network;
 using engine.sound;
 using flash.events;
 using game.scene;
-using _root.flash.display;
-using _root.flash.events;
-using _root.flash.filters;
 using game.ui.core;
 using engine.math;
-using game.ui.slot;
-using game.ui.timedrewards;
-using _root.flash.text;
-using game.utils;
 using flash.external;
 using PlayScript.DynamicRuntime;
 

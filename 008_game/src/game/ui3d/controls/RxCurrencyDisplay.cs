@@ -12,7 +12,6 @@ using PlayScript.DynamicRuntime;
 using _root;
 using game.asset;
 using game.inventory;
-using game.Test;
 using game.ui3d.inventory;
 using game.ui3d.panels;
 using game.scene;
@@ -20,7 +19,6 @@ using game.ui3d.store;
 using game.specialevents;
 using engine.core;
 using game.core;
-using game.utilities;
 using game.ui3d;
 
 

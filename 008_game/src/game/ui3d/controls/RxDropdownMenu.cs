@@ -7,7 +7,6 @@ using game.ui3d.core;
 using game.ui3d.events;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using PlayScriptRuntime;
 using _root;
 using Array = _root.Array;
 

@@ -4,7 +4,6 @@ namespace game.ui3d.controls
 
 	using engine.tween;
 
-	using engine.utils;
 	using game.asset;
 	using game.messages.guild;
 	using game.network;

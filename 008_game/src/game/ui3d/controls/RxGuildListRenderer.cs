@@ -4,13 +4,11 @@ namespace game.ui3d.controls
 
 	using engine.core;
 	using engine.social;
-	using engine.utils;
 
 	using flash.events;
 
 	using game.asset;
 	using game.core;
-	using game.effects;
 	using game.localization;
 	using game.messages.guild;
 	using game.network;

@@ -7,18 +7,9 @@ using game.ui3d.core;
 using game.ui3d.controls;
 using game.network;
 using game.ui3d.layouts;
-using game.ui3d.layouts.mobile;
 using game.events;
 
-using game.rx.constructs;
-using game.rx.models;
-using game.rx.models.features;
-using game.utils;
-using game.ui3d.chat;
 using game.ui3d.skills;
-using game.ui3d.stores;
-using game.rx.system;
-using canvasui;
 
 namespace game.ui3d.controls
 {

@@ -1,12 +1,7 @@
 using System;
-using engine.anim;
-using engine.display;
-using engine.mvc;
 using engine.sound;
-using engine.sound.common;
 using engine.tween;
 using engine.tween.easing;
-using game.display;
 using game.ui3d.core;
 using _root;
 

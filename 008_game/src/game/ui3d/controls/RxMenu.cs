@@ -1,11 +1,9 @@
 using engine.core;
-using engine.game;
 using engine.localization;
 using engine.math;
 using flash.events;
 using game.actor;
 using game.asset;
-using game.logic;
 using game.ui;
 using game.ui.data;
 using game.ui3d.core;

@@ -1,10 +1,5 @@
 using System;
 
-using ps.display.interactive;
-using ps.ui.component.tooltip;
-using ps.ui.component.text;
-using ps.display;
-using ps.display.data;
 
 namespace game.ui3d.controls {
 	public class RxProgressBar : game.ui3d.core.RxXFLElement {

@@ -4,9 +4,7 @@ using flash.geom;
 using flash.events;
 
 using engine.core;
-using engine.core.geom;
 using engine.math;
-using engine.util;
 using engine.tween;
 
 using game.ui.core;

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using game.ui3d.core;
 using engine.core;
 using engine.localization;
-using engine.util;
 using flash.utils;
 using engine.asset;
 using game.core;

@@ -17,7 +17,6 @@ using game.ui3d.core;
 using game.ui3d.graphics;
 using game.ui3d.graphics.utils;
 using game.ui3d.util;
-using _as3.utils;
 using Math = System.Math;
 
 

@@ -6,8 +6,6 @@ using engine.core;
 using engine.localization;
 using game.actor;
 using game.asset;
-using game.battle.reward;
-using game.dataentity;
 using game.localization;
 using game.managers;
 using game.mission;

@@ -2,7 +2,6 @@ using System;
 using game.ui3d.core;
 using _root;
 using game.network;
-using game.battle.reward;
 using game.mission;
 using engine.social;
 using game.ui.core;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using game.actor;
 using game.asset;
-using game.debug;
 using game.messages;
 using game.messages.party;
 using game.messages.simulation;
@@ -10,7 +9,6 @@ using game.messages.store;
 using game.messages.telemetry;
 using game.mission;
 using game.network;
-using game.services.analytics;
 using game.store;
 using game.ui3d.classpromotion;
 using game.ui3d.controls;
@@ -23,7 +21,6 @@ using game.ui3d.store;
 using game.ui3d.wings;
 using game.ui.controls;
 using game.ui.core;
-using game.ui.panels;
 using game.ui.tutorial;
 using engine.core;
 using flash.events;
@@ -32,11 +29,6 @@ using PlayScript;
 using PlayScript.DynamicRuntime;
 using _root;
 using StringBuilder = System.Text.StringBuilder;
-using game.ui3d.cutscene;
-using game.conversation;
-using game.ui.tutorial.steps.actors;
-using engine.mapScene;
-using engine.assetSource;
 
 namespace game.ui3d.core
 {

@@ -3,7 +3,6 @@ using flash.events;
 using game.quest;
 using game.ui.core;
 using game.ui.events;
-using game.ui3d.actor;
 using game.ui3d.controls;
 using PlayScript;
 using PlayScript.DynamicRuntime;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using ConvertToCSharp;
 using _root;
 using engine.core;
 using engine.social;

@@ -1,7 +1,6 @@
 using System;
 using PlayScript;
 using _root;
-using fd.events;
 using flash.events;
 using flash.geom;
 using PlayScript.DynamicRuntime;
@@ -11,12 +10,9 @@ using game.building;
 using game.core;
 using game.managers;
 using game.messages.battlepets;
-using game.messages.bundleOffer;
-using game.messages.leaderboard;
 using game.messages.mission;
 using game.messages.quest;
 using game.messages.store;
-using game.messages.tournament;
 using game.mission;
 using game.network;
 using game.pvp;
@@ -31,7 +27,6 @@ using game.ui3d.map;
 using engine.core;
 using engine.social;
 using game.ui3d.controls;
-using engine.action;
 using engine.ui;
 using flash.display;
 

@@ -2,7 +2,6 @@ using PlayScript;
 using PlayScript.Expando;
 using game;
 using game.ui3d.leaderboards;
-using game.ui3d.objects;
 using _root;
 
 namespace game.ui3d.core{

@@ -1,5 +1,4 @@
 using engine.core;
-using engine.events;
 using engine.math;
 using engine.tween;
 using flash.system;

@@ -47,7 +47,6 @@ namespace game.ui3d.core {
 
 	using game.ui3d.skills;
 
-	using game.ui3d.tween;
 
 	using game.ui3d.util;
 

@@ -8,17 +8,10 @@ using flash.utils;
 
 
 using _root;
-using game.ui3d.graphics.buffers;
-using game.ui3d.graphics.core;
-using game.ui3d.graphics.events;
 using game.ui3d.graphics.utils;
-using game.ui3d.utils;
-using game.ui3d.skins.core;
-using game.ui3d.graphics.data;
 
 using engine.core;
 using engine.math;
-using engine.display;
 
 namespace game.ui3d.core
 {

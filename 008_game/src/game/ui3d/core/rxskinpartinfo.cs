@@ -3,19 +3,10 @@ using System.Runtime.CompilerServices;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 using _root;
-using _root.flash.geom;
 using engine.core;
-using engine.display;
 using engine.math;
-using engine.net;
-using engine.text;
 using game.ui.core;
-using game.ui3d.animation;
 using game.ui3d.controls;
-using game.ui3d.graphics.core;
-using game.ui3d.graphics.packer;
-using game.ui3d.utils;
-using game.ui3d.skins.core;
 using game.ui3d.core;
 
 namespace game.ui3d.core {	

@@ -5,7 +5,6 @@ using _root;
 using PlayScript.DynamicRuntime;
 
 
-using _root.flash.geom;
 using engine.core;
 using engine.math;
 using flash.geom;

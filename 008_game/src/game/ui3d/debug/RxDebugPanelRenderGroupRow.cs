@@ -5,7 +5,6 @@ using _root;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 
-using com.playscript.lang;
 using PlayScript.RegExp;
 using game.ui3d.graphics;
 using flash.events;

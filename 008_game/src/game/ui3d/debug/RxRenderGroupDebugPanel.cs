@@ -4,7 +4,6 @@ using _root;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 
-using com.playscript.lang;
 using PlayScript.RegExp;
 
 namespace game.ui3d.debug

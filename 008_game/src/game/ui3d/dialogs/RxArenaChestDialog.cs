@@ -1,4 +1,3 @@
-using engine.ui3dimpl;
 using game.messages.inventory;
 using game.ui3d.controls;
 using game.ui3d.core;

@@ -12,7 +12,6 @@ using game.ui.core;
 using game.ui3d.events;
 using flash.events;
 using flash.net;
-using engine.ui3dimpl;
 using game.ui3d.hud;
 using engine.tween;
 

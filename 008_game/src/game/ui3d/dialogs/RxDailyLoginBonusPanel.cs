@@ -12,7 +12,6 @@ using game.messages.telemetry;
 using game.network;
 using game.store;
 using game.telemetry;
-using game.ui.components;
 using game.ui.core;
 using game.ui3d.controls;
 using game.ui3d.core;

@@ -7,7 +7,6 @@ using game.specialevents;
 using game.store;
 using game.ui3d.core;
 using game.ui3d.controls;
-using game.ui.dialogs;
 using engine.tween;
 using engine.tween.easing;
 using game.messages.telemetry;

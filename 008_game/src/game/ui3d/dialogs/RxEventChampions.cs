@@ -7,7 +7,6 @@ using engine.tween;
 using engine.tween.easing;
 using flash.events;
 using game.localization;
-using game.config;
 using game.ui;
 using game.ui.data;
 using game.ui.core;

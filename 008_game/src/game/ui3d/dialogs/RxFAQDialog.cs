@@ -7,35 +7,23 @@ using flash.utils;
 using flash.events;
 
 using game.localization;
-using game.config;
-using game.player;
 using game.asset;
 using game.ui;
-using game.ui.tooltips;
-using game.ui.popups;
 using game.ui.data;
-using game.ui.pagination;
 using game.ui.core;
 using game.ui3d.core;
-using game.ui3d.effects;
-using game.ui3d.effects.particles;
 using game.ui3d.controls;
-using game.ui3d.controls.pagination;
 using game.core;
 using game.messages.specialevents;
 using engine.tween;
 using engine.tween.easing;
-using engine.input;
 using PlayScript.DynamicRuntime;
-using game.environment;
-using game.ui.panel;
 using engine.core;
 using game.ui3d;
 
 using flash.system;
 using engine.localization;
 
-using game.ui3d.core.skins;
 using game.ui3d.dialogs;
 
 namespace game.ui3d.dialogs

@@ -16,7 +16,6 @@ using game.store;
 using game.telemetry;
 using game.ui.core;
 using game.ui.events;
-using game.ui.screens.common;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.store;

@@ -2,16 +2,13 @@ using System;
 
 using flash.geom;
 
-using engine.events;
 
 using PlayScript;
 
 using game.ui3d.controls;
 using game.ui.core;
-using game.ui3d.extensions;
 using flash.events;
 using flash.utils;
-using engine.gameEvent;
 using game.managers;
 using engine.tween;
 using System.Dynamic;

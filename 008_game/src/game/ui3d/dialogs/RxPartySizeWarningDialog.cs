@@ -1,7 +1,4 @@
-using engine.analytics;
 using engine.core;
-using engine.lang;
-using engine.net;
 using engine.social;
 using game.asset;
 using game.ui3d.controls;

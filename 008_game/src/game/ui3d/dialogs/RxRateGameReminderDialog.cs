@@ -1,7 +1,6 @@
 using flash.display;
 using flash.events;
 using engine.core;
-using game.assets.storage;
 using game.core;
 using game.ui.core;
 using game.ui3d.controls;

@@ -1,7 +1,6 @@
 using PlayScript;
 using flash.display;
 using engine.core;
-using engine.droid;
 using engine.tween;
 using engine.tween.easing;
 using game.network;

@@ -3,7 +3,6 @@ using PlayScript;
 using flash.display;
 using flash.events;
 using engine.core;
-using engine.droid;
 using engine.tween;
 using engine.tween.easing;
 using game.asset;

@@ -1,14 +1,11 @@
 namespace game.ui3d.dialogs
 {
-	using dotNetPackage;
 	
 	using PlayScript;
 	
 	using PlayScript.DynamicRuntime;
 	
-	using com.adobe.serialization.json;
 	
-	using com.adobe.serialization.json.debug;
 	
 	using engine.core;
 	
@@ -46,9 +43,7 @@ namespace game.ui3d.dialogs
 	
 	using game.ui3d.controls;
 	
-	using game.ui3d.controls.contextmenu;
 	
-	using game.ui3d.controls.progressbar;
 	
 	using game.ui3d.core;
 	
@@ -58,7 +53,6 @@ namespace game.ui3d.dialogs
 	
 	using game.inventory;
 	
-	using RSG;
 	
 	using _root;
 	

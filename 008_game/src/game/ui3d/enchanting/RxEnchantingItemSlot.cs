@@ -6,7 +6,6 @@ using engine.tween;
 using game.inventory;
 using game.network;
 using game.scene;
-using game.session;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.inventory;

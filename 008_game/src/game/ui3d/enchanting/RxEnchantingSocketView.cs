@@ -1,8 +1,6 @@
-using game.ability;
 using game.actor;
 using game.asset;
 using game.crafting;
-using game.crafting.data.recipes;
 using game.inventory;
 using game.messages.crafting;
 using game.messages.inventory;

@@ -1,6 +1,5 @@
 using game.actor;
 using game.crafting;
-using game.crafting.data.recipes;
 using game.inventory;
 using game.network;
 using game.store;

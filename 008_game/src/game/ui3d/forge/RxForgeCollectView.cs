@@ -3,7 +3,6 @@ using PlayScript;
 using PlayScript.DynamicRuntime;
 using _root;
 using engine.core;
-using engine.helpers;
 using engine.sound;
 using engine.tween;
 using engine.tween.easing;

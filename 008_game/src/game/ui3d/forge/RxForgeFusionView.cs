@@ -1,7 +1,6 @@
 using game;
 using game.actor;
 using game.asset;
-using game.audio;
 using game.core;
 using game.crafting;
 using game.inventory;
@@ -21,7 +20,6 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.store;
 using game.ui3d.inventory;
-using game.util;
 using engine.core;
 using engine.sound;
 using System;

@@ -1,7 +1,6 @@
 #pragma warning disable 109
 
 using engine.core;
-using engine.gameapp;
 using engine.localization;
 using engine.sound;
 using engine.tween;

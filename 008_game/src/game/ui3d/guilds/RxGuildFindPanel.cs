@@ -3,15 +3,12 @@ using flash.events;
 using game.ui3d.core;
 using PlayScript;
 using System;
-using game.network.message;
 using engine.social;
-using game.command;
 using flash.text;
 using engine.core;
 using game.ui;
 using game.ui.core;
 using flash.filters;
-using engine.util;
 using game.ui3d.controls;
 using game.localization;
 

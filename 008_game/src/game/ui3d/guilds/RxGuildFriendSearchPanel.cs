@@ -3,7 +3,6 @@ namespace game.ui3d.guilds
 	using System;
 	using engine.core;
 	using engine.math;
-	using engine.net;
 	using engine.resource;
 	using engine.social;
 	using game.ui;
@@ -16,7 +15,6 @@ namespace game.ui3d.guilds
 	using PlayScript;
 	using PlayScript.DynamicRuntime;
 	using _root;
-	using _global;
 
 	public class RxGuildFriendSearchPanel : RxGuildBaseTabPanel
 	{

@@ -2,7 +2,6 @@ using System;
 using game.ui3d.controls;
 using game.ui3d.core;
 using _root;
-using game.ui3d.controls.skins;
 using engine.social;
 using playscript;
 using PlayScript.Expando;

@@ -1,4 +1,3 @@
-using engine.config;
 using engine.core;
 using engine.localization;
 using engine.social;
@@ -6,7 +5,6 @@ using game.messages.guild;
 using game.ui.controls;
 using game.ui.core;
 using game.ui.data;
-using game.ui3d.assets;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.events;
@@ -14,16 +12,9 @@ using game.ui3d.layouts;
 using flash.events;
 using flash.display;
 using System;
-using com.adjust.sdk;
-using engine.util;
-using engine.social.profileData;
-using game.gameData;
-using game.io;
 using flash.errors;
 using flash.filters;
 using flash.utils;
-using fibers;
-using game.ui3d.components;
 using _root;
 
 namespace game.ui3d.guilds

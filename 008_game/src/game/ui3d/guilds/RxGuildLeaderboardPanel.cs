@@ -1,5 +1,4 @@
 using System;
-using engine.config;
 using engine.core;
 using engine.localization;
 using engine.social;
@@ -11,18 +10,13 @@ using game.specialevents;
 using game.ui.controls;
 using game.ui.core;
 using game.ui.data;
-using game.ui3d.assets;
 using game.ui3d.controls;
 using game.ui3d.events;
-using game.ui3d.components;
 using flash.display;
 using flash.events;
 using flash.utils;
 using game.ui3d.core;
 using game.ui3d.layouts;
-using fibers;
-using game.gameData;
-using game.io;
 using PlayScript;
 using _root;
 

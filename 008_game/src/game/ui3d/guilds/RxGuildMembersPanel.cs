@@ -5,7 +5,6 @@ using game.ui3d.controls;
 using engine.social;
 using game.ui3d.guilds.controls;
 using playscript;
-using game.presenter.pvp;
 using PlayScript.Expando;
 using game.core;
 

@@ -3,7 +3,6 @@ using PlayScript;
 using PlayScript.Embed;
 using PlayScript.Expando;
 using PlayScript.DynamicRuntime;
-using Boomlagoon.JSON;
 using engine.core;
 using engine.social;
 using engine.localization;

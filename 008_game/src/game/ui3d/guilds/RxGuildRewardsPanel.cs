@@ -1,7 +1,6 @@
 using PlayScript;
 using _root;
 
-using game.scene.currency;
 using game.ui3d;
 using game.ui3d.controls;
 using game.ui3d.core;

@@ -3,7 +3,6 @@ using PlayScript;
 using PlayScript.DynamicRuntime;
 using game.ui3d.core;
 using game.ui3d.controls;
-using game.ui3d.anchoring;
 using game.actor;
 using Array = _root.Array;
 

@@ -1,10 +1,6 @@
 using game.ui3d.hud;
 using game.actor;
-using game.types;
 using game.managers;
-using game.ui.hub;
-using game.curves;
-using game.sound;
 using game.ui.core;
 using PlayScript;
 using PlayScript.DynamicRuntime;
@@ -16,12 +12,10 @@ using flash.media;
 using flash.net;
 using flash.utils;
 using engine.core;
-using engine.assets;
 using engine.tween;
 using engine.tween.easing;
 using game.ui3d.controls;
 using game.ui3d.core;
-using game.ui3d.anchoring;
 
 
 namespace game.ui3d.hud

@@ -1,8 +1,5 @@
-using game.ui3d.helpers;
 using game.ui3d.core;
 using game.ui3d.controls;
-using game.ui3d.anchoring;
-using game.encounters;
 using game.actor;
 using game.managers;
 using game.asset;
@@ -11,7 +8,6 @@ using game.ui.core;
 using game.ui.events;
 using engine.tween;
 using engine.tween.easing;
-using engine.assets;
 using engine.core;
 using PlayScript;
 using PlayScript.DynamicRuntime;

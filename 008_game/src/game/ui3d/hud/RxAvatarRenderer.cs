@@ -1,13 +1,10 @@
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using game.ui.hub.list;
 using game.ui3d.graphics.utils;
 using engine.tween;
 using engine.tween.easing;
-using engine.assets;
 using game.ui.events;
 using game.ui3d.core;
-using game.ui3d.anchoring;
 using game.ui3d.controls;
 using game.managers;
 

@@ -1,4 +1,3 @@
-using game.ui.chat;
 using game.ui3d.controls;
 using game.ui.core;
 using PlayScript;
@@ -13,14 +12,8 @@ using engine.tween.easing;
 using game.managers;
 using flash.events;
 using game.network;
-using game.ui.earn;
-using game.states;
 using game.actor;
-using game.managers.tooltips;
-using game.ui.effects;
-using game.ui3d.anchoring;
 using game.ui3d.graphics.utils;
-using game.ui.challenges;
 using Array = _root.Array;
 
 namespace game.ui3d.hud

@@ -1,4 +1,3 @@
-using engine.ai;
 using engine.core;
 using engine.social;
 using flash.display;

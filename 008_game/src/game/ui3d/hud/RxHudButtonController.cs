@@ -12,7 +12,6 @@ using game.store;
 using game.localization;
 using game.messages.gamedata;
 using game.messages.mission;
-using game.message;
 using game.mission;
 using game.ui3d.controls;
 using game.ui3d.panels;
@@ -30,7 +29,6 @@ using _AS3_RxHudButtonController_1392;
 using game.events;
 using game.inventory;
 using PlayScript.DynamicRuntime;
-using game.messages.offlineprogression;
 
 
 namespace game.ui3d.hud

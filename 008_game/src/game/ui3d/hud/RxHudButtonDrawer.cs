@@ -6,7 +6,6 @@ using engine.tween;
 using engine.tween.easing;
 using game.inventory;
 using game.mission;
-using game.rewarding;
 using game.store;
 using game.ui;
 using game.ui.core;

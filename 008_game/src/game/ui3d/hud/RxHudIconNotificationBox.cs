@@ -1,7 +1,5 @@
 using System;
 using engine.tween;
-using game.achievements;
-using game.escrow;
 using game.inventory;
 using game.mission;
 using game.ui3d.controls;

@@ -3,11 +3,8 @@ using System.Runtime.CompilerServices;
 using PlayScript;
 using PlayScript.Expando;
 using PlayScript.DynamicRuntime;
-using Playscript.Runtime;
 using Array = PlayScript.BuiltIn.Array;
 using String = PlayScript.BuiltIn.String;
-using __AS3__.vec;
-using scaleform.gfx;
 using flash.geom;
 using flash.display;
 using flash.errors;
@@ -20,26 +17,18 @@ using flash.utils;
 
 using _root;
 
-using _testing;
 using engine.core;
 using engine.math;
 using engine.resource;
 using engine.social;
 using engine.tween;
 using engine.tween.easing;
-using engine.updatable;
 using game.actor;
 using game.asset;
-using game.chat;
 using game.localization;
 using game.messages.simulation;
-using game.messages.interaction;
 
-using game.controller;
 using game.core;
-using game.database;
-using game.global;
-using game.global.achievements;
 
 
 using game.ui3d.controls;
@@ -47,7 +36,6 @@ using game.ui3d.core;
 
 using game.ui3d.dialogs;
 using game.ui.events;
-using game.world;
 
 namespace game.ui3d.hud
 {

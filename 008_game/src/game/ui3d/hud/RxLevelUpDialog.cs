@@ -4,11 +4,8 @@ using System.Runtime.CompilerServices;
 using PlayScript;
 using PlayScript.Expando;
 using PlayScript.DynamicRuntime;
-using Playscript.Runtime;
 using Array = PlayScript.BuiltIn.Array;
 using String = PlayScript.BuiltIn.String;
-using __AS3__.vec;
-using scaleform.gfx;
 using flash.geom;
 using flash.display;
 using flash.errors;
@@ -21,7 +18,6 @@ using flash.utils;
 
 using _root;
 
-using _testing;
 using engine.core;
 using engine.tween;
 using engine.tween.easing;

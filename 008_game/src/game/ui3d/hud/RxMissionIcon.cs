@@ -6,9 +6,7 @@ using game.asset;
 using game.classpromotion;
 using game.constants;
 using game.events;
-using game.ui.chain;
 using game.ui3d.controls;
-using game.ui.novelty;
 using game.ui;
 using game.ui.core;
 using game.mission;
@@ -20,10 +18,7 @@ using engine.tween;
 using engine.tween.easing;
 using engine.math;
 using flash.display;
-using game.notification;
 using flash.events;
-using engine.notification;
-using engine.procedural;
 
 namespace game.ui3d.hud
 {

@@ -8,7 +8,6 @@ using game.ui.core;
 using game.ui.events;
 using game.ui3d.controls;
 using game.ui3d.core;
-using game.ui3d.managers;
 using PlayScript;
 using PlayScript.Dynamic;
 using PlayScript.DynamicRuntime;

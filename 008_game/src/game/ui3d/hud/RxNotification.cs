@@ -5,7 +5,6 @@ using flash.events;
 using game.ui.core;
 using game.ui3d.controls;
 using game.ui3d.core;
-using game.ui3d.managers;
 using PlayScript;
 using PlayScript.Dynamic;
 using PlayScript.DynamicRuntime;

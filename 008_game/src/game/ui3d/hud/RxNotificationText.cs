@@ -14,7 +14,6 @@ using game.ui.events;
 using flash.geom;
 using flash.display;
 using game.data;
-using engine.geom;
 
 using Object = System.Object;
 using Array = _root.Array;

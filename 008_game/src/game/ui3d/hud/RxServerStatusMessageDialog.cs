@@ -16,7 +16,6 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.events;
 using game.ui3d.skills;
-using game.ui3d.style;
 
 using engine.core;
 using engine.math;

@@ -2,25 +2,14 @@ using playscript;
 
 using engine.asset;
 using engine.core;
-using game.stats;
 using game.core;
 using game.events;
-using game.ador;
 using game.asset;
 using game.messages.inventory;
 using game.mission;
-using game.spell;
-using game.party;
-using game.world;
 using game.ui.core;
 using game.ui3d.core;
 using game.ui3d.controls;
-using game.messages.characterSaveData;
-using game.party.job;
-using game.materia;
-using game.ability;
-using game.ability.trigger;
-using game.ability.effect;
 
 using flash.ui;
 using flash.net;

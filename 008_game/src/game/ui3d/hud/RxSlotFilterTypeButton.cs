@@ -11,7 +11,6 @@ using engine.tween.easing;
 
 using game.asset;
 using game.core;
-using game.stats;
 using game.ui.core;
 using game.ui3d.core;
 using game.ui3d.controls;

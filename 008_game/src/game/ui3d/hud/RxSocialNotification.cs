@@ -12,10 +12,7 @@ using engine.social;
 using game.localization;
 using game.ui3d.controls;
 using game.ui.core;
-using game.util;
 using game.ui3d.social;
-using game.messages.characterSaveData;
-using game.ador;
 using game.core;
 using game.messages.playerStats;
 

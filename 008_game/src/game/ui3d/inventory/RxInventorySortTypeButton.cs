@@ -1,11 +1,9 @@
 using engine.asset;
-using engine.xfl;
 using game.asset;
 using game.ui.data;
 using game.ui.utils;
 using game.ui3d.controls;
 using game.ui3d.core;
-using game.ui3d.effects;
 using game.ui3d.graphics.utils;
 using PlayScript;
 using flash.display;

@@ -5,7 +5,6 @@ using flash.display;
 using game.ui3d.controls;
 using game.inventory;
 using game.localization;
-using game.utils;
 using PlayScript;
 namespace game.ui3d.inventory
 {	

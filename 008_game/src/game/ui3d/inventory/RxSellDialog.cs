@@ -5,7 +5,6 @@ using game.network;
 using game.ui.core;
 using game.ui3d.controls;
 using game.ui3d.core;
-using game.utils;
 using System;
 using PlayScript;
 using PlayScript.DynamicRuntime;

@@ -1,9 +1,7 @@
 using game.asset;
-using game.cdn;
 using game.localization;
 using game.ui.data;
 using game.ui3d.controls;
-using game.supportclasses;
 using flash.display;
 using game.ui3d.core;
 using game.scene;

@@ -11,7 +11,6 @@ using PlayScript;
 using _root;
 using flash.display;
 using game.ui3d.layouts;
-using game.supportclasses;
 namespace game.ui3d.inventory
 {	
 	/// <summary>

@@ -9,8 +9,6 @@ using flash.text;
 using flash.ui;
 using flash.utils;
 using game.actor;
-using game.ai.perception;
-using game.aura.attribute;
 using game.ui.data;
 using game.ui3d.controls;
 using game.ui3d.core;

@@ -1,6 +1,5 @@
 using _root;
 using engine.core;
-using engine.layout;
 using engine.math;
 using flash.display;
 using flash.errors;

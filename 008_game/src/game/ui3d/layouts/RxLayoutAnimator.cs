@@ -1,6 +1,5 @@
 using _root;
 using engine.core;
-using engine.animation;
 using flash.display;
 using flash.errors;
 using flash.events;

@@ -10,11 +10,9 @@
 	using game.specialevents;
 	using game.telemetry;
 	using game.ui.controls;
-	using game.ui.controls.events;
 	using game.ui.core;
 	using game.ui.data;
 	using game.ui.events;
-	using game.ui3d.assets;
 	using game.ui3d.controls;
 	using game.ui3d.core;
 	using game.ui3d.events;

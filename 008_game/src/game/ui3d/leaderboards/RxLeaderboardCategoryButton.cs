@@ -5,7 +5,6 @@ using PlayScript.Callbacks;
 
 namespace game.ui3d.leaderboards
 {
-    using ui3d.controls;
     
     /// <summary>
     /// Button for a leaderboard category; it only passes its data to RxButton and adds no behaviour

@@ -8,17 +8,8 @@ using Array = _root.Array;
 
 namespace game.ui3d.leaderboards
 {
-    using messages.abilities;
-    using specialevents;
-    using core;
-    using controls;
-    using mission;
-    using core;
-    using arena;
     using game.localization;
-    using ui3d;
     using engine.localization;
-    using managers;
     using ui;
     using game.actor;
     using game.asset;

@@ -12,18 +12,14 @@ using game.messages.guild;
 using game.messages.inventory;
 using game.messages.specialevents;
 using game.messages.store;
-using game.model.guild;
 using game.network;
 using game.store;
 using game.ui.core;
-using game.ui.leaderboards;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.store;
-using npc;
 
 using _root;
-using _global;
 
 using Array = _root.Array;
 

@@ -13,9 +13,7 @@ using game.ui3d.events;
 using game.asset;
 using game.inventory;
 using game.messages.specialevents;
-using game.ui.leaderboards;
 using game.ui3d.store;
-using npc;
 
 using _root;
 

@@ -7,7 +7,6 @@ using game.ui.core;
 using game.messages.specialevents;
 using game.ui3d.core;
 using game.ui3d.controls;
-using game.ui3d.tween;
 using game.ui3d.events;
 using game.specialevents;
 using game.ui.data;

@@ -1,9 +1,6 @@
 using System;
-using ConsoleApplication1;
 using PlayScript;
 using PlayScript.Expando;
-using ProtoBuf;
-using haxe.zip;
 using game.ui3d.core;
 using game.ui3d.controls;
 using flash.events;

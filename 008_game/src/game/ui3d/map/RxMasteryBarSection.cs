@@ -1,18 +1,13 @@
 using System;
-using ConsoleApplication1;
 using PlayScript;
 using PlayScript.Expando;
-using ProtoBuf;
-using haxe.zip;
 using game.ui3d.core;
 using game.ui3d.controls;
 using flash.events;
 using engine.core;
 using _root;
 using flash.geom;
-using engine.utils;
 using game.ui.core;
-using engine.input;
 using game.ui.controls;
 using engine.tween;
 

@@ -1,10 +1,6 @@
 using playscript.events;
 using _root;
-using engine.colormatrix;
-using engine.common;
 using game.asset;
-using game.logic;
-using game.message;
 using game.messages.inventory;
 using game.store;
 using game.ui.data;
@@ -12,7 +8,6 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.events;
 using game.ui3d.layouts;
-using story.client;
 
 namespace game.ui3d.panels
 {

@@ -3,46 +3,28 @@ using flash.external;
 using flash.geom;
 using flash.utils;
 
-using game.account;
 using game.actor;
 using game.asset;
 using game.constants;
 using game.core;
-using game.core.avatar;
-using game.effects;
 using game.events;
-using game.hud;
-using game.hud.effects;
 using game.messages;
 using game.messages.store;
 using game.mission;
-using game.rx3d.core;
 using game.scene;
-using game.scene.core;
-using game.scene.paths;
 using game.store;
-using game.time;
-using game.ui3d.actions;
-using game.ui3d.components.loading;
-using game.ui3d.components.scroll;
-using game.ui.constants;
 using game.ui3d.controls;
 using game.ui.core;
 using game.ui.data;
 using game.ui.events;
 using game.ui3d.core;
 using game.ui3d.events;
-using game.ui3d.explore;
 using game.ui3d.layouts;
-using game.ui3d.mastery;
-using game.ui3d.movieclip;
-using game.ui3d.skinparts;
 using game.ui3d.social;
 using game.ui3d.store;
 using game.ui3d.shop;
 
 using engine.core;
-using ui.mastery;
 
 using _root;
 

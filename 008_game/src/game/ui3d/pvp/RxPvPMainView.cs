@@ -17,15 +17,12 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using PlayScript;
 using game.specialevents;
-using engine.social.serverFramework;
 using game.actor;
 using game.inventory;
 using game.ui3d.store;
 using game.messages.mission;
 using game.network;
 using game.scene;
-using game.sound;
-using game.ui3d.scene.panels;
 using game.ui3d;
 using game.pvp;
 

@@ -8,7 +8,6 @@ using PlayScript.RegExp;
 using PlayScript.Runtime;
 using engine;
 using engine.core;
-using engine.debug;
 using flash.display;
 using flash.events;
 using flash.geom;
@@ -25,13 +24,9 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.events;
 using game.ui;
-using game.community;
 using game.mission;
 using game.messages.mission;
 using game.messages;
-using game.loading;
-using game.quests;
-using game.ui.layout;
 using game.messages.specialevents;
 
 namespace game.ui3d.pvp{

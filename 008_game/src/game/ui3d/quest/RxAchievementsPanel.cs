@@ -14,7 +14,6 @@ using PlayScript.DynamicRuntime;
 using _root;
 using game.ui.data;
 using ANE;
-using engine.filters;
 namespace game.ui3d.quest
 {
 	/// <summary>

@@ -1,7 +1,5 @@
-using game.network.messages.c2s;
 using System;
 using game.inventory;
-using engine.network.streams;
 using game.ui3d.core;
 using PlayScript;
 using _root;
@@ -9,7 +7,6 @@ using game.network;
 using game.mission;
 using game.ui3d.store;
 using game.ui3d.panels;
-using game.feature_unlocks;
 using game.specialevents;
 
 namespace game.ui3d.quest

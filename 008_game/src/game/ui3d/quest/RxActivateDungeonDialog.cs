@@ -1,14 +1,11 @@
-using game.network.messages.c2s;
 using game.ui.core;
 using game.inventory;
-using engine.network.streams;
 using game.ui3d.core;
 using PlayScript;
 using _root;
 using game.network;
 using game.mission;
 using game.ui3d.store;
-using game.feature_unlocks;
 using game.specialevents;
 
 namespace game.ui3d.quest

@@ -18,7 +18,6 @@ using game.actor;
 using game.telemetry;
 using engine.core;
 using game.ui3d.events;
-using engine.xfl;
 using game.network;
 using PlayScript;
 using game.inventory;

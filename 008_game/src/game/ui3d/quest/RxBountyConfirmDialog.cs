@@ -1,7 +1,6 @@
 using System;
 
 using game.localization;
-using game.ui.quest;
 using game.ui.utils;
 using game.asset;
 using game.scene;
@@ -11,41 +10,10 @@ using game.network;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.graphics;
-using game.ui3d.graphics.ui;
-using game.ui3d.graphics.ui.elements;
-using game.ui3d.graphics.ui.exceptions;
-using game.ui3d.graphics.ui.skin;
-using game.ui3d.graphics.ui.data;
-using game.ui3d.graphics.ui.renderer;
-using game.ui3d.graphics.ui.component;
-using game.ui3d.graphics.ui.data.formatter;
-using game.ui3d.graphics.ui.component.accordion;
-using game.ui3d.graphics.ui.component.header;
-using game.ui3d.graphics.ui.component.headergroup;
-using game.ui3d.graphics.ui.component.headergroup.accordion;
-using game.ui3d.graphics.ui.component.scroll;
-using game.ui3d.graphics.ui.debug;
-using game.ui3d.graphics.ui.elements.platform;
-using game.ui3d.graphics.ui.elements.platform.mc;
-using game.ui3d.graphics.ui.elements.platform.graphics;
-using game.ui3d.graphics.ui.elements.platform.component.header;
-using game.ui3d.graphics.ui.elements.platform.controls;
-using game.ui3d.graphics.ui.elements.platform.controls.core;
-using game.ui3d.graphics.ui.elements.platform.controls.progress;
-using game.ui3d.graphics.ui.elements.platform.graphics.filters;
-using game.ui3d.graphics.ui.elements.platform.layout;
-using game.ui3d.graphics.ui.events;
-using game.ui3d.graphics.ui.interfaces;
-using game.ui3d.graphics.ui.layout;
-using game.ui3d.graphics.ui.layout.data;
-using game.ui3d.graphics.ui.loaders;
-using game.ui3d.graphics.ui.styles;
-using game.ui3d.graphics.ui.utils;
 
 using game.messages.mission;
 using game.mission;
 using game.store;
-using game.vo.mission;
 namespace game.ui3d.quest
 {
 	/// <summary>

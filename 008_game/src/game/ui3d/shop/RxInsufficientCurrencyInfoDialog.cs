@@ -12,10 +12,7 @@ using game.asset;
 using game.ui;
 using game.mission;
 using game.managers;
-using game.trigger;
-using game.mp;
 using game.ui.utils;
-using game.ui.pvp;
 
 
 namespace game.ui3d.shop

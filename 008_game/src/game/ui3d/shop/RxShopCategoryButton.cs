@@ -9,7 +9,6 @@ using game.asset;
 using PlayScript;
 using _root;
 using game.messages.store;
-using game.store.constraints;
 using game.ui.utils;
 using game.mission;
 

@@ -16,32 +16,21 @@ using engine.localization;
 using engine.sound;
 using engine.tween;
 using game.battlepets;
-using engine.geom2d;
 using game.ui.events;
 using flash.display;
 using flash.events;
 using flash.geom;
-using engine.utils;
-using engine.input;
-using game.battlepets.messages;
 using game.ui.data;
 using game.ui.utils;
-using game.mechanics.crafting;
-using game.events.analytics;
-using game.ui.screens.hub;
 using game.messages.store;
 using game.network;
 using game.store;
 using game.vanityskin;
 using game.ui.core;
-using game.ui.skin;
 using game.ui3d.controls;
 using game.ui3d.core;
-using game.ui3d.enums;
 using game.ui3d.events;
-using game.ui3d.skin;
 using game.ui3d.store;
-using engine.events;
 
 namespace game.ui3d.shop
 {

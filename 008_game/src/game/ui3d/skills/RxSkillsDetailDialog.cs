@@ -1,5 +1,4 @@
 using System;
-using engine.controls;
 using game.core;
 using game.ui3d.core;
 using game.ui3d.controls;
@@ -11,7 +10,6 @@ using engine.core;
 using game.events;
 using game.inventory;
 
-using game.ui3d.controls.tips;
 
 namespace game.ui3d.skills
 {

@@ -16,7 +16,6 @@ using game.core; // MODS
 using game.ui3d.swf; // MODS
 using game.use_cases; // MODS
 using game.asset;
-using game.controller.objects.items;
 using game.events;
 using game.inventory;
 using game.messages.inventory;
@@ -25,22 +24,13 @@ using game.network;
 using game.store;
 using game.ui.core;
 using game.ui.data;
-using game.ui3d.animation;
 using game.ui3d.controls;
 using game.ui.hud; // MODS - added this 'using' clause
 using game.ui3d.core;
-using game.ui3d.display;
 using game.ui3d.simpleUI; // MODS
-using game.ui3d.layout;
 using game.ui3d.skills; // MODS
-using game.ui.hud_skills;
-using game.ui3d.stats;
-using game.ui.store;
-using game.ui.dialog;
-using game.utilities;
 using game.actor;
 #if JSL  // Actionscript "native" classes to provide as JSL classes here
-using avmplus;
 #endif
 
 namespace game.ui3d.skills

@@ -7,13 +7,10 @@ using Object = _root.Object;
 namespace game.ui3d.skills
 {
     using engine.core;
-    using engine.ui3d.core;
     using game.asset;
     using game.actor;
     using game.core;
-    using game.environment;
     using game.events;
-    using game.input;
     using game.messages.inventory;
     using game.messages.store;
     using game.network;
@@ -23,7 +20,6 @@ namespace game.ui3d.skills
     using game.ui;
     using game.ui.core;
     using game.ui.events;
-    using game.ui.skills;
     using game.ui3d.controls;
     using game.ui3d.events;
     using game.ui3d.store;

@@ -1,6 +1,5 @@
 namespace game.ui3d.social
 {
-using id.playscript;
 using game.ui3d.controls;
 using game.ui3d.core;
 using flash.events;

@@ -1,7 +1,6 @@
 namespace game.ui3d.social
 {
 
-using id.playscript;
 using game.ui3d.controls;
 using game.ui3d.core;
 using engine.sound;

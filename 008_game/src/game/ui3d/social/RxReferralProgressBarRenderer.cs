@@ -1,7 +1,6 @@
 namespace game.ui3d.social
 {
 
-using id.playscript;
 using game.ui3d.controls;
 using engine.social;
 using engine.core;

@@ -4,7 +4,6 @@ using engine.social;
 using flash.display;
 using flash.events;
 using game.asset;
-using game.audio;
 using game.core;
 using game.inventory;
 using game.localization;

@@ -6,7 +6,6 @@ using _root;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.debug;
-using game.hammerhead;
 
 namespace game.ui3d.util
 {

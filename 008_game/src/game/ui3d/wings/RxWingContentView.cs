@@ -6,7 +6,6 @@ using flash.events;
 using flash.geom;
 using game.scene;
 using game.store;
-using game.transform;
 using game.ui;
 using game.ui.core;
 using game.ui.data;

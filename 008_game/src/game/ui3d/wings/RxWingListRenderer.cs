@@ -8,7 +8,6 @@ using game.ui3d.core;
 using _root;
 
 using engine.core;
-using engine.physics;
 using engine.tween;
 using game.ui;
 using game.ui.core;

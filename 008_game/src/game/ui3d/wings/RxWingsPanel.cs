@@ -20,15 +20,10 @@ using game.ui3d.core;
 using game.ui3d.controls;
 using game.ui3d.store;
 using engine.core;
-using XmlSchema;
 using game.ui3d.util;
 using engine.math;
 using engine.sound;
-using engine.net;
 using engine.asset;
-using game.ui.avatar;
-using game.avatar;
-using game.platform;
 
 using game.ui;
 using game.data;
@@ -38,7 +33,6 @@ using game.wings;
 using game.inventory;
 using game.messages.inventory;
 using game.network;
-using game.net.http;
 using game.messages.abilities;
 
 namespace game.ui3d.wings

@@ -1,5 +1,4 @@
 using game.ui3d.controls;
-using game.items;
 using engine.core;
 using engine.math;
 using game.inventory;

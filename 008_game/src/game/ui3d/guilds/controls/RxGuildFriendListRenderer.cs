@@ -7,18 +7,11 @@ using flash.events;
 using game.ui3d.core;
 using game.ui3d.controls;
 using _root;
-using engine.state;
 using engine.core;
 using flash.display;
-using game.dialogs;
 using engine.resource;
 using game.data;
-using game.data.character;
-using game.data.character.guild;
-using game.utils;
 using engine.social;
-using game.ui3d.constants;
-using game.ui3d.stylesheet;
 
 namespace game.ui3d.guilds.controls
 {	

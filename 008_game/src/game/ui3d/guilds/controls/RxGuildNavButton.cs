@@ -2,8 +2,6 @@ namespace game.ui3d.guilds.controls
 {
 	using game.ui3d.controls;
 	using game.ui3d.core;
-	using game.interfaces;
-	using game.engine.dialogs;
 	using flash.events;
 	using engine.social;
 	using _root;

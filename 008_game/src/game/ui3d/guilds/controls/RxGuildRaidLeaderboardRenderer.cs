@@ -5,8 +5,6 @@ namespace game.ui3d.guilds.controls
 	using _root;
 	using flash.display;
 	using flash.events;
-	using game.messages.global;
-	using game.ui3d.components;
 	using game.ui3d.controls;
 	using game.ui3d.core;
 	

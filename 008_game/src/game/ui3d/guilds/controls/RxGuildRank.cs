@@ -1,6 +1,5 @@
 namespace game.ui3d.guilds.controls
 {
-	using game.engine.location;
 	using game.ui3d.controls;
 	using game.ui3d.core;
 	using PlayScript;

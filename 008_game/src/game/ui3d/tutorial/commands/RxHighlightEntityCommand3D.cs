@@ -6,7 +6,6 @@ using flash.geom;
 using game.actor;
 using game.core;
 using game.ui.tutorial;
-using game.ui.tutorial.commands;
 using game.ui3d.core;
 using engine.core;
 using game.ui3d.tutorial;

@@ -13,7 +13,6 @@ using game.actor;
 using game.ui;
 using game.ui.events;
 using game.ui.tutorial;
-using game.quest.tutorial;
 
 using engine.core;
 
