@@ -4,7 +4,6 @@ using flash.utils;
 using PlayScript;
 using _root;
 
-#line 1 "game/ui3d/core/Rx3DDragManager.cs"
 namespace _AS3_Rx3DDragManager_973
 {
 	/** @private **/

@@ -17,7 +17,6 @@ using _root;
 	using game.ui3d.core;
 #endif
 
-#line 1 "game/ui/dialogs/_RxABTestManager.cs"
 namespace _AS3_RxABTestManager_855
 {
 	/** @private **/

@@ -14,7 +14,6 @@ using _root;
 	using game.ui3d.core;
 #endif
 
-#line 1 "game/ui3d/guilds/RxConversationDialog.cs"
 namespace _AS3_RxConversationDialog_1110
 {	
 	/** @private **/

@@ -10,7 +10,6 @@ using _root;
 	using game.ui3d.core;
 #endif
 
-#line 1 "game/ui3d/controls/RxDebugPanel.cs"
 namespace _AS3_RxDebugPanel_991
 {
 	/** @private **/

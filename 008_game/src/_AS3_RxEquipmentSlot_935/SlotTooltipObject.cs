@@ -7,7 +7,6 @@ using _root;
 	using game.ui3d.controls;
 #endif
 
-#line 1 "game/ui3d/controls/RxEquipmentSlot.cs"
 namespace _AS3_RxEquipmentSlot_935
 {
 	/** @private **/

@@ -15,7 +15,6 @@ using _root;
 	using game.ui3d.core;
 #endif
 
-#line 1 "game/ui3d/guilds/RxGuildDialog.cs"
 namespace _AS3_RxGuildDialog_1074
 {
 	/** @private **/

@@ -13,7 +13,6 @@ using _root;
 	using game.ui3d.core;
 #endif
 
-#line 1 "game/ui3d/hud/RxHudButtonController.cs"
 namespace _AS3_RxHudButtonController_1114
 {
 	/** @private **/

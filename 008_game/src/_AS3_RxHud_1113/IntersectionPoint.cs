@@ -9,7 +9,6 @@ using _root;
 	using game.ui3d.hud;
 #endif
 
-#line 1 "game/ui3d/hud/RxHud.cs"
 namespace _AS3_RxHud_1113
 {
 	/** @private **/

@@ -6,7 +6,6 @@ using _root;
 	using engine.mobile;
 #endif
 
-#line 1 "mobile/mono/engine/mobile/inapppurchasing/initializers/android/RxInAppPurchasing_Android.cs"
 namespace _AS3_RxInAppPurchasing_Android_1263
 {
 	/** @private **/

@@ -32,8 +32,8 @@ namespace _AS3_RxLocalizationManager_168 {
 
 		public virtual string GetStringByName(string stringId, _root.Array @params) {
 
-			engine.asset.RxAssetCSV tuningCSV = engine.localization.RxLocalizationManager.GetStringCSV();
-			engine.asset.RxAssetCSV altStringsCSV = engine.localization.RxLocalizationManager.GetAltStringsCSV();
+			engine.asset.RxAssetCSV tuningCSV = game.localization.RxLocalizationManager.GetStringCSV();
+			engine.asset.RxAssetCSV altStringsCSV = game.localization.RxLocalizationManager.GetAltStringsCSV();
 			string mobileString;
 
 			// Suppression by "none" here yields a null id, which returns empty before any lookup.
@@ -78,7 +78,7 @@ namespace _AS3_RxLocalizationManager_168 {
 
 			if (stringText == null) {
 
-				engine.asset.RxAssetCSV mobileOverrideStringsCSV = engine.localization.RxLocalizationManager.s_mobileOverrideStringsCSV;
+				engine.asset.RxAssetCSV mobileOverrideStringsCSV = game.localization.RxLocalizationManager.s_mobileOverrideStringsCSV;
 
 				if (mobileOverrideStringsCSV != null) {
 
@@ -96,7 +96,7 @@ namespace _AS3_RxLocalizationManager_168 {
 
 					if (useDefaultLoc == true) {
 
-						tuningCSV = engine.localization.RxLocalizationManager.GetDefaultStringCSV();
+						tuningCSV = game.localization.RxLocalizationManager.GetDefaultStringCSV();
 
 						if (tuningCSV != null) {
 
@@ -170,7 +170,7 @@ namespace _AS3_RxLocalizationManager_168 {
 
 					int decimalPlaces = 0;
 
-					return engine.localization.RxLocalizationManager.FormatNumber(PlayScript.DynamicRuntime.PSConverter.ToNumber(param), decimalPlaces, false);
+					return game.localization.RxLocalizationManager.FormatNumber(PlayScript.DynamicRuntime.PSConverter.ToNumber(param), decimalPlaces, false);
 				}
 			}
 
@@ -178,19 +178,19 @@ namespace _AS3_RxLocalizationManager_168 {
 
 				// Formats as a whole number with an ordinal suffix, e.g. 3 becomes "3" plus the
 				// suffix for place 3.
-				return engine.localization.RxLocalizationManager.FormatNumber(PlayScript.DynamicRuntime.PSConverter.ToNumber(param), 0, false) + engine.localization.RxLocalizationManager.GetSuffixForPlace(PlayScript.DynamicRuntime.PSConverter.ToUInt(param));
+				return game.localization.RxLocalizationManager.FormatNumber(PlayScript.DynamicRuntime.PSConverter.ToNumber(param), 0, false) + game.localization.RxLocalizationManager.GetSuffixForPlace(PlayScript.DynamicRuntime.PSConverter.ToUInt(param));
 			}
 
 			if (replaceChar == "l") {
 
 				if (param is string) {
 
-					return engine.localization.RxLocalizationManager.GetStringByName(PlayScript.DynamicRuntime.PSConverter.ToString(param), null);
+					return game.localization.RxLocalizationManager.GetStringByName(PlayScript.DynamicRuntime.PSConverter.ToString(param), null);
 				}
 
 				// A non-string %l value is treated as an object carrying its own stringId and
 				// params, so nested texts can have their own placeholders.
-				return engine.localization.RxLocalizationManager.GetStringByName(StringLocalizer.s_stringIdSite.GetMemberToString(param), StringLocalizer.s_paramsSite.GetMemberToReference<_root.Array>(param));
+				return game.localization.RxLocalizationManager.GetStringByName(StringLocalizer.s_stringIdSite.GetMemberToString(param), StringLocalizer.s_paramsSite.GetMemberToReference<_root.Array>(param));
 			}
 
 			return PlayScript.DynamicRuntime.PSConverter.ImplicitToString(param);

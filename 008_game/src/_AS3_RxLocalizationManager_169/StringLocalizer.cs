@@ -16,8 +16,8 @@ namespace _AS3_RxLocalizationManager_169
 
 		public virtual string GetStringByName(string stringId, global::_root.Array @params)
 		{
-			global::engine.asset.RxAssetCSV stringCSV = global::engine.localization.RxLocalizationManager.GetStringCSV();
-			global::engine.asset.RxAssetCSV altStringCSV = global::engine.localization.RxLocalizationManager.GetAltStringsCSV();
+			global::engine.asset.RxAssetCSV stringCSV = global::game.localization.RxLocalizationManager.GetStringCSV();
+			global::engine.asset.RxAssetCSV altStringCSV = global::game.localization.RxLocalizationManager.GetAltStringsCSV();
 			// The alternate table can remap an id. The mapped value "none" suppresses the string,
 			// so the method returns empty text.
 			if (altStringCSV != null)
@@ -54,7 +54,7 @@ namespace _AS3_RxLocalizationManager_169
 			stringKey = global::engine.localization.RxGlobalStringDictionary.GetStringByName(stringId);
 			if (stringKey == null)
 			{
-				global::engine.asset.RxAssetCSV overrideStringCSV = engine.localization.RxLocalizationManager.s_mobileOverrideStringsCSV;
+				global::engine.asset.RxAssetCSV overrideStringCSV = game.localization.RxLocalizationManager.s_mobileOverrideStringsCSV;
 				if (overrideStringCSV != null)
 				{
 					stringKey = overrideStringCSV.GetMappedString("text", stringId);
@@ -68,7 +68,7 @@ namespace _AS3_RxLocalizationManager_169
 					bool loadDefaultOnMissing = global::engine.core.RxLaunchParameters.GetInt("usedefaultlocstring") == 1;
 					if (loadDefaultOnMissing)
 					{
-						stringCSV = engine.localization.RxLocalizationManager.GetDefaultStringCSV();
+						stringCSV = game.localization.RxLocalizationManager.GetDefaultStringCSV();
 						if (stringCSV != null)
 						{
 							stringKey = stringCSV.GetMappedString("text", stringId);
@@ -131,7 +131,7 @@ namespace _AS3_RxLocalizationManager_169
 			{
 				if (PlayScript.DynamicRuntime.PSConverter.IsInt(param) || PlayScript.DynamicRuntime.PSConverter.IsNumber(param))
 				{
-					return global::engine.localization.RxLocalizationManager.FormatNumber(PlayScript.DynamicRuntime.PSConverter.ToNumber(param));
+					return global::game.localization.RxLocalizationManager.FormatNumber(PlayScript.DynamicRuntime.PSConverter.ToNumber(param));
 				}
 			}
 			// "l" localizes the parameter itself: either a string id, or an object with stringId
@@ -142,7 +142,7 @@ namespace _AS3_RxLocalizationManager_169
 				global::_root.Array nestedParams;
 				if (param is string)
 				{
-					return global::engine.localization.RxLocalizationManager.GetStringByName((string)PlayScript.DynamicRuntime.PSConverter.ToString(param));
+					return global::game.localization.RxLocalizationManager.GetStringByName((string)PlayScript.DynamicRuntime.PSConverter.ToString(param));
 				}
 				else
 				{
@@ -156,7 +156,7 @@ namespace _AS3_RxLocalizationManager_169
 						ReplaceParamSites.Site2 = new PlayScript.DynamicRuntime.PSGetMember("params");
 					}
 					nestedParams = ReplaceParamSites.Site2.GetMemberToReference<global::_root.Array>(param);
-					return global::engine.localization.RxLocalizationManager.GetStringByName(nestedStringId, nestedParams);
+					return global::game.localization.RxLocalizationManager.GetStringByName(nestedStringId, nestedParams);
 				}
 			}
 			return PlayScript.DynamicRuntime.PSConverter.ImplicitToString(param);

@@ -3,7 +3,6 @@ using PlayScript.Dynamic;
 using PlayScript;
 using _root;
 
-#line 1 "game/data/storage/RxServerHostedTabularGameData.cs"
 namespace _AS3_RxServerHostedTabularGameData_816
 {
 	/** @private **/

@@ -13,7 +13,6 @@ using _root;
 	using game.actor;
 #endif
 
-#line 1 "game/ui3d/spotlight/RxSpotlight.cs"
 namespace _AS3_RxSpotlight_957
 {
 	/** @private **/

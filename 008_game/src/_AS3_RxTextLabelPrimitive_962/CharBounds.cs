@@ -14,7 +14,6 @@ using _root;
 	using game.ui3d.core;
 #endif
 
-#line 1 "game/ui3d/text/RxTextLabelPrimitive.cs"
 namespace _AS3_RxTextLabelPrimitive_962
 {
 	/** @private **/

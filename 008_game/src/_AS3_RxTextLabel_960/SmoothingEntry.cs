@@ -11,7 +11,6 @@ using _root;
 	using game.ui3d.core;
 #endif
 
-#line 1 "game/ui3d/text/RxTextLabel.cs"
 namespace _AS3_RxTextLabel_960
 {
 	/** @private **/

@@ -14,7 +14,6 @@ using _root;
 	using engine.graphics.font;
 #endif
 
-#line 1 "game/ui3d/text/RxTextLineMetrics.cs"
 namespace _AS3_RxTextLineMetrics_1254
 {
 	/** @private **/

@@ -15,7 +15,6 @@ using _root;
 	using game.ui3d.core;
 #endif
 
-#line 1 "game/ui3d/welcomescreen/RxWelcomeScreen.cs"
 namespace _AS3_RxWelcomeScreen_1139
 {
 	/** @private **/

@@ -14,7 +14,6 @@ using PlayScript.DynamicRuntime;
 namespace engine.core
 {
 	using Dictionary = flash.utils.Dictionary;
-	using Vector = _root.Vector;
 	using Object = _root.Object;
 	using Array = _root.Array;
 	

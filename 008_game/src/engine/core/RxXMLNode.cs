@@ -10,7 +10,6 @@ using PlayScript;
 using PlayScript.DynamicRuntime;
 namespace engine.core
 {
-	using Vector = _root.Vector;
 	using Object = _root.Object;
 	
 	#region using

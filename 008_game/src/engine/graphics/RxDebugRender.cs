@@ -8,7 +8,6 @@ using engine.math;
 
 namespace engine.graphics
 {
-	using Vector = _root.Vector;
 	using Object = _root.Object;
 	
 	#region using

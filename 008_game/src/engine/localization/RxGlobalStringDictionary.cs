@@ -42,14 +42,14 @@ namespace engine.localization {
 
 		public static string GetStringByName(string stringId) {
 
-			string locale = engine.localization.RxLocalizationManager.GetLocaleId();
+			string locale = game.localization.RxLocalizationManager.GetLocaleId();
 			object obj = false;
 
 			// A null locale or one with no table falls back to the default locale before any
 			// string id is checked.
 			if (locale == null || PlayScript.Dynamic.hasOwnProperty(RxGlobalStringDictionary.s_strings, locale) == false) {
 
-				locale = engine.localization.RxLocalizationManager.GetDefaultLocale();
+				locale = game.localization.RxLocalizationManager.GetDefaultLocale();
 			}
 
 			// An alternate id replaces the requested one before the table lookup, so the text
@@ -72,7 +72,7 @@ namespace engine.localization {
 			// default locale used above, whenever the chosen table lacks this id.
 			if (PlayScript.DynamicRuntime.PSUnaryOperation.UntypedEqualsNull(RxGlobalStringDictionary.s_localeCheckSite.GetIndexToUntyped(RxGlobalStringDictionary.s_strings, locale)) || PlayScript.Dynamic.hasOwnProperty(RxGlobalStringDictionary.s_localeTableSite.GetIndexToUntyped(RxGlobalStringDictionary.s_strings, locale), stringId) == false) {
 
-				locale = engine.localization.RxLocalizationManager.GetDefaultStringLocale();
+				locale = game.localization.RxLocalizationManager.GetDefaultStringLocale();
 			}
 
 			if (PlayScript.DynamicRuntime.PSUnaryOperation.UntypedEqualsNull(RxGlobalStringDictionary.s_resultCheckSite.GetIndexToUntyped(RxGlobalStringDictionary.s_strings, locale)) == false) {
@@ -89,11 +89,11 @@ namespace engine.localization {
 
 			// Uses GetLocale rather than GetLocaleId and skips alternate ids, so it can disagree
 			// with GetStringByName.
-			string locale = engine.localization.RxLocalizationManager.GetLocale();
+			string locale = game.localization.RxLocalizationManager.GetLocale();
 
 			if (PlayScript.Dynamic.hasOwnProperty(RxGlobalStringDictionary.s_strings, locale) == false) {
 
-				locale = engine.localization.RxLocalizationManager.GetDefaultStringLocale();
+				locale = game.localization.RxLocalizationManager.GetDefaultStringLocale();
 			}
 
 			return PlayScript.Dynamic.hasOwnProperty(RxGlobalStringDictionary.s_existsTableSite.GetIndexToUntyped(RxGlobalStringDictionary.s_strings, locale), stringId);

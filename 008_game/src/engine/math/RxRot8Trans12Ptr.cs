@@ -5,15 +5,15 @@ namespace engine.math
 	/// </summary>
 	using System.Runtime.CompilerServices;
 	using _root;
-	using Int8Vector = global::Vector<sbyte>;
-	using Int16Vector = global::Vector<short>;
-	using Int32Vector = global::Vector<int>;
-	using UInt8Vector = global::Vector<byte>;
-	using UInt16Vector = global::Vector<ushort>;
-	using UInt32Vector = global::Vector<uint>;
-	using FloatVector = global::Vector<float>;
-	using DoubleVector = global::Vector<double>;
-	using ObjectVector = global::Vector<object>;
+	using Int8Vector = global::_root.Vector<sbyte>;
+	using Int16Vector = global::_root.Vector<short>;
+	using Int32Vector = global::_root.Vector<int>;
+	using UInt8Vector = global::_root.Vector<byte>;
+	using UInt16Vector = global::_root.Vector<ushort>;
+	using UInt32Vector = global::_root.Vector<uint>;
+	using FloatVector = global::_root.Vector<float>;
+	using DoubleVector = global::_root.Vector<double>;
+	using ObjectVector = global::_root.Vector<object>;
 	
 	
 	

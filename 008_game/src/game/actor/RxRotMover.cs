@@ -16,7 +16,6 @@ using PlayScript.Runtime;
 using PlayScript.Expando;
 using Dynamic = PlayScript.Expando.IDynamicObject;
 
-using _root = game.actor;
 
 
 #endregion

@@ -19,7 +19,6 @@ using PlayScript.Expando;
 using Dynamic = PlayScript.Expando.IDynamicObject;
 
 
-using _root = game.actor;
 
 
 #endregion

@@ -548,7 +548,7 @@ namespace game.building
 							game.messages.store.RxStore_OfferInfo deficitCostOffer = null;
 							if (upgradeCostOffer != null)
 							{
-								deficitCostOffer = game.building.RxResourceCostManager.instance.GetDeficitCostOffer(upgradeCostOffer, null, null, 1);
+								deficitCostOffer = game.RxResourceCostManager.instance.GetDeficitCostOffer(upgradeCostOffer, null, null, 1);
 							}
 							return deficitCostOffer;
 						}
@@ -559,7 +559,7 @@ namespace game.building
 							game.messages.store.RxStore_OfferInfo deficitCostOffer = null;
 							if (resourceProductionCostOffer != null)
 							{
-								deficitCostOffer = game.building.RxResourceCostManager.instance.GetDeficitCostOffer(resourceProductionCostOffer, null, null, 1);
+								deficitCostOffer = game.RxResourceCostManager.instance.GetDeficitCostOffer(resourceProductionCostOffer, null, null, 1);
 							}
 							return deficitCostOffer;
 						}
@@ -667,7 +667,7 @@ namespace game.building
 							// The full upgrade time is given under the same "timeSecond" key as
 							// the item priced above.
 							instantUpgradeCurrency[(object)"timeSecond"] = (object)maxUpgradeTime;
-							return game.building.RxResourceCostManager.instance.GetDeficitCostOffer(costOffer, instantUpgradeCurrency, null, 0);
+							return game.RxResourceCostManager.instance.GetDeficitCostOffer(costOffer, instantUpgradeCurrency, null, 0);
 						}
 			
 						public virtual bool IsReadyToCollect ()

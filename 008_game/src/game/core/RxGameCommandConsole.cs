@@ -3554,7 +3554,7 @@ namespace game.core
 			}
 			else if (dialogName == "friends")
 			{
-				game.ui3d.core.Rx3DDialogManager.instance.ShowFriendsPanel(game.ui3d.hud.RxFriendsPanel.kDisplaySocialLeader);
+				game.ui3d.core.Rx3DDialogManager.instance.ShowFriendsPanel(game.ui3d.social.RxFriendsPanel.kDisplaySocialLeader);
 			}
 			else if (dialogName == "friendreminder")
 			{

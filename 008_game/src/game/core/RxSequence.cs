@@ -1554,21 +1554,21 @@ namespace game.core
 							// and only when this is its ability or attack sequence or a chain
 							// sequence. The base is stat 27 minus a per-map minimum, clamped by a
 							// per-map cap, then scaled by a per-map percentage.
-							double minHaste = (double)game.asset.RxGlobalAssets.s_levelsCSV.GetMappedNumber("hasteModifier", game.core.RxMaster.GetMapName(), (double)0);
+							double minHaste = (double)game.asset.RxGlobalAssets.s_levelsCSV.GetMappedNumber("hasteModifier", game.RxMaster.GetMapName(), (double)0);
 							// The minimum is lowered to the stat itself, so the haste part is
 							// never negative.
 							if (minHaste > m_origin.GetStat(27))
 							{
 								minHaste = (double)m_origin.GetStat(27);
 							}
-							double hasteCap = (double)game.asset.RxGlobalAssets.s_levelsCSV.GetMappedNumber("hasteCap", game.core.RxMaster.GetMapName(), (double)0);
+							double hasteCap = (double)game.asset.RxGlobalAssets.s_levelsCSV.GetMappedNumber("hasteCap", game.RxMaster.GetMapName(), (double)0);
 							double hasteHaste = (double)(m_origin.GetStat(27) - minHaste);
 							// A cap of 0 or below means no cap.
 							if (hasteCap > 0 && hasteHaste > hasteCap)
 							{
 								hasteHaste = (double)hasteCap;
 							}
-							double overrideHastePercentage = (double)game.asset.RxGlobalAssets.s_levelsCSV.GetMappedNumber("hastePercentage", game.core.RxMaster.GetMapName(), (double)0);
+							double overrideHastePercentage = (double)game.asset.RxGlobalAssets.s_levelsCSV.GetMappedNumber("hastePercentage", game.RxMaster.GetMapName(), (double)0);
 							// A percentage at or below 0.0001 counts as unset and leaves the haste
 							// unscaled.
 							if (overrideHastePercentage > 0.0001)

@@ -72,10 +72,10 @@ namespace game.localization {
 			RxLocalizationManager.s_callbackDict.Remove((object)element, (Delegate)func);
 		}
 		public static string GetLocale() {
-			return engine.localization.RxLocalizationManager.s_currentLocale;
+			return game.localization.RxLocalizationManager.s_currentLocale;
 		}
 		public static bool IsChinese() {
-			string s = engine.localization.RxLocalizationManager.s_currentLocale;
+			string s = game.localization.RxLocalizationManager.s_currentLocale;
 			return s != null && String.indexOf((string)s, (string)"zh", (double)0) == 0;
 		}
 		public static Array GetAvailableLanguages() {
@@ -94,7 +94,7 @@ namespace game.localization {
 			value = RxLocalizationManager.ValidateLocale((string)String.toLowerCase((string)value));
 			// Re-selecting the current language does nothing: no platform notification, no server
 			// message, no reload.
-			if (engine.localization.RxLocalizationManager.s_currentLocale == value) {
+			if (game.localization.RxLocalizationManager.s_currentLocale == value) {
 				return;
 			}
 			RxExternalInterface.NotifyPlatformLocaleChanged((string)value);
@@ -112,14 +112,14 @@ namespace game.localization {
 		}
 		public static void SendSetLocaleMessage(string value = null) {
 			if (value == null) {
-				value = engine.localization.RxLocalizationManager.s_currentLocale;
+				value = game.localization.RxLocalizationManager.s_currentLocale;
 			}
 			var msg = new RxLocalization_SetLocale();
 			msg.localeName = value;
 			RxTransactionServer.instance.SendMessage(msg);
 		}
 		public static bool StringIdExists(string value) {
-			if (engine.localization.RxLocalizationManager.s_stringCSV != null && engine.localization.RxLocalizationManager.s_stringCSV.RowExists((string)value)) {
+			if (game.localization.RxLocalizationManager.s_stringCSV != null && game.localization.RxLocalizationManager.s_stringCSV.RowExists((string)value)) {
 				return true;
 			}
 			if (engine.localization.RxGlobalStringDictionary.StringExists((string)value)) {
@@ -127,7 +127,7 @@ namespace game.localization {
 			}
 			var useDefaultStringCSV = RxLaunchParameters.GetInt((string)"usedefaultlocstring") == 1;
 			if (useDefaultStringCSV) {
-				var defaultStringCSV = engine.localization.RxLocalizationManager.s_defaultStringCSV;
+				var defaultStringCSV = game.localization.RxLocalizationManager.s_defaultStringCSV;
 				if (defaultStringCSV != null) {
 					return defaultStringCSV.RowExists((string)value);
 				}
@@ -144,7 +144,7 @@ namespace game.localization {
 			return String.fromCharCode((object[])new object[]{(uint)charCode});
 		}
 		public static string GetStringByName(string stringId, Array @params = null) {
-			string r = engine.localization.RxLocalizationManager.GetStringByName((string)stringId, (Array)@params);
+			string r = game.localization.RxLocalizationManager.GetStringByName((string)stringId, (Array)@params);
 			return r;
 		}
 		private static string ValidateLocale(string locale) {
@@ -163,16 +163,16 @@ namespace game.localization {
 				Array availableLanguages = RxLocalizationManager.GetAvailableLanguages();
 				if (availableLanguages == null) {
 					RxLog.Info((string)"no available langugages", null);
-					RxLog.Info((string)("set default locale " + engine.localization.RxLocalizationManager.GetDefaultLocale()), null);
-					return engine.localization.RxLocalizationManager.GetDefaultLocale();
+					RxLog.Info((string)("set default locale " + game.localization.RxLocalizationManager.GetDefaultLocale()), null);
+					return game.localization.RxLocalizationManager.GetDefaultLocale();
 				}
 				RxLog.Info((string)("available languages " + PSConverter.ImplicitToString((object)availableLanguages)), null);
 				// A locale missing from the available list falls back to the default locale, even
 				// if it has a row in the locales table.
 				if (availableLanguages.indexOf((object)locale, 0) == -1) {
 					RxLog.Info((string)("locale " + locale + " not available"), null);
-					RxLog.Info((string)("set default locale " + engine.localization.RxLocalizationManager.GetDefaultLocale()), null);
-					return engine.localization.RxLocalizationManager.GetDefaultLocale();
+					RxLog.Info((string)("set default locale " + game.localization.RxLocalizationManager.GetDefaultLocale()), null);
+					return game.localization.RxLocalizationManager.GetDefaultLocale();
 				}
 				// A regional locale with no row of its own is cut to its base language at the
 				// first hyphen, or failing that the first underscore; for example "pt-br" becomes
@@ -191,7 +191,7 @@ namespace game.localization {
 			}
 			// Anything still without a row in the locales table, including a null locale, resolves
 			// to the default locale.
-			string useLocale = !RxGlobalAssets.s_localesCSV.RowExists((string)locale) ? engine.localization.RxLocalizationManager.GetDefaultLocale() : locale;
+			string useLocale = !RxGlobalAssets.s_localesCSV.RowExists((string)locale) ? game.localization.RxLocalizationManager.GetDefaultLocale() : locale;
 			RxLog.Info((string)("set locale " + useLocale), null);
 			return useLocale;
 		}
@@ -213,17 +213,17 @@ namespace game.localization {
 				// A null request picks the device language only before any locale is set;
 				// afterwards it keeps the current locale.
 				if (requestedLocale == null) {
-					if (engine.localization.RxLocalizationManager.s_currentLocale == null) {
+					if (game.localization.RxLocalizationManager.s_currentLocale == null) {
 						requestedLocale = RxLocalizationManager.GetDeviceLanguage();
 					}else {
-						RxLog.Info((string)("Requesting 'null' locale. Keeping locale - " + engine.localization.RxLocalizationManager.s_currentLocale), null);
+						RxLog.Info((string)("Requesting 'null' locale. Keeping locale - " + game.localization.RxLocalizationManager.s_currentLocale), null);
 						return null;
 					}
 				}
 				string newLocale = RxLocalizationManager.ValidateLocale((string)requestedLocale);
 				// Returns null when the validated locale is already current, so callers must
 				// handle a null group as well as a failure.
-				if (newLocale == engine.localization.RxLocalizationManager.s_currentLocale) {
+				if (newLocale == game.localization.RxLocalizationManager.s_currentLocale) {
 					return null;
 				}
 				RxLocalizationManager.s_pendingLocale = newLocale;
@@ -242,8 +242,8 @@ namespace game.localization {
 				}
 				// The default string table is queued only once, for non-default locales, so
 				// lookups can fall back to it.
-				if (requestedLocale != engine.localization.RxLocalizationManager.GetDefaultLocale() && engine.localization.RxLocalizationManager.s_defaultStringCSV == null) {
-					pendingAssetGroup.Add(RxAssetCSV.Load((string)localesCSV.GetMappedString((string)"stringsCSVFile", (string)engine.localization.RxLocalizationManager.GetDefaultStringLocale()), (int)3, (bool)false));
+				if (requestedLocale != game.localization.RxLocalizationManager.GetDefaultLocale() && game.localization.RxLocalizationManager.s_defaultStringCSV == null) {
+					pendingAssetGroup.Add(RxAssetCSV.Load((string)localesCSV.GetMappedString((string)"stringsCSVFile", (string)game.localization.RxLocalizationManager.GetDefaultStringLocale()), (int)3, (bool)false));
 				}
 				// The swap to the new locale happens only in the ready callback; until then the
 				// previous tables stay in use.
@@ -270,24 +270,24 @@ namespace game.localization {
 			if (RxLocalizationManager.s_currentAssetGroup != null) {
 				RxLocalizationManager.s_currentAssetGroup.Unload();
 			}
-			engine.localization.RxLocalizationManager.s_currentLocale = RxLocalizationManager.s_pendingLocale;
+			game.localization.RxLocalizationManager.s_currentLocale = RxLocalizationManager.s_pendingLocale;
 			// The locale id is the locale with hyphens replaced by underscores; for example
 			// "en-us" gives "en_us".
-			engine.localization.RxLocalizationManager.s_currentLocaleId = RxLocalizationManager.s_pendingLocale == null ? null : String.replace((string)RxLocalizationManager.s_pendingLocale, (object)"-", (object)"_");
+			game.localization.RxLocalizationManager.s_currentLocaleId = RxLocalizationManager.s_pendingLocale == null ? null : String.replace((string)RxLocalizationManager.s_pendingLocale, (object)"-", (object)"_");
 			RxLocalizationManager.s_pendingLocale = null;
 			RxLocalizationManager.s_currentAssetGroup = RxLocalizationManager.s_pendingAssetGroup;
 			RxLocalizationManager.s_pendingAssetGroup = null;
-			engine.localization.RxLocalizationManager.s_numberFormatter = new flash.globalization.NumberFormatter((string)engine.localization.RxLocalizationManager.s_currentLocale);
-			engine.localization.RxLocalizationManager.s_numberFormatter.fractionalDigits = 0;
-			engine.localization.RxLocalizationManager.s_stringCSV = stringCSV;
-			engine.localization.RxLocalizationManager.s_altStringsCSV = altStringsCSV;
-			engine.localization.RxLocalizationManager.s_mobileOverrideStringsCSV = mobileOverrideStringsCSV;
+			game.localization.RxLocalizationManager.s_numberFormatter = new flash.globalization.NumberFormatter((string)game.localization.RxLocalizationManager.s_currentLocale);
+			game.localization.RxLocalizationManager.s_numberFormatter.fractionalDigits = 0;
+			game.localization.RxLocalizationManager.s_stringCSV = stringCSV;
+			game.localization.RxLocalizationManager.s_altStringsCSV = altStringsCSV;
+			game.localization.RxLocalizationManager.s_mobileOverrideStringsCSV = mobileOverrideStringsCSV;
 			// The default string table is captured on the first successful load and given an extra
 			// reference, so later unloads of locale groups do not release it.
-			if (engine.localization.RxLocalizationManager.s_defaultStringCSV == null) {
-				engine.localization.RxLocalizationManager.s_defaultStringCSV = RxAssetCSV.Lookup((string)RxGlobalAssets.s_localesCSV.GetMappedString((string)"stringsCSVFile", (string)engine.localization.RxLocalizationManager.GetDefaultStringLocale()));
-				if (engine.localization.RxLocalizationManager.s_defaultStringCSV != null) {
-					engine.localization.RxLocalizationManager.s_defaultStringCSV.AddReference();
+			if (game.localization.RxLocalizationManager.s_defaultStringCSV == null) {
+				game.localization.RxLocalizationManager.s_defaultStringCSV = RxAssetCSV.Lookup((string)RxGlobalAssets.s_localesCSV.GetMappedString((string)"stringsCSVFile", (string)game.localization.RxLocalizationManager.GetDefaultStringLocale()));
+				if (game.localization.RxLocalizationManager.s_defaultStringCSV != null) {
+					game.localization.RxLocalizationManager.s_defaultStringCSV.AddReference();
 				}
 			}
 			// The stage is told about the change before the string table is checked, so it is
@@ -302,10 +302,10 @@ namespace game.localization {
 			RxLocalizationManager.s_callbackDict.ExecuteCallbacks();
 		}
 		public static string FormatNumber(double value, int fractionalDigits = (int)0, bool useShorthandStyle = (bool)false) {
-			return engine.localization.RxLocalizationManager.FormatNumber((double)value, (int)fractionalDigits, (bool)useShorthandStyle);
+			return game.localization.RxLocalizationManager.FormatNumber((double)value, (int)fractionalDigits, (bool)useShorthandStyle);
 		}
 		public static string GetSuffixForPlace(uint number) {
-			return engine.localization.RxLocalizationManager.GetSuffixForPlace((uint)number);
+			return game.localization.RxLocalizationManager.GetSuffixForPlace((uint)number);
 		}
 		public static string GetSuffixIdForPlace(uint number) {
 			// Numbers ending in 11, 12 or 13 take the general suffix; for example 1 gives first,
@@ -370,11 +370,11 @@ namespace game.localization {
 			return deviceLanguage;
 		}
 		public static string GetAppBadgeImageUrl() {
-			string appBadgeImageUrl = RxGlobalAssets.s_localesCSV.GetMappedString((string)"appBadgeImageUrl", (string)engine.localization.RxLocalizationManager.s_currentLocale);
+			string appBadgeImageUrl = RxGlobalAssets.s_localesCSV.GetMappedString((string)"appBadgeImageUrl", (string)game.localization.RxLocalizationManager.s_currentLocale);
 			return appBadgeImageUrl;
 		}
 		public static string GetAppBadge2ImageUrl() {
-			string appBadgeImageUrl = RxGlobalAssets.s_localesCSV.GetMappedString((string)"appBadge2ImageUrl", (string)engine.localization.RxLocalizationManager.s_currentLocale);
+			string appBadgeImageUrl = RxGlobalAssets.s_localesCSV.GetMappedString((string)"appBadge2ImageUrl", (string)game.localization.RxLocalizationManager.s_currentLocale);
 			return appBadgeImageUrl;
 		}
 	}

@@ -8,7 +8,6 @@ using _root;
 	using engine.network;
 #endif
 
-#line 1 "game/messages/battlepets/RxBattlePets_Building.cs"
 namespace game.messages.battlepets
 {
 	/** @private **/

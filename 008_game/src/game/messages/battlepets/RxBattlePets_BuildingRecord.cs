@@ -9,7 +9,6 @@ using _root;
 	using engine.network;
 #endif
 
-#line 1 "game/messages/battlepets/RxBattlePets_BuildingRecord.cs"
 namespace game.messages.battlepets
 {
 	/** @private **/

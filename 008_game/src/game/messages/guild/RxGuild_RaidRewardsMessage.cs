@@ -3,7 +3,6 @@ namespace game.messages.guild
 	using RxNetMessageBase = engine.network.RxNetMessageBase;
 	using ByteArray = flash.utils.ByteArray;
 
-	using Vector = _root.Vector;
 	using Class = _root.Class;
 
 	/// <summary>

@@ -1,6 +1,5 @@
 namespace game.messages.guild
 {
-	using Vector = _root.Vector;
 	using RxNetMessageBase = engine.network.RxNetMessageBase;
 	using ByteArray = flash.utils.ByteArray;
 

@@ -4,7 +4,6 @@ using game.ui.core;
 using flash.display;
 using game;
 using engine.core;
-using Object=flash.desktop._Object;
 using engine.resource;
 using flash.events;
 using game.actor;

@@ -25,7 +25,6 @@ using game.scene;
 using game.ui;
 using game.ui3d;
 using game.ui3d.controls;
-using Ref = _root.__AS3__.vec.Vector;
 using flash.utils;
 using flash.system;
 using flash.html;

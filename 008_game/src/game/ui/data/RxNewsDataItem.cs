@@ -10,7 +10,7 @@ namespace game.ui.data
 
 	using RxXMLNode = engine.core.RxXMLNode;
 
-	using RxLocalizationManager = engine.localization.RxLocalizationManager;
+	using RxLocalizationManager = game.localization.RxLocalizationManager;
 
 	using RxUserCredentials = engine.network.RxUserCredentials;
 
@@ -147,7 +147,7 @@ namespace game.ui.data
 			{
 				string quantity = quantityNode.GetText();
 				// The quantity text is parsed with radix argument 0 and then converted to int.
-				if (!string.IsNullOrEmpty(quantity)) itemQuantity = DynamicRuntime.PSConverter.ToInt(parseInt_fn.parseInt(quantity, 0));
+				if (!string.IsNullOrEmpty(quantity)) itemQuantity = PlayScript.DynamicRuntime.PSConverter.ToInt(parseInt_fn.parseInt(quantity, 0));
 			}
 		
 			return RxStore.instance.GetOfferByAisleAndItem(aisle, itemName1, itemQuantity, -1);

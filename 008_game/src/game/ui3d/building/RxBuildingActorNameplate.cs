@@ -20,7 +20,6 @@ using String = System.String;
 using UInt16 = System.UInt16;
 using UInt32 = PlayScript.Core.UInt32;
 using UInt64 = System.UInt64;
-using Void = System.Void;
 using RegExp = System.Text.RegularExpressions.Regex;
 using Dictionary = System.Collections.Hashtable;
 using AsInstanceofExtension = PlayScript.DynamicRuntime.AsInstanceofExtension;

@@ -225,7 +225,7 @@ namespace game.ui3d.building {
                             this.m_outputItem = this.m_refineryBuilding.GetProducedItemForSlot(PlayScript.DynamicRuntime.PSConverter.ToInt(this.m_productionSlotIndex));
                             this.m_outputAmt = this.m_refineryBuilding.GetProducedAmountForSlot(PlayScript.DynamicRuntime.PSConverter.ToInt(this.m_productionSlotIndex));
                             var itemOutputLocStr = game.asset.RxGlobalAssets.s_itemCSV.GetMappedString("dispName", this.m_outputItem);
-                            this.m_descriptionLabel.SetLocaleId("building_refineryProduced", _root.Array_fn.Array((object)new object[] { this.m_inputAmt, engine.localization.RxLocalizationManager.GetStringByName(itemInputLocStr, null), this.m_outputAmt, engine.localization.RxLocalizationManager.GetStringByName(itemOutputLocStr, null), engine.localization.RxLocalizedDate.SecondsFormattedWithPreset(PlayScript.DynamicRuntime.PSConverter.ToInt(this.m_productionTime), 10) }), false);
+                            this.m_descriptionLabel.SetLocaleId("building_refineryProduced", _root.Array_fn.Array((object)new object[] { this.m_inputAmt, game.localization.RxLocalizationManager.GetStringByName(itemInputLocStr, null), this.m_outputAmt, game.localization.RxLocalizationManager.GetStringByName(itemOutputLocStr, null), engine.localization.RxLocalizedDate.SecondsFormattedWithPreset(PlayScript.DynamicRuntime.PSConverter.ToInt(this.m_productionTime), 10) }), false);
                             // Creating in a non-dust slot needs enough of currency type 14 to
                             // cover the input amount.
                             isAbleToCreate = game.ui3d.store.RxPurchaseManager3D.LocalHeroHasEnoughCurrency(14u, (uint)this.m_inputAmt);

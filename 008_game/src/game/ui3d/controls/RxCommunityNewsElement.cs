@@ -97,7 +97,7 @@ namespace game.ui3d.controls
 		{
 			if (this.m_urls != null)
 			{
-				string urlForLocale = this.GetUrlForLocale(engine.localization.RxLocalizationManager.GetLocale());
+				string urlForLocale = this.GetUrlForLocale(game.localization.RxLocalizationManager.GetLocale());
 				// Empty or missing urls are skipped, so nothing opens.
 				if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(urlForLocale))
 				{
@@ -123,13 +123,13 @@ namespace game.ui3d.controls
 					}
 					text = RxCommunityNewsElement.s_localeUrlGetter.GetIndexImplicitToString(this.m_urls, locale);
 				}
-				else if (PlayScript.Dynamic.hasOwnProperty(this.m_urls, engine.localization.RxLocalizationManager.GetDefaultLocale()))
+				else if (PlayScript.Dynamic.hasOwnProperty(this.m_urls, game.localization.RxLocalizationManager.GetDefaultLocale()))
 				{
 					if (RxCommunityNewsElement.s_defaultUrlGetter == null)
 					{
 						RxCommunityNewsElement.s_defaultUrlGetter = new PlayScript.DynamicRuntime.PSGetIndex();
 					}
-					text = RxCommunityNewsElement.s_defaultUrlGetter.GetIndexImplicitToString(this.m_urls, engine.localization.RxLocalizationManager.GetDefaultLocale());
+					text = RxCommunityNewsElement.s_defaultUrlGetter.GetIndexImplicitToString(this.m_urls, game.localization.RxLocalizationManager.GetDefaultLocale());
 				}
 				if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(text))
 				{
@@ -149,7 +149,7 @@ namespace game.ui3d.controls
 			if (firstChildWithTag != null)
 			{
 				string text = firstChildWithTag.GetText();
-				this.SetUrlForLocale(engine.localization.RxLocalizationManager.GetDefaultLocale(), text);
+				this.SetUrlForLocale(game.localization.RxLocalizationManager.GetDefaultLocale(), text);
 			}
 			engine.asset.RxAssetCSV localesCSV = game.asset.RxGlobalAssets.s_localesCSV;
 			// Starts at row 1, so CSV row 0 is never read as a locale.

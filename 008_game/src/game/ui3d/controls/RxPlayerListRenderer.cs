@@ -3,7 +3,6 @@ using System.Xml;
 using PlayScript;
 using PlayScript.Core;
 using PlayScript.DynamicRuntime;
-using _root=PlayScript.Root.PlayScriptRoot;
 using game.ui3d.core;
 using game.asset;
 using game.ui3d.controls;

@@ -15,13 +15,13 @@ namespace game.ui3d.controls {
 		//--------------------------------------------------------------------------
 		//
 		//--------------------------------------------------------------------------
-		protected ps.display.interactive.RxBitmap m_bar;
-		protected ps.display.interactive.RxBitmap m_secondBar;
+		protected game.ui3d.controls.RxBitmap m_bar;
+		protected game.ui3d.controls.RxBitmap m_secondBar;
 		protected game.ui3d.core.RxUI3DElement m_barEndCap;
-		protected ps.ui.component.text.RxTextLabel m_titleField;
-		protected ps.ui.component.text.RxTextLabel m_valueField;
-		protected ps.ui.component.text.RxTextLabel m_infoField;
-		protected ps.display.interactive.RxBitmap m_upgradingSpinner;
+		protected game.ui3d.controls.RxTextLabel m_titleField;
+		protected game.ui3d.controls.RxTextLabel m_valueField;
+		protected game.ui3d.controls.RxTextLabel m_infoField;
+		protected game.ui3d.controls.RxBitmap m_upgradingSpinner;
 		
 		//--------------------------------------------------------------------------
 		//
@@ -94,7 +94,7 @@ namespace game.ui3d.controls {
 		{
 			DefineSkinPart("bar", 
 				true, 
-				new System.Action<ps.display.interactive.RxBitmap>((ps.display.interactive.RxBitmap element) => {
+				new System.Action<game.ui3d.controls.RxBitmap>((game.ui3d.controls.RxBitmap element) => {
 					m_bar = element;
 					
 					m_bar.includeInBounds = false;

@@ -5,8 +5,6 @@ using PlayScript.BuiltIns;
 using PlayScript.Dynamic;
 using PlayScript.DynamicRuntime;
 using PlayScript.Expando;
-using _root=_AS3._AS3_;
-using flash=game.flash;
 using _AS3_RxTextLabel_1225;
 using game.ui3d.core;
 

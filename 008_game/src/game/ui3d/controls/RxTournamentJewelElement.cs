@@ -724,7 +724,7 @@ namespace game.ui3d.controls {
 			string itemShortName = "tournamentCompletionCurrency";
 			
 			uint invMax = RxGlobalAssets.s_itemCSV.GetMappedUInt( "inventoryMax", itemShortName, 0);
-			dynamic numCurrency = inventory.RxInventoryManager.CountItemsInInventories( Vector_fn.Vector<string>( Array_fn.Array( new string [] {itemShortName} ) ), Vector_fn.Vector<int>( Array_fn.Array( new int [] {0,1} ) ), null );
+			dynamic numCurrency = game.inventory.RxInventoryManager.CountItemsInInventories( Vector_fn.Vector<string>( Array_fn.Array( new string [] {itemShortName} ) ), Vector_fn.Vector<int>( Array_fn.Array( new int [] {0,1} ) ), null );
 			// The claim grants completion currency, so it is blocked when the player already holds
 			// the inventory maximum; the count covers both inventories 0 and 1.
 			if( numCurrency[itemShortName] < invMax ){

@@ -33,7 +33,7 @@ namespace game.ui3d.core{
 			bool dialogWasTriggered = false;
 			// Runs at most once per hub visit. The flag is set before any row is checked, so a
 			// visit where nothing qualifies still will not retry until OnChangingMap clears it.
-			if (!global::RxMain.InHub() || this.m_checkedForTimedDialogs || global::RxMaster.IsInPetHub()) {
+			if (!global::game.RxMain.InHub() || this.m_checkedForTimedDialogs || global::game.RxMaster.IsInPetHub()) {
 				return false;
 			}
 			this.m_checkedForTimedDialogs = true;
@@ -1060,7 +1060,7 @@ namespace game.ui3d.core{
 					break;
 				}
 				case "rategame":{
-					if (global::RxMain.instance.IsDeviceSupported() && !pendingRateGame) {
+					if (global::game.RxMain.instance.IsDeviceSupported() && !pendingRateGame) {
 						dialog = global::game.ui3d.core.Rx3DDialogManager.instance.ShowRateGameDialog();
 					}
 					break;

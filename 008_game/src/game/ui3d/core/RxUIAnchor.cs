@@ -391,12 +391,12 @@ namespace game.ui3d.core{
 			
 			var pt = (RxVector4)positionCallback.DynamicInvoke(bounds, placementOverride);
 			
-			int targetX = DynamicRuntime.PSConverter.ToInt(pt.x);
-			int targetY = DynamicRuntime.PSConverter.ToInt(pt.y);
+			int targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(pt.x);
+			int targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(pt.y);
 			
 			if(m_tooltipOffset != null) {
-				targetX = DynamicRuntime.PSConverter.ToInt(targetX + (offsetOverride == null ? m_tooltipOffset.x : offsetOverride.x));
-				targetY = DynamicRuntime.PSConverter.ToInt(targetY + (offsetOverride == null ? m_tooltipOffset.y : offsetOverride.y));
+				targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(targetX + (offsetOverride == null ? m_tooltipOffset.x : offsetOverride.x));
+				targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(targetY + (offsetOverride == null ? m_tooltipOffset.y : offsetOverride.y));
 			}
 			
 			if(m_keepTargetInsideStageBounds) {
@@ -405,31 +405,31 @@ namespace game.ui3d.core{
 				
 				if( placementOverride == "left" || placementOverride == "right" ) {
 					if ( targetY < m_stageBoundsBorderTop ){
-						targetY = DynamicRuntime.PSConverter.ToInt(m_stageBoundsBorderTop);
+						targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(m_stageBoundsBorderTop);
 					}else if ( targetY + maxHeight > surfaceHeight - m_stageBoundsBorderBottom ){
-						targetY = DynamicRuntime.PSConverter.ToInt(surfaceHeight - maxHeight - m_stageBoundsBorderBottom);
+						targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(surfaceHeight - maxHeight - m_stageBoundsBorderBottom);
 					}
 					// On flip attempts the main axis is left unclamped, so an off-screen result is
 					// still noticed and triggers the next flip.
 					if ( !autoFlip && overrideAttempt == -1 ){
 						if ( targetX < m_stageBoundsBorderLeft ){
-							targetX = DynamicRuntime.PSConverter.ToInt(m_stageBoundsBorderLeft);
+							targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(m_stageBoundsBorderLeft);
 						}else if ( targetX + totalWidth > surfaceWidth - m_stageBoundsBorderRight ){
-							targetX = DynamicRuntime.PSConverter.ToInt(surfaceWidth - totalWidth - m_stageBoundsBorderRight);
+							targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(surfaceWidth - totalWidth - m_stageBoundsBorderRight);
 						}
 					}
 				} else {
 				
 					if ( targetX < m_stageBoundsBorderLeft ){
-						targetX = DynamicRuntime.PSConverter.ToInt(m_stageBoundsBorderLeft);
+						targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(m_stageBoundsBorderLeft);
 					}else if ( targetX + totalWidth > surfaceWidth - m_stageBoundsBorderRight ){
-						targetX = DynamicRuntime.PSConverter.ToInt(surfaceWidth - totalWidth - m_stageBoundsBorderRight);
+						targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(surfaceWidth - totalWidth - m_stageBoundsBorderRight);
 					}
 					if ( !autoFlip && overrideAttempt == -1 ){
 						if ( targetY < m_stageBoundsBorderTop ){
-							targetY = DynamicRuntime.PSConverter.ToInt(m_stageBoundsBorderTop);
+							targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(m_stageBoundsBorderTop);
 						}else if ( targetY + maxHeight > surfaceHeight - m_stageBoundsBorderBottom ){
-							targetY = DynamicRuntime.PSConverter.ToInt(surfaceHeight - maxHeight - m_stageBoundsBorderBottom);
+							targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(surfaceHeight - maxHeight - m_stageBoundsBorderBottom);
 						}
 					}
 				}
@@ -601,15 +601,15 @@ namespace game.ui3d.core{
 				}
 			}
 			
-			var targetHeight = DynamicRuntime.PSConverter.ToInt(GetMaxHeightOfTargets());
+			var targetHeight = PlayScript.DynamicRuntime.PSConverter.ToInt(GetMaxHeightOfTargets());
 			
-			var targetX = DynamicRuntime.PSConverter.ToInt(RxUI3DStage.instance.mouseX);
+			var targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(RxUI3DStage.instance.mouseX);
 			// Bottom edge on the cursor, so the targets sit above it.
-			int targetY = DynamicRuntime.PSConverter.ToInt(RxUI3DStage.instance.mouseY - targetHeight);
+			int targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(RxUI3DStage.instance.mouseY - targetHeight);
 			
 			if(m_tooltipOffset != null) {
-				targetX = DynamicRuntime.PSConverter.ToInt(targetX + m_tooltipOffset.x);
-				targetY = DynamicRuntime.PSConverter.ToInt(targetY + m_tooltipOffset.y);
+				targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(targetX + m_tooltipOffset.x);
+				targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(targetY + m_tooltipOffset.y);
 			}
 			
 			var newPoint = parent.globalToLocal(targetX, targetY);
@@ -620,30 +620,30 @@ namespace game.ui3d.core{
 		{
 			var targetX = 0;
 			var targetY = 0;
-			var totalWidth = DynamicRuntime.PSConverter.ToInt(GetTotalWidthOfTargets());
-			var maxHeight = DynamicRuntime.PSConverter.ToInt(GetMaxHeightOfTargets());
+			var totalWidth = PlayScript.DynamicRuntime.PSConverter.ToInt(GetTotalWidthOfTargets());
+			var maxHeight = PlayScript.DynamicRuntime.PSConverter.ToInt(GetMaxHeightOfTargets());
 
 			switch(placement) {
 				default: {
-					targetX = DynamicRuntime.PSConverter.ToInt(bounds.x + bounds.width * 0.5 - totalWidth * 0.5);
+					targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(bounds.x + bounds.width * 0.5 - totalWidth * 0.5);
 					// Targets sit 5 px off the actor's screen bounds; any unknown placement means
 					// above the actor.
-					targetY = DynamicRuntime.PSConverter.ToInt(bounds.y - maxHeight - 5);
+					targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(bounds.y - maxHeight - 5);
 				} break;
 				
 				case "bottom" : {
-					targetX = DynamicRuntime.PSConverter.ToInt(bounds.x + bounds.width * 0.5 - totalWidth * 0.5);
-					targetY = DynamicRuntime.PSConverter.ToInt(bounds.bottom + 5);
+					targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(bounds.x + bounds.width * 0.5 - totalWidth * 0.5);
+					targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(bounds.bottom + 5);
 				} break;
 				
 				case "left" : {
-					targetX = DynamicRuntime.PSConverter.ToInt(bounds.x - totalWidth - 5);
-					targetY = DynamicRuntime.PSConverter.ToInt(bounds.y + DynamicRuntime.PSConverter.ToInt((bounds.height - maxHeight) * 0.5));
+					targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(bounds.x - totalWidth - 5);
+					targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(bounds.y + PlayScript.DynamicRuntime.PSConverter.ToInt((bounds.height - maxHeight) * 0.5));
 				} break;
 				
 				case "right" : {
-					targetX = DynamicRuntime.PSConverter.ToInt(bounds.right + 5);
-					targetY = DynamicRuntime.PSConverter.ToInt(bounds.y + DynamicRuntime.PSConverter.ToInt((bounds.height - maxHeight) * 0.5));
+					targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(bounds.right + 5);
+					targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(bounds.y + PlayScript.DynamicRuntime.PSConverter.ToInt((bounds.height - maxHeight) * 0.5));
 				} break;
 			}
 			
@@ -664,8 +664,8 @@ namespace game.ui3d.core{
 		
 		protected virtual void PositionAtWorldCoord() 
 		{
-			var targetWidth = DynamicRuntime.PSConverter.ToInt(GetTotalWidthOfTargets());
-			var targetHeight = DynamicRuntime.PSConverter.ToInt(GetMaxHeightOfTargets());
+			var targetWidth = PlayScript.DynamicRuntime.PSConverter.ToInt(GetTotalWidthOfTargets());
+			var targetHeight = PlayScript.DynamicRuntime.PSConverter.ToInt(GetMaxHeightOfTargets());
 			
 			//default is center the target element at the world coord position
 			
@@ -677,12 +677,12 @@ namespace game.ui3d.core{
 			// px gap.
 			camera.TransformToViewport(vp, m_anchorWorldCoord, 0, 0, view3d.width, view3d.height);
 			
-			var targetX = DynamicRuntime.PSConverter.ToInt(vp.x - targetWidth * 0.5);
-			var targetY = DynamicRuntime.PSConverter.ToInt(vp.y - targetHeight - 5);
+			var targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(vp.x - targetWidth * 0.5);
+			var targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(vp.y - targetHeight - 5);
 			
 			if(m_tooltipOffset != null) {
-				targetX = DynamicRuntime.PSConverter.ToInt(targetX + m_tooltipOffset.x);
-				targetY = DynamicRuntime.PSConverter.ToInt(targetY + m_tooltipOffset.y);
+				targetX = PlayScript.DynamicRuntime.PSConverter.ToInt(targetX + m_tooltipOffset.x);
+				targetY = PlayScript.DynamicRuntime.PSConverter.ToInt(targetY + m_tooltipOffset.y);
 			}
 			RxVector4.PoolFree(vp);
 			
@@ -704,7 +704,7 @@ namespace game.ui3d.core{
 				if(placementOverride == "left") {
 					// For "left" the list is laid out in reverse, so the first element ends up
 					// rightmost, nearest the anchor.
-					for(i = DynamicRuntime.PSConverter.ToInt(m_targetElements.length-1);i >= 0;i--) {
+					for(i = PlayScript.DynamicRuntime.PSConverter.ToInt(m_targetElements.length-1);i >= 0;i--) {
 						elem = m_targetElements[i];
 						elem.x = currX;
 						elem.y = y;

@@ -279,7 +279,7 @@ namespace game.ui3d.store
 		public static void ShowBuySingleItemDialog(string itemName, bool insufficientFunds)
 		{
 			string messageId = !insufficientFunds ? "dialog_message_buy_items" : "dialog_message_not_enough_items";
-			string displayName = inventory.RxInventoryUtils.GetItemDisplayName(itemName, 2, false);
+			string displayName = game.inventory.RxInventoryUtils.GetItemDisplayName(itemName, 2, false);
 
 			dialogs.RxOfferListDialog dialog = new dialogs.RxOfferListDialog("purchase_dialogs", "mc/bountyTokenDialog", true, 0);
 			dialog.SetTitleId("dialog_title_buy_item");
@@ -432,7 +432,7 @@ namespace game.ui3d.store
 		{
 			if (offer != null)
 			{
-				inventory.RxInventory playerInventory = inventory.RxInventoryManager.GetLocalPlayerInventory(0);
+				game.inventory.RxInventory playerInventory = game.inventory.RxInventoryManager.GetLocalPlayerInventory(0);
 				if (playerInventory != null)
 				{
 					// Index 0 is read without a length check, so the offer must have at least one
@@ -459,7 +459,7 @@ namespace game.ui3d.store
 			messages.store.RxStore_OfferInfo offer = game.store.RxStore.instance.GetInventoryCapacityOffer(capacityNeeded);
 			if (offer != null)
 			{
-				inventory.RxInventory playerInventory = inventory.RxInventoryManager.GetLocalPlayerInventory(0);
+				game.inventory.RxInventory playerInventory = game.inventory.RxInventoryManager.GetLocalPlayerInventory(0);
 				if (playerInventory != null)
 				{
 					if (CanAddInventoryCapacity(offer))
@@ -529,7 +529,7 @@ namespace game.ui3d.store
 			messages.store.RxStore_OfferInfo offer = game.store.RxStore.instance.GetVaultCapacityOffer();
 			if (offer != null)
 			{
-				inventory.RxInventory vault = inventory.RxInventoryManager.GetLocalPlayerInventory(1);
+				game.inventory.RxInventory vault = game.inventory.RxInventoryManager.GetLocalPlayerInventory(1);
 				if (vault != null)
 				{
 					// Uses inventory 1 and the vault slot maximum, with the same rule as for
@@ -553,7 +553,7 @@ namespace game.ui3d.store
 			messages.store.RxStore_OfferInfo offer = game.store.RxStore.instance.GetVaultCapacityOffer();
 			if (offer != null)
 			{
-				inventory.RxInventory vault = inventory.RxInventoryManager.GetLocalPlayerInventory(1);
+				game.inventory.RxInventory vault = game.inventory.RxInventoryManager.GetLocalPlayerInventory(1);
 				if (vault != null)
 				{
 					// This fetches the vault offer and the vault a second time, because the check
@@ -753,7 +753,7 @@ namespace game.ui3d.store
 			// no slot is free, the check fails without showing any popup.
 			if (offer.deliveryTimeSec > 0)
 			{
-				if (!inventory.RxInventoryManager.HasIdleEscrowSlot(4u))
+				if (!game.inventory.RxInventoryManager.HasIdleEscrowSlot(4u))
 				{
 					return false;
 				}
@@ -762,7 +762,7 @@ namespace game.ui3d.store
 			{
 				// A non-zero result means the items will not fit. The inventory-space dialog is
 				// then offered with insufficientFunds set and the missing capacity passed along.
-				int capacityRequired = inventory.RxInventoryManager.CalculateCapacityNeededForItems(offer.items, false);
+				int capacityRequired = game.inventory.RxInventoryManager.CalculateCapacityNeededForItems(offer.items, false);
 				if (capacityRequired != 0)
 				{
 					if (!skipAllPopups)
@@ -829,7 +829,7 @@ namespace game.ui3d.store
 				}
 				else
 				{
-					string itemType = inventory.RxInventoryUtils.GetItemType(itemName);
+					string itemType = game.inventory.RxInventoryUtils.GetItemType(itemName);
 					if (itemType == "food")
 					{
 						finalPrice = PSConverter.ToInt(_root.Math.round(finalPrice * (1d + actor.RxHero.GetStatSafe(player, 347u))));
@@ -923,7 +923,7 @@ namespace game.ui3d.store
 			
 			// Inventory counts are taken only for items that are not currencies. When no inventory
 			// list is given, only inventory 0 is counted.
-			dynamic counts = inventory.RxInventoryManager.CountItemsInInventories(items, inventories == null ? DEFAULT_PURCHASE_REQUIREMENT_INVENTORIES : inventories, results);
+			dynamic counts = game.inventory.RxInventoryManager.CountItemsInInventories(items, inventories == null ? DEFAULT_PURCHASE_REQUIREMENT_INVENTORIES : inventories, results);
 			
 			// Only the first required item that has a count is subtracted here, because the loop
 			// breaks after one match. Later non-token items are judged in the loop below by
