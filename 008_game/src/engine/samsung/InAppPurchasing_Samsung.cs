@@ -14,7 +14,7 @@ namespace engine.samsung
 
 	using Android.App;
 
-    class SamsungListener : Java.Lang.Object, IOnPaymentListener, IOnGetItemListener, IOnGetInboxListener
+    public class SamsungListener : Java.Lang.Object, IOnPaymentListener, IOnGetItemListener, IOnGetInboxListener
     {
 		private Action<ErrorVo,PurchaseVo> _onPayment;
 

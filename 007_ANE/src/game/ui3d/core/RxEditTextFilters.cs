@@ -122,7 +122,3 @@ namespace game.ui3d.core
 	}
 }
 
-namespace ANE
-{
-	public delegate string GetPendingExecDelegate();
-}

@@ -115,7 +115,9 @@ namespace com.torvator.elrato.shared
 			// go to the earlier output.
 			Console.SetOut (new LogWriter ());
 
-			ANE.RxGooglePlayStore.SetActivity(this);
+			ANE.RxGooglePlayStoreImpl.Init(this);
+			ANE.GooglePlayServices_Droid.Init();
+			engine.samsung.RxInAppPurchasing_SamsungImpl.Init();
 
 				
 				var ai = PackageManager.GetActivityInfo(this.ComponentName, PackageInfoFlags.Activities | PackageInfoFlags.MetaData);
@@ -200,7 +202,7 @@ namespace com.torvator.elrato.shared
 		{
 			base.OnDestroy ();
 			Console.WriteLine ("MainActivity OnDestroy");			
-			ANE.RxGooglePlayStore.OnDestroy();
+			ANE.RxGooglePlayStore.instance.OnDestroy();
 		}
 
 		protected override void OnStart() 
@@ -259,7 +261,8 @@ namespace com.torvator.elrato.shared
 				Xamarin.Facebook.Session.ActiveSession.OnActivityResult(this, requestCode, (int)resultCode, data);
 			}
 
-			ANE.RxGooglePlayStore.OnActivityResult(this, requestCode, resultCode, data);
+			ANE.GooglePlayServices_Droid.OnActivityResult(this, requestCode, resultCode, data);
+			ANE.RxGooglePlayStoreImpl.OnActivityResult(this, requestCode, resultCode, data);
 		}
 	}
 	

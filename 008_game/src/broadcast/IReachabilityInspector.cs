@@ -1,0 +1,10 @@
+namespace broadcast
+{
+	/// <summary>
+	/// What reports whether the device has a network connection.
+	/// </summary>
+	public interface IReachabilityInspector
+	{
+		bool IsConnected();
+	}
+}
