@@ -125,7 +125,7 @@ namespace Com.Chartboost.Sdk {
 		{
 			// DoNotTransfer because JNI owns the incoming references only for the length of this
 			// call; the wrapper must not free them.
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			// Copies the Java string into a managed string; a null Java reference gives null.
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			// Dispatches to the override, if any, so a subclass receives the Java callback.
@@ -178,7 +178,7 @@ namespace Com.Chartboost.Sdk {
 		/// </summary>
 		static void n_DidCacheInterstitial_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidCacheInterstitial (p0);
 		}
@@ -218,7 +218,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidCacheMoreApps_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidCacheMoreApps (p0);
 		}
@@ -257,7 +257,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidCacheRewardedVideo_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidCacheRewardedVideo (p0);
 		}
@@ -294,7 +294,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidClickInterstitial_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidClickInterstitial (p0);
 		}
@@ -331,7 +331,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidClickMoreApps_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidClickMoreApps (p0);
 		}
@@ -365,7 +365,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidClickRewardedVideo_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidClickRewardedVideo (p0);
 		}
@@ -399,7 +399,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidCloseInterstitial_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidCloseInterstitial (p0);
 		}
@@ -433,7 +433,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidCloseMoreApps_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidCloseMoreApps (p0);
 		}
@@ -467,7 +467,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidCloseRewardedVideo_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidCloseRewardedVideo (p0);
 		}
@@ -506,7 +506,7 @@ namespace Com.Chartboost.Sdk {
 		/// </summary>
 		static void n_DidCompleteRewardedVideo_Ljava_lang_String_I (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, int p1)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidCompleteRewardedVideo (p0, p1);
 		}
@@ -543,7 +543,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidDismissInterstitial_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidDismissInterstitial (p0);
 		}
@@ -577,7 +577,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidDismissMoreApps_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidDismissMoreApps (p0);
 		}
@@ -611,7 +611,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidDismissRewardedVideo_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidDismissRewardedVideo (p0);
 		}
@@ -645,7 +645,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidDisplayInterstitial_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidDisplayInterstitial (p0);
 		}
@@ -679,7 +679,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidDisplayMoreApps_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidDisplayMoreApps (p0);
 		}
@@ -713,7 +713,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidDisplayRewardedVideo_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.DidDisplayRewardedVideo (p0);
 		}
@@ -747,7 +747,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidFailToLoadInPlay_Ljava_lang_String_Lcom_chartboost_sdk_Model_CBError_CBImpressionError_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			// Wraps the Java error object in its managed binding type without taking ownership of
 			// the borrowed reference.
@@ -788,7 +788,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidFailToLoadInterstitial_Ljava_lang_String_Lcom_chartboost_sdk_Model_CBError_CBImpressionError_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			global::Com.Chartboost.Sdk.Model.CBError.CBImpressionError p1 = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.Model.CBError.CBImpressionError> (native_p1, JniHandleOwnership.DoNotTransfer);
 			__this.DidFailToLoadInterstitial (p0, p1);
@@ -826,7 +826,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidFailToLoadMoreApps_Ljava_lang_String_Lcom_chartboost_sdk_Model_CBError_CBImpressionError_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			global::Com.Chartboost.Sdk.Model.CBError.CBImpressionError p1 = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.Model.CBError.CBImpressionError> (native_p1, JniHandleOwnership.DoNotTransfer);
 			__this.DidFailToLoadMoreApps (p0, p1);
@@ -861,7 +861,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidFailToLoadRewardedVideo_Ljava_lang_String_Lcom_chartboost_sdk_Model_CBError_CBImpressionError_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			global::Com.Chartboost.Sdk.Model.CBError.CBImpressionError p1 = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.Model.CBError.CBImpressionError> (native_p1, JniHandleOwnership.DoNotTransfer);
 			__this.DidFailToLoadRewardedVideo (p0, p1);
@@ -896,7 +896,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidFailToRecordClick_Ljava_lang_String_Lcom_chartboost_sdk_Model_CBError_CBClickError_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0, IntPtr native_p1)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			// Borrowed Java reference wrapped as the managed CBClickError binding.
 			global::Com.Chartboost.Sdk.Model.CBError.CBClickError p1 = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.Model.CBError.CBClickError> (native_p1, JniHandleOwnership.DoNotTransfer);
@@ -935,7 +935,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_DidPauseClickForConfirmation (IntPtr jnienv, IntPtr native__this)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.DidPauseClickForConfirmation ();
 		}
 #pragma warning restore 0169
@@ -971,7 +971,7 @@ namespace Com.Chartboost.Sdk {
 		/// </summary>
 		static bool n_ShouldDisplayInterstitial_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.ShouldDisplayInterstitial (p0);
 			return __ret;
@@ -1014,7 +1014,7 @@ namespace Com.Chartboost.Sdk {
 
 		static bool n_ShouldDisplayMoreApps_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.ShouldDisplayMoreApps (p0);
 			return __ret;
@@ -1051,7 +1051,7 @@ namespace Com.Chartboost.Sdk {
 
 		static bool n_ShouldDisplayRewardedVideo_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.ShouldDisplayRewardedVideo (p0);
 			return __ret;
@@ -1088,7 +1088,7 @@ namespace Com.Chartboost.Sdk {
 
 		static bool n_ShouldRequestInterstitial_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.ShouldRequestInterstitial (p0);
 			return __ret;
@@ -1125,7 +1125,7 @@ namespace Com.Chartboost.Sdk {
 
 		static bool n_ShouldRequestMoreApps_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.ShouldRequestMoreApps (p0);
 			return __ret;
@@ -1162,7 +1162,7 @@ namespace Com.Chartboost.Sdk {
 
 		static void n_WillDisplayVideo_Ljava_lang_String_ (IntPtr jnienv, IntPtr native__this, IntPtr native_p0)
 		{
-			var __this = global::Java.Lang.Object.GetObject<Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+			var __this = global::Java.Lang.Object.GetObject<global::Com.Chartboost.Sdk.ChartboostDelegate> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.WillDisplayVideo (p0);
 		}

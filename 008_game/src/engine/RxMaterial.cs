@@ -2,6 +2,7 @@ using PlayScript;
 using PlayScript.Dynamic;
 using PlayScript.Expando;
 using _root;
+using away3d;
 
 using away3d.arcane;
 using away3d.cameras;

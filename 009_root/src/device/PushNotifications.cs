@@ -18,6 +18,7 @@ using _root;
 
 using flash.utils;
 using miniJSON = MiniJson;
+using String = System.String;
 
 namespace device
 {

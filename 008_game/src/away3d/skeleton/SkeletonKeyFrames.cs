@@ -6,6 +6,7 @@ using engine.core;
 using away3d.library.assets;
 using flash.utils;
 using engine.math;
+using avm2.intrinsics.memory;
 
 namespace away3d.skeleton
 {

@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 
 using flash.utils;
+using avm2.intrinsics.memory;
 
 using PlayScript;
 using PlayScript.DynamicRuntime;

@@ -5,6 +5,7 @@ namespace engine.math
 	/// </summary>
 	using System.Runtime.CompilerServices;
 	using _root;
+	using avm2.intrinsics.memory;
 	using Int8Vector = global::_root.Vector<sbyte>;
 	using Int16Vector = global::_root.Vector<short>;
 	using Int32Vector = global::_root.Vector<int>;

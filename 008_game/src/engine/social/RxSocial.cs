@@ -25,6 +25,7 @@ using Array = _root.Array;
 using Object = _root.Object;
 using Math = _root.Math;
 using Convert = PlayScript.DynamicRuntime.PSConverter;
+using OutgoingMessage = engine.network.RxNetMessageBase;
 
 namespace engine.social {
 		/// <summary>

@@ -33,6 +33,7 @@ using game.ui.combattext;
 using game.ui.core;
 using game.ui3d.controls;
 using away3d;
+using away3d.primitives;
 using Array = _root.Array;
 using String = System.String;
 

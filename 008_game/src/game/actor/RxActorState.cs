@@ -1,4 +1,5 @@
 using away3d;
+using away3d.primitives;
 using engine.asset;
 using engine.core;
 using engine.graphics.material;

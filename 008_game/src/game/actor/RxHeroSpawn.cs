@@ -1,4 +1,5 @@
 using away3d;
+using away3d.primitives;
 using game.core;
 using game.graphics;
 using game.graphics.away3d;

@@ -2,6 +2,7 @@ using System;
 
 using _root;
 using away3d;
+using away3d.primitives;
 using engine.core;
 using engine.graphics.material;
 using engine.math;

@@ -6,6 +6,7 @@ using PlayScript;
 using PlayScript.PsSupport;
 using PlayScript.RegularExpressions;
 using away3d;
+using away3d.primitives;
 using game.core;
 using game.graphics;
 using game.graphics.away3d;

@@ -36,7 +36,7 @@ using Array = _root.Array;
 
 namespace game.core
 {
-	public class RxGameCommandConsole : RxCommandConsole
+	public partial class RxGameCommandConsole : RxCommandConsole
 	{
 		new public static RxGameCommandConsole instance = null;
 

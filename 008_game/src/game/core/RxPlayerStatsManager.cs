@@ -53,7 +53,7 @@ namespace game.core {
 		
 			// An entry with null data means a request is already pending, so repeated calls for
 			// the same id send only one request.
-			global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry entry = (PlayScript.DynamicRuntime.Operators.GetIndex(m_dictionary, id) as global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry);
+			global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry entry = (PlayScript.DynamicRuntime.Operators.GetIndex(m_dictionary, id) as global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry);
 			if (entry == null) {
 				// The entry is stored before the request goes out, so the first call always
 				// returns null and later calls return the cached data once the response fills it
@@ -75,7 +75,7 @@ namespace game.core {
 
 		public virtual bool HasStatsForID (string id) {
 			// Unlike Get, this never sends a request or creates an entry.
-			global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry entry = (PlayScript.DynamicRuntime.Operators.GetIndex(m_dictionary, id) as global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry);
+			global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry entry = (PlayScript.DynamicRuntime.Operators.GetIndex(m_dictionary, id) as global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry);
 			return ((bool)((entry != null) && (entry.data != null)));
 		}
 
@@ -87,7 +87,7 @@ namespace game.core {
 			global::_root.Vector<string> idsToSend = (global::_root.Vector<string>) new global::_root.Vector<string>(0, false);
 		
 			foreach (string id in requestedIds) {
-				global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry entry = (PlayScript.DynamicRuntime.Operators.GetIndex(m_dictionary, id) as global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry);
+				global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry entry = (PlayScript.DynamicRuntime.Operators.GetIndex(m_dictionary, id) as global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry);
 
 				if (entry == null) {
 					AddEntryForId(id);
@@ -95,12 +95,12 @@ namespace game.core {
 				} else if (isUpdateIfLoaded) {
 					// The throttle is static on PlayerStatsEntry, so one allowed refresh is shared
 					// by every manager and caller, not tracked per id.
-					if (global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry.updateThrottle.TryRequest() || isForce) {
+					if (global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry.updateThrottle.TryRequest() || isForce) {
 						idsToSend.push(id);
 						if (isForce) {
 							// A forced refresh restarts the shared timer, which delays the next
 							// throttled refresh.
-							global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry.updateThrottle.RestartTimer();
+							global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry.updateThrottle.RestartTimer();
 						}
 					}
 				}
@@ -175,9 +175,9 @@ namespace game.core {
 				
 					// The response may hold ids that were never requested, so missing entries are
 					// created here as well.
-					global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry statsEntry = (global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry)(PlayScript.DynamicRuntime.Operators.GetIndex(m_dictionary, playerId));
+					global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry statsEntry = (global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry)(PlayScript.DynamicRuntime.Operators.GetIndex(m_dictionary, playerId));
 					if (statsEntry == null) {
-						statsEntry = new global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry();
+						statsEntry = new global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry();
 						PlayScript.DynamicRuntime.Operators.SetIndex(m_dictionary, playerId, statsEntry);
 					}
 				
@@ -202,8 +202,8 @@ namespace game.core {
 			}
 		}
 
-		private global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry AddEntryForId (string id) {
-			global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry newEntry = new global::game.core._AS3_RxPlayerStatsManager_372.PlayerStatsEntry();
+		private global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry AddEntryForId (string id) {
+			global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry newEntry = new global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry();
 			PlayScript.DynamicRuntime.Operators.SetIndex(m_dictionary, id, newEntry);
 			return newEntry;
 		}

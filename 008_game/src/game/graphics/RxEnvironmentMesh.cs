@@ -65,7 +65,7 @@ namespace game.graphics
 			m_cornerPos3.Copy(pos3);
 		}
         
-        public virtual void     CreateMesh(away3d.Stage3DProxy stage3DProxy, RxVirtualTexture virtualTexture, RxShaderFamilyEnvironment shaderFamily)
+        public virtual void     CreateMesh(global::away3d.Stage3DProxy stage3DProxy, RxVirtualTexture virtualTexture, RxShaderFamilyEnvironment shaderFamily)
         {
 			m_virtualTexture 	= virtualTexture;
 			RxGigaTextureInfo info = virtualTexture.GetGigaTextureInfo (); // fetch the info block
@@ -220,7 +220,7 @@ namespace game.graphics
 			return false;
         }
 
-        public virtual void     Render(away3d.Stage3DProxy stage3DProxy, uint permutation, uint passIndex, RxCamera3D camera)
+        public virtual void     Render(global::away3d.Stage3DProxy stage3DProxy, uint permutation, uint passIndex, RxCamera3D camera)
         {
 			if (m_virtualTexture == null || m_mesh == null)
 			{

@@ -1,6 +1,7 @@
 using game.graphics;
 using _root;
 using away3d;
+using away3d.primitives;
 using engine.core;
 using engine.math;
 using engine.types;

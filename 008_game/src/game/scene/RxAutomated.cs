@@ -1,5 +1,6 @@
 using PlayScript;
 using PlayScript.DynamicRuntime;
+using flash.display;
 
 
 

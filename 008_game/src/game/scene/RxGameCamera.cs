@@ -1,6 +1,7 @@
 using System;
 using PlayScript;
 using PlayScript.DynamicRuntime;
+using flash.ui;
 using game.graphics.away3d;
 using game.actor;
 using game.pathfinding;

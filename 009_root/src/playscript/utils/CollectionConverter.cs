@@ -15,14 +15,14 @@ namespace playscript.utils
 {
     public static class CollectionConverter
     {
-        public static Dictionary<string, string> ConvertFLDictionaryToCSStringDictionary(Dictionary src)
+        public static System.Collections.Generic.Dictionary<string, string> ConvertFLDictionaryToCSStringDictionary(Dictionary src)
         {
             // A null source returns null rather than an empty dictionary.
-            Dictionary<string, string> output = null;
+            System.Collections.Generic.Dictionary<string, string> output = null;
             if (src != null)
             {
                 IEnumerator enumerator = ((IEnumerator)src.GetEnumerator());
-                output = new Dictionary<string, string>();
+                output = new System.Collections.Generic.Dictionary<string, string>();
                 while (enumerator.MoveNext())
                 {
                     // Each entry is cast to KeyValuePair<object, object>, and a null key or value

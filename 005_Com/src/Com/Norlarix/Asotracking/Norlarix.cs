@@ -280,5 +280,19 @@ namespace Com.Norlarix.Asotracking
 		protected override global::System.Type ThresholdType {
 			get { return typeof (InstallTracking); }
 		}
+
+		// Metadata.xml XPath method reference: path="/api/package[@name='com.norlarix.asotracking']/class[@name='InstallTracking']/method[@name='onReceive' and count(parameter)=2 and parameter[1][@type='android.content.Context'] and parameter[2][@type='android.content.Intent']]"
+		[Register ("onReceive", "(Landroid/content/Context;Landroid/content/Intent;)V", "")]
+		public override unsafe void OnReceive (global::Android.Content.Context p0, global::Android.Content.Intent p1)
+		{
+			// The class is sealed, so no managed subclass can override this and the plain virtual
+			// call always reaches the Java receiver.
+			if (id_onReceive_Landroid_content_Context_Landroid_content_Intent_ == IntPtr.Zero)
+				id_onReceive_Landroid_content_Context_Landroid_content_Intent_ = JNIEnv.GetMethodID (class_ref, "onReceive", "(Landroid/content/Context;Landroid/content/Intent;)V");
+			try {
+				JNIEnv.CallVoidMethod (Handle, id_onReceive_Landroid_content_Context_Landroid_content_Intent_, new JValue (p0), new JValue (p1));
+			} finally {
+			}
+		}
 	}
 }

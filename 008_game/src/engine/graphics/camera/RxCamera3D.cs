@@ -1,6 +1,7 @@
 using _root;
 using System.Runtime.CompilerServices;
 using away3d;
+using away3d.containers;
 using engine.core;
 using flash.geom;
 using engine.math;

@@ -2091,7 +2091,7 @@ namespace game.graphics.away3d {
             _stage3DProxy.SetDepthTest(false, 5u);
             _stage3DProxy.SetBlendFactors(1u, 2u);
 
-            RxIndexVertexMesh pointLightMesh = m_fxManager.GetPointLightMesh();
+            RxPointLightMesh pointLightMesh = m_fxManager.GetPointLightMesh();
             pointLightMesh.SetShaderFeatures(1u);
 
             RxScene viewportScene;
@@ -2134,7 +2134,7 @@ namespace game.graphics.away3d {
             _stage3DProxy.SetBlendFactors(2u, 2u);
             _stage3DProxy.SetCulling(2u);
 
-            RxIndexVertexMesh pointLightMesh = m_fxManager.GetPointLightMesh();
+            RxPointLightMesh pointLightMesh = m_fxManager.GetPointLightMesh();
             pointLightMesh.SetShaderFeatures(0u);
 
             RxScene viewportScene;

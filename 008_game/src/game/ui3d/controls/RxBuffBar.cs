@@ -105,7 +105,7 @@ namespace game.ui3d.controls
             RxHero.RemoveGlobalEventListener("RxInitialized", OnHeroInitialized);
         }
 
-        private void OnHeroInitialized(events.RxHeroEvent @event)
+        private void OnHeroInitialized(game.events.RxHeroEvent @event)
         {
             // Only the local player's hero is tracked. Initialisation events for other heroes are
             // ignored.
@@ -115,7 +115,7 @@ namespace game.ui3d.controls
             }
         }
 
-        private void OnHeroDeleted(events.RxHeroEvent @event)
+        private void OnHeroDeleted(game.events.RxHeroEvent @event)
         {
             if (m_hero == @event.hero)
             {
@@ -241,7 +241,7 @@ namespace game.ui3d.controls
 
         private void OnBuffAddedOrRemoved(Event e)
         {
-            events.RxBuffEvent msg = e as events.RxBuffEvent;
+            game.events.RxBuffEvent msg = e as game.events.RxBuffEvent;
             string origBuffName = msg.buffGroupId;
             var strippedBuffName = origBuffName;
 

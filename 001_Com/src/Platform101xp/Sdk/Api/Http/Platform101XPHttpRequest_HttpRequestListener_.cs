@@ -97,6 +97,12 @@ namespace Com.Platform101xp.Sdk.Api.Http {
 			/// Method ID field, not assigned in the shown code.
 			/// </summary>
 			IntPtr id_onResult_Lcom_platform101xp_sdk_api_model_Platform101XPModel_Lcom_platform101xp_sdk_Platform101XPError_;
+			public unsafe void OnResult (global::Com.Platform101xp.Sdk.Api.Model.IPlatform101XPModel p0, global::Com.Platform101xp.Sdk.Platform101XPError p1)
+			{
+				if (id_onResult_Lcom_platform101xp_sdk_api_model_Platform101XPModel_Lcom_platform101xp_sdk_Platform101XPError_ == IntPtr.Zero)
+					id_onResult_Lcom_platform101xp_sdk_api_model_Platform101XPModel_Lcom_platform101xp_sdk_Platform101XPError_ = JNIEnv.GetMethodID (class_ref, "onResult", "(Lcom/platform101xp/sdk/api/model/Platform101XPModel;Lcom/platform101xp/sdk/Platform101XPError;)V");
+				JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onResult_Lcom_platform101xp_sdk_api_model_Platform101XPModel_Lcom_platform101xp_sdk_Platform101XPError_, new JValue (p0), new JValue (p1));
+			}
 		}
 	}
 }

@@ -86,6 +86,15 @@ namespace Com.Platform101xp.Sdk.Internal.Socialnetworks
 #pragma warning restore 0169
 
 		IntPtr id_onResult_Lcom_platform101xp_sdk_internal_socialnetworks_Platform101XPSocialNetwork_Ljava_lang_String_Lcom_platform101xp_sdk_Platform101XPError_;
+		public unsafe void OnResult (global::Com.Platform101xp.Sdk.Internal.Socialnetworks.IPlatform101XPSocialNetwork p0, string p1, global::Com.Platform101xp.Sdk.Platform101XPError p2)
+		{
+			if (id_onResult_Lcom_platform101xp_sdk_internal_socialnetworks_Platform101XPSocialNetwork_Ljava_lang_String_Lcom_platform101xp_sdk_Platform101XPError_ == IntPtr.Zero)
+				id_onResult_Lcom_platform101xp_sdk_internal_socialnetworks_Platform101XPSocialNetwork_Ljava_lang_String_Lcom_platform101xp_sdk_Platform101XPError_ = JNIEnv.GetMethodID (class_ref, "onResult", "(Lcom/platform101xp/sdk/internal/socialnetworks/Platform101XPSocialNetwork;Ljava/lang/String;Lcom/platform101xp/sdk/Platform101XPError;)V");
+			// Only the string needs a local reference; the two objects go by their handles.
+			IntPtr native_p1 = JNIEnv.NewString (p1);
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onResult_Lcom_platform101xp_sdk_internal_socialnetworks_Platform101XPSocialNetwork_Ljava_lang_String_Lcom_platform101xp_sdk_Platform101XPError_, new JValue (p0), new JValue (native_p1), new JValue (p2));
+			JNIEnv.DeleteLocalRef (native_p1);
+		}
 	}
 
 	public class Platform101XPSocialNetworkSocialNetworkEventArgs : global::System.EventArgs {

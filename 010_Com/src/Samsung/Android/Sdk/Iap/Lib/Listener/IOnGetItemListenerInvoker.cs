@@ -97,5 +97,13 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.Listener {
 #pragma warning restore 0169
 
 		IntPtr id_onGetItem_Lcom_samsung_android_sdk_iap_lib_vo_ErrorVo_Ljava_util_ArrayList_;
+		public void OnGetItem (global::Com.Samsung.Android.Sdk.Iap.Lib.VO.ErrorVo p0, global::System.Collections.Generic.IList<global::Com.Samsung.Android.Sdk.Iap.Lib.VO.ItemVo> p1) {
+			if (id_onGetItem_Lcom_samsung_android_sdk_iap_lib_vo_ErrorVo_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_onGetItem_Lcom_samsung_android_sdk_iap_lib_vo_ErrorVo_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "onGetItem", "(Lcom/samsung/android/sdk/iap/lib/vo/ErrorVo;Ljava/util/ArrayList;)V");
+			// The item list goes to Java as a new local list reference, released after the call.
+			IntPtr native_p1 = global::Android.Runtime.JavaList<global::Com.Samsung.Android.Sdk.Iap.Lib.VO.ItemVo>.ToLocalJniHandle (p1);
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onGetItem_Lcom_samsung_android_sdk_iap_lib_vo_ErrorVo_Ljava_util_ArrayList_, new JValue (p0), new JValue (native_p1));
+			JNIEnv.DeleteLocalRef (native_p1);
+		}
 	}
 }

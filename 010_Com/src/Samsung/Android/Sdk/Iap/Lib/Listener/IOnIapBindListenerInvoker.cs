@@ -82,5 +82,10 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.Listener {
 #pragma warning restore 0169
 
 		IntPtr id_onBindIapFinished_I;
+		public void OnBindIapFinished (int p0) {
+			if (id_onBindIapFinished_I == IntPtr.Zero)
+				id_onBindIapFinished_I = JNIEnv.GetMethodID (class_ref, "onBindIapFinished", "(I)V");
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onBindIapFinished_I, new JValue (p0));
+		}
 	}
 }

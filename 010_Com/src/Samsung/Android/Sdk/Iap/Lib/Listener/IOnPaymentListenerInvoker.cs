@@ -85,5 +85,10 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.Listener {
 #pragma warning restore 0169
 
 		IntPtr id_onPayment_Lcom_samsung_android_sdk_iap_lib_vo_ErrorVo_Lcom_samsung_android_sdk_iap_lib_vo_PurchaseVo_;
+		public void OnPayment (global::Com.Samsung.Android.Sdk.Iap.Lib.VO.ErrorVo p0, global::Com.Samsung.Android.Sdk.Iap.Lib.VO.PurchaseVo p1) {
+			if (id_onPayment_Lcom_samsung_android_sdk_iap_lib_vo_ErrorVo_Lcom_samsung_android_sdk_iap_lib_vo_PurchaseVo_ == IntPtr.Zero)
+				id_onPayment_Lcom_samsung_android_sdk_iap_lib_vo_ErrorVo_Lcom_samsung_android_sdk_iap_lib_vo_PurchaseVo_ = JNIEnv.GetMethodID (class_ref, "onPayment", "(Lcom/samsung/android/sdk/iap/lib/vo/ErrorVo;Lcom/samsung/android/sdk/iap/lib/vo/PurchaseVo;)V");
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onPayment_Lcom_samsung_android_sdk_iap_lib_vo_ErrorVo_Lcom_samsung_android_sdk_iap_lib_vo_PurchaseVo_, new JValue (p0), new JValue (p1));
+		}
 	}
 }

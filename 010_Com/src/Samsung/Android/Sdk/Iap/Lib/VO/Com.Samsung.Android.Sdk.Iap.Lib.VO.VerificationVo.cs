@@ -110,11 +110,22 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
         }
 
         /// <summary>
-        /// Only a getter is bound here; the property has no C# setter, so the n_Set*ItemDesc
-        /// callback assigning ItemDesc only compiles if another partial part of this class supplies
-        /// one. The same holds for every n_Set* callback below.
+        /// The setter calls Java setItemDesc and the getter getItemDesc; the n_Set*ItemDesc
+        /// callback above assigns through the setter. The same holds for every property below.
         /// </summary>
         public unsafe virtual string ItemDesc {
+            [global::Android.Runtime.Register ("setItemDesc", "(Ljava/lang/String;)V", "GetSetItemDesc_Ljava_lang_String_Handler")]
+            set {
+                if (id_setItemDesc_Ljava_lang_String_ == IntPtr.Zero)
+                    id_setItemDesc_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setItemDesc", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString (value);
+                try {
+                    JNIEnv.CallVoidMethod (Handle, id_setItemDesc_Ljava_lang_String_, new JValue (native_value));
+                } finally {
+                    JNIEnv.DeleteLocalRef (native_value);
+                }
+            }
             [global::Android.Runtime.Register ("getItemDesc", "()Ljava/lang/String;", "GetGetItemDescHandler")]
             get {
                 // The method ID is cached on first use. Two threads may both look it up, but both
@@ -171,6 +182,18 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
         }
 
         public unsafe virtual string ItemId {
+            [global::Android.Runtime.Register ("setItemId", "(Ljava/lang/String;)V", "GetSetItemId_Ljava_lang_String_Handler")]
+            set {
+                if (id_setItemId_Ljava_lang_String_ == IntPtr.Zero)
+                    id_setItemId_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setItemId", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString (value);
+                try {
+                    JNIEnv.CallVoidMethod (Handle, id_setItemId_Ljava_lang_String_, new JValue (native_value));
+                } finally {
+                    JNIEnv.DeleteLocalRef (native_value);
+                }
+            }
             [global::Android.Runtime.Register ("getItemId", "()Ljava/lang/String;", "GetGetItemIdHandler")]
             get {
                 if (id_getItemId == IntPtr.Zero)
@@ -215,6 +238,18 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
         }
 
         public unsafe virtual string ItemName {
+            [global::Android.Runtime.Register ("setItemName", "(Ljava/lang/String;)V", "GetSetItemName_Ljava_lang_String_Handler")]
+            set {
+                if (id_setItemName_Ljava_lang_String_ == IntPtr.Zero)
+                    id_setItemName_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setItemName", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString (value);
+                try {
+                    JNIEnv.CallVoidMethod (Handle, id_setItemName_Ljava_lang_String_, new JValue (native_value));
+                } finally {
+                    JNIEnv.DeleteLocalRef (native_value);
+                }
+            }
             [global::Android.Runtime.Register ("getItemName", "()Ljava/lang/String;", "GetGetItemNameHandler")]
             get {
                 if (id_getItemName == IntPtr.Zero)
@@ -263,6 +298,18 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
         /// validation happens here.
         /// </summary>
         public unsafe virtual string PaymentAmount {
+            [global::Android.Runtime.Register ("setPaymentAmount", "(Ljava/lang/String;)V", "GetSetPaymentAmount_Ljava_lang_String_Handler")]
+            set {
+                if (id_setPaymentAmount_Ljava_lang_String_ == IntPtr.Zero)
+                    id_setPaymentAmount_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setPaymentAmount", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString (value);
+                try {
+                    JNIEnv.CallVoidMethod (Handle, id_setPaymentAmount_Ljava_lang_String_, new JValue (native_value));
+                } finally {
+                    JNIEnv.DeleteLocalRef (native_value);
+                }
+            }
             [global::Android.Runtime.Register ("getPaymentAmount", "()Ljava/lang/String;", "GetGetPaymentAmountHandler")]
             get {
                 if (id_getPaymentAmount == IntPtr.Zero)
@@ -307,6 +354,18 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
         }
 
         public unsafe virtual string PaymentId {
+            [global::Android.Runtime.Register ("setPaymentId", "(Ljava/lang/String;)V", "GetSetPaymentId_Ljava_lang_String_Handler")]
+            set {
+                if (id_setPaymentId_Ljava_lang_String_ == IntPtr.Zero)
+                    id_setPaymentId_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setPaymentId", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString (value);
+                try {
+                    JNIEnv.CallVoidMethod (Handle, id_setPaymentId_Ljava_lang_String_, new JValue (native_value));
+                } finally {
+                    JNIEnv.DeleteLocalRef (native_value);
+                }
+            }
             [global::Android.Runtime.Register ("getPaymentId", "()Ljava/lang/String;", "GetGetPaymentIdHandler")]
             get {
                 if (id_getPaymentId == IntPtr.Zero)
@@ -355,6 +414,18 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
         /// handling happens in this binding.
         /// </summary>
         public unsafe virtual string PurchaseDate {
+            [global::Android.Runtime.Register ("setPurchaseDate", "(Ljava/lang/String;)V", "GetSetPurchaseDate_Ljava_lang_String_Handler")]
+            set {
+                if (id_setPurchaseDate_Ljava_lang_String_ == IntPtr.Zero)
+                    id_setPurchaseDate_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setPurchaseDate", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString (value);
+                try {
+                    JNIEnv.CallVoidMethod (Handle, id_setPurchaseDate_Ljava_lang_String_, new JValue (native_value));
+                } finally {
+                    JNIEnv.DeleteLocalRef (native_value);
+                }
+            }
             [global::Android.Runtime.Register ("getPurchaseDate", "()Ljava/lang/String;", "GetGetPurchaseDateHandler")]
             get {
                 if (id_getPurchaseDate == IntPtr.Zero)
@@ -402,6 +473,18 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
         /// Status is a raw Java string; this binding maps no set of values.
         /// </summary>
         public unsafe virtual string Status {
+            [global::Android.Runtime.Register ("setStatus", "(Ljava/lang/String;)V", "GetSetStatus_Ljava_lang_String_Handler")]
+            set {
+                if (id_setStatus_Ljava_lang_String_ == IntPtr.Zero)
+                    id_setStatus_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setStatus", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString (value);
+                try {
+                    JNIEnv.CallVoidMethod (Handle, id_setStatus_Ljava_lang_String_, new JValue (native_value));
+                } finally {
+                    JNIEnv.DeleteLocalRef (native_value);
+                }
+            }
             [global::Android.Runtime.Register ("getStatus", "()Ljava/lang/String;", "GetGetStatusHandler")]
             get {
                 if (id_getStatus == IntPtr.Zero)

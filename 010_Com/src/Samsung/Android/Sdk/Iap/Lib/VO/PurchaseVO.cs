@@ -60,6 +60,21 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
 
         public virtual string JsonString
         {
+            [Register("setJsonString", "(Ljava/lang/String;)V", "GetSetJsonString_Ljava_lang_String_Handler")]
+            set
+            {
+                if (id_setJsonString_Ljava_lang_String_ == IntPtr.Zero) id_setJsonString_Ljava_lang_String_ = JNIEnv.GetMethodID(class_ref, "setJsonString", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString(value);
+                try
+                {
+                    JNIEnv.CallVoidMethod(Handle, id_setJsonString_Ljava_lang_String_, new JValue(native_value));
+                }
+                finally
+                {
+                    JNIEnv.DeleteLocalRef(native_value);
+                }
+            }
             [Register("getJsonString", "()Ljava/lang/String;", "GetGetJsonStringHandler")]
             get
             {
@@ -86,6 +101,21 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
 
         public virtual string PaymentId
         {
+            [Register("setPaymentId", "(Ljava/lang/String;)V", "GetSetPaymentId_Ljava_lang_String_Handler")]
+            set
+            {
+                if (id_setPaymentId_Ljava_lang_String_ == IntPtr.Zero) id_setPaymentId_Ljava_lang_String_ = JNIEnv.GetMethodID(class_ref, "setPaymentId", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString(value);
+                try
+                {
+                    JNIEnv.CallVoidMethod(Handle, id_setPaymentId_Ljava_lang_String_, new JValue(native_value));
+                }
+                finally
+                {
+                    JNIEnv.DeleteLocalRef(native_value);
+                }
+            }
             [Register("getPaymentId", "()Ljava/lang/String;", "GetGetPaymentIdHandler")]
             get
             {
@@ -108,6 +138,21 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
 
         public virtual string PurchaseDate
         {
+            [Register("setPurchaseDate", "(Ljava/lang/String;)V", "GetSetPurchaseDate_Ljava_lang_String_Handler")]
+            set
+            {
+                if (id_setPurchaseDate_Ljava_lang_String_ == IntPtr.Zero) id_setPurchaseDate_Ljava_lang_String_ = JNIEnv.GetMethodID(class_ref, "setPurchaseDate", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString(value);
+                try
+                {
+                    JNIEnv.CallVoidMethod(Handle, id_setPurchaseDate_Ljava_lang_String_, new JValue(native_value));
+                }
+                finally
+                {
+                    JNIEnv.DeleteLocalRef(native_value);
+                }
+            }
             [Register("getPurchaseDate", "()Ljava/lang/String;", "GetGetPurchaseDateHandler")]
             get
             {
@@ -130,6 +175,21 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
 
         public virtual string PurchaseId
         {
+            [Register("setPurchaseId", "(Ljava/lang/String;)V", "GetSetPurchaseId_Ljava_lang_String_Handler")]
+            set
+            {
+                if (id_setPurchaseId_Ljava_lang_String_ == IntPtr.Zero) id_setPurchaseId_Ljava_lang_String_ = JNIEnv.GetMethodID(class_ref, "setPurchaseId", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString(value);
+                try
+                {
+                    JNIEnv.CallVoidMethod(Handle, id_setPurchaseId_Ljava_lang_String_, new JValue(native_value));
+                }
+                finally
+                {
+                    JNIEnv.DeleteLocalRef(native_value);
+                }
+            }
             [Register("getPurchaseId", "()Ljava/lang/String;", "GetGetPurchaseIdHandler")]
             get
             {
@@ -154,6 +214,21 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.VO
         /// </summary>
         public virtual string VerifyUrl
         {
+            [Register("setVerifyUrl", "(Ljava/lang/String;)V", "GetSetVerifyUrl_Ljava_lang_String_Handler")]
+            set
+            {
+                if (id_setVerifyUrl_Ljava_lang_String_ == IntPtr.Zero) id_setVerifyUrl_Ljava_lang_String_ = JNIEnv.GetMethodID(class_ref, "setVerifyUrl", "(Ljava/lang/String;)V");
+                // The local string reference is owned here and freed once Java has read it.
+                IntPtr native_value = JNIEnv.NewString(value);
+                try
+                {
+                    JNIEnv.CallVoidMethod(Handle, id_setVerifyUrl_Ljava_lang_String_, new JValue(native_value));
+                }
+                finally
+                {
+                    JNIEnv.DeleteLocalRef(native_value);
+                }
+            }
             [Register("getVerifyUrl", "()Ljava/lang/String;", "GetGetVerifyUrlHandler")]
             get
             {

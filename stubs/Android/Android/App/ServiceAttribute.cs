@@ -1,0 +1,13 @@
+// Stand-in for Android.App.ServiceAttribute of Mono.Android (Xamarin.Android): marks a class as a manifest service.
+using System;
+
+namespace Android.App
+{
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+	public sealed class ServiceAttribute : Attribute
+	{
+		public string Name { get; set; }
+		public bool Exported { get; set; }
+		public string Permission { get; set; }
+	}
+}

@@ -1,0 +1,178 @@
+// Stand-in for Android.Views.View of Mono.Android (Xamarin.Android). Nothing is drawn; a view keeps its state
+// (parent, layout parameters, visibility, position, padding, background, focus) as the real one does. One view at
+// a time holds focus; hiding a focused view takes its focus away, which raises FocusChange at once.
+using System;
+using Android.Content;
+
+namespace Android.Views
+{
+	public class View : Java.Lang.Object
+	{
+		static View s_focused;
+
+		readonly Context m_context;
+		internal ViewGroup m_parent;
+		ViewStates m_visibility = ViewStates.Visible;
+		ViewTreeObserver m_treeObserver;
+		float m_x;
+		float m_y;
+		int m_paddingLeft, m_paddingTop, m_paddingRight, m_paddingBottom;
+		int m_backgroundColor;
+
+		public View(Context context)
+		{
+			m_context = context;
+		}
+
+		public Context Context
+		{
+			get { return m_context; }
+		}
+
+		public IViewParent Parent
+		{
+			get { return m_parent; }
+		}
+
+		public ViewGroup.LayoutParams LayoutParameters { get; set; }
+
+		public virtual ViewStates Visibility
+		{
+			get { return m_visibility; }
+			set
+			{
+				m_visibility = value;
+				if (value != ViewStates.Visible && IsFocused)
+					ClearFocus();
+			}
+		}
+
+		/// <summary>The window's token while the view is attached to one (has an activity's content as ancestor).</summary>
+		public Android.OS.IBinder WindowToken
+		{
+			get
+			{
+				View root = this;
+				while (root.m_parent != null)
+					root = root.m_parent;
+				return root.AttachedWindowToken;
+			}
+		}
+
+		internal virtual Android.OS.IBinder AttachedWindowToken
+		{
+			get { return null; }
+		}
+
+		public ViewTreeObserver ViewTreeObserver
+		{
+			get
+			{
+				View root = this;
+				while (root.m_parent != null)
+					root = root.m_parent;
+				if (root.m_treeObserver == null)
+					root.m_treeObserver = new ViewTreeObserver();
+				return root.m_treeObserver;
+			}
+		}
+
+		public float GetX()
+		{
+			return m_x;
+		}
+
+		public void SetX(float x)
+		{
+			m_x = x;
+		}
+
+		public float GetY()
+		{
+			return m_y;
+		}
+
+		public void SetY(float y)
+		{
+			m_y = y;
+		}
+
+		public int PaddingLeft { get { return m_paddingLeft; } }
+		public int PaddingTop { get { return m_paddingTop; } }
+		public int PaddingRight { get { return m_paddingRight; } }
+		public int PaddingBottom { get { return m_paddingBottom; } }
+
+		public virtual void SetPadding(int left, int top, int right, int bottom)
+		{
+			m_paddingLeft = left;
+			m_paddingTop = top;
+			m_paddingRight = right;
+			m_paddingBottom = bottom;
+		}
+
+		public virtual void SetBackgroundColor(Android.Graphics.Color color)
+		{
+			m_backgroundColor = color.ToArgb();
+		}
+
+		public bool IsFocused
+		{
+			get { return s_focused == this; }
+		}
+
+		public event EventHandler<FocusChangeEventArgs> FocusChange;
+
+		/// <summary>Takes the focus if the view is visible; the view that had it loses it first.</summary>
+		public bool RequestFocus()
+		{
+			if (m_visibility != ViewStates.Visible)
+				return false;
+			if (s_focused == this)
+				return true;
+			var previous = s_focused;
+			s_focused = this;
+			if (previous != null)
+				previous.OnFocusChanged(false);
+			OnFocusChanged(true);
+			return true;
+		}
+
+		public void ClearFocus()
+		{
+			if (s_focused != this)
+				return;
+			s_focused = null;
+			OnFocusChanged(false);
+		}
+
+		internal virtual void OnFocusChanged(bool gainFocus)
+		{
+			var handler = FocusChange;
+			if (handler != null)
+				handler(this, new FocusChangeEventArgs(false, gainFocus));
+		}
+
+		/// <summary>Offers a key event to the view before the input method gets it.</summary>
+		public virtual bool DispatchKeyEventPreIme(KeyEvent e)
+		{
+			return OnKeyPreIme(e.KeyCode, e);
+		}
+
+		public virtual bool OnKeyPreIme(Keycode keyCode, KeyEvent e)
+		{
+			return false;
+		}
+
+		public class FocusChangeEventArgs : EventArgs
+		{
+			public FocusChangeEventArgs(bool handled, bool hasFocus)
+			{
+				Handled = handled;
+				HasFocus = hasFocus;
+			}
+
+			public bool Handled { get; set; }
+			public bool HasFocus { get; private set; }
+		}
+	}
+}

@@ -1,0 +1,75 @@
+// Stand-in for Android.Views.ViewGroup and ViewGroup.LayoutParams of Mono.Android (Xamarin.Android): a view that
+// holds child views. Nothing is measured or drawn.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+
+namespace Android.Views
+{
+	public class ViewGroup : View, IViewParent
+	{
+		readonly List<View> m_children = new List<View>();
+
+		public ViewGroup(Context context) : base(context)
+		{
+		}
+
+		public int ChildCount
+		{
+			get { return m_children.Count; }
+		}
+
+		public View GetChildAt(int index)
+		{
+			return index >= 0 && index < m_children.Count ? m_children[index] : null;
+		}
+
+		public virtual void AddView(View child)
+		{
+			AddView(child, child.LayoutParameters ?? new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent));
+		}
+
+		public virtual void AddView(View child, LayoutParams layoutParams)
+		{
+			if (child == null)
+				throw new ArgumentNullException("child");
+			if (child.m_parent != null)
+				throw new InvalidOperationException("The specified child already has a parent. You must call removeView() on the child's parent first.");
+			child.LayoutParameters = layoutParams;
+			child.m_parent = this;
+			m_children.Add(child);
+		}
+
+		public virtual void RemoveView(View child)
+		{
+			if (child != null && m_children.Remove(child))
+			{
+				if (child.IsFocused)
+					child.ClearFocus();
+				child.m_parent = null;
+			}
+		}
+
+		public virtual void RemoveAllViews()
+		{
+			foreach (var child in m_children.ToArray())
+				RemoveView(child);
+		}
+
+		public class LayoutParams : Java.Lang.Object
+		{
+			public const int FillParent = -1;
+			public const int MatchParent = -1;
+			public const int WrapContent = -2;
+
+			public int Width;
+			public int Height;
+
+			public LayoutParams(int width, int height)
+			{
+				Width = width;
+				Height = height;
+			}
+		}
+	}
+}

@@ -1,0 +1,31 @@
+// Stand-in for Xamarin.Facebook.SessionState of the Facebook SDK (Xamarin binding): the states of a session.
+namespace Xamarin.Facebook
+{
+	public sealed class SessionState : Java.Lang.Object
+	{
+		public static readonly SessionState Created = new SessionState("CREATED", false, false);
+		public static readonly SessionState CreatedTokenLoaded = new SessionState("CREATED_TOKEN_LOADED", false, false);
+		public static readonly SessionState Opening = new SessionState("OPENING", false, false);
+		public static readonly SessionState Opened = new SessionState("OPENED", true, false);
+		public static readonly SessionState OpenedTokenUpdated = new SessionState("OPENED_TOKEN_UPDATED", true, false);
+		public static readonly SessionState ClosedLoginFailed = new SessionState("CLOSED_LOGIN_FAILED", false, true);
+		public static readonly SessionState Closed = new SessionState("CLOSED", false, true);
+
+		readonly string m_name;
+
+		SessionState(string name, bool opened, bool closed)
+		{
+			m_name = name;
+			IsOpened = opened;
+			IsClosed = closed;
+		}
+
+		public bool IsOpened { get; private set; }
+		public bool IsClosed { get; private set; }
+
+		public override string ToString()
+		{
+			return m_name;
+		}
+	}
+}

@@ -1,0 +1,15 @@
+// Stand-in for Xamarin.InAppBilling.Product of the Xamarin.InAppBilling component: a store product, as its SKU
+// details describe it.
+namespace Xamarin.InAppBilling
+{
+	public class Product
+	{
+		public string ProductId { get; set; }
+		public string Type { get; set; }
+		public string Price { get; set; }
+		public string Title { get; set; }
+		public string Description { get; set; }
+		public string Price_Currency_Code { get; set; }
+		public long Price_Amount_Micros { get; set; }
+	}
+}

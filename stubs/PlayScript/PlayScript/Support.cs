@@ -1,0 +1,183 @@
+// Stands in for the PlayScript runtime: PlayScript.Support, the helpers the compiler calls for ActionScript
+// statements that C# lacks (delete, the `in` operator, new on a class value, rest/arguments arrays, turning a
+// caught .NET exception into an ActionScript Error, typeof).
+using System;
+using System.Collections;
+using System.Reflection;
+using PlayScript.DynamicRuntime;
+
+namespace PlayScript
+{
+	public static class Support
+	{
+		/// <summary>delete target[key].</summary>
+		public static bool Delete(object target, object key)
+		{
+			return Dynamic.DeleteProperty(target, key);
+		}
+
+		/// <summary>key in target: true when target has the property (or list index, or dictionary key).</summary>
+		public static bool DynamicIn(object target, object key)
+		{
+			return Dynamic.hasOwnProperty(target, key);
+		}
+
+		/// <summary>new cls(args...) for a class value (a Type or _root.Class).</summary>
+		public static object DynamicNew(object cls, object[] args)
+		{
+			Type type = cls as Type;
+			if (type == null && cls is _root.Class) type = ((_root.Class)cls).Type;
+			if (type == null) throw new _root.TypeError("Error #1007: Instantiation attempted on a non-constructor.");
+			args = args ?? new object[0];
+			foreach (var ctor in type.GetConstructors(BindingFlags.Public | BindingFlags.Instance))
+			{
+				var ps = ctor.GetParameters();
+				int required = 0;
+				foreach (var p in ps) if (!p.HasDefaultValue && !p.IsDefined(typeof(ParamArrayAttribute), false)) required++;
+				bool hasParams = ps.Length > 0 && ps[ps.Length - 1].IsDefined(typeof(ParamArrayAttribute), false);
+				if (args.Length < required || (args.Length > ps.Length && !hasParams)) continue;
+				try
+				{
+					return ctor.Invoke(Dynamic.BindArguments(ps, args));
+				}
+				catch (TargetInvocationException e)
+				{
+					if (e.InnerException != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+					throw;
+				}
+			}
+			throw new _root.ArgumentError("Error #1063: Argument count mismatch on " + type.FullName + ". Got " + args.Length + ".");
+		}
+
+		/// <summary>The `arguments` array of a function: its arguments as an Array.</summary>
+		public static _root.Array CreateArgumentsArray(Delegate callee, object[] args)
+		{
+			return new _root.Array(args ?? new object[0]);
+		}
+
+		public static _root.Array CreateArgumentsArray(object[] args)
+		{
+			return new _root.Array(args ?? new object[0]);
+		}
+
+		/// <summary>The ...rest parameter as an Array.</summary>
+		public static _root.Array CreateVariadicArray(object[] args)
+		{
+			return new _root.Array(args ?? new object[0]);
+		}
+
+		/// <summary>A caught exception as an ActionScript Error (an Error stays itself; others keep their message).</summary>
+		public static _root.Error ConvertException(Exception e)
+		{
+			if (e == null) return null;
+			var err = e as _root.Error;
+			if (err != null) return err;
+			if (e is NullReferenceException) return new _root.TypeError("Error #1009: Cannot access a property or method of a null object reference. (" + e.Message + ")", 1009);
+			if (e is InvalidCastException) return new _root.TypeError("Error #1034: Type Coercion failed: " + e.Message, 1034);
+			if (e is ArgumentOutOfRangeException || e is IndexOutOfRangeException) return new _root.RangeError(e.Message, 1125);
+			if (e is ArgumentException) return new _root.ArgumentError(e.Message, 0);
+			var wrapped = new _root.Error(e.Message, 0, e);
+			return wrapped;
+		}
+
+		/// <summary>ActionScript typeof.</summary>
+		public static string TypeOf(object value)
+		{
+			if (value == null) return "object";
+			if (value is string) return "string";
+			if (value is bool) return "boolean";
+			if (PSConverter.IsNumber(value)) return "number";
+			if (value is Delegate) return "function";
+			if (value is _root.XML || value is _root.XMLList) return "xml";
+			return "object";
+		}
+	}
+
+	/// <summary>A function value that takes any arguments (ActionScript function(...args)).</summary>
+	public delegate TResult FuncP<TResult>(params object[] args);
+
+	/// <summary>An action that takes any arguments.</summary>
+	public delegate void ActionP(params object[] args);
+
+	/// <summary>PlayScript's Number helpers (ToString, ToInt32, ToUInt32) and the number type itself where code names it.</summary>
+	public struct Number : IComparable, IConvertible, IFormattable
+	{
+		private readonly double m_value;
+
+		public Number(double value)
+		{
+			m_value = value;
+		}
+
+		public static implicit operator Number(double value) { return new Number(value); }
+		public static implicit operator double(Number value) { return value.m_value; }
+
+		public static string ToString(double value) { return PSConverter.NumberToString(value); }
+		public static string ToString(double value, int radix) { return PSConverter.NumberToString(value, radix); }
+		public static string ToString(object value) { return PSConverter.ImplicitToString(value); }
+		public static int ToInt32(double value) { return PSConverter.DoubleToInt(value); }
+		public static int ToInt32(object value) { return PSConverter.ToInt(value); }
+		public static uint ToUInt32(double value) { return PSConverter.DoubleToUInt(value); }
+		public static uint ToUInt32(object value) { return PSConverter.ToUInt(value); }
+		public static int ToInt(double value) { return PSConverter.DoubleToInt(value); }
+		public static int ToInt(object value) { return PSConverter.ToInt(value); }
+		public static uint ToUInt(double value) { return PSConverter.DoubleToUInt(value); }
+		public static uint ToUInt(object value) { return PSConverter.ToUInt(value); }
+		public static double ToNumber(object value) { return PSConverter.ToNumber(value); }
+
+		public const double NaN = double.NaN;
+		public const double MAX_VALUE = double.MaxValue;
+		public const double MIN_VALUE = double.Epsilon;
+		public const double POSITIVE_INFINITY = double.PositiveInfinity;
+		public const double NEGATIVE_INFINITY = double.NegativeInfinity;
+
+		public override string ToString() { return PSConverter.NumberToString(m_value); }
+		public string ToString(string format, IFormatProvider provider) { return m_value.ToString(format, provider); }
+		public override bool Equals(object obj) { return obj is Number && ((Number)obj).m_value.Equals(m_value) || obj is double && ((double)obj).Equals(m_value); }
+		public override int GetHashCode() { return m_value.GetHashCode(); }
+		public int CompareTo(object obj) { return m_value.CompareTo(obj is Number ? ((Number)obj).m_value : Convert.ToDouble(obj)); }
+
+		TypeCode IConvertible.GetTypeCode() { return TypeCode.Double; }
+		bool IConvertible.ToBoolean(IFormatProvider provider) { return PSConverter.ToBoolean(m_value); }
+		byte IConvertible.ToByte(IFormatProvider provider) { return (byte)m_value; }
+		char IConvertible.ToChar(IFormatProvider provider) { return (char)m_value; }
+		DateTime IConvertible.ToDateTime(IFormatProvider provider) { throw new InvalidCastException(); }
+		decimal IConvertible.ToDecimal(IFormatProvider provider) { return (decimal)m_value; }
+		double IConvertible.ToDouble(IFormatProvider provider) { return m_value; }
+		short IConvertible.ToInt16(IFormatProvider provider) { return (short)m_value; }
+		int IConvertible.ToInt32(IFormatProvider provider) { return (int)m_value; }
+		long IConvertible.ToInt64(IFormatProvider provider) { return (long)m_value; }
+		sbyte IConvertible.ToSByte(IFormatProvider provider) { return (sbyte)m_value; }
+		float IConvertible.ToSingle(IFormatProvider provider) { return (float)m_value; }
+		string IConvertible.ToString(IFormatProvider provider) { return ToString(); }
+		object IConvertible.ToType(Type conversionType, IFormatProvider provider) { return Convert.ChangeType(m_value, conversionType, provider); }
+		ushort IConvertible.ToUInt16(IFormatProvider provider) { return (ushort)m_value; }
+		uint IConvertible.ToUInt32(IFormatProvider provider) { return (uint)m_value; }
+		ulong IConvertible.ToUInt64(IFormatProvider provider) { return (ulong)m_value; }
+	}
+
+	/// <summary>The runtime's log: trace output and the Debug/Warn/Error lines of native code.</summary>
+	public static class Logger
+	{
+		/// <summary>Where log lines go; the host may point it elsewhere. Console by default.</summary>
+		public static Action<string> Output = line => Console.WriteLine(line);
+
+		public static void Trace(string message) { Output(message); }
+		public static void Debug(string message) { Output("[debug] " + message); }
+		public static void Info(string message) { Output("[info] " + message); }
+		public static void Warn(string message) { Output("[warn] " + message); }
+		public static void Error(string message) { Output("[error] " + message); }
+	}
+}
+
+namespace Playscript
+{
+	/// <summary>The runtime's logger under the lower-case namespace native code uses.</summary>
+	public static class Logger
+	{
+		public static void Debug(string message) { PlayScript.Logger.Debug(message); }
+		public static void Info(string message) { PlayScript.Logger.Info(message); }
+		public static void Warn(string message) { PlayScript.Logger.Warn(message); }
+		public static void Error(string message) { PlayScript.Logger.Error(message); }
+	}
+}

@@ -1,0 +1,421 @@
+// Stands in for the PlayScript runtime (flash API): flash.display Stage, Stage3D, Loader,
+// LoaderInfo and the string constants of flash.display. The Stage is made by PlayScript.Player,
+// which gives it its size (sending resize when it changes), the mouse position and the input
+// events. Stage3D hands out the stand-in Context3D. Loader decodes the size of PNG, JPEG, GIF and
+// BMP images (the pixels of missing art are blank) and reports completion on the next frame.
+using System;
+using System.Collections.Generic;
+using flash.display3D;
+using flash.events;
+using flash.geom;
+using flash.utils;
+
+namespace flash.display
+{
+	public class Stage : DisplayObjectContainer
+	{
+		private int m_stageWidth;
+		private int m_stageHeight;
+		private uint m_fullScreenWidth;
+		private uint m_fullScreenHeight;
+		internal double m_mouseX;
+		internal double m_mouseY;
+		private readonly _root.Vector<Stage3D> m_stage3Ds;
+
+		internal Stage(int width, int height)
+		{
+			m_stageWidth = width;
+			m_stageHeight = height;
+			m_fullScreenWidth = (uint)Math.Max(0, width);
+			m_fullScreenHeight = (uint)Math.Max(0, height);
+			m_stage3Ds = new _root.Vector<Stage3D>();
+			m_stage3Ds.push(new Stage3D());
+			name = null;
+		}
+
+		public int stageWidth
+		{
+			get { return m_stageWidth; }
+			set { SetSize(value, m_stageHeight); }
+		}
+
+		public int stageHeight
+		{
+			get { return m_stageHeight; }
+			set { SetSize(m_stageWidth, value); }
+		}
+
+		public uint fullScreenWidth
+		{
+			get { return m_fullScreenWidth; }
+		}
+
+		public uint fullScreenHeight
+		{
+			get { return m_fullScreenHeight; }
+		}
+
+		/// <summary>Gives the stage a new size (the screen's size too) and sends resize when it changed.</summary>
+		internal void SetSize(int width, int height)
+		{
+			m_fullScreenWidth = (uint)Math.Max(0, width);
+			m_fullScreenHeight = (uint)Math.Max(0, height);
+			if (width == m_stageWidth && height == m_stageHeight) return;
+			m_stageWidth = width;
+			m_stageHeight = height;
+			dispatchEvent(new Event(Event.RESIZE));
+		}
+
+		public double frameRate { get; set; } = 60;
+
+		public uint color { get; set; }
+
+		public string quality { get; set; } = StageQuality.HIGH;
+
+		public string scaleMode { get; set; } = StageScaleMode.SHOW_ALL;
+
+		public string align { get; set; } = "";
+
+		public string displayState { get; set; } = StageDisplayState.NORMAL;
+
+		public string orientation { get; set; } = "default";
+
+		/// <summary>Whether the stage turns with the device.</summary>
+		public bool autoOrients { get; set; } = true;
+
+		public InteractiveObject focus { get; set; }
+
+		public bool stageFocusRect { get; set; } = true;
+
+		public Rectangle fullScreenSourceRect { get; set; }
+
+		public _root.Vector<Stage3D> stage3Ds
+		{
+			get { return m_stage3Ds; }
+		}
+
+		public override double mouseX
+		{
+			get { return m_mouseX; }
+		}
+
+		public override double mouseY
+		{
+			get { return m_mouseY; }
+		}
+
+		public override double x
+		{
+			get { return 0; }
+			set { }
+		}
+
+		public override double y
+		{
+			get { return 0; }
+			set { }
+		}
+
+		/// <summary>Width of what is on the stage; setting it does nothing (the stage size is the screen's).</summary>
+		public override double width
+		{
+			get { return GetContentBounds().width; }
+			set { }
+		}
+
+		public override double height
+		{
+			get { return GetContentBounds().height; }
+			set { }
+		}
+
+		public void invalidate()
+		{
+		}
+	}
+
+	public class Stage3D : EventDispatcher
+	{
+		private Context3D m_context3D;
+
+		internal Stage3D()
+		{
+		}
+
+		public double x { get; set; }
+
+		public double y { get; set; }
+
+		public bool visible { get; set; } = true;
+
+		public Context3D context3D
+		{
+			get { return m_context3D; }
+		}
+
+		/// <summary>Makes the context and sends context3DCreate at once.</summary>
+		public void requestContext3D(string context3DRenderMode = Context3DRenderMode.AUTO, string profile = Context3DProfile.BASELINE)
+		{
+			m_context3D = new Context3D(profile);
+			dispatchEvent(new Event(Event.CONTEXT3D_CREATE));
+		}
+
+		/// <summary>Makes a context of the first (most capable) profile listed.</summary>
+		public void requestContext3DMatchingProfiles(_root.Vector<string> profiles)
+		{
+			if (profiles == null || profiles.length == 0)
+			{
+				throw new _root.ArgumentError("Error #2008: Parameter profiles must be one of the accepted values.", 2008);
+			}
+			requestContext3D(Context3DRenderMode.AUTO, profiles[0]);
+		}
+	}
+
+	public class LoaderInfo : EventDispatcher
+	{
+		private readonly UncaughtErrorEvents m_uncaughtErrorEvents = new UncaughtErrorEvents();
+		internal DisplayObject m_content;
+		internal Loader m_loader;
+		internal ByteArray m_bytes;
+		internal string m_url;
+		internal string m_contentType;
+		internal int m_width;
+		internal int m_height;
+		private readonly _root.Object m_parameters = new _root.Object();
+
+		public UncaughtErrorEvents uncaughtErrorEvents
+		{
+			get { return m_uncaughtErrorEvents; }
+		}
+
+		public DisplayObject content
+		{
+			get { return m_content; }
+		}
+
+		public Loader loader
+		{
+			get { return m_loader; }
+		}
+
+		public ByteArray bytes
+		{
+			get { return m_bytes; }
+		}
+
+		public uint bytesLoaded
+		{
+			get { return m_bytes == null ? 0 : m_bytes.length; }
+		}
+
+		public uint bytesTotal
+		{
+			get { return m_bytes == null ? 0 : m_bytes.length; }
+		}
+
+		public string url
+		{
+			get { return m_url; }
+		}
+
+		public string contentType
+		{
+			get { return m_contentType; }
+		}
+
+		public int width
+		{
+			get { return m_width; }
+		}
+
+		public int height
+		{
+			get { return m_height; }
+		}
+
+		public double frameRate
+		{
+			get { return 60; }
+		}
+
+		/// <summary>The launch parameters (flashvars) of the application.</summary>
+		public _root.Object parameters
+		{
+			get { return m_parameters; }
+		}
+
+		public flash.system.ApplicationDomain applicationDomain
+		{
+			get { return flash.system.ApplicationDomain.currentDomain; }
+		}
+	}
+
+	public class Loader : DisplayObjectContainer
+	{
+		private readonly LoaderInfo m_contentLoaderInfo = new LoaderInfo();
+
+		public Loader()
+		{
+			m_contentLoaderInfo.m_loader = this;
+		}
+
+		public LoaderInfo contentLoaderInfo
+		{
+			get { return m_contentLoaderInfo; }
+		}
+
+		public DisplayObject content
+		{
+			get { return m_contentLoaderInfo.m_content; }
+		}
+
+		/// <summary>Decodes an image held in bytes; complete (or ioError) follows on the next frame.</summary>
+		public void loadBytes(ByteArray bytes, flash.system.LoaderContext context = null)
+		{
+			if (bytes == null) throw new _root.TypeError("Error #2007: Parameter bytes must be non-null.", 2007);
+			byte[] data = (byte[])bytes.getRawArray().Clone();
+			int width, height;
+			string contentType;
+			bool ok = ImageHeader.TryRead(data, out width, out height, out contentType);
+			flash.desktop.NativeApplication.enqueueAction(() =>
+			{
+				if (!ok)
+				{
+					m_contentLoaderInfo.dispatchEvent(new IOErrorEvent(IOErrorEvent.IO_ERROR, false, false, "Error #2124: Loaded file is an unknown type.", 2124));
+					return;
+				}
+				unload();
+				var copy = new ByteArray();
+				copy.setRawArray(data);
+				var bitmap = new Bitmap(new BitmapData(Math.Max(1, width), Math.Max(1, height), true, 0));
+				m_contentLoaderInfo.m_bytes = copy;
+				m_contentLoaderInfo.m_contentType = contentType;
+				m_contentLoaderInfo.m_width = width;
+				m_contentLoaderInfo.m_height = height;
+				m_contentLoaderInfo.m_content = bitmap;
+				addChild(bitmap);
+				m_contentLoaderInfo.dispatchEvent(new Event(Event.COMPLETE));
+			});
+		}
+
+		public void unload()
+		{
+			if (m_contentLoaderInfo.m_content != null)
+			{
+				if (m_contentLoaderInfo.m_content.parent == this) removeChild(m_contentLoaderInfo.m_content);
+				m_contentLoaderInfo.m_content = null;
+			}
+		}
+
+		public void close()
+		{
+		}
+	}
+
+	/// <summary>Reads the pixel size from the header of a PNG, JPEG, GIF or BMP file.</summary>
+	internal static class ImageHeader
+	{
+		public static bool TryRead(byte[] d, out int width, out int height, out string contentType)
+		{
+			width = height = 0;
+			contentType = null;
+			if (d.Length >= 24 && d[0] == 0x89 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G')
+			{
+				width = BigEndian(d, 16);
+				height = BigEndian(d, 20);
+				contentType = "image/png";
+				return true;
+			}
+			if (d.Length >= 10 && d[0] == 'G' && d[1] == 'I' && d[2] == 'F')
+			{
+				width = d[6] | (d[7] << 8);
+				height = d[8] | (d[9] << 8);
+				contentType = "image/gif";
+				return true;
+			}
+			if (d.Length >= 26 && d[0] == 'B' && d[1] == 'M')
+			{
+				width = BitConverter.ToInt32(d, 18);
+				height = Math.Abs(BitConverter.ToInt32(d, 22));
+				contentType = "image/bmp";
+				return true;
+			}
+			if (d.Length >= 4 && d[0] == 0xFF && d[1] == 0xD8)
+			{
+				int at = 2;
+				while (at + 9 < d.Length)
+				{
+					if (d[at] != 0xFF) { at++; continue; }
+					byte marker = d[at + 1];
+					if (marker == 0xD8 || marker == 0x01 || (marker >= 0xD0 && marker <= 0xD7)) { at += 2; continue; }
+					int length = (d[at + 2] << 8) | d[at + 3];
+					if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+					{
+						height = (d[at + 5] << 8) | d[at + 6];
+						width = (d[at + 7] << 8) | d[at + 8];
+						contentType = "image/jpeg";
+						return true;
+					}
+					at += 2 + length;
+				}
+			}
+			return false;
+		}
+
+		private static int BigEndian(byte[] d, int at)
+		{
+			return (d[at] << 24) | (d[at + 1] << 16) | (d[at + 2] << 8) | d[at + 3];
+		}
+	}
+
+	public static class StageAlign
+	{
+		public const string BOTTOM = "B";
+		public const string BOTTOM_LEFT = "BL";
+		public const string BOTTOM_RIGHT = "BR";
+		public const string LEFT = "L";
+		public const string RIGHT = "R";
+		public const string TOP = "T";
+		public const string TOP_LEFT = "TL";
+		public const string TOP_RIGHT = "TR";
+	}
+
+	public static class StageScaleMode
+	{
+		public const string EXACT_FIT = "exactFit";
+		public const string NO_BORDER = "noBorder";
+		public const string NO_SCALE = "noScale";
+		public const string SHOW_ALL = "showAll";
+	}
+
+	public static class StageDisplayState
+	{
+		public const string FULL_SCREEN = "fullScreen";
+		public const string FULL_SCREEN_INTERACTIVE = "fullScreenInteractive";
+		public const string NORMAL = "normal";
+	}
+
+	public static class StageQuality
+	{
+		public const string BEST = "best";
+		public const string HIGH = "high";
+		public const string LOW = "low";
+		public const string MEDIUM = "medium";
+	}
+
+	public static class BlendMode
+	{
+		public const string ADD = "add";
+		public const string ALPHA = "alpha";
+		public const string MULTIPLY = "multiply";
+		public const string NORMAL = "normal";
+		public const string SCREEN = "screen";
+	}
+
+	public static class PixelSnapping
+	{
+		public const string ALWAYS = "always";
+		public const string AUTO = "auto";
+		public const string NEVER = "never";
+	}
+}

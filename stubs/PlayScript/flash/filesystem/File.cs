@@ -1,0 +1,393 @@
+// Stands in for the PlayScript runtime (flash API): flash.filesystem File, FileStream and
+// FileMode. A File made from a relative path names a file of the application (its assets, read
+// from the application directory) and keeps that relative path as its nativePath, as on the
+// device; the cache and storage directories are real folders under the application's storage
+// directory. Asynchronous operations report complete/ioError on the frame loop.
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using flash.events;
+using flash.utils;
+
+namespace flash.filesystem
+{
+	public static class FileMode
+	{
+		public const string APPEND = "append";
+		public const string READ = "read";
+		public const string UPDATE = "update";
+		public const string WRITE = "write";
+	}
+
+	public class File : EventDispatcher
+	{
+		private static string s_applicationDirectory;
+		private string m_path;
+
+		public File(string path = null)
+		{
+			m_path = path;
+		}
+
+		/// <summary>
+		/// The folder the application's own files (assets) are read from: $PLAYSCRIPT_APP_DIR, or
+		/// the folder of the program; the host may set it.
+		/// </summary>
+		public static string ApplicationDirectoryPath
+		{
+			get
+			{
+				if (s_applicationDirectory == null)
+				{
+					string dir = Environment.GetEnvironmentVariable("PLAYSCRIPT_APP_DIR");
+					s_applicationDirectory = string.IsNullOrEmpty(dir) ? AppContext.BaseDirectory : dir;
+				}
+				return s_applicationDirectory;
+			}
+			set { s_applicationDirectory = value; }
+		}
+
+		public static File applicationDirectory
+		{
+			get { return new File(Path.GetFullPath(ApplicationDirectoryPath)); }
+		}
+
+		public static File applicationStorageDirectory
+		{
+			get { return new File(FlashRuntime.StorageDirectory); }
+		}
+
+		public static File cacheDirectory
+		{
+			get
+			{
+				string dir = Path.Combine(FlashRuntime.StorageDirectory, "Cache");
+				Directory.CreateDirectory(dir);
+				return new File(dir);
+			}
+		}
+
+		public static File documentsDirectory
+		{
+			get { return new File(Path.Combine(FlashRuntime.StorageDirectory, "Documents")); }
+		}
+
+		public static string separator
+		{
+			get { return "/"; }
+		}
+
+		/// <summary>The path as given (relative for the application's own files).</summary>
+		public string nativePath
+		{
+			get { return m_path ?? ""; }
+			set { m_path = value; }
+		}
+
+		public string url
+		{
+			get
+			{
+				if (m_path == null) return null;
+				return Path.IsPathRooted(m_path) ? new Uri(m_path).AbsoluteUri : m_path;
+			}
+			set
+			{
+				if (value == null) { m_path = null; return; }
+				if (value.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ||
+					value.StartsWith("app:/", StringComparison.Ordinal) || value.StartsWith("app-storage:/", StringComparison.Ordinal))
+				{
+					m_path = flash.net.Resources.LocalPath(value);
+				}
+				else
+				{
+					m_path = value;
+				}
+			}
+		}
+
+		/// <summary>Where the file really is on this machine.</summary>
+		internal string FullPath
+		{
+			get
+			{
+				if (string.IsNullOrEmpty(m_path)) return Path.GetFullPath(ApplicationDirectoryPath);
+				return Path.IsPathRooted(m_path) ? m_path : Path.Combine(ApplicationDirectoryPath, m_path);
+			}
+		}
+
+		public string name
+		{
+			get { return Path.GetFileName(nativePath.TrimEnd('/', '\\')); }
+		}
+
+		public string extension
+		{
+			get
+			{
+				string ext = Path.GetExtension(name);
+				return string.IsNullOrEmpty(ext) ? null : ext.Substring(1);
+			}
+		}
+
+		public File parent
+		{
+			get
+			{
+				string dir = Path.GetDirectoryName(nativePath.TrimEnd('/', '\\'));
+				return string.IsNullOrEmpty(dir) ? null : new File(dir);
+			}
+		}
+
+		public bool exists
+		{
+			get { return System.IO.File.Exists(FullPath) || Directory.Exists(FullPath); }
+		}
+
+		public bool isDirectory
+		{
+			get { return Directory.Exists(FullPath); }
+		}
+
+		public double size
+		{
+			get
+			{
+				var info = new FileInfo(FullPath);
+				if (!info.Exists) throw new flash.errors.IOError("Error #3003: File or directory does not exist.", 3003);
+				return info.Length;
+			}
+		}
+
+		public File resolvePath(string path)
+		{
+			if (Path.IsPathRooted(path)) return new File(path);
+			string basePath = nativePath;
+			return new File(basePath.Length == 0 ? path : basePath.TrimEnd('/', '\\') + "/" + path);
+		}
+
+		public void createDirectory()
+		{
+			Directory.CreateDirectory(FullPath);
+		}
+
+		/// <summary>The files and folders directly inside this folder (none when it does not exist).</summary>
+		public _root.Array getDirectoryListing()
+		{
+			var result = new _root.Array();
+			string full = FullPath;
+			if (!Directory.Exists(full)) return result;
+			string basePath = nativePath.TrimEnd('/', '\\');
+			foreach (string entry in Directory.EnumerateFileSystemEntries(full))
+			{
+				string entryName = Path.GetFileName(entry);
+				result.push(new File(basePath.Length == 0 ? entryName : basePath + "/" + entryName));
+			}
+			return result;
+		}
+
+		public void deleteFile()
+		{
+			if (!System.IO.File.Exists(FullPath)) throw new flash.errors.IOError("Error #3003: File or directory does not exist.", 3003);
+			System.IO.File.Delete(FullPath);
+		}
+
+		/// <summary>Deletes the file on a worker; complete or ioError follows on the frame loop.</summary>
+		public void deleteFileAsync()
+		{
+			string full = FullPath;
+			Task.Run(() =>
+			{
+				bool ok;
+				try
+				{
+					ok = System.IO.File.Exists(full);
+					if (ok) System.IO.File.Delete(full);
+				}
+				catch (Exception)
+				{
+					ok = false;
+				}
+				flash.desktop.NativeApplication.enqueueAction(() =>
+				{
+					if (ok) dispatchEvent(new Event(Event.COMPLETE));
+					else dispatchEvent(new IOErrorEvent(IOErrorEvent.IO_ERROR, false, false, "Error #3003: File or directory does not exist.", 3003));
+				});
+			});
+		}
+
+		public void deleteDirectory(bool deleteDirectoryContents = false)
+		{
+			Directory.Delete(FullPath, deleteDirectoryContents);
+		}
+
+		public override string toString()
+		{
+			return "[object File]";
+		}
+	}
+
+	public class FileStream : EventDispatcher, IDataInput, IDataOutput
+	{
+		private File m_file;
+		private string m_mode;
+		private ByteArray m_buffer = new ByteArray();
+		private bool m_open;
+		private bool m_dirty;
+
+		/// <summary>Opens a file: for reading, its bytes are loaded at once; for writing, writes are kept until close.</summary>
+		public void open(File file, string fileMode)
+		{
+			Open(file, fileMode);
+			if (m_mode == FileMode.READ || m_mode == FileMode.UPDATE)
+			{
+				m_buffer.setRawArray(System.IO.File.ReadAllBytes(file.FullPath));
+			}
+		}
+
+		/// <summary>Opens a file on a worker; complete (or ioError) follows on the frame loop.</summary>
+		public void openAsync(File file, string fileMode)
+		{
+			Open(file, fileMode);
+			string full = file.FullPath;
+			string mode = m_mode;
+			Task.Run(() =>
+			{
+				byte[] bytes = null;
+				Exception error = null;
+				try
+				{
+					if (mode == FileMode.READ || mode == FileMode.UPDATE)
+					{
+						bytes = System.IO.File.ReadAllBytes(full);
+					}
+					else
+					{
+						string dir = Path.GetDirectoryName(full);
+						if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
+						if (mode == FileMode.WRITE) System.IO.File.WriteAllBytes(full, System.Array.Empty<byte>());
+					}
+				}
+				catch (Exception e)
+				{
+					error = e;
+				}
+				flash.desktop.NativeApplication.enqueueAction(() =>
+				{
+					if (!m_open || m_file != file) return;
+					if (error != null)
+					{
+						dispatchEvent(new IOErrorEvent(IOErrorEvent.IO_ERROR, false, false, "Error #3003: File or directory does not exist.", 3003));
+						return;
+					}
+					if (bytes != null)
+					{
+						m_buffer.setRawArray(bytes);
+					}
+					else if (m_dirty)
+					{
+						// Bytes written before the open finished.
+						try { Save(); }
+						catch (Exception)
+						{
+							dispatchEvent(new IOErrorEvent(IOErrorEvent.IO_ERROR, false, false, "Error #3013: File or directory is in use.", 3013));
+							return;
+						}
+					}
+					dispatchEvent(new Event(Event.COMPLETE));
+				});
+			});
+		}
+
+		private void Open(File file, string fileMode)
+		{
+			if (file == null) throw new _root.TypeError("Error #2007: Parameter file must be non-null.", 2007);
+			if (m_open) close();
+			m_file = file;
+			m_mode = fileMode;
+			m_buffer = new ByteArray();
+			m_dirty = false;
+			m_open = true;
+			if (fileMode == FileMode.APPEND && System.IO.File.Exists(file.FullPath))
+			{
+				m_buffer.setRawArray(System.IO.File.ReadAllBytes(file.FullPath));
+				m_buffer.position = m_buffer.length;
+			}
+		}
+
+		private void Save()
+		{
+			string full = m_file.FullPath;
+			string dir = Path.GetDirectoryName(full);
+			if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
+			System.IO.File.WriteAllBytes(full, m_buffer.getRawArray());
+			m_dirty = false;
+		}
+
+		/// <summary>Writes what was written to the file and closes it.</summary>
+		public void close()
+		{
+			if (!m_open) return;
+			if (m_dirty && m_mode != FileMode.READ) Save();
+			m_open = false;
+		}
+
+		public double position
+		{
+			get { return m_buffer.position; }
+			set { m_buffer.position = (uint)value; }
+		}
+
+		public string endian
+		{
+			get { return m_buffer.endian; }
+			set { m_buffer.endian = value; }
+		}
+
+		public uint bytesAvailable
+		{
+			get { return m_buffer.bytesAvailable; }
+		}
+
+		private void CheckRead()
+		{
+			if (!m_open || m_mode == FileMode.WRITE || m_mode == FileMode.APPEND)
+			{
+				throw new flash.errors.IOError("Error #2029: This URLStream object does not have a stream opened.", 2029);
+			}
+		}
+
+		private void CheckWrite()
+		{
+			if (!m_open || m_mode == FileMode.READ)
+			{
+				throw new flash.errors.IOError("Error #2029: This URLStream object does not have a stream opened.", 2029);
+			}
+			m_dirty = true;
+		}
+
+		public bool readBoolean() { CheckRead(); return m_buffer.readBoolean(); }
+		public int readByte() { CheckRead(); return m_buffer.readByte(); }
+		public uint readUnsignedByte() { CheckRead(); return m_buffer.readUnsignedByte(); }
+		public int readShort() { CheckRead(); return m_buffer.readShort(); }
+		public uint readUnsignedShort() { CheckRead(); return m_buffer.readUnsignedShort(); }
+		public int readInt() { CheckRead(); return m_buffer.readInt(); }
+		public uint readUnsignedInt() { CheckRead(); return m_buffer.readUnsignedInt(); }
+		public double readFloat() { CheckRead(); return m_buffer.readFloat(); }
+		public double readDouble() { CheckRead(); return m_buffer.readDouble(); }
+		public void readBytes(ByteArray bytes, uint offset = 0, uint length = 0) { CheckRead(); m_buffer.readBytes(bytes, offset, length); }
+		public string readUTF() { CheckRead(); return m_buffer.readUTF(); }
+		public string readUTFBytes(uint length) { CheckRead(); return m_buffer.readUTFBytes(length); }
+
+		public void writeBoolean(bool value) { CheckWrite(); m_buffer.writeBoolean(value); }
+		public void writeByte(int value) { CheckWrite(); m_buffer.writeByte(value); }
+		public void writeShort(int value) { CheckWrite(); m_buffer.writeShort(value); }
+		public void writeInt(int value) { CheckWrite(); m_buffer.writeInt(value); }
+		public void writeUnsignedInt(uint value) { CheckWrite(); m_buffer.writeUnsignedInt(value); }
+		public void writeFloat(double value) { CheckWrite(); m_buffer.writeFloat(value); }
+		public void writeDouble(double value) { CheckWrite(); m_buffer.writeDouble(value); }
+		public void writeBytes(ByteArray bytes, uint offset = 0, uint length = 0) { CheckWrite(); m_buffer.writeBytes(bytes, offset, length); }
+		public void writeUTF(string value) { CheckWrite(); m_buffer.writeUTF(value); }
+		public void writeUTFBytes(string value) { CheckWrite(); m_buffer.writeUTFBytes(value); }
+	}
+}

@@ -1,0 +1,461 @@
+// Stands in for the PlayScript runtime (flash API): flash.geom Point, Rectangle, Matrix,
+// ColorTransform and Transform.
+using System;
+
+namespace flash.geom
+{
+	public class Point : _root.Object
+	{
+		public double x;
+		public double y;
+
+		public Point(double x = 0, double y = 0)
+		{
+			this.x = x;
+			this.y = y;
+		}
+
+		public double length
+		{
+			get { return Math.Sqrt(x * x + y * y); }
+		}
+
+		public void setTo(double xa, double ya)
+		{
+			x = xa;
+			y = ya;
+		}
+
+		public void copyFrom(Point sourcePoint)
+		{
+			x = sourcePoint.x;
+			y = sourcePoint.y;
+		}
+
+		public Point clone()
+		{
+			return new Point(x, y);
+		}
+
+		public Point add(Point v)
+		{
+			return new Point(x + v.x, y + v.y);
+		}
+
+		public Point subtract(Point v)
+		{
+			return new Point(x - v.x, y - v.y);
+		}
+
+		public void offset(double dx, double dy)
+		{
+			x += dx;
+			y += dy;
+		}
+
+		public void normalize(double thickness)
+		{
+			double len = length;
+			if (len > 0)
+			{
+				x = x * thickness / len;
+				y = y * thickness / len;
+			}
+		}
+
+		public bool equals(Point toCompare)
+		{
+			return toCompare != null && toCompare.x == x && toCompare.y == y;
+		}
+
+		public static double distance(Point pt1, Point pt2)
+		{
+			double dx = pt2.x - pt1.x, dy = pt2.y - pt1.y;
+			return Math.Sqrt(dx * dx + dy * dy);
+		}
+
+		public static Point interpolate(Point pt1, Point pt2, double f)
+		{
+			return new Point(pt2.x + (pt1.x - pt2.x) * f, pt2.y + (pt1.y - pt2.y) * f);
+		}
+
+		public static Point polar(double len, double angle)
+		{
+			return new Point(len * Math.Cos(angle), len * Math.Sin(angle));
+		}
+
+		public override string toString()
+		{
+			return "(x=" + flash.FlashRuntime.Num(x) + ", y=" + flash.FlashRuntime.Num(y) + ")";
+		}
+	}
+
+	public class Rectangle : _root.Object
+	{
+		public double x;
+		public double y;
+		public double width;
+		public double height;
+
+		public Rectangle(double x = 0, double y = 0, double width = 0, double height = 0)
+		{
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
+
+		public double left
+		{
+			get { return x; }
+			set { width += x - value; x = value; }
+		}
+
+		public double right
+		{
+			get { return x + width; }
+			set { width = value - x; }
+		}
+
+		public double top
+		{
+			get { return y; }
+			set { height += y - value; y = value; }
+		}
+
+		public double bottom
+		{
+			get { return y + height; }
+			set { height = value - y; }
+		}
+
+		public Point topLeft
+		{
+			get { return new Point(x, y); }
+			set { width += x - value.x; height += y - value.y; x = value.x; y = value.y; }
+		}
+
+		public Point bottomRight
+		{
+			get { return new Point(x + width, y + height); }
+			set { width = value.x - x; height = value.y - y; }
+		}
+
+		public Point size
+		{
+			get { return new Point(width, height); }
+			set { width = value.x; height = value.y; }
+		}
+
+		public void setTo(double xa, double ya, double widtha, double heighta)
+		{
+			x = xa;
+			y = ya;
+			width = widtha;
+			height = heighta;
+		}
+
+		public void copyFrom(Rectangle sourceRect)
+		{
+			x = sourceRect.x;
+			y = sourceRect.y;
+			width = sourceRect.width;
+			height = sourceRect.height;
+		}
+
+		public Rectangle clone()
+		{
+			return new Rectangle(x, y, width, height);
+		}
+
+		public bool isEmpty()
+		{
+			return width <= 0 || height <= 0;
+		}
+
+		public void setEmpty()
+		{
+			x = y = width = height = 0;
+		}
+
+		public bool contains(double x, double y)
+		{
+			return x >= this.x && x < this.x + width && y >= this.y && y < this.y + height;
+		}
+
+		public bool containsPoint(Point point)
+		{
+			return contains(point.x, point.y);
+		}
+
+		public bool containsRect(Rectangle rect)
+		{
+			if (rect.isEmpty()) return false;
+			return rect.x >= x && rect.y >= y && rect.right <= right && rect.bottom <= bottom;
+		}
+
+		public bool intersects(Rectangle toIntersect)
+		{
+			return !intersection(toIntersect).isEmpty();
+		}
+
+		public Rectangle intersection(Rectangle toIntersect)
+		{
+			if (isEmpty() || toIntersect.isEmpty()) return new Rectangle();
+			double l = Math.Max(x, toIntersect.x), t = Math.Max(y, toIntersect.y);
+			double r = Math.Min(right, toIntersect.right), b = Math.Min(bottom, toIntersect.bottom);
+			if (r <= l || b <= t) return new Rectangle();
+			return new Rectangle(l, t, r - l, b - t);
+		}
+
+		public Rectangle union(Rectangle toUnion)
+		{
+			if (isEmpty()) return toUnion.clone();
+			if (toUnion.isEmpty()) return clone();
+			double l = Math.Min(x, toUnion.x), t = Math.Min(y, toUnion.y);
+			double r = Math.Max(right, toUnion.right), b = Math.Max(bottom, toUnion.bottom);
+			return new Rectangle(l, t, r - l, b - t);
+		}
+
+		public void inflate(double dx, double dy)
+		{
+			x -= dx;
+			y -= dy;
+			width += 2 * dx;
+			height += 2 * dy;
+		}
+
+		public void inflatePoint(Point point)
+		{
+			inflate(point.x, point.y);
+		}
+
+		public void offset(double dx, double dy)
+		{
+			x += dx;
+			y += dy;
+		}
+
+		public void offsetPoint(Point point)
+		{
+			offset(point.x, point.y);
+		}
+
+		public bool equals(Rectangle toCompare)
+		{
+			return toCompare != null && toCompare.x == x && toCompare.y == y && toCompare.width == width && toCompare.height == height;
+		}
+
+		public override string toString()
+		{
+			return "(x=" + flash.FlashRuntime.Num(x) + ", y=" + flash.FlashRuntime.Num(y) + ", w=" + flash.FlashRuntime.Num(width) + ", h=" + flash.FlashRuntime.Num(height) + ")";
+		}
+	}
+
+	public class Matrix : _root.Object
+	{
+		public double a;
+		public double b;
+		public double c;
+		public double d;
+		public double tx;
+		public double ty;
+
+		public Matrix(double a = 1, double b = 0, double c = 0, double d = 1, double tx = 0, double ty = 0)
+		{
+			this.a = a;
+			this.b = b;
+			this.c = c;
+			this.d = d;
+			this.tx = tx;
+			this.ty = ty;
+		}
+
+		public void setTo(double aa, double ba, double ca, double da, double txa, double tya)
+		{
+			a = aa;
+			b = ba;
+			c = ca;
+			d = da;
+			tx = txa;
+			ty = tya;
+		}
+
+		public void copyFrom(Matrix sourceMatrix)
+		{
+			setTo(sourceMatrix.a, sourceMatrix.b, sourceMatrix.c, sourceMatrix.d, sourceMatrix.tx, sourceMatrix.ty);
+		}
+
+		public Matrix clone()
+		{
+			return new Matrix(a, b, c, d, tx, ty);
+		}
+
+		public void identity()
+		{
+			setTo(1, 0, 0, 1, 0, 0);
+		}
+
+		/// <summary>This matrix followed by m.</summary>
+		public void concat(Matrix m)
+		{
+			setTo(a * m.a + b * m.c, a * m.b + b * m.d,
+				c * m.a + d * m.c, c * m.b + d * m.d,
+				tx * m.a + ty * m.c + m.tx, tx * m.b + ty * m.d + m.ty);
+		}
+
+		public void invert()
+		{
+			double det = a * d - b * c;
+			if (det == 0)
+			{
+				setTo(0, 0, 0, 0, -tx, -ty);
+				return;
+			}
+			double na = d / det, nb = -b / det, nc = -c / det, nd = a / det;
+			setTo(na, nb, nc, nd, -(na * tx + nc * ty), -(nb * tx + nd * ty));
+		}
+
+		public void scale(double sx, double sy)
+		{
+			concat(new Matrix(sx, 0, 0, sy, 0, 0));
+		}
+
+		public void rotate(double angle)
+		{
+			double cos = Math.Cos(angle), sin = Math.Sin(angle);
+			concat(new Matrix(cos, sin, -sin, cos, 0, 0));
+		}
+
+		public void translate(double dx, double dy)
+		{
+			tx += dx;
+			ty += dy;
+		}
+
+		public void createBox(double scaleX, double scaleY, double rotation = 0, double tx = 0, double ty = 0)
+		{
+			identity();
+			rotate(rotation);
+			scale(scaleX, scaleY);
+			this.tx = tx;
+			this.ty = ty;
+		}
+
+		public Point transformPoint(Point point)
+		{
+			return new Point(a * point.x + c * point.y + tx, b * point.x + d * point.y + ty);
+		}
+
+		public Point deltaTransformPoint(Point point)
+		{
+			return new Point(a * point.x + c * point.y, b * point.x + d * point.y);
+		}
+
+		public override string toString()
+		{
+			return "(a=" + a + ", b=" + b + ", c=" + c + ", d=" + d + ", tx=" + tx + ", ty=" + ty + ")";
+		}
+	}
+
+	public class ColorTransform : _root.Object
+	{
+		public double redMultiplier;
+		public double greenMultiplier;
+		public double blueMultiplier;
+		public double alphaMultiplier;
+		public double redOffset;
+		public double greenOffset;
+		public double blueOffset;
+		public double alphaOffset;
+
+		public ColorTransform(double redMultiplier = 1, double greenMultiplier = 1, double blueMultiplier = 1, double alphaMultiplier = 1,
+			double redOffset = 0, double greenOffset = 0, double blueOffset = 0, double alphaOffset = 0)
+		{
+			this.redMultiplier = redMultiplier;
+			this.greenMultiplier = greenMultiplier;
+			this.blueMultiplier = blueMultiplier;
+			this.alphaMultiplier = alphaMultiplier;
+			this.redOffset = redOffset;
+			this.greenOffset = greenOffset;
+			this.blueOffset = blueOffset;
+			this.alphaOffset = alphaOffset;
+		}
+
+		/// <summary>The RGB colour; setting it makes the multipliers 0 and the offsets that colour.</summary>
+		public uint color
+		{
+			get { return ((uint)redOffset & 0xFF) << 16 | ((uint)greenOffset & 0xFF) << 8 | ((uint)blueOffset & 0xFF); }
+			set
+			{
+				redMultiplier = greenMultiplier = blueMultiplier = 0;
+				redOffset = (value >> 16) & 0xFF;
+				greenOffset = (value >> 8) & 0xFF;
+				blueOffset = value & 0xFF;
+			}
+		}
+
+		/// <summary>Applies second after this transform.</summary>
+		public void concat(ColorTransform second)
+		{
+			redOffset += redMultiplier * second.redOffset;
+			greenOffset += greenMultiplier * second.greenOffset;
+			blueOffset += blueMultiplier * second.blueOffset;
+			alphaOffset += alphaMultiplier * second.alphaOffset;
+			redMultiplier *= second.redMultiplier;
+			greenMultiplier *= second.greenMultiplier;
+			blueMultiplier *= second.blueMultiplier;
+			alphaMultiplier *= second.alphaMultiplier;
+		}
+
+		public override string toString()
+		{
+			return "(redMultiplier=" + redMultiplier + ", greenMultiplier=" + greenMultiplier + ", blueMultiplier=" + blueMultiplier +
+				", alphaMultiplier=" + alphaMultiplier + ", redOffset=" + redOffset + ", greenOffset=" + greenOffset +
+				", blueOffset=" + blueOffset + ", alphaOffset=" + alphaOffset + ")";
+		}
+	}
+
+	/// <summary>A display object's matrix and colour transform.</summary>
+	public class Transform : _root.Object
+	{
+		private readonly flash.display.DisplayObject m_displayObject;
+		private ColorTransform m_colorTransform;
+
+		public Transform(flash.display.DisplayObject displayObject)
+		{
+			m_displayObject = displayObject;
+		}
+
+		public virtual Matrix matrix
+		{
+			get { return m_displayObject == null ? new Matrix() : m_displayObject.GetLocalMatrix(); }
+			set
+			{
+				if (m_displayObject != null && value != null) m_displayObject.SetLocalMatrix(value);
+			}
+		}
+
+		/// <summary>A copy of the colour transform; assign it back to change it.</summary>
+		public virtual ColorTransform colorTransform
+		{
+			get
+			{
+				ColorTransform ct = m_colorTransform ?? new ColorTransform();
+				return new ColorTransform(ct.redMultiplier, ct.greenMultiplier, ct.blueMultiplier, ct.alphaMultiplier,
+					ct.redOffset, ct.greenOffset, ct.blueOffset, ct.alphaOffset);
+			}
+			set
+			{
+				if (value == null) throw new _root.TypeError("Parameter colorTransform must be non-null.");
+				m_colorTransform = new ColorTransform(value.redMultiplier, value.greenMultiplier, value.blueMultiplier, value.alphaMultiplier,
+					value.redOffset, value.greenOffset, value.blueOffset, value.alphaOffset);
+			}
+		}
+
+		public Matrix concatenatedMatrix
+		{
+			get { return m_displayObject == null ? new Matrix() : m_displayObject.GetConcatenatedMatrix(); }
+		}
+	}
+}
