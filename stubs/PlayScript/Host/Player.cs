@@ -20,7 +20,6 @@ namespace PlayScript
 		private DisplayObject m_main;
 		private InteractiveObject m_mouseDownTarget;
 		private InteractiveObject m_overTarget;
-		private int m_frameCount;
 
 		public Player(int width, int height)
 		{
@@ -40,12 +39,6 @@ namespace PlayScript
 			get { return m_main; }
 		}
 
-		/// <summary>Frames run so far.</summary>
-		public int FrameCount
-		{
-			get { return m_frameCount; }
-		}
-
 		/// <summary>Creates the main class and puts it on the Stage.</summary>
 		public DisplayObject LoadClass(Type mainClass)
 		{
@@ -53,9 +46,6 @@ namespace PlayScript
 			var main = (DisplayObject)Activator.CreateInstance(mainClass);
 			var info = new LoaderInfo();
 			info.m_content = main;
-			info.m_url = "app:/" + mainClass.Name;
-			info.m_width = m_stage.stageWidth;
-			info.m_height = m_stage.stageHeight;
 			main.m_loaderInfo = info;
 			m_main = main;
 			m_stage.addChild(main);
@@ -65,7 +55,6 @@ namespace PlayScript
 		/// <summary>Runs one frame.</summary>
 		public void OnFrame()
 		{
-			m_frameCount++;
 			flash.desktop.NativeApplication.RunQueuedActions(MaxLoadQueueTime, Report);
 			flash.utils.Timer.FireDueTimers(Report);
 			flash.media.SoundChannel.SendCompletions(Report);
@@ -88,17 +77,13 @@ namespace PlayScript
 			{
 				InteractiveObject target = MoveMouse(x, y);
 				m_mouseDownTarget = target;
-				Send(target, MouseEvent.MOUSE_DOWN, x, y, true);
+				target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_DOWN, true, false, x, y));
 			});
 		}
 
-		public void OnMouseMove(double x, double y, bool buttonDown)
+		public void OnMouseMove(double x, double y)
 		{
-			Guard(() =>
-			{
-				InteractiveObject target = MoveMouse(x, y);
-				Send(target, MouseEvent.MOUSE_MOVE, x, y, buttonDown);
-			});
+			Guard(() => MoveMouse(x, y).dispatchEvent(new MouseEvent(MouseEvent.MOUSE_MOVE, true, false, x, y)));
 		}
 
 		public void OnMouseUp(double x, double y)
@@ -106,30 +91,25 @@ namespace PlayScript
 			Guard(() =>
 			{
 				InteractiveObject target = MoveMouse(x, y);
-				Send(target, MouseEvent.MOUSE_UP, x, y, false);
-				if (target == m_mouseDownTarget) Send(target, MouseEvent.CLICK, x, y, false);
+				target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_UP, true, false, x, y));
+				if (target == m_mouseDownTarget) target.dispatchEvent(new MouseEvent(MouseEvent.CLICK, true, false, x, y));
 				m_mouseDownTarget = null;
 			});
 		}
 
 		public void OnMouseWheel(double x, double y, int delta)
 		{
-			Guard(() =>
-			{
-				InteractiveObject target = MoveMouse(x, y);
-				var e = new MouseEvent(MouseEvent.MOUSE_WHEEL, true, false, double.NaN, double.NaN, null, false, false, false, false, delta);
-				SendMouse(target, e, x, y);
-			});
+			Guard(() => MoveMouse(x, y).dispatchEvent(new MouseEvent(MouseEvent.MOUSE_WHEEL, true, false, x, y, delta)));
 		}
 
-		public void OnKeyDown(uint keyCode, uint charCode = 0)
+		public void OnKeyDown(uint keyCode)
 		{
-			Guard(() => (m_stage.focus ?? (InteractiveObject)m_stage).dispatchEvent(new KeyboardEvent(KeyboardEvent.KEY_DOWN, true, false, charCode, keyCode)));
+			Guard(() => (m_stage.focus ?? (InteractiveObject)m_stage).dispatchEvent(new KeyboardEvent(KeyboardEvent.KEY_DOWN, true, false, keyCode)));
 		}
 
-		public void OnKeyUp(uint keyCode, uint charCode = 0)
+		public void OnKeyUp(uint keyCode)
 		{
-			Guard(() => (m_stage.focus ?? (InteractiveObject)m_stage).dispatchEvent(new KeyboardEvent(KeyboardEvent.KEY_UP, true, false, charCode, keyCode)));
+			Guard(() => (m_stage.focus ?? (InteractiveObject)m_stage).dispatchEvent(new KeyboardEvent(KeyboardEvent.KEY_UP, true, false, keyCode)));
 		}
 
 		/// <summary>Moves the mouse to a stage point, sending mouseOut/mouseOver when the object under it changes.</summary>
@@ -142,25 +122,10 @@ namespace PlayScript
 			{
 				InteractiveObject old = m_overTarget;
 				m_overTarget = target;
-				if (old != null) Send(old, MouseEvent.MOUSE_OUT, x, y, false);
-				Send(target, MouseEvent.MOUSE_OVER, x, y, false);
+				if (old != null) old.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_OUT, true, false, x, y));
+				target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_OVER, true, false, x, y));
 			}
 			return target;
-		}
-
-		private void Send(InteractiveObject target, string type, double x, double y, bool buttonDown)
-		{
-			SendMouse(target, new MouseEvent(type, true, false, double.NaN, double.NaN, null, false, false, false, buttonDown), x, y);
-		}
-
-		private static void SendMouse(InteractiveObject target, MouseEvent e, double x, double y)
-		{
-			flash.geom.Point local = target.globalToLocal(new flash.geom.Point(x, y));
-			e.localX = local.x;
-			e.localY = local.y;
-			e.m_stageX = x;
-			e.m_stageY = y;
-			target.dispatchEvent(e);
 		}
 
 		// --- errors ------------------------------------------------------------------------------------

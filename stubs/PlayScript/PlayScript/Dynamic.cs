@@ -34,7 +34,7 @@ namespace PlayScript
 					var arr = target as _root.Array;
 					if (arr != null)
 					{
-						value = arr[i];
+						value = i < arr.Count ? arr.List[i] : null;
 						return i < arr.Count;
 					}
 					var vec = target as _root.IVector;
@@ -324,10 +324,7 @@ namespace PlayScript
 			var arr = target as _root.Array;
 			if (arr != null)
 			{
-				for (int i = 0; i < arr.Count; i++)
-				{
-					if (arr[i] != null) keys.Add(i.ToString());
-				}
+				for (int i = 0; i < arr.Count; i++) keys.Add(i.ToString());
 				foreach (var k in ((_root.Object)arr).DynamicKeys()) keys.Add(k);
 				return keys;
 			}
@@ -383,11 +380,8 @@ namespace PlayScript
 			var arr = target as _root.Array;
 			if (arr != null)
 			{
-				for (int i = 0; i < arr.Count; i++)
-				{
-					if (arr[i] != null) values.Add(arr[i]);
-				}
-				foreach (var k in ((_root.Object)arr).DynamicKeys()) values.Add(arr[k]);
+				values.AddRange(arr.List);
+				foreach (var k in ((_root.Object)arr).DynamicKeys()) values.Add((object)arr[k]);
 				return values;
 			}
 			var xml = target as _root.XML;
@@ -405,7 +399,7 @@ namespace PlayScript
 			var obj = target as _root.Object;
 			if (obj != null)
 			{
-				foreach (var k in obj.DynamicKeys()) values.Add(obj[k]);
+				foreach (var k in obj.DynamicKeys()) values.Add((object)obj[k]);
 				return values;
 			}
 			var expando = target as PlayScript.Expando.IDynamicObject;

@@ -50,7 +50,7 @@ namespace PlayScript
 		}
 
 		/// <summary>The `arguments` array of a function: its arguments as an Array.</summary>
-		public static _root.Array CreateArgumentsArray(Delegate callee, object[] args)
+		public static _root.Array CreateArgumentsArray(Delegate callee, params object[] args)
 		{
 			return new _root.Array(args ?? new object[0]);
 		}
@@ -99,18 +99,15 @@ namespace PlayScript
 	/// <summary>An action that takes any arguments.</summary>
 	public delegate void ActionP(params object[] args);
 
-	/// <summary>PlayScript's Number helpers (ToString, ToInt32, ToUInt32) and the number type itself where code names it.</summary>
-	public struct Number : IComparable, IConvertible, IFormattable
+	/// <summary>PlayScript's Number helpers: conversions of numbers (ToString, ToInt32, ToUInt32) and the
+	/// ActionScript Number statics for code that reaches Number through this namespace.</summary>
+	public static class Number
 	{
-		private readonly double m_value;
-
-		public Number(double value)
-		{
-			m_value = value;
-		}
-
-		public static implicit operator Number(double value) { return new Number(value); }
-		public static implicit operator double(Number value) { return value.m_value; }
+		public const double NaN = double.NaN;
+		public const double MAX_VALUE = double.MaxValue;
+		public const double MIN_VALUE = double.Epsilon;
+		public const double POSITIVE_INFINITY = double.PositiveInfinity;
+		public const double NEGATIVE_INFINITY = double.NegativeInfinity;
 
 		public static string ToString(double value) { return PSConverter.NumberToString(value); }
 		public static string ToString(double value, int radix) { return PSConverter.NumberToString(value, radix); }
@@ -125,35 +122,8 @@ namespace PlayScript
 		public static uint ToUInt(object value) { return PSConverter.ToUInt(value); }
 		public static double ToNumber(object value) { return PSConverter.ToNumber(value); }
 
-		public const double NaN = double.NaN;
-		public const double MAX_VALUE = double.MaxValue;
-		public const double MIN_VALUE = double.Epsilon;
-		public const double POSITIVE_INFINITY = double.PositiveInfinity;
-		public const double NEGATIVE_INFINITY = double.NegativeInfinity;
-
-		public override string ToString() { return PSConverter.NumberToString(m_value); }
-		public string ToString(string format, IFormatProvider provider) { return m_value.ToString(format, provider); }
-		public override bool Equals(object obj) { return obj is Number && ((Number)obj).m_value.Equals(m_value) || obj is double && ((double)obj).Equals(m_value); }
-		public override int GetHashCode() { return m_value.GetHashCode(); }
-		public int CompareTo(object obj) { return m_value.CompareTo(obj is Number ? ((Number)obj).m_value : Convert.ToDouble(obj)); }
-
-		TypeCode IConvertible.GetTypeCode() { return TypeCode.Double; }
-		bool IConvertible.ToBoolean(IFormatProvider provider) { return PSConverter.ToBoolean(m_value); }
-		byte IConvertible.ToByte(IFormatProvider provider) { return (byte)m_value; }
-		char IConvertible.ToChar(IFormatProvider provider) { return (char)m_value; }
-		DateTime IConvertible.ToDateTime(IFormatProvider provider) { throw new InvalidCastException(); }
-		decimal IConvertible.ToDecimal(IFormatProvider provider) { return (decimal)m_value; }
-		double IConvertible.ToDouble(IFormatProvider provider) { return m_value; }
-		short IConvertible.ToInt16(IFormatProvider provider) { return (short)m_value; }
-		int IConvertible.ToInt32(IFormatProvider provider) { return (int)m_value; }
-		long IConvertible.ToInt64(IFormatProvider provider) { return (long)m_value; }
-		sbyte IConvertible.ToSByte(IFormatProvider provider) { return (sbyte)m_value; }
-		float IConvertible.ToSingle(IFormatProvider provider) { return (float)m_value; }
-		string IConvertible.ToString(IFormatProvider provider) { return ToString(); }
-		object IConvertible.ToType(Type conversionType, IFormatProvider provider) { return Convert.ChangeType(m_value, conversionType, provider); }
-		ushort IConvertible.ToUInt16(IFormatProvider provider) { return (ushort)m_value; }
-		uint IConvertible.ToUInt32(IFormatProvider provider) { return (uint)m_value; }
-		ulong IConvertible.ToUInt64(IFormatProvider provider) { return (ulong)m_value; }
+		public static string toFixed(double value, double fractionDigits = 0) { return _root.Number.toFixed(value, fractionDigits); }
+		public static string toString(double value, double radix = 10) { return PSConverter.NumberToString(value, (int)radix); }
 	}
 
 	/// <summary>The runtime's log: trace output and the Debug/Warn/Error lines of native code.</summary>

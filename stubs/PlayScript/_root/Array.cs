@@ -94,7 +94,7 @@ namespace _root
 
 		public int Count { get { return m_list.Count; } }
 
-		public override object this[int index]
+		public override dynamic this[int index]
 		{
 			get { return index >= 0 && index < m_list.Count ? m_list[index] : null; }
 			set
@@ -109,19 +109,19 @@ namespace _root
 			}
 		}
 
-		public object this[uint index]
+		public dynamic this[uint index]
 		{
 			get { return index < (uint)m_list.Count ? m_list[(int)index] : null; }
 			set { this[(int)index] = value; }
 		}
 
-		public object this[long index]
+		public dynamic this[long index]
 		{
 			get { return this[(int)index]; }
 			set { this[(int)index] = value; }
 		}
 
-		public object this[double index]
+		public dynamic this[double index]
 		{
 			get
 			{
@@ -135,7 +135,7 @@ namespace _root
 			}
 		}
 
-		public override object this[string key]
+		public override dynamic this[string key]
 		{
 			get
 			{
@@ -151,7 +151,7 @@ namespace _root
 			}
 		}
 
-		public override object this[object key]
+		public override dynamic this[object key]
 		{
 			get
 			{
@@ -491,6 +491,12 @@ namespace _root
 			return m_list;
 		}
 
+		/// <summary>The elements converted to T.</summary>
+		public IEnumerable<T> AsEnumerable<T>()
+		{
+			foreach (var v in m_list) yield return PSConverter.ConvertTo<T>(v);
+		}
+
 		public object[] ToDebugValues()
 		{
 			return m_list.ToArray();
@@ -530,7 +536,7 @@ namespace _root
 				return m_index < m_array.m_list.Count;
 			}
 
-			public object Current
+			public dynamic Current
 			{
 				get { return m_array.m_list[m_index]; }
 			}

@@ -167,6 +167,12 @@ namespace _root
 		public string localName { get; private set; }
 		public string uri { get; private set; }
 
+		/// <summary>A QName used as a String is its toString().</summary>
+		public static implicit operator string(QName q)
+		{
+			return q == null ? null : q.toString();
+		}
+
 		public string toString()
 		{
 			return string.IsNullOrEmpty(uri) ? localName : uri + "::" + localName;

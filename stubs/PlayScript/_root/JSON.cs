@@ -15,7 +15,7 @@ namespace _root
 {
 	public static class JSON
 	{
-		public static object parse(string text, Delegate reviver = null)
+		public static dynamic parse(string text, Delegate reviver = null)
 		{
 			if (text == null) throw new SyntaxError("Error #1132: Invalid JSON parse input.");
 			JsonDocument doc;
@@ -184,7 +184,7 @@ namespace _root
 					{
 						if (value is Object)
 						{
-							foreach (var k in ((Object)value).DynamicKeys()) pairs.Add(new KeyValuePair<string, object>(k, ((Object)value)[k]));
+							foreach (var k in ((Object)value).DynamicKeys()) pairs.Add(new KeyValuePair<string, object>(k, (object)((Object)value)[k]));
 						}
 						else if (value is PlayScript.Expando.IDynamicObject)
 						{

@@ -50,7 +50,7 @@ namespace _root
 		}
 
 		/// <summary>Dynamic property by name; a missing property reads as undefined (null).</summary>
-		public virtual object this[string key]
+		public virtual dynamic this[string key]
 		{
 			get
 			{
@@ -66,13 +66,13 @@ namespace _root
 			}
 		}
 
-		public virtual object this[object key]
+		public virtual dynamic this[object key]
 		{
 			get { return this[PSConverter.ToString(key)]; }
 			set { this[PSConverter.ToString(key)] = value; }
 		}
 
-		public virtual object this[int key]
+		public virtual dynamic this[int key]
 		{
 			get { return this[key.ToString()]; }
 			set { this[key.ToString()] = value; }
@@ -88,6 +88,12 @@ namespace _root
 		public virtual bool hasOwnProperty(object name)
 		{
 			return hasOwnProperty(PSConverter.ToString(name));
+		}
+
+		/// <summary>hasOwnProperty applied to another value (ActionScript Object.prototype.hasOwnProperty.call(target, name)).</summary>
+		protected static bool hasOwnProperty(object target, object name)
+		{
+			return Dynamic.hasOwnProperty(target, name);
 		}
 
 		public virtual bool propertyIsEnumerable(string name)

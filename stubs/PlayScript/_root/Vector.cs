@@ -56,6 +56,14 @@ namespace _root
 			m_fixed = @fixed;
 		}
 
+		/// <summary>A vector holding an Array's elements converted to T.</summary>
+		public Vector(Array values, bool @fixed = false)
+		{
+			m_list = new List<T>();
+			if (values != null) foreach (var v in values) m_list.Add(PSConverter.ConvertTo<T>(v));
+			m_fixed = @fixed;
+		}
+
 		public Vector(T[] values, bool @fixed = false)
 		{
 			m_list = values == null ? new List<T>() : new List<T>(values);
@@ -128,7 +136,7 @@ namespace _root
 			set { this[(int)index] = value; }
 		}
 
-		public override object this[string key]
+		public override dynamic this[string key]
 		{
 			get
 			{
@@ -144,7 +152,7 @@ namespace _root
 			}
 		}
 
-		public override object this[object key]
+		public override dynamic this[object key]
 		{
 			get { return key is int || key is uint || key is double ? (object)this[PSConverter.ToInt(key)] : this[PSConverter.ToString(key)]; }
 			set

@@ -273,7 +273,7 @@ namespace _root
 			return appendChild(value);
 		}
 
-		public object name()
+		public dynamic name()
 		{
 			var el = m_node as XElement;
 			if (el != null) return new QName(el.Name.NamespaceName, el.Name.LocalName);

@@ -13,6 +13,7 @@ using game.network;
 using game.store;
 using game.ui3d.store;
 
+using Array = _root.Array;
 namespace game.crafting
 {
 	/// <summary>

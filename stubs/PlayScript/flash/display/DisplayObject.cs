@@ -93,8 +93,6 @@ namespace flash.display
 			set { m_y = value; }
 		}
 
-		public virtual double z { get; set; }
-
 		public virtual double scaleX
 		{
 			get { return m_scaleX; }
@@ -132,15 +130,7 @@ namespace flash.display
 			set { m_visible = value; }
 		}
 
-		public virtual bool cacheAsBitmap { get; set; }
-
 		public virtual string blendMode { get; set; } = "normal";
-
-		public virtual DisplayObject mask { get; set; }
-
-		public virtual Rectangle scrollRect { get; set; }
-
-		public virtual object opaqueBackground { get; set; }
 
 		public virtual _root.Array filters
 		{
@@ -231,21 +221,11 @@ namespace flash.display
 			return GetBounds(m);
 		}
 
-		public Rectangle getRect(DisplayObject targetCoordinateSpace)
-		{
-			return getBounds(targetCoordinateSpace);
-		}
-
 		public bool hitTestPoint(double x, double y, bool shapeFlag = false)
 		{
 			Stage s = stage;
 			Rectangle r = s == null ? getBounds(this) : getBounds(s);
 			return r.contains(x, y);
-		}
-
-		public bool hitTestObject(DisplayObject obj)
-		{
-			return getBounds(null).intersects(obj.getBounds(null));
 		}
 
 		// --- geometry -----------------------------------------------------------------------------
@@ -311,7 +291,7 @@ namespace flash.display
 			return m_parent;
 		}
 
-		private static readonly HashSet<string> s_broadcastTypes = new HashSet<string> { Event.ENTER_FRAME, Event.EXIT_FRAME, Event.FRAME_CONSTRUCTED, Event.RENDER, Event.ACTIVATE, Event.DEACTIVATE };
+		private static readonly HashSet<string> s_broadcastTypes = new HashSet<string> { Event.ENTER_FRAME, Event.ACTIVATE, Event.DEACTIVATE };
 		private static readonly Dictionary<string, List<WeakReference<DisplayObject>>> s_broadcastListeners = new Dictionary<string, List<WeakReference<DisplayObject>>>();
 
 		internal override void OnListenerAdded(string type)
@@ -347,7 +327,7 @@ namespace flash.display
 		}
 
 		/// <summary>
-		/// Sends a broadcast event (enterFrame, activate, deactivate ...) to every display object
+		/// Sends a broadcast event (enterFrame, activate or deactivate) to every display object
 		/// listening for it; an error of one object's listeners goes to onError when one is given.
 		/// </summary>
 		public static void Broadcast(string type, Action<Exception> onError = null)
@@ -389,15 +369,7 @@ namespace flash.display
 	{
 		public virtual bool mouseEnabled { get; set; } = true;
 
-		public virtual bool doubleClickEnabled { get; set; }
-
-		public virtual bool tabEnabled { get; set; }
-
-		public virtual int tabIndex { get; set; } = -1;
-
 		public virtual object focusRect { get; set; }
-
-		public virtual bool needsSoftKeyboard { get; set; }
 	}
 
 	public class DisplayObjectContainer : InteractiveObject
@@ -405,8 +377,6 @@ namespace flash.display
 		internal readonly List<DisplayObject> m_children = new List<DisplayObject>();
 
 		public virtual bool mouseChildren { get; set; } = true;
-
-		public virtual bool tabChildren { get; set; } = true;
 
 		public int numChildren
 		{
@@ -464,25 +434,10 @@ namespace flash.display
 			return child;
 		}
 
-		public void removeChildren(int beginIndex = 0, int endIndex = int.MaxValue)
-		{
-			if (endIndex >= m_children.Count) endIndex = m_children.Count - 1;
-			for (int i = endIndex; i >= beginIndex; i--) removeChildAt(i);
-		}
-
 		public DisplayObject getChildAt(int index)
 		{
 			if (index < 0 || index >= m_children.Count) throw new _root.RangeError("Error #2006: The supplied index is out of bounds.", 2006);
 			return m_children[index];
-		}
-
-		public DisplayObject getChildByName(string name)
-		{
-			foreach (DisplayObject d in m_children)
-			{
-				if (d.name == name) return d;
-			}
-			return null;
 		}
 
 		public int getChildIndex(DisplayObject child)
@@ -499,27 +454,6 @@ namespace flash.display
 			if (current == index) return;
 			m_children.RemoveAt(current);
 			m_children.Insert(index, child);
-		}
-
-		public void swapChildren(DisplayObject child1, DisplayObject child2)
-		{
-			swapChildrenAt(getChildIndex(child1), getChildIndex(child2));
-		}
-
-		public void swapChildrenAt(int index1, int index2)
-		{
-			DisplayObject a = getChildAt(index1), b = getChildAt(index2);
-			m_children[index1] = b;
-			m_children[index2] = a;
-		}
-
-		public bool contains(DisplayObject child)
-		{
-			for (DisplayObject d = child; d != null; d = d.m_parent)
-			{
-				if (d == this) return true;
-			}
-			return false;
 		}
 
 		internal override Rectangle GetContentBounds()

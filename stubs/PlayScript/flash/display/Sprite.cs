@@ -1,6 +1,6 @@
-// Stands in for the PlayScript runtime (flash API): flash.display Sprite, MovieClip, Shape and
+// Stands in for the PlayScript runtime (flash API): flash.display Sprite, MovieClip and
 // Graphics. Nothing is drawn; Graphics keeps the area its shapes and lines cover, which is what
-// gives a Sprite or Shape its size.
+// gives a Sprite its size.
 using System;
 using flash.geom;
 
@@ -18,7 +18,7 @@ namespace flash.display
 			get { return m_empty ? new Rectangle() : new Rectangle(m_left, m_top, m_right - m_left, m_bottom - m_top); }
 		}
 
-		private void Include(double x, double y, double pad = 0)
+		private void Include(double x, double y, double pad)
 		{
 			if (m_empty)
 			{
@@ -37,18 +37,7 @@ namespace flash.display
 			get { return double.IsNaN(m_lineThickness) ? 0 : m_lineThickness / 2; }
 		}
 
-		public void clear()
-		{
-			m_empty = true;
-			m_penX = m_penY = 0;
-			m_lineThickness = double.NaN;
-		}
-
 		public void beginFill(uint color, double alpha = 1.0)
-		{
-		}
-
-		public void beginBitmapFill(BitmapData bitmap, Matrix matrix = null, bool repeat = true, bool smooth = false)
 		{
 		}
 
@@ -76,35 +65,16 @@ namespace flash.display
 			m_penY = y;
 		}
 
-		public void curveTo(double controlX, double controlY, double anchorX, double anchorY)
-		{
-			Include(m_penX, m_penY, LinePad);
-			Include(controlX, controlY, LinePad);
-			Include(anchorX, anchorY, LinePad);
-			m_penX = anchorX;
-			m_penY = anchorY;
-		}
-
 		public void drawRect(double x, double y, double width, double height)
 		{
 			Include(x, y, LinePad);
 			Include(x + width, y + height, LinePad);
 		}
 
-		public void drawRoundRect(double x, double y, double width, double height, double ellipseWidth, double ellipseHeight = double.NaN)
-		{
-			drawRect(x, y, width, height);
-		}
-
 		public void drawCircle(double x, double y, double radius)
 		{
 			Include(x - radius, y - radius, LinePad);
 			Include(x + radius, y + radius, LinePad);
-		}
-
-		public void drawEllipse(double x, double y, double width, double height)
-		{
-			drawRect(x, y, width, height);
 		}
 	}
 
@@ -121,20 +91,6 @@ namespace flash.display
 			}
 		}
 
-		public bool buttonMode { get; set; }
-
-		public bool useHandCursor { get; set; } = true;
-
-		public Sprite hitArea { get; set; }
-
-		public void startDrag(bool lockCenter = false, Rectangle bounds = null)
-		{
-		}
-
-		public void stopDrag()
-		{
-		}
-
 		internal override Rectangle GetOwnContentBounds()
 		{
 			return m_graphics == null ? new Rectangle() : m_graphics.Bounds;
@@ -144,56 +100,5 @@ namespace flash.display
 	/// <summary>A Sprite with a timeline; classes compiled from ActionScript have a single frame.</summary>
 	public class MovieClip : Sprite
 	{
-		private bool m_playing = true;
-
-		public int currentFrame
-		{
-			get { return 1; }
-		}
-
-		public int totalFrames
-		{
-			get { return 1; }
-		}
-
-		public bool isPlaying
-		{
-			get { return m_playing; }
-		}
-
-		public void play()
-		{
-			m_playing = true;
-		}
-
-		public void stop()
-		{
-			m_playing = false;
-		}
-
-		public void gotoAndStop(object frame, string scene = null)
-		{
-			m_playing = false;
-		}
-
-		public void gotoAndPlay(object frame, string scene = null)
-		{
-			m_playing = true;
-		}
-	}
-
-	public class Shape : DisplayObject
-	{
-		private readonly Graphics m_graphics = new Graphics();
-
-		public Graphics graphics
-		{
-			get { return m_graphics; }
-		}
-
-		internal override Rectangle GetContentBounds()
-		{
-			return m_graphics.Bounds;
-		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stands in for the PlayScript runtime (flash API): flash.display Stage, Stage3D, Loader,
-// LoaderInfo and the string constants of flash.display. The Stage is made by PlayScript.Player,
+// LoaderInfo, StageAlign and StageScaleMode. The Stage is made by PlayScript.Player,
 // which gives it its size (sending resize when it changes), the mouse position and the input
 // events. Stage3D hands out the stand-in Context3D. Loader decodes the size of PNG, JPEG, GIF and
 // BMP images (the pixels of missing art are blank) and reports completion on the next frame.
@@ -70,24 +70,18 @@ namespace flash.display
 
 		public uint color { get; set; }
 
-		public string quality { get; set; } = StageQuality.HIGH;
+		public string quality { get; set; } = "high";
 
-		public string scaleMode { get; set; } = StageScaleMode.SHOW_ALL;
+		public string scaleMode { get; set; } = "showAll";
 
 		public string align { get; set; } = "";
 
-		public string displayState { get; set; } = StageDisplayState.NORMAL;
-
-		public string orientation { get; set; } = "default";
+		public string displayState { get; set; } = "normal";
 
 		/// <summary>Whether the stage turns with the device.</summary>
 		public bool autoOrients { get; set; } = true;
 
 		public InteractiveObject focus { get; set; }
-
-		public bool stageFocusRect { get; set; } = true;
-
-		public Rectangle fullScreenSourceRect { get; set; }
 
 		public _root.Vector<Stage3D> stage3Ds
 		{
@@ -104,18 +98,6 @@ namespace flash.display
 			get { return m_mouseY; }
 		}
 
-		public override double x
-		{
-			get { return 0; }
-			set { }
-		}
-
-		public override double y
-		{
-			get { return 0; }
-			set { }
-		}
-
 		/// <summary>Width of what is on the stage; setting it does nothing (the stage size is the screen's).</summary>
 		public override double width
 		{
@@ -129,9 +111,6 @@ namespace flash.display
 			set { }
 		}
 
-		public void invalidate()
-		{
-		}
 	}
 
 	public class Stage3D : EventDispatcher
@@ -175,13 +154,6 @@ namespace flash.display
 	{
 		private readonly UncaughtErrorEvents m_uncaughtErrorEvents = new UncaughtErrorEvents();
 		internal DisplayObject m_content;
-		internal Loader m_loader;
-		internal ByteArray m_bytes;
-		internal string m_url;
-		internal string m_contentType;
-		internal int m_width;
-		internal int m_height;
-		private readonly _root.Object m_parameters = new _root.Object();
 
 		public UncaughtErrorEvents uncaughtErrorEvents
 		{
@@ -192,91 +164,23 @@ namespace flash.display
 		{
 			get { return m_content; }
 		}
-
-		public Loader loader
-		{
-			get { return m_loader; }
-		}
-
-		public ByteArray bytes
-		{
-			get { return m_bytes; }
-		}
-
-		public uint bytesLoaded
-		{
-			get { return m_bytes == null ? 0 : m_bytes.length; }
-		}
-
-		public uint bytesTotal
-		{
-			get { return m_bytes == null ? 0 : m_bytes.length; }
-		}
-
-		public string url
-		{
-			get { return m_url; }
-		}
-
-		public string contentType
-		{
-			get { return m_contentType; }
-		}
-
-		public int width
-		{
-			get { return m_width; }
-		}
-
-		public int height
-		{
-			get { return m_height; }
-		}
-
-		public double frameRate
-		{
-			get { return 60; }
-		}
-
-		/// <summary>The launch parameters (flashvars) of the application.</summary>
-		public _root.Object parameters
-		{
-			get { return m_parameters; }
-		}
-
-		public flash.system.ApplicationDomain applicationDomain
-		{
-			get { return flash.system.ApplicationDomain.currentDomain; }
-		}
 	}
 
 	public class Loader : DisplayObjectContainer
 	{
 		private readonly LoaderInfo m_contentLoaderInfo = new LoaderInfo();
 
-		public Loader()
-		{
-			m_contentLoaderInfo.m_loader = this;
-		}
-
 		public LoaderInfo contentLoaderInfo
 		{
 			get { return m_contentLoaderInfo; }
-		}
-
-		public DisplayObject content
-		{
-			get { return m_contentLoaderInfo.m_content; }
 		}
 
 		/// <summary>Decodes an image held in bytes; complete (or ioError) follows on the next frame.</summary>
 		public void loadBytes(ByteArray bytes, flash.system.LoaderContext context = null)
 		{
 			if (bytes == null) throw new _root.TypeError("Error #2007: Parameter bytes must be non-null.", 2007);
-			byte[] data = (byte[])bytes.getRawArray().Clone();
 			int width, height;
-			string contentType;
-			bool ok = ImageHeader.TryRead(data, out width, out height, out contentType);
+			bool ok = ImageHeader.TryRead(bytes.getRawArray(), out width, out height);
 			flash.desktop.NativeApplication.enqueueAction(() =>
 			{
 				if (!ok)
@@ -284,60 +188,38 @@ namespace flash.display
 					m_contentLoaderInfo.dispatchEvent(new IOErrorEvent(IOErrorEvent.IO_ERROR, false, false, "Error #2124: Loaded file is an unknown type.", 2124));
 					return;
 				}
-				unload();
-				var copy = new ByteArray();
-				copy.setRawArray(data);
+				DisplayObject old = m_contentLoaderInfo.m_content;
+				if (old != null && old.parent == this) removeChild(old);
 				var bitmap = new Bitmap(new BitmapData(Math.Max(1, width), Math.Max(1, height), true, 0));
-				m_contentLoaderInfo.m_bytes = copy;
-				m_contentLoaderInfo.m_contentType = contentType;
-				m_contentLoaderInfo.m_width = width;
-				m_contentLoaderInfo.m_height = height;
 				m_contentLoaderInfo.m_content = bitmap;
 				addChild(bitmap);
 				m_contentLoaderInfo.dispatchEvent(new Event(Event.COMPLETE));
 			});
-		}
-
-		public void unload()
-		{
-			if (m_contentLoaderInfo.m_content != null)
-			{
-				if (m_contentLoaderInfo.m_content.parent == this) removeChild(m_contentLoaderInfo.m_content);
-				m_contentLoaderInfo.m_content = null;
-			}
-		}
-
-		public void close()
-		{
 		}
 	}
 
 	/// <summary>Reads the pixel size from the header of a PNG, JPEG, GIF or BMP file.</summary>
 	internal static class ImageHeader
 	{
-		public static bool TryRead(byte[] d, out int width, out int height, out string contentType)
+		public static bool TryRead(byte[] d, out int width, out int height)
 		{
 			width = height = 0;
-			contentType = null;
 			if (d.Length >= 24 && d[0] == 0x89 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G')
 			{
 				width = BigEndian(d, 16);
 				height = BigEndian(d, 20);
-				contentType = "image/png";
 				return true;
 			}
 			if (d.Length >= 10 && d[0] == 'G' && d[1] == 'I' && d[2] == 'F')
 			{
 				width = d[6] | (d[7] << 8);
 				height = d[8] | (d[9] << 8);
-				contentType = "image/gif";
 				return true;
 			}
 			if (d.Length >= 26 && d[0] == 'B' && d[1] == 'M')
 			{
 				width = BitConverter.ToInt32(d, 18);
 				height = Math.Abs(BitConverter.ToInt32(d, 22));
-				contentType = "image/bmp";
 				return true;
 			}
 			if (d.Length >= 4 && d[0] == 0xFF && d[1] == 0xD8)
@@ -353,7 +235,6 @@ namespace flash.display
 					{
 						height = (d[at + 5] << 8) | d[at + 6];
 						width = (d[at + 7] << 8) | d[at + 8];
-						contentType = "image/jpeg";
 						return true;
 					}
 					at += 2 + length;
@@ -370,52 +251,15 @@ namespace flash.display
 
 	public static class StageAlign
 	{
-		public const string BOTTOM = "B";
-		public const string BOTTOM_LEFT = "BL";
-		public const string BOTTOM_RIGHT = "BR";
-		public const string LEFT = "L";
-		public const string RIGHT = "R";
-		public const string TOP = "T";
 		public const string TOP_LEFT = "TL";
-		public const string TOP_RIGHT = "TR";
 	}
 
 	public static class StageScaleMode
 	{
-		public const string EXACT_FIT = "exactFit";
-		public const string NO_BORDER = "noBorder";
 		public const string NO_SCALE = "noScale";
-		public const string SHOW_ALL = "showAll";
 	}
 
-	public static class StageDisplayState
-	{
-		public const string FULL_SCREEN = "fullScreen";
-		public const string FULL_SCREEN_INTERACTIVE = "fullScreenInteractive";
-		public const string NORMAL = "normal";
-	}
 
-	public static class StageQuality
-	{
-		public const string BEST = "best";
-		public const string HIGH = "high";
-		public const string LOW = "low";
-		public const string MEDIUM = "medium";
-	}
 
-	public static class BlendMode
-	{
-		public const string ADD = "add";
-		public const string ALPHA = "alpha";
-		public const string MULTIPLY = "multiply";
-		public const string NORMAL = "normal";
-		public const string SCREEN = "screen";
-	}
 
-	public static class PixelSnapping
-	{
-		public const string ALWAYS = "always";
-		public const string AUTO = "auto";
-		public const string NEVER = "never";
-	}
 }

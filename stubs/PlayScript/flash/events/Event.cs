@@ -1,5 +1,5 @@
 // Stands in for the PlayScript runtime (flash API): flash.events.Event, the base of every event
-// object, and EventPhase. The type strings are the ones the PlayScript runtime uses.
+// object. The type strings are the ones the PlayScript runtime uses.
 using System;
 
 namespace flash.events
@@ -27,7 +27,6 @@ namespace flash.events
 		private readonly bool m_cancelable;
 		internal object m_target;
 		internal object m_currentTarget;
-		internal uint m_eventPhase;
 		internal bool m_stopPropagation;
 		internal bool m_stopImmediatePropagation;
 		internal bool m_defaultPrevented;
@@ -66,19 +65,9 @@ namespace flash.events
 			get { return m_currentTarget; }
 		}
 
-		public uint eventPhase
-		{
-			get { return m_eventPhase; }
-		}
-
 		public virtual Event clone()
 		{
 			return new Event(m_type, m_bubbles, m_cancelable);
-		}
-
-		public void stopPropagation()
-		{
-			m_stopPropagation = true;
 		}
 
 		public void stopImmediatePropagation()
@@ -95,13 +84,13 @@ namespace flash.events
 			}
 		}
 
-		public bool isDefaultPrevented()
+		internal bool isDefaultPrevented()
 		{
 			return m_defaultPrevented;
 		}
 
 		/// <summary>"[ClassName name=value ...]" with the named properties of this event.</summary>
-		public string formatToString(string className, params string[] arguments)
+		internal string formatToString(string className, params string[] arguments)
 		{
 			var sb = new System.Text.StringBuilder();
 			sb.Append('[').Append(className);
@@ -131,23 +120,16 @@ namespace flash.events
 
 		public override string toString()
 		{
-			return formatToString(GetType().Name, "type", "bubbles", "cancelable", "eventPhase");
+			return formatToString(GetType().Name, "type", "bubbles", "cancelable");
 		}
 
 		internal void ResetForDispatch(object target)
 		{
 			m_target = target;
 			m_currentTarget = null;
-			m_eventPhase = 0;
 			m_stopPropagation = false;
 			m_stopImmediatePropagation = false;
 		}
 	}
 
-	public static class EventPhase
-	{
-		public const uint CAPTURING_PHASE = 1;
-		public const uint AT_TARGET = 2;
-		public const uint BUBBLING_PHASE = 3;
-	}
 }

@@ -17,7 +17,6 @@ namespace flash.events
 		void removeEventListener(string type, Delegate listener, bool useCapture = false);
 		bool dispatchEvent(Event @event);
 		bool hasEventListener(string type);
-		bool willTrigger(string type);
 	}
 
 	public class EventDispatcher : _root.Object, IEventDispatcher
@@ -144,16 +143,6 @@ namespace flash.events
 			return false;
 		}
 
-		/// <summary>True when this object or one of its display list ancestors listens for the type.</summary>
-		public virtual bool willTrigger(string type)
-		{
-			for (EventDispatcher d = this; d != null; d = d.GetEventParent())
-			{
-				if (d.hasEventListener(type)) return true;
-			}
-			return false;
-		}
-
 		public virtual bool dispatchEvent(Event @event)
 		{
 			if (@event == null)
@@ -167,7 +156,6 @@ namespace flash.events
 			if (parent == null)
 			{
 				// No display list ancestors: only the target phase.
-				@event.m_eventPhase = EventPhase.AT_TARGET;
 				InvokeListeners(@event, false);
 			}
 			else
@@ -175,19 +163,16 @@ namespace flash.events
 				var path = new List<EventDispatcher>();
 				for (EventDispatcher d = parent; d != null; d = d.GetEventParent()) path.Add(d);
 				// Capture phase, from the root down to the parent.
-				@event.m_eventPhase = EventPhase.CAPTURING_PHASE;
 				for (int i = path.Count - 1; i >= 0 && !@event.m_stopPropagation; i--)
 				{
 					path[i].InvokeListeners(@event, true);
 				}
 				if (!@event.m_stopPropagation)
 				{
-					@event.m_eventPhase = EventPhase.AT_TARGET;
 					InvokeListeners(@event, false);
 				}
 				if (@event.bubbles)
 				{
-					@event.m_eventPhase = EventPhase.BUBBLING_PHASE;
 					for (int i = 0; i < path.Count && !@event.m_stopPropagation; i++)
 					{
 						path[i].InvokeListeners(@event, false);

@@ -5,35 +5,16 @@ using System;
 
 namespace flash.events
 {
-	public class TextEvent : Event
-	{
-
-		public string text;
-
-		public TextEvent(string type, bool bubbles = false, bool cancelable = false, string text = "") : base(type, bubbles, cancelable)
-		{
-			this.text = text;
-		}
-
-		public override Event clone()
-		{
-			return new TextEvent(type, bubbles, cancelable, text);
-		}
-
-		public override string toString()
-		{
-			return formatToString("TextEvent", "type", "bubbles", "cancelable", "eventPhase", "text");
-		}
-	}
-
-	public class ErrorEvent : TextEvent
+	public class ErrorEvent : Event
 	{
 		public const string ERROR = "error";
 
+		public string text;
 		private readonly int m_errorID;
 
-		public ErrorEvent(string type, bool bubbles = false, bool cancelable = false, string text = "", int id = 0) : base(type, bubbles, cancelable, text)
+		public ErrorEvent(string type, bool bubbles = false, bool cancelable = false, string text = "", int id = 0) : base(type, bubbles, cancelable)
 		{
+			this.text = text;
 			m_errorID = id;
 		}
 
@@ -49,7 +30,7 @@ namespace flash.events
 
 		public override string toString()
 		{
-			return formatToString("ErrorEvent", "type", "bubbles", "cancelable", "eventPhase", "text");
+			return formatToString(GetType().Name, "type", "bubbles", "cancelable", "text");
 		}
 	}
 
@@ -64,11 +45,6 @@ namespace flash.events
 		public override Event clone()
 		{
 			return new IOErrorEvent(type, bubbles, cancelable, text, errorID);
-		}
-
-		public override string toString()
-		{
-			return formatToString("IOErrorEvent", "type", "bubbles", "cancelable", "eventPhase", "text");
 		}
 	}
 
@@ -88,18 +64,13 @@ namespace flash.events
 
 	public class AsyncErrorEvent : ErrorEvent
 	{
-		public const string ASYNC_ERROR = "AsyncError";
-
-		public _root.Error error;
-
-		public AsyncErrorEvent(string type, bool bubbles = false, bool cancelable = false, string text = "", _root.Error error = null) : base(type, bubbles, cancelable, text)
+		public AsyncErrorEvent(string type, bool bubbles = false, bool cancelable = false, string text = "") : base(type, bubbles, cancelable, text)
 		{
-			this.error = error;
 		}
 
 		public override Event clone()
 		{
-			return new AsyncErrorEvent(type, bubbles, cancelable, text, error);
+			return new AsyncErrorEvent(type, bubbles, cancelable, text);
 		}
 	}
 
@@ -118,68 +89,37 @@ namespace flash.events
 		public const string ROLL_OUT = "rollOut";
 		public const string ROLL_OVER = "rollOver";
 
-		public double localX;
-		public double localY;
-		public object relatedObject;
-		public bool ctrlKey;
-		public bool altKey;
-		public bool shiftKey;
-		public bool buttonDown;
+		private readonly double m_stageX;
+		private readonly double m_stageY;
 		public int delta;
-		internal double m_stageX = double.NaN;
-		internal double m_stageY = double.NaN;
 
-		public MouseEvent(string type, bool bubbles = true, bool cancelable = false, double localX = double.NaN, double localY = double.NaN,
-			object relatedObject = null, bool ctrlKey = false, bool altKey = false, bool shiftKey = false, bool buttonDown = false, int delta = 0)
+		public MouseEvent(string type, bool bubbles = true, bool cancelable = false, double stageX = 0, double stageY = 0, int delta = 0)
 			: base(type, bubbles, cancelable)
 		{
-			this.localX = localX;
-			this.localY = localY;
-			this.relatedObject = relatedObject;
-			this.ctrlKey = ctrlKey;
-			this.altKey = altKey;
-			this.shiftKey = shiftKey;
-			this.buttonDown = buttonDown;
+			m_stageX = stageX;
+			m_stageY = stageY;
 			this.delta = delta;
 		}
 
-		/// <summary>Where the mouse is on the stage: the local point taken through the target's transforms.</summary>
+		/// <summary>Where the mouse is on the stage.</summary>
 		public double stageX
 		{
-			get
-			{
-				if (!double.IsNaN(m_stageX)) return m_stageX;
-				var d = target as flash.display.DisplayObject;
-				return d == null ? localX : d.localToGlobal(new flash.geom.Point(localX, localY)).x;
-			}
+			get { return m_stageX; }
 		}
 
 		public double stageY
 		{
-			get
-			{
-				if (!double.IsNaN(m_stageY)) return m_stageY;
-				var d = target as flash.display.DisplayObject;
-				return d == null ? localY : d.localToGlobal(new flash.geom.Point(localX, localY)).y;
-			}
-		}
-
-		public void updateAfterEvent()
-		{
+			get { return m_stageY; }
 		}
 
 		public override Event clone()
 		{
-			var e = new MouseEvent(type, bubbles, cancelable, localX, localY, relatedObject, ctrlKey, altKey, shiftKey, buttonDown, delta);
-			e.m_stageX = m_stageX;
-			e.m_stageY = m_stageY;
-			return e;
+			return new MouseEvent(type, bubbles, cancelable, m_stageX, m_stageY, delta);
 		}
 
 		public override string toString()
 		{
-			return formatToString("MouseEvent", "type", "bubbles", "cancelable", "eventPhase", "localX", "localY", "stageX", "stageY",
-				"relatedObject", "ctrlKey", "altKey", "shiftKey", "buttonDown", "delta");
+			return formatToString("MouseEvent", "type", "bubbles", "cancelable", "stageX", "stageY", "delta");
 		}
 	}
 
@@ -188,37 +128,21 @@ namespace flash.events
 		public const string KEY_DOWN = "keyDown";
 		public const string KEY_UP = "keyUp";
 
-		public uint charCode;
 		public uint keyCode;
-		public uint keyLocation;
-		public bool ctrlKey;
-		public bool altKey;
-		public bool shiftKey;
 
-		public KeyboardEvent(string type, bool bubbles = true, bool cancelable = false, uint charCodeValue = 0, uint keyCodeValue = 0,
-			uint keyLocationValue = 0, bool ctrlKeyValue = false, bool altKeyValue = false, bool shiftKeyValue = false)
-			: base(type, bubbles, cancelable)
+		public KeyboardEvent(string type, bool bubbles = true, bool cancelable = false, uint keyCodeValue = 0) : base(type, bubbles, cancelable)
 		{
-			charCode = charCodeValue;
 			keyCode = keyCodeValue;
-			keyLocation = keyLocationValue;
-			ctrlKey = ctrlKeyValue;
-			altKey = altKeyValue;
-			shiftKey = shiftKeyValue;
-		}
-
-		public void updateAfterEvent()
-		{
 		}
 
 		public override Event clone()
 		{
-			return new KeyboardEvent(type, bubbles, cancelable, charCode, keyCode, keyLocation, ctrlKey, altKey, shiftKey);
+			return new KeyboardEvent(type, bubbles, cancelable, keyCode);
 		}
 
 		public override string toString()
 		{
-			return formatToString("KeyboardEvent", "type", "bubbles", "cancelable", "eventPhase", "charCode", "keyCode", "keyLocation", "ctrlKey", "altKey", "shiftKey");
+			return formatToString("KeyboardEvent", "type", "bubbles", "cancelable", "keyCode");
 		}
 	}
 
@@ -240,11 +164,6 @@ namespace flash.events
 		{
 			return new TimerEvent(type, bubbles, cancelable);
 		}
-
-		public override string toString()
-		{
-			return formatToString("TimerEvent", "type", "bubbles", "cancelable", "eventPhase");
-		}
 	}
 
 	public class ProgressEvent : Event
@@ -264,11 +183,6 @@ namespace flash.events
 		{
 			return new ProgressEvent(type, bubbles, cancelable, bytesLoaded, bytesTotal);
 		}
-
-		public override string toString()
-		{
-			return formatToString("ProgressEvent", "type", "bubbles", "cancelable", "eventPhase", "bytesLoaded", "bytesTotal");
-		}
 	}
 
 	public class HTTPStatusEvent : Event
@@ -276,8 +190,6 @@ namespace flash.events
 		public const string HTTP_STATUS = "HttpStatusEvent";
 
 		private readonly int m_status;
-		public _root.Array responseHeaders;
-		public string responseURL;
 
 		public HTTPStatusEvent(string type, bool bubbles = false, bool cancelable = false, int status = 0) : base(type, bubbles, cancelable)
 		{
@@ -291,22 +203,12 @@ namespace flash.events
 
 		public override Event clone()
 		{
-			var e = new HTTPStatusEvent(type, bubbles, cancelable, m_status);
-			e.responseHeaders = responseHeaders;
-			e.responseURL = responseURL;
-			return e;
-		}
-
-		public override string toString()
-		{
-			return formatToString("HTTPStatusEvent", "type", "bubbles", "cancelable", "eventPhase", "status");
+			return new HTTPStatusEvent(type, bubbles, cancelable, m_status);
 		}
 	}
 
 	public class NetStatusEvent : Event
 	{
-		public const string NET_STATUS = "NetStatus";
-
 		public _root.Object info;
 
 		public NetStatusEvent(string type, bool bubbles = false, bool cancelable = false, _root.Object info = null) : base(type, bubbles, cancelable)
@@ -340,7 +242,7 @@ namespace flash.events
 
 		public override string toString()
 		{
-			return formatToString("StatusEvent", "type", "bubbles", "cancelable", "eventPhase", "code", "level");
+			return formatToString("StatusEvent", "type", "bubbles", "cancelable", "code", "level");
 		}
 	}
 
@@ -419,8 +321,6 @@ namespace flash.events
 	/// <summary>Sent by NativeApplication when a local notification arrives; launchedApp tells whether it started the application.</summary>
 	public class LocalNotificationEvent : Event
 	{
-		public const string NOTIFICATION_RECEIVED = "notificationReceived";
-
 		public string id;
 		public bool launchedApp;
 

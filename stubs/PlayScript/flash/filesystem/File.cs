@@ -13,9 +13,7 @@ namespace flash.filesystem
 {
 	public static class FileMode
 	{
-		public const string APPEND = "append";
 		public const string READ = "read";
-		public const string UPDATE = "update";
 		public const string WRITE = "write";
 	}
 
@@ -47,16 +45,6 @@ namespace flash.filesystem
 			set { s_applicationDirectory = value; }
 		}
 
-		public static File applicationDirectory
-		{
-			get { return new File(Path.GetFullPath(ApplicationDirectoryPath)); }
-		}
-
-		public static File applicationStorageDirectory
-		{
-			get { return new File(FlashRuntime.StorageDirectory); }
-		}
-
 		public static File cacheDirectory
 		{
 			get
@@ -65,16 +53,6 @@ namespace flash.filesystem
 				Directory.CreateDirectory(dir);
 				return new File(dir);
 			}
-		}
-
-		public static File documentsDirectory
-		{
-			get { return new File(Path.Combine(FlashRuntime.StorageDirectory, "Documents")); }
-		}
-
-		public static string separator
-		{
-			get { return "/"; }
 		}
 
 		/// <summary>The path as given (relative for the application's own files).</summary>
@@ -116,37 +94,9 @@ namespace flash.filesystem
 			}
 		}
 
-		public string name
-		{
-			get { return Path.GetFileName(nativePath.TrimEnd('/', '\\')); }
-		}
-
-		public string extension
-		{
-			get
-			{
-				string ext = Path.GetExtension(name);
-				return string.IsNullOrEmpty(ext) ? null : ext.Substring(1);
-			}
-		}
-
-		public File parent
-		{
-			get
-			{
-				string dir = Path.GetDirectoryName(nativePath.TrimEnd('/', '\\'));
-				return string.IsNullOrEmpty(dir) ? null : new File(dir);
-			}
-		}
-
 		public bool exists
 		{
 			get { return System.IO.File.Exists(FullPath) || Directory.Exists(FullPath); }
-		}
-
-		public bool isDirectory
-		{
-			get { return Directory.Exists(FullPath); }
 		}
 
 		public double size
@@ -216,48 +166,39 @@ namespace flash.filesystem
 			});
 		}
 
-		public void deleteDirectory(bool deleteDirectoryContents = false)
-		{
-			Directory.Delete(FullPath, deleteDirectoryContents);
-		}
-
-		public override string toString()
-		{
-			return "[object File]";
-		}
 	}
 
-	public class FileStream : EventDispatcher, IDataInput, IDataOutput
+	public class FileStream : EventDispatcher
 	{
 		private File m_file;
-		private string m_mode;
+		private bool m_writing;
 		private ByteArray m_buffer = new ByteArray();
 		private bool m_open;
 		private bool m_dirty;
 
-		/// <summary>Opens a file: for reading, its bytes are loaded at once; for writing, writes are kept until close.</summary>
-		public void open(File file, string fileMode)
-		{
-			Open(file, fileMode);
-			if (m_mode == FileMode.READ || m_mode == FileMode.UPDATE)
-			{
-				m_buffer.setRawArray(System.IO.File.ReadAllBytes(file.FullPath));
-			}
-		}
-
-		/// <summary>Opens a file on a worker; complete (or ioError) follows on the frame loop.</summary>
+		/// <summary>
+		/// Opens a file on a worker; complete (or ioError) follows on the frame loop. For reading,
+		/// the file's bytes are then readable; for writing, the file is emptied and what is written
+		/// goes to it on close.
+		/// </summary>
 		public void openAsync(File file, string fileMode)
 		{
-			Open(file, fileMode);
+			if (file == null) throw new _root.TypeError("Error #2007: Parameter file must be non-null.", 2007);
+			if (m_open) close();
+			m_file = file;
+			m_writing = fileMode != FileMode.READ;
+			m_buffer = new ByteArray();
+			m_dirty = false;
+			m_open = true;
 			string full = file.FullPath;
-			string mode = m_mode;
+			bool writing = m_writing;
 			Task.Run(() =>
 			{
 				byte[] bytes = null;
 				Exception error = null;
 				try
 				{
-					if (mode == FileMode.READ || mode == FileMode.UPDATE)
+					if (!writing)
 					{
 						bytes = System.IO.File.ReadAllBytes(full);
 					}
@@ -265,7 +206,7 @@ namespace flash.filesystem
 					{
 						string dir = Path.GetDirectoryName(full);
 						if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-						if (mode == FileMode.WRITE) System.IO.File.WriteAllBytes(full, System.Array.Empty<byte>());
+						System.IO.File.WriteAllBytes(full, System.Array.Empty<byte>());
 					}
 				}
 				catch (Exception e)
@@ -287,7 +228,10 @@ namespace flash.filesystem
 					else if (m_dirty)
 					{
 						// Bytes written before the open finished.
-						try { Save(); }
+						try
+						{
+							Save();
+						}
 						catch (Exception)
 						{
 							dispatchEvent(new IOErrorEvent(IOErrorEvent.IO_ERROR, false, false, "Error #3013: File or directory is in use.", 3013));
@@ -297,22 +241,6 @@ namespace flash.filesystem
 					dispatchEvent(new Event(Event.COMPLETE));
 				});
 			});
-		}
-
-		private void Open(File file, string fileMode)
-		{
-			if (file == null) throw new _root.TypeError("Error #2007: Parameter file must be non-null.", 2007);
-			if (m_open) close();
-			m_file = file;
-			m_mode = fileMode;
-			m_buffer = new ByteArray();
-			m_dirty = false;
-			m_open = true;
-			if (fileMode == FileMode.APPEND && System.IO.File.Exists(file.FullPath))
-			{
-				m_buffer.setRawArray(System.IO.File.ReadAllBytes(file.FullPath));
-				m_buffer.position = m_buffer.length;
-			}
 		}
 
 		private void Save()
@@ -328,66 +256,27 @@ namespace flash.filesystem
 		public void close()
 		{
 			if (!m_open) return;
-			if (m_dirty && m_mode != FileMode.READ) Save();
+			if (m_dirty && m_writing) Save();
 			m_open = false;
 		}
 
-		public double position
+		public void readBytes(ByteArray bytes, uint offset = 0, uint length = 0)
 		{
-			get { return m_buffer.position; }
-			set { m_buffer.position = (uint)value; }
-		}
-
-		public string endian
-		{
-			get { return m_buffer.endian; }
-			set { m_buffer.endian = value; }
-		}
-
-		public uint bytesAvailable
-		{
-			get { return m_buffer.bytesAvailable; }
-		}
-
-		private void CheckRead()
-		{
-			if (!m_open || m_mode == FileMode.WRITE || m_mode == FileMode.APPEND)
+			if (!m_open || m_writing)
 			{
 				throw new flash.errors.IOError("Error #2029: This URLStream object does not have a stream opened.", 2029);
 			}
+			m_buffer.readBytes(bytes, offset, length);
 		}
 
-		private void CheckWrite()
+		public void writeBytes(ByteArray bytes, uint offset = 0, uint length = 0)
 		{
-			if (!m_open || m_mode == FileMode.READ)
+			if (!m_open || !m_writing)
 			{
 				throw new flash.errors.IOError("Error #2029: This URLStream object does not have a stream opened.", 2029);
 			}
 			m_dirty = true;
+			m_buffer.writeBytes(bytes, offset, length);
 		}
-
-		public bool readBoolean() { CheckRead(); return m_buffer.readBoolean(); }
-		public int readByte() { CheckRead(); return m_buffer.readByte(); }
-		public uint readUnsignedByte() { CheckRead(); return m_buffer.readUnsignedByte(); }
-		public int readShort() { CheckRead(); return m_buffer.readShort(); }
-		public uint readUnsignedShort() { CheckRead(); return m_buffer.readUnsignedShort(); }
-		public int readInt() { CheckRead(); return m_buffer.readInt(); }
-		public uint readUnsignedInt() { CheckRead(); return m_buffer.readUnsignedInt(); }
-		public double readFloat() { CheckRead(); return m_buffer.readFloat(); }
-		public double readDouble() { CheckRead(); return m_buffer.readDouble(); }
-		public void readBytes(ByteArray bytes, uint offset = 0, uint length = 0) { CheckRead(); m_buffer.readBytes(bytes, offset, length); }
-		public string readUTF() { CheckRead(); return m_buffer.readUTF(); }
-		public string readUTFBytes(uint length) { CheckRead(); return m_buffer.readUTFBytes(length); }
-
-		public void writeBoolean(bool value) { CheckWrite(); m_buffer.writeBoolean(value); }
-		public void writeByte(int value) { CheckWrite(); m_buffer.writeByte(value); }
-		public void writeShort(int value) { CheckWrite(); m_buffer.writeShort(value); }
-		public void writeInt(int value) { CheckWrite(); m_buffer.writeInt(value); }
-		public void writeUnsignedInt(uint value) { CheckWrite(); m_buffer.writeUnsignedInt(value); }
-		public void writeFloat(double value) { CheckWrite(); m_buffer.writeFloat(value); }
-		public void writeDouble(double value) { CheckWrite(); m_buffer.writeDouble(value); }
-		public void writeBytes(ByteArray bytes, uint offset = 0, uint length = 0) { CheckWrite(); m_buffer.writeBytes(bytes, offset, length); }
-		public void writeUTF(string value) { CheckWrite(); m_buffer.writeUTF(value); }
-		public void writeUTFBytes(string value) { CheckWrite(); m_buffer.writeUTFBytes(value); }
 	}
 }

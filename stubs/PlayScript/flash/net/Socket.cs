@@ -20,7 +20,6 @@ namespace flash.net
 		private bool m_connected;
 		private readonly ByteArray m_input = new ByteArray();
 		private ByteArray m_output = new ByteArray();
-		private string m_endian = Endian.BIG_ENDIAN;
 
 		public Socket(string host = null, int port = 0)
 		{
@@ -34,17 +33,6 @@ namespace flash.net
 		public bool connected
 		{
 			get { return m_connected; }
-		}
-
-		public string endian
-		{
-			get { return m_endian; }
-			set
-			{
-				m_endian = value;
-				lock (m_lock) m_input.endian = value;
-				m_output.endian = value;
-			}
 		}
 
 		public void connect(string host, int port)
@@ -120,12 +108,7 @@ namespace flash.net
 					m_input.WriteArray(buffer, 0, read);
 					m_input.position = position;
 				}
-				Post(generation, () =>
-				{
-					uint available;
-					lock (m_lock) available = m_input.bytesAvailable;
-					dispatchEvent(new ProgressEvent(ProgressEvent.SOCKET_DATA, false, false, available, 0));
-				});
+				Post(generation, () => dispatchEvent(new ProgressEvent(ProgressEvent.SOCKET_DATA, false, false, read, 0)));
 			}
 		}
 
@@ -149,7 +132,6 @@ namespace flash.net
 			}
 			lock (m_lock) m_input.clear();
 			m_output = new ByteArray();
-			m_output.endian = m_endian;
 		}
 
 		/// <summary>Closes the connection; no close event is sent for it.</summary>
@@ -172,7 +154,6 @@ namespace flash.net
 			if (m_output.length == 0) return;
 			byte[] bytes = m_output.getRawArray();
 			m_output = new ByteArray();
-			m_output.endian = m_endian;
 			try
 			{
 				m_stream.Write(bytes, 0, bytes.Length);
@@ -200,16 +181,10 @@ namespace flash.net
 			}
 		}
 
-		public bool readBoolean() { return Read(b => b.readBoolean()); }
 		public int readByte() { return Read(b => b.readByte()); }
 		public uint readUnsignedByte() { return Read(b => b.readUnsignedByte()); }
-		public int readShort() { return Read(b => b.readShort()); }
 		public uint readUnsignedShort() { return Read(b => b.readUnsignedShort()); }
 		public int readInt() { return Read(b => b.readInt()); }
-		public uint readUnsignedInt() { return Read(b => b.readUnsignedInt()); }
-		public double readFloat() { return Read(b => b.readFloat()); }
-		public double readDouble() { return Read(b => b.readDouble()); }
-		public string readUTF() { return Read(b => b.readUTF()); }
 		public string readUTFBytes(uint length) { return Read(b => b.readUTFBytes(length)); }
 
 		public void readBytes(ByteArray bytes, uint offset = 0, uint length = 0)
@@ -219,15 +194,7 @@ namespace flash.net
 
 		// --- writing (sent by flush) -------------------------------------------------------------
 
-		public void writeBoolean(bool value) { m_output.writeBoolean(value); }
 		public void writeByte(int value) { m_output.writeByte(value); }
-		public void writeShort(int value) { m_output.writeShort(value); }
-		public void writeInt(int value) { m_output.writeInt(value); }
-		public void writeUnsignedInt(uint value) { m_output.writeUnsignedInt(value); }
-		public void writeFloat(double value) { m_output.writeFloat(value); }
-		public void writeDouble(double value) { m_output.writeDouble(value); }
 		public void writeBytes(ByteArray bytes, uint offset = 0, uint length = 0) { m_output.writeBytes(bytes, offset, length); }
-		public void writeUTF(string value) { m_output.writeUTF(value); }
-		public void writeUTFBytes(string value) { m_output.writeUTFBytes(value); }
 	}
 }

@@ -16,12 +16,8 @@ namespace flash.net
 {
 	public static class URLRequestMethod
 	{
-		public const string DELETE = "DELETE";
 		public const string GET = "GET";
-		public const string HEAD = "HEAD";
-		public const string OPTIONS = "OPTIONS";
 		public const string POST = "POST";
-		public const string PUT = "PUT";
 	}
 
 	public class URLRequestHeader
@@ -43,8 +39,6 @@ namespace flash.net
 		public object data;
 		public string contentType = "application/x-www-form-urlencoded";
 		public _root.Array requestHeaders = new _root.Array();
-		public double idleTimeout;
-		public string userAgent;
 
 		public URLRequest(string url = null)
 		{
@@ -151,14 +145,14 @@ namespace flash.net
 			}
 			if (url.StartsWith("app:/", StringComparison.Ordinal))
 			{
-				return Path.Combine(flash.filesystem.File.applicationDirectory.nativePath, Uri.UnescapeDataString(url.Substring(5).TrimStart('/')));
+				return Path.Combine(flash.filesystem.File.ApplicationDirectoryPath, Uri.UnescapeDataString(url.Substring(5).TrimStart('/')));
 			}
 			if (url.StartsWith("app-storage:/", StringComparison.Ordinal))
 			{
-				return Path.Combine(flash.filesystem.File.applicationStorageDirectory.nativePath, Uri.UnescapeDataString(url.Substring(13).TrimStart('/')));
+				return Path.Combine(FlashRuntime.StorageDirectory, Uri.UnescapeDataString(url.Substring(13).TrimStart('/')));
 			}
 			if (Path.IsPathRooted(url)) return url;
-			return Path.Combine(flash.filesystem.File.applicationDirectory.nativePath, url);
+			return Path.Combine(flash.filesystem.File.ApplicationDirectoryPath, url);
 		}
 
 		/// <summary>Builds the HTTP request of a URLRequest (variables go in the query for GET, in the body otherwise).</summary>
@@ -208,42 +202,15 @@ namespace flash.net
 					}
 				}
 			}
-			if (!string.IsNullOrEmpty(request.userAgent))
-			{
-				message.Headers.TryAddWithoutValidation("User-Agent", request.userAgent);
-			}
 			return message;
 		}
 
-		/// <summary>The response headers as an Array of URLRequestHeader.</summary>
-		public static _root.Array Headers(HttpResponseMessage response)
-		{
-			var array = new _root.Array();
-			foreach (var h in response.Headers)
-			{
-				foreach (string v in h.Value) array.push(new URLRequestHeader(h.Key, v));
-			}
-			if (response.Content != null)
-			{
-				foreach (var h in response.Content.Headers)
-				{
-					foreach (string v in h.Value) array.push(new URLRequestHeader(h.Key, v));
-				}
-			}
-			return array;
-		}
 	}
 
 	public class URLStream : EventDispatcher, IDataInput
 	{
 		private ByteArray m_data = new ByteArray();
-		private bool m_connected;
 		private int m_generation;
-
-		public bool connected
-		{
-			get { return m_connected; }
-		}
 
 		/// <summary>Starts loading; events follow on the frame loop.</summary>
 		public void load(URLRequest request)
@@ -254,7 +221,6 @@ namespace flash.net
 			}
 			int generation = ++m_generation;
 			m_data = new ByteArray();
-			m_connected = true;
 			string url = request.url;
 			if (Resources.IsHttp(url))
 			{
@@ -267,14 +233,9 @@ namespace flash.net
 						{
 							byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 							int status = (int)response.StatusCode;
-							_root.Array headers = Resources.Headers(response);
-							string responseUrl = response.RequestMessage != null && response.RequestMessage.RequestUri != null ? response.RequestMessage.RequestUri.ToString() : url;
 							Post(generation, () =>
 							{
-								var statusEvent = new HTTPStatusEvent(HTTPStatusEvent.HTTP_STATUS, false, false, status);
-								statusEvent.responseHeaders = headers;
-								statusEvent.responseURL = responseUrl;
-								dispatchEvent(statusEvent);
+								dispatchEvent(new HTTPStatusEvent(HTTPStatusEvent.HTTP_STATUS, false, false, status));
 								if (generation != m_generation) return;
 								if (status >= 400)
 								{
@@ -326,13 +287,11 @@ namespace flash.net
 		private void Complete(int generation, byte[] body)
 		{
 			m_data.setRawArray(body);
-			m_connected = false;
 			dispatchEvent(new Event(Event.COMPLETE));
 		}
 
 		private void Fail(int generation, string text)
 		{
-			m_connected = false;
 			dispatchEvent(new IOErrorEvent(IOErrorEvent.IO_ERROR, false, false, text, 2032));
 		}
 
@@ -340,7 +299,6 @@ namespace flash.net
 		public void close()
 		{
 			m_generation++;
-			m_connected = false;
 		}
 
 		/// <summary>The loaded bytes, from the current read position on.</summary>
@@ -359,23 +317,7 @@ namespace flash.net
 			get { return m_data.bytesAvailable; }
 		}
 
-		public string endian
-		{
-			get { return m_data.endian; }
-			set { m_data.endian = value; }
-		}
-
-		public bool readBoolean() { return m_data.readBoolean(); }
-		public int readByte() { return m_data.readByte(); }
 		public uint readUnsignedByte() { return m_data.readUnsignedByte(); }
-		public int readShort() { return m_data.readShort(); }
-		public uint readUnsignedShort() { return m_data.readUnsignedShort(); }
-		public int readInt() { return m_data.readInt(); }
-		public uint readUnsignedInt() { return m_data.readUnsignedInt(); }
-		public double readFloat() { return m_data.readFloat(); }
-		public double readDouble() { return m_data.readDouble(); }
-		public void readBytes(ByteArray bytes, uint offset = 0, uint length = 0) { m_data.readBytes(bytes, offset, length); }
-		public string readUTF() { return m_data.readUTF(); }
 		public string readUTFBytes(uint length) { return m_data.readUTFBytes(length); }
 	}
 

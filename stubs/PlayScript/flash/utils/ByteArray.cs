@@ -1,6 +1,6 @@
 // Stands in for the PlayScript runtime (flash API): flash.utils.ByteArray, a growable byte
-// buffer with a read/write position and an endianness (big-endian by default), UTF strings,
-// AMF3 objects (writeObject/readObject), zlib/deflate/LZMA (un)compression and raw access to the
+// buffer with a read/write position and an endianness (big-endian by default), UTF-8 text,
+// AMF3 objects (writeObject/readObject), zlib/deflate/LZMA decompression and raw access to the
 // backing byte[] (getRawArray/setRawArray) as PlayScript offered it.
 using System;
 using System.IO;
@@ -21,8 +21,6 @@ namespace flash.utils
 
 		/// <summary>A free-form tag naming where the array was made (for leak hunting).</summary>
 		public string mLeakDebug;
-
-		public uint objectEncoding = 3;
 
 		public ByteArray()
 		{
@@ -147,11 +145,6 @@ namespace flash.utils
 			return v;
 		}
 
-		public bool readBoolean()
-		{
-			return m_data[Take(1)] != 0;
-		}
-
 		public int readByte()
 		{
 			return (sbyte)m_data[Take(1)];
@@ -220,17 +213,6 @@ namespace flash.utils
 			return s_utf8.GetString(m_data, at + skip, count - skip);
 		}
 
-		public string readUTF()
-		{
-			return readUTFBytes(readUnsignedShort());
-		}
-
-		public string readMultiByte(uint length, string charSet)
-		{
-			int at = Take((int)length);
-			return GetEncoding(charSet).GetString(m_data, at, (int)length);
-		}
-
 		public object readObject()
 		{
 			return new Amf3Reader(this).ReadValue();
@@ -263,11 +245,6 @@ namespace flash.utils
 			{
 				for (int i = size - 1; i >= 0; i--) { m_data[at + i] = (byte)v; v >>= 8; }
 			}
-		}
-
-		public void writeBoolean(bool value)
-		{
-			m_data[Reserve(1)] = value ? (byte)1 : (byte)0;
 		}
 
 		public void writeByte(int value)
@@ -314,12 +291,6 @@ namespace flash.utils
 			WriteArray(copy, 0, count);
 		}
 
-		/// <summary>Appends part of a plain byte array.</summary>
-		public void writeBytes(byte[] bytes, int offset = 0, int length = -1)
-		{
-			WriteArray(bytes, offset, length < 0 ? bytes.Length - offset : length);
-		}
-
 		internal void WriteArray(byte[] bytes, int offset, int count)
 		{
 			int at = Reserve(count);
@@ -332,23 +303,6 @@ namespace flash.utils
 			WriteArray(bytes, 0, bytes.Length);
 		}
 
-		public void writeUTF(string value)
-		{
-			byte[] bytes = s_utf8.GetBytes(value ?? "");
-			if (bytes.Length > 65535)
-			{
-				throw new _root.RangeError("Error #2006: The supplied index is out of bounds.");
-			}
-			writeShort(bytes.Length);
-			WriteArray(bytes, 0, bytes.Length);
-		}
-
-		public void writeMultiByte(string value, string charSet)
-		{
-			byte[] bytes = GetEncoding(charSet).GetBytes(value ?? "");
-			WriteArray(bytes, 0, bytes.Length);
-		}
-
 		/// <summary>Writes a value in AMF3.</summary>
 		public void writeObject(object @object)
 		{
@@ -356,24 +310,6 @@ namespace flash.utils
 		}
 
 		// --- compression ------------------------------------------------------------------------
-
-		public void compress(string algorithm = CompressionAlgorithm.ZLIB)
-		{
-			byte[] input = getRawArray();
-			var output = new MemoryStream();
-			if (algorithm == CompressionAlgorithm.LZMA)
-			{
-				throw new _root.Error("Error #2058: There was an error decompressing the data.", 2058);
-			}
-			using (Stream z = algorithm == CompressionAlgorithm.DEFLATE
-				? (Stream)new DeflateStream(output, CompressionLevel.Optimal, true)
-				: new ZLibStream(output, CompressionLevel.Optimal, true))
-			{
-				z.Write(input, 0, input.Length);
-			}
-			setRawArray(output.ToArray());
-			m_position = m_length;
-		}
 
 		public void uncompress(string algorithm = CompressionAlgorithm.ZLIB)
 		{
@@ -426,11 +362,6 @@ namespace flash.utils
 			return output.ToArray();
 		}
 
-		public void deflate()
-		{
-			compress(CompressionAlgorithm.DEFLATE);
-		}
-
 		public void inflate()
 		{
 			uncompress(CompressionAlgorithm.DEFLATE);
@@ -448,24 +379,6 @@ namespace flash.utils
 		public override string ToString()
 		{
 			return toString();
-		}
-
-		private static Encoding GetEncoding(string charSet)
-		{
-			try
-			{
-				if (string.IsNullOrEmpty(charSet)) return s_utf8;
-				string lower = charSet.ToLowerInvariant();
-				if (lower == "utf-8" || lower == "utf8") return s_utf8;
-				if (lower == "iso-8859-1" || lower == "latin1") return Encoding.Latin1;
-				if (lower == "us-ascii" || lower == "ascii") return Encoding.ASCII;
-				if (lower == "unicode" || lower == "utf-16" || lower == "utf-16le") return Encoding.Unicode;
-				return Encoding.GetEncoding(charSet);
-			}
-			catch (ArgumentException)
-			{
-				return s_utf8;
-			}
 		}
 	}
 }

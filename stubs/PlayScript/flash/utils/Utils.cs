@@ -22,34 +22,13 @@ namespace flash.utils
 	public interface IDataInput
 	{
 		uint bytesAvailable { get; }
-		string endian { get; set; }
-		bool readBoolean();
-		int readByte();
 		uint readUnsignedByte();
-		int readShort();
-		uint readUnsignedShort();
-		int readInt();
-		uint readUnsignedInt();
-		double readFloat();
-		double readDouble();
-		void readBytes(ByteArray bytes, uint offset = 0, uint length = 0);
-		string readUTF();
 		string readUTFBytes(uint length);
 	}
 
 	public interface IDataOutput
 	{
-		string endian { get; set; }
-		void writeBoolean(bool value);
 		void writeByte(int value);
-		void writeShort(int value);
-		void writeInt(int value);
-		void writeUnsignedInt(uint value);
-		void writeFloat(double value);
-		void writeDouble(double value);
-		void writeBytes(ByteArray bytes, uint offset = 0, uint length = 0);
-		void writeUTF(string value);
-		void writeUTFBytes(string value);
 	}
 
 	/// <summary>getTimer(): milliseconds since the runtime started.</summary>
@@ -89,7 +68,7 @@ namespace flash.utils
 		}
 	}
 
-	/// <summary>Conversions between the runtime's value types.</summary>
+	/// <summary>Conversions between the runtime's value types (the game only names the class).</summary>
 	public static class TypeConversion
 	{
 	}

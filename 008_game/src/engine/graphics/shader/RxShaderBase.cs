@@ -105,8 +105,9 @@ namespace engine.graphics.shader
 		}
 
 		/// <summary>
-		/// Drops the shader sources still held by their assets (bundled sources stay in memory
-		/// until this runs). Shaders built afterwards load their source again.
+		/// Gives back the references the built shaders held to their sources, so sources loaded
+		/// on their own are freed. Sources unpacked from a bundle stay with the bundle's reference,
+		/// so a shader built later can still use them.
 		/// </summary>
 		public static void ReleaseShaderCompilingResources(Stage3DProxy stage3DProxy)
 		{
@@ -115,21 +116,6 @@ namespace engine.graphics.shader
 				s_sourceAssets[i].Unload();
 			}
 			s_sourceAssets.length = 0;
-
-			// Sources unpacked from bundles still hold the reference they were created with.
-			Vector<RxAsset> assets = RxAsset.EnumerateByType("RxAssetShader");
-			for (int i = 0; i < assets.length; ++i)
-			{
-				RxAssetShader shader = assets[i] as RxAssetShader;
-				// Sources still being loaded for a pending compile are left alone.
-				if (shader != null && !shader.IsLoading())
-				{
-					while (shader.GetNumReferences() > 0)
-					{
-						shader.Unload();
-					}
-				}
-			}
 		}
 
 		private void ReleaseAsset()

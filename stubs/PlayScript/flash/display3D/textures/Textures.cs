@@ -10,21 +10,19 @@ namespace flash.display3D.textures
 {
 	public class TextureBase : EventDispatcher
 	{
-		internal readonly int m_width;
-		internal readonly int m_height;
-		internal readonly string m_format;
-		internal readonly bool m_renderTarget;
+		private readonly int m_width;
+		private readonly int m_height;
+		private readonly string m_format;
 		private int m_mipLevels;
 		private readonly long[] m_levelBytes = new long[16 * 6];
 		private long m_compressedBytes;
 		private bool m_disposed;
 
-		internal TextureBase(int width, int height, string format, bool renderTarget)
+		internal TextureBase(int width, int height, string format)
 		{
 			m_width = width;
 			m_height = height;
 			m_format = format;
-			m_renderTarget = renderTarget;
 		}
 
 		/// <summary>The number of mip levels uploaded (the count an ATF file declares for compressed data).</summary>
@@ -51,10 +49,10 @@ namespace flash.display3D.textures
 			{
 				switch (m_format)
 				{
-					case Context3DTextureFormat.BGR_PACKED:
-					case Context3DTextureFormat.BGRA_PACKED:
+					case "bgrPacked565":
+					case "bgraPacked4444":
 						return 2;
-					case Context3DTextureFormat.RGBA_HALF_FLOAT:
+					case "rgbaHalfFloat":
 						return 8;
 					default:
 						return 4;
@@ -97,8 +95,7 @@ namespace flash.display3D.textures
 
 	public class Texture : TextureBase
 	{
-		internal Texture(int width, int height, string format, bool optimizeForRenderToTexture, int streamingLevels)
-			: base(width, height, format, optimizeForRenderToTexture)
+		internal Texture(int width, int height, string format) : base(width, height, format)
 		{
 		}
 
@@ -120,8 +117,7 @@ namespace flash.display3D.textures
 
 	public class RectangleTexture : TextureBase
 	{
-		internal RectangleTexture(int width, int height, string format, bool optimizeForRenderToTexture)
-			: base(width, height, format, optimizeForRenderToTexture)
+		internal RectangleTexture(int width, int height, string format) : base(width, height, format)
 		{
 		}
 
@@ -138,8 +134,7 @@ namespace flash.display3D.textures
 
 	public class CubeTexture : TextureBase
 	{
-		internal CubeTexture(int size, string format, bool optimizeForRenderToTexture, int streamingLevels)
-			: base(size, size, format, optimizeForRenderToTexture)
+		internal CubeTexture(int size, string format) : base(size, size, format)
 		{
 		}
 

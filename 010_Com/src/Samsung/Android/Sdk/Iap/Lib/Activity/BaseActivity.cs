@@ -314,8 +314,8 @@ namespace Com.Samsung.Android.Sdk.Iap.Lib.Activity {
 #pragma warning restore 0169
 
 		/// <summary>
-		/// These method IDs and handlers exist only for Java-to-managed dispatch of the setters;
-		/// nothing in this type calls them from managed code.
+		/// These method IDs are cached by the setters in BaseActivity.Setters.cs; the handlers
+		/// serve Java-to-managed dispatch of the same setters.
 		/// </summary>
 		static IntPtr id_setErrorVo_Lcom_samsung_android_sdk_iap_lib_vo_ErrorVo_;
 		
