@@ -39,12 +39,6 @@ namespace _root
 			return nativeActivity == null ? null : (playscript.android.PlayScriptActivity)nativeActivity.m_activity;
 		}
 
-		/// <summary>The activity the runtime runs in.</summary>
-		public Activity HostActivity
-		{
-			get { return m_activity; }
-		}
-
 		/// <summary>Between OnResume and OnPause.</summary>
 		public bool IsActive
 		{

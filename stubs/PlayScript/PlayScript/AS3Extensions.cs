@@ -43,7 +43,6 @@ public static class PlayScriptStringStaticExtensions
 {
 	extension(string)
 	{
-		public static int length(string s) { return s.Length; }
 		public static int get_length(string s) { return s.Length; }
 		public static string fromCharCode(params object[] charCodes) { return _root.String.fromCharCode(charCodes); }
 		public static string charAt(string s, double index = 0) { return _root.String.charAt(s, index); }

@@ -535,7 +535,8 @@ namespace PlayScript
 		/// <summary>The runtime's own infrastructure members are not ActionScript properties.</summary>
 		private static bool IsRuntimeBase(Type declaring)
 		{
-			return declaring == typeof(object) || declaring == typeof(_root.Object) || declaring == typeof(System.Dynamic.DynamicObject) || declaring == typeof(Exception);
+			return declaring == typeof(object) || declaring == typeof(_root.Object) || declaring == typeof(System.Dynamic.DynamicObject) || declaring == typeof(Exception)
+				|| declaring == typeof(PlayScript.Expando.ExpandoObject) || declaring == typeof(PlayScript.Expando.ObjectExpando);
 		}
 
 		private static MemberCacheEntry LookupMember(Type type, string name)

@@ -297,6 +297,21 @@ namespace _root
 			return o;
 		}
 
+		/// <summary>An object literal written as alternating keys and values: Object("k1", v1, "k2", v2, ...).</summary>
+		public static Object Object(string firstKey, object firstValue, params object[] moreKeysAndValues)
+		{
+			var o = new Object();
+			o.Add(firstKey, firstValue);
+			if (moreKeysAndValues != null)
+			{
+				for (int i = 0; i + 1 < moreKeysAndValues.Length; i += 2)
+				{
+					o.Add(PSConverter.ToString(moreKeysAndValues[i]), moreKeysAndValues[i + 1]);
+				}
+			}
+			return o;
+		}
+
 		/// <summary>Object(value): the value itself as an object, a new Object for null.</summary>
 		public static dynamic Object(object value)
 		{

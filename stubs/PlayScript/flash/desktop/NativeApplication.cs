@@ -27,21 +27,10 @@ namespace flash.desktop
 			get { return s_instance; }
 		}
 
-		public static bool supportsDefaultApplication
-		{
-			get { return false; }
-		}
-
 		/// <summary>Hands an action to the frame loop (safe from any thread).</summary>
 		public static void enqueueAction(Action action)
 		{
 			if (action != null) s_actions.Enqueue(action);
-		}
-
-		/// <summary>Actions waiting for the frame loop.</summary>
-		public static int QueuedActionCount
-		{
-			get { return s_actions.Count; }
 		}
 
 		/// <summary>
@@ -99,12 +88,6 @@ namespace flash.desktop
 			flash.display.DisplayObject.Broadcast(type);
 		}
 
-		/// <summary>Whether the application is in the foreground.</summary>
-		public bool IsActive
-		{
-			get { return m_active; }
-		}
-
 		// --- launch parameters (how the application was started, e.g. from a notification) --------
 
 		public string GetLaunchParameter(string name)
@@ -139,20 +122,6 @@ namespace flash.desktop
 			SetLaunchParameter(name, null);
 		}
 
-		/// <summary>Asks the application to end: sends exiting (cancelable); the host ends the run unless it was cancelled.</summary>
-		public void exit(int errorCode = 0)
-		{
-			var e = new Event(Event.EXITING, false, true);
-			if (dispatchEvent(e))
-			{
-				ExitRequested = true;
-				ExitCode = errorCode;
-			}
-		}
 
-		/// <summary>Set once exit() went through.</summary>
-		public static bool ExitRequested { get; private set; }
-
-		public static int ExitCode { get; private set; }
 	}
 }

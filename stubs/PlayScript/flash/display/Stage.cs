@@ -133,7 +133,7 @@ namespace flash.display
 		}
 
 		/// <summary>Makes the context and sends context3DCreate at once.</summary>
-		public void requestContext3D(string context3DRenderMode = Context3DRenderMode.AUTO, string profile = Context3DProfile.BASELINE)
+		public void requestContext3D(string context3DRenderMode = "auto", string profile = "baseline")
 		{
 			m_context3D = new Context3D(profile);
 			dispatchEvent(new Event(Event.CONTEXT3D_CREATE));
@@ -146,7 +146,7 @@ namespace flash.display
 			{
 				throw new _root.ArgumentError("Error #2008: Parameter profiles must be one of the accepted values.", 2008);
 			}
-			requestContext3D(Context3DRenderMode.AUTO, profiles[0]);
+			requestContext3D("auto", profiles[0]);
 		}
 	}
 
@@ -163,6 +163,11 @@ namespace flash.display
 		public DisplayObject content
 		{
 			get { return m_content; }
+		}
+
+		public flash.system.ApplicationDomain applicationDomain
+		{
+			get { return flash.system.ApplicationDomain.currentDomain; }
 		}
 	}
 

@@ -12,13 +12,6 @@ namespace flash.external
 			get { return false; }
 		}
 
-		public static string objectID
-		{
-			get { return null; }
-		}
-
-		public static bool marshallExceptions { get; set; }
-
 		public static object call(string functionName, params object[] arguments)
 		{
 			throw new _root.Error("Error #2067: The ExternalInterface is not available in this container.", 2067);

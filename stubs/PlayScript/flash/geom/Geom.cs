@@ -15,11 +15,6 @@ namespace flash.geom
 			this.y = y;
 		}
 
-		public double length
-		{
-			get { return Math.Sqrt(x * x + y * y); }
-		}
-
 		public void setTo(double xa, double ya)
 		{
 			x = xa;
@@ -35,53 +30,6 @@ namespace flash.geom
 		public Point clone()
 		{
 			return new Point(x, y);
-		}
-
-		public Point add(Point v)
-		{
-			return new Point(x + v.x, y + v.y);
-		}
-
-		public Point subtract(Point v)
-		{
-			return new Point(x - v.x, y - v.y);
-		}
-
-		public void offset(double dx, double dy)
-		{
-			x += dx;
-			y += dy;
-		}
-
-		public void normalize(double thickness)
-		{
-			double len = length;
-			if (len > 0)
-			{
-				x = x * thickness / len;
-				y = y * thickness / len;
-			}
-		}
-
-		public bool equals(Point toCompare)
-		{
-			return toCompare != null && toCompare.x == x && toCompare.y == y;
-		}
-
-		public static double distance(Point pt1, Point pt2)
-		{
-			double dx = pt2.x - pt1.x, dy = pt2.y - pt1.y;
-			return Math.Sqrt(dx * dx + dy * dy);
-		}
-
-		public static Point interpolate(Point pt1, Point pt2, double f)
-		{
-			return new Point(pt2.x + (pt1.x - pt2.x) * f, pt2.y + (pt1.y - pt2.y) * f);
-		}
-
-		public static Point polar(double len, double angle)
-		{
-			return new Point(len * Math.Cos(angle), len * Math.Sin(angle));
 		}
 
 		public override string toString()
@@ -141,12 +89,6 @@ namespace flash.geom
 			set { width = value.x - x; height = value.y - y; }
 		}
 
-		public Point size
-		{
-			get { return new Point(width, height); }
-			set { width = value.x; height = value.y; }
-		}
-
 		public void setTo(double xa, double ya, double widtha, double heighta)
 		{
 			x = xa;
@@ -173,25 +115,9 @@ namespace flash.geom
 			return width <= 0 || height <= 0;
 		}
 
-		public void setEmpty()
-		{
-			x = y = width = height = 0;
-		}
-
 		public bool contains(double x, double y)
 		{
 			return x >= this.x && x < this.x + width && y >= this.y && y < this.y + height;
-		}
-
-		public bool containsPoint(Point point)
-		{
-			return contains(point.x, point.y);
-		}
-
-		public bool containsRect(Rectangle rect)
-		{
-			if (rect.isEmpty()) return false;
-			return rect.x >= x && rect.y >= y && rect.right <= right && rect.bottom <= bottom;
 		}
 
 		public bool intersects(Rectangle toIntersect)
@@ -223,27 +149,6 @@ namespace flash.geom
 			y -= dy;
 			width += 2 * dx;
 			height += 2 * dy;
-		}
-
-		public void inflatePoint(Point point)
-		{
-			inflate(point.x, point.y);
-		}
-
-		public void offset(double dx, double dy)
-		{
-			x += dx;
-			y += dy;
-		}
-
-		public void offsetPoint(Point point)
-		{
-			offset(point.x, point.y);
-		}
-
-		public bool equals(Rectangle toCompare)
-		{
-			return toCompare != null && toCompare.x == x && toCompare.y == y && toCompare.width == width && toCompare.height == height;
 		}
 
 		public override string toString()
@@ -291,11 +196,6 @@ namespace flash.geom
 			return new Matrix(a, b, c, d, tx, ty);
 		}
 
-		public void identity()
-		{
-			setTo(1, 0, 0, 1, 0, 0);
-		}
-
 		/// <summary>This matrix followed by m.</summary>
 		public void concat(Matrix m)
 		{
@@ -321,35 +221,15 @@ namespace flash.geom
 			concat(new Matrix(sx, 0, 0, sy, 0, 0));
 		}
 
-		public void rotate(double angle)
-		{
-			double cos = Math.Cos(angle), sin = Math.Sin(angle);
-			concat(new Matrix(cos, sin, -sin, cos, 0, 0));
-		}
-
 		public void translate(double dx, double dy)
 		{
 			tx += dx;
 			ty += dy;
 		}
 
-		public void createBox(double scaleX, double scaleY, double rotation = 0, double tx = 0, double ty = 0)
-		{
-			identity();
-			rotate(rotation);
-			scale(scaleX, scaleY);
-			this.tx = tx;
-			this.ty = ty;
-		}
-
 		public Point transformPoint(Point point)
 		{
 			return new Point(a * point.x + c * point.y + tx, b * point.x + d * point.y + ty);
-		}
-
-		public Point deltaTransformPoint(Point point)
-		{
-			return new Point(a * point.x + c * point.y, b * point.x + d * point.y);
 		}
 
 		public override string toString()
@@ -380,32 +260,6 @@ namespace flash.geom
 			this.greenOffset = greenOffset;
 			this.blueOffset = blueOffset;
 			this.alphaOffset = alphaOffset;
-		}
-
-		/// <summary>The RGB colour; setting it makes the multipliers 0 and the offsets that colour.</summary>
-		public uint color
-		{
-			get { return ((uint)redOffset & 0xFF) << 16 | ((uint)greenOffset & 0xFF) << 8 | ((uint)blueOffset & 0xFF); }
-			set
-			{
-				redMultiplier = greenMultiplier = blueMultiplier = 0;
-				redOffset = (value >> 16) & 0xFF;
-				greenOffset = (value >> 8) & 0xFF;
-				blueOffset = value & 0xFF;
-			}
-		}
-
-		/// <summary>Applies second after this transform.</summary>
-		public void concat(ColorTransform second)
-		{
-			redOffset += redMultiplier * second.redOffset;
-			greenOffset += greenMultiplier * second.greenOffset;
-			blueOffset += blueMultiplier * second.blueOffset;
-			alphaOffset += alphaMultiplier * second.alphaOffset;
-			redMultiplier *= second.redMultiplier;
-			greenMultiplier *= second.greenMultiplier;
-			blueMultiplier *= second.blueMultiplier;
-			alphaMultiplier *= second.alphaMultiplier;
 		}
 
 		public override string toString()
@@ -451,11 +305,6 @@ namespace flash.geom
 				m_colorTransform = new ColorTransform(value.redMultiplier, value.greenMultiplier, value.blueMultiplier, value.alphaMultiplier,
 					value.redOffset, value.greenOffset, value.blueOffset, value.alphaOffset);
 			}
-		}
-
-		public Matrix concatenatedMatrix
-		{
-			get { return m_displayObject == null ? new Matrix() : m_displayObject.GetConcatenatedMatrix(); }
 		}
 	}
 }

@@ -23,13 +23,6 @@ namespace flash.media
 		}
 	}
 
-	public static class AudioPlaybackMode
-	{
-		public const string AMBIENT = "ambient";
-		public const string MEDIA = "media";
-		public const string VOICE = "voice";
-	}
-
 	public static class SoundMixer
 	{
 		private static SoundTransform s_transform = new SoundTransform();
@@ -41,12 +34,8 @@ namespace flash.media
 			set { s_transform = value == null ? new SoundTransform() : new SoundTransform(value.volume, value.pan); }
 		}
 
-		public static string audioPlaybackMode { get; set; } = AudioPlaybackMode.MEDIA;
-
-		public static void stopAll()
-		{
-			SoundChannel.StopAll();
-		}
+		/// <summary>"media", "ambient" or "voice".</summary>
+		public static string audioPlaybackMode { get; set; } = "media";
 	}
 
 	public class Sound : EventDispatcher
@@ -54,7 +43,6 @@ namespace flash.media
 		private double m_length;
 		private bool m_loaded;
 		private int m_generation;
-		private string m_url;
 
 		public Sound(flash.net.URLRequest stream = null, object context = null)
 		{
@@ -65,16 +53,6 @@ namespace flash.media
 		public double length
 		{
 			get { return m_length; }
-		}
-
-		public string url
-		{
-			get { return m_url; }
-		}
-
-		public bool isBuffering
-		{
-			get { return false; }
 		}
 
 		/// <summary>Takes Ogg Vorbis data from memory.</summary>
@@ -89,7 +67,6 @@ namespace flash.media
 		/// <summary>Loads (or, streaming, opens) a sound file; complete or ioError follows on the frame loop.</summary>
 		public void setURL(string url, bool stream)
 		{
-			m_url = url;
 			int generation = ++m_generation;
 			string path = flash.net.Resources.IsHttp(url) ? null : flash.net.Resources.LocalPath(url);
 			Task.Run(async () =>
@@ -181,34 +158,10 @@ namespace flash.media
 			lock (s_playing) s_playing.Add(this);
 		}
 
-		/// <summary>Milliseconds into the sound.</summary>
-		public double position
-		{
-			get
-			{
-				double elapsed = (m_stoppedAt >= 0 ? m_stoppedAt : getTimer_fn.Now) - m_started;
-				if (m_soundLength <= 0) return 0;
-				double total = (m_soundLength - m_startTime) + (m_plays - 1) * m_soundLength;
-				if (elapsed >= total) return m_soundLength;
-				double p = m_startTime + elapsed;
-				return p < m_soundLength ? p : (p - m_soundLength) % m_soundLength;
-			}
-		}
-
 		public SoundTransform soundTransform
 		{
 			get { return new SoundTransform(m_transform.volume, m_transform.pan); }
 			set { m_transform = value == null ? new SoundTransform() : new SoundTransform(value.volume, value.pan); }
-		}
-
-		public double leftPeak
-		{
-			get { return 0; }
-		}
-
-		public double rightPeak
-		{
-			get { return 0; }
 		}
 
 		public void stop()
@@ -221,13 +174,6 @@ namespace flash.media
 		/// <summary>Lets go of the sound effects kept ready for playing.</summary>
 		public static void ReleaseSoundPool()
 		{
-		}
-
-		internal static void StopAll()
-		{
-			SoundChannel[] channels;
-			lock (s_playing) channels = s_playing.ToArray();
-			foreach (SoundChannel c in channels) c.stop();
 		}
 
 		/// <summary>Sends soundComplete for every channel that has played to its end (called each frame); a listener's error goes to onError when one is given.</summary>

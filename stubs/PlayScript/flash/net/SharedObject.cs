@@ -11,12 +11,6 @@ using flash.utils;
 
 namespace flash.net
 {
-	public static class SharedObjectFlushStatus
-	{
-		public const string FLUSHED = "flushed";
-		public const string PENDING = "pending";
-	}
-
 	public class SharedObject : EventDispatcher
 	{
 		private static readonly System.Collections.Generic.Dictionary<string, SharedObject> s_objects = new System.Collections.Generic.Dictionary<string, SharedObject>();
@@ -35,17 +29,6 @@ namespace flash.net
 		public dynamic data
 		{
 			get { return m_data; }
-		}
-
-		/// <summary>The size in bytes of the data once written.</summary>
-		public uint size
-		{
-			get
-			{
-				var bytes = new ByteArray();
-				bytes.writeObject(m_data);
-				return bytes.length;
-			}
 		}
 
 		public static SharedObject getLocal(string name, string localPath = null, bool secure = false)
@@ -103,7 +86,7 @@ namespace flash.net
 			{
 				throw new _root.Error("Error #2130: Unable to flush SharedObject. " + e.Message, 2130);
 			}
-			return SharedObjectFlushStatus.FLUSHED;
+			return "flushed";
 		}
 
 		/// <summary>Empties the data and deletes its file.</summary>
@@ -117,10 +100,6 @@ namespace flash.net
 			catch (Exception)
 			{
 			}
-		}
-
-		public void close()
-		{
 		}
 
 		// --- preferences (string values by key, kept across runs) ----------------------------------

@@ -95,7 +95,7 @@ namespace flash.net
 				var array = value as _root.Array;
 				if (array != null)
 				{
-					for (int i = 0; i < (int)array.length; i++) Append(sb, key, array[i]);
+					foreach (object item in array.ToArray()) Append(sb, key, item);
 				}
 				else
 				{
@@ -191,9 +191,9 @@ namespace flash.net
 			message.Content = content;
 			if (request.requestHeaders != null)
 			{
-				for (int i = 0; i < (int)request.requestHeaders.length; i++)
+				foreach (object item in request.requestHeaders.ToArray())
 				{
-					var header = request.requestHeaders[i] as URLRequestHeader;
+					var header = item as URLRequestHeader;
 					if (header == null || string.IsNullOrEmpty(header.name)) continue;
 					if (!message.Headers.TryAddWithoutValidation(header.name, header.value) && content != null)
 					{

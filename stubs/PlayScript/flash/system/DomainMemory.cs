@@ -49,8 +49,4 @@ namespace avm2.intrinsics.memory
 		public static void sf32(double value, int address) { BinaryPrimitives.WriteSingleLittleEndian(DomainMemory.At(address, 4), (float)value); }
 	}
 
-	public static class sf64_fn
-	{
-		public static void sf64(double value, int address) { BinaryPrimitives.WriteDoubleLittleEndian(DomainMemory.At(address, 8), value); }
-	}
 }

@@ -1,6 +1,6 @@
 // Stands in for the PlayScript runtime (flash API): flash.system Capabilities, System,
 // ApplicationDomain (with the domain memory that avm2.intrinsics.memory reads and writes),
-// Security, SecurityPanel, SecurityDomain, LoaderContext and ImageDecodingPolicy.
+// Security, SecurityPanel and LoaderContext.
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -31,11 +31,6 @@ namespace flash.system
 		}
 
 		public static string model { get; set; } = "PlayScript";
-
-		public static string manufacturer
-		{
-			get { return "Android Linux"; }
-		}
 
 		/// <summary>"AND major,minor,build,revision".</summary>
 		public static string version
@@ -87,38 +82,18 @@ namespace flash.system
 			get { return Environment.Is64BitOperatingSystem; }
 		}
 
-		public static bool supports32BitProcesses
-		{
-			get { return true; }
-		}
-
 		public static double screenResolutionX { get; set; } = 1280;
 
 		public static double screenResolutionY { get; set; } = 720;
 
 		public static double screenDPI { get; set; } = 160;
 
-		public static double pixelAspectRatio
-		{
-			get { return 1; }
-		}
-
-		public static bool hasAccessibility
-		{
-			get { return false; }
-		}
-
-		public static bool touchscreenType
-		{
-			get { return true; }
-		}
-
 		/// <summary>The capabilities as URL-encoded name=value pairs.</summary>
 		public static string serverString
 		{
 			get
 			{
-				return "OS=" + Uri.EscapeDataString(os) + "&L=" + language + "&M=" + Uri.EscapeDataString(manufacturer) +
+				return "OS=" + Uri.EscapeDataString(os) + "&L=" + language +
 					"&V=" + Uri.EscapeDataString(version) + "&PT=" + playerType + "&R=" + screenResolutionX + "x" + screenResolutionY +
 					"&DP=" + screenDPI + "&ARCH=" + cpuArchitecture + "&DEB=" + (isDebugger ? "t" : "f");
 			}
@@ -176,18 +151,9 @@ namespace flash.system
 			global::System.Runtime.GCSettings.LatencyMode = enable ? global::System.Runtime.GCLatencyMode.Interactive : global::System.Runtime.GCLatencyMode.SustainedLowLatency;
 		}
 
-		public static void pauseForGCIfCollectionImminent(double imminence = 0.75)
-		{
-		}
-
 		/// <summary>Lets go of an XML object's nodes at once.</summary>
 		public static void disposeXML(_root.XML node)
 		{
-		}
-
-		public static void exit(uint code)
-		{
-			Environment.Exit((int)code);
 		}
 	}
 
@@ -201,18 +167,13 @@ namespace flash.system
 			get { return s_current; }
 		}
 
-		public static uint MIN_DOMAIN_MEMORY_LENGTH
-		{
-			get { return 1024; }
-		}
-
 		/// <summary>The size of the domain memory; setting it keeps what fits.</summary>
 		public static int domainMemorySize
 		{
 			get { return s_domainMemory.Length; }
 			set
 			{
-				int size = Math.Max((int)MIN_DOMAIN_MEMORY_LENGTH, value);
+				int size = Math.Max(1024, value);
 				if (size != s_domainMemory.Length) global::System.Array.Resize(ref s_domainMemory, size);
 			}
 		}
@@ -222,22 +183,12 @@ namespace flash.system
 			get { return s_domainMemory; }
 		}
 
-		public ApplicationDomain parentDomain
-		{
-			get { return null; }
-		}
-
 		/// <summary>A class of the loaded code by its qualified name ("package.Class" or "package::Class").</summary>
 		public object getDefinition(string name)
 		{
 			Type t = FindType(name);
 			if (t == null) throw new _root.ReferenceError("Error #1065: Variable " + name + " is not defined.", 1065);
 			return t;
-		}
-
-		public bool hasDefinition(string name)
-		{
-			return FindType(name) != null;
 		}
 
 		private static Type FindType(string name)
@@ -253,28 +204,9 @@ namespace flash.system
 		}
 	}
 
-	public sealed class SecurityDomain
-	{
-		private static readonly SecurityDomain s_current = new SecurityDomain();
-
-		public static SecurityDomain currentDomain
-		{
-			get { return s_current; }
-		}
-	}
-
 	/// <summary>Everything the application loads is its own, so the sandbox grants all.</summary>
 	public static class Security
 	{
-		public const string APPLICATION = "application";
-		public const string LOCAL_TRUSTED = "localTrusted";
-		public const string REMOTE = "remote";
-
-		public static string sandboxType
-		{
-			get { return APPLICATION; }
-		}
-
 		public static void allowDomain(params object[] domains)
 		{
 		}
@@ -295,35 +227,17 @@ namespace flash.system
 
 	public static class SecurityPanel
 	{
-		public const string CAMERA = "camera";
 		public const string DEFAULT = "default";
 		public const string DISPLAY = "display";
-		public const string LOCAL_STORAGE = "localStorage";
-		public const string MICROPHONE = "microphone";
-		public const string PRIVACY = "privacy";
-		public const string SETTINGS_MANAGER = "settingsManager";
-	}
-
-	public static class ImageDecodingPolicy
-	{
-		public const string ON_DEMAND = "onDemand";
-		public const string ON_LOAD = "onLoad";
 	}
 
 	public class LoaderContext
 	{
-		public bool checkPolicyFile;
-		public ApplicationDomain applicationDomain;
-		public SecurityDomain securityDomain;
-		public string imageDecodingPolicy = ImageDecodingPolicy.ON_DEMAND;
-		public bool allowCodeImport = true;
-		public _root.Object parameters;
+		/// <summary>"onLoad" or "onDemand": when images are decoded.</summary>
+		public string imageDecodingPolicy = "onDemand";
 
-		public LoaderContext(bool checkPolicyFile = false, ApplicationDomain applicationDomain = null, SecurityDomain securityDomain = null)
+		public LoaderContext(bool checkPolicyFile = false, ApplicationDomain applicationDomain = null, object securityDomain = null)
 		{
-			this.checkPolicyFile = checkPolicyFile;
-			this.applicationDomain = applicationDomain;
-			this.securityDomain = securityDomain;
 		}
 	}
 }

@@ -13,25 +13,12 @@ namespace flash.text
 	public static class TextFormatAlign
 	{
 		public const string CENTER = "center";
-		public const string END = "end";
-		public const string JUSTIFY = "justify";
 		public const string LEFT = "left";
-		public const string RIGHT = "right";
-		public const string START = "start";
 	}
 
 	public static class TextFieldAutoSize
 	{
-		public const string CENTER = "center";
 		public const string LEFT = "left";
-		public const string NONE = "none";
-		public const string RIGHT = "right";
-	}
-
-	public static class TextFieldType
-	{
-		public const string DYNAMIC = "dynamic";
-		public const string INPUT = "input";
 	}
 
 	public class TextFormat
@@ -49,8 +36,6 @@ namespace flash.text
 		public object rightMargin;
 		public object indent;
 		public object leading;
-		public object letterSpacing;
-		public object kerning;
 
 		public TextFormat(string font = null, object size = null, object color = null, object bold = null, object italic = null,
 			object underline = null, string url = null, string target = null, string align = null, object leftMargin = null,
@@ -73,10 +58,7 @@ namespace flash.text
 
 		internal TextFormat Clone()
 		{
-			var f = new TextFormat(font, size, color, bold, italic, underline, url, target, align, leftMargin, rightMargin, indent, leading);
-			f.letterSpacing = letterSpacing;
-			f.kerning = kerning;
-			return f;
+			return new TextFormat(font, size, color, bold, italic, underline, url, target, align, leftMargin, rightMargin, indent, leading);
 		}
 
 		/// <summary>Takes every property that is set in other.</summary>
@@ -95,66 +77,39 @@ namespace flash.text
 			if (other.rightMargin != null) rightMargin = other.rightMargin;
 			if (other.indent != null) indent = other.indent;
 			if (other.leading != null) leading = other.leading;
-			if (other.letterSpacing != null) letterSpacing = other.letterSpacing;
-			if (other.kerning != null) kerning = other.kerning;
 		}
 	}
 
 	public class TextLineMetrics
 	{
-		public double x;
 		public double width;
 		public double height;
 		public double ascent;
-		public double descent;
-		public double leading;
 
-		public TextLineMetrics(double x, double width, double height, double ascent, double descent, double leading)
+		internal TextLineMetrics(double width, double height, double ascent)
 		{
-			this.x = x;
 			this.width = width;
 			this.height = height;
 			this.ascent = ascent;
-			this.descent = descent;
-			this.leading = leading;
 		}
 	}
 
-	/// <summary>Embedded fonts; registering one makes its name known to enumerateFonts.</summary>
+	/// <summary>Embedded fonts: registerFont makes a font class known to the runtime.</summary>
 	public class Font
 	{
-		private static readonly List<Font> s_registered = new List<Font>();
-
-		public string fontName { get; protected set; }
-
-		public string fontStyle { get; protected set; } = "regular";
-
-		public string fontType { get; protected set; } = "embedded";
+		private static readonly List<Type> s_registered = new List<Type>();
 
 		public static void registerFont(object font)
 		{
-			Font instance = font as Font;
-			var type = font as Type;
-			if (instance == null && type != null && typeof(Font).IsAssignableFrom(type))
-			{
-				instance = (Font)Activator.CreateInstance(type);
-			}
-			if (instance == null)
+			Type type = font as Type ?? (font == null ? null : font.GetType());
+			if (type == null || !typeof(Font).IsAssignableFrom(type))
 			{
 				throw new _root.ArgumentError("Error #1508: The value specified for argument font is invalid.", 1508);
 			}
-			if (instance.fontName == null) instance.fontName = instance.GetType().Name;
-			lock (s_registered) s_registered.Add(instance);
-		}
-
-		public static _root.Array enumerateFonts(bool enumerateDeviceFonts = false)
-		{
-			var result = new _root.Array();
 			lock (s_registered)
 			{
-				foreach (Font f in s_registered) result.push(f);
+				if (!s_registered.Contains(type)) s_registered.Add(type);
 			}
-			return result;
 		}
 	}
 
@@ -167,7 +122,7 @@ namespace flash.text
 		private double m_height = 100;
 		private TextFormat m_defaultTextFormat = new TextFormat("Times New Roman", 12, 0, false, false, false, "", "", TextFormatAlign.LEFT, 0, 0, 0, 0);
 		private readonly List<KeyValuePair<int, TextFormat>> m_runs = new List<KeyValuePair<int, TextFormat>>();
-		private string m_autoSize = TextFieldAutoSize.NONE;
+		private string m_autoSize = "none";
 		private bool m_wordWrap;
 		private int m_scrollV = 1;
 		private List<int> m_lineStarts;
@@ -188,32 +143,10 @@ namespace flash.text
 			}
 		}
 
-		public string htmlText
-		{
-			get { return m_text; }
-			set { text = System.Text.RegularExpressions.Regex.Replace(value ?? "", "<[^>]*>", ""); }
-		}
-
-		public int length
-		{
-			get { return m_text.Length; }
-		}
-
 		public void appendText(string newText)
 		{
 			m_text += (newText ?? "").Replace("\r\n", "\r").Replace('\n', '\r');
 			Changed();
-		}
-
-		public void replaceText(int beginIndex, int endIndex, string newText)
-		{
-			m_text = m_text.Substring(0, beginIndex) + (newText ?? "") + m_text.Substring(endIndex);
-			Changed();
-		}
-
-		public void replaceSelectedText(string value)
-		{
-			replaceText(selectionBeginIndex, selectionEndIndex, value);
 		}
 
 		private void Changed()
@@ -221,14 +154,14 @@ namespace flash.text
 			m_lineStarts = null;
 			if (selectionBeginIndex > m_text.Length) selectionBeginIndex = m_text.Length;
 			if (selectionEndIndex > m_text.Length) selectionEndIndex = m_text.Length;
-			if (m_autoSize != TextFieldAutoSize.NONE)
+			if (m_autoSize != "none")
 			{
 				if (!m_wordWrap) m_width = textWidth + 2 * Gutter;
-				m_height = textHeight + 2 * Gutter;
+				m_height = TextHeight + 2 * Gutter;
 			}
 		}
 
-		public string type { get; set; } = TextFieldType.DYNAMIC;
+		public string type { get; set; } = "dynamic";
 
 		public bool multiline { get; set; }
 
@@ -241,7 +174,7 @@ namespace flash.text
 		public string autoSize
 		{
 			get { return m_autoSize; }
-			set { m_autoSize = value ?? TextFieldAutoSize.NONE; Changed(); }
+			set { m_autoSize = value ?? "none"; Changed(); }
 		}
 
 		public bool selectable { get; set; }
@@ -266,12 +199,6 @@ namespace flash.text
 
 		public double thickness { get; set; }
 
-		public bool displayAsPassword { get; set; }
-
-		public int maxChars { get; set; }
-
-		public string restrict { get; set; }
-
 		public uint textColor
 		{
 			get { return m_defaultTextFormat.color == null ? 0u : Convert.ToUInt32(m_defaultTextFormat.color); }
@@ -294,20 +221,9 @@ namespace flash.text
 			}
 		}
 
-		public int selectionBeginIndex { get; private set; }
+		public int selectionBeginIndex { get; internal set; }
 
-		public int selectionEndIndex { get; private set; }
-
-		public int caretIndex
-		{
-			get { return selectionEndIndex; }
-		}
-
-		public void setSelection(int beginIndex, int endIndex)
-		{
-			selectionBeginIndex = Math.Max(0, Math.Min(beginIndex, m_text.Length));
-			selectionEndIndex = Math.Max(selectionBeginIndex, Math.Min(endIndex, m_text.Length));
-		}
+		public int selectionEndIndex { get; internal set; }
 
 		// --- formats of ranges of text ------------------------------------------------------------
 
@@ -409,7 +325,7 @@ namespace flash.text
 			return starts[lineIndex];
 		}
 
-		public int getLineLength(int lineIndex)
+		private int LineLength(int lineIndex)
 		{
 			List<int> starts = LineStarts;
 			int start = getLineOffset(lineIndex);
@@ -420,29 +336,14 @@ namespace flash.text
 		/// <summary>The text of a line, with its line break.</summary>
 		public string getLineText(int lineIndex)
 		{
-			return m_text.Substring(getLineOffset(lineIndex), getLineLength(lineIndex));
-		}
-
-		public int getLineIndexOfChar(int charIndex)
-		{
-			List<int> starts = LineStarts;
-			for (int i = starts.Count - 1; i >= 0; i--)
-			{
-				if (starts[i] <= charIndex) return i;
-			}
-			return -1;
+			return m_text.Substring(getLineOffset(lineIndex), LineLength(lineIndex));
 		}
 
 		public TextLineMetrics getLineMetrics(int lineIndex)
 		{
 			string line = getLineText(lineIndex).TrimEnd('\r');
 			double width = line.Length * CharWidth;
-			double ascent = FontSize * 0.9, descent = FontSize * 0.25;
-			double x = Gutter;
-			string align = m_defaultTextFormat.align;
-			if (align == TextFormatAlign.CENTER) x = (m_width - width) / 2;
-			else if (align == TextFormatAlign.RIGHT) x = m_width - Gutter - width;
-			return new TextLineMetrics(x, width, ascent + descent + Leading, ascent, descent, Leading);
+			return new TextLineMetrics(width, FontSize * 1.15 + Leading, FontSize * 0.9);
 		}
 
 		public double textWidth
@@ -458,7 +359,7 @@ namespace flash.text
 			}
 		}
 
-		public double textHeight
+		private double TextHeight
 		{
 			get { return m_text.Length == 0 ? 0 : numLines * LineHeight; }
 		}
@@ -477,18 +378,6 @@ namespace flash.text
 		{
 			get { return Math.Min(m_scrollV, maxScrollV); }
 			set { m_scrollV = Math.Max(1, Math.Min(value, maxScrollV)); }
-		}
-
-		public int bottomScrollV
-		{
-			get { return Math.Min(numLines, scrollV + VisibleLines - 1); }
-		}
-
-		public int scrollH { get; set; }
-
-		public int maxScrollH
-		{
-			get { return Math.Max(0, (int)(textWidth - m_width + 2 * Gutter)); }
 		}
 
 		public override double width

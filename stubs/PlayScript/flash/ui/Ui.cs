@@ -45,15 +45,12 @@ namespace flash.ui
 		public const string ARROW = "arrow";
 		public const string AUTO = "auto";
 		public const string BUTTON = "button";
-		public const string HAND = "hand";
-		public const string IBEAM = "ibeam";
 	}
 
 	public class MouseCursorData
 	{
 		public _root.Vector<flash.display.BitmapData> data;
 		public Point hotSpot = new Point();
-		public double frameRate;
 	}
 
 	public static class Mouse
@@ -69,17 +66,12 @@ namespace flash.ui
 			set
 			{
 				if (value != MouseCursor.ARROW && value != MouseCursor.AUTO && value != MouseCursor.BUTTON &&
-					value != MouseCursor.HAND && value != MouseCursor.IBEAM && (value == null || !s_cursors.ContainsKey(value)))
+					value != "hand" && value != "ibeam" && (value == null || !s_cursors.ContainsKey(value)))
 				{
 					throw new _root.ArgumentError("Error #2008: Parameter cursor must be one of the accepted values.", 2008);
 				}
 				s_cursor = value;
 			}
-		}
-
-		public static bool IsVisible
-		{
-			get { return s_visible; }
 		}
 
 		public static void hide()
@@ -99,17 +91,6 @@ namespace flash.ui
 				throw new _root.ArgumentError("Error #2007: Parameter cursor must be non-null.", 2007);
 			}
 			s_cursors[name] = cursor;
-		}
-
-		public static void unregisterCursor(string name)
-		{
-			s_cursors.Remove(name);
-			if (s_cursor == name) s_cursor = MouseCursor.AUTO;
-		}
-
-		public static bool supportsCursor
-		{
-			get { return false; }
 		}
 	}
 }

@@ -223,7 +223,7 @@ namespace flash.utils
 				WriteValue(array[key]);
 			}
 			WriteString("");
-			for (int i = 0; i < (int)array.length; i++) WriteValue(array[i]);
+			foreach (object item in array.ToArray()) WriteValue(item);
 		}
 
 		private void WriteList(IList list)

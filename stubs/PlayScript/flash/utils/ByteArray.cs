@@ -249,7 +249,8 @@ namespace flash.utils
 
 		public void writeByte(int value)
 		{
-			m_data[Reserve(1)] = (byte)value;
+			int at = Reserve(1);
+			m_data[at] = (byte)value;
 		}
 
 		public void writeShort(int value)

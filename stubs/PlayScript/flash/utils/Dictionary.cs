@@ -92,12 +92,6 @@ namespace flash.utils
 			return key != null && ContainsKey(key);
 		}
 
-		/// <summary>Removes a key (ActionScript delete).</summary>
-		public bool deleteProperty(object key)
-		{
-			return key != null && Remove(key);
-		}
-
 		public static IEnumerator GetKeyEnumerator(object dictionary)
 		{
 			var d = dictionary as Dictionary<object, object>;

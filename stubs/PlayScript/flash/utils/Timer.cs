@@ -41,21 +41,6 @@ namespace flash.utils
 			}
 		}
 
-		public int repeatCount
-		{
-			get { return m_repeatCount; }
-			set
-			{
-				m_repeatCount = value;
-				if (m_running && m_repeatCount > 0 && m_currentCount >= m_repeatCount) stop();
-			}
-		}
-
-		public int currentCount
-		{
-			get { return m_currentCount; }
-		}
-
 		public bool running
 		{
 			get { return m_running; }

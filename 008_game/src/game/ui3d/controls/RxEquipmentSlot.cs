@@ -2085,7 +2085,7 @@ namespace game.ui3d.controls{
 					s_openChestDialog.ToggleBusyIndicator(true);
 					// A listener is added for each confirmation and removed at the start of every
 					// response.
-					RxTransactionServer.instance.AddListener(RxMessageTypes.INVENTORY_OPEN_CHEST_RESPONSE, new System.Action<RxInventory_OpenChestResponse>(OnOpenChestResponse));
+					RxTransactionServer.instance.AddListener(game.core.RxMessageTypes.INVENTORY_OPEN_CHEST_RESPONSE, new System.Action<RxInventory_OpenChestResponse>(OnOpenChestResponse));
 				}
 				else
 				{
@@ -2101,7 +2101,7 @@ namespace game.ui3d.controls{
 		{
 			// The listener is removed before the null check, so a response that arrives after the
 			// dialog closes still unregisters it.
-			RxTransactionServer.instance.RemoveListener(RxMessageTypes.INVENTORY_OPEN_CHEST_RESPONSE, new System.Action<RxInventory_OpenChestResponse>(OnOpenChestResponse));
+			RxTransactionServer.instance.RemoveListener(game.core.RxMessageTypes.INVENTORY_OPEN_CHEST_RESPONSE, new System.Action<RxInventory_OpenChestResponse>(OnOpenChestResponse));
 			if (RxEquipmentSlot.s_openChestDialog == null)
 			{
 				return;
