@@ -51,7 +51,11 @@ namespace _root
 			get { return m_bootLogoVisible; }
 		}
 
-		/// <summary>Takes over the launch intent: a local notification's data become launch parameters ("localNotification_" + name).</summary>
+		/// <summary>
+		/// Takes over the launch intent. When a local notification started the application, its data
+		/// become launch parameters ("localNotification_" + name) and the application is sent
+		/// notificationReceived on the first frame.
+		/// </summary>
 		public new void OnCreate(Bundle savedInstanceState)
 		{
 			Intent intent = m_activity.Intent;
@@ -73,6 +77,9 @@ namespace _root
 									string value = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : p.Value.GetRawText();
 									flash.desktop.NativeApplication.nativeApplication.SetLaunchParameter("localNotification_" + p.Name, value);
 								}
+								string id = flash.desktop.NativeApplication.nativeApplication.GetLaunchParameter("localNotification_id");
+								flash.desktop.NativeApplication.enqueueAction(() => flash.desktop.NativeApplication.nativeApplication.dispatchEvent(
+									new flash.events.LocalNotificationEvent("notificationReceived", false, false, id, true)));
 							}
 						}
 					}

@@ -3,19 +3,17 @@
 // the dialog's preference key; when the user presses the button (Submit) the text is remembered
 // and complete is sent. The host shows open dialogs to the user through Shown.
 using System;
-using System.Collections.Generic;
 using flash.events;
 
 namespace _root
 {
 	public class NativeInput : EventDispatcher
 	{
-		private static readonly List<NativeInput> s_open = new List<NativeInput>();
-
 		private readonly string m_title;
 		private readonly string m_buttonLabel;
 		private readonly string m_preferenceKey;
 		private string m_text;
+		private bool m_submitted;
 
 		/// <summary>Raised for each dialog shown, for the host to present it.</summary>
 		public static event Action<NativeInput> Shown;
@@ -26,15 +24,8 @@ namespace _root
 			m_buttonLabel = buttonLabel;
 			m_preferenceKey = preferenceKey;
 			m_text = preferenceKey == null ? "" : (flash.net.SharedObject.readPreference(preferenceKey) ?? "");
-			lock (s_open) s_open.Add(this);
 			Action<NativeInput> shown = Shown;
 			if (shown != null) shown(this);
-		}
-
-		/// <summary>The dialogs waiting for their button to be pressed.</summary>
-		public static NativeInput[] OpenDialogs
-		{
-			get { lock (s_open) return s_open.ToArray(); }
 		}
 
 		public string Title
@@ -56,10 +47,8 @@ namespace _root
 		/// <summary>The user pressed the button with text in the field: the text is remembered and complete follows on the frame loop.</summary>
 		public void Submit(string text)
 		{
-			lock (s_open)
-			{
-				if (!s_open.Remove(this)) return;
-			}
+			if (m_submitted) return;
+			m_submitted = true;
 			m_text = text ?? "";
 			if (m_preferenceKey != null) flash.net.SharedObject.writePreference(m_preferenceKey, m_text);
 			flash.desktop.NativeApplication.enqueueAction(() => dispatchEvent(new Event(Event.COMPLETE)));
