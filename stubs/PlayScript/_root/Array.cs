@@ -96,41 +96,50 @@ namespace _root
 
 		public override dynamic this[int index]
 		{
-			get { return index >= 0 && index < m_list.Count ? m_list[index] : null; }
-			set
+			get { return GetAt(index); }
+			set { SetAt(index, value); }
+		}
+
+		// The int indexer is an override, so inside this class `this[(int)i]` binds to this[long]:
+		// the other indexers reach the elements through these two.
+		private dynamic GetAt(int index)
+		{
+			return index >= 0 && index < m_list.Count ? m_list[index] : null;
+		}
+
+		private void SetAt(int index, dynamic value)
+		{
+			if (index < 0)
 			{
-				if (index < 0)
-				{
-					base[index.ToString()] = value;
-					return;
-				}
-				while (m_list.Count <= index) m_list.Add(null);
-				m_list[index] = value;
+				base[index.ToString()] = value;
+				return;
 			}
+			while (m_list.Count <= index) m_list.Add(null);
+			m_list[index] = value;
 		}
 
 		public dynamic this[uint index]
 		{
 			get { return index < (uint)m_list.Count ? m_list[(int)index] : null; }
-			set { this[(int)index] = value; }
+			set { SetAt((int)index, value); }
 		}
 
 		public dynamic this[long index]
 		{
-			get { return this[(int)index]; }
-			set { this[(int)index] = value; }
+			get { return GetAt((int)index); }
+			set { SetAt((int)index, value); }
 		}
 
 		public dynamic this[double index]
 		{
 			get
 			{
-				if (index >= 0 && index == System.Math.Floor(index)) return this[(int)index];
+				if (index >= 0 && index == System.Math.Floor(index)) return GetAt((int)index);
 				return base[PSConverter.ToString(index)];
 			}
 			set
 			{
-				if (index >= 0 && index == System.Math.Floor(index)) this[(int)index] = value;
+				if (index >= 0 && index == System.Math.Floor(index)) SetAt((int)index, value);
 				else base[PSConverter.ToString(index)] = value;
 			}
 		}
@@ -140,13 +149,13 @@ namespace _root
 			get
 			{
 				int i;
-				if (TryIndex(key, out i)) return this[i];
+				if (TryIndex(key, out i)) return GetAt(i);
 				return base[key];
 			}
 			set
 			{
 				int i;
-				if (TryIndex(key, out i)) this[i] = value;
+				if (TryIndex(key, out i)) SetAt(i, value);
 				else base[key] = value;
 			}
 		}
@@ -155,14 +164,14 @@ namespace _root
 		{
 			get
 			{
-				if (key is int) return this[(int)key];
+				if (key is int) return GetAt((int)key);
 				if (key is uint) return this[(uint)key];
 				if (key is double) return this[(double)key];
 				return this[PSConverter.ToString(key)];
 			}
 			set
 			{
-				if (key is int) this[(int)key] = value;
+				if (key is int) SetAt((int)key, value);
 				else if (key is uint) this[(uint)key] = value;
 				else if (key is double) this[(double)key] = value;
 				else this[PSConverter.ToString(key)] = value;

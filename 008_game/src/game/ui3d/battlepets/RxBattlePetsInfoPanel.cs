@@ -271,7 +271,7 @@ namespace game.ui3d.battlepets
 			}
 			if (m_icon != null)
 			{
-				m_icon.SetUrl(RxItemPackageAsset.GetInventoryImageUrlFromIconName(battlePetsCSV.GetColString("icon", m_petState.csvRow)));
+				m_icon.SetUrl(RxItemPackageAsset.GetInventoryImageUrlFromIconName(battlePetsCSV.GetColString("icon", m_petState.csvRow), true));
 			}
 			if (m_xpBar != null && !m_animatingXpBar)
 			{

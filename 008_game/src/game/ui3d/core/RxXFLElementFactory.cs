@@ -22,8 +22,9 @@ namespace game.ui3d.core
 	///   "symbol" - a "componentClass" of "Bitmap" is a bitmap as above (the url may also come from
 	///              the library symbol); otherwise the class comes from "componentClass" or from the
 	///              parenthesised part of the symbol name, "(button)okButton" or
-	///              "(game.ui3d.controls.RxBusyIndicator)busyIndicator", and a symbol with neither is
-	///              a plain RxXFLElement.
+	///              "(game.ui3d.controls.RxBusyIndicator)busyIndicator". A symbol with neither is a
+	///              plain RxUI3DElement, whose named children stay skin parts of the element the
+	///              file is loaded into.
 	/// A data grid or element container also takes its layout from the entry: "layout" is
 	/// "vertical" or "horizontal" (a linear layout), "verticalGrid", "horizontalGrid" or "simple",
 	/// sized by "gridWidth", "gridHeight", "itemWidth", "itemHeight", "horizontalGap",
@@ -188,13 +189,13 @@ namespace game.ui3d.core
 				catch (Exception e)
 				{
 					// A class whose constructor needs arguments, or fails, is built as a plain
-					// element so the rest of the layout still loads.
+					// container so the rest of the layout still loads.
 					RxLog.Error("RxXFLElementFactory: could not create element", _root.Object_fn.Object(
 						new string[] { "class", "symbol", "error" },
 						new object[] { type.FullName, symbolName, e.Message }));
 				}
 			}
-			return new RxXFLElement();
+			return new RxUI3DElement();
 		}
 
 		private static void ConfigureLayoutProvider(RxUI3DElement element, object childInfo)
@@ -228,6 +229,8 @@ namespace game.ui3d.core
 				if (cellClass != null || cellSymbol != null)
 				{
 					Type cellType = cellClass != null && cellClass != "symbol" ? ResolveType(cellClass) : null;
+					// A cell without a class of its own is an RxXFLElement, which loads the cell
+					// symbol.
 					grid.SetListCellClass(cellType != null ? cellType : typeof(RxXFLElement));
 					if (Has(childInfo, "cellXFL"))
 					{
