@@ -633,7 +633,7 @@ namespace game
                             buttonLabels.push(RxLocalizationManager.GetStringByName(name));
                         }
                     }
-                    ui.NativeDialog dialog = new ui.NativeDialog(title, message, buttonLabels, false);
+                    _root.NativeDialog dialog = new _root.NativeDialog(title, message, buttonLabels, false);
                     dialog.addEventListener<Event>("complete", (Event @event) =>
                     {
                         if (buttonLabelIds != null)

@@ -27,7 +27,7 @@ namespace engine.core
 			byte[] bytes = new byte[length];
 			for (int i = 0; i < length; i++)
 			{
-				bytes[i] = data[i];
+				bytes[i] = (byte)data[i];
 			}
 			return Convert.ToBase64String(bytes);
 		}

@@ -71,11 +71,12 @@ namespace engine.core
 		}
 
 		/// <summary>
-		/// Seconds from a to b; negative when b is before a.
+		/// Whole seconds from a to b, cut toward zero; negative when b is before a, 0 when either
+		/// is not a date.
 		/// </summary>
-		public static double GetSecondsFromAUntilB(double a, double b)
+		public static int GetSecondsFromAUntilB(double a, double b)
 		{
-			return (b - a) / 1000.0;
+			return PlayScript.DynamicRuntime.PSConverter.ToInt((b - a) / 1000.0);
 		}
 
 		/// <summary>

@@ -49,8 +49,13 @@ namespace engine.tween
 		private PropTween m_firstProp;
 		private List<TweenPlugin> m_plugins;
 		private List<KeyValuePair<string, object>> m_sets;
-		private Func<double, double, double, double, double> m_simpleEase;
+		private Func<double, double, double, double, double> m_ease4;
+		private Func<double, double, double, double, double, double> m_ease5;
+		private Func<double, double, double, double, double, double, double> m_ease6;
 		private Delegate m_ease;
+		/// <summary>
+		/// Arguments after (t, b, c, d): from easeParams, else the defaults of the ease function.
+		/// </summary>
 		private object[] m_easeParams;
 
 		public Tween(object target, double duration, object vars) : this(target, duration, vars, false, 0)
@@ -63,11 +68,11 @@ namespace engine.tween
 			m_isFrom = isFrom;
 			m_delay += extraDelay;
 
-			object ease = GetVar(vars, "ease");
-			m_ease = ease as Delegate;
-			m_simpleEase = ease as Func<double, double, double, double, double>;
-			object easeParams = GetVar(vars, "easeParams");
-			m_easeParams = easeParams != null ? ToList(easeParams).ToArray() : new object[0];
+			m_ease = GetVar(vars, "ease") as Delegate;
+			m_ease4 = m_ease as Func<double, double, double, double, double>;
+			m_ease5 = m_ease as Func<double, double, double, double, double, double>;
+			m_ease6 = m_ease as Func<double, double, double, double, double, double, double>;
+			m_easeParams = GetEaseParams(m_ease, GetVar(vars, "easeParams"));
 
 			if (target != null)
 			{
@@ -112,6 +117,15 @@ namespace engine.tween
 		public static Tween to(object target, double duration, object vars)
 		{
 			return new Tween(target, duration, vars, false, 0);
+		}
+
+		/// <summary>
+		/// to with the vars given in place as names and values in turn: "alpha", 1, "ease",
+		/// Sine.easeOut, ...
+		/// </summary>
+		public static Tween to(object target, double duration, params object[] namesAndValues)
+		{
+			return new Tween(target, duration, new _root.Object(namesAndValues), false, 0);
 		}
 
 		/// <summary>
@@ -476,11 +490,57 @@ namespace engine.tween
 			}
 		}
 
+		/// <summary>
+		/// The arguments an ease function takes after (t, b, c, d): the easeParams given, then the
+		/// defaults of its parameters (such as the overshoot of Back), 0 where it has none. A
+		/// delegate made from another delegate is looked through to the function itself.
+		/// </summary>
+		private static object[] GetEaseParams(Delegate ease, object easeParams)
+		{
+			List<object> given = easeParams != null ? ToList(easeParams) : new List<object>();
+			if (ease == null)
+			{
+				return given.ToArray();
+			}
+			Delegate function = ease;
+			while (function.Target is Delegate && function.Method.Name == "Invoke")
+			{
+				function = (Delegate)function.Target;
+			}
+			System.Reflection.ParameterInfo[] parameters = function.Method.GetParameters();
+			int extra = System.Math.Max(0, parameters.Length - 4);
+			object[] result = new object[System.Math.Max(extra, given.Count)];
+			for (int i = 0; i < result.Length; i++)
+			{
+				if (i < given.Count)
+				{
+					result[i] = given[i];
+				}
+				else if (parameters[4 + i].HasDefaultValue)
+				{
+					result[i] = parameters[4 + i].DefaultValue;
+				}
+				else
+				{
+					result[i] = 0.0;
+				}
+			}
+			return result;
+		}
+
 		private double Ease(double time, double duration)
 		{
-			if (m_simpleEase != null)
+			if (m_ease4 != null)
 			{
-				return m_simpleEase(time, 0, 1, duration);
+				return m_ease4(time, 0, 1, duration);
+			}
+			if (m_ease5 != null && m_easeParams.Length >= 1)
+			{
+				return m_ease5(time, 0, 1, duration, PSConverter.ToNumber(m_easeParams[0]));
+			}
+			if (m_ease6 != null && m_easeParams.Length >= 2)
+			{
+				return m_ease6(time, 0, 1, duration, PSConverter.ToNumber(m_easeParams[0]), PSConverter.ToNumber(m_easeParams[1]));
 			}
 			if (m_ease == null)
 			{

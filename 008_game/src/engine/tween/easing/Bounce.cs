@@ -1,18 +1,21 @@
-using _root;
+using System;
 
 namespace engine.tween.easing
 {
 	/// <summary>
 	/// Bounces against the end like a dropped ball. Every function takes the time t since the start,
 	/// the start value b, the total change c and the duration d, and returns the value at t.
+	/// The functions are delegate values, so they can be put in a vars object as they are.
 	/// </summary>
 	public class Bounce : _root.Object
 	{
+		public static readonly Func<double, double, double, double, double> easeOut = EaseOut;
+
 		public Bounce() : base()
 		{
 		}
 
-		public static double easeOut(double t, double b, double c, double d)
+		private static double EaseOut(double t, double b, double c, double d)
 		{
 			t /= d;
 			if (t < 1 / 2.75)

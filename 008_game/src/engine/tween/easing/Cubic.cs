@@ -1,30 +1,35 @@
-using _root;
+using System;
 
 namespace engine.tween.easing
 {
 	/// <summary>
 	/// Third power of the time. Every function takes the time t since the start, the start value b, the
 	/// total change c and the duration d, and returns the value at t.
+	/// The functions are delegate values, so they can be put in a vars object as they are.
 	/// </summary>
 	public class Cubic : _root.Object
 	{
+		public static readonly Func<double, double, double, double, double> easeIn = EaseIn;
+		public static readonly Func<double, double, double, double, double> easeOut = EaseOut;
+		public static readonly Func<double, double, double, double, double> easeInOut = EaseInOut;
+
 		public Cubic() : base()
 		{
 		}
 
-		public static double easeIn(double t, double b, double c, double d)
+		private static double EaseIn(double t, double b, double c, double d)
 		{
 			t /= d;
 			return c * t * t * t + b;
 		}
 
-		public static double easeOut(double t, double b, double c, double d)
+		private static double EaseOut(double t, double b, double c, double d)
 		{
 			t = t / d - 1;
 			return c * (t * t * t + 1) + b;
 		}
 
-		public static double easeInOut(double t, double b, double c, double d)
+		private static double EaseInOut(double t, double b, double c, double d)
 		{
 			t /= d / 2;
 			if (t < 1)

@@ -191,9 +191,9 @@ namespace game.ui3d.battlepets
     {
       m_cooldownTimeStamp = double.NaN;
       
-      if ( bxo != null ) {
-        bxo.visible = false;
-        bxo.url = null;
+      if ( m_icon != null ) {
+        m_icon.visible = false;
+        m_icon.url = null;
       }
       if( m_selectedIcon != null ) {
         m_selectedIcon.visible = false;
@@ -326,24 +326,24 @@ namespace game.ui3d.battlepets
           m_qualityBanner.visible = !m_hideIconWhenDragged || !isDragging;
         } 
         
-        if ( bxo != null ) {
+        if ( m_icon != null ) {
           string iconName = battlePetsCsv.GetColString("icon", m_csvRow);
 
 	  			string imgUrl = RxItemPackageAsset.GetInventoryImageUrlFromIconName(iconName, m_useLargePetIcons);
-					bxo.SetUrl( imgUrl, true );
+					m_icon.SetUrl( imgUrl, true );
 					
-					bxo.visible = (!m_hideIconWhenDragged || !isDragging);
+					m_icon.visible = (!m_hideIconWhenDragged || !isDragging);
 					
 				  // Filters are added or removed on every refresh, so they track selection changes
 				  // both ways.
 				  if ( m_applySelectionFilters ) {
 					  if( isSelected ) {
-					    bxo.AddColorMatrix( RxColorMatrixConstants.BLACK_AND_WHITE_FILTER );
-							bxo.AddColorMatrix( RxColorMatrixConstants.DARK_TRANSFORM );
+					    m_icon.AddColorMatrix( RxColorMatrixConstants.BLACK_AND_WHITE_FILTER );
+							m_icon.AddColorMatrix( RxColorMatrixConstants.DARK_TRANSFORM );
 					  }
 					  else {
-					    bxo.RemoveColorMatrix( RxColorMatrixConstants.BLACK_AND_WHITE_FILTER );
-							bxo.RemoveColorMatrix( RxColorMatrixConstants.DARK_TRANSFORM );
+					    m_icon.RemoveColorMatrix( RxColorMatrixConstants.BLACK_AND_WHITE_FILTER );
+							m_icon.RemoveColorMatrix( RxColorMatrixConstants.DARK_TRANSFORM );
 					  }
 					}
         }

@@ -232,7 +232,7 @@ namespace game.ui3d.battlepets
 			// Setting the same object again is a no-op, so a refresh needs a new state object.
 			// Anything that is not a pet state is stored as data, but the display keeps the
 			// previous pet.
-			if (value == this.data)
+			if (value == this._data)
 			{
 				return;
 			}
@@ -241,11 +241,11 @@ namespace game.ui3d.battlepets
 			// if the new pet is on cooldown.
 			RxUI.RemoveElementFromUpdateQueue( this );
 			
-			this.data = value;
+			this._data = value;
 
-			if ( this.data is game.messages.battlepets.RxBattlePets_PetState )
+			if ( this._data is game.messages.battlepets.RxBattlePets_PetState )
 			{
-				m_petState = this.data as game.messages.battlepets.RxBattlePets_PetState;
+				m_petState = this._data as game.messages.battlepets.RxBattlePets_PetState;
 				this.UpdateDisplay();
 			}
 		}

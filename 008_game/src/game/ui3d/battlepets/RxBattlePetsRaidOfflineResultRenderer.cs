@@ -163,14 +163,14 @@ namespace game.ui3d.battlepets
 		{
 			// Passing the same object again does nothing, so a repeated SetData neither re-adds
 			// the listener nor schedules a redraw.
-			if (PlayScript.DynamicRuntime.PSBinaryOperation.InequalityObjObj(value, clg))
+			if (PlayScript.DynamicRuntime.PSBinaryOperation.InequalityObjObj(value, _data))
 			{
-				clg = value;
+				_data = value;
 				// Data of any other type is still stored in clg, but m_result stays as it was and
 				// no redraw is requested.
-				if (clg is global::game.messages.petraiding.RxPetRaiding_MatchData)
+				if (_data is global::game.messages.petraiding.RxPetRaiding_MatchData)
 				{
-					m_result = clg as global::game.messages.petraiding.RxPetRaiding_MatchData;
+					m_result = _data as global::game.messages.petraiding.RxPetRaiding_MatchData;
 					
 					global::game.battlepets.RxBattlePetsManager.instance.addEventListener("raidMatchDataReceived", new System.Action<Event>(OnMatchDataReceived), false, 0, false);
 

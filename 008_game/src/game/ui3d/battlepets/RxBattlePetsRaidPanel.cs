@@ -554,9 +554,9 @@ namespace game.ui3d.battlepets
 				}
 			}
 			
-			if (bzb != null)
+			if (m_closeButton != null)
 			{
-				bzb.enabled = !value;
+				m_closeButton.enabled = !value;
 			}
 		}
 		

@@ -111,12 +111,12 @@ namespace game.ui3d.battlepets {
         /// </summary>
         public override void SetData(object value) {
 
-            if(PSBinaryOperation.EqualityObjObj(value, clg)) {
+            if(PSBinaryOperation.EqualityObjObj(value, _data)) {
                 return;
             }
 
-            clg = value;
-            m_skillData = clg as RxBattlePets_PetSkillData;
+            _data = value;
+            m_skillData = _data as RxBattlePets_PetSkillData;
             RxAssetCSV skillData = RxGlobalAssets.s_battlePetsSkillsCSV;
             m_petGroup = skillData.GetColString("group", m_skillData.csvRow);
 
@@ -277,12 +277,12 @@ namespace game.ui3d.battlepets {
         }
 
         public virtual void OnUpgradeButtonClicked() {
-            RxLog.Debug("RxBattlePetsSkillRenderer.OnUpgradeButtonClicked", Object_fn.Object(new string[] { "group", "skillData" }, new object[] { m_petGroup, clg }));
+            RxLog.Debug("RxBattlePetsSkillRenderer.OnUpgradeButtonClicked", Object_fn.Object(new string[] { "group", "skillData" }, new object[] { m_petGroup, _data }));
             Upgrade(1);
         }
 
         public virtual void OnUpgradeMaxButtonClicked() {
-            RxLog.Debug("RxBattlePetsSkillRenderer.OnUpgradeMaxButtonClicked", Object_fn.Object(new string[] { "group", "skillData" }, new object[] { m_petGroup, clg }));
+            RxLog.Debug("RxBattlePetsSkillRenderer.OnUpgradeMaxButtonClicked", Object_fn.Object(new string[] { "group", "skillData" }, new object[] { m_petGroup, _data }));
             RxAssetCSV skillData = RxGlobalAssets.s_battlePetsSkillsCSV;
             var maxSkillLevel = skillData.GetColInt("maxSkillLevel", m_skillData.csvRow);
             // Asks for every remaining level at once, e.g. max 60 at level 57 gives 3 upgrades.

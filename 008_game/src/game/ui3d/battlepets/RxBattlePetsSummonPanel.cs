@@ -126,9 +126,9 @@ namespace game.ui3d.battlepets
 			
 			if (success)
 			{
-				if (this.closeButton != null)
+				if (this.m_closeButton != null)
 				{
-					this.closeButton.SetCallback(this.OnCloseButtonClicked);
+					this.m_closeButton.SetCallback(this.OnCloseButtonClicked);
 				}
 				
 				// Sorting happens after the skin parts exist and before the collection is handed

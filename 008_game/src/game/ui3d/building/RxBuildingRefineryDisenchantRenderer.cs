@@ -50,7 +50,7 @@ namespace game.ui3d.building{
 		
 		override public void SetData(Object data)
 		{
-			m_data = data;
+			_data = data;
 			// The data holds the bare claw name, and the prefix builds the evolution resource id
 			// that is used for both count and icon.
 			string stringID = "battlepet_evolution_" + PSConverter.ImplicitToString(data);

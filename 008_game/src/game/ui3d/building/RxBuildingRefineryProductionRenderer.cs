@@ -146,10 +146,10 @@ namespace game.ui3d.building {
             }
         }
         public override void SetData(object value) {
-            this.clg = value;
+            this._data = value;
             // A value that cannot be read as an int leaves a non-usable index. Slot 0 alone is the
             // dust producer.
-            this.m_productionSlotIndex = PlayScript.DynamicRuntime.PSConverter.AsInt(this.clg);
+            this.m_productionSlotIndex = PlayScript.DynamicRuntime.PSConverter.AsInt(this._data);
             if (this.m_productionSlotIndex == 0) {
                 this.m_isDragonDustProducer = true;
             } else {

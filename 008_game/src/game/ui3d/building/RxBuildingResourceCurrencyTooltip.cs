@@ -85,7 +85,7 @@ namespace game.ui3d.building
 		{
 			// Returning early when the data is unchanged skips the manager lookups and label
 			// refreshes, so calling this repeatedly with the same currency name is cheap.
-			if (object.Equals(data, this.data))
+			if (object.Equals(data, this._data))
 			{
 				return; // no change
 			}
@@ -94,9 +94,9 @@ namespace game.ui3d.building
 			
 			// Only a string currency name fills the labels. Any other data still goes to the base
 			// class but leaves the previous values in place.
-			if (this.data is string)
+			if (this._data is string)
 			{
-				string currencyName = this.data as string;
+				string currencyName = this._data as string;
 				if (m_titleLabel != null)
 				{
 					m_titleLabel.SetLocaleId(RxInventoryUtils.GetItemDisplayNameId(currencyName));

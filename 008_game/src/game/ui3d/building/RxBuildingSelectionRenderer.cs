@@ -82,7 +82,7 @@ namespace game.ui3d.building
 		/// </summary>
 		public override void SetData(object value)
 		{
-			this.m_data = value;
+			this._data = value;
 			this.m_buildingInstanceId = value as string;
 			this.UpdateDisplay();
 		}

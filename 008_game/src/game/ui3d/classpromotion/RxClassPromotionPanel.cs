@@ -67,9 +67,9 @@ namespace game.ui3d.classpromotion
 		{
 			if (name == "closeButton")
 			{
-				bzb = element as RxButton;
-				bzb.SetApplyDisabledFilters(true);
-				bzb.SetCallback(OnCloseButtonClicked, null);
+				m_closeButton = element as RxButton;
+				m_closeButton.SetApplyDisabledFilters(true);
+				m_closeButton.SetCallback(OnCloseButtonClicked, null);
 			}
 			else if (name == "titleField")
 			{

@@ -73,7 +73,10 @@ namespace game.ui3d.controls
 				}
 				else
 				{
-					m_energyTimerLabel.SetLocaleId(null);
+					if (m_energyTimerLabel.GetLocaleId() != null)
+					{
+						m_energyTimerLabel.SetLocaleId(null);
+					}
 					m_energyTimerLabel.text = RxLocalizedDate.SecondsToLocalizedTimeString(System.Math.Ceiling(m_energyUpdateTime * 60), 2, 2, true, 0, 3);
 				}
 			}

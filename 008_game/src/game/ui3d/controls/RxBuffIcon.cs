@@ -78,10 +78,10 @@ namespace game.ui3d.controls
         {
             // The raw buff id is kept in clg because Update and GenerateTooltipData look up the
             // remaining time with that same full string, prefix and "||" suffix included.
-            this.clg = value;
+            this._data = value;
             // A null value hides the icon and removes its tooltip. No type or icon state is reset
             // here, so the next non-null value sets it again.
-            if (this.clg == null) {
+            if (this._data == null) {
                 this.visible = false;
                 this.SetTooltip(null);
                 return;
@@ -206,14 +206,14 @@ namespace game.ui3d.controls
                     break;
 
                 case TYPE_RETURN_BONUS:
-                    this.bxo.SetUrl("hud/icon_queens_blessing.jxr", false);
+                    this.m_icon.SetUrl("hud/icon_queens_blessing.jxr", false);
                     break;
 
                 case TYPE_TIMED_BONUS:
                     if (m_timedBonus != null) {
                          // A timed bonus with no resolved state keeps whatever icon URL was set
                          // before.
-                         this.bxo.SetUrl(m_timedBonus.icon, false);
+                         this.m_icon.SetUrl(m_timedBonus.icon, false);
                     }
                     break;
 
@@ -253,7 +253,7 @@ namespace game.ui3d.controls
                 iconName = RxActor.GetStringFromAbilitiesData("icon", this.m_buffName);
             }
 
-            this.bxo.SetUrl(iconName, false);
+            this.m_icon.SetUrl(iconName, false);
 
             return;
         }
@@ -262,7 +262,7 @@ namespace game.ui3d.controls
 
         private void LoadItemIcon()
         {
-            this.bxo.SetUrl(RxItemPackageAsset.GetInventoryImageUrl(m_buffName, true), false);
+            this.m_icon.SetUrl(RxItemPackageAsset.GetInventoryImageUrl(m_buffName, true), false);
             // Item icons turn mouse input on explicitly so that the tooltip can be opened by
             // rollover or tap.
             this.mouseEnabled = true;
@@ -279,7 +279,7 @@ namespace game.ui3d.controls
                 if (m_buffType == TYPE_ITEM || m_buffType == TYPE_TIMED_BONUS) {
                     // The time is rounded up so the label never shows 0 while time is left, for
                     // example 0.2 seconds shows as 1.
-                    int timeRemaining = PSConverter.ToInt(Math.ceil(player.GetRemainingBuffTime(this.clg as string)));
+                    int timeRemaining = PSConverter.ToInt(Math.ceil(player.GetRemainingBuffTime(this._data as string)));
                     if (timeRemaining > 0) {
                         m_durationField.text = RxLocalizedDate.ConvertSecondsToString(timeRemaining, 100);
                         m_durationField.visible = true;
@@ -606,7 +606,7 @@ namespace game.ui3d.controls
 
             // Times under one second are raised to 1, for example 0.4 shows as 1 second. This
             // stops a truncated 0 from appearing while the buff is still active.
-            double timeRemaining1 = heroPlayer.GetRemainingBuffTime(this.clg as string);
+            double timeRemaining1 = heroPlayer.GetRemainingBuffTime(this._data as string);
             if (timeRemaining1 > 0) {
                 if (timeRemaining1 < 1) {
                     timeRemaining1 = 1;

@@ -449,7 +449,7 @@ namespace game.ui3d.controls
         {
             if (value is RxStore_OfferInfo)
             {
-                this.clg = value;
+                this._data = value;
 
                 mouseEnabled = false;
                 mouseChildren = false;
@@ -479,7 +479,7 @@ namespace game.ui3d.controls
                         m_quantityLabel.text = string.Empty;
                     }
 
-                    RxStore_OfferInfo offer = clg as RxStore_OfferInfo;
+                    RxStore_OfferInfo offer = _data as RxStore_OfferInfo;
 
                     // An offer with no items is ignored, and the previous m_offer stays in place.
                     // offer.items is assumed non-null here.

@@ -104,7 +104,7 @@ namespace game.ui3d.controls
 			{
 				// Toggled state is the base selection flag, so toggling and selecting are the same
 				// state.
-				return base.m_selected;
+				return base._selected;
 			}
 			set
 			{
@@ -717,7 +717,7 @@ namespace game.ui3d.controls
 			{
 				if (m_selectOnClick) 
 				{
-					SetToggled(!base.m_selected);
+					SetToggled(!base._selected);
 				}
 				DoClick();
 				if (this.m_tooltipInfo != null && this.m_tooltipInfo.showType == 1u) 
@@ -774,7 +774,7 @@ namespace game.ui3d.controls
 		{
 			// The alternate sound is used while not toggled; since OnMouseClick toggles first, it
 			// plays when a click turns the button off. Both default to the same sound.
-			if (PSConverter.ToBoolean(this.m_altClickSound) && base.m_selected == false)
+			if (PSConverter.ToBoolean(this.m_altClickSound) && base._selected == false)
 			{
 				RxSoundTable.Play("ui", this.m_altClickSound);
 			}
@@ -872,15 +872,15 @@ namespace game.ui3d.controls
 		/// </summary>
 		public override void SetData(object data)
 		{
-			this.m_data = data;
-			if (this.m_data == null) 
+			this._data = data;
+			if (this._data == null) 
 			{
 				SetLocaleId(null, null);
 				SetLabel(null);
 			}
-			else if (this.m_data is string) 
+			else if (this._data is string) 
 			{
-				string str = PSConverter.ToString(this.m_data);
+				string str = PSConverter.ToString(this._data);
 				if (game.localization.RxLocalizationManager.StringIdExists(str)) 
 				{
 					SetLocaleId(str, null);
@@ -892,21 +892,21 @@ namespace game.ui3d.controls
 			}
 			else 
 			{
-				if (Dynamic.hasOwnProperty(this.m_data, "localeId")) 
+				if (Dynamic.hasOwnProperty(this._data, "localeId")) 
 				{
-					SetLocaleId(PSConverter.ToString(this.m_data.localeId), (_root.Array)PSConverter.UntypedToObject(Dynamic.hasOwnProperty(this.m_data, "localeParams") ? this.m_data.localeParams : null));
+					SetLocaleId(PSConverter.ToString(this._data.localeId), (_root.Array)PSConverter.UntypedToObject(Dynamic.hasOwnProperty(this._data, "localeParams") ? this._data.localeParams : null));
 				}
-				else if (Dynamic.hasOwnProperty(this.m_data, "label")) 
+				else if (Dynamic.hasOwnProperty(this._data, "label")) 
 				{
-					SetLabel(PSConverter.ToString(this.m_data.label));
+					SetLabel(PSConverter.ToString(this._data.label));
 				}
-				if (Dynamic.hasOwnProperty(this.m_data, "icon")) 
+				if (Dynamic.hasOwnProperty(this._data, "icon")) 
 				{
-					SetIconUrl(PSConverter.ToString(this.m_data.icon), Dynamic.hasOwnProperty(this.m_data, "supportsHiRes") ? PSConverter.ToBoolean(this.m_data.supportsHiRes) : false);
+					SetIconUrl(PSConverter.ToString(this._data.icon), Dynamic.hasOwnProperty(this._data, "supportsHiRes") ? PSConverter.ToBoolean(this._data.supportsHiRes) : false);
 				}
-				if (Dynamic.hasOwnProperty(this.m_data, "enabled")) 
+				if (Dynamic.hasOwnProperty(this._data, "enabled")) 
 				{
-					SetEnabled(PSConverter.ToBoolean(this.m_data.enabled));
+					SetEnabled(PSConverter.ToBoolean(this._data.enabled));
 				}
 			}
 			InvalidateDisplayState();
@@ -1067,27 +1067,27 @@ namespace game.ui3d.controls
 			// them.
 			if (this.m_toggledBackground != null) 
 			{
-				this.m_toggledBackground.visible = base.m_selected;
+				this.m_toggledBackground.visible = base._selected;
 				if (this.m_background != null) 
 				{
-					this.m_background.visible = !base.m_selected;
+					this.m_background.visible = !base._selected;
 				}
 			}
 			if (this.m_toggledLabelField != null) 
 			{
-				this.m_toggledLabelField.visible = base.m_selected;
+				this.m_toggledLabelField.visible = base._selected;
 				if (this.m_labelField != null) 
 				{
-					this.m_labelField.visible = !base.m_selected;
+					this.m_labelField.visible = !base._selected;
 				}
 			}
 			if (this.m_selectedHighlight != null) 
 			{
-				this.m_selectedHighlight.visible = base.m_selected;
+				this.m_selectedHighlight.visible = base._selected;
 			}
 			if (this.m_icon != null && m_hideIconWhenUnselected == true) 
 			{
-				this.m_icon.visible = base.m_selected;
+				this.m_icon.visible = base._selected;
 			}
 		}
 

@@ -87,7 +87,7 @@ namespace game.ui3d.controls
 		{
 			base.OnChildrenCreated(success);
 			// Reapplies any data set before the skin parts existed.
-			this.SetData(this.clg);
+			this.SetData(this._data);
 		}
 
 		protected override void CleanUpSkinParts()
@@ -110,9 +110,9 @@ namespace game.ui3d.controls
 		{
 			if (isActive)
 			{
-				if (this.bxo != null)
+				if (this.m_icon != null)
 				{
-					this.bxo.visible = true;
+					this.m_icon.visible = true;
 				}
 				if (this.m_lockedIcon != null)
 				{
@@ -134,9 +134,9 @@ namespace game.ui3d.controls
 			}
 			else
 			{
-				if (this.bxo != null)
+				if (this.m_icon != null)
 				{
-					this.bxo.visible = false;
+					this.m_icon.visible = false;
 				}
 				if (this.m_lockedIcon != null)
 				{
@@ -199,7 +199,7 @@ namespace game.ui3d.controls
 
 		public virtual void SetIsIconActive(bool isIconActive)
 		{
-			RxBitmap bxo = this.bxo;
+			RxBitmap bxo = this.m_icon;
 			if (bxo != null)
 			{
 				// Duration 0 applies the dimmed look at once. This only happens on a change from

@@ -62,13 +62,13 @@ namespace game.ui3d.controls
 			}
 			// Writes the state back into the data object only if it already has an "open"
 			// property, so no new field is added.
-			if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(this.clg) && PlayScript.Dynamic.hasOwnProperty(this.clg, "open"))
+			if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(this._data) && PlayScript.Dynamic.hasOwnProperty(this._data, "open"))
 			{
 				if (RxCollapsibleView.s_openSetterOnOpen == null)
 				{
 					RxCollapsibleView.s_openSetterOnOpen = new PlayScript.DynamicRuntime.PSSetMember("open");
 				}
-				RxCollapsibleView.s_openSetterOnOpen.SetMemberToBoolean(this.clg, true);
+				RxCollapsibleView.s_openSetterOnOpen.SetMemberToBoolean(this._data, true);
 			}
 			// Dispatches only when a listener exists, which avoids building an unused event.
 			if (this.hasEventListener("open"))
@@ -84,13 +84,13 @@ namespace game.ui3d.controls
 			{
 				this.m_view.visible = false;
 			}
-			if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(this.clg) && PlayScript.Dynamic.hasOwnProperty(this.clg, "open"))
+			if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(this._data) && PlayScript.Dynamic.hasOwnProperty(this._data, "open"))
 			{
 				if (RxCollapsibleView.s_openSetterOnClose == null)
 				{
 					RxCollapsibleView.s_openSetterOnClose = new PlayScript.DynamicRuntime.PSSetMember("open");
 				}
-				RxCollapsibleView.s_openSetterOnClose.SetMemberToBoolean(this.clg, false);
+				RxCollapsibleView.s_openSetterOnClose.SetMemberToBoolean(this._data, false);
 			}
 			if (this.hasEventListener("close"))
 			{
@@ -167,8 +167,8 @@ namespace game.ui3d.controls
 		/// </summary>
 		public override void SetData(object value)
 		{
-			this.clg = value;
-			if (this.m_childrenCreated && this.clg != null)
+			this._data = value;
+			if (this.m_childrenCreated && this._data != null)
 			{
 				if (this.m_headerButton != null)
 				{

@@ -60,17 +60,17 @@ namespace game.ui3d.controls
 			}));
 			this.DefineSkinPart("icon", true, new Action<RxBitmap>(delegate(RxBitmap element)
 			{
-				this.bxo = element;
+				this.m_icon = element;
 				// Weak listener, so the listener alone does not keep this tile alive. It is
 				// removed in CleanUpSkinParts.
-				this.bxo.addEventListener("complete", new Action<flash.events.Event>(this.OnIconLoaded), false, 0, true);
+				this.m_icon.addEventListener("complete", new Action<flash.events.Event>(this.OnIconLoaded), false, 0, true);
 			}));
 		}
 
 		protected override void CleanUpSkinParts()
 		{
-			this.bxo.removeEventListener("complete", new Action<flash.events.Event>(this.OnIconLoaded), false);
-			this.bxo = null;
+			this.m_icon.removeEventListener("complete", new Action<flash.events.Event>(this.OnIconLoaded), false);
+			this.m_icon = null;
 		}
 
 		private void OnIconLoaded(flash.events.Event @event)

@@ -1154,8 +1154,8 @@ namespace game.ui3d.controls
 		/// </summary>
 		public override void SetData(object data)
 		{
-			clg = data;
-			if (PSConverter.ToBoolean(clg))
+			_data = data;
+			if (PSConverter.ToBoolean(_data))
 			{
 				if (PlayScript.Support.DynamicIn(data, (object)CURRENCY_DISPLAY_DATA_IS_COST_DISPLAY))
 				{

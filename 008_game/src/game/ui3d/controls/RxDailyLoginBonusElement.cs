@@ -138,7 +138,7 @@ namespace game.ui3d.controls
 			base.OnChildrenCreated(success);
 			
 			// init
-			SetData(this.clg);
+			SetData(this._data);
 		}
 		
 		protected override void CleanUpSkinParts ()

@@ -583,11 +583,11 @@ namespace game.ui3d.controls
 		public override void SetData (object data)
 		{
 			base.SetData(data);
-			if (clg is RxDropdownData)
+			if (_data is RxDropdownData)
 			{
 				// Button text, counter and grid items are taken from RxDropdownData; other data
 				// types only reach the base class.
-				var o = (RxDropdownData)(clg is RxDropdownData ? clg : null);
+				var o = (RxDropdownData)(_data is RxDropdownData ? _data : null);
 				SetButtonLocaleId(o.buttonLocaleId, o.buttonLocaleIdParams);
 				SetButtonCounter(o.buttonCount);
 				SetDataProvider(o.dropdownItems);

@@ -152,7 +152,7 @@ namespace game.ui3d.controls
 	
 		protected virtual void Inspect()
 		{
-			RxGuildData data = this.GetGuildData(clg);
+			RxGuildData data = this.GetGuildData(_data);
 			Rx3DDialogManager.instance.ShowGuildInspector(
 					data, 
 					RxLaunchParameters.GetBoolean("guild_list_inspector_join_button_enabled"));

@@ -190,7 +190,7 @@ namespace game.ui3d.controls
 		/// </summary>
 		override public void SetData(object value)
 		{
-			m_data = value;
+			_data = value;
 			mouseEnabled = false;
 			mouseChildren = false;
 			if (m_childrenCreated)
@@ -215,7 +215,7 @@ namespace game.ui3d.controls
 				}
 				// Anything that is not an RxStore_OfferInfo, or an offer with no items, leaves the
 				// tile cleared.
-				var m_storeData = m_data as game.messages.store.RxStore_OfferInfo;
+				var m_storeData = _data as game.messages.store.RxStore_OfferInfo;
 				
 				if (m_storeData != null
 					&& m_storeData.items.length > 0
@@ -265,7 +265,7 @@ namespace game.ui3d.controls
 		virtual public void UpdateDisplayInfo()
 		{
 			
-			var storeData = m_data as game.messages.store.RxStore_OfferInfo;
+			var storeData = _data as game.messages.store.RxStore_OfferInfo;
 			
 			// Find the sell currency or just default to gold as a grid color
 			var textColor = game.store.RxStore.GetTextColorForCurrency(0);
@@ -447,7 +447,7 @@ namespace game.ui3d.controls
 		/// </summary>
 		virtual public void PlayItemPurchasedAnimation(Delegate completeCallback, bool restoreButtonsAfterAnimation = true)
 		{
-			var storeData = m_data as game.messages.store.RxStore_OfferInfo;
+			var storeData = _data as game.messages.store.RxStore_OfferInfo;
 			if ((object)storeData != null)
 			{
 				m_purchasedAnimationCallback = completeCallback;
@@ -574,12 +574,12 @@ namespace game.ui3d.controls
 			if ((object)m_lockLabel != null)
 			{
 				m_lockLabel.visible = value;
-				if (value && (m_data != null))
+				if (value && (_data != null))
 				{
 					m_lockLabel.SetLocaleId(
 						"store_item_unlock_label",
 						_root.Array_fn.Array(
-							(m_data as game.messages.store.RxStore_OfferInfo).unlockLevel)
+							(_data as game.messages.store.RxStore_OfferInfo).unlockLevel)
 					);
 				}
 			}

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using engine.core;
 
 namespace game.ui3d.core
@@ -38,54 +37,15 @@ namespace game.ui3d.core
 		}
 
 		/// <summary>
-		/// The platform proxy. When no class has registered yet, a loaded class deriving from
-		/// RxTextInputProxy that has a public static Init is asked to register first. Without one
-		/// the in-memory base is returned.
+		/// The platform proxy, or the in-memory base when no platform class has registered.
 		/// </summary>
 		public static RxTextInputProxy NewInstance()
 		{
-			if (s_instanceGenerator == null)
-			{
-				RegisterPlatformProxy();
-			}
 			if (s_instanceGenerator != null)
 			{
 				return s_instanceGenerator();
 			}
 			return new RxTextInputProxy();
-		}
-
-		private static void RegisterPlatformProxy()
-		{
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try
-				{
-					types = assembly.GetTypes();
-				}
-				catch (ReflectionTypeLoadException e)
-				{
-					types = e.Types;
-				}
-				foreach (Type type in types)
-				{
-					if (type == null || type.IsAbstract || !typeof(RxTextInputProxy).IsAssignableFrom(type) || type == typeof(RxTextInputProxy))
-					{
-						continue;
-					}
-					MethodInfo init = type.GetMethod("Init", BindingFlags.Public | BindingFlags.Static, null, Type.EmptyTypes, null);
-					if (init != null)
-					{
-						init.Invoke(null, null);
-						if (s_instanceGenerator != null)
-						{
-							RxLog.Debug("RxTextInputProxy registered " + type.FullName);
-							return;
-						}
-					}
-				}
-			}
 		}
 
 		public virtual void SetEnterCallback(TextInputCallback callback)

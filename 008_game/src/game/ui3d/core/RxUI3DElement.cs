@@ -105,7 +105,7 @@ namespace game.ui3d.core
 		private Vector<RxColorMatrix> m_colorFilters;
 		
 		// CellGrid members...
-		protected object _data;
+		protected dynamic _data;
 		protected int m_gridCellIndex;
 		protected object m_dataContext;
 		protected bool _selected;

@@ -212,8 +212,8 @@ namespace game.ui3d.debug
 				// The panel width is taken from the background art rather than from a constant.
 				m_width = m_background.width;
 			} else if (name == "closeButton") {
-				closeButton = element as RxButton;
-				closeButton.SetCallback(new System.Action(OnCloseBtnClick), null);
+				m_closeButton = element as RxButton;
+				m_closeButton.SetCallback(new System.Action(OnCloseBtnClick), null);
 			} else if (name == "scrollBar") {
 				m_scrollBar = element as RxScrollBarBase;
 			} else if (name == "scroller") {

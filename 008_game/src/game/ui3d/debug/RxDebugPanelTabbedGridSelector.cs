@@ -71,8 +71,8 @@ namespace game.ui3d.debug
 			}
 			else if(name == "closeButton")
 			{
-				bzb = element as RxButton;
-				bzb.SetCallback((Action)OnCloseButtonClicked);
+				m_closeButton = element as RxButton;
+				m_closeButton.SetCallback((Action)OnCloseButtonClicked);
 			}
 			else if(name == "refreshButton")
 			{

@@ -36,8 +36,8 @@ namespace game.ui3d.debug
 			}
 			else if(name == "closeButton")
 			{
-				bzb = element as RxButton;
-				bzb.SetCallback((System.Action)OnCloseButtonClicked);
+				m_closeButton = element as RxButton;
+				m_closeButton.SetCallback((System.Action)OnCloseButtonClicked);
 			}
 			else if(name == "refreshButton")
 			{

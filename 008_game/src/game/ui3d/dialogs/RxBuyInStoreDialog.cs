@@ -46,8 +46,8 @@ namespace game.ui3d.dialogs {
                 m_itemSlot.ConfigureFlags(16940);
                 m_itemSlot.SetTooltipPlacement("right");
             } else if (name == "closeButton") {
-                this.closeButton = element as RxButton;
-                this.closeButton.SetCallback(new System.Action(OnCloseButtonClicked), null);
+                this.m_closeButton = element as RxButton;
+                this.m_closeButton.SetCallback(new System.Action(OnCloseButtonClicked), null);
 
             } else if (name == "confirmButton") {
                 m_confirmButton = element as RxButton;

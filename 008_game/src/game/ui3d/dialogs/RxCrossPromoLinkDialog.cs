@@ -96,34 +96,34 @@ namespace game.ui3d.dialogs{
 		{
 			base.SetData(data);
 														
-			if(m_childrenCreated && m_data != null)
+			if(m_childrenCreated && _data != null)
 			{
-				if(m_data.titleLabelId!=null)
+				if(_data.titleLabelId!=null)
 				{
-					SetTitleBarText(m_data.titleLabelId);	
+					SetTitleBarText(_data.titleLabelId);	
 				}
 				
-				if(m_data.promoImageUrl!=null && m_promoImage!=null)
+				if(_data.promoImageUrl!=null && m_promoImage!=null)
 				{
-					m_promoImage.SetUrl(m_data.promoImageUrl, false);	
+					m_promoImage.SetUrl(_data.promoImageUrl, false);	
 				}
 				
-				if(m_data.linkButtonLabelId!=null)
+				if(_data.linkButtonLabelId!=null)
 				{
 					if(m_linkButton_ios!=null)
 					{
-						m_linkButton_ios.SetLocaleId(m_data.linkButtonLabelId, null);	
+						m_linkButton_ios.SetLocaleId(_data.linkButtonLabelId, null);	
 					}
 					
 					if(m_linkButton_android!=null)
 					{
-						m_linkButton_android.SetLocaleId(m_data.linkButtonLabelId, null);	
+						m_linkButton_android.SetLocaleId(_data.linkButtonLabelId, null);	
 					}
 				}		
 				
-				if(m_data.promoTextLabelId!=null && m_promoText!=null)
+				if(_data.promoTextLabelId!=null && m_promoText!=null)
 				{
-					m_promoText.SetLocaleId(m_data.promoTextLabelId, null);	
+					m_promoText.SetLocaleId(_data.promoTextLabelId, null);	
 				}		
 			}
 			else
@@ -141,7 +141,7 @@ namespace game.ui3d.dialogs{
 
 			// The iOS URL is the first entry, so "a,b" opens "a"; a value with no comma opens the
 			// whole string.
-			string pickedUrl = m_data.linkUrl;
+			string pickedUrl = _data.linkUrl;
 			_root.Array URLs = _root.String.split(pickedUrl, ",");
 			pickedUrl = (string)URLs[0];
 
@@ -156,7 +156,7 @@ namespace game.ui3d.dialogs{
 
 			// pop takes the last entry, so "a,b" opens "b", and a single URL serves both
 			// platforms.
-			string pickedUrl = m_data.linkUrl;
+			string pickedUrl = _data.linkUrl;
 			_root.Array URLs = _root.String.split(pickedUrl, ",");
 			pickedUrl = (string)URLs.pop();
 			

@@ -63,9 +63,9 @@ namespace game.ui3d.dialogs
             switch (name)
             {
                 case "closeButton":
-                    closeButton = element as RxButton;
-                    closeButton.SetLocaleId("dialog_flash_sale_close_button_label");
-                    closeButton.SetCallback(new Action(CloseButtonClick));
+                    m_closeButton = element as RxButton;
+                    m_closeButton.SetLocaleId("dialog_flash_sale_close_button_label");
+                    m_closeButton.SetCallback(new Action(CloseButtonClick));
                     break;
 
                 case "buyButton":

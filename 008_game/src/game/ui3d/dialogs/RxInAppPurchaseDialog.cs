@@ -66,8 +66,8 @@ namespace game.ui3d.dialogs
                     m_titleLabel.SetLocaleId("iap_dialog_title");
                     break;
                 case "closeButton":
-                    closeButton = element as RxButton;
-                    closeButton.SetCallback(new Action<bool>(Hide));
+                    m_closeButton = element as RxButton;
+                    m_closeButton.SetCallback(new Action<bool>(Hide));
                     break;
                 case "gemCurrencyDisplay":
                     m_gemCurrencyDisplay = element as RxCurrencyDisplay;

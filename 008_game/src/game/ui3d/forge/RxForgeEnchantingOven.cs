@@ -110,10 +110,10 @@ namespace game.ui3d.forge
 						// changed item since.
 						RxInventoryUtils.RequestItemPreview(this.m_itemRecord.GetBaseDefinition(), new Action<RxInventory_ItemDescription>(this.OnItemPreviewResponse), string.Empty);
 					}
-					if (this.bxo != null)
+					if (this.m_icon != null)
 					{
-						this.bxo.url = RxItemPackageAsset.GetInventoryImageUrl(this.m_itemRecord.GetBaseDefinition(), true, playerClass, false);
-						this.bxo.visible = true;
+						this.m_icon.url = RxItemPackageAsset.GetInventoryImageUrl(this.m_itemRecord.GetBaseDefinition(), true, playerClass, false);
+						this.m_icon.visible = true;
 					}
 					if (this.m_ovenLight != null)
 					{
@@ -137,9 +137,9 @@ namespace game.ui3d.forge
 				}
 				else
 				{
-					if (this.bxo != null)
+					if (this.m_icon != null)
 					{
-						this.bxo.visible = false;
+						this.m_icon.visible = false;
 					}
 					if (this.m_ovenLight != null)
 					{

@@ -55,10 +55,10 @@ namespace game.ui3d.forge
 			{
 				if (m_itemRecord != null) 
 				{
-					if (bxo != null)
+					if (m_icon != null)
 					{
-  						bxo.url = (RxItemPackageAsset.GetInventoryImageUrl(m_itemRecord.GetBaseDefinition(), true, playerClass, false));
-						bxo.visible = true;
+  						m_icon.url = (RxItemPackageAsset.GetInventoryImageUrl(m_itemRecord.GetBaseDefinition(), true, playerClass, false));
+						m_icon.visible = true;
 					}
 					if (m_ovenLight != null)
 					{
@@ -73,9 +73,9 @@ namespace game.ui3d.forge
 				}
 				else
 				{
-					if ((bxo != null))
+					if ((m_icon != null))
 					{
-						bxo.visible = false;
+						m_icon.visible = false;
 					}
 					if (m_ovenLight != null)
 					{

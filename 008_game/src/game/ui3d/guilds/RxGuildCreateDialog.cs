@@ -123,8 +123,8 @@ namespace game.ui3d.guilds
 			}
 			else if (name == "closeButton")
 			{
-				closeButton = element as RxButton;
-				closeButton.SetCallback(m_backFunction);
+				m_closeButton = element as RxButton;
+				m_closeButton.SetCallback(m_backFunction);
 			}
 			else if (name == "nameWarning")
 			{

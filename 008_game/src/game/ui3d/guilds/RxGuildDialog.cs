@@ -1028,8 +1028,8 @@ namespace game.ui3d.guilds
 			}
 			if (name == "closeButton")
 			{
-				this.closeButton = (element as RxButton);
-				this.closeButton.SetCallback(new Action<bool>(this.Hide), null);
+				this.m_closeButton = (element as RxButton);
+				this.m_closeButton.SetCallback(new Action<bool>(this.Hide), null);
 				return;
 			}
 			if (name == "createButton")

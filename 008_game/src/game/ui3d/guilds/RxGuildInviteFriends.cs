@@ -77,9 +77,9 @@ namespace game.ui3d.guilds
 				}
 			}
 
-			if ( closeButton != null )
+			if ( m_closeButton != null )
 			{
-				closeButton.SetCallback ( new Action( delegate() {
+				m_closeButton.SetCallback ( new Action( delegate() {
 					Hide( true );
 				} ) );
 			}
@@ -528,7 +528,7 @@ namespace game.ui3d.guilds
 				panel.m_emblem = elem as RxBitmap;
 			} );
 			s_elements["closeButton"] = new Action<RxGuildInviteFriends, RxUI3DElement>( delegate( RxGuildInviteFriends panel, RxUI3DElement elem ) {
-				panel.closeButton = elem as RxButton;	
+				panel.m_closeButton = elem as RxButton;	
 			} );
 			// list header needs to be setup properly in OnSkinPartAdded for headers to work
 			s_elements["columnBg1"] = new Action<RxGuildInviteFriends, RxUI3DElement>( delegate( RxGuildInviteFriends panel, RxUI3DElement elem ) {

@@ -30,7 +30,7 @@ namespace game.ui3d.hud
 		{
 			base.UpdateDisplayState();
 			// The background shows only while the tile is selected.
-			m_background.visible = m_selected;
+			m_background.visible = _selected;
 		}
 	}
 }

@@ -249,9 +249,9 @@ namespace game.ui3d.hud
 		public override void SetData(object data)
 		{
 			int previousRow = this.GetDataRow();
-			base.data = data;
+			base._data = data;
 			// Null data clears the button's data and leaves all labels and images as they were.
-			if (base.data == null)
+			if (base._data == null)
 			{
 				return;
 			}
@@ -261,7 +261,7 @@ namespace game.ui3d.hud
 				{
 					RxHudToasterButton.SetDataSites.Site0 = new PSGetMember("type");
 				}
-				if (RxHudToasterButton.SetDataSites.Site0.GetMemberImplicitToBoolean(base.data))
+				if (RxHudToasterButton.SetDataSites.Site0.GetMemberImplicitToBoolean(base._data))
 				{
 					if (RxHudToasterButton.SetDataSites.Site1 == null)
 					{
@@ -274,7 +274,7 @@ namespace game.ui3d.hud
 					// Entries tagged with a system trigger type get their CSV row resolved here,
 					// by asking the timed dialogs manager for the next system toaster. A type with
 					// no mapping gets row -1.
-					RxHudToasterButton.SetDataSites.Site1.SetMemberToInt(base.data, this.GetRowBasedOnSystemTrigger(RxHudToasterButton.SetDataSites.Site2.GetMemberToInt(base.data)));
+					RxHudToasterButton.SetDataSites.Site1.SetMemberToInt(base._data, this.GetRowBasedOnSystemTrigger(RxHudToasterButton.SetDataSites.Site2.GetMemberToInt(base._data)));
 				}
 				// Hides every background before the one for the current row is shown at the end.
 				// Without this, a button reused for a different row would keep the old slot
@@ -812,7 +812,7 @@ namespace game.ui3d.hud
 				// before this call. Re-sending data for the same row keeps a running countdown
 				// instead of restarting a duration-based timer from now. previousRow must be read
 				// before base.data is overwritten.
-				if (PSBinaryOperation.InequalityIntObj(previousRow, RxHudToasterButton.SetDataSites.Site2C.GetMemberToUntyped(base.data)))
+				if (PSBinaryOperation.InequalityIntObj(previousRow, RxHudToasterButton.SetDataSites.Site2C.GetMemberToUntyped(base._data)))
 				{
 					if (RxHudToasterButton.SetDataSites.Site2D == null)
 					{
@@ -1174,14 +1174,14 @@ namespace game.ui3d.hud
 			{
 				return;
 			}
-			if (base.data != null)
+			if (base._data != null)
 			{
 				if (RxHudToasterButton.UpdateSites.Site0 == null)
 				{
 					RxHudToasterButton.UpdateSites.Site0 = new PSGetMember("row");
 				}
 				// A falsy row, including row 0, disables the countdown.
-				if (RxHudToasterButton.UpdateSites.Site0.GetMemberImplicitToBoolean(base.data))
+				if (RxHudToasterButton.UpdateSites.Site0.GetMemberImplicitToBoolean(base._data))
 				{
 					double now = RxDate.Now(true);
 					RxAssetCSV hudToastersCSV = RxGlobalAssets.s_hudToastersCSV;
@@ -1189,7 +1189,7 @@ namespace game.ui3d.hud
 					{
 						RxHudToasterButton.UpdateSites.Site1 = new PSGetMember("row");
 					}
-					object rowAsObject = hudToastersCSV.GetRowAsObject(RxHudToasterButton.UpdateSites.Site1.GetMemberToInt(base.data));
+					object rowAsObject = hudToastersCSV.GetRowAsObject(RxHudToasterButton.UpdateSites.Site1.GetMemberToInt(base._data));
 					if (this.m_endDate > 0.0)
 					{
 						if (this.m_endDate > now)
@@ -1232,7 +1232,7 @@ namespace game.ui3d.hud
 
 		private void ExecuteEndedCallback()
 		{
-			if (base.data != null)
+			if (base._data != null)
 			{
 				RxAssetCSV hudToastersCSV = RxGlobalAssets.s_hudToastersCSV;
 				if (RxHudToasterButton.EndedCallbackSites.Site0 == null)
@@ -1242,9 +1242,9 @@ namespace game.ui3d.hud
 				// Item-offer toasters drop their data once they end or are clicked. That stops
 				// Update and later clicks from using the row again. Other toasters keep their
 				// data.
-				if (hudToastersCSV.GetColString("showPanelDialogType", RxHudToasterButton.EndedCallbackSites.Site0.GetMemberToInt(base.data)) == "itemoffer")
+				if (hudToastersCSV.GetColString("showPanelDialogType", RxHudToasterButton.EndedCallbackSites.Site0.GetMemberToInt(base._data)) == "itemoffer")
 				{
-					base.data = null;
+					base._data = null;
 				}
 			}
 			if (this.m_endedCallback != null)
@@ -1277,13 +1277,13 @@ namespace game.ui3d.hud
 			{
 				this.m_slot.HideTooltip();
 			}
-			if (RxGlobalAssets.s_hudToastersCSV != null && base.data != null)
+			if (RxGlobalAssets.s_hudToastersCSV != null && base._data != null)
 			{
 				if (RxHudToasterButton.MouseClickSites.Site1 == null)
 				{
 					RxHudToasterButton.MouseClickSites.Site1 = new PSGetMember("row");
 				}
-				object rowAsObject = RxGlobalAssets.s_hudToastersCSV.GetRowAsObject(RxHudToasterButton.MouseClickSites.Site1.GetMemberToInt(base.data));
+				object rowAsObject = RxGlobalAssets.s_hudToastersCSV.GetRowAsObject(RxHudToasterButton.MouseClickSites.Site1.GetMemberToInt(base._data));
 				if (rowAsObject != null)
 				{
 					if (Rx3DDialogManager.instance.GetTimedDialogsManager() != null)
@@ -1439,19 +1439,19 @@ namespace game.ui3d.hud
 			// Returns -1 when there is no data, or when the row member is missing or falsy. A row
 			// of 0 is falsy, so it also returns -1.
 			object row = -1;
-			if (PSConverter.ToBoolean(base.data))
+			if (PSConverter.ToBoolean(base._data))
 			{
 				if (RxHudToasterButton.DataRowSites.Site0 == null)
 				{
 					RxHudToasterButton.DataRowSites.Site0 = new PSGetMember("row");
 				}
-				if (RxHudToasterButton.DataRowSites.Site0.GetMemberImplicitToBoolean(base.data))
+				if (RxHudToasterButton.DataRowSites.Site0.GetMemberImplicitToBoolean(base._data))
 				{
 					if (RxHudToasterButton.DataRowSites.Site1 == null)
 					{
 						RxHudToasterButton.DataRowSites.Site1 = new PSGetMember("row");
 					}
-					row = RxHudToasterButton.DataRowSites.Site1.GetMemberToUntyped(base.data);
+					row = RxHudToasterButton.DataRowSites.Site1.GetMemberToUntyped(base._data);
 				}
 			}
 			return PSConverter.ToInt(row);

@@ -94,19 +94,19 @@ namespace game.ui3d.hud
 			
 			// The arena label is chosen from the map current at skin creation time.
 			DefineSkinPart("closeButton", true, (RxButton element) => {		
-				closeButton = element;
-				closeButton.SetClickSound("uiEndLevelButtonClick");
+				m_closeButton = element;
+				m_closeButton.SetClickSound("uiEndLevelButtonClick");
 				String mapName = RxMaster.GetMapName();
 				Boolean isArena = RxProgressionManager.IsArenaMap(mapName);
 				if (isArena)
 				{
-					closeButton.SetLocaleId("button_label_arena_end_level");
+					m_closeButton.SetLocaleId("button_label_arena_end_level");
 				}
 				else
 				{
-					closeButton.SetLocaleId("button_label_end_level");
+					m_closeButton.SetLocaleId("button_label_end_level");
 				}
-				closeButton.SetCallback(OnCloseButtonClicked);
+				m_closeButton.SetCallback(OnCloseButtonClicked);
 			});
 			
 			DefineSkinPart("failButtonContainer", true, (RxUI3DElement element) => {
@@ -264,9 +264,9 @@ namespace game.ui3d.hud
 					Tween.from(this.m_closeButtonContainer, 0.5, _root.Object_fn.Object(new string [] { "delay", "colorMatrixFilter", "immediateRender", "ease" }, new object [] { 2.5, _root.Object_fn.Object(new string [] { "brightness", "contrast" }, new object [] { 3, 3 }), false, new Func<double, double, double, double, double>(Sine.easeOut) }));
 				}
 				
-				if (this.closeButton != null) {
+				if (this.m_closeButton != null) {
 					// repeat -1 with yoyo pulses the button forever. OnRemovedFromStage kills it.
-					Tween.to(this.closeButton, 0.4, _root.Object_fn.Object(new string [] { "delay", "repeat", "yoyo", "colorMatrixFilter", "ease", "immediateRender" }, new object [] { 3.5, -1, true, _root.Object_fn.Object(new string [] { "brightness", "contrast" }, new object [] { 1.6, 1.6 }), new Func<double, double, double, double, double>(Linear.easeNone), false }));
+					Tween.to(this.m_closeButton, 0.4, _root.Object_fn.Object(new string [] { "delay", "repeat", "yoyo", "colorMatrixFilter", "ease", "immediateRender" }, new object [] { 3.5, -1, true, _root.Object_fn.Object(new string [] { "brightness", "contrast" }, new object [] { 1.6, 1.6 }), new Func<double, double, double, double, double>(Linear.easeNone), false }));
 				}
 			}
 			else {
@@ -351,8 +351,8 @@ namespace game.ui3d.hud
 				localPlayer.abilitiesUsable = true;
 				localPlayer.itemsUsable = true;
 			}
-			if (this.closeButton != null) {
-				Tween.killTweensOf(this.closeButton, false);
+			if (this.m_closeButton != null) {
+				Tween.killTweensOf(this.m_closeButton, false);
 			}
 			if (this.m_failButton != null) {
 				Tween.killTweensOf(this.m_failButton, false);
@@ -614,12 +614,12 @@ namespace game.ui3d.hud
 					}
 				}        
 				
-				if (this.closeButton != null) {
+				if (this.m_closeButton != null) {
 					if (RxMaster.IsGuildRaid()) {
-						this.closeButton.visible = true;
+						this.m_closeButton.visible = true;
 					}
 					else {
-						this.closeButton.visible = false;
+						this.m_closeButton.visible = false;
 					}
 				}
 				

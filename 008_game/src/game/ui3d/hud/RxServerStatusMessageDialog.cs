@@ -75,10 +75,10 @@ namespace game.ui3d.hud
 				m_messageField.maxWidth = m_messageField.width;
 				m_messageField.mouseEnabled = true;
 			} else if (name == "closeButton") {
-				closeButton = element as RxButton;
-				closeButton.SetCallback(new Action<Event>(OnCloseButtonClicked), null);
-				closeButton.visible = false;
-				closeButton.addEventListener("resize", new Action<Event>(OnTextContainerResized), false, 0, true);
+				m_closeButton = element as RxButton;
+				m_closeButton.SetCallback(new Action<Event>(OnCloseButtonClicked), null);
+				m_closeButton.visible = false;
+				m_closeButton.addEventListener("resize", new Action<Event>(OnTextContainerResized), false, 0, true);
 			} else if (name == "textScroller") {
 				m_textScroller = element as RxUIScroller;
 				m_textScroller.addEventListener("scrollerClick", new Action<Event>(OnScrollerClicked), false, 0, true);
@@ -130,19 +130,19 @@ namespace game.ui3d.hud
 		
 		private void UpdateUIElements()
 		{
-			if (m_childrenCreated && m_data != null) {
+			if (m_childrenCreated && _data != null) {
 				if (m_messageField != null) {
 					// A locale id takes precedence over raw message text. Raw text is set as HTML
 					// directly.
-					if (m_data.hasOwnProperty("messageId")) {
+					if (_data.hasOwnProperty("messageId")) {
 						m_messageField.useHTMLText = true;
-						m_messageField.SetLocaleId(m_data.messageId as string, null, false);
+						m_messageField.SetLocaleId(_data.messageId as string, null, false);
 					} else {
-						m_messageField.htmlText = m_data.message as string;
+						m_messageField.htmlText = _data.message as string;
 					}
 				}
-				if (closeButton != null) {
-					closeButton.visible = (m_data.type as string) == TYPE_MESSAGE;
+				if (m_closeButton != null) {
+					m_closeButton.visible = (_data.type as string) == TYPE_MESSAGE;
 				}
 			}
 		}
@@ -197,12 +197,12 @@ namespace game.ui3d.hud
 				// A visible scroll bar sets the content's right edge in place of the text width.
 				m_measuredWidth = m_scrollBar.right;
 			}
-			if (closeButton != null) {
-				closeButton.x = m_measuredWidth + CLOSE_BUTTON_GAP;
-				m_measuredWidth += closeButton.width + CLOSE_BUTTON_GAP;
+			if (m_closeButton != null) {
+				m_closeButton.x = m_measuredWidth + CLOSE_BUTTON_GAP;
+				m_measuredWidth += m_closeButton.width + CLOSE_BUTTON_GAP;
 				// The panel is made tall enough to contain the close button even when the text is
 				// short.
-				m_measuredHeight = RxMath.MaxNumber(m_measuredHeight, closeButton.bottom + m_topPadding);
+				m_measuredHeight = RxMath.MaxNumber(m_measuredHeight, m_closeButton.bottom + m_topPadding);
 			}
 			
 			width = m_measuredWidth + m_leftPadding;

@@ -21,7 +21,7 @@ namespace game.ui3d.inventory
 		public override void SetData(object value)
 		{
 			var _sortType = value as string;
-			base.data = _sortType;
+			base._data = _sortType;
 			var _inventorySortsCSV = RxGlobalAssets.s_inventorySortsCSV;
 			// Unknown sort keys and calls made before the skin parts exist leave the label and
 			// icon untouched, though the key is still stored as data.

@@ -22,7 +22,7 @@ namespace game.ui3d.inventory
 		
 		public override void SetData(object data)
 		{
-			base.data = data;
+			base._data = data;
 			if (m_childrenCreated)
 			{
 				if (m_labelField != null)

@@ -30,16 +30,16 @@ namespace game.ui3d.inventory
 		
 		public override void SetData(object value)
 		{
-			base.data = value;
+			base._data = value;
 			if (m_childrenCreated)
 			{
 				if (m_labelField != null)
 				{
 					m_labelField.SetLocaleId("dialog_skins_no_skin");
 					// The "no skin" label shows only when there is no skin id.
-					m_labelField.visible = (base.data == null || "" + base.data == string.Empty);
+					m_labelField.visible = (base._data == null || "" + base._data == string.Empty);
 				}
-				m_background.url = RxItemPackageAsset.GetInventoryImageUrl(base.data as string);
+				m_background.url = RxItemPackageAsset.GetInventoryImageUrl(base._data as string);
 			}
 		}
 		
@@ -49,7 +49,7 @@ namespace game.ui3d.inventory
 			if (m_selectedLabel != null)
 			{
 				// The selected marker is never shown on the "no skin" entry.
-				m_selectedLabel.visible = (selected && "" + base.data != string.Empty);
+				m_selectedLabel.visible = (_selected && "" + base._data != string.Empty);
 			}
 		}
 		

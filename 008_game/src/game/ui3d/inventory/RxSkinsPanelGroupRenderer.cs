@@ -19,29 +19,29 @@ namespace game.ui3d.inventory
 		
 		public override void SetData(object data)
 		{
-			base.data = data;
+			base._data = data;
 			if (m_childrenCreated)
 			{
 				if (m_labelField != null)
 				{
-					if (base.data == null || "" + base.data == string.Empty)
+					if (base._data == null || "" + base._data == string.Empty)
 					{
 						m_labelField.SetLocaleId("dialog_skins_no_skin");
 					}
 					else
 					{
 						// The CSV's display-name value is used as the locale id.
-						m_labelField.SetLocaleId(RxGlobalAssets.s_itemCSV.GetMappedString("dispName", base.data as string));
+						m_labelField.SetLocaleId(RxGlobalAssets.s_itemCSV.GetMappedString("dispName", base._data as string));
 					}
 				}
-				SetIconUrl(RxItemPackageAsset.GetInventoryImageUrl(base.data as string, true), false);
+				SetIconUrl(RxItemPackageAsset.GetInventoryImageUrl(base._data as string, true), false);
 			} 
 		}
 		
 		protected override void UpdateDisplayState()
 		{
 			base.UpdateDisplayState();
-			m_background.visible = selected;
+			m_background.visible = _selected;
 		}
 		
 	}

@@ -305,9 +305,9 @@ namespace game.ui3d.leaderboards
             string eventId = null;
             // The rank icons are refreshed only when the panel data is an event schedule entry
             // that has leaderboard data.
-            if (clg is RxSpecialEvent_EventScheduleData)
+            if (_data is RxSpecialEvent_EventScheduleData)
             {
-                eventId = (clg as RxSpecialEvent_EventScheduleData).eventId;
+                eventId = (_data as RxSpecialEvent_EventScheduleData).eventId;
             }
             if (eventId != null)
             {
@@ -397,7 +397,7 @@ namespace game.ui3d.leaderboards
         {
             // Stored before the children check so that Update can read the event id even while
             // SetData is deferred.
-            clg = data;
+            _data = data;
 			if (m_childrenCreated)
 			{
 				if (data != null)

@@ -70,21 +70,21 @@ namespace game.ui3d.leaderboards
         public override void SetData(object data)
         {
             base.SetData(data);
-            if (this.data != null)
+            if (this._data != null)
             {
                 // data is read dynamically, so any object with placeLabelId and/or rewards works.
                 // A missing property simply leaves that part unchanged.
-                if (PlayScript.Dynamic.hasOwnProperty(this.data, "placeLabelId"))
+                if (PlayScript.Dynamic.hasOwnProperty(this._data, "placeLabelId"))
                 {
-                    string placeLabelId = (this.data as dynamic).placeLabelId;
+                    string placeLabelId = (this._data as dynamic).placeLabelId;
                     if (this.m_placeLabel != null)
                     {
                         this.m_placeLabel.SetLocaleId(placeLabelId, null, false);
                     }
                 }
-                if (PlayScript.Dynamic.hasOwnProperty(this.data, "rewards"))
+                if (PlayScript.Dynamic.hasOwnProperty(this._data, "rewards"))
                 {
-                    Vector<string> rewards = (this.data as dynamic).rewards;
+                    Vector<string> rewards = (this._data as dynamic).rewards;
                     this.SetRewards(rewards);
                 }
             }

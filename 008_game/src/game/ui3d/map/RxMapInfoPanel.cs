@@ -81,8 +81,8 @@ namespace game.ui3d.map
 		{
 			this.DefineSkinPart("closeButton", true, delegate(RxButton element)
 			{
-				this.closeButton = element;
-				this.closeButton.SetCallback(new Action<bool>(this.Hide), null);
+				this.m_closeButton = element;
+				this.m_closeButton.SetCallback(new Action<bool>(this.Hide), null);
 			});
 			this.DefineSkinPart("normalBanner", true, delegate(RxMapInfoPanelBanner element)
 			{

@@ -68,7 +68,7 @@ namespace game.ui3d.panels
 		{
 			// The cell's own class id: the hero switches to this class before the promotion panel
 			// opens.
-			uint id = PSConverter.AsUInt(this.currentData);
+			uint id = PSConverter.AsUInt(this._data);
 			var hero = RxHeroLocal.FindPlayer();
 			if (hero != null)
 			{
@@ -82,27 +82,27 @@ namespace game.ui3d.panels
 			base.OnChildrenCreated(success);
 			if (success)
 			{
-				if (this.contentClass != null)
+				if (this.m_descriptionField != null)
 				{
-					this.contentClass.SetMaxLines(3, true);
+					this.m_descriptionField.SetMaxLines(3, true);
 				}
 				// Reapplies data assigned before the skin parts existed; SetData skips every null
 				// part, so earlier calls may have drawn nothing.
-				this.SetData(this.currentData);
+				this.SetData(this._data);
 			}
 		}
 
 		public override void SetData (object value)
 		{
-			this.currentData = value;
-			var playerClass = PSConverter.AsUInt(this.currentData);
+			this._data = value;
+			var playerClass = PSConverter.AsUInt(this._data);
 
 			if (this.m_background != null)
 			{
 				this.m_background.SetUrl(RxPlayerClassUtils.GetBackgroundImageForClass(playerClass));
 			}
 
-			if (this.classIcon != null)
+			if (this.m_icon != null)
 			{
 				this.SetIconUrl(RxPlayerClassUtils.GetIconForClass(playerClass));
 			}
@@ -112,19 +112,19 @@ namespace game.ui3d.panels
 				this.m_labelField.SetLocaleId(RxPlayerClassUtils.GetStringIdForPlayerClassTitle(playerClass));
 			}
 
-			if (this.contentClass != null)
+			if (this.m_descriptionField != null)
 			{
 				var hero = RxHeroLocal.FindPlayer();
 				// Before the tutorial mission is complete, the description is shown instead of the
 				// hero's level for this class.
 				if (hero != null && RxClassSelectionPanel.IsSelectClassMissionComplete())
 				{
-					this.contentClass.SetLocaleId("label_class_level", _root.Array_fn.Array(new[] { hero.GetLevelForClass(playerClass) }));
+					this.m_descriptionField.SetLocaleId("label_class_level", _root.Array_fn.Array(new[] { hero.GetLevelForClass(playerClass) }));
 				}
 				else
 				{
 					// display normal info for this class
-					this.contentClass.SetLocaleId(RxPlayerClassUtils.GetStringIdForPlayerClassDescription(playerClass));
+					this.m_descriptionField.SetLocaleId(RxPlayerClassUtils.GetStringIdForPlayerClassDescription(playerClass));
 				}
 			}
 
@@ -208,9 +208,9 @@ namespace game.ui3d.panels
 
 		public override void SetSelected(bool value, bool initialSelect = false)
 		{
-			// Taken before the base call, which updates m_isSelected, so it reflects the real
+			// Taken before the base call, which updates _selected, so it reflects the real
 			// transition.
-			bool changed = this.m_isSelected != value;
+			bool changed = this._selected != value;
 			base.SetSelected(value, initialSelect);
 
 			// kill any tweens first
@@ -294,9 +294,9 @@ namespace game.ui3d.panels
 				this.SetColorTransform(null);
 			}
 
-			if (this.m_isSelectedFlagField != null)
+			if (this.m_selectedLabel != null)
 			{
-				this.m_isSelectedFlagField.visible = m_isSelected;
+				this.m_selectedLabel.visible = _selected;
 			}
 		}
 

@@ -36,12 +36,12 @@ namespace game.ui3d.panels
 		{
 			if (name == "closeButton")
 			{
-				this.closeButton = element as RxButton;
-				this.closeButton.SetApplyDisabledFilters(true);
-				this.closeButton.SetCallback(() => this.OnCloseButtonClicked());
+				this.m_closeButton = element as RxButton;
+				this.m_closeButton.SetApplyDisabledFilters(true);
+				this.m_closeButton.SetCallback(() => this.OnCloseButtonClicked());
 
 				// disable until select_class_mission is completed
-				this.closeButton.SetEnabled(RxClassSelectionPanel.IsSelectClassMissionComplete());
+				this.m_closeButton.SetEnabled(RxClassSelectionPanel.IsSelectClassMissionComplete());
 			}
 			else if (name == "titleField")
 			{
@@ -154,10 +154,10 @@ namespace game.ui3d.panels
 					}
 				}
 			}
-			if (this.closeButton != null)
+			if (this.m_closeButton != null)
 			{
 				// Re-activate close button after class was selected the first time or after switching class.
-				this.closeButton.SetEnabled(true, true);
+				this.m_closeButton.SetEnabled(true, true);
 			}
 		}
 
@@ -181,9 +181,9 @@ namespace game.ui3d.panels
 				RxUI.addEventListener("PlayerClassChanged", OnPlayerClassChanged);
 				UpdateSelectedClass();
 
-				if (!IsSelectClassMissionComplete() && this.closeButton != null)
+				if (!IsSelectClassMissionComplete() && this.m_closeButton != null)
 				{
-					this.closeButton.SetEnabled(false, true);
+					this.m_closeButton.SetEnabled(false, true);
 				}
 			}
 

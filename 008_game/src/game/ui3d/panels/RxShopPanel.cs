@@ -83,8 +83,8 @@ namespace game.ui3d.panels
 		{
 			if (name == "closeButton")
 			{
-				bzb = element as RxButton;
-				bzb.SetCallback( OnCloseButtonClicked );
+				m_closeButton = element as RxButton;
+				m_closeButton.SetCallback( OnCloseButtonClicked );
 			}
 			else if (name == "titleField")
 			{

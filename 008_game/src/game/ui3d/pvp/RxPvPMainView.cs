@@ -55,8 +55,8 @@ namespace game.ui3d.pvp
 			// The "as" casts give null if the skin element has another type, so the following call
 			// would throw.
 			if (name == "closeButton") {
-				closeButton = element as RxButton;
-				closeButton.SetCallback(OnCloseButtonClicked);
+				m_closeButton = element as RxButton;
+				m_closeButton.SetCallback(OnCloseButtonClicked);
 				return;
 			}
 			if (name == "playButton") {

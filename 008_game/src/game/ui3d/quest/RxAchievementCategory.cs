@@ -50,7 +50,7 @@ namespace game.ui3d.quest
 
 		override public void SetData(object data)
 		{
-			this.data = data;
+			this._data = data;
 			
 			if(m_normalButton != null)
 			{

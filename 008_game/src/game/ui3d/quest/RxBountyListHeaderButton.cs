@@ -61,9 +61,9 @@ namespace game.ui3d.quest
 		/// </summary>
 		override public void SetData(object value)
 		{
-			m_data = value;
+			_data = value;
 			
-			string subType = m_data as string;
+			string subType = _data as string;
 			
 			if (subType != null)
 			{

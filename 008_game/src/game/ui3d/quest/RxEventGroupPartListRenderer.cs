@@ -72,7 +72,7 @@ namespace game.ui3d.quest
 		
 		public override void SetData(object value)
 		{
-			this.clg = value;
+			this._data = value;
 			// Assumes value is a RxMission_MissionScheduleData; any other type leaves missionData
 			// null and the next line throws.
 			RxMission_MissionScheduleData missionData = value as RxMission_MissionScheduleData;
@@ -80,9 +80,9 @@ namespace game.ui3d.quest
 			bool isCompleted = RxMissionManager.instance.IsMissionCompleted(missionData.missionId);
 			int activeMissionIndex = RxMissionManager.instance.GetActiveMissionIndexForGroupContainingMission(missionData.missionId);
 			// The bxo part is shown only once this part's mission is completed.
-			if (this.bxo != null)
+			if (this.m_icon != null)
 			{
-				this.bxo.visible = isCompleted;
+				this.m_icon.visible = isCompleted;
 			}
 			// The plain label shows only on the group's active, not yet completed part; every
 			// other incomplete part shows the locked label instead, so at most one of the two is
@@ -116,11 +116,11 @@ namespace game.ui3d.quest
 			}
 			if (this.m_toggledBackground != null)
 			{
-				this.m_toggledBackground.visible = this.clh;
+				this.m_toggledBackground.visible = this._selected;
 			}
 			if (this.m_selectedHighlight != null)
 			{
-				this.m_selectedHighlight.visible = this.clh;
+				this.m_selectedHighlight.visible = this._selected;
 			}
 			return;
 		}

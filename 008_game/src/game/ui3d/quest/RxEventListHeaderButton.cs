@@ -72,10 +72,10 @@ namespace game.ui3d.quest
 		
 		public override void SetData(object value)
 		{
-			this.clg = value;
+			this._data = value;
 			// Only a string counts as a subtype; any other value clears the label and skips the
 			// icon and counter.
-			string type = this.clg as string;
+			string type = this._data as string;
 			if (type != null)
 			{
 				this.UpdateXFLSymbolForType(type);
@@ -91,7 +91,7 @@ namespace game.ui3d.quest
 				else
 				{
 					this.SetHeaderAndDescriptionLocaleIds(type);
-					if (this.bxo != null)
+					if (this.m_icon != null)
 					{
 						this.SetIconUrl(this.GetIconUrlForSubType(type), false);
 					}
@@ -135,8 +135,8 @@ namespace game.ui3d.quest
 			_root.Array tooltipParams = null;
 			// The header is enabled whenever it has any data at all; CheckPreReqs gets its tooltip
 			// arguments by value, so nothing it assigns reaches this method.
-			int isReady = this.clg != null ? 1 : 0;
-			string type = this.clg as string;
+			int isReady = this._data != null ? 1 : 0;
+			string type = this._data as string;
 			this.CheckPreReqs(type, tooltipStringId, tooltipParams);
 			this.SetEnabled(isReady != 0, false);
 			if (isReady != 0)
@@ -168,9 +168,9 @@ namespace game.ui3d.quest
 				// enabled state.
 				this.m_lockImage.visible = !this.enabled;
 			}
-			if (this.bxo != null)
+			if (this.m_icon != null)
 			{
-				this.bxo.visible = this.enabled;
+				this.m_icon.visible = this.enabled;
 			}
 			return;
 		}

@@ -129,7 +129,7 @@ namespace game.ui3d.quest
 			);
 			DefineSkinPart("selectedHighlight", true, delegate (RxBitmap element)
 			{
-				bxp = element;
+				m_selectedHighlight = element;
 				return;
 			}
 			);
@@ -268,8 +268,8 @@ namespace game.ui3d.quest
 		
 		public override void SetData(object value)
 		{
-			this.clg = value;
-			this.m_scheduleData = this.clg as Vector<RxMission_MissionScheduleData>;
+			this._data = value;
+			this.m_scheduleData = this._data as Vector<RxMission_MissionScheduleData>;
 			this.m_missionRowLoaded = false;
 			// The first schedule entry stands for the whole row; if its mission row is not cached
 			// yet, a busy indicator shows until OnMissionDataLoaded fills the row.
@@ -297,11 +297,11 @@ namespace game.ui3d.quest
 		{
 			// The previous state is read before the base call changes clh, so the part list is
 			// only touched on an actual change.
-			bool wasSelected = this.clh;
+			bool wasSelected = this._selected;
 			base.SetSelected(value, initialSelect);
-			if (this.m_partOrderList != null && this.clh != wasSelected)
+			if (this.m_partOrderList != null && this._selected != wasSelected)
 			{
-				if (this.clh)
+				if (this._selected)
 				{
 					int updateSelect = -1;
 					// On selection with no part chosen, the first incomplete part is picked; if
@@ -524,9 +524,9 @@ namespace game.ui3d.quest
 			{
 				this.m_labelField.visible = !value;
 			}
-			if (this.bxn != null)
+			if (this.m_descriptionField != null)
 			{
-				this.bxn.visible = !value;
+				this.m_descriptionField.visible = !value;
 			}
 			if (this.m_timeRemainingField != null)
 			{
@@ -550,10 +550,10 @@ namespace game.ui3d.quest
 				// exists, which replaces this value with its own bottom.
 				this.m_measuredHeight = this.m_labelField.bottom - 2;
 			}
-			if (this.bxn != null)
+			if (this.m_descriptionField != null)
 			{
-				this.bxn.y = padding;
-				this.m_measuredHeight = this.bxn.bottom;
+				this.m_descriptionField.y = padding;
+				this.m_measuredHeight = this.m_descriptionField.bottom;
 			}
 			if (this.m_partOrderList != null && this.m_partOrderList.visible)
 			{
@@ -636,9 +636,9 @@ namespace game.ui3d.quest
 				// never shorter than 1.
 				this.m_highlight.height = RxMath.MaxNumber(this.height - this.m_highlight.y * 2, 1);
 			}
-			if (this.bxp != null)
+			if (this.m_selectedHighlight != null)
 			{
-				this.bxp.height = RxMath.MaxNumber(this.height - this.bxp.y * 2, 1);
+				this.m_selectedHighlight.height = RxMath.MaxNumber(this.height - this.m_selectedHighlight.y * 2, 1);
 			}
 			return base.UpdateBounds();
 		}
@@ -717,9 +717,9 @@ namespace game.ui3d.quest
 						this.m_timeRemainingFieldExpiring.visible = false;
 					}
 				}
-				if (this.bxn != null)
+				if (this.m_descriptionField != null)
 				{
-					this.bxn.visible = true;
+					this.m_descriptionField.visible = true;
 					this.SetDescriptionLocaleId(RxStringUtils.GetStringIdForDifficultyLabel(RxProgressionManager.GetDifficultyForMission(currentSchedule.missionId), false), null);
 				}
 				if (this.m_comingSoonField != null)
@@ -743,9 +743,9 @@ namespace game.ui3d.quest
 				{
 					this.m_timeRemainingFieldExpiring.visible = false;
 				}
-				if (this.bxn != null)
+				if (this.m_descriptionField != null)
 				{
-					this.bxn.visible = false;
+					this.m_descriptionField.visible = false;
 				}
 				if (this.m_comingSoonField != null)
 				{

@@ -443,10 +443,10 @@ namespace game.ui3d.quest
             // Quest events call SetData with the same id, which counts as an update and plays a
             // sound. A different id, including the first after OnRemovedFromStage cleared data,
             // counts as new and fades in the "new" label.
-            bool isNewlyAdded = (value != this.data);
+            bool isNewlyAdded = (value != this._data);
 
-            this.data = value;
-            if (this.m_childrenCreated && PSConverter.ToBoolean(this.data))
+            this._data = value;
+            if (this.m_childrenCreated && PSConverter.ToBoolean(this._data))
             {
                 // Height starts again from the minimum and only grows to fit each description
                 // below. A description bottom of 40 gives 40, and one of 20 keeps 26.
@@ -648,7 +648,7 @@ namespace game.ui3d.quest
             // gave them.
             if (this.m_childrenCreated && this.IsStateInvalidated(2u))
             {
-                bool isTimerQuest = (RxQuestManager.GetQuestType(this.data as string) == "timer");
+                bool isTimerQuest = (RxQuestManager.GetQuestType(this._data as string) == "timer");
 
                 if (!isTimerQuest)
                 {
@@ -676,15 +676,15 @@ namespace game.ui3d.quest
         {
             RxQuestManager.removeEventListener("questStateChanged", new System.Action<RxQuestEvent>(this.OnQuestStateChanged));
             // Clearing data makes the next SetData after re-adding count as a newly added row.
-            this.data = null;
+            this._data = null;
         }
 
         private void OnQuestStateChanged(RxQuestEvent @event)
         {
             // Each row sees every quest event and only refreshes for its own quest id.
-            if (@event.questId == this.data as string)
+            if (@event.questId == this._data as string)
             {
-                this.SetData(this.data);
+                this.SetData(this._data);
             }
         }
 

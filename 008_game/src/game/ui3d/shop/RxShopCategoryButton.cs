@@ -65,7 +65,7 @@ namespace game.ui3d.shop
 		{
 			string aisleName = value as string;
 			
-			m_data = aisleName;
+			_data = aisleName;
 
 			// An unknown aisle name, or a call made before the children exist, only stores the
 			// name and leaves the display as it was.
@@ -190,7 +190,7 @@ namespace game.ui3d.shop
 			RemoveAllColorMatrices();
 			
 			// Disabled buttons never darken when pressed or selected.
-			if (IsEnabled() && (IsMouseDown() || m_selected))
+			if (IsEnabled() && (IsMouseDown() || _selected))
 			{
 				AddColorMatrix(RxColorMatrixConstants.DARK_TRANSFORM);
 			}

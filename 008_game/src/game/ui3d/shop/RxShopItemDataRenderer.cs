@@ -226,12 +226,12 @@ namespace game.ui3d.shop
 			// The renderer may still be in the update queue for the countdown of the previous
 			// offer. It is taken out here, and UpdateDisplayInfo adds it back only when the new
 			// offer needs a countdown.
-			if (m_data != value)
+			if (_data != value)
 			{
 				RxUI.RemoveElementFromUpdateQueue(this);
 			}
 
-			m_data = value;
+			_data = value;
 			
 			// Input stays off until UpdateDisplayInfo has finished filling the tile. That method
 			// turns input back on, so input stays off when there is no offer data or when the
@@ -249,7 +249,7 @@ namespace game.ui3d.shop
 					m_buyButton.visible = false;
 				}
 
-				RxStore_OfferInfo offerInfo = m_data as RxStore_OfferInfo;
+				RxStore_OfferInfo offerInfo = _data as RxStore_OfferInfo;
 
 				if (offerInfo != null)
 				{
@@ -291,7 +291,7 @@ namespace game.ui3d.shop
 
 		private bool IsChestOffer()
 		{
-			RxStore_OfferInfo offerInfo = m_data as RxStore_OfferInfo;
+			RxStore_OfferInfo offerInfo = _data as RxStore_OfferInfo;
 			
 			if (offerInfo != null)
 			{
@@ -304,7 +304,7 @@ namespace game.ui3d.shop
 		
 		private string GetOfferItemName()
 		{
-			RxStore_OfferInfo offerInfo = m_data as RxStore_OfferInfo;
+			RxStore_OfferInfo offerInfo = _data as RxStore_OfferInfo;
 
 			if (offerInfo != null) 
 			{
@@ -322,7 +322,7 @@ namespace game.ui3d.shop
 		
 		private int GetOfferItemQuantity()
 		{
-			RxStore_OfferInfo offerInfo = m_data as RxStore_OfferInfo;
+			RxStore_OfferInfo offerInfo = _data as RxStore_OfferInfo;
 			
 			if (offerInfo != null) 
 			{
@@ -339,7 +339,7 @@ namespace game.ui3d.shop
 		
 		private string GetOriginalOfferItemName()
 		{
-			RxStore_OfferInfo offerInfo = m_data as RxStore_OfferInfo;
+			RxStore_OfferInfo offerInfo = _data as RxStore_OfferInfo;
 			
 			if (offerInfo != null)
 			{
@@ -354,7 +354,7 @@ namespace game.ui3d.shop
 		
 		private RxInventory_ItemDescription GetFirstItemForOffer()
 		{
-			RxStore_OfferInfo offerInfo = m_data as RxStore_OfferInfo;
+			RxStore_OfferInfo offerInfo = _data as RxStore_OfferInfo;
 			
 			if ((offerInfo != null) && (offerInfo.items.length > 0))
 			{
@@ -391,7 +391,7 @@ namespace game.ui3d.shop
 
 		virtual public void UpdateDisplayInfo()
 		{
-			RxStore_OfferInfo offerInfo = m_data as RxStore_OfferInfo;
+			RxStore_OfferInfo offerInfo = _data as RxStore_OfferInfo;
 
 			if (offerInfo == null)
 			{
@@ -695,7 +695,7 @@ namespace game.ui3d.shop
 			if (m_ownedLabelField != null)
 			{
 				bool showCount = false;
-				RxStore_OfferInfo offerInfo = m_data as RxStore_OfferInfo;
+				RxStore_OfferInfo offerInfo = _data as RxStore_OfferInfo;
 				if (offerInfo != null)
 				{
 					string fullName = GetOfferItemName();
@@ -730,7 +730,7 @@ namespace game.ui3d.shop
 			
 		virtual public void UpdateEnabledState()
 		{
-			RxStore_OfferInfo offerInfo = m_data as RxStore_OfferInfo;
+			RxStore_OfferInfo offerInfo = _data as RxStore_OfferInfo;
 			// The tile is enabled only when it has offer data, is not locked or busy, and has not
 			// passed a valid end time. An offer without a valid end time never expires here.
 			this.enabled = offerInfo != null &&
@@ -742,7 +742,7 @@ namespace game.ui3d.shop
 		
 		private void UpdateTimeRemainingField()
 		{
-			RxStore_OfferInfo offerInfo = m_data as RxStore_OfferInfo;
+			RxStore_OfferInfo offerInfo = _data as RxStore_OfferInfo;
 
 			if (offerInfo == null)
 			{
@@ -803,7 +803,7 @@ namespace game.ui3d.shop
 
 		virtual public void PlayItemPurchasedAnimation(Delegate completeCallback, bool restoreButtonsAfterAnimation = true)
 		{
-			RxStore_OfferInfo offer = m_data as RxStore_OfferInfo;
+			RxStore_OfferInfo offer = _data as RxStore_OfferInfo;
 
 			if (offer != null)
 			{
@@ -938,11 +938,11 @@ namespace game.ui3d.shop
 
 			if (m_lockLabel != null)
 			{
-				if (value && m_data != null)
+				if (value && _data != null)
 				{
 					// The cast assumes that non-null data is always an RxStore_OfferInfo. If it is
 					// some other type, the cast yields null and reading unlockLevel throws.
-					m_lockLabel.SetLocaleId("store_item_locked", Array_fn.Array((m_data as RxStore_OfferInfo).unlockLevel));
+					m_lockLabel.SetLocaleId("store_item_locked", Array_fn.Array((_data as RxStore_OfferInfo).unlockLevel));
 				}
 
 				m_lockLabel.visible = value;

@@ -872,13 +872,13 @@ namespace game.ui3d.skills
 			if (changed && m_isSkillSlot == true)
 			{
 				if (IsSelected ()) {
-					if (m_slotContainer != null && icon != null) {
+					if (m_slotContainer != null && m_icon != null) {
 						if (m_isToggleAbility) {
 							if (m_iconSelectLoop == null) {
 								// This zero-length tween resets brightness and contrast first, so
 								// the looping pulse always starts from neutral. Guarding on
 								// m_iconSelectLoop keeps re-selection from stacking a second loop.
-								Tween.to(icon, 0,  new 
+								Tween.to(m_icon, 0,  new 
 									{
 										yoyo = true,
 					                    colorMatrixFilter = new {
@@ -889,7 +889,7 @@ namespace game.ui3d.skills
 									}
 								);
 								
-								m_iconSelectLoop = Tween.to(icon, 0.25,  new 
+								m_iconSelectLoop = Tween.to(m_icon, 0.25,  new 
 									{
 										repeat = -1,
 										yoyo = true,
@@ -938,7 +938,7 @@ namespace game.ui3d.skills
 				onComplete = new Action (OnSelectAnimationComplete)
 			});
 			
-			Tween.to (icon, 0, new 
+			Tween.to (m_icon, 0, new 
 			{
 				yoyo = true,
 			    colorMatrixFilter = new {
@@ -948,7 +948,7 @@ namespace game.ui3d.skills
 			    ease = new Func<double, double, double, double, double> (Linear.easeNone)
 			});
 			
-			m_iconSelectLoop = Tween.to (icon, 0.25, new 
+			m_iconSelectLoop = Tween.to (m_icon, 0.25, new 
 			{
 				repeat = -1,
 				yoyo = true,
@@ -968,7 +968,7 @@ namespace game.ui3d.skills
 		
 		private void KillTweens ()
 		{
-			if (icon != null && m_iconSelectLoop != null) {
+			if (m_icon != null && m_iconSelectLoop != null) {
 				m_iconSelectLoop.kill ();
 				m_iconSelectLoop = null;
 			}

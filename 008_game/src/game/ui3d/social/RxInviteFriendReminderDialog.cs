@@ -53,8 +53,8 @@ namespace game.ui3d.social
 		{
 			if (name == "closeButton")
 			{
-				closeButton = element as RxButton;
-				closeButton.SetCallback(new Action(OnCloseButtonClicked), null);
+				m_closeButton = element as RxButton;
+				m_closeButton.SetCallback(new Action(OnCloseButtonClicked), null);
 			}
 			else if (name == "inviteButton")
 			{

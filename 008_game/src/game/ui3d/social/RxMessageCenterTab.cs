@@ -22,10 +22,10 @@ namespace game.ui3d.social
 		{
 			base.SetData(data);
 
-			if (m_childrenCreated && PlayScript.DynamicRuntime.PSConverter.ToBoolean(m_data))
+			if (m_childrenCreated && PlayScript.DynamicRuntime.PSConverter.ToBoolean(_data))
 			{
-				int num = RxInboxManager.instance.GetNumMessages(m_data as string);
-				string localeId = RxStringUtils.GetStringIdForInboxItemType(m_data as string);
+				int num = RxInboxManager.instance.GetNumMessages(_data as string);
+				string localeId = RxStringUtils.GetStringIdForInboxItemType(_data as string);
 				if (num > 0)
 				{
 					// A count of 3 gives the tab label formatted from the type's string id and 3.

@@ -102,8 +102,8 @@ namespace game.ui3d.social {
 
 			this.m_friend = friend;
 			if (this.m_childrenCreated) {
-				if (this.bxo != null) {
-					this.bxo.SetUrlToFriendPortrait( this.m_friend );
+				if (this.m_icon != null) {
+					this.m_icon.SetUrlToFriendPortrait( this.m_friend );
 				}
 				if (this.m_friend != null) {
 					this.SetHero( game.actor.RxHero.FindPlayerByIndex( this.m_friend.GetPlayerIndex() ) );

@@ -148,8 +148,8 @@ namespace game.ui3d.social
 			_root.Array args = PlayScript.Support.CreateArgumentsArray(new System.Action<engine.social.RxFriend>(SetFriend), friend);
 			m_friend = friend;
 			if (m_childrenCreated) {
-				if (bxo != null) {
-					bxo.SetUrlToFriendPortrait(m_friend);
+				if (m_icon != null) {
+					m_icon.SetUrlToFriendPortrait(m_friend);
 				}
 				if (m_friend != null) {
 					// The hero may not exist yet; if not found, wait for its global initialized

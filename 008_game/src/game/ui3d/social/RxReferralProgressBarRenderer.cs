@@ -59,7 +59,7 @@ public class RxReferralProgressBarRenderer : RxXFLElement
 			return;
 		}
 		
-        clg = value;
+        _data = value;
         
 		if (((dynamic)value).prevValue == 0)
 		{
@@ -83,7 +83,7 @@ public class RxReferralProgressBarRenderer : RxXFLElement
 		
 	override public object GetData()
 	{
-        return clg;
+        return _data;
 	}
 }
 

@@ -121,7 +121,7 @@ namespace game.ui3d.guilds.controls
 		public override void SetData(object data)
 		{
 			base.SetData(data);
-			var guildContributionOption = clg as RxGuildContributionOption;
+			var guildContributionOption = _data as RxGuildContributionOption;
 			if (guildContributionOption != null)
 			{
 				if (guildContributionOption.GetType() == "offer")
@@ -238,7 +238,7 @@ namespace game.ui3d.guilds.controls
 				
 		void OnContributeButtonClick()
 		{
-			RxGuildContributionOption guildContributionOption = clg as RxGuildContributionOption;
+			RxGuildContributionOption guildContributionOption = _data as RxGuildContributionOption;
 			if (guildContributionOption != null)
 			{
 				if (guildContributionOption.GetType() == "offer")
@@ -269,7 +269,7 @@ namespace game.ui3d.guilds.controls
 
 		void OnContributionComplete(RxGuild_ContributionResponse msg)
 		{
-			var guildContributionOption = clg as RxGuildContributionOption;
+			var guildContributionOption = _data as RxGuildContributionOption;
 			if (guildContributionOption != null)
 			{
 				var offer = RxGuildManager.instance.GetContributionData(msg.offerId);
@@ -317,7 +317,7 @@ namespace game.ui3d.guilds.controls
 		public override void Update(double dt)
 		{
 			base.Update(dt);
-			var guildContributionOption = clg as RxGuildContributionOption;
+			var guildContributionOption = _data as RxGuildContributionOption;
 			if (guildContributionOption != null)
 			{
 				if (guildContributionOption.GetType() == "offer")

@@ -203,9 +203,9 @@ namespace game.ui3d.guilds.controls
 		{
 			// The previous state is captured before the base call, so the refresh runs only when
 			// the selection actually changes.
-			bool wasSelected = this.m_selected;
+			bool wasSelected = this._selected;
 			base.SetSelected(isSelected, initialSelect);
-			if (wasSelected != this.m_selected)
+			if (wasSelected != this._selected)
 			{
 				this.UpdateFromData(null);
 				if (this.m_over != null)

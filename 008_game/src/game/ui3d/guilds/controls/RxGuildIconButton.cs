@@ -50,7 +50,7 @@ namespace game.ui3d.guilds.controls
 			if (m_mouseOverImage != null)
 			{
 				// The hover image is suppressed while the button is selected.
-				this.m_mouseOverImage.visible = !this.m_selected;
+				this.m_mouseOverImage.visible = !this._selected;
 			}
 		}
 

@@ -62,7 +62,7 @@ namespace game.ui3d.guilds.controls
 		
 		override public void SetData(object value)
 		{
-			m_data = value as string;
+			_data = value as string;
 			string rewardKey = value as string;
 			if (rewardKey == null) {
 				this.visible = false;

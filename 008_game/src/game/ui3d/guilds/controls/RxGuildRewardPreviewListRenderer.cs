@@ -49,7 +49,7 @@ namespace game.ui3d.guilds.controls
 		
 		override public void SetData(object value)
 		{
-			m_data = value as string;
+			_data = value as string;
 			string rewardKey = value as string;
 			// A null or non-string value hides the row, which is how the list leaves unused cells
 			// blank.
