@@ -33,7 +33,9 @@ namespace jabber
 
 		public override string toString()
 		{
-			return formatToString("RoomEvent", "type", "bubbles", "cancelable", "nickname", "errorCode", "errorMessage");
+			return "[RoomEvent type=\"" + type + "\" bubbles=" + (bubbles ? "true" : "false") + " cancelable=" + (cancelable ? "true" : "false")
+				+ " nickname=" + (nickname != null ? "\"" + nickname + "\"" : "null") + " errorCode=" + errorCode
+				+ " errorMessage=" + (errorMessage != null ? "\"" + errorMessage + "\"" : "null") + "]";
 		}
 	}
 }

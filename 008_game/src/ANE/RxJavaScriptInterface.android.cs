@@ -1,7 +1,7 @@
 using System;
 using PlayScript;
 using Java.Interop;
-using System.Json;
+
 using PlayScript.DynamicRuntime;
 using Android.Webkit;
 

@@ -1,5 +1,5 @@
 using System;
-using PlayScript.Dynamic;
+
 using flash.utils;
 using PlayScript;
 using _root;

@@ -6,7 +6,7 @@ using game;
 using game.scene;
 using game.asset;
 using PlayScript;
-using PlayScript.Async;
+
 using PlayScript.DynamicRuntime;
 using System;
 using Type = System.Type;

@@ -1,9 +1,9 @@
 using System.Linq;
 using System;
 using PlayScript;
-using PlayScript.Chrono;
-using PlayScript.Dictionary;
-using PlayScript.BinaryData;
+
+
+
 using PlayScript.DynamicRuntime;
 using PlayScript.Expando;
 using PlayScript.RegExp;

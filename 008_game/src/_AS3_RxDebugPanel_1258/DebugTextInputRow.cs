@@ -16,6 +16,18 @@ namespace _AS3_RxDebugPanel_1258
 		private RxButton m_button;
 		
 		/// <summary>
+		/// A label, a text input and a button from the given XFL file; without a symbol name the
+		/// text-input-with-button symbol is used (its phone variant on phones).
+		/// </summary>
+		public DebugTextInputRow(string labelText, string buttonLabel, Delegate buttonCallback, string xflFileName, string symbolName = null)
+			: base(xflFileName, symbolName != null ? symbolName : (RxTarget.IsPhone() ? TEXT_INPUT_WITH_BUTTON_SYMBOL_PHONE : TEXT_INPUT_WITH_BUTTON_SYMBOL))
+		{
+			SetLabelText(labelText);
+			SetButtonLabel(buttonLabel);
+			SetButtonCallback(buttonCallback);
+		}
+		
+		/// <summary>
 		/// Keeps references to named skin parts; parts of the wrong type are stored as null.
 		/// </summary>
 		override protected void OnSkinPartAdded(string name, RxUI3DElement element)

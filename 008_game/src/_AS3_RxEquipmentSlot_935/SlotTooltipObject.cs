@@ -1,5 +1,5 @@
 using System;
-using PlayScript.Dynamic;
+
 using PlayScript;
 using _root;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PlayScript.Dynamic;
+
 using _root;
 
 #if !UNIFIED

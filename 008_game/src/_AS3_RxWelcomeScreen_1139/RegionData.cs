@@ -1,4 +1,4 @@
-using PlayScript.Dynamic;
+
 using _root;
 
 #if !UNIFIED

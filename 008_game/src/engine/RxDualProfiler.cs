@@ -1,8 +1,8 @@
 using System;
 using PlayScript;
-using PlayScript.Chrono;
-using PlayScript.Dictionary;
-using PlayScript.BinaryData;
+
+
+
 using PlayScript.DynamicRuntime;
 using PlayScript.Expando;
 using PlayScript.RegExp;

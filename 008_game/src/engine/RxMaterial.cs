@@ -1,25 +1,25 @@
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.Expando;
 using _root;
 using away3d;
 
-using away3d.arcane;
-using away3d.cameras;
+
+
 using away3d.containers;
-using away3d.core.managers;
-using away3d.core.mathx;
-using away3d.debug;
-using away3d.entities;
+
+
+
+
 using away3d.library.assets;
-using away3d.materials;
-using away3d.materials.lightpickers;
-using away3d.materials.methods;
-using away3d.materials.passes;
+
+
+
+
 using engine.asset;
 using engine.resource;
 using engine.core;
-using AS3 = engine.external.AS3;
+
 
 namespace engine
 {

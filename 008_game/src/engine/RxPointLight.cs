@@ -1,5 +1,5 @@
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.Expando;
 using _root;
 

@@ -1,12 +1,12 @@
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.Expando;
 using _root;
 
 using away3d;
-using away3d.core.@base;
-using away3d.materials;
-using away3d.debug;
+
+
+
 using engine.core;
 using engine.math;
 using engine.graphics.material;

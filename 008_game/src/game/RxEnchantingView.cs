@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 
 using PlayScript;
-using PlayScript.DynamicIL;
+
 using PlayScript.DynamicRuntime;
-using PlayScript.Async;
-using PlayScript.MovieClip;
+
+
 
 using engine.core;
 using engine.sound;

@@ -1053,7 +1053,7 @@ namespace game
 					// up.
 					Rx3DDragManager.addEventListener("dragBegin", OnDragBeginEvent);
 					Rx3DDragManager.addEventListener("dragEnd", OnDragEndEvent);
-					RxTransactionServer.instance.AddListener<RxInventory_ItemDescriptionUpdateMessage>(TRANSACTION_ITEM_DESCRIPTION_UPDATE, OnItemUpdate);
+					RxTransactionServer.instance.AddListener(TRANSACTION_ITEM_DESCRIPTION_UPDATE, new Action<RxInventory_ItemDescriptionUpdateMessage>(OnItemUpdate));
 
 					m_owner = owner;
 					// The data provider is rebuilt only when the hero changes; reopening for the
@@ -1136,7 +1136,7 @@ namespace game
 					Rx3DDragManager.removeEventListener("dragBegin", OnDragBeginEvent);
 					Rx3DDragManager.removeEventListener("dragEnd", OnDragEndEvent);
 
-					RxTransactionServer.instance.RemoveListener<RxInventory_ItemDescriptionUpdateMessage>(TRANSACTION_ITEM_DESCRIPTION_UPDATE, OnItemUpdate);
+					RxTransactionServer.instance.RemoveListener(TRANSACTION_ITEM_DESCRIPTION_UPDATE, new Action<RxInventory_ItemDescriptionUpdateMessage>(OnItemUpdate));
 
 					HighlightSlots(false, -1);
 					HideTooltip();

@@ -59,6 +59,7 @@ using game.ui.tutorial;
 using game.ui3d.core;
 using game.ui3d.graphics;
 using game.wings;
+using Number = _root.Number;
 
 namespace game
 {

@@ -136,15 +136,15 @@ public class RxSkillRuneRenderer : RxXFLElement
 	/// </summary>
 	override public void SetData (object value)
 	{
-		if (data == value) {
+		if (_data == value) {
 			return;
 		}
 
-		data = value;
+		_data = value;
 
-		if (data is RxSkillRuneRendererData)
+		if (_data is RxSkillRuneRendererData)
 		{
-			RxSkillRuneRendererData rendererData = data as RxSkillRuneRendererData;
+			RxSkillRuneRendererData rendererData = _data as RxSkillRuneRendererData;
 
 			m_item = rendererData.GetItemRecord();
 			m_isFragment = rendererData.GetIsFragment();

@@ -3,6 +3,11 @@ namespace Android
 {
 	public sealed class Resource
 	{
+		public sealed class Id
+		{
+			public const int Content = 16908290;
+		}
+
 		public sealed class Layout
 		{
 			public const int SimpleListItem1 = 17367043;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Microsoft.Scripting.Utils;
+
 using PlayScript;
 using PlayScript.Expando;
 using PlayScript.DynamicRuntime;

@@ -30,6 +30,82 @@ namespace engine.core
 		private const uint KEY_UP = 38;
 		private const uint KEY_DOWN = 40;
 
+		/// <summary>
+		/// One word of a command line. It reads as the text of the word (implicitly), and casts to
+		/// a number as ActionScript would convert the text, so handlers can write
+		/// (string)@params[1], (int)@params[2] or @params[1] == "on".
+		/// </summary>
+		public sealed class CommandArgument
+		{
+			private readonly string m_text;
+
+			public CommandArgument(string text)
+			{
+				m_text = text;
+			}
+
+			public static implicit operator string(CommandArgument argument)
+			{
+				return (object)argument == null ? null : argument.m_text;
+			}
+
+			public static explicit operator double(CommandArgument argument)
+			{
+				return PSConverter.ToNumber(argument.m_text);
+			}
+
+			public static explicit operator int(CommandArgument argument)
+			{
+				return PSConverter.ToInt(argument.m_text);
+			}
+
+			public static explicit operator uint(CommandArgument argument)
+			{
+				return PSConverter.ToUInt(argument.m_text);
+			}
+
+			public static explicit operator bool(CommandArgument argument)
+			{
+				return argument.m_text == "true" || PSConverter.ToNumber(argument.m_text) != 0;
+			}
+
+			public static bool operator ==(CommandArgument argument, string text)
+			{
+				return (object)argument == null ? text == null : argument.m_text == text;
+			}
+
+			public static bool operator !=(CommandArgument argument, string text)
+			{
+				return !(argument == text);
+			}
+
+			public static bool operator ==(string text, CommandArgument argument)
+			{
+				return argument == text;
+			}
+
+			public static bool operator !=(string text, CommandArgument argument)
+			{
+				return !(argument == text);
+			}
+
+			public override bool Equals(object other)
+			{
+				CommandArgument argument = other as CommandArgument;
+				return (object)argument != null ? argument.m_text == m_text : (other as string) == m_text;
+			}
+
+			public override int GetHashCode()
+			{
+				return m_text == null ? 0 : m_text.GetHashCode();
+			}
+
+			public override string ToString()
+			{
+				return m_text;
+			}
+		}
+
 		private class Command
 		{
 			public string name;
@@ -103,8 +179,8 @@ namespace engine.core
 
 		/// <summary>
 		/// Runs one command line. Words are separated by spaces; a word in double quotes may hold
-		/// spaces. The line is echoed first. An unknown command, or a handler that fails, is
-		/// reported in the output.
+		/// spaces. The handler gets an Array of the words as CommandArguments. The line is echoed
+		/// first. An unknown command, or a handler that fails, is reported in the output.
 		/// </summary>
 		public virtual void Execute(string commandLine)
 		{
@@ -359,7 +435,7 @@ namespace engine.core
 				{
 					if (word != null)
 					{
-						words.push(word);
+						words.push(new CommandArgument(word));
 						word = null;
 					}
 				}
@@ -370,7 +446,7 @@ namespace engine.core
 			}
 			if (word != null)
 			{
-				words.push(word);
+				words.push(new CommandArgument(word));
 			}
 			return words;
 		}

@@ -4,6 +4,7 @@ using engine.network;
 using flash.utils;
 using PlayScript.DynamicRuntime;
 using Object = System.Object;
+using String = System.String;
 
 namespace engine.core
 {

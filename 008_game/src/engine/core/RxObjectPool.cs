@@ -4,6 +4,7 @@ using _root;
 using flash.utils;
 using PlayScript.DynamicRuntime;
 using Object = System.Object;
+using String = System.String;
 
 namespace engine.core
 {

@@ -1,5 +1,6 @@
 using _root;
 using System;
+using String = System.String;
 
 namespace engine.core
 {

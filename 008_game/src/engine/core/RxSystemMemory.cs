@@ -1,5 +1,6 @@
 using PlayScript;
 using _root;
+using Number = _root.Number;
 namespace engine.core
 {
 	/// <summary>Manages memory details for systems.</summary><playerversion>Flash 9</playerversion><langversion>3.0</langversion>

@@ -12,21 +12,21 @@ using flash.net;
 using flash.system;
 
 using away3d;
-using away3d.animators;
-using away3d.core.managers;
-using away3d.core.proto;
-using away3d.core.pool;
-using away3d.cameras;
+
+
+
+
+
 using away3d.containers;
-using away3d.containers.proto;
+
 using away3d.skeleton;
-using away3d.textures;
-using away3d.materials.passes;
-using away3d.materials;
-using away3d.lights;
-using away3d.loaders.proto;
-using away3d.materials.proto;
-using away3d.render;
+
+
+
+
+
+
+
 
 using engine.core;
 using engine.loader;

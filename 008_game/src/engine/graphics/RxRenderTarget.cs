@@ -12,8 +12,8 @@ using flash.display3D;
 using flash.display3D.textures;
 
 using away3d;
-using away3d.core.managers;
-using away3d.core.proto;
+
+
 
 using engine.core;
 using engine.math;

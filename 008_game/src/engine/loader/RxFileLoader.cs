@@ -1,5 +1,5 @@
 using _root;
-
+using Number = _root.Number;
 using flash.events;
 using flash.net;
 using flash.utils;

@@ -7,7 +7,7 @@ using game.store;
 using engine.core;
 using game.localization;
 using flash.utils;
-using playscript.events;
+
 using game.ui3d.dialogs;
 using game.network;
 using flash.external;

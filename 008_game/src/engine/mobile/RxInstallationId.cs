@@ -3,7 +3,7 @@ using _root;
 using engine.hash;
 using flash.system;
 using engine.core;
-using playscript.errors;
+
 using PlayScript.DynamicRuntime;
 namespace engine.mobile {
 	/// <summary>

@@ -6,7 +6,7 @@ using game.core;
 using flash.net;
 using flash.events;
 using playscript.utils;
-using playscript.errors;
+
 namespace engine.network {
 	public class RxAMFSocket: RxSocket {
 		private Dictionary m_callbacks;

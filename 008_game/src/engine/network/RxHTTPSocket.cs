@@ -3,7 +3,7 @@ using engine.core;
 using flash.events;
 using flash.utils;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using _root;
 using PlayScript.DynamicRuntime;
 using Array = _root.Array;

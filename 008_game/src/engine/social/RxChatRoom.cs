@@ -10,7 +10,7 @@ using flash.net;
 using flash.text;
 using jabber;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using System;
 using System.Collections.Generic;
 

@@ -12,6 +12,7 @@ using engine.core;
 using game.messages.guild;
 using game.specialevents;
 using engine.social;
+using _AS3_RxGuildLeaderboardManager_226;
 
 namespace engine.social
 {

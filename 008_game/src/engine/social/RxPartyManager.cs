@@ -22,19 +22,19 @@ using game.asset;
 using System.Collections;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using _AS3_.@as.flash.events;
-using _AS3_.@as.engine.core;
-using _AS3_.@as.game.ui.landingpagewindow;
-using _AS3_.@as.game.network;
-using _AS3_.@as.game.core;
-using _AS3_.@as.game.actor;
-using _AS3_.@as.game.managers;
-using _AS3_.@as.game.ui;
-using _AS3_.@as.game;
-using _AS3_.@as.game.ui3d.core;
-using _AS3_.@as.game.messages.party;
-using _AS3_.@as.game.messages;
-using _AS3_.@as.engine.network;
+
+
+
+
+
+
+
+
+
+
+
+
+
 
 namespace engine.social{
 	/// <summary>

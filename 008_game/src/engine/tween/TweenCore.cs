@@ -124,7 +124,6 @@ namespace engine.tween
 			{
 				return;
 			}
-			bool wasCompleted = m_completed;
 			if (!skipRender)
 			{
 				double total = TotalDuration;
@@ -135,18 +134,21 @@ namespace engine.tween
 						m_started = true;
 						Start();
 					}
-					RenderCycle(m_yoyo && (m_cycle % 2) == 1 ? 0 : Duration, Duration, true);
+					RenderCycle(m_yoyo && (m_cycle % 2) == 1 ? 0 : Duration, Duration, suppressEvents);
 				}
 				else
 				{
-					// Events are held back here and onComplete is called below, so it runs once.
-					Render(total, true);
+					// Reaching the end calls onComplete, unless it was called before.
+					Render(total, suppressEvents);
 				}
 			}
-			m_completed = true;
-			if (!wasCompleted && !suppressEvents && !m_killed)
+			if (!m_completed && !m_killed)
 			{
-				FireComplete();
+				m_completed = true;
+				if (!suppressEvents)
+				{
+					FireComplete();
+				}
 			}
 			if (m_timeline != null && m_timeline.m_isRoot)
 			{

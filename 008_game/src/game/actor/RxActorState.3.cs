@@ -11,6 +11,7 @@ using game.graphics;
 using game.graphics.vfx;
 using game.managers;
 using game.messages.simulation;
+using _AS3_RxActorState_288;
 
 namespace game.actor
 {

@@ -5,7 +5,7 @@ using PlayScript.Expando;
 
 
 using away3d;
-using away3d.entities;
+
 using away3d.containers;
 using game.scene;
 using game.core;

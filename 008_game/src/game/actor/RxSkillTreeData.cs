@@ -14,7 +14,7 @@ using flash.net;
 using flash.text; 
 using flash.utils;
 
-using PlayScript.Runtime;
+
 using PlayScript.Expando;
 using Dynamic = PlayScript.Expando.IDynamicObject;
 

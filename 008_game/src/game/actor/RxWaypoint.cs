@@ -1,10 +1,10 @@
 using System;
-using PlayScript.Dynamic;
+
 using flash.events;
 using flash.utils;
 using PlayScript;
-using PlayScript.PsSupport;
-using PlayScript.RegularExpressions;
+
+
 using away3d;
 using away3d.primitives;
 using game.core;

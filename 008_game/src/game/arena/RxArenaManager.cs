@@ -1,10 +1,10 @@
-using PlayScript.Dynamic;
+
 using flash.events;
 using flash.utils;
 using PlayScript;
-using PlayScript.PsSupport;
-using PlayScript.RegularExpressions;
-using away3d.core.math;
+
+
+
 using engine.core;
 using game.managers;
 using game.network;

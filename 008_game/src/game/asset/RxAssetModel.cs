@@ -2,10 +2,10 @@ using PlayScript;
 using _root;
 
 
-using away3d.entities;
-using away3d.cameras;
-using away3d.materials;
-using away3d.materials.passes;
+
+
+
+
 
 using engine.asset;
 using engine.core;

@@ -7,6 +7,7 @@ using engine.core;
 using System;
 using flash.utils;
 using game.graphics;
+using String = System.String;
 
 namespace game.asset
 {

@@ -6,7 +6,7 @@ using Android.Content;
 using Java.Lang;
 using Android.Provider;
 using Com.Platform101xp.Sdk;
-using Com.Norlarix.Capivara.Sdk.External;
+
 using Android.Preferences;
 using Android.Locations;
 using PlayScript.DynamicRuntime;

@@ -13,6 +13,7 @@ using _root;
 using game;
 using ANE;
 using engine.core;
+using Array = _root.Array;
 
 namespace game.core
 {

@@ -1,6 +1,6 @@
 using PlayScript;
 using _root;
-using PlayScript.Dynamic;
+
 using PlayScript.DynamicRuntime;
 using System;
 using engine.math;

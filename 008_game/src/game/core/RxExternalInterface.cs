@@ -11,7 +11,7 @@ using game.store;
 using game.ui;
 using game.ui.core;
 using game.ui.events;
-using game.ui.@event;
+
 using game.ui3d.core;
 using game.ui3d.store;
 using System;

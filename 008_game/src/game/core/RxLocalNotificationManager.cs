@@ -77,12 +77,12 @@ namespace game.core
 		{
 			// The message id 29190 must be the same one used in RemoveTransactionServerListeners,
 			// or the listener is never removed.
-			RxTransactionServer.instance.AddListener<RxNotifications_LocalNotificationUpdate>(29190u, OnNotificationUpdateMessage);
+			RxTransactionServer.instance.AddListener(29190u, new System.Action<RxNotifications_LocalNotificationUpdate>(OnNotificationUpdateMessage));
 		}
 
 		public virtual void RemoveTransactionServerListeners()
 		{
-			RxTransactionServer.instance.RemoveListener<RxNotifications_LocalNotificationUpdate>(29190u, OnNotificationUpdateMessage);
+			RxTransactionServer.instance.RemoveListener(29190u, new System.Action<RxNotifications_LocalNotificationUpdate>(OnNotificationUpdateMessage));
 		}
 
 		#region Telemetry

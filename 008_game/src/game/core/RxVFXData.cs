@@ -1,5 +1,5 @@
 using game.actor;
-using game.@event;
+
 using PlayScript;
 using _root;
 using System;

@@ -2,7 +2,7 @@ using System;
 using PlayScript;
 
 using away3d;
-using away3d.core.utils;
+
 using engine.core;
 using engine.math;
 using engine.graphics;

@@ -1,6 +1,6 @@
 using System;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using engine.core;
 using engine.graphics;
 using engine.graphics.camera;

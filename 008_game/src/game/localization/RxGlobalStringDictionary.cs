@@ -4,6 +4,8 @@ namespace game.localization {
 	using System;
 	using System.Linq;
 	using _root;
+	using String = System.String;
+	using Object = System.Object;
 	
 	
 	/// <summary>

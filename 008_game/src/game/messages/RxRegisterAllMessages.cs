@@ -1,6 +1,6 @@
 using System;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using flash.utils;
 using game.messages.login;
 using game.messages.simulation;

@@ -10,16 +10,16 @@ using engine.math;
 using engine.resource;
 
 using away3d;
-using away3d.animators;
-using away3d.cameras.lenses;
+
+
 using away3d.containers;
-using away3d.controllers;
-using away3d.core.@base;
-using away3d.entities;
-using away3d.materials;
-using away3d.materials.methods;
-using away3d.paths;
-using away3d.networkInterface;
+
+
+
+
+
+
+
 
 using game.core;
 

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PlayScript.Dynamic;
+
 
 using flash.utils;
 using PlayScript;
 using _root;
-using PlayScript.BinaryData;
+
 using PlayScript.DynamicRuntime;
 using away3d;
-using away3d.core.utils;
+
 
 using flash.display;
 

@@ -1,5 +1,5 @@
 using System;
-using PlayScript.Dynamic;
+using String = System.String;
 
 using _root;
 using engine.math;

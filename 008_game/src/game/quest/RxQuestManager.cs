@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.DynamicRuntime;
-using PlayScript.RegularExpressions;
+
 using flash.display;
 using flash.events;
 using flash.geom;

@@ -3,13 +3,14 @@ using game.core;
 using game.network;
 using game.messages.inAppPurchasing;
 using game.data;
-using PlayScript.Dynamic;
+using String = System.String;
 using engine.core;
 using flash.utils;
 using _root;
 using PlayScript;
 using game.ui.core;
 using game.ui3d.core;
+using Array = _root.Array;
 
 
 namespace game.store

@@ -2,6 +2,7 @@ using System;
 using game.core;
 using game.ui.core;
 using _root;
+using Object = _root.Object;
 
 
 namespace game.store

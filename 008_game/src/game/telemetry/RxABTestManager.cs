@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.Expando;
 using Error = System.ApplicationException;
 using ArgumentError = System.ArgumentException;

@@ -1,7 +1,7 @@
 using PlayScript;
 using System;
 using System.Collections;
-using PlayScript.Dynamic;
+
 using PlayScript.DynamicRuntime;
 using System.Collections.Generic;
 using PlayScript.Expando;

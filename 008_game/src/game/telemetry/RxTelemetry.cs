@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.Expando;
 using Error = System.ApplicationException;
 using ArgumentError = System.ArgumentException;

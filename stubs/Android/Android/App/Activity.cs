@@ -77,6 +77,12 @@ namespace Android.App
 			Content.AddView (view, view.LayoutParameters ?? new ViewGroup.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
 		}
 
+		/// <summary>The view with the given id in the activity's window (Android.Resource.Id.Content is the content's root).</summary>
+		public View FindViewById (int id)
+		{
+			return Content.FindViewById (id);
+		}
+
 		public virtual void AddContentView (View view, ViewGroup.LayoutParams layoutParams)
 		{
 			Content.AddView (view, layoutParams);

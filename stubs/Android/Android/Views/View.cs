@@ -36,6 +36,21 @@ namespace Android.Views
 
 		public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
+		public const int NoId = -1;
+
+		public int Id { get; set; } = NoId;
+
+		/// <summary>This view or the first view under it with the given id; null when there is none.</summary>
+		public View FindViewById(int id)
+		{
+			return id == NoId ? null : FindViewTraversal(id);
+		}
+
+		internal virtual View FindViewTraversal(int id)
+		{
+			return Id == id ? this : null;
+		}
+
 		public virtual ViewStates Visibility
 		{
 			get { return m_visibility; }

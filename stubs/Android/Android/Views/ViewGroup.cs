@@ -40,6 +40,19 @@ namespace Android.Views
 			m_children.Add(child);
 		}
 
+		internal override View FindViewTraversal(int id)
+		{
+			if (Id == id)
+				return this;
+			foreach (var child in m_children)
+			{
+				View found = child.FindViewTraversal(id);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
 		public virtual void RemoveView(View child)
 		{
 			if (child != null && m_children.Remove(child))

@@ -38,6 +38,7 @@ namespace flash.ui
 		public const uint UP = 38;
 		public const uint RIGHT = 39;
 		public const uint DOWN = 40;
+		public const uint BACK = 16777238;
 	}
 
 	public static class MouseCursor

@@ -1,8 +1,8 @@
 using _root;
 
 using away3d.containers;
-using away3d.core.partition;
-using away3d.animators;
+
+
 using away3d;
 
 using flash.geom;

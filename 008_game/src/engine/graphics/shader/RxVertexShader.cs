@@ -2,8 +2,8 @@ using _root;
 using System.Runtime.CompilerServices;
 
 using away3d.containers;
-using away3d.core.partition;
-using away3d.animators;
+
+
 using away3d;
 
 using flash.geom;

@@ -9,7 +9,7 @@ using engine.graphics.shader;
 using engine.graphics.vfx;
 using engine.math;
 using PlayScript;
-using PlayScript.Dynamic;
+
 
 namespace engine.graphics.sprite
 {

@@ -8,8 +8,8 @@ using engine.graphics;
 using engine.graphics.shader;
 using engine.graphics.animation;
 using away3d;
-using away3d.core.managers;
-using away3d.arcane;
+
+
 using engine.graphics.camera;
 using engine.graphics.lighting;
 using PlayScript;

@@ -1,5 +1,5 @@
 using away3d;
-using away3d.bounds;
+
 using engine.core;
 using engine.graphics;
 using engine.ui;

@@ -9,7 +9,7 @@ using game.graphics.particles;
 using game.graphics.shader;
 using game.asset;
 using away3d;
-using away3d.events;
+
 using engine.core;
 using engine.loader;
 using engine.asset;

@@ -14,6 +14,8 @@ using game.graphics.shader;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 using _root;
+using String = System.String;
+using Object = System.Object;
 
 namespace game.graphics.vfx
 {

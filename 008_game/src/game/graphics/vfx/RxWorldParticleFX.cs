@@ -15,6 +15,8 @@ using game.actor;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 using _root;
+using String = System.String;
+using Object = System.Object;
 
 namespace game.graphics.vfx
 {

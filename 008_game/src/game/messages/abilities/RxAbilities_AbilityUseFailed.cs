@@ -1,6 +1,6 @@
 using System;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using flash.utils;
 using flash.geom;
 using engine.network;

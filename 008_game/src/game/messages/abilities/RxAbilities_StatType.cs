@@ -553,6 +553,37 @@ namespace game.messages.abilities
 		/// has no name for it.
 		/// </summary>
 		public const int __ENUM_MEMBER_COUNT = 516;
+		/// <summary>
+		/// Names the game code uses for stats, joined to the server's stat numbers above. NONE is
+		/// the "no stat" sentinel (-1, like RxWingManager.s_powerScoreStatType). STAT_LAST and
+		/// STAT_TOTAL are the count. The server sends no spell-damage stats and no PvP evade stat;
+		/// those names get numbers past the count, so no stat from the server ever matches them.
+		/// </summary>
+		public const int NONE = -1;
+		public const int HEALTH = health;
+		public const int DAMAGE = damage;
+		public const int effect_currentHealth = health;
+		public const int effect_totalAbilityDamage = damage;
+		public const int STAT_ARMOR = armor;
+		public const int STAT_ARMOR_PERCENT = armorMultiplier;
+		public const int STAT_WEAPON_DAMAGE = damage;
+		public const int STAT_WEAPON_DAMAGE_PERCENT = damageDealt;
+		public const int STAT_OFFHAND_DAMAGE = offHandDamagePercentage;
+		public const int STAT_MOVESPEED_PERCENT = moveSpeed;
+		public const int STAT_EVADE_CHANCE = avoidChance;
+		public const int STAT_PVP_ARMOR = pvp_armor;
+		public const int STAT_PVP_WEAPON_DAMAGE = pvp_damage;
+		public const int STAT_PVP_MOVESPEED_PERCENT = pvp_moveSpeed;
+		public const int SKILL_101_EVENT_LEADERBOARD_SCORE_MULTIPLIER = boostEventScore;
+		public const int SKILL_102_ARENA_LEADERBOARD_SCORE_MULTIPLIER = boostArenaScore;
+		public const int SKILL_103_TOURNAMENT_LEADERBOARD_SCORE_MULTIPLIER = boostTournamentScore;
+		public const int STAT_LAST = __ENUM_MEMBER_COUNT;
+		public const int STAT_TOTAL = __ENUM_MEMBER_COUNT;
+		public const int STAT_SPELL_PHYSICAL_DAMAGE = __ENUM_MEMBER_COUNT + 1;
+		public const int STAT_PVP_SPELL_PHYSICAL_DAMAGE = __ENUM_MEMBER_COUNT + 2;
+		public const int STAT_SPELL_MAGICAL_DAMAGE = __ENUM_MEMBER_COUNT + 3;
+		public const int STAT_PVP_SPELL_MAGICAL_DAMAGE = __ENUM_MEMBER_COUNT + 4;
+		public const int STAT_PVP_EVADE_CHANCE = __ENUM_MEMBER_COUNT + 5;
 	}
 
 	public partial class RxAbilities_StatType

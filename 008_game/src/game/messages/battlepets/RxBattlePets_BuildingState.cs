@@ -1,4 +1,4 @@
-using PlayScript.Dynamic;
+
 using flash.utils;
 using PlayScript;
 using _root;

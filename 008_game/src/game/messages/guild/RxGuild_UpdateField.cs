@@ -1,6 +1,6 @@
 using System;
 using _root;
-using _root.flash.@events;
+
 using flash.@events;
 using engine.network;
 using flash.utils;

@@ -1,5 +1,5 @@
 using System;
-
+using String = System.String;
 using engine.network;
 using flash.utils;
 using _root;

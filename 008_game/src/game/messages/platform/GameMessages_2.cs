@@ -1,5 +1,5 @@
 using PlayScript;
-using PlayScript.DynamicAssembly;
+
 using flash.errors;
 using flash.utils;
 using engine.math;

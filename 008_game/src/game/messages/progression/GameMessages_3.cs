@@ -1,12 +1,12 @@
 using PlayScript;
-using PlayScript.DynamicAssembly;
+
 using flash.errors;
 using flash.utils;
 using System.Security.Cryptography;
 using engine.network;
 using game.ui;
 using game.data;
-using engine.model.character.@event;
+
 using game.constants;
 using _root;
 

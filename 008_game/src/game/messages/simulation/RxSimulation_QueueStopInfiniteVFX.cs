@@ -8,6 +8,7 @@ using System;
 using _global = _root.__global;
 using flash.utils;
 using _root;
+using String = System.String;
 
 namespace game.messages.simulation
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using _root;
+using Object = _root.Object;
 
 namespace game.messages.store
 {

@@ -1,5 +1,5 @@
 using System;
-using away3d.utils;
+
 using engine.core;
 using engine.graphics.camera;
 using engine.graphics.font;

@@ -11,7 +11,7 @@ using game.ui.combattext;
 using game.managers;
 using game.graphics;
 
-using away3d.core.managers;
+
 using engine.graphics.font;
 using engine.graphics.camera;
 using engine.math;

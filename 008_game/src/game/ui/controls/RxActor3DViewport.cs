@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.DynamicRuntime;
 using _root;
 using engine;
@@ -41,24 +41,24 @@ using flash.events;
 using flash.geom;
 using flash.net;
 using away3d;
-using away3d.events;
+
 using flash.display;
-using away3d.errors;
-using away3d.animators;
-using away3d.animators.states;
-using away3d.animators.nodes;
-using away3d.sort;
-using away3d.arcane;
-using away3d.core.subdivs;
-using away3d.animators.transitions;
-using away3d.tools.helpers;
+
+
+
+
+
+
+
+
+
 using away3d.library;
-using away3d.extrusions;
+
 using away3d.primitives;
-using away3d.textfield.glyphs;
-using away3d.lights;
-using away3d.core.@base;
-using away3d.textfield;
+
+
+
+
 
 namespace game.ui.controls
 {

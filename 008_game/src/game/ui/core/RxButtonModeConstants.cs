@@ -1,6 +1,6 @@
 using System;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.DynamicRuntime;
 using _root;
 using engine;

@@ -6,7 +6,7 @@ using flash.net;
 using flash.text;
 using _root;
 using away3d;
-using away3d.core.managers;
+
 using engine.core;
 using engine.sound;
 using engine.asset;
@@ -37,7 +37,7 @@ using game.graphics;
 using game.graphics.away3d;
 using System.Reflection;
 using ui;
-using away3d.tools.utils;
+
 using game.ui3d.core;
 using game.ui3d.quest;
 using game.ui3d.hud;

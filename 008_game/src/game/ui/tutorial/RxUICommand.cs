@@ -14,7 +14,7 @@ using game.network;
 using flash.events;
 using flash.utils;
 using game.ui.controls;
-using PlayScript.DynamicRuntime.Binders;
+
 using _root;
 using Object = _root.Object;
 using Array = _root.Array;

@@ -118,21 +118,21 @@ namespace game.ui3d.battlepets
 		{
 			// Reference equality: setting the same item again does not refresh; use UpdateDisplay
 			// to force a redraw.
-			if (value == data)
+			if (value == _data)
 			{
 				// skip
 				
 				return;
 			}
 				
-			data = value;
+			_data = value;
 			
 			UpdateDisplay();
 		}
 		
 		public virtual void UpdateDisplay()
 		{
-			string fusionItemName = data as string;
+			string fusionItemName = _data as string;
 			// Non-string or null data leaves the row as it is and does not touch the buttons.
 			if (fusionItemName == null)
 			{
@@ -220,7 +220,7 @@ namespace game.ui3d.battlepets
 		
 		public virtual void OnFeedButtonClicked()
 		{
-			engine.core.RxLog.Debug("RxBattlePetsFusionItemRenderer.OnFeedButtonClicked", new {group=m_petGroup, fusionItemName=data});
+			engine.core.RxLog.Debug("RxBattlePetsFusionItemRenderer.OnFeedButtonClicked", new {group=m_petGroup, fusionItemName=_data});
 			
 			if (m_feedButton != null)
 			{
@@ -233,14 +233,14 @@ namespace game.ui3d.battlepets
 				m_feedMaxButton.enabled = false;
 			}
 			// Amount 1 feeds a single item; the max button passes -1 instead.
-			RxBattlePetsManager.instance.RequestFuse(m_petGroup, data as string, 1);
+			RxBattlePetsManager.instance.RequestFuse(m_petGroup, _data as string, 1);
 			// Listens only after sending; the handler removes itself after one response.
 			RxBattlePetsManager.instance.addEventListener("fusionResponse", OnFusionResponseEvent);
 		}
 
 		public virtual void OnFeedMaxButtonClicked()
 		{
-			engine.core.RxLog.Debug("RxBattlePetsFusionItemRenderer.OnFeedMAXButtonClicked", new {group=m_petGroup, fusionItemName=data});
+			engine.core.RxLog.Debug("RxBattlePetsFusionItemRenderer.OnFeedMAXButtonClicked", new {group=m_petGroup, fusionItemName=_data});
 
 			if (m_feedButton != null)
 			{
@@ -250,7 +250,7 @@ namespace game.ui3d.battlepets
 			{
 				m_feedMaxButton.enabled = false;
 			}
-			RxBattlePetsManager.instance.RequestFuse(m_petGroup, data as string, -1);
+			RxBattlePetsManager.instance.RequestFuse(m_petGroup, _data as string, -1);
 			RxBattlePetsManager.instance.addEventListener("fusionResponse", OnFusionResponseEvent);
 		}
 		

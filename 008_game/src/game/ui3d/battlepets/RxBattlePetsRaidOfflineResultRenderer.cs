@@ -2,7 +2,7 @@ using game.ui3d.core;
 using _root;
 using PlayScript;
 using PlayScript.Expando;
-using PlayScript.Dynamic;
+
 using flash.display;
 using flash.events;
 using flash.utils;

@@ -1,7 +1,7 @@
 #pragma warning disable 109
 #pragma warning disable 168
 #pragma warning disable 219
-using playscript.language;
+
 using _root;
 using PlayScript;
 using PlayScript.Expando;

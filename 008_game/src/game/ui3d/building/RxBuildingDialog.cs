@@ -7,6 +7,7 @@ namespace game.ui3d.building
 	using engine.asset;
 	using PlayScript;
 	using _root;
+	using Number = _root.Number;
 	using flash.geom;
 	using game.building;
 	using game.inventory;

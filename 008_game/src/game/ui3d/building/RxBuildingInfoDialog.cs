@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using PlayScript;
-using PlayScript.Code;
+using Object = System.Object;
 using PlayScript.DynamicRuntime;
-using PlayScript.Expandos;
+
 using Math = System.Math;
 using Number = System.Double;
 using engine.core;

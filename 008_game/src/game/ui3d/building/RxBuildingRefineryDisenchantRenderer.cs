@@ -1,8 +1,8 @@
 using System;
 using PlayScript;
-using PlayScript.Code;
+using Object = System.Object;
 using PlayScript.DynamicRuntime;
-using PlayScript.Expandos;
+
 using Math = System.Math;
 using Number = System.Double;
 using engine.core;
@@ -63,7 +63,7 @@ namespace game.ui3d.building{
 			base.UpdateDisplayState();
 			// The background acts as the selection highlight, visible only when the cell is
 			// selected or pending selection.
-			m_background.visible = m_selectedOrPendingSelected;
+			m_background.visible = _selected;
 		}
 	}
 }

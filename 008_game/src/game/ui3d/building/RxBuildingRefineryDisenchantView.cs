@@ -1,8 +1,8 @@
 using System;
 using PlayScript;
-using PlayScript.Code;
+using Object = System.Object;
 using PlayScript.DynamicRuntime;
-using PlayScript.Expandos;
+
 using Math = System.Math;
 using Number = System.Double;
 using engine.core;

@@ -235,11 +235,11 @@ namespace game.ui3d.building
 		/// Sets the index of the slot this view represents.
 		override public void SetData(object value)
 		{
-			data = value;
+			_data = value;
 			
 			// The index is converted as an int and stored as a double, which clears the NaN
 			// sentinel.
-			m_productionSlotIndex = PSConverter.AsInt(data);
+			m_productionSlotIndex = PSConverter.AsInt(_data);
 
 			UpdateDisplay();
 		}

@@ -4,7 +4,7 @@ namespace game.ui3d.building
 	using _root;
 
 	using PlayScript;
-	using PlayScript.Dynamic;
+
 	using PlayScript.Expando;
 
 	using Playscript;

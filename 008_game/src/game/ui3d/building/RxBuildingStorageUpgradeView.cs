@@ -3,7 +3,7 @@ namespace game.ui3d.building
 	#region imports
 
 	using PlayScript;
-	using PlayScript.Dynamic;
+
 	using PlayScript.Expando;
 	using System;
 	using flash.display3D;

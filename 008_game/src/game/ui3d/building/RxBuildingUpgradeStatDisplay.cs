@@ -2,7 +2,7 @@ using System;
 using PlayScript.Expando;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using PlayScript.Dynamic;
+
 using PlayScript.RegExp;
 using _root;
 using engine.core;
@@ -13,7 +13,7 @@ using game.building;
 using game.inventory;
 using game.managers;
 using game.ui.data;
-using game.ui.@event;
+
 
 namespace game.ui3d.building
 {

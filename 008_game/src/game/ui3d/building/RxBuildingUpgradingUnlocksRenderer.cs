@@ -2,7 +2,7 @@ using System;
 using PlayScript.Expando;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using PlayScript.Dynamic;
+
 using PlayScript.RegExp;
 using _root;
 using engine.core;

@@ -1,7 +1,7 @@
 using PlayScript.Expando;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using PlayScript.Dynamic;
+
 using PlayScript.RegExp;
 using _root;
 using engine;

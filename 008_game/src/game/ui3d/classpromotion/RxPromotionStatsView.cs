@@ -25,6 +25,7 @@ using PlayScript.DynamicRuntime;
 using System;
 using System.Runtime.CompilerServices;
 using game.ui3d.events;
+using Array = _root.Array;
 
 namespace game.ui3d.classpromotion
 {	

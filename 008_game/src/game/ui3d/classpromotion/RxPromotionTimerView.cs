@@ -28,7 +28,7 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using engine.tween.easing;
-using UIEvent = game.ui3d.events.UIEvent;
+
 
 namespace game.ui3d.classpromotion
 {

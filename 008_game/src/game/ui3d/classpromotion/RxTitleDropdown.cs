@@ -26,7 +26,7 @@ using game.ui3d.controls;
 using game.classpromotion;
 using game.messages.abilities;
 using game.ui3d.events;
-using UIEvent = game.ui3d.events.UIEvent;
+
 using engine.sound;
 using engine.tween;
 using engine.tween.easing;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 
 using playscript;
-using playscript.events;
+
 
 
 using _root;

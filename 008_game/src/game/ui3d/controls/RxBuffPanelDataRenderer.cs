@@ -31,8 +31,8 @@ using PlayScript.DynamicRuntime;
 using System.Linq;
 using engine.math;
 using Math = engine.math.RxMath;
-using Rectangle = engine.geom.RxRectangle;
-using Point = engine.geom.RxPoint;
+
+
 
 namespace game.ui3d.controls
 {

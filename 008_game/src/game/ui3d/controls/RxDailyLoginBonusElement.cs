@@ -7,11 +7,11 @@ using game.localization;
 using game.network;
 using game.ui3d.core;
 using PlayScript;
-using PlayScript.Boxing;
-using PlayScript.Casting;
+
+
 using PlayScript.Expando;
 using PlayScript.DynamicRuntime;
-using PlayScript.FunctionN;
+
 using PlayScript.RegExp;
 
 namespace game.ui3d.controls

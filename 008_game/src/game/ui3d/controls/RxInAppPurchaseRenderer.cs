@@ -3,6 +3,7 @@ using PlayScript;
 using PlayScript.DynamicRuntime;
 using _root;
 using flash.events;
+using Array = _root.Array;
 
 namespace game.ui3d.controls
 {

@@ -1,6 +1,6 @@
 using System;
 using PlayScript;
-using PlayScript.Dynamic;
+using Array = _root.Array;
 using _root;
 
 using game.ui3d.core;

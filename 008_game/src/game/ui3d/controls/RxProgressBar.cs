@@ -352,7 +352,7 @@ namespace game.ui3d.controls {
 
 		public override void SetData(object newData)
 		{
-			data = newData;
+			_data = newData;
 			
 			// A falsy newData skips every field, but the layout is still invalidated. maxValue is
 			// applied before value so that value is clamped against the new max.

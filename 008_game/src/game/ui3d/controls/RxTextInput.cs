@@ -1,8 +1,8 @@
 using System;
 using System.Dynamic;
 using PlayScript;
-using PlayScript.BuiltIns;
-using PlayScript.Dynamic;
+
+
 using PlayScript.DynamicRuntime;
 using PlayScript.Expando;
 

@@ -17,6 +17,7 @@ using game.ui3d.core;
 using game.ui3d.graphics;
 using game.ui3d.graphics.utils;
 using game.ui3d.util;
+using _AS3_RxTextLabelPrimitive_1227;
 using Math = System.Math;
 
 
@@ -1472,24 +1473,24 @@ namespace game.ui3d.controls
 
 		public override void SetData(object value)
 		{
-			data = value;
+			_data = value;
 
-			if (data == null)
+			if (_data == null)
 			{
 				text = String.Empty;
 			}
-			else if (data is string)
+			else if (_data is string)
 			{
-				text = data as string;
+				text = _data as string;
 			}
 			else
 			{
-				if (Dynamic.hasOwnProperty(data, "htmlText"))
+				if (Dynamic.hasOwnProperty(_data, "htmlText"))
 					htmlText = data.htmlText;
-				else if (Dynamic.hasOwnProperty(data, "text"))
+				else if (Dynamic.hasOwnProperty(_data, "text"))
 					text = data.text;
 
-				if (Dynamic.hasOwnProperty(data, "color"))
+				if (Dynamic.hasOwnProperty(_data, "color"))
 					color = data.color as RxVector4;
 			}
 

@@ -5,6 +5,7 @@ using game.network;
 using game.mission;
 using engine.social;
 using game.ui.core;
+using Array = _root.Array;
 
 namespace game.ui3d.controls
 {

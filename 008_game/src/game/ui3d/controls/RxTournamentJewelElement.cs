@@ -1,7 +1,7 @@
 using System;
 using PlayScript;
 using PlayScript.Expando;
-using PlayScript.C;
+
 
 using _root;
 using engine.core;

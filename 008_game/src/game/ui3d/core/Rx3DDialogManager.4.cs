@@ -33,6 +33,7 @@ using game.ui3d.leaderboards;
 using game.ui3d.panels;
 using game.ui3d.pvp;
 using game.ui3d.quest;
+using _AS3_Rx3DDialogManager_1237;
 
 namespace game.ui3d.core
 {

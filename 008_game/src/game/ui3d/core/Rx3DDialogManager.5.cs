@@ -8,6 +8,7 @@ using engine.tween;
 using flash.display;
 using engine.math;
 using flash.events;
+using String = System.String;
 
 namespace game.ui3d.core
 {

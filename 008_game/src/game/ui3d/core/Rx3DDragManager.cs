@@ -14,6 +14,7 @@ using game.ui3d.controls;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 using _root;
+using _AS3_Rx3DDragManager_1238;
 namespace game.ui3d.core
 {
 	public class Rx3DDragManager : _root.Object

@@ -154,6 +154,11 @@ namespace game.ui3d.core
             ((dynamic)this.m_skinPartMap)[name] = new RxSkinPartInfo(required, initFunc, false);
         }
 
+        public void DefineSkinPart<T>(string name, bool required, Action<T> initFunc)
+        {
+            this.DefineSkinPart(name, required, (Delegate)initFunc);
+        }
+
         public virtual void ReplaceSkinPart(string name, RxUI3DElement element)
         {
             if (name != null && element != null)

@@ -5,7 +5,9 @@ namespace game.ui3d.core {
 	using dbg = PlayScript.Expando.debug;
 	using PlayScript;
 	using _root;
-	using PlayScript.Dynamic;
+	using Object = _root.Object;
+	using Array = _root.Array;
+
 
 	using System.Runtime.CompilerServices;
 

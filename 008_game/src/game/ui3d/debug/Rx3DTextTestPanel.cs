@@ -5,7 +5,7 @@ using flash.geom;
 using game.asset;
 using game.ui3d.controls;
 using game.ui3d.core;
-using PlayScript.Dynamic;
+
 using engine.core;
 namespace game.ui3d.debug
 {

@@ -83,21 +83,21 @@ namespace game.ui3d.debug
 		protected RxUI3DElement m_scroller;
 		protected RxUIElementContainer m_content;
 
-		protected DebugSupport.DebugTextInputRow m_playerLevelInputRow;
-		protected DebugSupport.DebugTextInputRow m_addXpInputRow;
-		protected DebugSupport.DebugTextInputRow m_addApprenticeXpInputRow;
-		protected DebugSupport.DebugTextInputRow m_grantGoldInputRow;
-		protected DebugSupport.DebugTextInputRow m_grantGemsInputRow;
-		protected DebugSupport.DebugTextInputRow m_grantEnergyInputRow;
-		protected DebugSupport.DebugTextInputRow m_pvpEnergyInputRow;
-		protected DebugSupport.DebugTextInputRow m_pvpWingSkinTokenInputRow;
-		protected DebugSupport.DebugTextInputRow m_pvpWingStatTokenInputRow;
-		protected DebugSupport.DebugTextInputRow m_wingMilestoneLevelInputRow;
-		protected DebugSupport.DebugTextInputRow m_wingPowerLevelInputRow;
-		protected DebugSupport.DebugTextInputRow m_wingAppearanceLevelInputRow;
-		protected DebugSupport.DebugTextInputRow m_grantGuildContributionInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_playerLevelInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_addXpInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_addApprenticeXpInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_grantGoldInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_grantGemsInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_grantEnergyInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_pvpEnergyInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_pvpWingSkinTokenInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_pvpWingStatTokenInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_wingMilestoneLevelInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_wingPowerLevelInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_wingAppearanceLevelInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_grantGuildContributionInputRow;
 		
-		protected DebugSupport.DebugTextInputRow m_timeOffsetInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_timeOffsetInputRow;
 		protected RxTextLabel m_timeOffsetInfoField;
 		protected RxButton m_uiToggleSceneRenderButton;
 		protected RxButton m_uiToggleTextRenderButton;
@@ -110,7 +110,7 @@ namespace game.ui3d.debug
 		protected RxButton m_toggleActorBoundsCheckbox;
 		protected RxDropdownMenu m_petItemTypeDropdown;
 		protected RxDropdownMenu m_petItemDropdown;
-		protected DebugSupport.DebugTextInputRow m_grantPetItemInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_grantPetItemInputRow;
 		protected RxDropdownMenu m_petGroupDropdown;
 		protected RxDropdownMenu m_petGroupQualityDropdown;
 		protected RxDropdownMenu m_petGroupLevelDropdown;
@@ -118,8 +118,8 @@ namespace game.ui3d.debug
 		protected RxDropdownMenu m_skillRunesDropdown;
 		protected RxDropdownMenu m_skillRunesQualityDropdown;
 		protected RxDropdownMenu m_skillRunesLevelDropdown;
-		protected DebugSupport.DebugTextInputRow m_grantFineSoulInputRow;
-		protected DebugSupport.DebugTextInputRow m_promotionLevelInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_grantFineSoulInputRow;
+		protected _AS3_RxDebugPanel_1258.DebugTextInputRow m_promotionLevelInputRow;
 
 		private Vector<object> m_petGroupList;
 		private object m_petGroupToIdMap;
@@ -294,16 +294,16 @@ namespace game.ui3d.debug
 			RxUI3DElement contentView = view.GetView();
 			if (contentView != null)
 			{
-				m_playerLevelInputRow = new DebugSupport.DebugTextInputRow("Player Level:", "Change", new System.Action(OnSetPlayerLevelButtonClicked), "debug_panel", null);
+				m_playerLevelInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Player Level:", "Change", new System.Action(OnSetPlayerLevelButtonClicked), "debug_panel", null);
 				contentView.addChild(m_playerLevelInputRow);
 				
-				m_addXpInputRow = new DebugSupport.DebugTextInputRow("Add XP:", "Add", new System.Action(OnAddExperienceButtonClicked), "debug_panel", null);
+				m_addXpInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Add XP:", "Add", new System.Action(OnAddExperienceButtonClicked), "debug_panel", null);
 				contentView.addChild(m_addXpInputRow);
 				
-				m_addApprenticeXpInputRow = new DebugSupport.DebugTextInputRow("Add App XP:", "Add", new System.Action(OnAddApprenticeXPToApprentice), "debug_panel", null);
+				m_addApprenticeXpInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Add App XP:", "Add", new System.Action(OnAddApprenticeXPToApprentice), "debug_panel", null);
 				contentView.addChild(m_addApprenticeXpInputRow);
 				
-				m_promotionLevelInputRow = new DebugSupport.DebugTextInputRow("Promotion Level:", "Change", new System.Action(OnSetClassPromotionLevelClicked), "debug_panel", null);
+				m_promotionLevelInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Promotion Level:", "Change", new System.Action(OnSetClassPromotionLevelClicked), "debug_panel", null);
 				contentView.addChild(m_promotionLevelInputRow);
 				
 				contentView.addChild(CreateVerticalSeparator(5));
@@ -337,16 +337,16 @@ namespace game.ui3d.debug
 			RxUI3DElement contentView = view.GetView();
 			if (contentView != null)
 			{
-				m_grantGoldInputRow = new DebugSupport.DebugTextInputRow("Grant Gold:", "Grant", new System.Action(OnGrantGoldButtonClicked), "debug_panel", null);
+				m_grantGoldInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Grant Gold:", "Grant", new System.Action(OnGrantGoldButtonClicked), "debug_panel", null);
 				contentView.addChild(m_grantGoldInputRow);
 				
-				m_grantGemsInputRow = new DebugSupport.DebugTextInputRow("Grant Gems:", "Grant", new System.Action(OnGrantGemsButtonClicked), "debug_panel", null);
+				m_grantGemsInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Grant Gems:", "Grant", new System.Action(OnGrantGemsButtonClicked), "debug_panel", null);
 				contentView.addChild(m_grantGemsInputRow);
 				
-				m_grantEnergyInputRow = new DebugSupport.DebugTextInputRow("Grant Energy:", "Grant", new System.Action(OnGrantArenaEnergyButtonClicked), "debug_panel", null);
+				m_grantEnergyInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Grant Energy:", "Grant", new System.Action(OnGrantArenaEnergyButtonClicked), "debug_panel", null);
 				contentView.addChild(m_grantEnergyInputRow);
 				
-				m_grantGuildContributionInputRow = new DebugSupport.DebugTextInputRow("Grant Guild Contrb:", "Grant", new System.Action(OnGrantGuildContributionButtonClicked), "debug_panel", null);
+				m_grantGuildContributionInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Grant Guild Contrb:", "Grant", new System.Action(OnGrantGuildContributionButtonClicked), "debug_panel", null);
 				contentView.addChild(m_grantGuildContributionInputRow);
 				
 				contentView.addChild(CreateButton("Clear Store History", new System.Action(OnClearStoreHistory)));
@@ -360,7 +360,7 @@ namespace game.ui3d.debug
 			RxUI3DElement contentView = view.GetView();
 			if (contentView != null)
 			{
-				m_grantFineSoulInputRow = new DebugSupport.DebugTextInputRow("Fine Soul:", "Grant", new System.Action(OnGrantFineSoulButtonClicked), "debug_panel", null);
+				m_grantFineSoulInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Fine Soul:", "Grant", new System.Action(OnGrantFineSoulButtonClicked), "debug_panel", null);
 				contentView.addChild(m_grantFineSoulInputRow);
 			}
 		}
@@ -372,7 +372,7 @@ namespace game.ui3d.debug
 			RxUI3DElement contentView = view.GetView();
 			if (contentView != null)
 			{	
-				m_pvpEnergyInputRow = new DebugSupport.DebugTextInputRow("PvP Energy:", "Grant", new System.Action(OnGrantPvPEnergyButtonClicked), "debug_panel", null);
+				m_pvpEnergyInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("PvP Energy:", "Grant", new System.Action(OnGrantPvPEnergyButtonClicked), "debug_panel", null);
 				contentView.addChild(m_pvpEnergyInputRow);
 			}
 		}
@@ -384,19 +384,19 @@ namespace game.ui3d.debug
 			RxUI3DElement contentView = view.GetView();
 			if (contentView != null)
 			{
-				m_pvpWingSkinTokenInputRow = new DebugSupport.DebugTextInputRow("Skin Token:", "Grant", new System.Action(OnGrantWingSkinTokenButtonClicked), "debug_panel", null);
+				m_pvpWingSkinTokenInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Skin Token:", "Grant", new System.Action(OnGrantWingSkinTokenButtonClicked), "debug_panel", null);
 				contentView.addChild(m_pvpWingSkinTokenInputRow);
 				
-				m_pvpWingStatTokenInputRow = new DebugSupport.DebugTextInputRow("Stat Token:", "Grant", new System.Action(OnGrantWingStatTokenButtonClicked), "debug_panel", null);
+				m_pvpWingStatTokenInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Stat Token:", "Grant", new System.Action(OnGrantWingStatTokenButtonClicked), "debug_panel", null);
 				contentView.addChild(m_pvpWingStatTokenInputRow);
 				
-				m_wingMilestoneLevelInputRow = new DebugSupport.DebugTextInputRow("Power Level:", "Change", new System.Action(OnWingMilestoneLevelChangeClicked), "debug_panel", null);
+				m_wingMilestoneLevelInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Power Level:", "Change", new System.Action(OnWingMilestoneLevelChangeClicked), "debug_panel", null);
 				contentView.addChild(m_wingMilestoneLevelInputRow);
 				
-				m_wingPowerLevelInputRow = new DebugSupport.DebugTextInputRow("Stat Level:", "Change", new System.Action(OnWingStatLevelChangeClicked), "debug_panel", null);
+				m_wingPowerLevelInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Stat Level:", "Change", new System.Action(OnWingStatLevelChangeClicked), "debug_panel", null);
 				contentView.addChild(m_wingPowerLevelInputRow);
 				
-				m_wingAppearanceLevelInputRow = new DebugSupport.DebugTextInputRow("Appearance Level:", "Change", new System.Action(OnWingAppearanceLevelChangeClicked), "debug_panel", null);
+				m_wingAppearanceLevelInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Appearance Level:", "Change", new System.Action(OnWingAppearanceLevelChangeClicked), "debug_panel", null);
 				contentView.addChild(m_wingAppearanceLevelInputRow);
 				
 				contentView.addChild(CreateButton("Reset Wings", new System.Action(OnResetWingsButtonClicked)));
@@ -462,7 +462,7 @@ namespace game.ui3d.debug
 			RxUI3DElement contentView = view.GetView();
 			if (contentView != null)
 			{
-				m_timeOffsetInputRow = new DebugSupport.DebugTextInputRow("Time Offset (min):", "Apply", new System.Action(OnApplyTimeOffsetButtonClicked), "debug_panel", null);
+				m_timeOffsetInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Time Offset (min):", "Apply", new System.Action(OnApplyTimeOffsetButtonClicked), "debug_panel", null);
 				contentView.addChild(m_timeOffsetInputRow);
 				
 				m_timeOffsetInfoField = CreateTextLabel(11, 0xFFFFFF, true);
@@ -682,7 +682,7 @@ namespace game.ui3d.debug
 				row.addChild(m_petItemDropdown);
 				contentView.addChild(row);
 				
-				m_grantPetItemInputRow = new DebugSupport.DebugTextInputRow("Amount:", "Grant", new System.Action(OnGrantPetEvoMatsButtonClicked), "debug_panel", null);
+				m_grantPetItemInputRow = new _AS3_RxDebugPanel_1258.DebugTextInputRow("Amount:", "Grant", new System.Action(OnGrantPetEvoMatsButtonClicked), "debug_panel", null);
 				// Defaults to an amount of 100 for evolution materials.
 				m_grantPetItemInputRow.SetText("100");
 				m_grantPetItemInputRow.mouseChildren = false;

@@ -15,6 +15,7 @@ using PlayScript;
 using PlayScript.DynamicRuntime;
 using PlayScript.Expando;
 using _root;
+using Number = _root.Number;
 
 namespace game.ui3d.debug
 {
@@ -73,8 +74,8 @@ namespace game.ui3d.debug
 		{
 			if (name == "closeButton")
 			{
-				closePanelButton = element as RxButton;
-				closePanelButton.SetCallback(OnCloseButtonClicked, null);
+				m_closeButton = element as RxButton;
+				m_closeButton.SetCallback(OnCloseButtonClicked, null);
 			}
 			else if (name == "addTextFieldButton")
 			{

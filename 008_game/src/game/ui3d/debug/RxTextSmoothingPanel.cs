@@ -8,6 +8,7 @@ using _root;
 using game.ui3d.core;
 using game.ui;
 using game.ui.events;
+using Number = _root.Number;
 
 namespace game.ui3d.debug
 {
@@ -41,8 +42,8 @@ namespace game.ui3d.debug
 		{
 			if (name == "closeButton")
 			{
-				closePanelButton = element as RxButton;
-				closePanelButton.SetCallback(OnCloseButtonClicked, null);
+				m_closeButton = element as RxButton;
+				m_closeButton.SetCallback(OnCloseButtonClicked, null);
 			}
 			else if (name == "fontButton1")
 			{

@@ -3,7 +3,7 @@ using engine.core;
 using engine.math;
 using engine.resource;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.DynamicRuntime;
 using flash.display;
 using flash.events;

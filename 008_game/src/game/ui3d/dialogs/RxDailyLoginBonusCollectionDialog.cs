@@ -4,7 +4,7 @@ using engine.localization;
 using engine.math;
 using engine.resource;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.DynamicRuntime;
 using flash.display;
 using flash.events;

@@ -17,7 +17,7 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.store;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.DynamicRuntime;
 using flash.events;
 using flash.utils;

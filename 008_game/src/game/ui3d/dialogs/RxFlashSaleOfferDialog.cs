@@ -96,7 +96,7 @@ namespace game.ui3d.dialogs
                     m_priceSavingsTitle.SetLocaleId("LABEL_DICOUNT_OFF_EXCLAMATION");
                     break;
                 case "savingsLabel":
-                    m_priceSavingsLabel = element as RxTextLabel;
+                    m_savingsLabel = element as RxTextLabel;
                     break;
 
                 case "origPriceTitle":
@@ -214,8 +214,8 @@ namespace game.ui3d.dialogs
                     m_originalPriceLabel.text = m_iapOffer.formattedOriginalPrice;
 
                 // price discount label
-                if (m_priceSavingsLabel != null)
-                    m_priceSavingsLabel.SetLocaleId("label_value_percent", new Array(m_iapOffer.discountRate));
+                if (m_savingsLabel != null)
+                    m_savingsLabel.SetLocaleId("label_value_percent", new Array(m_iapOffer.discountRate));
 
                 // price label
                 if (m_priceLabel != null)
@@ -317,8 +317,8 @@ namespace game.ui3d.dialogs
             }
             if (m_discoutnBg != null)
                 m_discoutnBg.visible = false;
-            if (m_priceSavingsLabel != null)
-                m_priceSavingsLabel.visible = false;
+            if (m_savingsLabel != null)
+                m_savingsLabel.visible = false;
             if (m_priceSavingsTitle != null)
                 m_priceSavingsTitle.visible = false;
         }
@@ -336,8 +336,8 @@ namespace game.ui3d.dialogs
             }
             if (m_discoutnBg != null)
                 m_discoutnBg.visible = true;
-            if (m_priceSavingsLabel != null)
-                m_priceSavingsLabel.visible = true;
+            if (m_savingsLabel != null)
+                m_savingsLabel.visible = true;
              if (m_priceSavingsTitle != null)
                 m_priceSavingsTitle.visible = true;
         }

@@ -8,6 +8,7 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.inventory;
 using flash.events;
+using String = System.String;
 
 
 #pragma warning disable 1718

@@ -1,5 +1,5 @@
 using System;
-
+using String = System.String;
 using PlayScript;
 
 using engine.tween;

@@ -31,7 +31,7 @@ using _root;
 using PlayScript;
 using PlayScript.DynamicRuntime;
 using PlayScript.Expando;
-using PlayScript.Lib;
+
 using Array = _root.Array;
 using Math = _root.Math;
 

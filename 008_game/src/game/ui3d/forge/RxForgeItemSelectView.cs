@@ -39,7 +39,7 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.inventory;
 using game.ui3d.store;
-using Direction = game.core.Direction;
+
 using _root;
 
 namespace game.ui3d.forge

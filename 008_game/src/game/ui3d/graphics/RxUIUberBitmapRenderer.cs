@@ -4,14 +4,14 @@ using game.ui3d.core;
 using game.ui3d.graphics.utils;
 using flash.utils;
 using flash.geom;
-using away3d.materials.passes;
-using away3d.core.@base;
-using away3d.textures;
-using away3d.core.managers;
+
+
+
+
 using engine.core;
 using engine.graphics.resources;
 using game.ui3d.controls;
-using away3d.materials;
+
 using away3d;
 
 using PlayScript;

@@ -1,7 +1,7 @@
 using away3d;
-using away3d.core.@base;
-using away3d.core.managers;
-using away3d.materials.passes;
+
+
+
 using engine.core;
 using engine.graphics.resources;
 using engine.graphics.shader;
@@ -9,10 +9,10 @@ using engine.math;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.graphics.utils;
-using away3d.materials;
+
 using flash.utils;
 using flash.geom;
-using away3d.textures;
+
 
 using PlayScript;
 namespace game.ui3d.graphics

@@ -13,7 +13,7 @@ using game.ui3d.guilds.controls;
 using game.ui3d.inventory;
 using game.ui3d.store;
 using playscript;
-using playscript.events;
+
 
 
 namespace game.ui3d.guilds

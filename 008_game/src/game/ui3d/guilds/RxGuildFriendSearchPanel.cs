@@ -15,6 +15,9 @@ namespace game.ui3d.guilds
 	using PlayScript;
 	using PlayScript.DynamicRuntime;
 	using _root;
+	using String = System.String;
+	using Object = System.Object;
+	using Array = _root.Array;
 
 	public class RxGuildFriendSearchPanel : RxGuildBaseTabPanel
 	{

@@ -23,6 +23,7 @@ using game.localization;
 using game.network;
 using _root;
 using System;
+using Number = _root.Number;
 
 
 namespace game.ui3d.guilds

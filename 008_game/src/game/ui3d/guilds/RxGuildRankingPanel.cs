@@ -1,6 +1,6 @@
 using System;
 using PlayScript;
-using PlayScript.Embed;
+
 using PlayScript.Expando;
 using PlayScript.DynamicRuntime;
 using engine.core;
@@ -20,28 +20,28 @@ using _flash = global::flash;
 using _net = global::flash.net;
 using _ElraTo_UI = global::game.ui3d;
 using _ElraTo_UI_Core = global::game.ui3d.core;
-using _ElraTo_UI_Icons = global::game.ui3d.icons;
-using _ElraTo_UI_Text = global::game.ui3d.text;
-using _ElraTo_Common = global::game.common;
+
+
+
 using _ElraTo_UI_Controls = global::game.ui3d.controls;
 using _ElraTo_Data = global::game.data;
-using _ElraTo_Server = global::game.server;
-using _ElraTo_Social = global::game.social;
+
+
 using _ElraTo_Engine = global::engine;
 using _ElraTo_Event = global::game.events;
 using _ElraTo_Managers = global::game.managers;
-using _ElraTo_Effects = global::game.effects;
-using _ElraTo_Environment = global::game.environment;
-using _ElraTo_Battles = global::game.battles;
-using _ElraTo_Data_Unit = global::game.data.unit;
-using _ElraTo_Xml = global::game.xml;
-using _ElraTo_Misc = global::game.misc;
-using _ElraTo_UI_Equip = global::game.ui3d.equip;
-using _ElraTo_UI_Skill = global::game.ui3d.skill;
+
+
+
+
+
+
+
+
 using _ElraTo_Core_Interfaces = global::game.core;
-using _ElraTo_Engine_Input = global::engine.input;
-using _ElraTo_Data_Pet = global::game.data.pet;
-using _ElraTo_Player = global::game.player;
+
+
+
 
 namespace game.ui3d.guilds
 {

@@ -50,8 +50,8 @@ namespace game.ui3d.hud {
 		protected override void OnChildrenCreated (bool success) {
 			base.OnChildrenCreated(success);
 			SetDescriptionLocaleId("new_label", null);
-			if (m_newLabel != null) {
-				m_newLabel.visible = false;
+			if (m_descriptionField != null) {
+				m_descriptionField.visible = false;
 			}
 		}
 		
@@ -80,8 +80,8 @@ namespace game.ui3d.hud {
 					engine.tween.Tween.to(m_flare02, 30, _root.Object_fn.Object (new string[]{"repeat", "rotation", "ease"}, new object[]{-1, 360, new System.Func<double, double, double, double, double>(engine.tween.easing.Linear.easeNone)}));
 					engine.tween.Tween.to(m_flare03, 40, _root.Object_fn.Object (new string[]{"repeat", "rotation", "ease"}, new object[]{-1, -360, new System.Func<double, double, double, double, double>(engine.tween.easing.Linear.easeNone)}));
 				}
-				if (m_newLabel != null) {
-					m_newLabel.visible = false;
+				if (m_descriptionField != null) {
+					m_descriptionField.visible = false;
 				}
 			}
 		}
@@ -92,18 +92,18 @@ namespace game.ui3d.hud {
 		
 		private void ShowNewLabel () {
 			// IsNotificationShowing always returns false here, so this branch only matters in
-			// overriding classes, and it does not check m_newLabel for null.
+			// overriding classes, and it does not check m_descriptionField for null.
 			if (IsNotificationShowing()) {
-				m_newLabel.visible = false;
-			} else if (m_newLabel != null) {
-				bool wasVisible = m_newLabel.visible;
+				m_descriptionField.visible = false;
+			} else if (m_descriptionField != null) {
+				bool wasVisible = m_descriptionField.visible;
 				int count = game.mission.RxMissionManager.instance.GetNumNewAchievements();
-				m_newLabel.visible = count > 0;
+				m_descriptionField.visible = count > 0;
 				// The fade in runs only on a hidden to visible change, so repeated refreshes with
 				// new achievements do not restart it.
-				if (wasVisible == false && m_newLabel.visible) {
-					m_newLabel.alpha = 0;
-					engine.tween.Tween.to(m_newLabel, 0.5, _root.Object_fn.Object (new string[]{"autoAlpha", "ease"}, new object[]{1, new System.Func<double, double, double, double, double>(engine.tween.easing.Expo.easeOut)}));
+				if (wasVisible == false && m_descriptionField.visible) {
+					m_descriptionField.alpha = 0;
+					engine.tween.Tween.to(m_descriptionField, 0.5, _root.Object_fn.Object (new string[]{"autoAlpha", "ease"}, new object[]{1, new System.Func<double, double, double, double, double>(engine.tween.easing.Expo.easeOut)}));
 				}
 			}
 		}

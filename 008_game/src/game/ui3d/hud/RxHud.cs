@@ -47,6 +47,7 @@ using game.ui3d.pvp;
 using game.ui3d.guilds;
 using game.ui3d.building;
 using game.ui3d.inventory;
+using _AS3_RxHud_1391;
 using Array = _root.Array;
 using Math = _root.Math;
 

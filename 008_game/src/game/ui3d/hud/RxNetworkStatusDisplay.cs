@@ -9,7 +9,7 @@ using game.ui.events;
 using game.ui3d.controls;
 using game.ui3d.core;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.DynamicRuntime;
 using System;
 

@@ -6,7 +6,7 @@ using game.ui.core;
 using game.ui3d.controls;
 using game.ui3d.core;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.DynamicRuntime;
 using System;
 

@@ -1,6 +1,6 @@
 using System;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using engine.tween;
 using game.ui;
 using game.ui.core;

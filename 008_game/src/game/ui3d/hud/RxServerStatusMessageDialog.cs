@@ -1,7 +1,7 @@
 using System;
 
 using PlayScript;
-using PlayScript.Dynamic;
+
 
 using flash.display;
 using flash.events;

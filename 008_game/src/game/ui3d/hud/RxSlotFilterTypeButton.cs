@@ -36,17 +36,17 @@ namespace game.ui3d.hud
 		public override void SetData(object value)
 		{
 			string configName = value as string;
-			m_configName = configName;
+			_data = configName;
 
 
 			RxAssetCSV inventoryPageConfigCSV = RxGlobalAssets.s_inventoryPageConfigCSV;
 			if(m_childrenCreated && inventoryPageConfigCSV.RowExists(configName))
 			{
 				SetLocaleId(inventoryPageConfigCSV.GetMappedString("displayNameStringId", configName));
-				if(m_iconBitmap != null) 
+				if(m_icon != null) 
 				{
 					// The icon shows only while the button is enabled.
-					m_iconBitmap.visible = enabled;
+					m_icon.visible = enabled;
 					SetIconUrl(inventoryPageConfigCSV.GetMappedString("displayIconUrl", configName), false);
 				}
 			}

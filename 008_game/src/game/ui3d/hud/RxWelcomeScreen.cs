@@ -19,6 +19,9 @@ using game.messages.progression;
 using game.network;
 using game.telemetry;
 using game.core;
+using _AS3_RxWelcomeScreen_1420;
+using String = System.String;
+using Object = System.Object;
 
 namespace game.ui3d.hud
 {

@@ -4,6 +4,7 @@ using System;
 using PlayScript;
 using _root;
 using Array = _root.Array;
+using Object = System.Object;
 
 namespace game.ui3d.inventory
 {

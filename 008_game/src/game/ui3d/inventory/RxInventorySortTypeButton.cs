@@ -28,11 +28,11 @@ namespace game.ui3d.inventory
 			if (m_childrenCreated && _inventorySortsCSV.RowExists(_sortType))
 			{
 				SetLocaleId(_inventorySortsCSV.GetMappedString("displayNameStringId", _sortType), null);
-				if (m_displayIcon != null)
+				if (m_icon != null)
 				{
 					// The icon is shown only while the button is enabled, so disabled sort buttons
 					// show just the greyed label.
-					m_displayIcon.visible = enabled;
+					m_icon.visible = enabled;
 					SetIconUrl(_inventorySortsCSV.GetMappedString("displayIconUrl", _sortType), false);
 				}
 			}

@@ -1,7 +1,7 @@
 using _root;
 using PlayScript;
-using PlayScript.BuiltIns;
-using PlayScript.Callbacks;
+
+
 
 namespace game.ui3d.leaderboards
 {

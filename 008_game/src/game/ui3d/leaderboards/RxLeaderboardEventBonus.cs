@@ -2,8 +2,8 @@ using engine.core;
 using System;
 using _root;
 using PlayScript;
-using PlayScript.BuiltIns;
-using PlayScript.Callbacks;
+
+
 using Array = _root.Array;
 
 namespace game.ui3d.leaderboards

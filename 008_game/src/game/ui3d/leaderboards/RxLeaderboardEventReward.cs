@@ -221,7 +221,7 @@ namespace game.ui3d.leaderboards
 				// Only one of the two blocks below can match, since data is either a leaderboard
 				// record or a raid record. Both send their own request type and then lock the
 				// button.
-				RxSpecialEvents_ClientLeaderboardData clientLeaderboardData = data as RxSpecialEvents_ClientLeaderboardData;
+				RxSpecialEvents_ClientLeaderboardData clientLeaderboardData = _data as RxSpecialEvents_ClientLeaderboardData;
 				if ( clientLeaderboardData != null )
 					{
 					RxSpecialEvents_CollectLeaderboardReward request = new RxSpecialEvents_CollectLeaderboardReward();
@@ -237,7 +237,7 @@ namespace game.ui3d.leaderboards
 					}
 				}
 				{
-				RxGuild_RaidRewardData raidRewardData = data as RxGuild_RaidRewardData;
+				RxGuild_RaidRewardData raidRewardData = _data as RxGuild_RaidRewardData;
 				if ( raidRewardData != null )
 					{
 					RxGuild_CollectRaidRewardRequest request = new RxGuild_CollectRaidRewardRequest();
@@ -543,18 +543,18 @@ namespace game.ui3d.leaderboards
 		public override void Update(double deltaTime)
 			{
 			double clientTime = RxDate.Now(true);
-			if ( data is RxSpecialEvents_ClientLeaderboardData )
+			if ( _data is RxSpecialEvents_ClientLeaderboardData )
 				{
-				RxSpecialEvents_ClientLeaderboardData data_as_leaderboardReward = data as RxSpecialEvents_ClientLeaderboardData;
+				RxSpecialEvents_ClientLeaderboardData data_as_leaderboardReward = _data as RxSpecialEvents_ClientLeaderboardData;
 				// An expiresAt of zero or less means no expiry, and the label is left unchanged.
 				if ( m_expiresInLabel != null && data_as_leaderboardReward != null && data_as_leaderboardReward.expiresAt > 0 )
 					{
 					m_expiresInLabel.SetLocaleId( "dialog_leaderboard_rewards_expires_in",  new Array(RxLocalizedDate.GetDateString(data_as_leaderboardReward.expiresAt, clientTime, 105) ));
 					}
 				}
-			else if ( data is RxGuild_RaidRewardData )
+			else if ( _data is RxGuild_RaidRewardData )
 				{
-				RxGuild_RaidRewardData data_as_raidReward = data as RxGuild_RaidRewardData;
+				RxGuild_RaidRewardData data_as_raidReward = _data as RxGuild_RaidRewardData;
 				if ( m_expiresInLabel != null && data_as_raidReward != null && data_as_raidReward.expiresAt > 0 )
 					{
 					m_expiresInLabel.SetLocaleId( "dialog_leaderboard_rewards_expires_in", new Array(RxLocalizedDate.GetDateString(data_as_raidReward.expiresAt, clientTime, 105) ));

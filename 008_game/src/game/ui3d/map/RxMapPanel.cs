@@ -1,7 +1,7 @@
 using System;
 using PlayScript;
 using PlayScript.Expando;
-using com.sessionm.@event;
+
 using game.asset;
 using game.core;
 using game.data;
@@ -23,7 +23,7 @@ using flash.events;
 using flash.geom;
 using flash.media;
 using engine.core;
-using PlayScript.PITest;
+
 using engine.resource;
 using flash.utils;
 using engine.tween;

@@ -1,4 +1,4 @@
-using playscript.events;
+
 using _root;
 using game.asset;
 using game.messages.inventory;

@@ -250,6 +250,14 @@ namespace game.ui3d.pvp
 		protected string m_questId;
 		
 		private const String PLAYER_PREFIX = "player";
+		// Show and hide run the same scale and timing as the RxDialog defaults; the mouse shield
+		// goes to layer 6, the layer the dialog manager shows this panel on.
+		private const double SCALE_SHOW_START = 0.1;
+		private const double SCALE_SHOW_END = 1;
+		private const double SCALE_HIDE_END = 0.1;
+		private const double ANIMATION_TIME_SHOW = 0.4;
+		private const double ANIMATION_TIME_HIDE = 0.4;
+		private const int UI_LAYER = 6;
 		private Vector<RxPvPReadyPlayerElement> m_players = new Vector<RxPvPReadyPlayerElement>();
 		
 		private RxTextLabel m_matchStartsField;

@@ -1,9 +1,9 @@
-using Microsoft.Xna.Framework;
+
 using PlayScript;
 using PlayScript.BuiltIn;
 using PlayScript.Expando;
 using PlayScript.RegExp;
-using PlayScript.Runtime;
+
 using engine;
 using engine.core;
 using engine.social;
@@ -83,7 +83,7 @@ namespace game.ui3d.pvp{
 
 		override protected void OnChildrenCreated(bool success){
 			base.OnChildrenCreated(success);
-			SetData(data);
+			SetData(_data);
 		}
 
 		/// <summary>

@@ -1,11 +1,11 @@
 using System;
-using Microsoft.Xna.Framework;
+
 using PlayScript;
 using PlayScript.BuiltIn;
 using PlayScript.DynamicRuntime;
 using PlayScript.Expando;
 using PlayScript.RegExp;
-using PlayScript.Runtime;
+
 using engine;
 using engine.core;
 using flash.display;

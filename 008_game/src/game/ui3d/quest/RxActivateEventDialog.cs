@@ -21,7 +21,7 @@ using game.ui3d.events;
 using game.network;
 using PlayScript;
 using game.inventory;
-using PlayScript.Runtime;
+
 using System.Runtime.CompilerServices;
 using _root;
 using PlayScript.DynamicRuntime;

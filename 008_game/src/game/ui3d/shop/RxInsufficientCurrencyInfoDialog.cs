@@ -13,6 +13,7 @@ using game.ui;
 using game.mission;
 using game.managers;
 using game.ui.utils;
+using Array = _root.Array;
 
 
 namespace game.ui3d.shop

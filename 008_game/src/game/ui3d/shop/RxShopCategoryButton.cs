@@ -11,6 +11,7 @@ using _root;
 using game.messages.store;
 using game.ui.utils;
 using game.mission;
+using Array = _root.Array;
 
 namespace game.ui3d.shop
 {

@@ -38,8 +38,8 @@ namespace game.ui3d.shop
 	using flash.ui;
 	using flash.utils;
 	using flash.xml;
-	using PlayScript.Runtime;
-	using PlayScript.Dynamic;
+
+
 	using flash.errors;
 	using _root;
 

@@ -136,7 +136,7 @@ namespace game.ui3d.skills
 			{
 				// Data is re-applied once the skin parts exist, because any SetData before this
 				// point had no labels or frames to update.
-				SetData(data);
+				SetData(_data);
 			}
 		}
 
@@ -225,20 +225,20 @@ namespace game.ui3d.skills
 		
 		public virtual void SetIsIconActive(bool isIconActive)
 		{
-			if (m_rxDisplayObject != null)
+			if (m_icon != null)
 			{
 				// Both colour matrices are added or removed only when the state actually changes,
 				// so repeated calls do not stack duplicate filters. Without a display object, the
 				// state and the darken overlay are left unchanged.
 				if (!isIconActive && m_iconIsVisible)
 				{
-					m_rxDisplayObject.AddColorMatrix(RxColorMatrixConstants.BLACK_AND_WHITE_FILTER);
-					m_rxDisplayObject.AddColorMatrix(RxColorMatrixConstants.DARK_TRANSFORM);
+					m_icon.AddColorMatrix(RxColorMatrixConstants.BLACK_AND_WHITE_FILTER);
+					m_icon.AddColorMatrix(RxColorMatrixConstants.DARK_TRANSFORM);
 				}
 				else if (isIconActive && !m_iconIsVisible)
 				{
-					m_rxDisplayObject.RemoveColorMatrix(RxColorMatrixConstants.BLACK_AND_WHITE_FILTER);
-					m_rxDisplayObject.RemoveColorMatrix(RxColorMatrixConstants.DARK_TRANSFORM);
+					m_icon.RemoveColorMatrix(RxColorMatrixConstants.BLACK_AND_WHITE_FILTER);
+					m_icon.RemoveColorMatrix(RxColorMatrixConstants.DARK_TRANSFORM);
 				}
 				
 				m_iconIsVisible = isIconActive;
@@ -404,16 +404,16 @@ namespace game.ui3d.skills
 		
 		private void PlayFlashAnimation(int abilityLevel)
 		{
-			if (m_rxDisplayObject != null)
+			if (m_icon != null)
 			{
 				// Running tweens are killed first, so a new flash restarts cleanly. Each effect
 				// snaps to bright at once, then fades back over 2 seconds.
-				Tween.killTweensOf(m_rxDisplayObject, true);
-				Tween.to(m_rxDisplayObject, 0, new {autoAlpha = 1, glowFilter = new {color = 0xFFAE26, alpha = 1, strength = 1.5, blurX = 40, blurY = 40, quality = 2}});
-				Tween.to(m_rxDisplayObject, 2, new {glowFilter = new {color = 0xFFAE26, alpha = 0, strength = 0, blurX = 0, blurY = 0, quality = 2}, ease = new Func<double, double, double, double, double>(Sine.easeOut)});
+				Tween.killTweensOf(m_icon, true);
+				Tween.to(m_icon, 0, new {autoAlpha = 1, glowFilter = new {color = 0xFFAE26, alpha = 1, strength = 1.5, blurX = 40, blurY = 40, quality = 2}});
+				Tween.to(m_icon, 2, new {glowFilter = new {color = 0xFFAE26, alpha = 0, strength = 0, blurX = 0, blurY = 0, quality = 2}, ease = new Func<double, double, double, double, double>(Sine.easeOut)});
 
-				Tween.to(m_rxDisplayObject, 0, new {autoAlpha = 1, colorMatrixFilter = new {brightness = 2.5, contrast = 2.5}});
-				Tween.to(m_rxDisplayObject, 2, new {colorMatrixFilter = new {brightness = 1, contrast = 1}, ease = new Func<double, double, double, double, double>(Expo.easeOut)});
+				Tween.to(m_icon, 0, new {autoAlpha = 1, colorMatrixFilter = new {brightness = 2.5, contrast = 2.5}});
+				Tween.to(m_icon, 2, new {colorMatrixFilter = new {brightness = 1, contrast = 1}, ease = new Func<double, double, double, double, double>(Expo.easeOut)});
 
 				// The elite frame only flashes when it is showing, so it matches the frame chosen
 				// in SetAbilityLevel.
@@ -480,9 +480,9 @@ namespace game.ui3d.skills
 
 			if (m_iconIsVisible && cost != -1)
 			{
-				if (m_rxDisplayObject != null)
+				if (m_icon != null)
 				{
-					Tween.to(m_rxDisplayObject, 0, new {scaleX = scale, scaleY = scale});
+					Tween.to(m_icon, 0, new {scaleX = scale, scaleY = scale});
 				}
 				
 				if (m_normalFrame != null)

@@ -2,19 +2,19 @@ using System;
 using System.Diagnostics;
 
 using PlayScript;
-using PlayScript.APE;
-using PlayScript.C;
-using PlayScript.Dynamic;
+
+
+
 using PlayScript.DynamicRuntime;
 using PlayScript.Expando;
-using PlayScript.Boolean;
-using PlayScript.Number;
+
+
 using _root;
 
 using engine.core; // MODS
 using game.core; // MODS
-using game.ui3d.swf; // MODS
-using game.use_cases; // MODS
+
+
 using game.asset;
 using game.events;
 using game.inventory;
@@ -25,9 +25,9 @@ using game.store;
 using game.ui.core;
 using game.ui.data;
 using game.ui3d.controls;
-using game.ui.hud; // MODS - added this 'using' clause
+
 using game.ui3d.core;
-using game.ui3d.simpleUI; // MODS
+
 using game.ui3d.skills; // MODS
 using game.actor;
 #if JSL  // Actionscript "native" classes to provide as JSL classes here

@@ -8,6 +8,7 @@ using engine.social;
 using _root;
 using engine.core;
 using engine.tween;
+using Array = _root.Array;
 namespace game.ui3d.social {	
 	/// <summary>
 	/// Friend-request dialog: confirm stays disabled until the typed screen name is valid, and the

@@ -8,6 +8,7 @@ using game.ui3d.controls;
 using game.ui.core;
 using engine.core;
 using _root;
+using Array = _root.Array;
 namespace game.ui3d.social {	
 	/// <summary>
 	/// One chat line; the whole row is the button, and clicking it shows a friend tooltip for the

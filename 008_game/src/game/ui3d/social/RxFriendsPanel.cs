@@ -1,5 +1,5 @@
 using PlayScript;
-using PlayScript.BuiltIns;
+
 using PlayScript.DynamicRuntime;
 using System;
 using _root;
@@ -29,7 +29,7 @@ using game.events;
 using game.messages.playerStats;
 using game.messages.gamedata;
 using game.managers;
-using Debug = game.ui.core.RxLogger;
+
 
 namespace game.ui3d.social
 {

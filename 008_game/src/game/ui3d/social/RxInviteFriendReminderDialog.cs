@@ -1,6 +1,6 @@
 using System;
 using PlayScript;
-using PlayScript.BuiltIns;
+
 using PlayScript.DynamicRuntime;
 using flash.display;
 using flash.errors;
@@ -22,7 +22,7 @@ using flash.utils;
 using game.ui3d.controls;
 using game.ui3d.events;
 using game.ui3d.layouts;
-using Debug = game.ui.core.RxLogger;
+
 using game.ui.core;
 using engine.core;
 using engine.social;

@@ -1,8 +1,8 @@
 using System;
 using PlayScript;
-using PlayScript.C;
+
 using PlayScript.Expando;
-using PlayScript.Dynamic;
+
 
 
 namespace game.ui3d.social {

@@ -67,7 +67,7 @@ namespace game.ui3d.social{
 		/// previous value.
 		/// </summary>
 		public override void SetData(dynamic value){
-			data = value;
+			_data = value;
 			
 			if(value) {
 				m_stats = RxPlayerStatsManager.instance.Get (value.rumPlayer);

@@ -122,7 +122,7 @@ namespace game.ui3d.store{
 			// hidden.
 			case 0:
 				this.ToggleBusyIndicator(false);
-				RxInboxManager.instance.RemoveMessage(data as RxSocial_InboxItem);
+				RxInboxManager.instance.RemoveMessage(_data as RxSocial_InboxItem);
 				RxNotification notification = new RxNotification("globals", "notifications/voucherNotification",false);
 				notification.SetNotificationData ("notification_voucher_redeemed",null);
 				Rx3DDialogManager.instance.QueueNotification (notification,2);

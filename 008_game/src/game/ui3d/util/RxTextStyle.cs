@@ -4,7 +4,7 @@ using engine.asset;
 using engine.graphics.font;
 using engine.math;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using PlayScript.Expando;
 using PlayScript.DynamicRuntime;
 using game.asset;

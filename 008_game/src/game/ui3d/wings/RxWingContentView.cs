@@ -17,7 +17,7 @@ using game.ui3d.store;
 using game.ui3d.wings;
 using game.actor;
 using PlayScript;
-using PlayScript.Dynamic;
+
 using game.asset;
 using game.ui;
 using game.ui.events;

@@ -40,16 +40,16 @@ namespace game.ui3d.wings
 		{
 			// Returns early when the same data is set again, to avoid reloading the icon and
 			// re-querying the hero.
-			if (data == value)
+			if (_data == value)
 				return;
 
-            data = value;
+            _data = value;
 
-            m_wingId = data as string;
+            m_wingId = _data as string;
             // The dummy entry has no inventory image, so no icon is requested for it.
             if(m_wingId.indexOf("dummy") == -1)
             {
-                SetIconUrl(RxItemPackageAsset.GetInventoryImageUrl(data as string, true, 3), false);
+                SetIconUrl(RxItemPackageAsset.GetInventoryImageUrl(_data as string, true, 3), false);
             }
 
             m_hero = RxHeroLocal.FindPlayer();
@@ -63,7 +63,7 @@ namespace game.ui3d.wings
         /// </summary>
         public virtual void UpdateDisplay()
         {
-            if(data != null)
+            if(_data != null)
             {
                 // Hide the dummy wing
                 if(m_wingId.indexOf("dummy") != -1)
@@ -99,20 +99,20 @@ namespace game.ui3d.wings
 			{
 				// A zero-duration tween applies the selected scale of 1.5 at once. KillTweens runs
 				// first so no earlier tween overrides it.
-				if(m_tierView != null)
-					Tween.to (m_tierView, 0.0, new { autoAlpha = 1, scaleX = 1.5, scaleY = 1.5 });
+				if(m_icon != null)
+					Tween.to (m_icon, 0.0, new { autoAlpha = 1, scaleX = 1.5, scaleY = 1.5 });
 			}
 			else
 			{
-                if (m_tierView != null)
-                    Tween.to (m_tierView, 0.0, new { autoAlpha = 1, scaleX = 1, scaleY = 1 });
+                if (m_icon != null)
+                    Tween.to (m_icon, 0.0, new { autoAlpha = 1, scaleX = 1, scaleY = 1 });
 			}
 		}
 
 		private void KillTweens ()
 		{
-			if (m_tierView != null)
-				Tween.killTweensOf (m_tierView,true);
+			if (m_icon != null)
+				Tween.killTweensOf (m_icon,true);
 		}
 
 		/// <summary>

@@ -5,7 +5,7 @@ using flash.display;
 using flash.events;
 using flash.geom;
 using _root;
-
+using Array = _root.Array;
 using game.asset;
 using game.core;
 using game.wings;
@@ -24,7 +24,7 @@ using game.ui3d.util;
 using engine.math;
 using engine.sound;
 using engine.asset;
-
+using Number = _root.Number;
 using game.ui;
 using game.data;
 using game.messages;
@@ -34,6 +34,8 @@ using game.inventory;
 using game.messages.inventory;
 using game.network;
 using game.messages.abilities;
+using Math = _root.Math;
+using Object = _root.Object;
 
 namespace game.ui3d.wings
 {

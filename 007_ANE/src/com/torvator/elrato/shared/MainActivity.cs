@@ -13,7 +13,7 @@ using PlayScript.Expando;
 
 using flash.display;
 using flash.events;
-using PlayScript.Dynamic;
+
 using PlayScript;
 
 

@@ -12,6 +12,7 @@ using flash.display;
 using engine.resource;
 using game.data;
 using engine.social;
+using String = System.String;
 
 namespace game.ui3d.guilds.controls
 {	

@@ -12,7 +12,7 @@ using game.ui3d.core;
 using game.ui3d.controls;
 using PlayScript;
 using PlayScript.DynamicRuntime;
-using away3d.core.managers;
+
 using away3d;
 using flash.events;
 namespace game.ui3d.tutorial.commands{

@@ -1,0 +1,91 @@
+// Stands in for Android starting the app (the launcher, the activity manager and the GL render thread):
+// it takes the package name from the app's manifest, creates the launcher activity (MainActivity) with a
+// launch intent, runs OnCreate, OnStart and OnResume, then runs the frames of the view the activity set as
+// its content (GLView1), 60 a second, until the activity finishes or the given number of frames has run.
+// The game's log is the app's log, on standard output. Killing the process (Process.KillProcess) ends the
+// program as it ends the app; a restart asked for by the game starts the program again for the frames left.
+//
+//   Host [frames]     (no frames: run until the game quits)
+//
+// The app's assets are read from PLAYSCRIPT_APP_DIR, by default the assets folder beside the program (a
+// copy of 007_ANE/Assets); its own files go to PLAYSCRIPT_STORAGE.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Xml.Linq;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using com.torvator.elrato.shared;
+
+namespace Host
+{
+	public static class Program
+	{
+		const double FrameMilliseconds = 1000.0 / 60;
+
+		public static int Main(string[] args)
+		{
+			long frames = args.Length > 0 ? long.Parse(args[0]) : long.MaxValue;
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PLAYSCRIPT_APP_DIR")))
+				Environment.SetEnvironmentVariable("PLAYSCRIPT_APP_DIR", Path.Combine(AppContext.BaseDirectory, "assets"));
+			TextWriter console = Console.Out;
+
+			string packageName = (string)XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root.Attribute("package");
+			Context.SetPackageName(packageName);
+
+			bool restart = false;
+			_root.NativeActivity.RestartRequested += () => restart = true;
+
+			var instrumentation = new Instrumentation();
+			Intent launch = Intent.MakeMainActivity(new ComponentName(packageName, typeof(MainActivity).FullName));
+			Activity activity = instrumentation.NewActivity(typeof(MainActivity), launch);
+			instrumentation.CallActivityOnCreate(activity, null);
+			instrumentation.CallActivityOnStart(activity);
+			instrumentation.CallActivityOnResume(activity);
+
+			var content = (ViewGroup)activity.FindViewById(Android.Resource.Id.Content);
+			var view = (GLView1)content.GetChildAt(0);
+			var clock = Stopwatch.StartNew();
+			long frame = 0;
+			while (frame < frames && !activity.IsFinishing)
+			{
+				view.RenderFrame();
+				frame++;
+				double wait = frame * FrameMilliseconds - clock.Elapsed.TotalMilliseconds;
+				if (wait > 0)
+					Thread.Sleep(TimeSpan.FromMilliseconds(wait));
+			}
+
+			if (activity.IsFinishing)
+			{
+				console.WriteLine("Host: the activity finished after " + frame + " frames");
+				instrumentation.CallActivityOnPause(activity);
+				instrumentation.CallActivityOnStop(activity);
+				instrumentation.CallActivityOnDestroy(activity);
+				if (restart)
+					return StartAgain(frames == long.MaxValue ? null : (frames - frame).ToString());
+				return 0;
+			}
+			console.WriteLine("Host: " + frame + " frames run");
+			return 0;
+		}
+
+		/// <summary>Starts this program again in a new process (the app started over) and waits for it.</summary>
+		static int StartAgain(string frames)
+		{
+			string program = Environment.ProcessPath;
+			var start = new ProcessStartInfo(program);
+			if (Path.GetFileNameWithoutExtension(program) == "dotnet")
+				start.ArgumentList.Add(typeof(Program).Assembly.Location);
+			if (frames != null)
+				start.ArgumentList.Add(frames);
+			using (Process process = Process.Start(start))
+			{
+				process.WaitForExit();
+				return process.ExitCode;
+			}
+		}
+	}
+}
