@@ -14,7 +14,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Xml.Linq;
-using Android.App;
 using Android.Content;
 using Android.Views;
 using com.torvator.elrato.shared;
@@ -38,9 +37,9 @@ namespace Host
 			bool restart = false;
 			_root.NativeActivity.RestartRequested += () => restart = true;
 
-			var instrumentation = new Instrumentation();
+			var instrumentation = new Android.App.Instrumentation();
 			Intent launch = Intent.MakeMainActivity(new ComponentName(packageName, typeof(MainActivity).FullName));
-			Activity activity = instrumentation.NewActivity(typeof(MainActivity), launch);
+			Android.App.Activity activity = instrumentation.NewActivity(typeof(MainActivity), launch);
 			instrumentation.CallActivityOnCreate(activity, null);
 			instrumentation.CallActivityOnStart(activity);
 			instrumentation.CallActivityOnResume(activity);

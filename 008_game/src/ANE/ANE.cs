@@ -495,6 +495,7 @@ namespace ANE {
 	using System;
 	using flash.events;
 	using _root;
+	using Array = _root.Array;
 	
 	public class SkPriceLocale
 	{

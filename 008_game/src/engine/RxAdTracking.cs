@@ -12,6 +12,7 @@ using PlayScript;
 using flash.events;
 using flash.errors;
 using flash.utils;
+using MobileAppTracking;
 
 namespace engine
 {
@@ -338,7 +339,7 @@ namespace engine
 		private const string kRegisterEventId = "register";
 		private const string kPurchaseEventId = "purchase";
 
-		private static Dictionary<string, Dictionary<string, string>> s_adjustEventTokenMap = null;
+		private static System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, string>> s_adjustEventTokenMap = null;
 
 		/// <summary>
 		/// Builds the map lazily on first lookup. Keys are Adjust app tokens, so the platform and
@@ -346,9 +347,9 @@ namespace engine
 		/// </summary>
 		private static void InitAdjustEventTokenMap()
 		{
-			s_adjustEventTokenMap = new Dictionary<string, Dictionary<string, string>>();
+			s_adjustEventTokenMap = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.Dictionary<string, string>>();
 
-			Dictionary<string, string> androidEventTokens = new Dictionary<string, string>();
+			System.Collections.Generic.Dictionary<string, string> androidEventTokens = new System.Collections.Generic.Dictionary<string, string>();
 			androidEventTokens[kLevelUp05EventId] = "fboxaj";
 			androidEventTokens[kLevelUp10EventId] = "tp8gye";
 			androidEventTokens[kLevelUp25EventId] = "lapd0w";
@@ -362,7 +363,7 @@ namespace engine
 
 			s_adjustEventTokenMap["YOUR_ADJUST_ANDROID_APP_TOKEN"] = androidEventTokens;
 
-			Dictionary<string, string> androidSandboxEventTokens = new Dictionary<string, string>();
+			System.Collections.Generic.Dictionary<string, string> androidSandboxEventTokens = new System.Collections.Generic.Dictionary<string, string>();
 			androidSandboxEventTokens[kLevelUp05EventId] = "yy38xz";
 			androidSandboxEventTokens[kLevelUp10EventId] = "houftj";
 			androidSandboxEventTokens[kLevelUp25EventId] = "9upery";
@@ -376,7 +377,7 @@ namespace engine
 
 			s_adjustEventTokenMap["YOUR_ADJUST_ANDROID_SANDBOX_APP_TOKEN"] = androidSandboxEventTokens;
 
-			Dictionary<string, string> iosEventTokens = new Dictionary<string, string>();
+			System.Collections.Generic.Dictionary<string, string> iosEventTokens = new System.Collections.Generic.Dictionary<string, string>();
 			iosEventTokens[kLevelUp05EventId] = "9meags";
 			iosEventTokens[kLevelUp10EventId] = "m92iku";
 			iosEventTokens[kLevelUp25EventId] = "1noxa7";
@@ -401,7 +402,7 @@ namespace engine
 				InitAdjustEventTokenMap();
 
 			string eventToken = null;
-			Dictionary<string, string> osTokenMap = null;
+			System.Collections.Generic.Dictionary<string, string> osTokenMap = null;
 			if (s_adjustAppToken != null)
 				s_adjustEventTokenMap.TryGetValue(s_adjustAppToken, out osTokenMap);
 			if (osTokenMap != null)

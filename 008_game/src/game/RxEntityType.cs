@@ -24,6 +24,11 @@ namespace game
         public const int ENTITY_TYPE_UTILITY = 13;
         public const int ENTITY_TYPE_PETRAIDSPAWN = 14;
         public const int ENTITY_TYPE_WAYPOINT = 15;
+        /// <summary>
+        /// Not an entity type of its own (there is no name for it): the controller compares a target
+        /// against it, and no entity reports it.
+        /// </summary>
+        public const int CORPSE = 16;
 
         /// <summary>
         /// Sixteen names for types 0 through 15, in the same order as the constants.

@@ -2028,7 +2028,7 @@ namespace game
 					{
 						// The dictionary maps a name to a constant, and the switch then returns
 						// that same constant; unknown names and null fall back to SORT_NONE.
-						var strings = new Dictionary<string, int>(StringComparer.Ordinal)
+						var strings = new System.Collections.Generic.Dictionary<string, int>(StringComparer.Ordinal)
 						{
 							{"none", SORT_NONE},
 							{"equipped", SORT_EQUIPPED},

@@ -662,8 +662,8 @@ namespace game
 				return;
 			}
 			
-			Dictionary<string, int> modelDependencies = new Dictionary<string, int>();
-			Dictionary<string, int> animDependencies = new Dictionary<string, int>();
+			System.Collections.Generic.Dictionary<string, int> modelDependencies = new System.Collections.Generic.Dictionary<string, int>();
+			System.Collections.Generic.Dictionary<string, int> animDependencies = new System.Collections.Generic.Dictionary<string, int>();
 			string str;
 			string row;
 			string meshName;

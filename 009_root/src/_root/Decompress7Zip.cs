@@ -112,32 +112,32 @@ public class Decompress7Zip: flash.events.EventDispatcher {
 
 		if ((firstByte & 0x40) == 0)
 			return ((firstByte & (0x40-1u)) << 8) | resUInt64;
-		resUInt64 |= (ulong)input.readByte() << 8;
+		resUInt64 |= (ulong)(byte)input.readByte() << 8;
 
 		if ((firstByte & 0x20) == 0)
 			return ((firstByte & (0x20-1u)) << 16) | resUInt64;
-		resUInt64 |= (ulong)input.readByte() << 16;
+		resUInt64 |= (ulong)(byte)input.readByte() << 16;
 
 		if ((firstByte & 0x10) == 0)
 			return ((firstByte & (0x10-1u)) << 24) | resUInt64;
-		resUInt64 |= (ulong)input.readByte() << 24;
+		resUInt64 |= (ulong)(byte)input.readByte() << 24;
 
 		if ((firstByte & 0x8) == 0)
 			return ((ulong)(firstByte & (0x8-1u)) << 32) | resUInt64;
-		resUInt64 |= (ulong)input.readByte() << 32;
+		resUInt64 |= (ulong)(byte)input.readByte() << 32;
 
 		if ((firstByte & 0x4) == 0)
 			return ((ulong)(firstByte & (0x4-1u)) << 40) | resUInt64;
-		resUInt64 |= (ulong)input.readByte() << 40;
+		resUInt64 |= (ulong)(byte)input.readByte() << 40;
 
 		if ((firstByte & 0x2) == 0)
 			return ((ulong)(firstByte & (0x2-1u)) << 48) | resUInt64;
-		resUInt64 |= (ulong)input.readByte() << 48;
+		resUInt64 |= (ulong)(byte)input.readByte() << 48;
 
 		if ((firstByte & 0x1) == 0)
 			return resUInt64;
 
-		resUInt64 |= (ulong)input.readByte() << 56;
+		resUInt64 |= (ulong)(byte)input.readByte() << 56;
 		return resUInt64;
 	}
 

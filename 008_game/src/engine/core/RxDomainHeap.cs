@@ -2,6 +2,8 @@ using System;
 using flash.utils;
 using flash.system;
 using engine.math;
+using _root;
+using Object = _root.Object;
 
 namespace engine.core
 {

@@ -1,4 +1,6 @@
 using System;
+using _root;
+using String = System.String;
 
 namespace engine.core
 {

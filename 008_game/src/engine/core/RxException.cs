@@ -1,4 +1,7 @@
 using System;
+using _root;
+using String = System.String;
+using Object = _root.Object;
 
 namespace engine.core
 {

@@ -1,5 +1,9 @@
 using System;
 using flash.system;
+using _root;
+using String = System.String;
+using Object = _root.Object;
+using Array = _root.Array;
 
 namespace engine.core
 {

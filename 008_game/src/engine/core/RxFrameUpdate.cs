@@ -4,6 +4,9 @@ using flash.display;
 using flash.utils;
 using flash.events;
 using flash.system;
+using _root;
+using String = System.String;
+using Object = _root.Object;
 
 namespace engine.core
 {

@@ -22,6 +22,7 @@ using game.asset;
 using System.Collections;
 using PlayScript;
 using PlayScript.DynamicRuntime;
+using _root;
 
 
 

@@ -41,6 +41,19 @@ namespace game.actor
 {
 public class RxActor : RxEntity
 {
+	/// <summary>
+	/// Entity types by the autobot's targeting tiers (see RxEntityType): combatants are the
+	/// simulation's actors of the default faction, actor states the neutral ones (team neutral),
+	/// rewards the friendly ones.
+	/// </summary>
+	public enum RxEntityTypeId
+	{
+		COMBATANT = RxEntityType.ENTITY_TYPE_ENEMY,
+		ACTOR_STATE = RxEntityType.ENTITY_TYPE_NEUTRAL,
+		REWARD = RxEntityType.ENTITY_TYPE_FRIENDLY,
+		ITEM = RxEntityType.ENTITY_TYPE_ITEM
+	}
+
 	public const int CLICK_PRIORITY_NONE = 0;
 	public const int CLICK_PRIORITY_BARREL = 9;
 	public const int CLICK_PRIORITY_FRIENDLY = 10;
@@ -519,7 +532,7 @@ public class RxActor : RxEntity
 	
 	public virtual bool IsInteractive()
 	{
-		return m_team == RxSimulation_ActorTeam.Optional || m_isInteractiveOverride;
+		return m_team == RxSimulation_ActorTeam.neutral || m_isInteractiveOverride;
 	}
 	
 	public virtual bool isVisible()
@@ -2165,11 +2178,11 @@ public class RxActor : RxEntity
 		string highlightPath = null;
 		switch (m_team)
 		{
-			case RxSimulation_ActorTeam.Enemy:
+			case RxSimulation_ActorTeam.enemy:
 				highlightPath = "materials/highlight_enemy.xml";
 				break;
 			
-			case RxSimulation_ActorTeam.Friendly:
+			case RxSimulation_ActorTeam.friendly:
 				RxHeroLocal localHero = RxHeroLocal.FindPlayer();
 				// A friendly-team actor that the local hero counts as an opponent gets the enemy
 				// highlight.
@@ -2183,11 +2196,11 @@ public class RxActor : RxEntity
 				}
 				break;
 			
-			case RxSimulation_ActorTeam.Spawner:
+			case RxSimulation_ActorTeam.spawner:
 				highlightPath = "materials/highlight_spawner.xml";
 				break;
 			
-			case RxSimulation_ActorTeam.Optional:
+			case RxSimulation_ActorTeam.neutral:
 			default:
 				highlightPath = "materials/highlight_neutral.xml";
 				break;
@@ -2256,7 +2269,7 @@ public class RxActor : RxEntity
 		if (clickPriority == CLICK_PRIORITY_NONE)
 		{
 			// Barrels and buildings always get the barrel priority regardless of team.
-			if (m_type == RxSimulation_ActorType.Barrel || m_type == RxSimulation_ActorType.Building)
+			if (m_type == RxSimulation_ActorType.explosive || m_type == RxSimulation_ActorType.building)
 			{
 				clickPriority = CLICK_PRIORITY_BARREL;
 			}
@@ -2264,16 +2277,16 @@ public class RxActor : RxEntity
 			{
 				switch (m_team)
 				{
-					case RxSimulation_ActorTeam.Enemy:
+					case RxSimulation_ActorTeam.enemy:
 						clickPriority = CLICK_PRIORITY_ENEMY;		//super high, this is primarily meant for targeting
 						break;
 					
-					case RxSimulation_ActorTeam.Friendly:				// Friendly and space are the lowest priority
+					case RxSimulation_ActorTeam.friendly:				// Friendly and space are the lowest priority
 						clickPriority =  CLICK_PRIORITY_FRIENDLY;	//low
 						break;
 					
-					case RxSimulation_ActorTeam.Spawner:
-					case RxSimulation_ActorTeam.Optional:
+					case RxSimulation_ActorTeam.spawner:
+					case RxSimulation_ActorTeam.neutral:
 					default:
 						clickPriority =  CLICK_PRIORITY_NONE;
 						break;
@@ -2929,7 +2942,7 @@ public class RxActor : RxEntity
 				RxUICombatTextManager.ShowCombatTextAtActorPosition(victim, (uint)flags, msg.baseDamageToTarget, true);
 			}
 		}
-		else if (GetTeam() == RxSimulation_ActorTeam.Friendly && !IsBarrelClass(victim.GetClass()))
+		else if (GetTeam() == RxSimulation_ActorTeam.friendly && !IsBarrelClass(victim.GetClass()))
 		{
 			flags = 0;
 			
@@ -3062,7 +3075,7 @@ public class RxActor : RxEntity
 				RxUICombatTextManager.ShowCombatTextAtActorPosition(target, 0, damage, true, damageType, elementalBonus);
 			}
 		}
-		else if (GetTeam() == RxSimulation_ActorTeam.Friendly && !IsBarrelClass(target.GetClass()))		// Client attacker
+		else if (GetTeam() == RxSimulation_ActorTeam.friendly && !IsBarrelClass(target.GetClass()))		// Client attacker
 		{
 			int flyingCritType = 0;
 			

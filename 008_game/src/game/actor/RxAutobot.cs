@@ -294,7 +294,7 @@ public class RxAutobot : _root.Object
 		// ability selection cleared. Enemies keep whatever ability is selected.
 		if ((stateChanged))
 		{
-			if ((this.m_targetActor.GetActorType() == (int)(RxActor.RxActorType.WAYPOINT)))
+			if ((this.m_targetActor.GetActorType() == game.messages.simulation.RxSimulation_ActorType.waypoint))
 			{
 				this.m_targetNode = this.m_targetActor.m_pathMover.GetClosestNode();
 				this.m_timeSinceMoveClick = 0;
@@ -529,7 +529,7 @@ public class RxAutobot : _root.Object
 		}
 		// Waypoints are not clickable actors, so for them only the camera target and action flag
 		// drive movement.
-		if ((this.m_targetActor.GetActorType() != (int)(RxActor.RxActorType.WAYPOINT)))
+		if ((this.m_targetActor.GetActorType() != game.messages.simulation.RxSimulation_ActorType.waypoint))
 		{
 			RxBound.SetTargetedActor(this.m_targetActor);
 		}
@@ -617,7 +617,7 @@ public class RxAutobot : _root.Object
 			return newTargetActor;
 		}
 		// Priority 6: Waypoint, don't skip.
-		if (((currentActorType == (int)(RxActor.RxActorType.WAYPOINT))))
+		if (((currentActorType == game.messages.simulation.RxSimulation_ActorType.waypoint)))
 		{
 			return this.m_targetActor;
 		}
@@ -646,7 +646,7 @@ public class RxAutobot : _root.Object
 		}
 		int actorType = actor.GetActorType();
 		// Non-combat NPCs share the COMBATANT entity type, so they are filtered out here.
-		if ((actorType == (int)(RxActor.RxActorType.NONCOMBAT_NPC)))
+		if ((actorType == game.messages.simulation.RxSimulation_ActorType.noncombat))
 		{
 			return false;
 		}
@@ -716,7 +716,7 @@ public class RxAutobot : _root.Object
 		{
 			return false;
 		}
-		if ((actor.GetActorType() != (int)(RxActor.RxActorType.NONCOMBAT_NPC)))
+		if ((actor.GetActorType() != game.messages.simulation.RxSimulation_ActorType.noncombat))
 		{
 			return false;
 		}
@@ -1079,7 +1079,7 @@ public class RxAutobot : _root.Object
 		foreach (game.core.RxEntity e in states)
 		{
 			RxActorState state = e as RxActorState;
-			if ((state != null) && (state.GetActorType() == (int)(RxActor.RxActorType.WAYPOINT)))
+			if ((state != null) && (state.GetActorType() == game.messages.simulation.RxSimulation_ActorType.waypoint))
 			{
 				this.m_waypoints.push(state);
 			}

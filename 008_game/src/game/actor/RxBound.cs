@@ -1,5 +1,5 @@
 using System.Linq;
-
+using PlayScript.DynamicRuntime;
 using PlayScript;
 using PlayScript.Expando;
 

@@ -947,7 +947,7 @@ namespace game.actor
 
             #region state: basicattack, helpfriendly, idle
 
-            if (!m_ignoreTargets && targetedActor != null && targetType == (int)RxEntityType.PICKUP)
+            if (!m_ignoreTargets && targetedActor != null && targetType == (int)RxEntityType.ENTITY_TYPE_ITEM)
             {
                 // Clicking a pickup stops the hero and debounces. Moving to the pickup is left to
                 // other code, and this tick does not start a move.

@@ -157,7 +157,7 @@ namespace game.actor
 	     * @param playerIndex Index representing this player's location in the array of all players on the client. ( 0 index is local player )
 		 * @param spawnNode If spawning off screen, provide a valid node so the client can fade in near the server position rather than near [0,0,0].
 		 */	
-		public RxHero (string playerGukey, int playerIndex, int spawnNode = -1) : base(RxActorState.HERO, RxEntity.RX_TYPE_PLAYER)
+		public RxHero (string playerGukey, int playerIndex, int spawnNode = -1) : base(RxEntityPhase.ENTITY_PHASE_HERO, RxEntityType.ENTITY_TYPE_HERO)
 		{
 			this.m_playerGukey = playerGukey;
 			this.m_playerIndex = playerIndex;
@@ -1086,7 +1086,7 @@ namespace game.actor
 		 */
 		public static RxHero FindPlayerByIndex(int index)
 		{
-			Vector<RxEntity> players = RxEntity.FindByType(RxEntity.RX_TYPE_PLAYER);
+			Vector<RxEntity> players = RxEntity.FindByType(RxEntityType.ENTITY_TYPE_HERO);
 			foreach (RxHero hero in players) if (hero.m_playerIndex == index) return hero;
 			// Returns null when no player has this index. Duplicate indices resolve to the first
 			// one found.
@@ -1190,7 +1190,7 @@ namespace game.actor
 				int xpIncrementLevel,
 				int spawnNode, int faction)
 		{
-			InitializeActorState(view, gameCamera, x, y, maxLifetime, triggerX, triggerY, ownerId, angle, idlePath, spawnerName, RxActorState.HERO, faction, level, xpIncrementLevel, spawnNode);
+			InitializeActorState(view, gameCamera, x, y, maxLifetime, triggerX, triggerY, ownerId, angle, idlePath, spawnerName, RxSimulation_ActorTeam.friendly, faction, level, xpIncrementLevel, spawnNode);
 
 			InitializeHeroMembers();
 			DispatchHeroInitialization();
@@ -1303,7 +1303,7 @@ namespace game.actor
 					
 						if (factionVFX != null && factionVFX.Length > 0)
 						{
-							PlayVFXOnChannel(RxActorState.FACTION_VFX_CHANNEL, factionVFX, false, true);
+							PlayVFXOnChannel(VFX_CHANNEL_AURA, factionVFX, false, true);
 						}
 					}
 				}
@@ -2680,7 +2680,7 @@ namespace game.actor
 		 */
 		public static RxHero GetHero(int playerIndex)
 		{
-			Vector<RxEntity> heroes = RxEntity.FindByType(RxEntity.RX_TYPE_PLAYER);
+			Vector<RxEntity> heroes = RxEntity.FindByType(RxEntityType.ENTITY_TYPE_HERO);
 			foreach (RxHero hero in heroes)
 			{
 				if (hero.GetPlayerIndex() == playerIndex)

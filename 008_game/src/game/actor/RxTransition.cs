@@ -1,9 +1,9 @@
 using System;
-
+using _root;
 using flash.events;
 using flash.utils;
 using PlayScript;
-
+using Object = _root.Object;
 
 using engine.core;
 using game.core;

@@ -1,10 +1,10 @@
 using System;
-
+using _root;
 using flash.events;
 using flash.utils;
 using PlayScript;
-
-
+using Array = _root.Array;
+using Math = _root.Math;
 using away3d;
 using away3d.primitives;
 using game.core;
@@ -14,6 +14,7 @@ using game.scene;
 using engine.core;
 using engine.math;
 using engine.graphics.material;
+using Number = System.Double;
 
 namespace game.actor
 {	

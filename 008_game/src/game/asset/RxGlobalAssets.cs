@@ -58,6 +58,8 @@ namespace game.asset
 		public static RxAssetCSV s_inventoryPageConfigCSV;
 		public static RxAssetCSV s_localNotificationsCSV;
 		public static RxAssetCSV s_dailyLoginBonusCSV;
+		public static RxAssetCSV s_dailyrewardsCSV;
+		public static RxAssetCSV s_arenaconfigurationCSV;
 		public static RxAssetCSV s_battlePetBuildingsCSV;
 		public static RxAssetCSV s_battlePetBuildingStatsCSV;
 		public static RxAssetCSV s_battlePetsCSV;

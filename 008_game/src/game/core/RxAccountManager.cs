@@ -1,6 +1,6 @@
 using PlayScript;
 using _root;
-
+using engine.core;
 using PlayScript.DynamicRuntime;
 using System;
 using flash.display;

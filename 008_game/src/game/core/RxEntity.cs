@@ -4,6 +4,9 @@ using System.Collections;
 using flash.display;
 using engine.core;
 using engine.math;
+using _root;
+using String = System.String;
+using Object = _root.Object;
 
 namespace game.core
 {

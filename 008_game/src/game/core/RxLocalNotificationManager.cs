@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
-
+using game.localization;
 using flash.desktop;
 
 using game.messages.notifications;

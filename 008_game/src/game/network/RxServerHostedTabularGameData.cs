@@ -25,7 +25,7 @@ namespace game.network
 	public class RxServerHostedTabularGameData
 	{
 		private static RxTransactionServer s_server;
-		private static Dictionary<string, Vector<RequestCallback>> s_requests = new Dictionary<string, Vector<RequestCallback>>();
+		private static System.Collections.Generic.Dictionary<string, Vector<RequestCallback>> s_requests = new System.Collections.Generic.Dictionary<string, Vector<RequestCallback>>();
 		
 		/// <summary>
 		/// Sets the server used to request table data from.

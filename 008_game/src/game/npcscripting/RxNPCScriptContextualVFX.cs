@@ -1,6 +1,9 @@
 using System;
 using engine.core;
 using game.actor;
+using _root;
+using String = System.String;
+using Object = _root.Object;
 
 
 

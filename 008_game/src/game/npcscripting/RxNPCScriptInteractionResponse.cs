@@ -2,6 +2,9 @@ using System;
 using game.actor;
 using game.specialevents;
 using engine.core;
+using _root;
+using String = System.String;
+using Object = _root.Object;
 
 
 

@@ -5,6 +5,8 @@ using game.ui.core;
 using game.actor;
 using engine.core;
 using game.messages.specialevents;
+using _root;
+using String = System.String;
 
 
 

@@ -3,6 +3,7 @@ using game.core;
 using game.ui.core;
 using _root;
 using Object = _root.Object;
+using engine.core;
 
 
 namespace game.store

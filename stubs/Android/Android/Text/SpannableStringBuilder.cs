@@ -82,6 +82,8 @@ namespace Android.Text
 			}
 			string insert = source.ToString().Substring(start, end - start);
 			int before = en - st;
+			if (before == 0 && insert.Length == 0)
+				return this;
 			var watchers = m_watchers != null ? m_watchers.ToArray() : new ITextWatcher[0];
 			foreach (var w in watchers)
 				w.BeforeTextChanged(this, st, before, insert.Length);

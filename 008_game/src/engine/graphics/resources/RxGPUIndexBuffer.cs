@@ -4,6 +4,7 @@ using flash.display3D;
 using flash.utils;
 using PlayScript;
 using engine.core;
+using _root;
 
 namespace engine.graphics.resources
 {

@@ -2,7 +2,7 @@ namespace game.messages.guild
 {
 	using RxNetMessageBase = engine.network.RxNetMessageBase;
 	using ByteArray = flash.utils.ByteArray;
-
+	using _root;
 	using Class = _root.Class;
 
 	/// <summary>

@@ -60,7 +60,7 @@ namespace game.messages.login
 		/// This table is built lazily on the first valueOf call and then reused. Building it is not
 		/// guarded against concurrent first calls.
 		/// </summary>
-		private static Dictionary<string, int> valueLookup;
+		private static System.Collections.Generic.Dictionary<string, int> valueLookup;
 		
 		public static int valueOf(string s)
 		{
@@ -72,7 +72,7 @@ namespace game.messages.login
 			// on a duplicate key, so each name may appear only once.
 			if (RxLogin_LoginStatus.valueLookup == null)
 			{
-				Dictionary<string, int> t = new Dictionary<string, int>((int)(RxLogin_LoginStatus.__ENUM_MEMBER_COUNT));
+				System.Collections.Generic.Dictionary<string, int> t = new System.Collections.Generic.Dictionary<string, int>((int)(RxLogin_LoginStatus.__ENUM_MEMBER_COUNT));
 				t.Add("STATUS_LOGIN_FAILED_INCOMPATIBLE_VERSION", (int)(RxLogin_LoginStatus.STATUS_LOGIN_FAILED_INCOMPATIBLE_VERSION));
 				t.Add("STATUS_LOGIN_SUCCEEDED", (int)(RxLogin_LoginStatus.STATUS_LOGIN_SUCCEEDED));
 				t.Add("STATUS_LOGIN_FAILED_GENERAL_ERROR", (int)(RxLogin_LoginStatus.STATUS_LOGIN_FAILED_GENERAL_ERROR));

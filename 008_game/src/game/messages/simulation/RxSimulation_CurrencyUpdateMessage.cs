@@ -14,6 +14,30 @@ namespace game.messages.simulation
         public _root.Vector<int> balances = new _root.Vector<int>(0u, false);
         public const int messageId = 19469;
         public const bool fixedSize = false;
+        /// <summary>
+        /// Index of each currency in balances: the currency ids the store and the purchase checks
+        /// use (RxStore.GetCurrencyFromString, RxPurchaseManager3D.LocalHeroHasEnoughCurrency).
+        /// Meta event, PvP rating and the two pet raid currencies have no id fixed elsewhere and
+        /// take the free ids in the order RxHero reads them.
+        /// </summary>
+        public const int CURRENCY_GOLD = 0;
+        public const int CURRENCY_PLATINUM = 1;
+        public const int CURRENCY_ARENA = 2;
+        public const int CURRENCY_META_EVENT = 3;
+        public const int CURRENCY_PVP_RATING = 4;
+        public const int CURRENCY_PETRAID_MEDALS = 5;
+        public const int CURRENCY_DRAGON_RESOURCE = 6;
+        public const int CURRENCY_BUILDING_RESOURCE_A = 7;
+        public const int CURRENCY_BUILDING_RESOURCE_B = 8;
+        public const int CURRENCY_BUILDING_RESOURCE_C = 9;
+        public const int CURRENCY_BATTLEPET_A = 10;
+        public const int CURRENCY_BATTLEPET_B = 11;
+        public const int CURRENCY_BATTLEPET_C = 12;
+        public const int CURRENCY_SOUL_FINE = 13;
+        public const int CURRENCY_DRAGON_DUST = 14;
+        public const int CURRENCY_GUILD_CONTRIBUTION_POINTS = 15;
+        public const int CURRENCY_PVP_ENERGY = 16;
+        public const int CURRENCY_PETRAID_ENERGY = 17;
 
         public RxSimulation_CurrencyUpdateMessage()
         {

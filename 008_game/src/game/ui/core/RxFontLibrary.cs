@@ -6,6 +6,7 @@ using flash.text;
 using engine.localization;
 using engine.asset;
 using engine.core;
+using game.localization;
 
 namespace game.ui.core
 {

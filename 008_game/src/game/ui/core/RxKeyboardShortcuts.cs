@@ -4,6 +4,7 @@ using _root;
 using flash.ui;
 using engine.localization;
 using engine.core;
+using game.localization;
 
 namespace game.ui.core
 {

@@ -821,7 +821,7 @@ namespace game.ui.core
 
 			// Nothing is triggered with no map loaded, with a null trigger, or with a trigger that
 			// no CSV row uses. Rows are tried in CSV order.
-			if (RxMaster.GetMapName() != RxMaster.MAP_NONE && trigger != null && PlayScript.Dynamic.hasOwnProperty(s_triggerRows, trigger))
+			if (RxMaster.GetMapName() != RxProgression_Constants.MAP_NAME_NONE && trigger != null && PlayScript.Dynamic.hasOwnProperty(s_triggerRows, trigger))
 			{
 				Vector<int> triggerRows = s_triggerRows[trigger] as Vector<int>;
 				foreach (int rowIndex in triggerRows)
@@ -999,7 +999,7 @@ namespace game.ui.core
 		/// UpdateHeroUI
 		public static void UpdateHeroUI(double deltaTime, RxHeroLocal hero)
 		{
-			if (!IsWelcomeScreenVisible() && RxMaster.GetMapName() != RxMaster.MAP_NONE)
+			if (!IsWelcomeScreenVisible() && RxMaster.GetMapName() != RxProgression_Constants.MAP_NAME_NONE)
 			{
 				RxHud hud = (RxHud)RxUI3DStage.instance.GetHud();
 				if (hud != null)
@@ -1285,7 +1285,7 @@ namespace game.ui.core
 				if (keyCode == RxKeyboardShortcuts.SHORTCUT_FULL_SCREEN)
 				{
 					// Fullscreen shortcut
-					if (RxUI.CanEnterFullScreen() == true && RxMaster.GetGameState() == RxMaster.STATE_GAME)
+					if (RxUI.CanEnterFullScreen() == true && RxMaster.GetGameState() == RxMaster.GAME_STATE_RENDERING)
 					{
 						RxUI.SetFullScreen((s_stage.displayState == "normal"));
 					}
@@ -1449,7 +1449,7 @@ namespace game.ui.core
 					string className = s_targetActor.GetClass();
 					// Interactive actors that aren't treasure classes get the talk cursor. A null
 					// class name also counts as talkable.
-					if (s_targetActor.GetEntityType() == RxEntity.TYPE_ACTOR_INTERACTIVE &&			/// NPC
+					if (s_targetActor.GetEntityType() == RxEntityType.ENTITY_TYPE_NEUTRAL &&			/// NPC
 						(className == null || _root.String.indexOf(className, "classTreasure", 0) == -1))	/// Another player (className can be null when village loading)
 					{
 						cursor_state = game.ui3d.core.RxUI3DStage.CURSOR_STATE_TALK;
@@ -1583,7 +1583,7 @@ namespace game.ui.core
 
 			// A reconnect keeps the current screens and skips the new-game tutorial and the
 			// map-change event.
-			if (RxMaster.GetMapReason() != RxMaster.MAP_REASON_RECONNECT)
+			if (RxMaster.GetMapReason() != RxProgression_Constants.MAP_REASON_RECONNECT)
 			{
 				CheckNewGameTutorialStatus();
 
@@ -1636,7 +1636,7 @@ namespace game.ui.core
 
 		private static bool ShouldShowIntroForDifficulty(int difficulty)
 		{
-			return difficulty == RxMaster.MAP_DIFFICULTY_NORMAL;
+			return difficulty == RxProgressionManager.DIFFICULTY_NORMAL;
 		}
 
 		/// RequestLocalCacheDialog
@@ -1671,7 +1671,7 @@ namespace game.ui.core
 		{
 			// A map change is allowed only with no state flag set, outside the intro map, and
 			// after the first map is done.
-			return ((s_stateFlag == 0) && RxMaster.GetMapName() != RxMaster.MAP_INTRO && RxProgressionManager.instance.IsMapCompleted("b01m001"));
+			return ((s_stateFlag == 0) && RxMaster.GetMapName() != RxProgression_Constants.MAP_NAME_INTRO && RxProgressionManager.instance.IsMapCompleted("b01m001"));
 		}
 
 		/// SendStateChangeEvent

@@ -30,6 +30,9 @@ using flash.system;
 using flash.text;
 using flash.ui;
 using flash.utils;
+using _root;
+using Array = _root.Array;
+using String = System.String;
 using Math = System.Math;
 
 	

@@ -2,7 +2,7 @@ using System;
 using PlayScript;
 using Object = System.Object;
 using PlayScript.DynamicRuntime;
-
+using game.localization;
 using Math = System.Math;
 using Number = System.Double;
 using engine.core;

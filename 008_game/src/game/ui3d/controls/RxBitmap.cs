@@ -6,6 +6,7 @@ namespace game.ui3d.controls
     using game.graphics.away3d;
     using game.ui.core;
     using _root;
+    using PlayScript.DynamicRuntime;
     using engine.asset;
     using engine.core;
     using engine.graphics;

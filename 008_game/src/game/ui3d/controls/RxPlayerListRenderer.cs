@@ -15,7 +15,7 @@ using Class = System.Type;
 using game;
 using game.asset;
 using game.ui3d.dialogs;
-
+using game.actor;
 using engine;
 using engine.resource;
 using engine.social;

@@ -14,6 +14,7 @@ using game.core;
 using game.asset;
 using game.ui3d.graphics;
 using _AS3_RxTextLabel_1225;
+using game.localization;
 
 #pragma warning disable 109
 namespace game.ui3d.controls{	

@@ -19,6 +19,9 @@ using game.ui3d.graphics.utils;
 using game.ui3d.util;
 using _AS3_RxTextLabelPrimitive_1227;
 using Math = System.Math;
+using _root;
+using String = System.String;
+using Array = _root.Array;
 
 
 namespace game.ui3d.controls

@@ -13,6 +13,10 @@ using game.ui3d.guilds.controls;
 using game.ui3d.inventory;
 using game.ui3d.store;
 using playscript;
+using _root;
+using String = System.String;
+using Object = _root.Object;
+using Math = System.Math;
 
 
 

@@ -9,6 +9,9 @@ using game.ui3d.core;
 using game.ui3d.store;
 using System;
 using playscript;
+using _root;
+using String = System.String;
+using Object = _root.Object;
 
 namespace game.ui3d.guilds
 {

@@ -5,6 +5,7 @@ using game.ui3d.hud;
 using game.ui3d.guild;
 using game.ui3d.core;
 using PlayScript;
+using _root;
 
 
 

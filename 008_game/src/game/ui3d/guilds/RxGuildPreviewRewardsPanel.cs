@@ -9,6 +9,7 @@ using game.ui.core;
 using game.ui.data;
 using game.ui3d.controls;
 using game.ui3d.layouts;
+using _root;
 
 namespace game.ui3d.guilds
 {

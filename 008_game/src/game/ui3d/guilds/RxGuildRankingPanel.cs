@@ -1,6 +1,6 @@
 using System;
 using PlayScript;
-
+using _root;
 using PlayScript.Expando;
 using PlayScript.DynamicRuntime;
 using engine.core;
@@ -20,8 +20,8 @@ using _flash = global::flash;
 using _net = global::flash.net;
 using _ElraTo_UI = global::game.ui3d;
 using _ElraTo_UI_Core = global::game.ui3d.core;
-
-
+using Array = _root.Array;
+using Math = _root.Math;
 
 using _ElraTo_UI_Controls = global::game.ui3d.controls;
 using _ElraTo_Data = global::game.data;

@@ -14,6 +14,7 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using PlayScript;
 using PlayScript.DynamicRuntime;
+using game.localization;
 
 namespace game.ui3d.hud
 {

@@ -1,6 +1,6 @@
 using System;
 using PlayScript;
-
+using _root;
 using engine.tween;
 using game.ui;
 using game.ui.core;
@@ -12,6 +12,8 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using engine.core;
 using engine.social;
+using Array = _root.Array;
+using Math = _root.Math;
 
 namespace game.ui3d.hud
 {

@@ -1,5 +1,5 @@
 using System;
-
+using game.messages.party;
 using playscript;
 
 using flash.events;

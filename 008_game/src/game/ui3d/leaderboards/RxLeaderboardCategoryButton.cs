@@ -1,5 +1,6 @@
 using _root;
 using PlayScript;
+using game.ui3d.controls;
 
 
 

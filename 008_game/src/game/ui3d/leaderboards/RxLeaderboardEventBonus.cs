@@ -19,6 +19,9 @@ namespace game.ui3d.leaderboards
     using game.arena;
     using game.managers;
     using game.ui.core;
+    using game.ui3d.core;
+    using game.ui3d.controls;
+    using game.messages.abilities;
 
 
 

@@ -7,6 +7,7 @@ using flash.events;
 using engine.resource;
 using _root;
 using flash.geom;
+using game.asset;
 
 namespace game.ui3d.map
 {

@@ -25,6 +25,7 @@ using game.network;
 using game.scene;
 using game.ui3d;
 using game.pvp;
+using Number = System.Double;
 
 namespace game.ui3d.pvp
 {

@@ -13,6 +13,12 @@ using game.ui.core;
 using game.ui3d.controls;
 using game.ui3d.core;
 using PlayScript;
+using _root;
+using game.pvp;
+using String = System.String;
+using Object = _root.Object;
+using Array = _root.Array;
+using Number = System.Double;
 
 namespace game.ui3d.pvp
 {

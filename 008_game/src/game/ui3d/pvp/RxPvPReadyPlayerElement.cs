@@ -1,5 +1,5 @@
 using System;
-
+using game.localization;
 using PlayScript;
 using PlayScript.BuiltIn;
 using PlayScript.DynamicRuntime;

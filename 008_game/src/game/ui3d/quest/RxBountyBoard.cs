@@ -8,7 +8,7 @@ using game.messages.mission;
 using game.messages.specialevents;
 using flash.display;
 using _root;
-
+using game.ui3d.controls;
 using System.Runtime.CompilerServices;
 using PlayScript;
 using game.asset;

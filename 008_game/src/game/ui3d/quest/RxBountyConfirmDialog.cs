@@ -1,5 +1,5 @@
 using System;
-
+using _root;
 using game.localization;
 using game.ui.utils;
 using game.asset;

@@ -1,7 +1,7 @@
 using System;
-
+using _root;
 using game.asset;
-
+using Array = _root.Array;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.graphics;

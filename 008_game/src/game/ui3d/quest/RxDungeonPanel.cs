@@ -1,12 +1,13 @@
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.graphics;
-
+using game.messages.mission;
 using game.managers;
 using game.ui.data;
 using game.mission;
 using game.asset;
 using game.network;
+using _root;
 
 namespace game.ui3d.quest
 {

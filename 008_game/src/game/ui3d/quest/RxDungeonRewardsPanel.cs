@@ -1,13 +1,14 @@
 using System;
-
+using _root;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.graphics;
-
+using game.network;
 using game.ui.utils;
-
+using game.ui3d.graphics.utils;
 using game.messages.mission;
 using game.mission;
+using Array = _root.Array;
 namespace game.ui3d.quest
 {
 	/// <summary>

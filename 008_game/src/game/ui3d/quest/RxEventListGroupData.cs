@@ -31,6 +31,7 @@ using game.ui3d.layouts;
 using game.mission;
 using PlayScript;
 using System;
+using game.ui.data;
 
 
 namespace game.ui3d.quest

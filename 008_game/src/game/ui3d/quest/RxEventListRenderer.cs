@@ -37,6 +37,7 @@ using PlayScript;
 using PlayScript.DynamicRuntime;
 using _root;
 using System;
+using game.ui.data;
 
 
 namespace game.ui3d.quest

@@ -7,6 +7,7 @@ using game.messages.playerStats;
 using game.mission;
 using game.ui3d.controls;
 using game.ui3d.core;
+using _root;
 
 namespace game.ui3d.social{
 	/// <summary>

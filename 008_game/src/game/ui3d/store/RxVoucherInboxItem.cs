@@ -16,6 +16,7 @@ using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.hud;
 using game.ui3d.store;
+using _root;
 
 namespace game.ui3d.store{
 	/// <summary>

@@ -8,6 +8,8 @@ using PlayScript.DynamicRuntime;
 using _root;
 using game.wings;
 using game.messages.abilities;
+using game.ui3d.core;
+using game.asset;
 
 namespace game.ui3d.wings
 {
