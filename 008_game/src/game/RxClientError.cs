@@ -275,7 +275,7 @@ namespace game
             string titleId = s_defaultTitle;
             string msgId, icon;
             string buttonId = s_buttonText_refresh;
-            string context = RxRenderer.GetSoftwareContext();
+            string context = RxRenderer.GetInstance().GetDriver();
             if (context.IndexOf("Software Hw_disabled") != -1)
             {
                 context = context.ToLower();

@@ -459,7 +459,7 @@ namespace game
 			
 			RxLog.Debug( "request launch variables from " + game_server_url );
 			
-			RxHTTPRequest.JSONRequest(
+			RxHTTPRequest.Request(
 				game_server_url,
 				game_server_resource,
 				"application/json",

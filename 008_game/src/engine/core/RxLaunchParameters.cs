@@ -12,6 +12,11 @@ namespace engine.core
 /// </summary>
 public class RxLaunchParameters : _root.Object
 {
+/// <summary>
+/// Key naming another layout for the skills panel (the panel keeps its default without it).
+/// </summary>
+public const string K_SKILL_DIALOG_XFL = "skillDialogXFL";
+
 private static bool s_echoParameters = false;
 
 private static object s_parameters = Object_fn.Object();

@@ -292,7 +292,7 @@ namespace engine.network
 		/// </summary>
 		public static void _Request(string baseUrl, string resource, URLVariables variables, Delegate callback, bool includeResponseText = false)
 		{
-			RxHTTPRequest.env(baseUrl, resource, variables, new Action<RxHTTPRequest>((request) =>
+			RxHTTPRequest.RequestURLVariables(baseUrl, resource, variables, new Action<RxHTTPRequest>((request) =>
 			                                                {
 				object json = null;
 				int code = 0;

@@ -20,7 +20,7 @@ namespace engine.social
 		{
 			// The callback always runs, with the parsed JSON or null on a failed request, non-200
 			// status or unparsable body.
-			RxHTTPRequest.ent(RxSocial.instance.GetGraphURL(), resource, (string)null, (ByteArray)null, (Action<RxHTTPRequest>)((RxHTTPRequest request) => 
+			RxHTTPRequest.Request(RxSocial.instance.GetGraphURL(), resource, (string)null, (ByteArray)null, (Action<RxHTTPRequest>)((RxHTTPRequest request) => 
 			{
 				object parsedResult = null;
 				if (request != null && request.httpStatus == 200u && request.response != null)

@@ -194,7 +194,7 @@ namespace engine.social
 			{
 				m_isExpectingInvite = true;
 				SendUpdateEvent();
-				RxGuildInviteManager.instance.InviteResponse(m_invite, ((uint)(((isAccept) ? RxGuildInviteManager.INVITE_RESPONSE_ACCEPT : RxGuildInviteManager.INVITE_RESPONSE_REJECT))));
+				RxGuildInviteManager.instance.InviteResponse(m_invite, ((uint)(((isAccept) ? RxGuild_InviteAction.ACCEPT : RxGuild_InviteAction.DECLINE))));
 				return true;
 			}
 			

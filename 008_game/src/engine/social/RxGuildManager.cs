@@ -31,6 +31,10 @@ namespace engine.social
 		/// and index 2 ("PRIVATE") is the value GetGuildInviteRequestFailId treats as closed.
 		/// </summary>
 		public static readonly _root.Array s_invitePermissionNames = Array_fn.Array( "PUBLIC", "REQUEST_ONLY", "PRIVATE" );
+		/// <summary>
+		/// Only moderators invite: the guild takes no join requests (RxGuild_InvitePermissions.PRIVATE).
+		/// </summary>
+		public const uint INVITE_PERMISSION_MODERATOR = RxGuild_InvitePermissions.PRIVATE;
 
 		public const string GUILD_PANEL_XFL = "guildpanel";
 
@@ -837,14 +841,14 @@ namespace engine.social
 			// We can meaningfully change grades for others if we are in a position of power.
 			switch ( grade )
 			{
-				case RxGuild_Grade.LEADER:
-					updatedGrade = RxGuild_MemberAction.PROMOTE_TO_OWNER;
+				case RxGuild_Grade.OWNER:
+					updatedGrade = RxGuild_ClientMemberAction.MAKE_OWNER;
 					break;
 				case RxGuild_Grade.OFFICER:
-					updatedGrade = RxGuild_MemberAction.PROMOTE_TO_OFFICER;
+					updatedGrade = RxGuild_ClientMemberAction.MAKE_OFFICER;
 					break;
 				case RxGuild_Grade.MEMBER:
-					updatedGrade = RxGuild_MemberAction.DEMOTE_TO_MEMBER;
+					updatedGrade = RxGuild_ClientMemberAction.MAKE_MEMBER;
 					break;
 				default:
 					updatedGrade = 0;
@@ -865,7 +869,7 @@ namespace engine.social
 				case RxGuild_Grade.OFFICER :
 					stringId = "guild_rank_officer";
 					break;
-				case RxGuild_Grade.LEADER :
+				case RxGuild_Grade.OWNER :
 					stringId = "guild_rank_owner";
 					break;
 				default :
@@ -1005,7 +1009,7 @@ namespace engine.social
 				// pageSize is 1, not 0.
 				request.pageSize = 1u; // Replaced 0 for 1 to fix a bug where Guild names were missing.
 				request.offset = 0;
-				request.type = RxGuild_Search.RECOMMENDED;
+				request.type = RxGuild_SearchType.SEARCH_RECOMMENDATION;
 				request.searchGuildGukey = null;
 				request.searchLeaderboardId = null;
 				m_server.SendMessage(request);
@@ -1037,7 +1041,7 @@ namespace engine.social
 
 		public virtual void KickPlayer( string playerGukey )
 		{
-			DoMemberAction( playerGukey, RxGuild_MemberAction.KICK );
+			DoMemberAction( playerGukey, RxGuild_ClientMemberAction.KICK );
 		}
 
 		public virtual void DoMemberAction( string playerGukey, int action )
@@ -1110,7 +1114,7 @@ namespace engine.social
 			RxGuildData guild;
 			guild = GetMyGuild();
 			// Values at or above COUNT are refused before indexing s_invitePermissionNames.
-			if ( (((object)(guild) != null) && Convert.ToDouble(invitePermissions) != Convert.ToDouble(guild.GetInvitePermissions()) && Convert.ToDouble(invitePermissions) < Convert.ToDouble(RxGuild_InvitePermissions.COUNT)) )
+			if ( (((object)(guild) != null) && Convert.ToDouble(invitePermissions) != Convert.ToDouble(guild.GetInvitePermissions()) && Convert.ToDouble(invitePermissions) < Convert.ToDouble(RxGuild_InvitePermissions.__ENUM_MEMBER_COUNT)) )
 			{
 				UpdateGuild(RxGuild_Info.INVITE_PERMISSIONS, s_invitePermissionNames[invitePermissions]);
 				return true;

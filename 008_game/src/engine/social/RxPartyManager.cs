@@ -46,6 +46,11 @@ namespace engine.social{
 		public const int PVP_MODE_NONE = 0;
 		public const int PVP_MODE_DEATHMATCH = 1;
 		public const int PVP_MODE_TEAM_DEATHMATCH = 2;
+		/// <summary>
+		/// Invite providers, as the senders name them to RxUI.OnGameInvitesSent.
+		/// </summary>
+		public const string PROVIDER_FACEBOOK = "facebook";
+		public const string PROVIDER_IOS_FACEBOOK = "ios_facebook";
 		private const string NO_PARTY_IDENTIFIER = "_none_";
 		private const int NO_PARTY_INDEX = -1;
 		private static RxPartyManager s_instance;
@@ -121,12 +126,12 @@ namespace engine.social{
 		
 		public virtual Boolean IsMatchmaking()
 		{
-			return ( m_matchContext != RxParty_FindMatch.MODE_NONE );
+			return ( m_matchContext != RxParty_MatchMode.NONE );
 		}
 		
 		public virtual Boolean IsMatchmakingForArenaOrPVP()
 		{
-			return (m_matchContext == RxParty_FindMatch.MODE_ARENA || m_matchContext == RxParty_FindMatch.MODE_PVP);
+			return (m_matchContext == RxParty_MatchMode.ARENA || m_matchContext == RxParty_MatchMode.DEATHMATCH);
 		}
 		
 		public virtual Boolean IsInvitable(RxFriend friend)
@@ -383,7 +388,7 @@ namespace engine.social{
 			
 			// Join requests are not recorded as pending when auto-accept is on. Invites and
 			// requests without auto-accept are kept so the UI can show them as sent.
-			if ( !IsAutoAcceptJoinRequestsEnabled() || kind != RxParty_Invite.KIND_REQUEST ) 
+			if ( !IsAutoAcceptJoinRequestsEnabled() || kind != RxParty_InviteKind.JOIN_REQUEST ) 
 			{
 				m_sentInvites[rumKey] = invite;
 			}
@@ -442,7 +447,7 @@ namespace engine.social{
 			{
 				// Accepting a request means sending a KIND_ALLOW invite back to the requester.
 				// That invite then goes through the same map checks as any other invite.
-				instance.SendPartyInvite( invite.name, RxParty_Invite.KIND_ALLOW );
+				instance.SendPartyInvite( invite.name, RxParty_InviteKind.ALLOW_JOIN );
 				RemovePartyInviteFromMap( invite.name, m_receivedInvitesMap );
 				RxLog.Debug( "RxPartyManager: Accepting join request from " + invite.name );
 			}
@@ -455,7 +460,7 @@ namespace engine.social{
 			{
 				// A received request is answered by allowing the requester, not by joining that
 				// player's party.
-				if (invite.kind == RxParty_Invite.KIND_REQUEST)
+				if (invite.kind == RxParty_InviteKind.JOIN_REQUEST)
 				{
 					AcceptJoinRequest( invite );
 					return;
@@ -482,7 +487,7 @@ namespace engine.social{
 		
 		public virtual void BeginMatchmaking()
 		{
-			BeginMatchmakingForLevel("b01mhub", RxParty_FindMatch.MODE_PVE);
+			BeginMatchmakingForLevel("b01mhub", RxParty_MatchMode.GENERAL);
 		}
 		
 		public virtual void BeginMatchmakingForArenas()
@@ -494,7 +499,7 @@ namespace engine.social{
 				string arenaType = RxSpecialEventsManager.instance.GetEventTagValueString(arenaEvent.eventId);
 				mapName = RxGlobalAssets.s_missionCSV.GetMappedString("mapsUnlockedAtStart", arenaType);
 			}
-			BeginMatchmakingForLevel(mapName, RxParty_FindMatch.MODE_ARENA);
+			BeginMatchmakingForLevel(mapName, RxParty_MatchMode.ARENA);
 		}
 		
 		public virtual void BeginMatchmakingForDeathmatch()
@@ -507,7 +512,7 @@ namespace engine.social{
 				string deathmatchType = RxSpecialEventsManager.instance.GetEventTagValueString(deathmatchEvent.eventId);
 				mapName = RxGlobalAssets.s_missionCSV.GetMappedString("mapsUnlockedAtStart", deathmatchType);
 			}
-			BeginMatchmakingForLevel(mapName, RxParty_FindMatch.MODE_PVP);
+			BeginMatchmakingForLevel(mapName, RxParty_MatchMode.DEATHMATCH);
 		}
 		
 		public virtual void DEBUG_BeginMatchmakingForTeamDeathmatch()
@@ -529,14 +534,14 @@ namespace engine.social{
 		{
 			RxLog.Debug("RxPartyManager.BeginMatchmakingForTeamDeathmatchAllies" );
 			string mapName = "b01mhub";
-			BeginMatchmakingForLevel(mapName, RxParty_FindMatch.MODE_TDM_ALLIES);
+			BeginMatchmakingForLevel(mapName, RxParty_MatchMode.TEAMDEATHMATCHALLIES);
 		}
 		
 		public virtual void BeginMatchmakingForTeamDeathmatchOpponents()
 		{
 			RxLog.Debug("RxPartyManager.BeginMatchmakingForTeamDeathmatchOpponents" );
 			string mapName = "pvp_teamdeathmatch001";
-			BeginMatchmakingForLevel(mapName, RxParty_FindMatch.MODE_TDM_OPPONENTS);
+			BeginMatchmakingForLevel(mapName, RxParty_MatchMode.TEAMDEATHMATCHOPPONENTS);
 		}
 		
 		public virtual void BeginMatchmakingForLevel(string levelName, int matchContext)
@@ -561,7 +566,7 @@ namespace engine.social{
 				msg.mode = (uint)matchContext; //pve:1 arena:2 pvp:3 tdm:4|5
 				m_server.SendMessage(msg);
 				RxUI.OnMatchmakingStatusChanged();
-				DispatchBasicPartyManagerEvent( RxPartyManagerEvent.PARTY_MATCHMAKE_START );
+				DispatchBasicPartyManagerEvent( RxPartyManagerEvent.MATCHMAKING_STARTED );
 			}
 		}
 		
@@ -578,9 +583,9 @@ namespace engine.social{
 		{
 			if (IsMatchmaking() == true)
 			{
-				m_matchContext = RxParty_FindMatch.MODE_NONE;
+				m_matchContext = RxParty_MatchMode.NONE;
 				RxUI.OnMatchmakingStatusChanged();
-				DispatchBasicPartyManagerEvent( RxPartyManagerEvent.PARTY_MATCHMAKE_END );
+				DispatchBasicPartyManagerEvent( RxPartyManagerEvent.MATCHMAKING_ENDED );
 			}
 		}
 		
@@ -605,7 +610,7 @@ namespace engine.social{
 				OnPlayerJoinParty(info.msg);
 			}
 			RxUI.OnLocalPlayerLeftParty();
-			DispatchBasicPartyManagerEvent( RxPartyManagerEvent.PARTY_LOCAL_PLAYER_LEFT );
+			DispatchBasicPartyManagerEvent( RxPartyManagerEvent.LOCAL_PLAYER_LEFT );
 		}
 		
 		private string TranslatePartyKey(string partyKey)
@@ -878,7 +883,7 @@ namespace engine.social{
 		{
 			// This kind is a refusal sent because the client versions do not match. It only shows
 			// a notice and is not stored as an invite.
-			if (invite.kind == RxParty_Invite.KIND_DECLINE_OLD)
+			if (invite.kind == RxParty_InviteKind.DECLINE_OLD)
 			{
 				RxLog.Debug("RxPartyManager: got decline invite because of older version from " + invite.name );
 				Rx3DDialogManager.instance.ShowSocialNotification( invite.name, 15);
@@ -932,7 +937,7 @@ namespace engine.social{
 				if (partyInvite != null)	{
 
 					// With auto-accept on, join requests are allowed without ever reaching the UI.
-					if ( IsAutoAcceptJoinRequestsEnabled() && partyInvite.kind == RxParty_Invite.KIND_REQUEST ) 
+					if ( IsAutoAcceptJoinRequestsEnabled() && partyInvite.kind == RxParty_InviteKind.JOIN_REQUEST ) 
 					{
 						AcceptJoinRequest( partyInvite );
 					}
@@ -1134,9 +1139,9 @@ namespace engine.social{
 		
 		private void DispatchPlayerJoinedEvent(string rumKey, int playerIndex, bool joinedParty)
 		{
-			if (hasEventListener(RxPartyManagerEvent.PLAYER_JOIN))
+			if (hasEventListener(RxPartyManagerEvent.PLAYER_JOINED_SIMULATION))
 			{
-				RxPartyManagerEvent evt = new RxPartyManagerEvent(RxPartyManagerEvent.PLAYER_JOIN );
+				RxPartyManagerEvent evt = new RxPartyManagerEvent(RxPartyManagerEvent.PLAYER_JOINED_SIMULATION );
 				evt.rumKey = rumKey;
 				evt.playerIndex = playerIndex;
 				evt.joinedParty = joinedParty;

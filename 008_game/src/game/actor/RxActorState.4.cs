@@ -106,7 +106,7 @@ namespace game.actor
 			if (msg.counterValue > 0)
 			{
 				if (m_counters == null)
-					m_counters = Object();
+					m_counters = Object_fn.Object();
 
 				m_counters[msg.counterName] = msg.counterValue;
 			}
@@ -149,7 +149,7 @@ namespace game.actor
 			}
 			if (("death" == transition) && this is RxHeroLocal)
 			{
-				RxLog.Info( "hero death transition", Object( "transition", transition, "currentState", m_stateMachine == null || m_stateMachine.CurrentState == null ? "null" : m_stateMachine.CurrentState.Name, "state", state, "returnValue", success ) );
+				RxLog.Info( "hero death transition", Object_fn.Object( "transition", transition, "currentState", m_stateMachine == null || m_stateMachine.CurrentState == null ? "null" : m_stateMachine.CurrentState.Name, "state", state, "returnValue", success ) );
 			}
 
 			return success;
@@ -481,7 +481,7 @@ namespace game.actor
 					shortPath = RxPath.CreateNoSimplify(RxActor.s_nav, m_pathMover.GetClosestNode(), bestNode);
 					if (shortPath == null)
 					{
-						RxLog.Warning( "No Path found.  Will Try again...", Object( "spawnerName", m_spawnerName, "map", RxMaster.GetMapName(), "closestNode", m_pathMover.GetClosestNode(), "bestNode", bestNode ) );
+						RxLog.Warning( "No Path found.  Will Try again...", Object_fn.Object( "spawnerName", m_spawnerName, "map", RxMaster.GetMapName(), "closestNode", m_pathMover.GetClosestNode(), "bestNode", bestNode ) );
 					}
 				}
 			}

@@ -939,7 +939,7 @@ namespace game.actor
                 if ( !RxMouse.leftDown ) {
                     m_debounce = false;
                 }
-                else if ( targetedState != RxBound.BOUND ) {
+                else if ( targetedState != RxBound.STATE_LOCK_MOVE ) {
                     return;
                 }
             }
@@ -1172,8 +1172,8 @@ namespace game.actor
         public virtual void BreakAttackLock()
         {
             // Only an attack lock is released. Other bound states are left as they are.
-            if ( RxBound.GetState() == RxBound.ATTACKLOCK ) {
-                RxBound.SetState( RxBound.UNBOUND );
+            if ( RxBound.GetState() == RxBound.STATE_LOCK_ATTACK ) {
+                RxBound.SetState( RxBound.STATE_LOCK_NONE );
             }
         }
 

@@ -374,7 +374,7 @@ namespace game.actor
 
 		protected virtual bool HasMiniHealthBar()
 		{
-			return RxPartyManager.instance.GetPvPMode() != RxPartyManager.PVP_MODE_DISABLED;
+			return RxPartyManager.instance.GetPvPMode() != RxPartyManager.PVP_MODE_NONE;
 		}
 		
 		// Specify the locale id to use when the player becomes dangerously low on hp
@@ -417,7 +417,7 @@ namespace game.actor
 				if (false == IsHealthBarVisible())
 				{
 					m_healthBar3D = new RxActorHealthBar(this);
-					if (RxPartyManager.instance.GetPvPMode() == RxPartyManager.PVP_MODE_DISABLED)
+					if (RxPartyManager.instance.GetPvPMode() == RxPartyManager.PVP_MODE_NONE)
 					{
 						m_healthBar3D.SetLocaleId(GetPVELowHealthBarLocaleId(), null);
 						m_healthBar3D.SetShowThreshold(RxLaunchParameters.GetNumber("heroMiniHealthBarThreshold"));
@@ -1016,7 +1016,7 @@ namespace game.actor
 					{
 						// Only a successful use plays the on-use sequence. The item stops being
 						// dirty on any response for this player.
-						if (msg.response == RxInventory_UseInventoryItemResponse.UISE_SUCCESS)
+						if (msg.response == RxInventory_UseInventoryItemResponse.RESPONSE_SUCCESS)
 						{
 							string baseDef = RxGlobalAssets.s_itemCSV.GetMappedString("onUse", itemRecord.GetBaseDefinition());
 							if (baseDef != null && baseDef.Length > 0)

@@ -2021,7 +2021,7 @@ namespace game.core
 			// Removing the listener first makes each "promote buynext" report only its own
 			// response.
 			RxTransactionServer.instance.RemoveListener(game.networkMessageTypes.RxNetworkMessageTypes.kSimulation_BuyNextPromotionResponse, OnBuyNextPromotionResponse);
-			if (msg.failureFlags == game.messages.simulation.RxSimulation_BuyNextPromotionResponse.FailureFlags.Success)
+			if (msg.failureFlags == 0)
 			{
 				Write("promotion succeeded! new promotion level is " + msg.newPromotionLevel);
 			}
@@ -2219,12 +2219,12 @@ namespace game.core
 						missionOperationMessage = new RxMission_OperationRequest ();
 						switch ((string)@params[1].toLowerCase())
 						{
-							case "accept": missionOperationMessage.operation = (uint)RxMission_OperationRequest.OperationType.kOP_ACCEPT; break;
-							case "setviewed": missionOperationMessage.operation = (uint)RxMission_OperationRequest.OperationType.kOP_SET_VIEWED; break;
-							case "advance": missionOperationMessage.operation = (uint)RxMission_OperationRequest.OperationType.kOP_ADVANCE_QUEST; break;
-							case "complete": missionOperationMessage.operation = (uint)RxMission_OperationRequest.OperationType.kOP_COMPLETE; break;
-							case "activatebounty": missionOperationMessage.operation = (uint)RxMission_OperationRequest.OperationType.kOP_ACTIVATE_BOUNTY; break;
-							default : missionOperationMessage.operation = (uint)RxMission_OperationRequest.OperationType.kOP_NONE; break;
+							case "accept": missionOperationMessage.operation = (uint)RxMission_OperationRequest.OP_ACCEPT; break;
+							case "setviewed": missionOperationMessage.operation = (uint)RxMission_OperationRequest.OP_MARK_VIEWED; break;
+							case "advance": missionOperationMessage.operation = (uint)RxMission_OperationRequest.OP_DEBUG_ADVANCE; break;
+							case "complete": missionOperationMessage.operation = (uint)RxMission_OperationRequest.OP_COMPLETE; break;
+							case "activatebounty": missionOperationMessage.operation = (uint)RxMission_OperationRequest.OP_ACTIVATE_BOUNTY; break;
+							default : missionOperationMessage.operation = (uint)RxMission_OperationRequest.OP_NONE; break;
 						}
 						missionOperationMessage.slot = (int)@params[2];
 						printUsage = false;
@@ -2236,7 +2236,7 @@ namespace game.core
 						// Active missions are cleared locally before the advance request is sent.
 						RxMissionManager.instance.DebugClearActiveMissions();
 						missionOperationMessage = new RxMission_OperationRequest();
-						missionOperationMessage.operation = (uint)RxMission_OperationRequest.OperationType.kOP_ADVANCETO;
+						missionOperationMessage.operation = (uint)RxMission_OperationRequest.OP_DEBUG_ADVANCE_TO;
 						// Advance-to always targets slot 0 and names the mission by id.
 						missionOperationMessage.slot = 0;
 						missionOperationMessage.missionId = (string) @params[2];
@@ -2259,7 +2259,7 @@ namespace game.core
 						{
 							RxMissionManager.instance.DebugClearActiveMissions();
 							missionOperationMessage = new RxMission_OperationRequest();
-							missionOperationMessage.operation = (uint)RxMission_OperationRequest.OperationType.kOP_ADVANCETO;
+							missionOperationMessage.operation = (uint)RxMission_OperationRequest.OP_DEBUG_ADVANCE_TO;
 							missionOperationMessage.slot = 0;
 							missionOperationMessage.missionId = missionId;
 							printUsage = false;
@@ -2272,7 +2272,7 @@ namespace game.core
 					{
 						missionOperationMessage = new RxMission_OperationRequest();
 						missionOperationMessage.missionId = (string)@params[2];
-						missionOperationMessage.operation = (uint)RxMission_OperationRequest.OperationType.kOP_UNLOCK;
+						missionOperationMessage.operation = (uint)RxMission_OperationRequest.OP_UNLOCK_COMPLETED_MISSION;
 						printUsage = false;
 					}
 					break;
@@ -2358,11 +2358,11 @@ namespace game.core
 			// change nothing.
 			if (@params.length == 1 || @params[1] == "none")
 			{
-				inst.SetState(RxProfilerState.kHide, null);
+				inst.SetState(RxProfilerState.PROFILE_NONE, null);
 			}
 			else if (@params[1] == "min")
 			{
-				inst.SetState(RxProfilerState.kMinimal, null);
+				inst.SetState(RxProfilerState.PROFILE_FRAME_MIN, null);
 			}
 		}
 
@@ -2416,8 +2416,8 @@ namespace game.core
 			Write("Screen resolution is " + Capabilities.screenResolutionX + " x " + Capabilities.screenResolutionY + "\n");
 			Write("System language is " + _root.String.toUpperCase(Capabilities.language) + "\n");
 			Write("Flash Player " + RxFlashInfo.GetVersion() + " " + Capabilities.playerType + (!Capabilities.isDebugger ? string.Empty : " (debugger)") + "\n");
-			Write("Graphics profile is " + RxRenderer.GetGraphicsProfile() + "\n");
-			Write("Graphics driver is " + RxRenderer.GetDriverInfo() + "\n");
+			Write("Graphics profile is " + RxRenderer.GetInstance().GetProfile() + "\n");
+			Write("Graphics driver is " + RxRenderer.GetInstance().GetDriver() + "\n");
 			Write("Browser is " + RxBrowserInfo.GetName() + " " + RxBrowserInfo.GetVersion() + "\n");
 			Write(RxSystemMemory.GetUsed() + " used of " + RxSystemMemory.GetTotal() + " allocated\n");
 			Write("Client build configuration is " + RxBuildConfiguration.GetConfiguration() + "\n");
@@ -2708,12 +2708,12 @@ namespace game.core
 							switch((string)@params[2]) // store paywall [event] (promotion id)
 							{
 							case "impression":
-								eventMessage.eventType = RxStore_PaywallEventMessage.kEvent_Impression;
+								eventMessage.eventType = RxStore_PaywallEventMessage.EVENT_IMPRESSION;
 								RxTransactionServer.instance.SendMessage(eventMessage);
 								printUsage = false;
 								break;
 							case "dismissal":
-								eventMessage.eventType = RxStore_PaywallEventMessage.kEvent_Dismissal;
+								eventMessage.eventType = RxStore_PaywallEventMessage.EVENT_DISMISSAL;
 								RxTransactionServer.instance.SendMessage(eventMessage);
 								printUsage = false;
 								break;
@@ -3534,11 +3534,11 @@ namespace game.core
 			}
 			else if (dialogName == "online")
 			{
-				game.ui3d.core.Rx3DDialogManager.instance.ShowSocialNotification(RxUserCredentials.GetID(), game.ui3d.hud.RxSocialNotification.kNameOnline);
+				game.ui3d.core.Rx3DDialogManager.instance.ShowSocialNotification(RxUserCredentials.GetID(), game.ui3d.hud.RxSocialNotification.TYPE_ONLINE);
 			}
 			else if (dialogName == "invite")
 			{
-				game.ui3d.core.Rx3DDialogManager.instance.ShowSocialNotification(RxUserCredentials.GetID(), game.ui3d.hud.RxSocialNotification.kInvite);
+				game.ui3d.core.Rx3DDialogManager.instance.ShowSocialNotification(RxUserCredentials.GetID(), game.ui3d.hud.RxSocialNotification.TYPE_PARTY_INVITE_RECEIVED);
 			}
 			else if (dialogName == "invitefriends")
 			{
@@ -3554,7 +3554,7 @@ namespace game.core
 			}
 			else if (dialogName == "friends")
 			{
-				game.ui3d.core.Rx3DDialogManager.instance.ShowFriendsPanel(game.ui3d.social.RxFriendsPanel.kDisplaySocialLeader);
+				game.ui3d.core.Rx3DDialogManager.instance.ShowFriendsPanel(game.ui3d.social.RxFriendsPanel.TAB_INDEX_FRIENDS);
 			}
 			else if (dialogName == "friendreminder")
 			{
@@ -3796,7 +3796,7 @@ namespace game.core
 				
 				if (type == "win")
 				{
-					mockData.matchState = game.messages.petraiding.RxPetRaiding_MatchData.MatchState.Victory;
+					mockData.matchState = game.messages.petraiding.RxPetRaiding_MatchData.ATTACKER_WON;
 
 					var reward = new game.messages.petraiding.RxPetRaiding_Reward();
 					reward.resourceType = "dragonResource";
@@ -3815,7 +3815,7 @@ namespace game.core
 				}
 				else
 				{
-					mockData.matchState = game.messages.petraiding.RxPetRaiding_MatchData.MatchState.Defeat;
+					mockData.matchState = game.messages.petraiding.RxPetRaiding_MatchData.DEFENDER_WON;
 				}
 				Rx3DDialogManager.instance.ShowRaidCompleteDialog(mockData);
 			}

@@ -11,6 +11,8 @@ namespace game.core
     public class RxGameEventDispatcher : flash.events.EventDispatcher
     {
         private static RxGameEventDispatcher s_instance = new RxGameEventDispatcher();
+
+        public const string CHANGING_MAP = "changingMap";
         
         private bool m_loading;
         

@@ -37,6 +37,13 @@ namespace game.graphics
 		public const uint JOINT_R_KNEE      = 18;
 		public const uint NUM_JOINTS        = 19;
 
+		// Material pass slots, the ones RxActor numbers (MATERIAL_PASS_*): the base pass, the team
+		// overlay, the highlight and the imprint (the pass after the highlight).
+		public const uint BASE_PASS = game.actor.RxActor.MATERIAL_PASS_BASE;
+		public const uint TEAM_EFFECT = game.actor.RxActor.MATERIAL_PASS_VFX;
+		public const uint HIGHLIGHT_EFFECT = game.actor.RxActor.MATERIAL_PASS_HIGHLIGHT;
+		public const uint IMPRINT_EFFECT = game.actor.RxActor.MATERIAL_PASS_IMMUNE;
+
         //2) Initialize s_jointNames fields for all NUM_JOINTS fields in RxModel.InitializeJointNameMaps() function. (When adding new joint names in the models, set the name of the joint from the model(s) for their respective constant).
 		private static dynamic                  s_jointNameMap;
 		private static _root.Vector<_root.Vector<string>> s_jointNames;
@@ -180,7 +187,7 @@ namespace game.graphics
 			return(m_jointIndices[jointID]);
 		}
 
-        public override bool    UpdateAnimationData(away3d.skeleton.Skeleton modelSkeleton, _root.Vector<away3d.skeleton.SkeletonAnimationSequence> animSequences)
+        public override bool    UpdateAnimationData(global::away3d.skeleton.Skeleton modelSkeleton, _root.Vector<global::away3d.skeleton.SkeletonAnimationSequence> animSequences)
 		{
 			if (!base.UpdateAnimationData(modelSkeleton, animSequences))
 			{

@@ -214,7 +214,7 @@ namespace game.graphics
 			RxWorldBaseFX vfxInstance = null;
 			bool blendEnabled = false;
 			bool hasRandomParams = false;
-			if (type == RxWorldBaseFX.TYPE_SPRITE)
+			if (type == RxWorldFXParams.SPRITE)
 			{
 				vfxInstance = worldFX.AllocInstance(spawnParams.m_usePool, worldFXParams);
 				if (vfxInstance != null)
@@ -226,7 +226,7 @@ namespace game.graphics
 					blendEnabled = sprite.IsBlendEnabled();
 				}
 			}
-			else if (type == RxWorldBaseFX.TYPE_QUADMESH)
+			else if (type == RxWorldFXParams.QUAD)
 			{
 				vfxInstance = worldFX.AllocInstance(spawnParams.m_usePool, worldFXParams);
 				if (vfxInstance != null)
@@ -235,7 +235,7 @@ namespace game.graphics
 					blendEnabled = worldQuadMeshFX.IsBlendEnabled();
 				}
 			}
-			else if (type == RxWorldBaseFX.TYPE_MESH)
+			else if (type == RxWorldFXParams.MESH)
 			{
 				vfxInstance = worldFX.AllocInstance(spawnParams.m_usePool, worldFXParams);
 				if (vfxInstance != null)
@@ -244,7 +244,7 @@ namespace game.graphics
 					blendEnabled = worldMeshFX.IsBlendEnabled();
 				}
 			}
-			else if (type == RxWorldBaseFX.TYPE_PARTICLES)
+			else if (type == RxWorldFXParams.PARTICLES)
 			{
 				vfxInstance = worldFX.AllocInstance(spawnParams.m_usePool, worldFXParams);
 				if (vfxInstance != null)
@@ -256,7 +256,7 @@ namespace game.graphics
 				}
 
 			}
-			else if (type == RxWorldBaseFX.TYPE_LIGHT)
+			else if (type == RxWorldFXParams.POINT_LIGHT)
 			{
 				vfxInstance = worldFX.AllocInstance(spawnParams.m_usePool, worldFXParams);
 				if (vfxInstance != null)
@@ -265,7 +265,7 @@ namespace game.graphics
 				}
 
 			}
-			else if (type == RxWorldBaseFX.TYPE_MATERIAL)
+			else if (type == RxWorldFXParams.MATERIAL)
 			{
 				vfxInstance = worldFX.AllocInstance(spawnParams.m_usePool, worldFXParams);
 				if (vfxInstance != null)
@@ -274,7 +274,7 @@ namespace game.graphics
 				}
 
 			}
-			else if (type == RxWorldBaseFX.TYPE_PART_SWAP)
+			else if (type == RxWorldFXParams.PART_SWAP)
 			{
 				vfxInstance = worldFX.AllocInstance(spawnParams.m_usePool, worldFXParams);
 				if (vfxInstance != null)
@@ -887,7 +887,7 @@ namespace game.graphics
 			// Routing order matters: lights first, then anything with a refraction texture,
 			// regardless of blending. Only the remaining effects are split by blend flag into
 			// translucent layers or the opaque list.
-			if (worldFXParams.GetType() == RxWorldBaseFX.TYPE_LIGHT)
+			if (worldFXParams.GetType() == RxWorldFXParams.POINT_LIGHT)
 			{
 				m_worldLightsArray.push(worldFX);
 			}

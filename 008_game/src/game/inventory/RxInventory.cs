@@ -17,6 +17,13 @@ namespace game.inventory
   public class RxInventory : Object
   {
     /// <summary>
+    /// Equipment slot indices: the slot map gives the off hand bit 0 and the main hand bit 1;
+    /// an equipment inventory holds 61 slots.
+    /// </summary>
+    public const int ITEM_INDEX_EQUIP_LEFT_HAND = 0;
+    public const int ITEM_INDEX_EQUIP_RIGHT_HAND = 1;
+    public const int ITEM_INDEX_EQUIP_MAX = 61;
+    /// <summary>
     /// Stays false until the first inventory update message, so IsConfigured reports false before
     /// then.
     /// </summary>

@@ -35,6 +35,15 @@ namespace game.inventory
     public class RxInventoryManager : _root.Object
     {
         /// <summary>
+        /// Inventory types an equipment slot shows: the bags and the vault as the server numbers
+        /// them, and reward slots, which show items from no inventory (numbered after the
+        /// server's types).
+        /// </summary>
+        public const int INVENTORY = RxInventoryType.kInventoryType_General;
+        public const int VAULT = RxInventoryType.kInventoryType_Vault;
+        public const int REWARD = RxInventory_Type.__ENUM_MEMBER_COUNT;
+
+        /// <summary>
         /// Every container is created here so callers never see null vectors. The local inventory
         /// vector has one entry per type below playerMaxTypes, and each entry is filled lazily by
         /// GetLocalPlayerInventory.
@@ -47,7 +56,7 @@ namespace game.inventory
             s_identifyAllItems = null;
             s_identifyAllRequestPending = false;
             s_remotePlayerEquipmentInventories = new Vector<RxEquipmentInventory>(0, false);
-            s_localPlayerInventories = new Vector<RxInventory>(RxInventory.Type.playerMaxTypes, false);
+            s_localPlayerInventories = new Vector<RxInventory>(RxInventory_Type.__ENUM_MEMBER_COUNT, false);
             // Escrow slots are built through the same helper that RemoveInventoryForPlayerIndex
             // uses, so start-up and reset leave identical state.
             ResetLocalPlayerEscrowSlots();
@@ -94,11 +103,11 @@ namespace game.inventory
         /// </summary>
         public static void AddTransactionServerListeners()
         {
-            RxTransactionServer.instance.AddListener(RxInventory_InventoryUpdateMessage.ID, new Action<RxInventory_InventoryUpdateMessage>(OnInventoryUpdateMessage));
-            RxTransactionServer.instance.AddListener(RxInventory_ItemDescriptionUpdateMessage.ID, new Action<RxInventory_ItemDescriptionUpdateMessage>(OnItemDescriptionUpdateMessage));
-            RxTransactionServer.instance.AddListener(RxInventory_OpenLockboxResponse.ID, new Action<RxInventory_OpenLockboxResponse>(OnOpenLockboxResponse));
-            RxTransactionServer.instance.AddListener(RxInventoryEscrow_SlotStatus.ID, new Action<RxInventoryEscrow_SlotStatus>(OnInventoryEscrowSlotStatus));
-            RxTransactionServer.instance.AddListener(RxInventory_IdentifyAllResult.ID, new Action<RxInventory_IdentifyAllResult>(OnIdentifyAllResult));
+            RxTransactionServer.instance.AddListener(RxInventory_InventoryUpdateMessage.messageId, new Action<RxInventory_InventoryUpdateMessage>(OnInventoryUpdateMessage));
+            RxTransactionServer.instance.AddListener(RxInventory_ItemDescriptionUpdateMessage.messageId, new Action<RxInventory_ItemDescriptionUpdateMessage>(OnItemDescriptionUpdateMessage));
+            RxTransactionServer.instance.AddListener(RxInventory_OpenLockboxResponse.messageId, new Action<RxInventory_OpenLockboxResponse>(OnOpenLockboxResponse));
+            RxTransactionServer.instance.AddListener(RxInventoryEscrow_SlotStatus.messageId, new Action<RxInventoryEscrow_SlotStatus>(OnInventoryEscrowSlotStatus));
+            RxTransactionServer.instance.AddListener(RxInventory_IdentifyAllResult.messageId, new Action<RxInventory_IdentifyAllResult>(OnIdentifyAllResult));
         }
 
         public static void addEventListener(string type, Delegate listener)
@@ -123,7 +132,7 @@ namespace game.inventory
         /// types return null. Types other than groundItems and shared are created as equipment
         /// inventories bound to the current local hero.
         /// </summary>
-        public static RxInventory GetLocalPlayerInventory(int type = RxInventory.Type.groundItems)
+        public static RxInventory GetLocalPlayerInventory(int type = RxInventoryType.kInventoryType_General)
         {
             if (type < 0 || s_localPlayerInventories == null || type >= s_localPlayerInventories.length)
             {
@@ -163,7 +172,7 @@ namespace game.inventory
         /// </summary>
         public static int GetPlayerEquipmentInventoryType(RxHero hero)
         {
-            int inventoryType = RxInventory.Type.playerMaxTypes;
+            int inventoryType = RxInventory_Type.__ENUM_MEMBER_COUNT;
             if (hero != null)
             {
                 inventoryType = GetInventoryTypeFromPlayerClass(hero.GetPlayerClass());
@@ -177,22 +186,22 @@ namespace game.inventory
         /// </summary>
         public static int GetInventoryTypeFromPlayerClass(uint playerClass)
         {
-            int inventoryType = RxInventory.Type.playerMaxTypes;
+            int inventoryType = RxInventory_Type.__ENUM_MEMBER_COUNT;
             switch (playerClass)
             {
-                case RxHero.PlayerClass.FIGHTER:
+                case RxGlobalConsts.KNIGHT_CLASS:
                 {
-                    inventoryType = RxInventory.Type.playerEquipmentFighter;
+                    inventoryType = RxInventoryType.kInventoryType_Knight;
                     break;
                 }
-                case RxHero.PlayerClass.ARCHER:
+                case RxGlobalConsts.ARCHER_CLASS:
                 {
-                    inventoryType = RxInventory.Type.playerEquipmentArcher;
+                    inventoryType = RxInventoryType.kInventoryType_Archer;
                     break;
                 }
-                case RxHero.PlayerClass.WIZARD:
+                case RxGlobalConsts.WIZARD_CLASS:
                 {
-                    inventoryType = RxInventory.Type.playerEquipmentWizard;
+                    inventoryType = RxInventoryType.kInventoryType_Wizard;
                     break;
                 }
                 default:
@@ -258,7 +267,7 @@ namespace game.inventory
             {
                 if (playerIndex == RxSimulation.GetPlayerIndex())
                 {
-                    s_localPlayerInventories = new Vector<RxInventory>(RxInventory.Type.playerMaxTypes, false);
+                    s_localPlayerInventories = new Vector<RxInventory>(RxInventory_Type.__ENUM_MEMBER_COUNT, false);
                     ResetLocalPlayerEscrowSlots();
                 }
                 else if (playerIndex < s_remotePlayerEquipmentInventories.length)
@@ -429,7 +438,7 @@ namespace game.inventory
         /// </summary>
         public static bool SortItems(int inventoryType)
         {
-            if (inventoryType == RxInventory.Type.groundItems || inventoryType == RxInventory.Type.shared)
+            if (inventoryType == RxInventoryType.kInventoryType_General || inventoryType == RxInventoryType.kInventoryType_Vault)
             {
                 var msg = new RxInventory_SortInventoryMessage();
                 msg.inventoryType = (uint)inventoryType;
@@ -577,24 +586,24 @@ namespace game.inventory
             {
                 switch (operationType)
                 {
-                    case RxInventory_ItemRequest.ACTION_MOVE_TO_HANDLERS:
+                    case RxInventory_ItemAction.ACTION_SELL:
                     {
                         result = true;
                         mustBeInBags = true;
                         mustBeInHandlers = true;
                         break;
                     }
-                    case RxInventory_ItemRequest.ACTION_MOVE_TO_BAGS:
+                    case RxInventory_ItemAction.ACTION_UPDATE:
                     case 5:
-                    case RxInventory_ItemRequest.ACTION_CRAFT:
-                    case RxInventory_ItemRequest.ACTION_VAULT_REQUEST:
+                    case RxInventory_ItemAction.ACTION_MARK_SEEN:
+                    case RxInventory_ItemAction.ACTION_BYPASS_LEVEL:
                     {
                         result = true;
                         mustBeInBags = true;
                         break;
                     }
-                    case RxInventory_ItemRequest.ACTION_DISCARD:
-                    case RxInventory_ItemRequest.ACTION_USE:
+                    case RxInventory_ItemAction.ACTION_TRASH:
+                    case RxInventory_ItemAction.ACTION_USE:
                     {
                         result = true;
                         break;
@@ -636,19 +645,19 @@ namespace game.inventory
                 // local equipment inventory to exist.
                 switch (GetLocalPlayerEquipmentInventory().CompareItemToEquipped(item))
                 {
-                    case RxEquipmentInventory.EquipItemStatus.BetterItem:
+                    case RxEquipmentInventory.ITEM_COMPARISON_BETTER:
                     {
-                        msg.flags |= RxInventory_ItemRequest.FLAGSET_BETTER_ITEM;
+                        msg.flags |= RxInventory_ItemRequest.FLAG_COMPARISON_SUPERIOR;
                         break;
                     }
-                    case RxEquipmentInventory.EquipItemStatus.EqualItem:
+                    case RxEquipmentInventory.ITEM_COMPARISON_EQUAL:
                     {
-                        msg.flags |= RxInventory_ItemRequest.FLAGSET_EQUAL_ITEM;
+                        msg.flags |= RxInventory_ItemRequest.FLAG_COMPARISON_SIMILAR;
                         break;
                     }
-                    case RxEquipmentInventory.EquipItemStatus.WorseItem:
+                    case RxEquipmentInventory.ITEM_COMPARISON_WORSE:
                     {
-                        msg.flags |= RxInventory_ItemRequest.FLAGSET_WORSE_ITEM;
+                        msg.flags |= RxInventory_ItemRequest.FLAG_COMPARISON_INFERIOR;
                         break;
                     }
                     default:
@@ -766,7 +775,7 @@ namespace game.inventory
                     uint inventoryMax = (uint)(RxGlobalAssets.s_itemCSV.GetMappedUInt("inventoryMax", itemDesc.summaryInfo.fullName, 0u) + RxGuildSkillManager.instance.GetGuildInventoryMaxIncreaseValue(itemDesc.summaryInfo.fullName));
                     if (inventoryMax > 0)
                     {
-                        var inventory = GetLocalPlayerInventory(RxInventory.Type.groundItems);
+                        var inventory = GetLocalPlayerInventory(RxInventoryType.kInventoryType_General);
                         int existingCount = 0;
                         RxItemRecord item;
                         for (int index = 0; index < inventory.GetCapacity(); ++index)
@@ -780,7 +789,7 @@ namespace game.inventory
                                 }
                             }
                         }
-                        inventory = GetLocalPlayerInventory(RxInventory.Type.shared);
+                        inventory = GetLocalPlayerInventory(RxInventoryType.kInventoryType_Vault);
                         for (int index = 0; index < inventory.GetCapacity(); ++index)
                         {
                             item = inventory.GetItemAtIndex(index);
@@ -819,7 +828,7 @@ namespace game.inventory
             {
                 return -1;
             }
-            var inventory = GetLocalPlayerInventory(RxInventory.Type.groundItems);
+            var inventory = GetLocalPlayerInventory(RxInventoryType.kInventoryType_General);
             int capacityNeeded = 0;
             bool result = true;
             foreach (RxInventory_ItemDescription inventoryDesc in items)
@@ -871,7 +880,7 @@ namespace game.inventory
                         }
                         case "special_inventorySlot":
                         {
-                            result = s_localPlayerInventories[RxInventory.Type.groundItems].GetCapacity() + inventoryDesc.dynamicInfo.quantity <= RxServerVars.instance.GetServerVars().maximumPurchasableInventoryCapacity;
+                            result = s_localPlayerInventories[RxInventoryType.kInventoryType_General].GetCapacity() + inventoryDesc.dynamicInfo.quantity <= RxServerVars.instance.GetServerVars().maximumPurchasableInventoryCapacity;
                             // Purchased bag slots add capacity, so they reduce the slots needed by
                             // the other items in the same batch.
                             capacityNeeded = PSConverter.ToInt((double)capacityNeeded - inventoryDesc.dynamicInfo.quantity);
@@ -879,7 +888,7 @@ namespace game.inventory
                         }
                         case "special_vaultSlot":
                         {
-                            result = s_localPlayerInventories[RxInventory.Type.shared].GetCapacity() + inventoryDesc.dynamicInfo.quantity <= RxServerVars.instance.GetServerVars().maximumVaultSlots;
+                            result = s_localPlayerInventories[RxInventoryType.kInventoryType_Vault].GetCapacity() + inventoryDesc.dynamicInfo.quantity <= RxServerVars.instance.GetServerVars().maximumVaultSlots;
                             break;
                         }
                         case "special_addInventoryEscrowSlot":
@@ -892,13 +901,13 @@ namespace game.inventory
                         case "special_unlockClassArcher":
                         {
                             var player = RxHeroLocal.FindPlayer();
-                            result = player != null && !player.IsPlayerClassUnlocked(RxHero.PlayerClass.ARCHER);
+                            result = player != null && !player.IsPlayerClassUnlocked(RxGlobalConsts.ARCHER_CLASS);
                             break;
                         }
                         case "special_unlockClassWizard":
                         {
                             var player = RxHeroLocal.FindPlayer();
-                            result = player != null && !player.IsPlayerClassUnlocked(RxHero.PlayerClass.WIZARD);
+                            result = player != null && !player.IsPlayerClassUnlocked(RxGlobalConsts.WIZARD_CLASS);
                             break;
                         }
                         default:
@@ -926,8 +935,8 @@ namespace game.inventory
         public static bool IsItemAtInventoryCap(string itemName)
         {
             bool result = false;
-            var groundInventory = GetLocalPlayerInventory(RxInventory.Type.groundItems);
-            var sharedInventory = GetLocalPlayerInventory(RxInventory.Type.shared);
+            var groundInventory = GetLocalPlayerInventory(RxInventoryType.kInventoryType_General);
+            var sharedInventory = GetLocalPlayerInventory(RxInventoryType.kInventoryType_Vault);
             itemName = RxInventoryUtils.CheckAndParseScalingItemName(itemName);
             var environParse = itemName.Split(' ');
             if (environParse.Length > 1)
@@ -1078,7 +1087,7 @@ namespace game.inventory
                 msg.telemetryInfo = uiTelemetry;
             }
             msg.escrowType = escrowType;
-            msg.operation = RxInventoryEscrow_OperationRequest.OPERATION_COLLECT;
+            msg.operation = RxInventoryEscrow_OperationRequest.OP_COLLECT;
             msg.slotIndex = (uint)index;
             RxTransactionServer.instance.SendMessage(msg);
             return true;
@@ -1097,7 +1106,7 @@ namespace game.inventory
                 msg.telemetryInfo = uiTelemetry;
             }
             msg.escrowType = escrowType;
-            msg.operation = RxInventoryEscrow_OperationRequest.OPERATION_SPEED_UP;
+            msg.operation = RxInventoryEscrow_OperationRequest.OP_PURCHASE_SPEED_UP;
             msg.slotIndex = (uint)index;
             if (displayedPrice < 0)
             {
@@ -1411,12 +1420,12 @@ namespace game.inventory
             bool result;
             switch (type)
             {
-                case RxInventory.Type.groundItems:
+                case RxInventoryType.kInventoryType_General:
                 {
                     result = false;
                     break;
                 }
-                case RxInventory.Type.shared:
+                case RxInventoryType.kInventoryType_Vault:
                 {
                     result = false;
                     break;
@@ -1439,7 +1448,7 @@ namespace game.inventory
         {
             if (msg != null)
             {
-                if (msg.playerIndex >= 0 && msg.inventoryType < RxInventory.Type.playerMaxTypes)
+                if (msg.playerIndex >= 0 && msg.inventoryType < RxInventory_Type.__ENUM_MEMBER_COUNT)
                 {
                     RxInventory inventory = null;
 
@@ -1482,7 +1491,7 @@ namespace game.inventory
         {
             // Items for the player named as high-priority load at the highest priority, and all
             // others at medium.
-            int priority = (msg.desc.highPriorityPlayer != RxSimulation.GetPlayerIndex()) ? RxSimulation.Priority.MEDIUM : RxSimulation.Priority.HIGHEST;
+            int priority = (msg.desc.highPriorityPlayer != RxSimulation.GetPlayerIndex()) ? engine.asset.RxAsset.PRIORITY_NORMAL : engine.asset.RxAsset.PRIORITY_HIGHEST;
             string itemName = msg.desc.summaryInfo.fullName;
             var package = RxItemPackageAsset.Load(itemName, priority);
             if (package != null)
@@ -1559,14 +1568,14 @@ namespace game.inventory
             }
             switch (msg.result)
             {
-                case RxInventory_OpenLockboxResponse.RESULT_FAILED_UNLOCK:
-                case RxInventory_OpenLockboxResponse.RESULT_FAILED_PURCHASE:
+                case RxInventory_OpenLockboxResponse.RESULT_GENERAL_ERROR:
+                case RxInventory_OpenLockboxResponse.RESULT_PURCHASE_FAILED:
                 {
                     RxLog.Error("InventoryManager OnOpenLockboxResponse resulted in a purchase failure");
                     dialog.OnError(RxLocalizationManager.GetStringByName("lockbox_dialog_error_general"));
                     break;
                 }
-                case RxInventory_OpenLockboxResponse.RESULT_INSUFFICIENT_CURRENCY:
+                case RxInventory_OpenLockboxResponse.RESULT_INSUFFICIENT_FUNDS:
                 {
                     int openCostCurrency = dialog.GetOpenCostCurrency();
                     dialog.OnInsufficientFunds(openCostCurrency);
@@ -1579,14 +1588,14 @@ namespace game.inventory
                     dialog.OnError(RxLocalizationManager.GetStringByName("lockbox_dialog_error_general"));
                     break;
                 }
-                case RxInventory_OpenLockboxResponse.RESULT_AT_INVENTORY_CAP:
+                case RxInventory_OpenLockboxResponse.RESULT_INVENTORY_MAX_REACHED_FOR_ITEM:
                 {
                     dialog.OnItemAtInventoryCap();
                     break;
                 }
                 default:
                 {
-                    var assetRequest = RxItemPackageAsset.Load(msg.desc.summaryInfo.fullName, RxSimulation.Priority.HIGHEST);
+                    var assetRequest = RxItemPackageAsset.Load(msg.desc.summaryInfo.fullName, engine.asset.RxAsset.PRIORITY_HIGHEST);
                     if (assetRequest != null)
                     {
                         Action unlockReady = () =>
@@ -1607,7 +1616,7 @@ namespace game.inventory
         /// </summary>
         public static bool LocalPlayerHasBetterEquippableItem()
         {
-            var inventory = GetLocalPlayerInventory(RxInventory.Type.groundItems);
+            var inventory = GetLocalPlayerInventory(RxInventoryType.kInventoryType_General);
             var equipInventory = GetLocalPlayerEquipmentInventory();
             if (inventory != null && equipInventory != null)
             {
@@ -1618,7 +1627,7 @@ namespace game.inventory
                     if (item != null && item.IsConfigured() && equipInventory.IsItemEquippable(item, true, true, true))
                     {
                         int compareStatus = equipInventory.CompareItemToEquipped(item);
-                        if (compareStatus == RxEquipmentInventory.EquipItemStatus.BetterItem)
+                        if (compareStatus == RxEquipmentInventory.ITEM_COMPARISON_BETTER)
                         {
                             return true;
                         }
@@ -1630,7 +1639,7 @@ namespace game.inventory
 
         public static bool LocalPlayerHasLockbox()
         {
-            var inventory = GetLocalPlayerInventory(RxInventory.Type.groundItems);
+            var inventory = GetLocalPlayerInventory(RxInventoryType.kInventoryType_General);
             if (inventory != null)
             {
                 int capacity = inventory.GetCapacity();
@@ -1653,7 +1662,7 @@ namespace game.inventory
         public static bool CheckInventoryFullForMap(string mapName)
         {
             bool isFull = false;
-            var groundInventory = GetLocalPlayerInventory(RxInventory.Type.groundItems);
+            var groundInventory = GetLocalPlayerInventory(RxInventoryType.kInventoryType_General);
             if (groundInventory != null && groundInventory.GetNumOpenSlots() == 0)
             {
                 isFull = true;

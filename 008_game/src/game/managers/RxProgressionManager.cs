@@ -55,6 +55,12 @@ public class RxProgressionManager : _root.Object {
     public const int DIFFICULTY_DUNGEON     = 3;
     public const int DIFFICULTY_EVENT       = 4;
     public const int DIFFICULTY_ARENA       = 5;
+    /// <summary>
+    /// Map state operations the debug console sends, numbered after the two this class sends
+    /// itself (0 clears the new flag, 1 marks the map viewed).
+    /// </summary>
+    public const int PROGRESSION_OPERATION_UNLOCK = 2;
+    public const int PROGRESSION_OPERATION_COMPLETE = 3;
     public const int NUM_DIFFICULTIES       = 6;
 
     /// <summary>

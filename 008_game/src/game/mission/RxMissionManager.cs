@@ -74,6 +74,12 @@ namespace game.mission
 		public const string MISSION_TYPE_REFER_FRIEND_TRIGGER = "referralTrigger";
 		public const string MISSION_TYPE_ARENA_MILESTONE= "arenaMilestone";
 		public const string ACHIEVEMENT_CATEGORY_GENERAL = "achievement_category_general";
+		/// <summary>
+		/// Mission slot states as the slot update messages give them.
+		/// </summary>
+		public const int STATE_INACTIVE = (int)RxMission_SlotStateUpdateMessage.STATE_INVALID;
+		public const int MISSION_STATE_IN_PROGRESS = (int)RxMission_SlotStateUpdateMessage.STATE_IN_PROGRESS;
+		public const int STATE_SUCCESS = (int)RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION;
 		
 		static private RxMissionManager s_instance;
 		static public RxMissionManager instance

@@ -43,7 +43,7 @@ namespace game.network
 			//  for some versions of Android. Good news is they don't check the proper
 			//  port 9338 either.
 
-			if (!RxReachable.IsCell() || engine.core.RxLaunchParameters.Get("disableAlternateLoginPort") != null)
+			if (!RxReachable.IsCell() || engine.core.RxLaunchParameters.GetString("disableAlternateLoginPort") != null)
 				return false;
 				
 			string os = Capabilities.os;

@@ -17,7 +17,7 @@ namespace game.npcscripting
 	{
 		
 		
-		private int m_craftingType = (int)RxInventoryManager.EscrowType.NONE;
+		private int m_craftingType = (int)RxInventoryEscrow.Type.common;
 		
 		
 
@@ -33,7 +33,7 @@ namespace game.npcscripting
 			if (attrs != null) {
 				// validate id
 				var idAttr = RxInventoryManager.StringToEscrowType(attrs["id"]);
-				if (idAttr != (int)RxInventoryManager.EscrowType.NONE) {
+				if (idAttr != (int)RxInventoryEscrow.Type.common) {
 					// validate type
 					var stateAttr = attrs["state"] as String;
 					if (stateAttr == "itemReady") {
@@ -72,7 +72,7 @@ namespace game.npcscripting
 			
 			foreach(RxInventoryEscrow_SlotData item_loopVar in items){
 				var i = item_loopVar;
-				if(i.state == (uint)RxInventoryManager.EscrowState.NOT_YET_DELIVERED){
+				if(i.state == (uint)RxInventoryEscrow.SlotState.crafting){
 					// An undelivered item counts as ready when a speed-up was bought, when it has
 					// no delivery date (NaN), or when its delivery date is now or already past.
 					if(Double.IsNaN(i.speedUpPurchaseDate) == false || Double.IsNaN(i.deliveryDate) || (i.deliveryDate - RxDate.Now(false))<=0){

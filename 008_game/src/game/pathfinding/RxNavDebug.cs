@@ -290,17 +290,17 @@ namespace game.pathfinding
 			// and only while TAB is held.
 			if ( RxLaunchParameters.GetInt("keyboardMove") == 0 || RxLaunchParameters.GetBoolean("layoutEditor") )
 			{
-				if (RxKeyboard.IsDown(RxKeyboard.TAB)) 
+				if (RxKeyboard.IsDown((int)RxKeyboard.KEY_TAB)) 
 				{
 					double scale = RxEntity.GetDebugConvertScale();
 					double multiplier = 1.0;
-					if (RxKeyboard.IsDown(RxKeyboard.EQUAL)) 
+					if (RxKeyboard.IsDown((int)RxKeyboard.KEY_EQUAL)) 
 					{
 						// Holding EQUAL doubles the zoom 5 times per second; if DASH is also held,
 						// DASH wins.
 						multiplier = _root.Math.pow(2,5.0*deltaTime);
 					}
-					if (RxKeyboard.IsDown(RxKeyboard.DASH)) 
+					if (RxKeyboard.IsDown((int)RxKeyboard.KEY_SUBTRACT)) 
 					{
 						multiplier = _root.Math.pow(2,-5.0*deltaTime);
 					}
@@ -319,21 +319,21 @@ namespace game.pathfinding
 					
 					RxVector4 offset = RxVector4.PoolAlloc();
 					offset.Copy(RxEntity.GetDebugConvertOffset());
-					if (RxKeyboard.IsDown(RxKeyboard.LEFT)) 
+					if (RxKeyboard.IsDown((int)RxKeyboard.KEY_ARROW_LEFT)) 
 					{
 						// Left and right move along world z, which maps to screen x; up and down
 						// move along world x.
 						RxVector4.MulScalarAdd(offset, new RxVector4(0,0,1,0), -debugMoveSpeed, offset);
 					}
-					if (RxKeyboard.IsDown(RxKeyboard.RIGHT)) 
+					if (RxKeyboard.IsDown((int)RxKeyboard.KEY_ARROW_RIGHT)) 
 					{
 						RxVector4.MulScalarAdd(offset, new RxVector4(0,0,1,0), debugMoveSpeed, offset);
 					}
-					if (RxKeyboard.IsDown(RxKeyboard.DOWN)) 
+					if (RxKeyboard.IsDown((int)RxKeyboard.KEY_ARROW_DOWN)) 
 					{
 						RxVector4.MulScalarAdd(offset, new RxVector4(1,0,0,0), debugMoveSpeed, offset);
 					}
-					if (RxKeyboard.IsDown(RxKeyboard.UP)) 
+					if (RxKeyboard.IsDown((int)RxKeyboard.KEY_ARROW_UP)) 
 					{
 						RxVector4.MulScalarAdd(offset, new RxVector4(1,0,0,0), -debugMoveSpeed, offset);
 					}

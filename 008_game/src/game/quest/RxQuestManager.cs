@@ -988,7 +988,7 @@ namespace game.quest
 					RxQuest_DebugRequest message = new RxQuest_DebugRequest();
 					message.questId = questId;
 					message.incrAmount = incrAmount;
-					message.operation = RxQuest_DebugRequest.Operation.SetState;
+					message.operation = RxQuest_DebugRequest.OP_INCREMENT_TASK;
 
 					RxTransactionServer.instance.SendMessage(message);
 				}

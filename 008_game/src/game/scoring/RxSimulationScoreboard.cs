@@ -28,9 +28,9 @@ namespace game.scoring {
 			s_levelMasteryScores = new Object();
 			s_levelComplete = false;
 			
-			RxTransactionServer.instance.AddListener((uint)RxProgression_InitialLevelMasteryStatus.TRANSACTION_TYPE, OnInitialLevelMasteryStatus);
-			RxTransactionServer.instance.AddListener((uint)RxStatistics_LevelScoringResults.TRANSACTION_TYPE, OnLevelScoringResults);
-			RxTransactionServer.instance.AddListener((uint)RxStatistics_PlayerStatisticsUpdate.TRANSACTION_TYPE, OnPlayerStatsUpdate);
+			RxTransactionServer.instance.AddListener((uint)RxProgression_InitialLevelMasteryStatus.messageId, OnInitialLevelMasteryStatus);
+			RxTransactionServer.instance.AddListener((uint)RxStatistics_LevelScoringResults.messageId, OnLevelScoringResults);
+			RxTransactionServer.instance.AddListener((uint)RxStatistics_PlayerStatisticsUpdate.messageId, OnPlayerStatsUpdate);
 		}
 		
 		private static void OnInitialLevelMasteryStatus(RxProgression_InitialLevelMasteryStatus msg) {

@@ -124,6 +124,13 @@ namespace game.store
 		public const uint AISLE_FAILED_NOT_IN_CSV = 8;
 		public const uint AISLE_FAILED_EVENT_PREREQ = 16;
 		public const uint AISLE_FAILED_POWER_PREREQ = 32;
+		/// <summary>
+		/// Event types this store dispatches, and the currency ids of gold and gems (platinum).
+		/// </summary>
+		public const string STORE_UPDATE_INITIATED = "RxStoreUpdateInitiated";
+		public const string STORE_UPDATED = "RxStoreUpdated";
+		public const int CURRENCY_GOLD = 0;
+		public const int CURRENCY_GEMS = 1;
 		
 		/// <summary>
 		/// Returns a bit mask of FAILED_* reasons, with 0 meaning the offer is available. For

@@ -67,7 +67,7 @@ namespace game.telemetry
 			((dynamic)sendData).data = base64Encoded;
 			((dynamic)sendData).game = engine.network.RxPlatform.GetGameID();
 			
-			engine.network.RxHTTPRequest.env(s_telemetryURL, "rapiEvent/noteEvent", sendData, null);
+			engine.network.RxHTTPRequest.RequestURLVariables(s_telemetryURL, "rapiEvent/noteEvent", sendData, null);
 		}//End function
 		
 		public static void SendUIShowOfferTelemetryEvent(game.messages.telemetry.RxTelemetry_UIInfo telemetryData, string telemetryId = null)

@@ -1,5 +1,5 @@
 using System;
-
+using Object = System.Object;
 using _root;
 using PlayScript;
 

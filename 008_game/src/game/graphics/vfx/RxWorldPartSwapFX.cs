@@ -149,12 +149,12 @@ namespace game.graphics.vfx
 			{
 				// The mesh is loaded as a static "worldobject" model, whether through the asset
 				// manager or directly.
-				meshAsset = assetManager.LoadAsset(typeof(RxAssetModel), url, RxAsset.Usage.STATIC, false, "worldobject") as RxAssetModel;
+				meshAsset = assetManager.LoadAsset(typeof(RxAssetModel), url, RxAsset.PRIORITY_NORMAL, false, "worldobject") as RxAssetModel;
 			}
 			else
 			{
 				// no asset manager, fall back to loading directly
-				meshAsset = RxAssetModel.Load(url, RxAsset.Usage.STATIC, false, "worldobject");
+				meshAsset = RxAssetModel.Load(url, RxAsset.PRIORITY_NORMAL, false, "worldobject");
 			}
 			m_slotDefinition.SetMesh(meshAsset);
 			m_slotDefinition.SetMeshURL(url);

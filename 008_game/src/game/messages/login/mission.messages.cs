@@ -740,6 +740,10 @@ namespace game.messages.mission
         public const uint OP_DEBUG_ADVANCE_TO = 10;
         public const uint OP_NOTIFY_NAME_CHANGE = 11;
         public const uint OP_REQUEST_REFRESH = 12;
+        /// <summary>
+        /// No operation: the debug console's fallback, numbered after the server's codes.
+        /// </summary>
+        public const uint OP_NONE = 13;
         public const int messageId = 59811;
         // Fields
         public string missionId;

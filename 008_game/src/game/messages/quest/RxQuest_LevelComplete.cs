@@ -8,6 +8,11 @@ namespace game.messages.quest {
          public uint status = 0;
         public const int messageId = 22840;
         public const bool fixedSize = false;
+        /// <summary>
+        /// The level's outcome in status, coded as the quest states are (RxQuest_QuestStateChanged).
+        /// </summary>
+        public const uint STATUS_SUCCESS = RxQuest_QuestStateChanged.STATE_COMPLETE;
+        public const uint STATUS_FAILED = RxQuest_QuestStateChanged.STATE_FAILED;
         public RxQuest_LevelComplete() { }
         override public int GetBinarySize(double __referenceDate) {
             // The 2 covers the scoreResultsSent and status bytes.

@@ -11,6 +11,11 @@ namespace game.messages.telemetry
         // Constants
         public const int messageId = 60327;
         public const bool fixedSize = false;
+        /// <summary>
+        /// Activation refused (no mission on a bounty map). Nothing fixes its code; it follows the
+        /// highest code the client sends elsewhere (4, closing the activate dialog).
+        /// </summary>
+        public const uint OP_CANNOT_ACTIVATE = 5;
 
         // Properties
         public string missionId;

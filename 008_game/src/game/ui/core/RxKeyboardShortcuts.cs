@@ -38,6 +38,10 @@ namespace game.ui.core
 		public static uint SHORTCUT_WINGS = Keyboard.A;
 		public static uint SHORTCUT_AUTOPLAY = Keyboard.P;
 		/// <summary>
+		/// Opens the debug console: the tilde key, not reloaded from the strings.
+		/// </summary>
+		public static int SHORTCUT_CONSOLE = (int)RxKeyboard.KEY_TILDA;
+		/// <summary>
 		/// Slot defaults 10 to 19 are placeholder numbers, not letter key codes. They only hold
 		/// until a load replaces them.
 		/// </summary>

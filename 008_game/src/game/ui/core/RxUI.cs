@@ -256,10 +256,10 @@ namespace game.ui.core
 			AddTransactionServerListeners();
 			
 			// Watch for guild events so we can manage the guild conversation
-            RxGuildManager.instance.addEventListener(RxSocialEvent.JOIN_GUILD, new Action<Event>(OnGuildJoin), false, 0, false);
-            RxGuildManager.instance.addEventListener(RxSocialEvent.LEAVE_GUILD, new Action<Event>(OnGuildLeave), false, 0, false);
-            RxGuildManager.instance.addEventListener(RxSocialEvent.ON_GUILD_UPDATE, new Action<Event>(OnGuildUpdate), false, 0, false);
-			RxGuildManager.instance.addEventListener(RxLeaderboardEvent.PLAYER_LEADERBOARD_RANK, new Action<RxLeaderboardEvent>(OnPlayerLeaderboardRank), false, 0, false);
+            RxGuildManager.instance.addEventListener(RxGuildManager.JOIN, new Action<Event>(OnGuildJoin), false, 0, false);
+            RxGuildManager.instance.addEventListener(RxGuildManager.LEAVE, new Action<Event>(OnGuildLeave), false, 0, false);
+            RxGuildManager.instance.addEventListener(RxGuildEvent.ON_GUILD_UPDATE, new Action<Event>(OnGuildUpdate), false, 0, false);
+			RxGuildManager.instance.addEventListener(RxLeaderboardEvent.ON_PLAYERLEADERBOARD_RANK, new Action<RxLeaderboardEvent>(OnPlayerLeaderboardRank), false, 0, false);
 		}
 
 		/// AddTransactionServerListeners
@@ -267,11 +267,11 @@ namespace game.ui.core
 		{
 			s_targetActor = null;
 
-			RxTransactionServer.instance.AddListener(RxProgression_RecordStateMessage.MESSAGE_ID, new Action<RxProgression_RecordStateMessage>(OnProgressionRecordStateMessage));
-			RxTransactionServer.instance.AddListener(RxStatistics_JoinedCompletedLevel.MESSAGE_ID, new Action<RxStatistics_JoinedCompletedLevel>(OnJoinedCompletedLevel));
-			RxTransactionServer.instance.AddListener(game.messages.persist.RxPersist_ShowPanelTimes.MESSAGE_ID, new Action<game.messages.persist.RxPersist_ShowPanelTimes>(OnShowPanelTimes));
-			RxTransactionServer.instance.AddListener(RxInventory_InventoryUpdateMessage.MESSAGE_ID, new Action<RxInventory_InventoryUpdateMessage>(OnInventoryUpdateMessage));
-			RxTransactionServer.instance.AddListener(RxInventory_ItemDescriptionUpdateMessage.MESSAGE_ID, new Action<RxInventory_ItemDescriptionUpdateMessage>(OnItemDescriptionUpdateMessage));
+			RxTransactionServer.instance.AddListener(RxProgression_RecordStateMessage.messageId, new Action<RxProgression_RecordStateMessage>(OnProgressionRecordStateMessage));
+			RxTransactionServer.instance.AddListener(RxStatistics_JoinedCompletedLevel.messageId, new Action<RxStatistics_JoinedCompletedLevel>(OnJoinedCompletedLevel));
+			RxTransactionServer.instance.AddListener(game.messages.persist.RxPersist_ShowPanelTimes.messageId, new Action<game.messages.persist.RxPersist_ShowPanelTimes>(OnShowPanelTimes));
+			RxTransactionServer.instance.AddListener(RxInventory_InventoryUpdateMessage.messageId, new Action<RxInventory_InventoryUpdateMessage>(OnInventoryUpdateMessage));
+			RxTransactionServer.instance.AddListener(RxInventory_ItemDescriptionUpdateMessage.messageId, new Action<RxInventory_ItemDescriptionUpdateMessage>(OnItemDescriptionUpdateMessage));
 		}
 
         /// GetAssetPreloader
@@ -463,7 +463,7 @@ namespace game.ui.core
 					// ready, before deciding between the intro and the game.
 					OnWelcomeScreenShown();
 
-                    if (Rx3DDialogManager.instance.IsDialogVisible(Rx3DDialogManager.DIALOG_ID_WELCOME_SCREEN))
+                    if (Rx3DDialogManager.instance.IsDialogVisible("welcomeScreen"))
                     {
                         Rx3DDialogManager.instance.OnUserLoaded();
                     }
@@ -490,7 +490,7 @@ namespace game.ui.core
 			bool inTestGroup = introTestGroup == null || introTestGroup == string.Empty || RxABTestManager.instance.IsInTestGroup(introTestGroup); 
             // The intro plays only if the launch parameter asks for it and the player has never
             // reached town.
-            if (inTestGroup && RxLaunchParameters.GetBoolean("playIntro") && GetUIPropertyValue(RxProgression_RecordStateMessage.FLAG_BEEN_TO_TOWN) == 0)
+            if (inTestGroup && RxLaunchParameters.GetBoolean("playIntro") && GetUIPropertyValue(RxProgression_SetUIPropertyMessage.INTRO_SHOWN) == 0)
 			{
 				// A custom boot map skips the intro. This still returns false without marking town
 				// as visited, because the else branch belongs to the outer if.
@@ -512,7 +512,7 @@ namespace game.ui.core
 			{
 				// Players who won't see the intro are marked as having been to town, so the check
 				// above fails on later logins.
-				SetUIPropertyValue(RxProgression_RecordStateMessage.FLAG_BEEN_TO_TOWN, 1);
+				SetUIPropertyValue(RxProgression_SetUIPropertyMessage.INTRO_SHOWN, 1);
 			}
 
 			return false;
@@ -520,7 +520,7 @@ namespace game.ui.core
 
 		private static void OnIntroComplete()
 		{
-			SetUIPropertyValue(RxProgression_RecordStateMessage.FLAG_BEEN_TO_TOWN, 1);
+			SetUIPropertyValue(RxProgression_SetUIPropertyMessage.INTRO_SHOWN, 1);
 			LoadGame(true);
 		}
 
@@ -623,7 +623,7 @@ namespace game.ui.core
             // back to the local player, and the same happens when the id no longer resolves.
             RxActor actor = msg.actorId == -1 ? null : RxSimulation.GetRxActorForActorId(msg.actorId);
             actor = actor == null ? RxHeroLocal.FindPlayer() : actor;
-            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.COMBAT_TEXT_ID_AWARD_XP, msg.xp, supportHtml: true);
+            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_XP, msg.xp, supportHtml: true);
         }
 
         /// OnLocalHeroAwardedEventScore
@@ -631,7 +631,7 @@ namespace game.ui.core
         {
             RxActor actor = msg.actorId == -1 ? null : RxSimulation.GetRxActorForActorId(msg.actorId);
             actor = actor == null ? RxHeroLocal.FindPlayer() : actor;
-            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.COMBAT_TEXT_ID_AWARD_EVENT_SCORE, msg.score, supportHtml: true);
+            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_EVENT_SCORE, msg.score, supportHtml: true);
         }
 
         /// OnLocalHeroAwardedTournamentScore
@@ -639,7 +639,7 @@ namespace game.ui.core
         {
             RxActor actor = msg.actorId == -1 ? null : RxSimulation.GetRxActorForActorId(msg.actorId);
             actor = actor == null ? RxHeroLocal.FindPlayer() : actor;
-            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.COMBAT_TEXT_ID_AWARD_TOURNAMENT_SCORE, msg.score, supportHtml: true);
+            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_TOURNAMENT_SCORE, msg.score, supportHtml: true);
         }
 
         /// OnLocalHeroAwardedGuildScore
@@ -647,7 +647,7 @@ namespace game.ui.core
         {
             RxActor actor = msg.actorId == -1 ? null : RxSimulation.GetRxActorForActorId(msg.actorId);
             actor = actor == null ? RxHeroLocal.FindPlayer() : actor;
-            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.COMBAT_TEXT_ID_AWARD_GUILD_SCORE, msg.score, supportHtml: true);
+            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_GUILD_SCORE, msg.score, supportHtml: true);
         }
 
         /// OnLocalHeroAwardedArenaScore
@@ -655,7 +655,7 @@ namespace game.ui.core
         {
             RxActor actor = msg.actorId == -1 ? null : RxSimulation.GetRxActorForActorId(msg.actorId);
             actor = actor == null ? RxHeroLocal.FindPlayer() : actor;
-            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.COMBAT_TEXT_ID_AWARD_ARENA_SCORE, msg.score, supportHtml: true);
+            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_ARENA_SCORE, msg.score, supportHtml: true);
         }
 
         /// OnHeroLevelUp
@@ -743,9 +743,9 @@ namespace game.ui.core
 				return;
 			}
 
-			if (s_eventDispatcher.hasEventListener(RxUIEvent.STORE_RETRIEVED))
+			if (s_eventDispatcher.hasEventListener(RxUIEvent.STORE_RECEIVED))
 			{
-				s_eventDispatcher.dispatchEvent(new RxUIEvent(RxUIEvent.STORE_RETRIEVED));
+				s_eventDispatcher.dispatchEvent(new RxUIEvent(RxUIEvent.STORE_RECEIVED));
 			}
 		}
 
@@ -924,7 +924,7 @@ namespace game.ui.core
 					// The count is parsed with Int32.Parse, so a non-numeric value throws instead
 					// of failing the condition.
 					int numInventorySpacesRequired = Int32.Parse(args[1] + RxStringConsts.EMPTY);
-					RxInventory inventory = RxInventoryManager.GetLocalPlayerInventory(RxInventoryManager.GetInstance().GetLocalPlayerIndex());
+					RxInventory inventory = RxInventoryManager.GetLocalPlayerInventory();
 					if (inventory != null && inventory.GetNumOpenSlots() >= numInventorySpacesRequired)
 					{
 						return true; // success!
@@ -1174,7 +1174,7 @@ namespace game.ui.core
 				return;
 			}
 
-			bool isWelcomeScreenShowing = Rx3DDialogManager.instance.IsDialogVisible(Rx3DDialogManager.DIALOG_ID_WELCOME_SCREEN);
+			bool isWelcomeScreenShowing = Rx3DDialogManager.instance.IsDialogVisible("welcomeScreen");
 
 			/// Layout editor
 			if (RxLaunchParameters.GetBoolean("layoutEditor") == true)
@@ -1182,7 +1182,7 @@ namespace game.ui.core
 				// 3D Debug panel (CTRL + Shift + `, CTRL + Shift + `)
 				if (RxTransactionServer.instance.AllowCommandConsoleDisplay() == true &&
 					RxKeyboardShortcuts.IsKeyActuated(RxKeyboardShortcuts.SHORTCUT_CONSOLE) == true &&
-					RxKeyboard.IsDown(RxKeyboard.Key.VK_SHIFT) == true
+					RxKeyboard.IsDown((int)RxKeyboard.KEY_SHIFT) == true
 					&& isWelcomeScreenShowing == false
 					&& IsGameLoading() == false)
 				{
@@ -1246,10 +1246,10 @@ namespace game.ui.core
 			//  There is a keyboard shortcut that just shows the debug panel for devs (shift and ~ (192) or shift and (d)
 			if (RxTransactionServer.instance.AllowDebugPanelDisplay())
 			{
-				if (RxKeyboardShortcuts.IsKeyActuated(RxKeyboardShortcuts.SHORTCUT_CONSOLE) || RxKeyboardShortcuts.IsKeyActuated(RxKeyboard.Key.VK_d))
+				if (RxKeyboardShortcuts.IsKeyActuated(RxKeyboardShortcuts.SHORTCUT_CONSOLE) || RxKeyboardShortcuts.IsKeyActuated((int)RxKeyboard.KEY_D))
 				{
                     // Trigger debug panel
-                    if (RxKeyboard.IsDown(RxKeyboard.Key.VK_SHIFT) && !isWelcomeScreenShowing && IsGameLoading() == false)
+                    if (RxKeyboard.IsDown((int)RxKeyboard.KEY_SHIFT) && !isWelcomeScreenShowing && IsGameLoading() == false)
 					{
                         Rx3DDialogManager.instance.ShowDebugPanel();
 					}
@@ -1408,7 +1408,7 @@ namespace game.ui.core
 		/// OnOptionsButtonClicked
 		private static void OnOptionsButtonClicked()
 		{
-			Rx3DDialogManager.instance.ShowGamePanel(Rx3DDialogManager.DIALOG_ID_OPTIONS, null, null, -1, true);
+			Rx3DDialogManager.instance.ShowGamePanel("options", null, null, -1, true);
 		}
 
 		/// SetSelectedAbility
@@ -1433,16 +1433,16 @@ namespace game.ui.core
 			if (s_targetActor == null || (player != null && player.GetHealth() == 0.0))
 			{
 				// Reset cursor
-				RxUICursor.SetState(game.ui3d.core.RxUI3DStage.CURSOR_STATE_DEFAULT, 0);
+				RxUICursor.SetState(RxUICursor.DEFAULT, 0);
 			}
 			else
 			{
-				string cursor_state = game.ui3d.core.RxUI3DStage.CURSOR_STATE_DEFAULT; // Default for lack of a valid entity type
+				string cursor_state = RxUICursor.DEFAULT; // Default for lack of a valid entity type
 				
 				// Team 0 is treated as hostile.
 				if (s_targetActor.GetTeam() == 0)
 				{
-					cursor_state = game.ui3d.core.RxUI3DStage.CURSOR_STATE_ATTACK;
+					cursor_state = RxUICursor.ATTACK;
 				}
 				else
 				{
@@ -1452,11 +1452,11 @@ namespace game.ui.core
 					if (s_targetActor.GetEntityType() == RxEntityType.ENTITY_TYPE_NEUTRAL &&			/// NPC
 						(className == null || _root.String.indexOf(className, "classTreasure", 0) == -1))	/// Another player (className can be null when village loading)
 					{
-						cursor_state = game.ui3d.core.RxUI3DStage.CURSOR_STATE_TALK;
+						cursor_state = RxUICursor.TALK;
 					}
 					else
 					{
-						cursor_state = game.ui3d.core.RxUI3DStage.CURSOR_STATE_INTERACTIVE;
+						cursor_state = RxUICursor.INTERACTIVE;
 					}
 
 					// play rollover sound
@@ -1500,7 +1500,7 @@ namespace game.ui.core
 				return;
 			}
 			Rx3DDialogManager.instance.ShowWelcomeScreen();
-			RxUICursor.SetState(RxUI3DStage.CURSOR_STATE_DEFAULT, 0);
+			RxUICursor.SetState(RxUICursor.DEFAULT, 0);
 		}
 
 		/// HideWelcomeScreen
@@ -1516,7 +1516,7 @@ namespace game.ui.core
 		/// IsWelcomeScreenVisible
 		public static bool IsWelcomeScreenVisible()
 		{
-			return Rx3DDialogManager.instance.IsDialogVisible(Rx3DDialogManager.DIALOG_ID_WELCOME_SCREEN);
+			return Rx3DDialogManager.instance.IsDialogVisible("welcomeScreen");
 		}
 
 		/// ShowLoadingScreen
@@ -1534,7 +1534,7 @@ namespace game.ui.core
                 // On hiding, a pending pet-hub return or a raid in a leftover state sends the
                 // player to the pet hub. Note the extra '&& matchData.matchState != ...' chain:
                 // the hub is entered when the state is none of NONE, EXITED, ACTIVE or FAILED.
-                if (RxMaster.ShowPetHubOnNextLoad() || (matchData != null && matchData.matchState != game.messages.petraiding.RxPetRaiding_MatchData.MATCH_STATE_NONE && matchData.matchState != game.messages.petraiding.RxPetRaiding_MatchData.MATCH_STATE_EXITED && matchData.matchState != game.messages.petraiding.RxPetRaiding_MatchData.MATCH_STATE_ACTIVE && matchData.matchState != game.messages.petraiding.RxPetRaiding_MatchData.MATCH_STATE_FAILED))
+                if (RxMaster.ShowPetHubOnNextLoad() || (matchData != null && matchData.matchState != game.messages.petraiding.RxPetRaiding_MatchData.MATCH_INVALID && matchData.matchState != game.messages.petraiding.RxPetRaiding_MatchData.MATCH_PROPOSAL && matchData.matchState != game.messages.petraiding.RxPetRaiding_MatchData.MATCH_IN_PROGRESS && matchData.matchState != game.messages.petraiding.RxPetRaiding_MatchData.MATCH_PENDING))
                 {
                     RxMaster.EnterPetHub();
                 }
@@ -1677,9 +1677,9 @@ namespace game.ui.core
 		/// SendStateChangeEvent
 		private static void SendStateChangeEvent()
 		{
-			if (s_eventDispatcher.hasEventListener(RxUIEvent.CAN_CHANGE_MAP))
+			if (s_eventDispatcher.hasEventListener(RxUIEvent.UI_STATE_CHANGED))
 			{
-				s_eventDispatcher.dispatchEvent(new RxUIEvent(RxUIEvent.CAN_CHANGE_MAP));
+				s_eventDispatcher.dispatchEvent(new RxUIEvent(RxUIEvent.UI_STATE_CHANGED));
 			}
 		}
 
@@ -2066,7 +2066,7 @@ namespace game.ui.core
 		private static void OnInventoryUpdateMessage(RxInventory_InventoryUpdateMessage msg)
 		{
 			// Messages with an invalid player or inventory type are dropped.
-			if (msg == null || msg.playerIndex < 0 || msg.inventoryType >= RxInventory.MAX_INVENTORIES)
+			if (msg == null || msg.playerIndex < 0 || msg.inventoryType >= game.messages.inventoryPresentation.RxInventory_Type.__ENUM_MEMBER_COUNT)
 			{
 				return;
 			}
@@ -2198,7 +2198,7 @@ namespace game.ui.core
 			RxFriend friend = RxSocial.instance.GetFriendWithRumKey(rumKey, false);
 			if (friend != null)
 			{
-				Rx3DDialogManager.instance.ShowSocialNotification(rumKey, RxFriend.FRESH_RUM_FRIENDED);
+				Rx3DDialogManager.instance.ShowSocialNotification(rumKey, game.ui3d.hud.RxSocialNotification.TYPE_FRIEND_REQUEST_SENT);
 				UpdatePartyPanel();
 			}
 		}
@@ -2209,7 +2209,7 @@ namespace game.ui.core
 			RxFriend friend = RxSocial.instance.GetFriendWithRumKey(rumKey, false);
 			if (friend != null)
 			{
-				Rx3DDialogManager.instance.ShowSocialNotification(rumKey, RxFriend.FRESH_RUM_MSG_RECEIVED);
+				Rx3DDialogManager.instance.ShowSocialNotification(rumKey, game.ui3d.hud.RxSocialNotification.TYPE_FRIEND_REQUEST_RECEIVED);
 				UpdatePartyPanel();
 			}
 		}
@@ -2230,7 +2230,7 @@ namespace game.ui.core
 			RxFriend friend = RxSocial.instance.GetFriendWithRumKey(rumKey, false);
 			if (friend != null)
 			{
-				Rx3DDialogManager.instance.ShowSocialNotification(rumKey, RxFriend.FRESH_RUM_DECLINED);
+				Rx3DDialogManager.instance.ShowSocialNotification(rumKey, game.ui3d.hud.RxSocialNotification.TYPE_FRIEND_REQUEST_DECLINED);
 				UpdatePartyPanel();
 			}
 		}
@@ -2241,22 +2241,22 @@ namespace game.ui.core
 			RxFriend friend = RxSocial.instance.GetFriendWithRumKey(rumKey, false);
 			if (friend != null && invite != null)
 			{
-				if (invite.kind == RxParty_Invite.KIND_NORMAL)
+				if (invite.kind == RxParty_InviteKind.INVITE)
 				{
-					Rx3DDialogManager.instance.ShowSocialNotification(rumKey, RxFriend.FRESH_RUM_PARTIED);
+					Rx3DDialogManager.instance.ShowSocialNotification(rumKey, game.ui3d.hud.RxSocialNotification.TYPE_PARTY_INVITE_SENT);
 				}
-				else if (invite.kind == RxParty_Invite.KIND_REQUEST)
+				else if (invite.kind == RxParty_InviteKind.JOIN_REQUEST)
 				{
 					if (!RxPartyManager.instance.IsAutoAcceptJoinRequestsEnabled())
 					{
-						Rx3DDialogManager.instance.ShowSocialNotification(rumKey, RxFriend.FRESH_RUM_JOIN_PARTY_REQUEST_SENT);
+						Rx3DDialogManager.instance.ShowSocialNotification(rumKey, game.ui3d.hud.RxSocialNotification.TYPE_JOIN_REQUEST_SENT);
 					}
 				}
-				else if (invite.kind == RxParty_Invite.KIND_ALLOW)
+				else if (invite.kind == RxParty_InviteKind.ALLOW_JOIN)
 				{
 					if (!RxPartyManager.instance.IsAutoAcceptJoinRequestsEnabled())
 					{
-						Rx3DDialogManager.instance.ShowSocialNotification(rumKey, RxFriend.FRESH_RUM_JOIN_PARTY_REQUEST_SENT_CONFIG);
+						Rx3DDialogManager.instance.ShowSocialNotification(rumKey, game.ui3d.hud.RxSocialNotification.TYPE_JOIN_REQUEST_ACCEPTED);
 					}
 				}
 				UpdatePartyPanel();
@@ -2269,7 +2269,7 @@ namespace game.ui.core
 			RxFriend friend = RxSocial.instance.GetFriendWithRumKey(rumKey, false);
 			if (friend != null)
 			{
-				Rx3DDialogManager.instance.ShowSocialNotification(rumKey, RxFriend.FRESH_RUM_PARTY_CANCELED);
+				Rx3DDialogManager.instance.ShowSocialNotification(rumKey, game.ui3d.hud.RxSocialNotification.TYPE_PARTY_INVITE_CANCELED);
 				UpdatePartyPanel();
 			}
 		}
@@ -2285,7 +2285,7 @@ namespace game.ui.core
 					string currentMapId = RxMaster.GetMapName();
 					if (!RxProgressionManager.IsArenaMap(currentMapId) && !(RxPartyManager.instance.IsMatchmakingForArenaOrPVP()))
 					{
-						Rx3DDialogManager.instance.ShowSocialNotification(rumKey, RxFriend.FRESH_RUM_PARTY);
+						Rx3DDialogManager.instance.ShowSocialNotification(rumKey, game.ui3d.hud.RxSocialNotification.TYPE_PARTY_INVITE_RECEIVED);
 						UpdatePartyPanel();
 					}
 				}
@@ -2432,12 +2432,12 @@ namespace game.ui.core
 			if (value == true)
 			{
 				RxSoundChannel.UnmuteAll(RxSoundManifests.RX_MANIFEST_TYPE_SFX);
-				RxLocalSettings.SetBoolean(RxLocalSettings.SOUND_DISABLED, false);
+				RxLocalSettings.SetBoolean(RxLocalSettings.SETTING_SOUND_DISABLED, false);
 			}
 			else
 			{
 				RxSoundChannel.MuteAll(RxSoundManifests.RX_MANIFEST_TYPE_SFX);
-				RxLocalSettings.SetBoolean(RxLocalSettings.SOUND_DISABLED, true);
+				RxLocalSettings.SetBoolean(RxLocalSettings.SETTING_SOUND_DISABLED, true);
 			}
         }
 
@@ -2451,7 +2451,7 @@ namespace game.ui.core
 				// adjustSettings=false mutes for now only, without changing the saved preference.
 				if(adjustSettings)
 				{
-					RxLocalSettings.SetBoolean(RxLocalSettings.MUSIC_DISABLED, false);
+					RxLocalSettings.SetBoolean(RxLocalSettings.SETTING_MUSIC_DISABLED, false);
 				}
 			}
 			else
@@ -2461,7 +2461,7 @@ namespace game.ui.core
 				RxSoundChannel.MuteAll(RxSoundManifests.RX_MANIFEST_TYPE_DUNGEON_MUSIC);
 				if(adjustSettings)
 				{
-					RxLocalSettings.SetBoolean(RxLocalSettings.MUSIC_DISABLED, true);
+					RxLocalSettings.SetBoolean(RxLocalSettings.SETTING_MUSIC_DISABLED, true);
 				}
 			}
 		}		

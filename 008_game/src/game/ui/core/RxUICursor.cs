@@ -160,11 +160,11 @@ namespace game.ui.core
 			// Allow the shift+m hotkey to work so we don't have to down load UI code to get back the cursor
 			if (RxLaunchParameters.GetInt("videoCaptureSetup") == 1)
 			{
-				if (RxKeyboard.IsDown(RxKeyboard.SHIFT) && RxKeyboard.IsPressed(RxKeyboard.M))
+				if (RxKeyboard.IsDown((int)RxKeyboard.KEY_SHIFT) && RxKeyboard.IsPressed((int)RxKeyboard.KEY_M))
 				{
 					Mouse.show();
 				}
-				else if (RxKeyboard.IsPressed(RxKeyboard.M))
+				else if (RxKeyboard.IsPressed((int)RxKeyboard.KEY_M))
 				{
 					Mouse.hide();
 				}

@@ -7,6 +7,13 @@ namespace game.ui.core
 {
 	public class RxUITelemetry : Object
 	{
+		/// <summary>
+		/// Panel and location ids of the PvP panel, named like the arena panel's ("arena",
+		/// "hub_arenamaster").
+		/// </summary>
+		public const string PANEL_NAME_PVP = "pvp";
+		public const string LOCATION_NAME_HUB_PVP = "hub_pvpmaster";
+
 		public RxUITelemetry()
 		{}
 

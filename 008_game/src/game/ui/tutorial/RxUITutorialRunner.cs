@@ -22,6 +22,10 @@ namespace game.ui.tutorial
 	//// Using an XML for entire tutorial ////
 	public class RxUITutorialRunner : _root.Object
 	{
+		/// <summary>
+		/// Tutorial trigger of the new-game script, as tutorials.csv names it.
+		/// </summary>
+		public const string PERSIST_SCRIPT_GAMESTART = "gamestart";
 		
 		/// <summary>
 		/// Only stores the arguments; nothing runs until LoadXML or Execute is called.

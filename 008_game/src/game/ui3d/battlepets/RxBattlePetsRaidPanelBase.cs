@@ -26,7 +26,7 @@ using flash.geom;
 using flash.media;
 using flash.net;
 using flash.net.drm;
-using flash.system;
+
 using flash.text;
 using flash.ui;
 using flash.utils;
@@ -126,8 +126,8 @@ using Math = System.Math;
 		{
 			if(String.indexOf(name, elementPrefix, 0) == 0)
 			{
-				string n = (string)String.substr(name, String.length(elementPrefix), 2147483647);
-				if(((n != (object)null) && ((double)(String.length(n)) > 0)))
+				string n = (string)String.substr(name, _root.String.length(elementPrefix), 2147483647);
+				if(((n != (object)null) && ((double)(_root.String.length(n)) > 0)))
 				{
 					int i = PSConverter.ToInt(n)-1;
 					if((((i >= 0) && (i < vec.length))))
@@ -385,7 +385,7 @@ using Math = System.Math;
 		{
 			if (destPos != null)
 			{
-				dynamic vars = Object.Object(new string[] {"x", "y"}, destPos.x, destPos.y);
+				dynamic vars = Object_fn.Object(new string[] {"x", "y"}, destPos.x, destPos.y);
 				if (onComplete != null)
 				{
 					vars.onComplete = onComplete;

@@ -136,7 +136,7 @@ using flash.utils;
 					m_player2.SetPortrait(matchData.opponentIcon);
 					m_player2.SetPlayerName(matchData.opponentName);
 				}
-				else if (PSConverter.ToBoolean(matchData.opponentGukey) && String.length(matchData.opponentGukey) > 0)
+				else if (PSConverter.ToBoolean(matchData.opponentGukey) && _root.String.length(matchData.opponentGukey) > 0)
 				{
 					RxFriend friend = RxBattlePetsManager.instance.GetOpponentFriendDataByGukey(matchData.opponentGukey);
 					if(friend != null)

@@ -37,7 +37,7 @@ namespace game.ui3d.building
 			else if (name == "scrollCurrencyDisplay")
 			{
 				m_scrollCurrencyDisplay = element as RxCurrencyDisplay;
-				m_scrollCurrencyDisplay.SetCurrencyItemName(RxBuildingManager.RESOURCE_SCROLL);
+				m_scrollCurrencyDisplay.SetCurrencyItemName(game.building.RxScrollLibraryBuilding.s_scrollLibraryItemGenerated);
 				// Purchasing is turned off because the scroll amount is capped by the storage
 				// limit.
 				m_scrollCurrencyDisplay.SetCanPurchase(false); // since can't buy more than storage limit

@@ -330,7 +330,7 @@ namespace game.ui3d.controls
                     totalMS = RxReturnBonusManager.GetCurrentStateDurationInSeconds();
                     displayDegrees = 360 * remainingMS / totalMS;
 
-                    if (RxReturnBonusManager.GetState() == (int)RxReturnBonusManager.BONUS_STATE_ON_COOLDOWN)
+                    if (RxReturnBonusManager.GetState() == (int)RxReturnBonusManager.STATE_COOLDOWN)
                     {
                         // While on cooldown the dial is inverted, so it grows as the cooldown runs
                         // out.
@@ -1234,7 +1234,7 @@ namespace game.ui3d.controls
             {
                 if (RETURN_BONUS_OFFER_NAME == m_offerTelemetryId)
                 {
-                    if (RxReturnBonusManager.GetState() == (int)RxReturnBonusManager.BONUS_STATE_ON_COOLDOWN)
+                    if (RxReturnBonusManager.GetState() == (int)RxReturnBonusManager.STATE_COOLDOWN)
                     {
                         int currPrice = RxReturnBonusManager.ComputeSpeedUpCost();
                         if (0 >= currPrice)
@@ -1369,7 +1369,7 @@ namespace game.ui3d.controls
                     int displaySeconds = (int)_root.Math.ceil(remainingTime);
                     m_timeRemainingLabel.SetText(RxLocalizedDate.SecondsFormattedWithPreset(displaySeconds, RxLocalizedDate.TIME_COLON_FORMAT));
 
-                    if (m_nextBlessingLabelField != null && m_returnBonusState == (int)RxReturnBonusManager.BONUS_STATE_ON_COOLDOWN)
+                    if (m_nextBlessingLabelField != null && m_returnBonusState == (int)RxReturnBonusManager.STATE_COOLDOWN)
                     {
                         m_nextBlessingLabelField.SetLocaleId("label_blessing_next_description");
                         m_nextBlessingLabelField.visible = true;

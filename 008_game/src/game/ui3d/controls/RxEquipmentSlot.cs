@@ -50,6 +50,12 @@ namespace game.ui3d.controls{
 		public const int CONFIG_INVENTORY_ITEM = 65536;
 		public const int CONFIG_USE_LARGER_CURRENCY_SLOTS = 131072;
 		public const int CONFIG_SHOW_EQUIPPED_HEADER = 262144;
+		// Flags the buff panel sets: the inspect tooltip is the auto-shown tooltip; the lock
+		// background and item mouse-children flags take the next bits.
+		public const int EQUIPMENT_SLOT_FLAG_ENABLE_INSPECT_TOOLTIP = CONFIG_AUTO_SHOW_TOOLTIP;
+		public const int EQUIPMENT_SLOT_FLAG_APPLY_LOCK_BG = 524288;
+		public const int EQUIPMENT_SLOT_FLAG_DISABLE_ITEM_MOUSE_CHILDREN = 1048576;
+		public const int EQUIPMENT_SLOT_FLAG_APPLY_LOCK_BG_MASK = 2097152;
 
 		// Highlight conditions
 		public const int HIGHLIGHT_CONDITION_UNSET = -1;
@@ -1965,7 +1971,7 @@ namespace game.ui3d.controls{
 					if (forgeView != null)
 					{
 						int forgeMode = forgeView.GetMode();
-						if (forgeMode == RxForgeView.MODE_COMBINE || forgeMode == RxForgeView.MODE_REFORGE)
+						if (forgeMode == RxForgeView.MODE_FUSION || forgeMode == RxForgeView.MODE_EVOLUTION)
 						{
 							dragRegistration = false;
 						}
@@ -2113,8 +2119,8 @@ namespace game.ui3d.controls{
 				Rx3DDialogManager.instance.ShowChestOpenDialog(RxEquipmentSlot.s_openChestDialog.GetOffer().originalOfferItem, msg.descs);
 				break;
 			// An unknown error and an unknown chest level show the same message.
-			case RxInventory_OpenChestResponse.RESULT_UNKNOWN_ERROR:
-			case RxInventory_OpenChestResponse.RESULT_CHEST_LEVEL_UNKNOWN:
+			case RxInventory_OpenChestResponse.RESULT_GENERAL_ERROR:
+			case RxInventory_OpenChestResponse.RESULT_PURCHASE_FAILED:
 				RxEquipmentSlot.s_openChestDialog.OnError("unlock_chest_dialog_error_level_unknown");
 				break;
 			case RxInventory_OpenChestResponse.RESULT_INSUFFICIENT_FUNDS:
@@ -2123,7 +2129,7 @@ namespace game.ui3d.controls{
 			case RxInventory_OpenChestResponse.RESULT_INVENTORY_FULL:
 				RxEquipmentSlot.s_openChestDialog.OnInventoryFull();
 				break;
-			case RxInventory_OpenChestResponse.RESULT_CHEST_NOT_FOUND:
+			case RxInventory_OpenChestResponse.RESULT_INVENTORY_MAX_REACHED_FOR_ITEM:
 				RxEquipmentSlot.s_openChestDialog.OnError("unlock_chest_dialog_error_level_unknown");
 				break;
 			}

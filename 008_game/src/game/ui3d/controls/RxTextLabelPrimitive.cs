@@ -128,7 +128,7 @@ namespace game.ui3d.controls
 		
 		public override bool autoSize
 		{
-			get { return isNaN(m_width); }
+			get { return isNaN_fn.isNaN(m_width); }
 		}
 		
 		public override bool multiline
@@ -167,7 +167,7 @@ namespace game.ui3d.controls
 		{
 			// An explicit width is scaled, while m_measuredWidth already includes scaleX from
 			// CalculateMetrics.
-			get { return !isNaN(m_width) ? m_width * scaleX : m_measuredWidth; }
+			get { return !isNaN_fn.isNaN(m_width) ? m_width * scaleX : m_measuredWidth; }
 			set
 			{
 				if (value < 0)
@@ -186,7 +186,7 @@ namespace game.ui3d.controls
 			}
 		}
 		
-		private double _width { get { return !isNaN(m_width) ? m_width : m_measuredWidth; } }
+		private double _width { get { return !isNaN_fn.isNaN(m_width) ? m_width : m_measuredWidth; } }
 		
 		public override double maxWidth
 		{
@@ -210,10 +210,10 @@ namespace game.ui3d.controls
 
 		public override double height
 		{
-			get { return !isNaN(m_height) ? m_height * scaleY : m_measuredHeight; }
+			get { return !isNaN_fn.isNaN(m_height) ? m_height * scaleY : m_measuredHeight; }
 		}
 		
-		private double _height { get { return !isNaN(m_height) ? m_height : m_measuredHeight; } }
+		private double _height { get { return !isNaN_fn.isNaN(m_height) ? m_height : m_measuredHeight; } }
 		
 		public override string htmlText
 		{
@@ -393,15 +393,15 @@ namespace game.ui3d.controls
 			}
 			else if (customLocaleId != null)
 			{
-				SetLocaleId(customLocaleId, Array(value));
+				SetLocaleId(customLocaleId, Array_fn.Array(value));
 			}
 			else if (maxPossible == -1)
 			{
-				SetLocaleId("label_number", Array(value));
+				SetLocaleId("label_number", Array_fn.Array(value));
 			}
 			else
 			{
-				SetLocaleId("label_number_with_max", Array(value, maxPossible));
+				SetLocaleId("label_number_with_max", Array_fn.Array(value, maxPossible));
 			}
 		}
 
@@ -867,7 +867,7 @@ namespace game.ui3d.controls
 						// The first character of a line is never tested, so every line holds at
 						// least one character even when that character alone is wider than the
 						// clamped width.
-						if(!isNaN(clampedWidth) && newLine == false)
+						if(!isNaN_fn.isNaN(clampedWidth) && newLine == false)
 						{
 							if(rect.right > clampedWidth)
 							{
@@ -965,7 +965,7 @@ namespace game.ui3d.controls
 			{
 				// Alignment uses the unscaled width. m_measuredWidth is multiplied by scaleX only
 				// after this, which is why the order matters.
-				double targetWidth =  !isNaN(m_width) ? m_width : m_measuredWidth;
+				double targetWidth =  !isNaN_fn.isNaN(m_width) ? m_width : m_measuredWidth;
 				if (m_alignment == ALIGN_CENTER)
 				{
 					foreach (var lineMetric in m_lineMetrics)
@@ -1286,7 +1286,7 @@ namespace game.ui3d.controls
 					// run (14 to 13, 12, 11) before the size floor ends the loop.
 					while ((multiline && m_maxLines > 0 && numLines > m_maxLines)
 							|| (!multiline && !autoSize && m_measuredWidth > m_width)
-							|| (!multiline && (autoSize && !isNaN(m_maxWidth) && m_measuredWidth > m_maxWidth)))
+							|| (!multiline && (autoSize && !isNaN_fn.isNaN(m_maxWidth) && m_measuredWidth > m_maxWidth)))
 					{
 						if (smallestSize == MIN_POINT_SIZE)
 						{
@@ -1325,7 +1325,7 @@ namespace game.ui3d.controls
 				int currentMaxIndex = m_text.length - 3; // 3 = num characters in '...'
 				while ((multiline && m_maxLines > 0 && numLines > m_maxLines)
 				       || (!multiline && !autoSize && m_measuredWidth > m_width)
-				       || (!multiline && (autoSize && !isNaN(m_maxWidth) && m_measuredWidth > m_maxWidth)))
+				       || (!multiline && (autoSize && !isNaN_fn.isNaN(m_maxWidth) && m_measuredWidth > m_maxWidth)))
 				{
 					--currentMaxIndex;
 					// Once no source character is left, the loop gives up and the text stays
@@ -1412,13 +1412,13 @@ namespace game.ui3d.controls
 
 		private double GetClampedWidth()
 		{
-			if (isNaN(m_width))
+			if (isNaN_fn.isNaN(m_width))
 			{
 				// Either limit may be NaN. NaN is returned only when both are unset, which turns
 				// off wrapping.
 				return m_maxWidth;
 			}
-			else if (isNaN(m_maxWidth))
+			else if (isNaN_fn.isNaN(m_maxWidth))
 			{
 				return m_width;
 			}
@@ -1832,7 +1832,7 @@ namespace game.ui3d.controls
                                 if (key == "color" && val != null)
                                 {
                                     string colorStr = val.charAt(0) == "#" ? val.substr(1) : val;
-                                    style.color.UnpackBGRA(PSConverter.ToUInt(parseInt(colorStr, 16)));
+                                    style.color.UnpackBGRA(PSConverter.ToUInt(parseInt_fn.parseInt(colorStr, 16)));
                                     // Tag colours carry no alpha, so the label's own alpha is
                                     // kept.
                                     style.color.w = this.color.w;

@@ -446,26 +446,26 @@ namespace game.ui3d.controls {
 				//NOTE:
 				// We assume rewards are different per class (3 outcomes)
 
-				if( quality == (int)RxItemRecord.EQuality.SUPERIOR ){
+				if( quality == (int)game.messages.mission.RxTournament_JewelQualities.SUPERIOR ){
 					// The player level is clamped into a range that depends on quality. For
 					// example, a level-45 player at epic quality is clamped to 40, and a level-12
 					// player to 20.
 					minPlayerLevel = 20;
 					maxPlayerLevel = 30;
 				}
-				else if( quality == (int)RxItemRecord.EQuality.EPIC ){
+				else if( quality == (int)game.messages.mission.RxTournament_JewelQualities.EPIC ){
 					minPlayerLevel = 20;
 					maxPlayerLevel = 40;
 				}
-				else if( quality == (int)RxItemRecord.EQuality.LEGENDARY ){
+				else if( quality == (int)game.messages.mission.RxTournament_JewelQualities.LEGENDARY ){
 					minPlayerLevel = 20;
 					maxPlayerLevel = 60;
 				}
-				else if( quality == (int)RxItemRecord.EQuality.ARTIFACT ){
+				else if( quality == (int)game.messages.mission.RxTournament_JewelQualities.ARTIFACT ){
 					minPlayerLevel = 20;
 					maxPlayerLevel = 60;
 				}
-				else if( quality == (int)RxItemRecord.EQuality.RELIC ){
+				else if( quality == (int)game.messages.mission.RxTournament_JewelQualities.RELIC ){
 					minPlayerLevel = 20;
 					maxPlayerLevel = 60;
 				}
@@ -477,15 +477,15 @@ namespace game.ui3d.controls {
 					playerLevel = maxPlayerLevel;
 				}
 
-				if ( playerClass == (uint)RxHeroLocal.EHeroClass.KNIGHT ){		// KNIGHT
+				if ( playerClass == (uint)game.asset.RxGlobalConsts.KNIGHT_CLASS ){		// KNIGHT
 					rewardId1Root = RxGlobalAssets.s_tournamentconfigCSV.GetColString("knightRewardId1", tournamentConfigRow);
 					rewardId2Root = RxGlobalAssets.s_tournamentconfigCSV.GetColString("knightRewardId2", tournamentConfigRow);
 				}
-				else if ( playerClass == (uint)RxHeroLocal.EHeroClass.ARCHER ){	// ARCHER
+				else if ( playerClass == (uint)game.asset.RxGlobalConsts.ARCHER_CLASS ){	// ARCHER
 					rewardId1Root = RxGlobalAssets.s_tournamentconfigCSV.GetColString("archerRewardId1", tournamentConfigRow);
 					rewardId2Root = RxGlobalAssets.s_tournamentconfigCSV.GetColString("archerRewardId2", tournamentConfigRow);
 				}
-				else if ( playerClass == (uint)RxHeroLocal.EHeroClass.WIZARD ){	// WIZARD
+				else if ( playerClass == (uint)game.asset.RxGlobalConsts.WIZARD_CLASS ){	// WIZARD
 					rewardId1Root = RxGlobalAssets.s_tournamentconfigCSV.GetColString("wizardRewardId1", tournamentConfigRow);
 					rewardId2Root = RxGlobalAssets.s_tournamentconfigCSV.GetColString("wizardRewardId2", tournamentConfigRow);
 				}
@@ -505,35 +505,35 @@ namespace game.ui3d.controls {
 			}
 			else
 			{
-				if ( quality == (int)RxItemRecord.EQuality.SUPERIOR ){
+				if ( quality == (int)game.messages.mission.RxTournament_JewelQualities.SUPERIOR ){
 					m_reward1Name = RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward1_s", tournamentConfigRow);
 					m_reward2Name = RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward2_s", tournamentConfigRow);
 
 					itemRecord1 = game.network.RxItemRecord.CreateFromObject( RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward1_s", tournamentConfigRow) );
 					itemRecord2 = game.network.RxItemRecord.CreateFromObject( RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward2_s", tournamentConfigRow) );
 				}
-				else if ( quality == (int)RxItemRecord.EQuality.EPIC ){
+				else if ( quality == (int)game.messages.mission.RxTournament_JewelQualities.EPIC ){
 					m_reward1Name = RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward1_e", tournamentConfigRow);
 					m_reward2Name = RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward2_e", tournamentConfigRow);
 
 					itemRecord1 = game.network.RxItemRecord.CreateFromObject( RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward1_e", tournamentConfigRow) );
 					itemRecord2 = game.network.RxItemRecord.CreateFromObject( RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward2_e", tournamentConfigRow) );
 				}
-				else if ( quality == (int)RxItemRecord.EQuality.LEGENDARY ){
+				else if ( quality == (int)game.messages.mission.RxTournament_JewelQualities.LEGENDARY ){
 					m_reward1Name = RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward1_l", tournamentConfigRow);
 					m_reward2Name = RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward2_l", tournamentConfigRow);
 
 					itemRecord1 = game.network.RxItemRecord.CreateFromObject( RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward1_l", tournamentConfigRow) );
 					itemRecord2 = game.network.RxItemRecord.CreateFromObject( RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward2_l", tournamentConfigRow) );
 				}
-				else if ( quality == (int)RxItemRecord.EQuality.ARTIFACT ){
+				else if ( quality == (int)game.messages.mission.RxTournament_JewelQualities.ARTIFACT ){
 					m_reward1Name = RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward1_a", tournamentConfigRow);
 					m_reward2Name = RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward2_a", tournamentConfigRow);
 
 					itemRecord1 = game.network.RxItemRecord.CreateFromObject( RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward1_a", tournamentConfigRow) );
 					itemRecord2 = game.network.RxItemRecord.CreateFromObject( RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward2_a", tournamentConfigRow) );
 				}
-				else if ( quality == (int)RxItemRecord.EQuality.RELIC ){
+				else if ( quality == (int)game.messages.mission.RxTournament_JewelQualities.RELIC ){
 					m_reward1Name = RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward1_r", tournamentConfigRow);
 					m_reward2Name = RxGlobalAssets.s_tournamentconfigCSV.GetColString("jewelReward2_r", tournamentConfigRow);
 
@@ -773,7 +773,7 @@ namespace game.ui3d.controls {
 
 			RxButton newQualityButton = null;
 
-			if ( quality == (int)RxItemRecord.EQuality.SUPERIOR )
+			if ( quality == (int)game.messages.mission.RxTournament_JewelQualities.SUPERIOR )
 			{
 				m_superiorBackground.visible = true;
 				m_superiorBackground1.visible = true;
@@ -784,7 +784,7 @@ namespace game.ui3d.controls {
 
 				newQualityButton = m_superiorQualitySelectButton;
 			}
-			else if ( quality == (int)RxItemRecord.EQuality.EPIC )
+			else if ( quality == (int)game.messages.mission.RxTournament_JewelQualities.EPIC )
 			{
 				m_epicBackground.visible = true;
 				m_epicBackground1.visible = true;
@@ -795,7 +795,7 @@ namespace game.ui3d.controls {
 
 				newQualityButton = m_epicQualitySelectButton;
 			}
-			else if ( quality == (int)RxItemRecord.EQuality.LEGENDARY )
+			else if ( quality == (int)game.messages.mission.RxTournament_JewelQualities.LEGENDARY )
 			{
 				m_legendaryBackground.visible = true;
 				m_legendaryBackground1.visible = true;
@@ -806,7 +806,7 @@ namespace game.ui3d.controls {
 
 				newQualityButton = m_legendaryQualitySelectButton;
 			}
-			else if ( quality == (int)RxItemRecord.EQuality.ARTIFACT )
+			else if ( quality == (int)game.messages.mission.RxTournament_JewelQualities.ARTIFACT )
 			{
 				m_artifactBackground.visible = true;
 				m_artifactBackground1.visible = true;
@@ -817,7 +817,7 @@ namespace game.ui3d.controls {
 
 				newQualityButton = m_artifactQualitySelectButton;
 			}
-			else if( quality == (int)RxItemRecord.EQuality.RELIC ){
+			else if( quality == (int)game.messages.mission.RxTournament_JewelQualities.RELIC ){
 				m_artifactBackground.visible = true;
 				m_artifactBackground1.visible = true;
 

@@ -361,7 +361,7 @@ namespace game.ui3d.core {
 			RxUIRenderState state_ref = m_renderStateManager.Push();
 
 			bool layoutsChanged = false;
-			if (IsStateInvalidated(RxUIRenderState.LAYOUT))
+			if (IsStateInvalidated(INVALIDATE_SIZE))
 			{
 				layoutsChanged = true;
 				if (width != RxUI.stageWidth || height != RxUI.stageHeight)
@@ -370,7 +370,7 @@ namespace game.ui3d.core {
 					height = RxUI.stageHeight;
 					DispatchResized();
 				}
-				ValidateState(RxUIRenderState.LAYOUT);
+				ValidateState(INVALIDATE_SIZE);
 			}
 
 			// On mobile, hit testing only runs while a touch is down or just released. Without
@@ -751,9 +751,9 @@ namespace game.ui3d.core {
 
 		public virtual void OnMapLoadProgress(double percent)
 		{
-			if (hasEventListener(RxUIEvent.LOAD_PROGRESS))
+			if (hasEventListener(RxUIEvent.MAP_LOAD_PROGRESS))
 			{
-				dispatchEvent(new RxUIEvent(RxUIEvent.LOAD_PROGRESS, false, false, percent));
+				dispatchEvent(new RxUIEvent(RxUIEvent.MAP_LOAD_PROGRESS, false, false, percent));
 			}
 		}
 

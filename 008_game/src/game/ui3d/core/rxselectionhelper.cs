@@ -22,6 +22,7 @@ namespace game.ui3d.core
 		/// </summary>
 		public const uint SINGLE = 0;
 		public const uint SINGLE_TOGGLE = 1;
+		public const uint MULTIPLE = 2;
 		public const uint NONE = 3;
 		/// <summary>
 		/// Sentinel index for "nothing selected". Lookups and events pass it through unchanged.

@@ -97,7 +97,7 @@ namespace game.ui3d.debug
 			else if (name == "layersGrid")
 			{
 				m_layersGrid = element as RxDataGrid;
-				m_layersGrid.SetSelectionMode(RxDataGrid.SINGLE_DATA);
+				m_layersGrid.SetSelectionMode((int)RxSelectionHelper.SINGLE);
 				m_layersGrid.addEventListener("RxSelectionChanged", OnDataGridSelectionChanged, false, 0, true);
 			}
 			else if (name == "fontSizeField")

@@ -266,7 +266,7 @@ namespace game.ui3d.dialogs
 
             switch (status)
             {
-                case RxInAppPurchasing.BUY_COMPLETE:
+                case RxInAppPurchasing.kBuyResult_Success:
                     {
                         Hide(false);
                         // Runs after Hide, but it still reads m_iapOffer, which Hide does not
@@ -274,24 +274,24 @@ namespace game.ui3d.dialogs
                         RxInAppPurchaseDialog.ShowCompletePopup(m_iapOffer.offerId);
                     }
                     break;
-                case RxInAppPurchasing.BUY_CANCEL:
+                case RxInAppPurchasing.kBuyResult_Canceled:
                     {
                         RxInAppPurchasing.Log("In App Purchase Canceled");
                     }
                     break;
-                case RxInAppPurchasing.BUY_FAILED:
+                case RxInAppPurchasing.kBuyResult_Failure:
                     {
                         RxInAppPurchaseDialog.ShowErrorPopup();
                         RxInAppPurchasing.Log("In App Purchase Failed");
                     }
                     break;
-                case RxInAppPurchasing.BUY_UNAVAILABLE:
+                case RxInAppPurchasing.kBuyResult_Unavailable:
                     {
                         RxInAppPurchaseDialog.ShowErrorPopup("iap_disabled_message");
                         RxInAppPurchasing.Log("In App Purchase Failed - Unavailable");
                     }
                     break;
-                case RxInAppPurchasing.BUY_NO_OFFER:
+                case RxInAppPurchasing.kBuyResult_NoSuchOffer:
                     {
                         RxInAppPurchaseDialog.ShowErrorPopup();
                         RxInAppPurchasing.Log("In App Purchase Failed - No Such Offer");

@@ -385,30 +385,30 @@ namespace game.ui3d.dialogs
         {
             switch (status)
             {
-                case RxInAppPurchasing.BUY_COMPLETE:
+                case RxInAppPurchasing.kBuyResult_Success:
                     {
                         Hide(false);
                         ShowCompletePopup(m_currentOffer.offerId);
                     }
                     break;
-                case RxInAppPurchasing.BUY_CANCEL:
+                case RxInAppPurchasing.kBuyResult_Canceled:
                     {
                         RxInAppPurchasing.Log("In App Purchase Canceled");
                     }
                     break;
-                case RxInAppPurchasing.BUY_FAILED:
+                case RxInAppPurchasing.kBuyResult_Failure:
                     {
                         ShowErrorPopup("iap_error_message");
                         RxInAppPurchasing.Log("In App Purchase Failed");
                     }
                     break;
-                case RxInAppPurchasing.BUY_UNAVAILABLE:
+                case RxInAppPurchasing.kBuyResult_Unavailable:
                     {
                         ShowErrorPopup("iap_disabled_message");
                         RxInAppPurchasing.Log("In App Purchases Disabled");
                     }
                     break;
-                case RxInAppPurchasing.BUY_NO_OFFER:
+                case RxInAppPurchasing.kBuyResult_NoSuchOffer:
                     {
                         ShowErrorPopup("iap_error_message");
                         RxInAppPurchasing.Log("In App Purchase Failed - No Such Offer");

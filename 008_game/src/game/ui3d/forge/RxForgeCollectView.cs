@@ -145,7 +145,7 @@ namespace game.ui3d.forge
 			{
 				// The listener is added on every initialized call. CloseView and
 				// OnRemovedFromStage are the places that remove it.
-				RxTransactionServer.instance.AddListener( RxInventory_ItemDescriptionUpdateMessage.ID, new Action< RxInventory_ItemDescriptionUpdateMessage >( OnItemUpdate ) );
+				RxTransactionServer.instance.AddListener( RxInventory_ItemDescriptionUpdateMessage.messageId, new Action< RxInventory_ItemDescriptionUpdateMessage >( OnItemUpdate ) );
 				// Refresh comes before the events are dispatched, so listeners see the populated
 				// labels.
 				RefreshView();
@@ -185,7 +185,7 @@ namespace game.ui3d.forge
 		{
 			// A new delegate over the same method still matches the one that was added, because
 			// delegates compare by target and method.
-			RxTransactionServer.instance.RemoveListener( RxInventory_ItemDescriptionUpdateMessage.ID, new Action< RxInventory_ItemDescriptionUpdateMessage >( OnItemUpdate ) );
+			RxTransactionServer.instance.RemoveListener( RxInventory_ItemDescriptionUpdateMessage.messageId, new Action< RxInventory_ItemDescriptionUpdateMessage >( OnItemUpdate ) );
 			
 			if( m_animation != null )
 			{
@@ -241,7 +241,7 @@ namespace game.ui3d.forge
 		/// </summary>
 		private void RefreshView()
 		{
-			RxItemRecord itemRecord = RxInventoryManager.GetItemRecordForEscrowSlot( RxInventoryManager.INVENTORY_NORMAL_PACK, 0 );
+			RxItemRecord itemRecord = RxInventoryManager.GetItemRecordForEscrowSlot( RxInventoryEscrow.Type.forge, 0 );
 
 			if( itemRecord != null )
 			{
@@ -542,7 +542,7 @@ namespace game.ui3d.forge
 		/// </summary>
 		private string GetQualityOfUpgradeUnlockedAtNextLevel()
 		{	
-			_root.Array recipeIds = RxCraftingManager.GetRecipesUnlockedAtNextUpgrade( RxInventoryManager.INVENTORY_NORMAL_PACK );
+			_root.Array recipeIds = RxCraftingManager.GetRecipesUnlockedAtNextUpgrade( RxInventoryEscrow.Type.forge );
 			if( recipeIds != null && recipeIds.length > 0 )
 			{
 				object rowData = RxCraftingManager.GetRowDataForRecipe( PSConverter.ToInt( recipeIds[ 0 ] ) );
@@ -647,7 +647,7 @@ namespace game.ui3d.forge
 			}
 			else
 			{
-				RxItemRecord itemRecord = RxInventoryManager.GetItemRecordForEscrowSlot( RxInventoryManager.INVENTORY_NORMAL_PACK, 0 );
+				RxItemRecord itemRecord = RxInventoryManager.GetItemRecordForEscrowSlot( RxInventoryEscrow.Type.forge, 0 );
 				if( itemRecord == null )
 				{
 					RxLog.Error( "Failed to collect escrow data because itemRecord is invalid" );
@@ -660,7 +660,7 @@ namespace game.ui3d.forge
 				if( itemRecord.CanCollect() == false )
 				{
 					RxStore_OfferInfo offerInfo = RxStore.instance.GetInventoryCapacityOffer();
-					RxPurchaseManager3D.ShowAddInventoryCapacityDialog( true, (int)RxInventoryManager.INVENTORY_NORMAL_PACK, "dialog_message_not_enough_inventory_space_to_collect", Array_fn.Array( new uint[]{ offerInfo.items[ 0 ].dynamicInfo.quantity } ) );
+					RxPurchaseManager3D.ShowAddInventoryCapacityDialog( true, (int)RxInventoryEscrow.Type.forge, "dialog_message_not_enough_inventory_space_to_collect", Array_fn.Array( new uint[]{ offerInfo.items[ 0 ].dynamicInfo.quantity } ) );
 					return;
 				}
 				
@@ -684,7 +684,7 @@ namespace game.ui3d.forge
 		private void CollectFromEscrow()
 		{
 			RxTelemetry_UIInfo uiInfo = RxUITelemetry.CreateUITelemetryDataObject( m_inventoryPanel.GetPanelTelemetryIdForView() + ".collectItemButton", m_inventoryPanel.GetPanelTelemetryIdForView(), "collectItemButton", Rx3DDialogManager.instance.GetActivePanelVendorSpawnerName());
-			RxInventoryManager.CollectEscrowSlot( RxInventoryManager.INVENTORY_NORMAL_PACK, 0, uiInfo );
+			RxInventoryManager.CollectEscrowSlot( RxInventoryEscrow.Type.forge, 0, uiInfo );
 			
 			if( m_collectCallback != null )
 			{
@@ -697,7 +697,7 @@ namespace game.ui3d.forge
 			base.OnRemovedFromStage();
 			// Removes the update listener when the view leaves the stage, so an off-screen view no
 			// longer refreshes from item updates.
-			RxTransactionServer.instance.RemoveListener( RxInventory_ItemDescriptionUpdateMessage.ID, new Action< RxInventory_ItemDescriptionUpdateMessage >( OnItemUpdate ) );
+			RxTransactionServer.instance.RemoveListener( RxInventory_ItemDescriptionUpdateMessage.messageId, new Action< RxInventory_ItemDescriptionUpdateMessage >( OnItemUpdate ) );
 		}
 	}
 }

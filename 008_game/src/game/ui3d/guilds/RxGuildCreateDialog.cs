@@ -601,7 +601,7 @@ namespace _AS3_RxGuildDialog_1345
 				{
 					// Every element must be an RxUI3DElement; anything else throws at construction
 					// instead of failing later in Transition.
-					throw new IllegalOperationError(id + " non-RxUI3DElement passed to GuildDialogState3D: " + getQualifiedClassName(elem));
+					throw new IllegalOperationError(id + " non-RxUI3DElement passed to GuildDialogState3D: " + getQualifiedClassName_fn.getQualifiedClassName(elem));
 				}
 			}
 		}

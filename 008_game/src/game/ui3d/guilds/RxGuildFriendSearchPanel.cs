@@ -54,7 +54,7 @@ namespace game.ui3d.guilds
 		{
 			// Buckets are rebuilt on every refresh; Sort reads them, so they must be filled before
 			// the list is sorted.
-			m_buckets = Object ();
+			m_buckets = Object_fn.Object();
 			if (m_friendSearch == null)
 			{
 				m_friendSearch = new RxIncrementalFriendSearch(OnSearchReady, 1);
@@ -94,7 +94,7 @@ namespace game.ui3d.guilds
 								m_buckets[playerStats.guildId] = 1;
 							}
 							var guildData = RxGuildData.Request(playerStats.guildId);
-							m_friendData[i] = Object(new string[]{"Friend", "Search", "Guild"}, new Object[]{searchResults[i], m_friendSearch.SearchString, guildData});
+							m_friendData[i] = Object_fn.Object(new string[]{"Friend", "Search", "Guild"}, new Object[]{searchResults[i], m_friendSearch.SearchString, guildData});
 						}
 					}
 					m_friendData.sort(Sort);
@@ -135,7 +135,7 @@ namespace game.ui3d.guilds
 						m_buckets[playerStats.guildId] = 1;
 					}
 
-					m_friendData[i] = Object(new string[]{"Friend", "Search", "Guild"}, new Object[]{searchResults[i], m_friendSearch.SearchString, guildData});
+					m_friendData[i] = Object_fn.Object(new string[]{"Friend", "Search", "Guild"}, new Object[]{searchResults[i], m_friendSearch.SearchString, guildData});
 				}
 			}
 			// The busy indicator stays on until every pending guild has reported through OnLoaded.
@@ -180,7 +180,7 @@ namespace game.ui3d.guilds
 			{
 				m_selectedElement = m_grid.GetSelectedElement() as RxGuildFriendSearchListRenderer;
 
-				Array menuArray = Array();
+				Array menuArray = Array_fn.Array();
 
 				// Open guilds (0) offer join and closed guilds (1) offer invite. Any other value
 				// shows only inspect.

@@ -101,7 +101,7 @@ namespace game.ui3d.guilds
 			
 			m_friendData = new RxArrayCollection();			
 			CreateScrollBar( m_friends );
-			m_friends.SetSelectionMode( RxDataGrid.SelectionMode.Multiple );
+			m_friends.SetSelectionMode( (int)RxSelectionHelper.MULTIPLE );
 			m_friends.addEventListener( "childClicked", new Action<RxDataGridEvent>( OnSelection ), false, 0, true );
 			m_friends.addEventListener( "childAdded", new Action<RxDataGridEvent>( OnRendererAdded ), false, 0, true );
 

@@ -695,7 +695,7 @@ namespace game.ui3d.hud
 				m_healthBars[5] = new RxProgressBar("globals", "healthbars/championBar");
 				for (int i = 0; i < NUM_HEALTH_BARS; i++)
 				{
-					m_healthBars[i].SetMode(RxProgressBar.EnumHealthBarMode.PROGRESS_BAR_MODE_HEALTH);
+					m_healthBars[i].SetMode(RxProgressBar.BAR_MODE_CLIP);
 				}
 				// Snaps the autoplay options into their closed layout without a tween. This also
 				// records the collapsed state in m_autoplayOptionsPanelOpen.
@@ -839,7 +839,7 @@ namespace game.ui3d.hud
 		private void OnConsoleButtonClicked()
 		{
 			RxGameCommandConsole.instance.Toggle();
-			RxProfilerState.instance.SetState(RxProfilerState.ConsoleMode.OFF);
+			RxProfilerState.instance.SetState(RxProfilerState.PROFILE_NONE, null);
 		}
 
 		private void OnQuestTrackerToggleClicked()

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using PlayScript;
 using PlayScript.Expando;
 using PlayScript.DynamicRuntime;
-using Array = PlayScript.BuiltIn.Array;
+using Array = _root.Array;
 using String = PlayScript.BuiltIn.String;
 using flash.geom;
 using flash.display;

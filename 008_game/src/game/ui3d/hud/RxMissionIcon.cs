@@ -1,5 +1,5 @@
 using PlayScript;
-
+using Object = _root.Object;
 using System;
 using game;
 using game.asset;

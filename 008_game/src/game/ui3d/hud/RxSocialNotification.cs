@@ -1,7 +1,7 @@
 using System;
 using game.messages.party;
 using playscript;
-
+using Array = _root.Array;
 using flash.events;
 
 using engine.core;
@@ -122,7 +122,7 @@ namespace game.ui3d.hud
 					if (type == TYPE_ONLINE || type == TYPE_PARTY_INVITE_RECEIVED)
 					{
 						m_icon.mouseEnabled = true;
-						m_icon.SetTooltip( Object("friend", friend, "context", 1), "top", null, typeof(RxFriendInfoTooltip), "chat", "friendTooltip", -1, 0, 1u );
+						m_icon.SetTooltip( _root.Object_fn.Object("friend", friend, "context", 1), "top", null, typeof(RxFriendInfoTooltip), "chat", "friendTooltip", -1, 0, 1u );
 					}
 					else
 					{
@@ -142,10 +142,10 @@ namespace game.ui3d.hud
 		{
 			switch(m_type)
 			{
-				case TYPE_ONLINE: return Array("LABEL_INVITE");
+				case TYPE_ONLINE: return _root.Array_fn.Array("LABEL_INVITE");
 				case TYPE_PARTY_INVITE_RECEIVED:
 				{
-					return Array("label_accept", "LABEL_DECLINE");
+					return _root.Array_fn.Array("label_accept", "LABEL_DECLINE");
 				} break;
 			}
 
@@ -239,7 +239,7 @@ namespace game.ui3d.hud
 				case TYPE_INVITE_FAILED_PLAYER_IN_PVP:		
 				case TYPE_INVITE_FAILED_PLAYER_IN_QUEUE:
 				case TYPE_INVITE_FAILED_INCOMPATIBLE_SERVER:
-					return Array(m_friend.GetUILabel(true));	
+					return _root.Array_fn.Array(m_friend.GetUILabel(true));	
 			}
 			
 			return null;
@@ -287,12 +287,12 @@ namespace game.ui3d.hud
 		{
 			// Alpha is reset first so the fade-in starts from hidden even if a hide was cut short.
 			alpha = 0;
-			Tween.to(this, 0.4, Object("alpha", 1f, "onComplete", OnShowAnimationComplete, "ease", Sine.easeIn));
+			Tween.to(this, 0.4, _root.Object_fn.Object("alpha", 1f, "onComplete", OnShowAnimationComplete, "ease", Sine.easeIn));
 		}
 
 		protected override void RunHideAnimation()
 		{
-			Tween.to(this, 0.4, Object("alpha", 0f, "onComplete", OnHideAnimationComplete, "ease", Sine.easeOut));
+			Tween.to(this, 0.4, _root.Object_fn.Object("alpha", 0f, "onComplete", OnHideAnimationComplete, "ease", Sine.easeOut));
 		}
 	}
 }

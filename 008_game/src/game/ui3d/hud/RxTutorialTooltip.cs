@@ -120,7 +120,7 @@ namespace game.ui3d.hud
 			}
 			else
 			{
-				AddInternalInitCallback(SetArrowVisible, Array(visible));
+				AddInternalInitCallback(SetArrowVisible, _root.Array_fn.Array(visible));
 			}
 		}
 
@@ -140,7 +140,7 @@ namespace game.ui3d.hud
 			}
 			else
 			{
-				AddInternalInitCallback(SetButtonLabelId, Array(labelId));
+				AddInternalInitCallback(SetButtonLabelId, _root.Array_fn.Array(labelId));
 			}
 		}
 
@@ -161,7 +161,7 @@ namespace game.ui3d.hud
 			}
 			else
 			{
-				AddInternalInitCallback(SetIconUrl, Array(url));
+				AddInternalInitCallback(SetIconUrl, _root.Array_fn.Array(url));
 			}
 		}
 
@@ -396,8 +396,8 @@ namespace game.ui3d.hud
 				m_container.scaleX = 0.1;
 				m_container.scaleY = 0.1;
 				m_container.alpha = 0;
-				Tween.to(m_container, 0.3, Object("alpha", 1f));
-				Tween.to(m_container, 0.4, Object("scaleX", 1f, "scaleY", 1f, "ease", Back.easeOut, "onComplete", OnShowAnimationComplete));
+				Tween.to(m_container, 0.3, _root.Object_fn.Object("alpha", 1f));
+				Tween.to(m_container, 0.4, _root.Object_fn.Object("scaleX", 1f, "scaleY", 1f, "ease", Back.easeOut, "onComplete", OnShowAnimationComplete));
 			}
 			else
 			{
@@ -436,7 +436,7 @@ namespace game.ui3d.hud
 					{
 						// Fades in only from fully transparent, so a restart on resize does not
 						// flash the arrow.
-						Tween.to(m_arrow, 0.3, Object("delay", 0.2,"autoAlpha", 1));
+						Tween.to(m_arrow, 0.3, _root.Object_fn.Object("delay", 0.2,"autoAlpha", 1));
 					}
 
 					double xOffsetAmount = 0;
@@ -479,7 +479,7 @@ namespace game.ui3d.hud
 
 					// Repeat -1 with yoyo loops without end, from the base point to the offset and
 					// back, until the tweens are killed.
-					Tween.to(m_arrow, 0.4, Object("delay", 0.3, "yoyo", true, "repeat", -1, "x", m_calculatedArrowX + xOffsetAmount, "y", m_calculatedArrowY + yOffsetAmount,
+					Tween.to(m_arrow, 0.4, _root.Object_fn.Object("delay", 0.3, "yoyo", true, "repeat", -1, "x", m_calculatedArrowX + xOffsetAmount, "y", m_calculatedArrowY + yOffsetAmount,
 						"scaleX", scaleX, "scaleY", scaleY, "ease", Sine.easeInOut));
 				}
 			}

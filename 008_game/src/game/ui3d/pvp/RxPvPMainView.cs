@@ -26,6 +26,7 @@ using game.scene;
 using game.ui3d;
 using game.pvp;
 using Number = System.Double;
+using Object = _root.Object;
 
 namespace game.ui3d.pvp
 {
@@ -277,7 +278,7 @@ namespace game.ui3d.pvp
 			{
 				String missionId = RxMissionManager.instance.GetMissionIdForScheduleId(eventData.eventId);
 				UInt32 canPlayResult = RxMissionManager.instance.CanPlayMission(missionId);
-				Boolean canPlay = (canPlayResult == RxMissionManager.eCannotPlayReasons.NONE);
+				Boolean canPlay = (canPlayResult == RxMissionManager.PLAY_ERROR_NONE);
 
 				if (m_playButton != null)
 				{
@@ -305,7 +306,7 @@ namespace game.ui3d.pvp
 				{
 					// USER_COMPLETED still gets its text assigned but stays hidden. Only genuine
 					// blocking reasons are shown to the player.
-					m_errorLabel.visible = (canPlayResult != RxMissionManager.eCannotPlayReasons.NONE) && (canPlayResult != RxMissionManager.eCannotPlayReasons.USER_COMPLETED);
+					m_errorLabel.visible = (canPlayResult != RxMissionManager.PLAY_ERROR_NONE) && (canPlayResult != RxMissionManager.PLAY_ERROR_MISSION_COMPLETE);
 					m_errorLabel.text = GetTextForErrorLabel(canPlayResult, eventData.eventId);
 				}
 			}
@@ -339,26 +340,26 @@ namespace game.ui3d.pvp
 
 				// The checks form a priority order on a bit mask. The first set bit decides the
 				// text, so level outranks power score, which outranks availability, and so on.
-				if ((playResult & RxMissionManager.eCannotPlayReasons.PREREQ_LEVEL) != 0)
+				if ((playResult & RxMissionManager.PLAY_ERROR_LEVEL_PRE_REQ_NOT_MET) != 0)
 				{
 					// The mission CSV lookups default to 0 when the mission has no prerequisite
 					// entry. missionScheduleData is dereferenced and must be non-null for these
 					// reasons.
 					return RxLocalizationManager.GetStringByName("bounty_play_error_level_prereq", new Array(RxGlobalAssets.s_missionCSV.GetMappedInt("prereqPlayerLevel", missionScheduleData.missionId, 0)));
 				}
-				else if ((playResult & RxMissionManager.eCannotPlayReasons.PREREQ_POWER_SCORE) != 0)
+				else if ((playResult & RxMissionManager.PLAY_ERROR_POWER_SCORE_PRE_REQ_NOT_MET) != 0)
 				{
 					return RxLocalizationManager.GetStringByName("bounty_play_error_power_score_prereq", new Array(RxGlobalAssets.s_missionCSV.GetMappedInt("prereqPlayerPowerScore", missionScheduleData.missionId, 0)));
 				}
-				else if ((playResult & RxMissionManager.eCannotPlayReasons.MISSION_NOT_AVAILABLE) != 0)
+				else if ((playResult & RxMissionManager.PLAY_ERROR_START_TIME_PRE_REQ_NOT_MET) != 0)
 				{
 					return RxLocalizationManager.GetStringByName("bounty_play_error_bounty_available_in", new Array(RxLocalizedDate.GetDateString(missionScheduleData.startDate, RxDate.Now(), 103)));
 				}
-				else if ((playResult & RxMissionManager.eCannotPlayReasons.MISSION_EXPIRED) != 0)
+				else if ((playResult & RxMissionManager.PLAY_ERROR_MISSION_EXPIRED) != 0)
 				{
 					return RxLocalizationManager.GetStringByName("bounty_play_error_bounty_expired");
 				}
-				else if ((playResult & RxMissionManager.eCannotPlayReasons.USER_COMPLETED) != 0)
+				else if ((playResult & RxMissionManager.PLAY_ERROR_MISSION_COMPLETE) != 0)
 				{
 					return RxLocalizationManager.GetStringByName("bounty_play_error_bounty_completed");
 				}
@@ -579,8 +580,8 @@ namespace game.ui3d.pvp
 		private void OnMissionResultReceived(RxMissionEvent @event)
 		{
 			if (@event.operation == RxMission_MissionOperation.PLAY_MISSION 
-				&& @event.result != RxMissionManager.eCannotPlayReasons.NONE 
-				&& @event.result != RxMissionManager.eCannotPlayReasons.MISSION_NOT_AVAILABLE) // show error for all errors except this case because we already have it.
+				&& @event.result != RxMissionManager.PLAY_ERROR_NONE 
+				&& @event.result != RxMissionManager.PLAY_ERROR_START_TIME_PRE_REQ_NOT_MET) // show error for all errors except this case because we already have it.
 			{
 				Rx3DDialogManager.ShowErrorDialogForMissionResult(@event.operation, @event.result, @event.missionId);  // error
 			}
@@ -613,7 +614,7 @@ namespace game.ui3d.pvp
 			
 			// This listener is added on stage entry and removed on stage exit, so the pair must
 			// stay balanced to avoid duplicate alerts.
-			RxTransactionServer.instance.AddListener(RxCheating_Response.MESSAGE_ID, OnGameHackingMsgReceived);
+			RxTransactionServer.instance.AddListener(RxCheating_Response.messageId, OnGameHackingMsgReceived);
 
 			Rx3DDialogManager.instance.HideFriendsPanel();
 			Rx3DDialogManager.instance.HideSocialNotifications();
@@ -624,7 +625,7 @@ namespace game.ui3d.pvp
 		
 		override protected void OnRemovedFromStage()
 		{
-			RxTransactionServer.instance.RemoveListener(RxCheating_Response.MESSAGE_ID, OnGameHackingMsgReceived);
+			RxTransactionServer.instance.RemoveListener(RxCheating_Response.messageId, OnGameHackingMsgReceived);
 			
 			base.OnRemovedFromStage();
 		}

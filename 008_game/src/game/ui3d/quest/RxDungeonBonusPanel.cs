@@ -1,5 +1,5 @@
 using System;
-
+using Array = _root.Array;
 using game.ui3d.controls;
 using game.ui3d.core;
 using game.ui3d.graphics;

@@ -109,7 +109,7 @@ namespace game.ui3d.skills
 			else if (name == "skillMeter")
 			{
 				m_skillMeter = element as RxProgressBar;
-				m_skillMeter.SetMode(RxProgressBar.ProgressBarMode.EXPANDING_VISIBILITY);
+				m_skillMeter.SetMode(RxProgressBar.BAR_MODE_CLIP);
 				m_skillMeter.value = 0.0;
 			}
 			else if (name == "accentIcon")

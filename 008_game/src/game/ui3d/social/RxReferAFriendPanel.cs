@@ -442,7 +442,7 @@ public class RxReferAFriendPanel : RxPanel
         // OnReferralListCallback clears it.
         ToggleBusyIndicator(true);
         RxPlatform.GetReferralList(OnReferralListCallback);
-        RxSocial.instance.addEventListener(RxSocialEvent.PLAYER_REFERRALS_UPDATED, OnReferralsUpdated);
+        RxSocial.instance.addEventListener(RxSocialEvent.REFERRALS_UPDATED, OnReferralsUpdated);
     }
     
     
@@ -452,7 +452,7 @@ public class RxReferAFriendPanel : RxPanel
         RxPlayerStatsManager.instance.RequestStats(friendGukeys);
         // The listener is added without a weak reference, so removing it here is what releases the
         // panel from RxSocial.
-        RxSocial.instance.removeEventListener(RxSocialEvent.PLAYER_REFERRALS_UPDATED, OnReferralsUpdated);
+        RxSocial.instance.removeEventListener(RxSocialEvent.REFERRALS_UPDATED, OnReferralsUpdated);
         base.OnRemovedFromStage();
         ToggleBusyIndicator(false);
     }

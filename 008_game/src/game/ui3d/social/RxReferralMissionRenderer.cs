@@ -198,7 +198,7 @@ public class RxReferralMissionRenderer : RxXFLElement
 			{
 				m_redeemButton.SetLocaleId("label_redeem");
 
-				if (mission.state == RxMission_SlotStateUpdateMessage.State.WAITING_FOR_CLAIM)
+				if (mission.state == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION)
 				{
 					m_redeemButton.SetEnabled(true, true);
 				}

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using PlayScript.Runtime;
+
 using System.Threading.Tasks;
 using System.IO;
 using System.Net;
@@ -24,7 +24,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using _root;
-using PlayScript.Application.Android;
+
 
 using Android.Content.PM;
 using flash.utils;

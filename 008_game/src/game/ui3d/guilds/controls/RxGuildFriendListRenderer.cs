@@ -18,7 +18,7 @@ namespace game.ui3d.guilds.controls
 {	
 	public class RxGuildFriendListRenderer : RxGuildBaseListRenderer
 	{
-		static private readonly object s_elements = Object();
+		static private readonly object s_elements = Object_fn.Object();
 		
 		public const int STATE_OFFLINE      = 0;
 		public const int STATE_ONLINE       = 1;
