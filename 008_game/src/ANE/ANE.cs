@@ -63,6 +63,17 @@ namespace ANE
 			mAndroidAdId = adId;
 			mAndroidIsLimitedAdTrackingEnabled = isLimitedAdTrackingEnabled;
 		}
+		
+		// Apple's advertising and vendor identifiers: an Android device has neither.
+		public string getIDFA()
+		{
+			return null;
+		}
+		
+		public string getIDFV()
+		{
+			return null;
+		}
 	}
 }
 
@@ -327,6 +338,11 @@ namespace ANE
 		}
 		
 		public abstract void init(string appId);
+		
+		// Session and request results the Android SDK hands back through FacebookCallbacks.
+		public abstract void Call(string name, Xamarin.Facebook.Session session, Xamarin.Facebook.SessionState state, global::Java.Lang.Exception exception);
+		
+		public abstract void RequestCompletionHandler(string name, Xamarin.Facebook.Model.IGraphUser user, System.Collections.Generic.IList<Xamarin.Facebook.Model.IGraphUser> users, Xamarin.Facebook.Response response);
 		
 		public virtual bool isSupported{
 			get{

@@ -31,9 +31,9 @@ namespace _AS3_RxConversationDialog_1388
 		
 		protected override void OnChildrenCreated (bool success)
 		{
-			if (m_imageRenderer != null)
+			if (m_icon != null)
 			{
-				m_imageRenderer.addEventListener("RxInitialized", new Action<RxUIEvent>(OnIconLoaded), false, 0, true);
+				m_icon.addEventListener("RxInitialized", new Action<RxUIEvent>(OnIconLoaded), false, 0, true);
 			}
 		}
 		
@@ -57,13 +57,13 @@ namespace _AS3_RxConversationDialog_1388
 				// Fade-in is armed only if the asset is not already loaded, so a cached image
 				// appears at once.
 				m_animatePortrait = false;
-				if (m_imageRenderer != null) 
+				if (m_icon != null) 
 				{
 					// UVs are reset to the full image so a texture region from the old portrait is
 					// not reused.
-					m_imageRenderer.SetUVCoords(0,0,1,1);
+					m_icon.SetUVCoords(0,0,1,1);
 					SetIconUrl( "portraits/" + portraitId + ".jxr");
-					m_animatePortrait = !m_imageRenderer.IsAssetLoaded();
+					m_animatePortrait = !m_icon.IsAssetLoaded();
 				}
 			}
 			else 
@@ -86,10 +86,10 @@ namespace _AS3_RxConversationDialog_1388
 		
 		private void OnIconLoaded (RxUIEvent @event)
 		{
-			if (m_animatePortrait && m_imageRenderer != null)
+			if (m_animatePortrait && m_icon != null)
 			{
-				m_imageRenderer.alpha = 0;
-				Tween.to(m_imageRenderer, 0.5, _root.Object_fn.Object(new string[] {"alpha"}, new object[] {1}));
+				m_icon.alpha = 0;
+				Tween.to(m_icon, 0.5, _root.Object_fn.Object(new string[] {"alpha"}, new object[] {1}));
 			}
 		}
 	}

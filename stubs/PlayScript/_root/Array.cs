@@ -661,6 +661,25 @@ namespace _root
 		}
 	}
 
+	/// <summary>An Object made by the compiler for an object literal (new _Object { {key, value} }).</summary>
+	public class _Object : Object
+	{
+	}
+
+	/// <summary>The String functions, as some compiled files name the class (_String.indexOf(s, ...)).</summary>
+	public class _String : String
+	{
+	}
+
+	/// <summary>The compiler's checked cast: the value as T, or null when it is no T.</summary>
+	public static class RC
+	{
+		public static T As<T>(object value) where T : class
+		{
+			return value as T;
+		}
+	}
+
 	/// <summary>Holder of the event metadata the compiler records for classes; nothing is read from it at run time.</summary>
 	public static class Events
 	{

@@ -11,7 +11,7 @@ using PlayScript.DynamicRuntime;
 
 namespace _root
 {
-	public sealed class String
+	public class String
 	{
 		// --- System.String statics reached through the name `String` -----------------------------
 
@@ -28,7 +28,7 @@ namespace _root
 		public static string Concat(params object[] values) { return string.Concat(values); }
 		public static bool Equals(string a, string b) { return string.Equals(a, b); }
 
-		private String()
+		protected String()
 		{
 		}
 

@@ -1,7 +1,6 @@
 // Stands in for the PlayScript runtime (flash API): packages of the flash API that the game's
 // files import but take nothing from. Each is declared here so that the imports resolve.
 namespace flash.accessibility { internal static class PackageMarker { } }
-namespace flash.debugger { internal static class PackageMarker { } }
 namespace flash.html { internal static class PackageMarker { } }
 namespace flash.net.drm { internal static class PackageMarker { } }
 namespace flash.printing { internal static class PackageMarker { } }

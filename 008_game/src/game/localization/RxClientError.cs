@@ -56,6 +56,44 @@ namespace game.localization {
 		private static RxAssetGroup s_currentAssetGroup;
 		private static string s_pendingLocale;
 		private static RxAssetGroup s_pendingAssetGroup;
+		/// <summary>
+		/// Locale ids of the languages the options dialog offers, as the launch parameters list
+		/// them in available_languages.
+		/// </summary>
+		public const string LANGUAGE_ENGLISH = "en";
+		public const string LANGUAGE_FRENCH = "fr";
+		public const string LANGUAGE_GERMAN = "de";
+		public const string LANGUAGE_RUSSIAN = "ru";
+		public const string LANGUAGE_TRADITIONAL_CHINESE = "zh_tw";
+		/// <summary>
+		/// State of the loaded locale: OnLocaleAssetsLoaded sets it, the lookups read it. The
+		/// locale id is the locale with underscores for hyphens.
+		/// </summary>
+		public static string s_currentLocale;
+		public static string s_currentLocaleId;
+		public static RxAssetCSV s_stringCSV;
+		public static RxAssetCSV s_defaultStringCSV;
+		public static RxAssetCSV s_altStringsCSV;
+		public static RxAssetCSV s_mobileOverrideStringsCSV;
+		public static flash.globalization.NumberFormatter s_numberFormatter;
+		public static string GetDefaultLocale() {
+			return RxLaunchParameters.GetString((string)"kr_default_locale");
+		}
+		public static string GetDefaultStringLocale() {
+			return RxLaunchParameters.GetString((string)"kr_default_string_locale");
+		}
+		public static string GetLocaleId() {
+			return RxLocalizationManager.s_currentLocaleId;
+		}
+		public static RxAssetCSV GetStringCSV() {
+			return RxLocalizationManager.s_stringCSV;
+		}
+		public static RxAssetCSV GetDefaultStringCSV() {
+			return RxLocalizationManager.s_defaultStringCSV;
+		}
+		public static RxAssetCSV GetAltStringsCSV() {
+			return RxLocalizationManager.s_altStringsCSV;
+		}
 		public RxLocalizationManager() {
 		}
 		public static void Init() {

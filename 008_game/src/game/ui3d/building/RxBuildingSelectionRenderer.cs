@@ -32,6 +32,10 @@ namespace game.ui3d.building
 		protected RxBitmap m_upgradingIndicator;
 
 		private string m_buildingInstanceId;
+		/// <summary>
+		/// In hit-test-only mode the cell gets no mouse filters.
+		/// </summary>
+		protected bool m_hitTestOnlyMode;
 
 		private RxVector4 m_initialUpgradingIndicatorPosition;
 

@@ -28,6 +28,11 @@ namespace game.ui3d.hud
 		
 		protected RxButton m_acceptButton;
 		
+		/// <summary>
+		/// Data held back until the children exist; OnChildrenCreated applies it once.
+		/// </summary>
+		protected object m_pendingData;
+		
 		protected RxButton m_declineButton;
 		
 		protected RxTextLabel m_messageField;
