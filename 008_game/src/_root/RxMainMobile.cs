@@ -163,7 +163,7 @@ namespace _root {
 			// The signal must exist before Initialize, since the reachability callback may fire
 			// during that call.
 			m_reachable = new engine.core.RxSignal();
-			game.network.RxReachable.Initialize(this, delegate
+			game.network.RxReachable.Initialize(this, delegate ()
 			{
 				m_reachable.Signal();
 			});
@@ -190,7 +190,7 @@ namespace _root {
 			engine.loader.RxLoaderProgress.Start("LoadingReachable");
 			// The base target initialization is deferred until the network is first reported
 			// reachable.
-			m_reachable.OnReady(delegate
+			m_reachable.OnReady(delegate ()
 			{
 				OnReachable();
 			});

@@ -271,7 +271,7 @@ namespace engine.samsung
 		private List<string> GetVerifiedTransactionIds()
 		{
 			List<string> result = null;
-			ExpandoObject saveData = RxSharedObject.GetData(VERIFIED_TRANSACTION_LIST_FILENAME);
+			ExpandoObject saveData = (ExpandoObject)RxSharedObject.GetData(VERIFIED_TRANSACTION_LIST_FILENAME);
 			// A missing file or key yields null rather than an empty list.
 			Array transactinIds = saveData != null && saveData.ContainsKey(VERIFIED_TRANSACTION_LIST_KEY) ? saveData[VERIFIED_TRANSACTION_LIST_KEY] : null;
 			if (transactinIds != null)
@@ -289,7 +289,7 @@ namespace engine.samsung
 		private void AddVerifiedTransactionId(string transactionId)
 		{
 			// Acquire and Release bracket the write; Release is what saves the changed data.
-			ExpandoObject saveData = RxSharedObject.AcquireData(VERIFIED_TRANSACTION_LIST_FILENAME, false);
+			ExpandoObject saveData = (ExpandoObject)RxSharedObject.AcquireData(VERIFIED_TRANSACTION_LIST_FILENAME, false);
 			Array transactinIds = new Array();
 			// Anything stored under the key that is not an Array is replaced by a fresh list.
 			object dataValue = saveData != null ? saveData[VERIFIED_TRANSACTION_LIST_KEY] : null;

@@ -233,7 +233,7 @@ namespace engine.loader
 		/// </summary>
 		public virtual void Cache()
 		{
-			RxFileManifest.LookupFile(m_url, (manifestFile) => {
+			RxFileManifest.LookupFile(m_url, (RxFileManifestEntry manifestFile) => {
 				if ((manifestFile != null) && !RxFileCache.instance.IsInCache(manifestFile.hash))
 				{
 					this.EnableDecompression(false);
@@ -318,7 +318,7 @@ namespace engine.loader
 				engine.profile.RxProfiler.BeginSection(profileSection);
 				// The callback may run synchronously inside ReadFile or later. A late null result
 				// falls through to Stream, and a hit completes straight from the cache.
-				bool isInCache = RxFileCache.instance.ReadFile(m_resolver.resolvedPath, m_resolver.expectedSize, (data) => {
+				bool isInCache = RxFileCache.instance.ReadFile(m_resolver.resolvedPath, m_resolver.expectedSize, (ByteArray data) => {
 					if (m_cacheReadTimeoutTimer != null)
 					{
 						m_cacheReadTimeoutTimer.stop();

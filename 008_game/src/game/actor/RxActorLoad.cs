@@ -296,12 +296,12 @@ namespace game.actor
 					// Marked 0 before Load, so callbacks that fire during Load are not
 					// overwritten. Callbacks key by asset name, which must match model.
 					m_modelLoaded[model] = 0;
-					asset.AddCallback(a =>
+					asset.AddCallback((RxAssetCharacter a) =>
 				    {
 						m_modelLoaded[a.GetName()] = 1;
 					}
 					);
-					asset.AddAnimsLoadedCallback(a =>
+					asset.AddAnimsLoadedCallback((RxAssetCharacter a) =>
 				    {
 						m_modelLoaded[a.GetName()] = 2;
 					}

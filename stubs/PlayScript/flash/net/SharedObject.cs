@@ -17,7 +17,7 @@ namespace flash.net
 		private static System.Collections.Generic.Dictionary<string, string> s_preferences;
 
 		private readonly string m_file;
-		private _root.Object m_data;
+		private PlayScript.Expando.ExpandoObject m_data;
 
 		private SharedObject(string file)
 		{
@@ -51,7 +51,7 @@ namespace flash.net
 			}
 		}
 
-		private static _root.Object Load(string file)
+		private static PlayScript.Expando.ExpandoObject Load(string file)
 		{
 			try
 			{
@@ -59,7 +59,7 @@ namespace flash.net
 				{
 					var bytes = new ByteArray();
 					bytes.setRawArray(System.IO.File.ReadAllBytes(file));
-					var o = bytes.readObject() as _root.Object;
+					var o = bytes.readObject() as PlayScript.Expando.ExpandoObject;
 					if (o != null) return o;
 				}
 			}
@@ -67,7 +67,7 @@ namespace flash.net
 			{
 				// An unreadable file gives an empty object, as a corrupt .sol does in the player.
 			}
-			return new _root.Object();
+			return new PlayScript.Expando.ExpandoObject();
 		}
 
 		/// <summary>Writes the data to disk now; "flushed" on success.</summary>
@@ -92,7 +92,7 @@ namespace flash.net
 		/// <summary>Empties the data and deletes its file.</summary>
 		public void clear()
 		{
-			m_data = new _root.Object();
+			m_data = new PlayScript.Expando.ExpandoObject();
 			try
 			{
 				if (System.IO.File.Exists(m_file)) System.IO.File.Delete(m_file);

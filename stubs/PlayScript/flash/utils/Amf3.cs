@@ -483,7 +483,7 @@ namespace flash.utils
 			{
 				throw new _root.Error("Error #2173: Unable to read object in stream. The class " + traits.ClassName + " does not implement flash.utils.IExternalizable.", 2173);
 			}
-			var o = new _root.Object();
+			var o = new PlayScript.Expando.ExpandoObject();
 			m_objects.Add(o);
 			foreach (string member in traits.Members) o[member] = ReadValue();
 			if (traits.Dynamic)

@@ -58,6 +58,10 @@ namespace game.ui3d.battlepets
 		protected RxUI3DElement m_bgNotSummoned;
 		protected RxBitmap m_disabledIndicator;
 		protected RxBitmap m_cooldownIndicator;
+		/// <summary>
+		/// Container greyed and darkened while summoning is not possible.
+		/// </summary>
+		protected RxUI3DElement m_contentsContainer;
 		
 		protected static RxAlert s_summonConfirmDialog;
 		

@@ -628,7 +628,7 @@ namespace game.ui3d.building
             m_offerDialog.SetOffer(offer);
             // The request is sent only if the offer's requirements pass. The dialog then stays
             // busy until the matching response handler hides it.
-            m_offerDialog.SetBuyButtonCallback((dialog) =>
+            m_offerDialog.SetBuyButtonCallback((game.ui3d.dialogs.RxOfferDialog dialog) =>
             {
                 if (game.ui3d.store.RxPurchaseManager3D.CheckOfferRequirements(offer, null, false, null))
                 {
@@ -756,7 +756,7 @@ namespace game.ui3d.building
                 m_offerDialog.SetTitleId("building_finish_currency_production_dialog_title");
                 m_offerDialog.SetMessageId("building_finish_currency_production_dialog_message");
                 m_offerDialog.SetOffer(offer);
-                m_offerDialog.SetBuyButtonCallback((dialog) =>
+                m_offerDialog.SetBuyButtonCallback((game.ui3d.dialogs.RxOfferDialog dialog) =>
                 {
                     if (game.ui3d.store.RxPurchaseManager3D.CheckOfferRequirements(offer, null, false, null))
                     {
@@ -812,7 +812,7 @@ namespace game.ui3d.building
                 m_offerDialog.SetTitleId("building_instant_currency_production_dialog_title");
                 m_offerDialog.SetMessageId("building_instant_currency_production_dialog_message");
                 m_offerDialog.SetOffer(offer);
-                m_offerDialog.SetBuyButtonCallback((dialog) =>
+                m_offerDialog.SetBuyButtonCallback((game.ui3d.dialogs.RxOfferDialog dialog) =>
                 {
                     if (game.ui3d.store.RxPurchaseManager3D.CheckOfferRequirements(offer, null, false, null))
                     {
@@ -850,7 +850,7 @@ namespace game.ui3d.building
                 // The bypass offer keeps its own item list but hides it. Skipping a cooldown
                 // grants no item to show.
                 m_offerDialog.SetOfferListVisible(false);
-                m_offerDialog.SetBuyButtonCallback((dialog) =>
+                m_offerDialog.SetBuyButtonCallback((game.ui3d.dialogs.RxOfferDialog dialog) =>
                 {
                     if (game.ui3d.store.RxPurchaseManager3D.CheckOfferRequirements(offer, null, false, null))
                     {

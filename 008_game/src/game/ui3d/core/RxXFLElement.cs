@@ -159,6 +159,11 @@ namespace game.ui3d.core
             this.DefineSkinPart(name, required, (Delegate)initFunc);
         }
 
+        public void DefineSkinPart(string name, bool required, Action<RxUI3DElement> initFunc)
+        {
+            this.DefineSkinPart(name, required, (Delegate)initFunc);
+        }
+
         public virtual void ReplaceSkinPart(string name, RxUI3DElement element)
         {
             if (name != null && element != null)

@@ -157,7 +157,7 @@ namespace game.ui3d.guilds
 			bool flag2 = this.m_closeButton != null;
 			if (flag2)
 			{
-				this.m_closeButton.SetCallback(delegate
+				this.m_closeButton.SetCallback(delegate ()
 				{
 					// Hide runs before the callback, so the callback sees the dialog already
 					// closing.

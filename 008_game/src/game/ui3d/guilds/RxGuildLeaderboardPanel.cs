@@ -204,7 +204,7 @@ namespace game.ui3d.guilds
 					// The event button can be used only after the named mission is complete and
 					// while the player is in the hub.
 					this.m_eventButton.enabled = (RxMissionManager.instance.IsMissionCompleted("main_090_beat_b01m03b") && RxMain.InHub());
-					this.m_eventButton.SetCallback(delegate
+					this.m_eventButton.SetCallback(delegate ()
 					{
 						Rx3DDialogManager.instance.ShowGamePanel(leaderboardEventData.announcedialog_id, leaderboardEventData.announcedialog_context, null, -1, true);
 					}, null);
@@ -277,7 +277,7 @@ namespace game.ui3d.guilds
 			if (flag3)
 			{
 				this.m_leftButton = (element as RxButton);
-				this.m_leftButton.SetCallback(delegate
+				this.m_leftButton.SetCallback(delegate ()
 				{
 					int num = RxGuildLeaderboardManager.instance.GetPage(this.m_leaderboardId) - 1;
 					// The left button does nothing on the first page, and the right button does
@@ -300,7 +300,7 @@ namespace game.ui3d.guilds
 					this.m_rightButton = (element as RxButton);
 					// The right button reuses the left arrow image, mirrored horizontally.
 					this.m_rightButton.FlipBackgroundImage(true, false);
-					this.m_rightButton.SetCallback(delegate
+					this.m_rightButton.SetCallback(delegate ()
 					{
 						int num = RxGuildLeaderboardManager.instance.GetPage(this.m_leaderboardId) + 1;
 						bool flag9 = num < RxGuildLeaderboardManager.instance.GetNumPages(this.m_leaderboardId);
@@ -378,7 +378,7 @@ namespace game.ui3d.guilds
 											{
 												this.m_lastWeekButton = (element as RxButton);
 												this.m_lastWeekButton.SetLocaleId("guild_leaderboards_prev", null);
-												this.m_lastWeekButton.SetCallback(delegate
+												this.m_lastWeekButton.SetCallback(delegate ()
 												{
 													Rx3DDialogManager.instance.ShowGuildLeaderboardDialog();
 												}, null);

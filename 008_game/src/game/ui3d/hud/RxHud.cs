@@ -714,7 +714,7 @@ namespace game.ui3d.hud
 					rxButton.SetLabel("Flash Sale");
 					rxButton.x = m_debugPod.x;
 					rxButton.y = m_debugPod.y - 120;
-					rxButton.SetCallback(delegate
+					rxButton.SetCallback(delegate ()
 					{
 						// The offer is looked up on each click, not when the button is made, so an
 						// offer that arrives later can still be shown. A missing offer makes the
@@ -3014,7 +3014,7 @@ namespace game.ui3d.hud
 			rxButton.SetLabel("Bundle #" + (i + 1));
 			rxButton.x = x;
 			rxButton.y = y;
-			rxButton.SetCallback(delegate
+			rxButton.SetCallback(delegate ()
 			{
 				Rx3DDialogManager.instance.ShowCashBundleOfferDialog(bundle);
 			});
