@@ -89,7 +89,7 @@ namespace engine
 			///@param timingHeading String
 			///@param memoryHeading String
 			///@param numDecimal uint
-			public virtual void UpdateTextField(string timingHeading, string memoryHeading, bool showStartEnd, bool useAvg, uint numDecimal)
+			public virtual void UpdateTextField(string timingHeading, string memoryHeading, bool showStartEnd, bool useAvg, uint numDecimal = 2)
 			{
 				this.m_timingProfiler.UpdateTextField(timingHeading, showStartEnd, useAvg, numDecimal);
 				this.m_memoryProfiler.UpdateTextField(memoryHeading, showStartEnd, useAvg, numDecimal);

@@ -47,7 +47,7 @@ namespace engine
 					}
 				}
 
-				public RxMaterial(RxGPUTexture2D texture)
+				public RxMaterial(RxGPUTexture2D texture = null)
 				{
 					m_id = ++s_id;
 					m_textureAsset = null;

@@ -187,7 +187,7 @@ namespace engine
 			/// Generate N octaves of one dimentional noise and their fractal sum. The configured startOctave can
 			/// be negative to accomodate "super resolution" noise. The maximum sum is normalized to [-1, +1].
 			/// </summary>
-			public virtual double FractalSumNoise1D(double x, uint width, int startOctave, int numOctaves)
+			public virtual double FractalSumNoise1D(double x, uint width = 256, int startOctave = -4, int numOctaves = 4)
 			{
 				double scale;
 

@@ -97,7 +97,7 @@ namespace engine
 			
 			///@param name String
 			///@param stackDepth int
-			public virtual void Start(string name, int stackDepth)
+			public virtual void Start(string name, int stackDepth = 0)
 			{
 				// Reusing a slot under a different name starts its statistics from scratch.
 				if (this.m_name != name)

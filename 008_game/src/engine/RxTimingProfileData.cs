@@ -35,7 +35,7 @@ namespace engine
 			
 			///@param name String
 			///@param stackDepth int
-			public override void Start(string name, int stackDepth)
+			public override void Start(string name, int stackDepth = 0)
 			{
 				base.Start(name, stackDepth);
 				

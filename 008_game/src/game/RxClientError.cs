@@ -223,7 +223,7 @@ namespace game
         /// The corrupt and non-corrupt cases differ only in the message id. Both stop the game
         /// through ShowErrorAlert.
         /// </summary>
-        public static void OnLoadingFailed(bool isCorrupt)
+        public static void OnLoadingFailed(bool isCorrupt = false)
         {
             RxLog.Warning("RxClientError.OnLoadingFailed with corrupted " + (isCorrupt ? "true" : "false"));
             if (isCorrupt)

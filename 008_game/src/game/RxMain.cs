@@ -1140,7 +1140,7 @@ namespace game
             RxUI.ShowLoadingScreen(true, false);
         }
 
-        public virtual void StopGame(string telemetryReason, object telemetryParams=null)
+        public virtual void StopGame(string telemetryReason = null, object telemetryParams=null)
         {
             RxMaster.SetGameState(4);
 

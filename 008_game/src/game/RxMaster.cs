@@ -471,12 +471,12 @@ namespace game
 			// not that they loaded.
 			if (s_mapInfo == null)
 			{
-				throw new RxException("RxMaster: Map XML is missing mapinfo");
+				throw _root.Error_fn.Error(new RxException("RxMaster: Map XML is missing mapinfo"));
 			}
 
 			if (s_layout == null)
 			{
-				throw new RxException("RxMaster: Map XML is missing layout");
+				throw _root.Error_fn.Error(new RxException("RxMaster: Map XML is missing layout"));
 			}
 
 			// OnMapAssetsLoaded3 checks IsLoaded itself, so it also runs on failure and reports

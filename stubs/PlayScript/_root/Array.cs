@@ -600,6 +600,12 @@ namespace _root
 		{
 			return global::_root.Array.FromEnumerable(values);
 		}
+
+		/// <summary>Array("s"): one string is one element, not a list of its characters.</summary>
+		public static Array Array(string value)
+		{
+			return new Array((object)value);
+		}
 	}
 
 	/// <summary>Sorting with ActionScript's Array options, shared by Array and Vector.</summary>

@@ -37,7 +37,7 @@ namespace engine.core
 			return "n/a";
 		}
 		
-		public static bool IsAtOrAbove(int major, int minor)
+		public static bool IsAtOrAbove(int major, int minor = 0)
 		{
 			// There is no length check here, so the version string must have at least three
 			// fields.

@@ -16,7 +16,7 @@ namespace engine.graphics
 		private static int s_numVAOs;
 		private away3d.Stage3DProxy m_stage3DProxy;
 
-		public RxMesh(RxGPUVertexBuffer vertexBuffer, RxGPUIndexBuffer indexBuffer)
+		public RxMesh(RxGPUVertexBuffer vertexBuffer = null, RxGPUIndexBuffer indexBuffer = null)
 		{
 			if (vertexBuffer != null)
 			{
@@ -143,7 +143,7 @@ namespace engine.graphics
 			}
 		}
 
-		public virtual bool Bind(uint index, uint componentsMask)
+		public virtual bool Bind(uint index = 0, uint componentsMask = uint.MaxValue)
 		{
 			if (m_stage3DProxy == null)
 				return false;

@@ -180,7 +180,7 @@ namespace engine.graphics
         public const uint TRAVERSE_CHILD_MATERIALS = 0x7fffffff; // traverses all the child materials of all submeshes
         public const uint TRAVERSE_ROOT_MATERIALS = 0x80000000; // traverses root submesh materials
 
-        public virtual void ForAllMaterials(core.RxCallback callback, uint nodeIDsMask, uint subMeshIDsMask)
+        public virtual void ForAllMaterials(core.RxCallback callback, uint nodeIDsMask, uint subMeshIDsMask = uint.MaxValue)
         {
             RxMaterial rootMaterial = null;
 

@@ -31,7 +31,7 @@ namespace engine.loader
 		public virtual void Disable ()
 		{
 		}
-		public virtual bool ShowDialog (Delegate closeDialogCallback)
+		public virtual bool ShowDialog (Delegate closeDialogCallback = null)
 		{
 			// By default no dialog is shown and the callback is not invoked.
 			return false;

@@ -377,7 +377,7 @@ namespace engine.social{
 			this.m_curClassTitle = value;
 			this.DispatchUpdateEvent();
 		}
-		public virtual String GetUILabel(bool fullName)
+		public virtual String GetUILabel(bool fullName = false)
 		{
 			// Returns the full or first name. A missing name or the placeholder falls back to the
 			// screen name, and if that is also missing the result is an empty string, never null.

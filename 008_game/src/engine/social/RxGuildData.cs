@@ -239,7 +239,7 @@ namespace engine.social
 		/// Builds a guild from a server summary and merges it into the cached entry if one exists.
 		/// Summaries without an id or name return null and change nothing.
 		/// </summary>
-		public static RxGuildData Factory(RxGuild_Summary info, int rank, bool isPreviousRank = false)
+		public static RxGuildData Factory(RxGuild_Summary info, int rank = -1, bool isPreviousRank = false)
 		{
 			RxGuildData guild = null;
 			dynamic guilds = RxGuildManager.instance.GetAllGuildsObject();

@@ -114,7 +114,7 @@ namespace engine.social
 			// A return of 0 means the guild is in neither cached board for this id.
 			return 0;
 		}
-		virtual public Vector<RxGuild_LeaderboardRecord> GetLeaderboard(string leaderboardId, bool top)
+		virtual public Vector<RxGuild_LeaderboardRecord> GetLeaderboard(string leaderboardId, bool top = false)
 		{
 			if (top == false)
 			{

@@ -364,7 +364,7 @@ namespace engine.social{
 			return m_receivedInvitesMap[rumKey];
 		}
 
-		public virtual void SendPartyInvite(string rumKey, string kind)
+		public virtual void SendPartyInvite(string rumKey, string kind = RxParty_InviteKind.INVITE)
 		{
 			if (RxProgressionManager.IsArenaMap(RxMaster.GetMapName()))
 			{

@@ -463,7 +463,7 @@ namespace engine.social {
 			}
 		}
 
-		public virtual void DEBUG_BlockPlayer(string rumKey, string panelId) {
+		public virtual void DEBUG_BlockPlayer(string rumKey, string panelId = null) {
 
 			BlockPlayerInternal(rumKey, panelId);
 		}
@@ -663,7 +663,7 @@ namespace engine.social {
 			RxUI.UpdatePartyPanel();
 		}
 
-		public virtual void LoadFriendData(string rumKey, Delegate callback, Array @params = null, string caller = null, bool loadRumPlayerOnFail = true) {
+		public virtual void LoadFriendData(string rumKey, Delegate callback = null, Array @params = null, string caller = null, bool loadRumPlayerOnFail = true) {
 
 			if (SocialDebugEnabled() && caller != null) {
 				RxLog.Info("RxSocial: LoadFriendData called from: " + caller, null);

@@ -233,9 +233,9 @@ namespace engine.sound
 								// Type 3 always loads mp3; other types need SetSoundFileFormat
 								// first, e.g. "ogg" and "ui/click" give "sounds/ogg/ui/click.ogg".
 								if(type == 3)
-									url = "sounds/mp3/" + option.GetAttributes().url + ".mp3";
+									url = "sounds/mp3/" + ((dynamic)option.GetAttributes()).url + ".mp3";
 								else
-									url = "sounds/" + s_soundFileFormat + "/" + option.GetAttributes().url + "." + s_soundFileFormat;
+									url = "sounds/" + s_soundFileFormat + "/" + ((dynamic)option.GetAttributes()).url + "." + s_soundFileFormat;
 								
 								var channel = new RxSoundChannel(type, priority);
 								var asset = RxSoundAsset.Load(url, 2, type);

@@ -312,7 +312,7 @@ public class RxActor : RxEntity
 		s_nav = navmesh;
 	}
 	
-	protected virtual void InitializeActor(View3D view, RxGameCamera gameCamera, int team, int faction, double x, double y, int maxLifetime, string spawnerName, int level, int xpIncrementLevel, int nodeIndex, string controllerName)
+	protected virtual void InitializeActor(View3D view, RxGameCamera gameCamera, int team, int faction, double x, double y, int maxLifetime, string spawnerName, int level, int xpIncrementLevel, int nodeIndex, string controllerName = null)
 	{
 		string actorType = GetSpawnerValue(spawnerName, "type");
 		LogInvalidActorType(spawnerName, actorType);
@@ -577,7 +577,7 @@ public class RxActor : RxEntity
 		return isStandardShadow;
 	}
 	
-	public virtual void SetMaterialPass(uint passIndex, RxMaterialPass materialPass, bool enable, uint nodeIDsMask)
+	public virtual void SetMaterialPass(uint passIndex, RxMaterialPass materialPass, bool enable = true, uint nodeIDsMask = uint.MaxValue)
 	{
 		if (m_itemModels != null)
 		{
@@ -596,7 +596,7 @@ public class RxActor : RxEntity
 		}
 	}
 	
-	public virtual void EnableMaterialPass(uint passIndex, bool enable, uint nodeIDsMask)
+	public virtual void EnableMaterialPass(uint passIndex, bool enable, uint nodeIDsMask = uint.MaxValue)
 	{
 		if (m_itemModels != null)
 		{
@@ -1311,12 +1311,12 @@ public class RxActor : RxEntity
 		m_target = null;
 	}
 	
-	public virtual RxWorldFXChain SpawnVFX(string name, RxModel trackedObject, RxModel targetedObject, RxVector4 offset, RxVector4 targetOffset, double depthBias, double timeScale, double timeOffset, int priority, int materialType)
+	public virtual RxWorldFXChain SpawnVFX(string name, RxModel trackedObject, RxModel targetedObject = null, RxVector4 offset = null, RxVector4 targetOffset = null, double depthBias = 0, double timeScale = 1, double timeOffset = 0, int priority = -1, int materialType = 0)
 	{
 		return SpawnVFXInScene(m_scene, name, trackedObject, targetedObject, offset, targetOffset, depthBias, timeScale, timeOffset, priority, materialType);
 	}
 	
-	public virtual RxWorldFXChain SpawnVFXInScene(RxScene scene, string name, RxModel trackedObject, RxModel targetedObject, RxVector4 offset, RxVector4 targetOffset, double depthBias, double timeScale, double timeOffset, int priority, int materialType)
+	public virtual RxWorldFXChain SpawnVFXInScene(RxScene scene, string name, RxModel trackedObject = null, RxModel targetedObject = null, RxVector4 offset = null, RxVector4 targetOffset = null, double depthBias = 0, double timeScale = 1, double timeOffset = 0, int priority = -1, int materialType = 0)
 	{
 		RxWorldFXManager manager = RxWorldFXManager.instance;
 		
@@ -1706,7 +1706,7 @@ public class RxActor : RxEntity
 	
 	// ===========================================================================
 	
-	public virtual RxModel AttachShadow(double size, double yOffset = 0.0)
+	public virtual RxModel AttachShadow(double size = 1, double yOffset = 0.0)
 	{
 		RxRenderer renderer = (RxRenderer)m_view.renderer;
 		
@@ -2582,7 +2582,7 @@ public class RxActor : RxEntity
 		m_sequence.Play(seqName, suppressSounds, force, null);
 	}
 	
-	public virtual RxSequence PlayAbilitySequence(string seqName, RxActor originActor, RxActor sourceActor, string ability, string parentEventUniqueID, double timeElapsed, RxSequence parentSequence, bool playIfDead = false)
+	public virtual RxSequence PlayAbilitySequence(string seqName, RxActor originActor, RxActor sourceActor, string ability, string parentEventUniqueID = null, double timeElapsed = 0, RxSequence parentSequence = null, bool playIfDead = false)
 	{
 		if (!playIfDead && 0.0 >= m_health)
 		{
@@ -2845,7 +2845,7 @@ public class RxActor : RxEntity
 		}
 	}
 	
-	public virtual bool PlayQueuedHitTimeSequence(double percentTraveled, string attackerSequence)
+	public virtual bool PlayQueuedHitTimeSequence(double percentTraveled, string attackerSequence = null)
 	{
 		if(m_queuedHitTimeSequence == null)
 		{

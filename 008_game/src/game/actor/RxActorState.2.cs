@@ -707,7 +707,7 @@ namespace game.actor
 				{
 					var cooldownName = GetCooldownNameForAbility(ability);
 					// An ability with no cooldown record yet counts as ready.
-					if (!this.m_coolDown.hasOwnProperty(cooldownName) || this.m_coolDown[cooldownName].m_timeRemaining <= 0.0)
+					if (!this.m_coolDown.hasOwnProperty(cooldownName) || ((dynamic)this.m_coolDown)[cooldownName].m_timeRemaining <= 0.0)
 					{
 						canUse = true;
 					}
@@ -739,13 +739,13 @@ namespace game.actor
 			var cooldownName = GetCooldownNameForAbility(abilityName);
 			if (this.m_coolDown.hasOwnProperty(cooldownName))
 			{
-				retVal = this.m_coolDown[cooldownName].m_timeRemaining;
+				retVal = ((dynamic)this.m_coolDown)[cooldownName].m_timeRemaining;
 			}
 			else
 			{
 				// Reading an unknown cooldown creates a zeroed record as a side effect, so a later
 				// failure flag has somewhere to be stored.
-				m_coolDown[cooldownName] = new CooldownRecord(0, true, 0);
+				((dynamic)m_coolDown)[cooldownName] = new CooldownRecord(0, true, 0);
 			}
 			return retVal;
 		}
@@ -762,8 +762,8 @@ namespace game.actor
 			{
 				// The cancelled flag is read once and then cleared, so a second call returns false
 				// until the ability fails again.
-				var retVal = ((CooldownRecord)(this.m_coolDown[cooldownName])).m_wasCancelled;
-				((CooldownRecord)(this.m_coolDown[cooldownName])).m_wasCancelled = false;
+				var retVal = ((CooldownRecord)(((dynamic)this.m_coolDown)[cooldownName])).m_wasCancelled;
+				((CooldownRecord)(((dynamic)this.m_coolDown)[cooldownName])).m_wasCancelled = false;
 				return retVal;
 			}
 			return false;
@@ -791,7 +791,7 @@ namespace game.actor
 			}
 
 			var cooldownName = GetCooldownNameForAbility(abilityName);
-			return (this.m_available.hasOwnProperty(cooldownName) && this.m_available[cooldownName] > 0);
+			return (this.m_available.hasOwnProperty(cooldownName) && ((dynamic)this.m_available)[cooldownName] > 0);
 		}
 
 		/** @param {String} abilityName (raw name) */
@@ -803,7 +803,7 @@ namespace game.actor
 			}
 
 			var cooldownName = GetCooldownNameForAbility(abilityName);
-			return this.m_available.hasOwnProperty(cooldownName) ? this.m_available[cooldownName] : 0;
+			return this.m_available.hasOwnProperty(cooldownName) ? ((dynamic)this.m_available)[cooldownName] : 0;
 		}
 	}
 }

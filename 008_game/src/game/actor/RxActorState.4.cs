@@ -41,7 +41,7 @@ namespace game.actor
 				// so different ability variants of the same skill match one another. The first
 				// matching buff in iteration order wins.
 				searchAbilityName = RxAbilities.AbilityNameToSkillName(searchAbilityName);
-				foreach (RxActorStateBuffData b in m_buffs)
+				foreach (RxActorStateBuffData b in PlayScript.Dynamic.ValueList(m_buffs))
 				{
 					string id = b.m_sourceName;
 					if (!id.BeginsWith("Ability*"))
@@ -56,7 +56,7 @@ namespace game.actor
 			{
 				// A missing key yields null from the indexer, which the "as" cast keeps as null,
 				// so an absent buff falls through to 0.
-				RxActorStateBuffData buff = m_buffs[buffGroupId] as RxActorStateBuffData;
+				RxActorStateBuffData buff = ((dynamic)m_buffs)[buffGroupId] as RxActorStateBuffData;
 				if (buff != null)
 					return buff.m_remainingDuration;
 			}
@@ -66,7 +66,7 @@ namespace game.actor
 		
 		public virtual string GetBuffSource(string buffGroupId)
 		{
-			RxActorStateBuffData buff = m_buffs[buffGroupId] as RxActorStateBuffData;
+			RxActorStateBuffData buff = ((dynamic)m_buffs)[buffGroupId] as RxActorStateBuffData;
 			if (buff != null)
 				return buff.m_sourceName;
 			return null;
@@ -81,7 +81,7 @@ namespace game.actor
 		{
 			if (ignoreSuffix)
 			{
-				foreach (string potentialBuffGroupId in m_buffs.Keys())
+				foreach (string potentialBuffGroupId in RxUtilities.GetKeys(m_buffs))
 				{
 					if (_root.String.indexOf(potentialBuffGroupId, buffGroupId, 0) == 0)
 						return true;
@@ -672,7 +672,7 @@ namespace game.actor
 					{
 						// Charge abilities record the target node as the charge end point. Every
 						// other ability clears it to -1.
-						if( RxString.indexOf( ability, "abilityCharge", 0) == 0 )
+						if( _root.String.indexOf( ability, "abilityCharge", 0) == 0 )
 							m_chargeEndNode = targetClosestNode;
 						else
 							m_chargeEndNode = -1;
@@ -1046,9 +1046,9 @@ namespace game.actor
 					{
 						RxAssetCSV spawnerCSV = RxMaster.GetSpawnerCSV();
 						string abilityNames = spawnerCSV.GetMappedString("onHeroDeathAbility", m_spawnerName);
-						if (abilityNames != null && RxString.get_length(abilityNames) > 0)
+						if (abilityNames != null && _root.String.get_length(abilityNames) > 0)
 						{
-							var abilityNameArray = RxString.split(abilityNames, ",");
+							var abilityNameArray = _root.String.split(abilityNames, ",");
 							foreach (string abilityName in abilityNameArray)
 							{
 								string abilitySequence = GetAbilitySequence(abilityName);

@@ -129,7 +129,7 @@ namespace game.actor
 					// The first member that has reached its path end, or whose m_immovable is 2,
 					// becomes the anchor, and moving members are skipped from then on. Without
 					// such a member, the member nearest the centroid is the anchor.
-					if (member.m_pathMover.AtPathEnd() || member.m_immovable == 2)
+					if (member.m_pathMover.AtPathEnd() != 0 || member.m_immovable == 2)
 					{
 						if (hasPrimary == false)
 						{
@@ -196,7 +196,7 @@ namespace game.actor
 								// An actor that is stopped, or that has m_immovable 1 or more,
 								// only avoids actors with the same m_immovable value. A moving
 								// actor also avoids those with a higher value.
-								if (actorToDeflect.m_pathMover.AtPathEnd() || actorToDeflect.m_immovable >= 1)
+								if (actorToDeflect.m_pathMover.AtPathEnd() != 0 || actorToDeflect.m_immovable >= 1)
 								{
 									sameLayer = actorToDeflect.m_immovable == other.m_immovable;
 								}

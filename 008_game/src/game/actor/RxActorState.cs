@@ -151,7 +151,7 @@ namespace game.actor
 
         protected bool m_local = true;
 
-        private object m_baseCharPartSlotToModelUrlMap;
+        private dynamic m_baseCharPartSlotToModelUrlMap;
 
         private RxEquipmentInventory m_npcEquipmentInventory;
 

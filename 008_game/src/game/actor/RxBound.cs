@@ -59,7 +59,7 @@ namespace game.actor
 		/// radius. The stored position is lowered by offset, and UpdatePosition applies the same
 		/// offset, so both must keep agreeing.
 		/// </summary>
-		public RxBound(double width, double height, double offset, double scale, RxVector4 pos, double depthBias, RxActor actor, object extra)
+		public RxBound(double width, double height, double offset, double scale, RxVector4 pos, double depthBias, RxActor actor, object extra = null)
 		{
 			m_bound = new RxVector4(width, height, -width, 0.0f);
 			m_boundRadius = m_bound.Magnitude3();
@@ -609,7 +609,7 @@ namespace game.actor
 					// blocks the move lock until the next click.
 					if(s_targetedActor != null)
 					{
-						uint entityType = s_targetedActor.GetEntityType();
+						uint entityType = (uint)s_targetedActor.GetEntityType();
 						
 						if(hero != null && hero.IsOpponent(s_targetedActor) == true)
 						{

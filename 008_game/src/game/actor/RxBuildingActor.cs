@@ -36,7 +36,7 @@ namespace game.actor
 		private int m_buildingGroupProductionState = 0;
 
 		public RxBuildingActor(int phase, int entityType, string entityId, RxActor owner)
-			: base(phase, entityType, entityId, owner)
+			: base(phase, entityType, entityId, owner, -1)
 		{
 		}
 

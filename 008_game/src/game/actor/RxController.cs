@@ -657,7 +657,7 @@ namespace game.actor
             {
                 // This stops movement but keeps the intended path. Shift pauses the hero, and
                 // releasing it resumes the move without a new click.
-                if (RxKeyboard.IsPressed(Keyboard.SHIFT) || inPetRaid)
+                if (RxKeyboard.IsPressed((int)Keyboard.SHIFT) || inPetRaid)
                 {
                     // BUGFIX - PT-5816
                     // Set acceleration to zero while keeping the direction vector (intended path) the same
@@ -668,7 +668,7 @@ namespace game.actor
 
 			// Control, or being in a pet raid, suppresses target selection. Only one of the
 			// branches below enables selection again.
-			if( RxKeyboard.IsDown( Keyboard.CONTROL ) || inPetRaid )
+			if( RxKeyboard.IsDown( (int)Keyboard.CONTROL ) || inPetRaid )
 			{
 				m_ignoreTargets = true;
 				RxBound.DisableSelection( true );
@@ -987,28 +987,28 @@ namespace game.actor
                         // hero's closest node. The key-to-axis mapping is the one coded here.
                         if( RxLaunchParameters.GetInt( "keyboardMove" ) == 1 )
                         {
-                            if( RxKeyboard.IsDown( Keyboard.DOWN ) )
+                            if( RxKeyboard.IsDown( (int)Keyboard.DOWN ) )
                             {
                                 //Requested movement to right.
                                 p = RxVector4.PoolAlloc();
                                 p.Copy( nav.GetNodePos( actor.m_pathMover.GetClosestNode() ));
                                 p.x += 50;
                             }
-                            else if( RxKeyboard.IsDown( Keyboard.UP ) )
+                            else if( RxKeyboard.IsDown( (int)Keyboard.UP ) )
                             {
                                 //Requested movement to left.
                                 p = RxVector4.PoolAlloc() ;
                                 p.Copy( nav.GetNodePos( actor.m_pathMover.GetClosestNode() ) );
                                 p.x -= 50;
                             }
-                            else if( RxKeyboard.IsDown( Keyboard.LEFT ) )
+                            else if( RxKeyboard.IsDown( (int)Keyboard.LEFT ) )
                             {
                                 //Requested movement to top.
                                 p = RxVector4.PoolAlloc();
                                 p.Copy( nav.GetNodePos( actor.m_pathMover.GetClosestNode() ) );
                                 p.z += 50;
                             }
-                            else if( RxKeyboard.IsDown( Keyboard.RIGHT ) )
+                            else if( RxKeyboard.IsDown( (int)Keyboard.RIGHT ) )
                             {
                                 //Requested movement to bottom.
                                 p = RxVector4.PoolAlloc();
@@ -1049,7 +1049,7 @@ namespace game.actor
                                     }
                                 
                                 } else if ((RxMouse.rightDown && RxUI3DStage.instance.rightMouseDownTarget == null) || 
-                                           (RxMouse.leftDown && RxKeyboard.IsDown( Keyboard.SHIFT ) == false)) {
+                                           (RxMouse.leftDown && RxKeyboard.IsDown( (int)Keyboard.SHIFT ) == false)) {
                                     if (actor.CanMove()) {
                                         m_envNav = true;
                                         m_targetNav = false;
@@ -1076,7 +1076,7 @@ namespace game.actor
                                         }
                                         else if (videoCaptureSetup > 0 )
                                         {
-                                            if ( RxKeyboard.IsDown( Keyboard.V ) )
+                                            if ( RxKeyboard.IsDown( (int)Keyboard.V ) )
                                             {
                                                 node = RxNavMesh.GetNodeIndex( view, nav, RxMouse.x, RxMouse.y );
                                                 // A cursor off the mesh falls back to the hero's own

@@ -157,7 +157,7 @@ namespace game.actor
 	     * @param playerIndex Index representing this player's location in the array of all players on the client. ( 0 index is local player )
 		 * @param spawnNode If spawning off screen, provide a valid node so the client can fade in near the server position rather than near [0,0,0].
 		 */	
-		public RxHero (string playerGukey, int playerIndex, int spawnNode = -1) : base(RxEntityPhase.ENTITY_PHASE_HERO, RxEntityType.ENTITY_TYPE_HERO)
+		public RxHero (string playerGukey, int playerIndex, int spawnNode = -1) : base(RxEntityPhase.ENTITY_PHASE_HERO, RxEntityType.ENTITY_TYPE_HERO, null, null, -1)
 		{
 			this.m_playerGukey = playerGukey;
 			this.m_playerIndex = playerIndex;
@@ -1190,7 +1190,7 @@ namespace game.actor
 				int xpIncrementLevel,
 				int spawnNode, int faction)
 		{
-			InitializeActorState(view, gameCamera, x, y, maxLifetime, triggerX, triggerY, ownerId, angle, idlePath, spawnerName, RxSimulation_ActorTeam.friendly, faction, level, xpIncrementLevel, spawnNode);
+			InitializeActorState(view, gameCamera, x, y, maxLifetime, triggerX, triggerY, ownerId, angle, idlePath, spawnerName, RxSimulation_ActorTeam.friendly, faction, level, xpIncrementLevel, spawnNode, 0, null);
 
 			InitializeHeroMembers();
 			DispatchHeroInitialization();
@@ -2106,7 +2106,7 @@ namespace game.actor
 			{
 				return;
 			}
-			m_available[RxActorState.GetCooldownNameForAbility(abilityName)] = time;
+			((dynamic)m_available)[RxActorState.GetCooldownNameForAbility(abilityName)] = time;
 		}
 
 		public virtual void ShowLocalNameLabel()

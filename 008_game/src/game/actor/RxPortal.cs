@@ -233,7 +233,7 @@ namespace game.actor
 			// base
 			base.Update(deltaTime);
 			
-			throw new RxException("Portal code needs to be reviewed");
+			throw _root.Error_fn.Error(new RxException("Portal code needs to be reviewed"));
 		}
 		
 		override protected void PostUpdate(double deltaTime)

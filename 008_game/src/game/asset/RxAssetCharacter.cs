@@ -112,7 +112,7 @@ namespace game.asset
 			m_partsAssembler.AddAnimationName(name);
 		}
 
-		public virtual void AddSlot(string slotName, string slotMeshName, string slotTextureName, string slotColor)
+		public virtual void AddSlot(string slotName, string slotMeshName, string slotTextureName = "", string slotColor = "")
 		{
 			RxVector4 slotColorVec = new RxVector4(1.0, 1.0, 1.0, 1.0);
 

@@ -142,7 +142,7 @@ namespace game.core
 							// wait popup and refresh, so the flag is forced on. This only happens
 							// when a callback was given.
 							m_reloadLaunchParams = true;
-							callback(false);
+							callback.InvokeAction1(false);
 						}
 					}
 				}
@@ -259,11 +259,11 @@ namespace game.core
 		
 		public override void RequestFBPublishPermissions (Delegate callback)
 		{
-			_Object countData = (_Object) engine.core.RxSharedObject.GetData(PUBLISH_PERMISSION_CACHE_FILENAME);
+			dynamic countData = engine.core.RxSharedObject.GetData(PUBLISH_PERMISSION_CACHE_FILENAME);
 			// The stored count cycles from 0 up to retry_count - 1, and the permission is only
 			// asked for when it is 0. With the default of 100, the first call asks, the next 99
 			// calls are skipped and the 101st asks again.
-			int requestCount = countData.requestCount;
+			int requestCount = PlayScript.DynamicRuntime.PSConverter.ToInt(countData.requestCount);
 			if (requestCount == 0)
 			{	
 				if (m_fb != null && m_fb.isSupported)
@@ -277,12 +277,12 @@ namespace game.core
 					}
 					else if (callback != null)
 					{
-						callback(null, "Not logged into FB");
+						callback.InvokeAction2(null, "Not logged into FB");
 					}
 				}
 				else if (callback != null)
 				{
-					callback(null, "FB is not available on this device");
+					callback.InvokeAction2(null, "FB is not available on this device");
 				}	
 				// The counter advances even when the request could not be made because FB is
 				// unavailable or not logged in.
@@ -299,7 +299,7 @@ namespace game.core
 					requestCount = 0;
 				}
 				// Save the request count
-				countData = (_Object)engine.core.RxSharedObject.AcquireData(PUBLISH_PERMISSION_CACHE_FILENAME, false);
+				countData = engine.core.RxSharedObject.AcquireData(PUBLISH_PERMISSION_CACHE_FILENAME, false);
 				if (countData != null)
 				{
 					countData.requestCount = requestCount;	
@@ -311,7 +311,7 @@ namespace game.core
 				// Skip this request and increment the skip count
 				if (callback != null)
 				{
-					callback(null, "Request Skipped.");
+					callback.InvokeAction2(null, "Request Skipped.");
 				}
 				requestCount++;
 				
@@ -326,7 +326,7 @@ namespace game.core
 					requestCount = 0;
 				}
 				// Save the count, since we have skipped this request	
-				countData = (_Object)engine.core.RxSharedObject.AcquireData(PUBLISH_PERMISSION_CACHE_FILENAME, false);
+				countData = engine.core.RxSharedObject.AcquireData(PUBLISH_PERMISSION_CACHE_FILENAME, false);
 				if (countData != null)
 				{
 					countData.requestCount = requestCount;	
@@ -339,7 +339,7 @@ namespace game.core
 		{
 			if (m_requestFBPublishPermissionCallback != null)
 			{
-				m_requestFBPublishPermissionCallback(newAccessToken, error);
+				m_requestFBPublishPermissionCallback.InvokeAction2(newAccessToken, error);
 			}
 			// Cleared after use, so a later completion cannot call the same callback again.
 			m_requestFBPublishPermissionCallback = null;
@@ -420,13 +420,13 @@ namespace game.core
 		
 		public override object GetAccount(string accountType)
 		{
-			object accountData = m_accounts[accountType];
+			object accountData = ((dynamic)m_accounts)[accountType];
 			return accountData;	
 		}
 		
 		protected override void SetAccount(string accountType, object data)
 		{
-			m_accounts[accountType] = data;
+			((dynamic)m_accounts)[accountType] = data;
 		}
 		
 		public override string GetCurrentAccountType()
@@ -498,7 +498,7 @@ namespace game.core
 			}
 			else
 			{
-				if ((bool) error)
+				if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(error))
 				{
 					RxLog.Warning("FB: login error", new _Object {{ "error", error }});
 				}
@@ -695,7 +695,7 @@ namespace game.core
 				AuthCachePut(PLATFORM101XP_AUTH_TOKEN_KEY, token);
 				AuthCachePut(PLATFORM101XP_AUTH_ID_KEY, userId);
 				
-				var data = new _Object {
+				dynamic data = new _Object {
 					{ "access_token", token },
 					{ "id", userId }
 				};
@@ -752,7 +752,7 @@ namespace game.core
 				// keeps its new callback instead of having it wiped afterwards.
 				var c = m_loginCallback;
 				m_loginCallback = null;
-				c(success, canceled);
+				c.InvokeAction2(success, canceled);
 			}
 		}
 		
@@ -778,12 +778,12 @@ namespace game.core
 				if (RxDate.IsABeforeB(m_fb.expirationTimestamp, RxDate.Now()) || !m_fb.isSessionOpen)
 				{
 					Array permissions = new _Array(new string[] { "basic_info", "email", "read_friendlists" });
-					m_fb.openSessionWithReadPermissions(permissions, delegate(bool success, bool canceled, string error = null) {
+					m_fb.openSessionWithReadPermissions(permissions, delegate(bool success, bool canceled, string error) {
 					                                    	if (canceled)
 					                                    	{
 					                                    		if (m_friendInviteCallback != null)
 																{
-																	m_friendInviteCallback(null);
+																	m_friendInviteCallback.InvokeAction1(null);
 																	m_friendInviteCallback = null;
 																}
 					                                    	}
@@ -791,26 +791,26 @@ namespace game.core
 															{
 																if (m_friendInviteCallback != null)
 																{
-																	m_friendInviteCallback(null);
+																	m_friendInviteCallback.InvokeAction1(null);
 																	m_friendInviteCallback = null;
 																}
 															}
 															else 
 															{
-																m_fb.dialog("apprequests", dialogParams, OnFBInviteFriendsComplete, true);
+																m_fb.dialog("apprequests", dialogParams, new Action<object>(OnFBInviteFriendsComplete), true);
 															}
 					                                    }, true);
 				}
 				else
 				{
-					m_fb.dialog("apprequests", dialogParams, OnFBInviteFriendsComplete, true);
+					m_fb.dialog("apprequests", dialogParams, new Action<object>(OnFBInviteFriendsComplete), true);
 				}
 			}
 			else
 			{
 				if (m_friendInviteCallback != null)
 				{
-					m_friendInviteCallback(null);
+					m_friendInviteCallback.InvokeAction1(null);
 				}
 				m_friendInviteCallback = null;
 			}
@@ -851,7 +851,7 @@ namespace game.core
 			{
 				var c = m_friendInviteCallback;
 				m_friendInviteCallback = null;
-				c(data);
+				c.InvokeAction1((object)data);
 			}
 		}
 		
@@ -880,16 +880,16 @@ namespace game.core
 		private object GetAuthCache()
 		{
 			// Loaded lazily on first use, copied key by key from the stored data.
-			if (!m_authCache)
+			if (!PlayScript.DynamicRuntime.PSConverter.ToBoolean(m_authCache))
 			{
 				object data = engine.core.RxSharedObject.GetData(AUTH_CACHE_FILENAME);
 				
 				m_authCache = new _Object();
 				string key;
-				foreach (object key_loopVar in data)
+				foreach (object key_loopVar in PlayScript.Dynamic.KeyList(data))
 				{
 					key = Convert.ToString(key_loopVar);
-					m_authCache[key] = data[key];
+					((dynamic)m_authCache)[key] = ((dynamic)data)[key];
 				}
 			}
 			
@@ -905,9 +905,9 @@ namespace game.core
 				
 				// If the cache has not been loaded yet, GetAuthCache picks the value up from
 				// storage later.
-				if (m_authCache)
+				if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(m_authCache))
 				{
-					m_authCache[key] = value;
+					((dynamic)m_authCache)[key] = value;
 				}
 				
 				engine.core.RxSharedObject.ReleaseData(AUTH_CACHE_FILENAME, null, 0, true);
@@ -917,14 +917,14 @@ namespace game.core
 		private string AuthCacheGet(string key)
 		{
 			var cache = GetAuthCache();
-			return cache[key];
+			return ((dynamic)cache)[key];
 		}
 		
 		private void AuthCacheClear()
 		{
 			// Runs only when the cache has been loaded into memory. It writes null for both RG
 			// keys, then drops the copy so the next read reloads from storage.
-			if (m_authCache)
+			if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(m_authCache))
 			{
 				AuthCachePut(RG_AUTH_TOKEN_KEY, null);
 				AuthCachePut(RG_RUM_PLAYER_GUKEY_KEY, null);
@@ -943,7 +943,7 @@ namespace game.core
 		private void SetHasSeenAccount (string id)
 		{
 			var history = engine.core.RxSharedObject.AcquireData(MOBILE_ACCOUNT_HISTORY_FILENAME);
-			history[id] = "true";
+			((dynamic)history)[id] = "true";
 			
 			engine.core.RxSharedObject.ReleaseData(MOBILE_ACCOUNT_HISTORY_FILENAME, null, 0, true);
 		}
@@ -960,8 +960,8 @@ namespace game.core
 			if (accountId != null)
 			{
 				dynamic channelData = null;
-				var account = GetAccount(accountId);
-				if(account)
+				dynamic account = GetAccount(accountId);
+				if(PlayScript.DynamicRuntime.PSConverter.ToBoolean(account))
 				{
 					if (account.method == "register")
 					{
@@ -972,7 +972,7 @@ namespace game.core
 					channelData = new _Object { { "channel", channelId } } ;
 					string uniqueId = null;
 					
-					foreach (object key in account)
+					foreach (object key in PlayScript.Dynamic.KeyList(account))
 					{
 						var k = Convert.ToString(key);
 						
@@ -1011,7 +1011,7 @@ namespace game.core
 		
 		private string GetAccountIdForChannel (string channelId)
 		{
-			return s_channelAccountMap[channelId];
+			return ((dynamic)s_channelAccountMap)[channelId];
 		}
 		
 		public override bool OnBackKeyPressed()

@@ -119,7 +119,7 @@ namespace game.core
 			return url;
 		}
 		
-		public static void OpenAppStore(string appStoreId, Delegate callback)
+		public static void OpenAppStore(string appStoreId, Delegate callback = null)
 		{
 			engine.core.RxLog.Info("OpenAppStore is called with appstoreid: " + appStoreId);
 			s_appStoreId = appStoreId;

@@ -3359,7 +3359,7 @@ namespace game.core
 			}
 			else if (dialogName == "levelcomplete")
 			{
-				game.ui3d.core.Rx3DDialogManager.instance.ShowLevelCompleteDialog(@params.length <= 2 ? RxMaster.GetMapName() : @params[2]);
+				game.ui3d.core.Rx3DDialogManager.instance.ShowLevelCompleteDialog(@params.length <= 2 ? RxMaster.GetMapName() : @params[2], null);
 			}
             else if (dialogName == "cache")
             {
@@ -3425,7 +3425,7 @@ namespace game.core
 			}
 			else if (dialogName == "conversation")
 			{
-				game.ui3d.core.Rx3DDialogManager.instance.PlayConversation(@params.length <= 2 ? "mission_main_060_beat_b01m02a_intro_1" : @params[2]);
+				game.ui3d.core.Rx3DDialogManager.instance.PlayConversation(@params.length <= 2 ? "mission_main_060_beat_b01m02a_intro_1" : @params[2], null);
 			}
 			else if (dialogName == "chest")
 			{
@@ -3660,7 +3660,7 @@ namespace game.core
 			}
 			else if (dialogName == "arenamatch")
 			{
-				game.ui3d.core.Rx3DDialogManager.instance.ShowArenaMatchupReady(null);
+				game.ui3d.core.Rx3DDialogManager.instance.ShowArenaMatchupReady(null, null);
 			}
 			else if (dialogName == "arenareward")
 			{

@@ -5,7 +5,7 @@ namespace game.core
 {
 	public class RxMessage_Died : game.core.RxMessage
 	{
-		public RxMessage_Died(RxActor actor, bool died)
+		public RxMessage_Died(RxActor actor, bool died = true)
 		{
 			this.m_actor = actor;
 			// Stored as 1 or 0. Died() turns it back into a bool.

@@ -69,7 +69,7 @@ namespace game.core
 		/// Each method below casts m_message to one message type; calling it on a sequence built
 		/// from a different type gives a null message.
 		/// </summary>
-		public virtual void PlayQueuedSequence(RxActor originActor, double timeElapsed, RxSequence parentSequence)
+		public virtual void PlayQueuedSequence(RxActor originActor, double timeElapsed, RxSequence parentSequence = null)
 		{			
 			RxSimulation_QueueSequenceOnTargets message = this.m_message as RxSimulation_QueueSequenceOnTargets;
 			foreach (int actorId in message.actorIds)

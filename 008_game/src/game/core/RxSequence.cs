@@ -86,7 +86,7 @@ namespace game.core
 		/// Origin falls back to the actor, and source falls back to the origin. The target node and
 		/// position come from the parent's target when there is one, and otherwise wait until play.
 		/// </summary>
-		public RxSequence(game.actor.RxActor actor, game.actor.RxActor originActor, game.actor.RxActor sourceActor, string ability, string parentEventUniqueID, RxSequence parentSequence)
+		public RxSequence(game.actor.RxActor actor, game.actor.RxActor originActor, game.actor.RxActor sourceActor, string ability, string parentEventUniqueID, RxSequence parentSequence = null)
 		{
 			m_origin = ((object)originActor == null ? actor : originActor);
 			m_source = ((object)sourceActor == null ? m_origin : sourceActor);

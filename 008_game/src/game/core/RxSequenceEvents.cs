@@ -1583,7 +1583,7 @@ namespace game.core
 			;
 			if(sequence.m_animMap != null&&PlayScript.Support.DynamicIn(sequence.m_animMap,animName))
 			{
-				animName = PlayScript.DynamicRuntime.PSConverter.ImplicitToString(sequence.m_animMap[animName]);
+				animName = PlayScript.DynamicRuntime.PSConverter.ImplicitToString(((dynamic)sequence.m_animMap)[animName]);
 			}
 			;
 			if(sequence.m_origin != null)

@@ -54,7 +54,7 @@ namespace game.core
 
         // public functions
 
-        public virtual void AddState(string name, Delegate func, bool disposable)
+        public virtual void AddState(string name, Delegate func, bool disposable = false)
         {
             // Adding a name that already exists replaces the earlier state.
             s_addStateSite.SetIndexToReference<RxState>(m_states, name, new RxState(name, func, disposable));

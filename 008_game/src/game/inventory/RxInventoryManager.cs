@@ -76,23 +76,23 @@ namespace game.inventory
             {
                 case "tailor":
                 {
-                    return RxInventoryEscrow.Type.tailor;
+                    return (int)RxInventoryEscrow.Type.tailor;
                 }
                 case "forge":
                 {
-                    return RxInventoryEscrow.Type.forge;
+                    return (int)RxInventoryEscrow.Type.forge;
                 }
                 case "baker":
                 {
-                    return RxInventoryEscrow.Type.baker;
+                    return (int)RxInventoryEscrow.Type.baker;
                 }
                 case "alchemist":
                 {
-                    return RxInventoryEscrow.Type.alchemist;
+                    return (int)RxInventoryEscrow.Type.alchemist;
                 }
                 default:
                 {
-                    return RxInventoryEscrow.Type.common;
+                    return (int)RxInventoryEscrow.Type.common;
                 }
             }
         }
@@ -1079,7 +1079,7 @@ namespace game.inventory
         /// Sends a collect request without checking the slot state. The server decides, and this
         /// always returns true.
         /// </summary>
-        public static bool CollectEscrowSlot(uint escrowType, int index, RxTelemetry_UIInfo uiTelemetry)
+        public static bool CollectEscrowSlot(uint escrowType, int index, RxTelemetry_UIInfo uiTelemetry = null)
         {
             var msg = new RxInventoryEscrow_OperationRequest();
             if (uiTelemetry != null)
@@ -1098,7 +1098,7 @@ namespace game.inventory
         /// displayed price the current cost is computed, and the call returns false when the slot
         /// cannot be sped up.
         /// </summary>
-        public static bool AttemptSpeedUpPurchase(uint escrowType, int index, RxTelemetry_UIInfo uiTelemetry, int displayedPrice = -1)
+        public static bool AttemptSpeedUpPurchase(uint escrowType, int index, RxTelemetry_UIInfo uiTelemetry = null, int displayedPrice = -1)
         {
             var msg = new RxInventoryEscrow_OperationRequest();
             if (uiTelemetry != null)

@@ -200,7 +200,7 @@ namespace game.inventory
 		/// past the third are ignored.
 		/// </summary>
 		[Inline]
-		public static game.network.RxItemRecord CreateItemRecordFromString(string dataStr, string missionId)
+		public static game.network.RxItemRecord CreateItemRecordFromString(string dataStr, string missionId = null)
 		{
 			string itemName;
 			int itemQuantity = 0;
@@ -800,7 +800,7 @@ namespace game.inventory
 		}		
 		
 		[Inline]
-		public static Vector<game.network.RxItemRecord> ParseRewardString(string rewardString, string missionId)
+		public static Vector<game.network.RxItemRecord> ParseRewardString(string rewardString, string missionId = null)
 		{
 			if(rewardString == null || String.get_length(rewardString) == 0)
 				return null;

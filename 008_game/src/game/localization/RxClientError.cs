@@ -182,7 +182,9 @@ namespace game.localization {
 			return String.fromCharCode((object[])new object[]{(uint)charCode});
 		}
 		public static string GetStringByName(string stringId, Array @params = null) {
-			string r = game.localization.RxLocalizationManager.GetStringByName((string)stringId, (Array)@params);
+			// Each lookup has its own localizer: a placeholder may name a nested string that is
+			// looked up while the outer one is still being filled.
+			string r = new _AS3_RxLocalizationManager_168.StringLocalizer().GetStringByName((string)stringId, (Array)@params);
 			return r;
 		}
 		private static string ValidateLocale(string locale) {
@@ -340,10 +342,21 @@ namespace game.localization {
 			RxLocalizationManager.s_callbackDict.ExecuteCallbacks();
 		}
 		public static string FormatNumber(double value, int fractionalDigits = (int)0, bool useShorthandStyle = (bool)false) {
-			return game.localization.RxLocalizationManager.FormatNumber((double)value, (int)fractionalDigits, (bool)useShorthandStyle);
+			// The shorthand style shows thousands, millions and billions as K, M and B; for example
+			// 1500 with one digit gives "1.5K".
+			string suffix = "";
+			if (useShorthandStyle) {
+				double magnitude = System.Math.Abs(value);
+				if (magnitude >= 1e9) { value /= 1e9; suffix = "B"; }
+				else if (magnitude >= 1e6) { value /= 1e6; suffix = "M"; }
+				else if (magnitude >= 1e3) { value /= 1e3; suffix = "K"; }
+			}
+			var formatter = RxLocalizationManager.s_numberFormatter ?? new flash.globalization.NumberFormatter((string)null);
+			formatter.fractionalDigits = fractionalDigits;
+			return formatter.formatNumber(value) + suffix;
 		}
 		public static string GetSuffixForPlace(uint number) {
-			return game.localization.RxLocalizationManager.GetSuffixForPlace((uint)number);
+			return RxLocalizationManager.GetStringByName(RxLocalizationManager.GetSuffixIdForPlace(number));
 		}
 		public static string GetSuffixIdForPlace(uint number) {
 			// Numbers ending in 11, 12 or 13 take the general suffix; for example 1 gives first,

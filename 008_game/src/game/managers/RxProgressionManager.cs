@@ -131,7 +131,7 @@ public class RxProgressionManager : _root.Object {
     /// Returns -1 for an unknown group or a difficulty outside 0 to 5; a known group with no map at
     /// that difficulty returns 0.
     /// </summary>
-    public static int GetCSVRowForGroupIdentifier(string groupIdentifier, int difficulty) {
+    public static int GetCSVRowForGroupIdentifier(string groupIdentifier, int difficulty = DIFFICULTY_NORMAL) {
         Vector<int> difficultyArray = GetAllCSVRowsForGroupIdentifier(groupIdentifier);
         if(difficultyArray != null && difficulty >= DIFFICULTY_NORMAL && difficulty < NUM_DIFFICULTIES) {
             return difficultyArray[difficulty];

@@ -1313,7 +1313,7 @@ namespace game.mission
 		}
 
 		
-		public virtual bool IsMissionAvailableAndNew(string targetMissionId)
+		public virtual bool IsMissionAvailableAndNew(string targetMissionId = null)
 		{
 			// Schedule checks return false until a schedule has arrived and the bounty vendor's
 			// unlock mission is complete.
@@ -1799,7 +1799,7 @@ namespace game.mission
 		/// "missionReward_&lt;mission&gt;" list. Swap markers are then replaced. Returns null when
 		/// nothing is left.
 		/// </summary>
-		static public Vector<RxItemRecord> GetRewardsForMission(string missionId, string scheduleId)
+		static public Vector<RxItemRecord> GetRewardsForMission(string missionId, string scheduleId = null)
 		{
 			string itemListString = null;
 			Vector<RxItemRecord> itemList = null;
@@ -2757,7 +2757,7 @@ namespace game.mission
 			return result;
 		}
 		
-		public static bool RequestMissionRowIfNeeded(string missionId, Delegate callback, _root.Array callbackParams)
+		public static bool RequestMissionRowIfNeeded(string missionId, Delegate callback, _root.Array callbackParams = null)
 		{
 			if (!RxGlobalAssets.s_missionCSV.RowExists(missionId))
 			{
@@ -2767,7 +2767,7 @@ namespace game.mission
 			return false;
 		}
 
-		public static void SendMissionOperationRequest(uint operation, int index, string missionID = null)
+		public static void SendMissionOperationRequest(uint operation, int index = -1, string missionID = null)
 		{
 			string missionId = instance.GetSlotMissionId(index);
 			// When the caller's id disagrees with the slot's, the error is logged and the caller's

@@ -75,7 +75,7 @@ namespace game.network
 		/// <param name="callback">optional callback when the request is resolved</param>
 		/// <param name="callbackParams">callback params (as defined by flash's Function.apply</param>
 		/// <returns>true if the table exists and the request was accepted</returns>
-		public static bool Request(string nameSpace, string name, System.Delegate callback, Array callbackParams)
+		public static bool Request(string nameSpace, string name, System.Delegate callback, Array callbackParams = null)
 		{
 			string id = nameSpace + "|" + name;
 			RxAssetCSV asset = RxAssetCSV.Lookup(nameSpace) as RxAssetCSV;

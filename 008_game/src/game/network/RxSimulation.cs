@@ -1331,7 +1331,7 @@ namespace game.network
 				SendMessageToSimulation(message);
 			}
 		}
-		public static uint SendInputMessage (int buttonName, object actor, int localHeroNode, int node, int abilityId, int abilityIndex) 
+		public static uint SendInputMessage (int buttonName, object actor, int localHeroNode, int node = -1, int abilityId = 0, int abilityIndex = 0) 
 		{
 			var message = new RxSimulation_PlayerInputMessage();
 			message.playerIndex = GetPlayerIndex ();

@@ -98,7 +98,7 @@ namespace game.network
 		/// Stores the credentials only; the connect and login messages go out from OnConnect once
 		/// the socket connects.
 		/// </summary>
-		public virtual void Open(string network, string user, string token, String failedLoginServer)
+		public virtual void Open(string network, string user, string token, String failedLoginServer = null)
 		{
 			this.m_loginMsg.network = network;
 			this.m_loginMsg.userName = user;

@@ -169,7 +169,7 @@ namespace game.npcscripting
 			}
 			return null;
 		}
-		public virtual string GetInteractionResponseSequence(RxActor executingActor)
+		public virtual string GetInteractionResponseSequence(RxActor executingActor = null)
 		{
 			if( m_interactionResponseTags != null )
 			{

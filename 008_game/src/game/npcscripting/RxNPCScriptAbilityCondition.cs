@@ -15,7 +15,7 @@ namespace game.npcscripting
 		/// </summary>
 		protected static RxNPCScriptAbilityCondition ParseXML(RxXMLNode node, string scriptName)
 		{
-			var attributes = node.GetAttributes();
+			dynamic attributes = node.GetAttributes();
 			RxNPCScriptAbilityCondition condition = null;
 			if( attributes != null )
 			{

@@ -19,7 +19,7 @@ namespace game.npcscripting
 		/// </summary>
 		protected static RxNPCScriptApprenticeCondition ParseXML(RxXMLNode node, string scriptName)
 		{
-			var attributes = node.GetAttributes();
+			dynamic attributes = node.GetAttributes();
 			RxNPCScriptApprenticeCondition condition = null;
 			if( attributes != null )
 			{

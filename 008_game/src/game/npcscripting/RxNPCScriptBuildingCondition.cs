@@ -12,7 +12,7 @@ namespace game.npcscripting
 		}
 		protected static RxNPCScriptBuildingCondition ParseXML(RxXMLNode node, string scriptName)
 		{
-			var attributes = node.GetAttributes();
+			dynamic attributes = node.GetAttributes();
 			RxNPCScriptBuildingCondition condition = null;
 			if( attributes != null )
 			{

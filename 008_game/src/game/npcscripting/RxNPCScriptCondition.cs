@@ -24,7 +24,7 @@ namespace game.npcscripting
 		internal static RxNPCScriptCondition ParseXML(RxXMLNode node, string scriptName)
 		{
 			RxNPCScriptCondition condition = null;
-			var attributes = node.GetAttributes();
+			dynamic attributes = node.GetAttributes();
 			if( attributes != null )
 			{
 				// The "type" attribute picks the parser. An unknown type yields null.

@@ -15,7 +15,7 @@ namespace game.npcscripting
 		}
 		internal static RxNPCScriptContextualLabel ParseXML(RxXMLNode node, string scriptName)
 		{
-			var attributes = node.GetAttributes();
+			dynamic attributes = node.GetAttributes();
 			RxNPCScriptContextualLabel contextualLabel = null;
 			if( attributes != null )
 			{

@@ -32,7 +32,7 @@ namespace game.npcscripting
 			RxXMLNode child;
 			RxNPCScriptCondition cond;
 
-			var attrs = node.GetAttributes();
+			dynamic attrs = node.GetAttributes();
 
 			if (attrs != null) {
 				var nameAttr = attrs["id"];

@@ -28,7 +28,7 @@ namespace game.npcscripting
 		protected static RxNPCScriptCraftingCondition ParseXML(RxXMLNode node, String scriptName){
 			
 			RxNPCScriptCraftingCondition newObj = null;
-			var attrs = node.GetAttributes();
+			dynamic attrs = node.GetAttributes();
 			
 			if (attrs != null) {
 				// validate id

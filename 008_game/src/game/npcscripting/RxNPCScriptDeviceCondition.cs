@@ -26,7 +26,7 @@ namespace game.npcscripting
 		protected static RxNPCScriptDeviceCondition ParseXML(RxXMLNode node, String scriptName){
 			
 			RxNPCScriptDeviceCondition newObj = null;
-			var attrs = node.GetAttributes();
+			dynamic attrs = node.GetAttributes();
 			
 			if (attrs != null) {
 

@@ -27,7 +27,7 @@ namespace game.npcscripting
 		protected static RxNPCScriptEventCondition ParseXML(RxXMLNode node, String scriptName){
 			
 			RxNPCScriptEventCondition newObj = null;
-			var attrs = node.GetAttributes();
+			dynamic attrs = node.GetAttributes();
 			
 			if (attrs != null) {
 				var idAttr = attrs["id"];

@@ -30,7 +30,7 @@ namespace game.npcscripting
 		// method to parse the xml node that drives an interaction response
 		internal static RxNPCScriptInteractionResponse ParseXML(RxXMLNode node, String scriptName){		
 			RxNPCScriptInteractionResponse newObj = null;
-			var attrs = node.GetAttributes();
+			dynamic attrs = node.GetAttributes();
 			
 			// verify that an attribute exists, whcih specifies what type of response happens
 			if (attrs != null) {

@@ -27,7 +27,7 @@ namespace game.npcscripting
 		protected static RxNPCScriptInventoryCondition ParseXML(RxXMLNode node, String scriptName){
 			
 			RxNPCScriptInventoryCondition newObj = null;
-			var attrs = node.GetAttributes();
+			dynamic attrs = node.GetAttributes();
 			
 			if (attrs != null) {
 				// validate the state

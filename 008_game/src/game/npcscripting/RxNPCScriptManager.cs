@@ -44,7 +44,7 @@ namespace game.npcscripting
 				
 				foreach (RxXMLNode child_loopVar in rootNode.GetChildren()) {
 					child = child_loopVar;
-					var attrs = child.GetAttributes();
+					dynamic attrs = child.GetAttributes();
 					if (attrs != null) {
 						var name = attrs["name"] as String;
 						if (name != null) {

@@ -43,7 +43,7 @@ namespace game.npcscripting
 		protected static RxNPCScriptMissionCondition ParseXML(RxXMLNode node, String scriptName){
 			
 			RxNPCScriptMissionCondition newObj = null;
-			var attrs = node.GetAttributes();
+			dynamic attrs = node.GetAttributes();
 			
 			if (attrs != null) {
 				var idAttr = attrs["id"] as String;

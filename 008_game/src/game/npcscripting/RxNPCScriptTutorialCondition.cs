@@ -25,7 +25,7 @@ namespace game.npcscripting
 		protected static RxNPCScriptTutorialCondition ParseXML(RxXMLNode node, String scriptName){
 			
 			RxNPCScriptTutorialCondition newObj = null;
-			var attrs = node.GetAttributes();
+			dynamic attrs = node.GetAttributes();
 			
 			if (attrs != null) {
 				var idAttr = attrs["id"] as String;

@@ -28,7 +28,7 @@ namespace game.npcscripting
 		protected static RxNPCScriptingBountyCondition ParseXML(RxXMLNode node, String scriptName){
 			
 			RxNPCScriptingBountyCondition newObj = null;
-			var attrs = node.GetAttributes();
+			dynamic attrs = node.GetAttributes();
 			
 			if (attrs != null) {
 				var stateAttr = attrs["state"] as String;

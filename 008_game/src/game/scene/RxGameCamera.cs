@@ -391,26 +391,26 @@ namespace game.scene {
 					bool isInPetHub = RxMaster.IsInPetHub();
 					if (isInPetHub) {
 						if ((RxLaunchParameters.GetInt("keyboardMove") == 0) || RxLaunchParameters.GetBoolean("layoutEditor")) {
-							if (RxKeyboard.IsDown(Keyboard.TAB) == false) {
+							if (RxKeyboard.IsDown((int)Keyboard.TAB) == false) {
 								// 2000 units per second; Shift scales it to 0.2 and Control to 5,
 								// so both together give 1.
 								double moveUnits = 2000 * deltaTime;
-								if (RxKeyboard.IsDown(Keyboard.SHIFT)) {
+								if (RxKeyboard.IsDown((int)Keyboard.SHIFT)) {
 									moveUnits *=  0.2f;
 								}
-								if (RxKeyboard.IsDown(Keyboard.CONTROL)) {
+								if (RxKeyboard.IsDown((int)Keyboard.CONTROL)) {
 									moveUnits *= 5;
 								}
-								if (RxKeyboard.IsDown(Keyboard.LEFT)) {
+								if (RxKeyboard.IsDown((int)Keyboard.LEFT)) {
 									RxVector4.MulScalarAdd(newPosition, cameraXAxis, -moveUnits, newPosition);
 								}
-								if (RxKeyboard.IsDown(Keyboard.RIGHT)) {
+								if (RxKeyboard.IsDown((int)Keyboard.RIGHT)) {
 									RxVector4.MulScalarAdd(newPosition, cameraXAxis, moveUnits, newPosition);
 								}
-								if (RxKeyboard.IsDown(Keyboard.DOWN)) {
+								if (RxKeyboard.IsDown((int)Keyboard.DOWN)) {
 									RxVector4.MulScalarAdd(newPosition, cameraYAxis, -moveUnits, newPosition);
 								}
-								if (RxKeyboard.IsDown(Keyboard.UP)) {
+								if (RxKeyboard.IsDown((int)Keyboard.UP)) {
 									RxVector4.MulScalarAdd(newPosition, cameraYAxis, moveUnits, newPosition);
 								}
 							}
@@ -464,7 +464,7 @@ namespace game.scene {
 					}
 					
 					// capture mouse
-					if (RxKeyboard.IsDown(Keyboard.C) && videoCaptureSetup != 0) {
+					if (RxKeyboard.IsDown((int)Keyboard.C) && videoCaptureSetup != 0) {
 						// Pans toward the cursor at a speed proportional to its distance from
 						// screen center; y is flipped because screen y grows downward.
 						double xCenterOffset = RxMouse.x - m_view.width/2;
@@ -558,12 +558,12 @@ namespace game.scene {
 			uint videoCaptureSetup = (uint)RxLaunchParameters.GetInt("videoCaptureSetup");
 
 			if (RxLaunchParameters.GetInt("keyboardMove") == 0 &&
-				RxKeyboard.IsDown(Keyboard.TAB) == false) {
+				RxKeyboard.IsDown((int)Keyboard.TAB) == false) {
 
-				if (RxKeyboard.IsPressed(Keyboard.LEFT) ||
-					RxKeyboard.IsPressed(Keyboard.RIGHT) ||
-					RxKeyboard.IsPressed(Keyboard.UP) ||
-					RxKeyboard.IsPressed(Keyboard.DOWN)) {
+				if (RxKeyboard.IsPressed((int)Keyboard.LEFT) ||
+					RxKeyboard.IsPressed((int)Keyboard.RIGHT) ||
+					RxKeyboard.IsPressed((int)Keyboard.UP) ||
+					RxKeyboard.IsPressed((int)Keyboard.DOWN)) {
 
 					m_state = STATE_FREE;
 				}
@@ -571,12 +571,12 @@ namespace game.scene {
 
 			// capture mouse
 			if (videoCaptureSetup != 0) {
-				if (RxKeyboard.IsPressed(Keyboard.C)) {
+				if (RxKeyboard.IsPressed((int)Keyboard.C)) {
 					m_state = STATE_FREE;
 				}
 			}
 
-			if (RxKeyboard.IsPressed(Keyboard.SPACE) && videoCaptureSetup == 0) {
+			if (RxKeyboard.IsPressed((int)Keyboard.SPACE) && videoCaptureSetup == 0) {
 				m_zoomScale = 1;
 			}
 		}

@@ -152,7 +152,7 @@ namespace game.scene{
 		/// playerClass 3 means the class is not given; the local player's class is used instead
 		/// when a player exists. Returns null for a null or empty name.
 		/// </summary>
-		public static string GetInventoryImageUrl(string itemName, bool largeImage, uint playerClass = ( uint )3u, bool useBaseIcon = false)
+		public static string GetInventoryImageUrl(string itemName, bool largeImage = true, uint playerClass = ( uint )3u, bool useBaseIcon = false)
 		{;
 			if( itemName == null || (int)((itemName as string).Length) == 0 )
 			{
@@ -238,7 +238,7 @@ namespace game.scene{
 		/// For icon "abc" this gives "items/abc/abc_inv_lg.jxr" when large, or
 		/// "items/abc/abc_inv_sm.jxr" otherwise. A null icon gives null.
 		/// </summary>
-		public static string GetInventoryImageUrlFromIconName(string iconName, bool largeImage)
+		public static string GetInventoryImageUrlFromIconName(string iconName, bool largeImage = false)
 		{;
 			if( iconName != null )
 			{

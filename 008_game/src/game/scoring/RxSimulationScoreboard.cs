@@ -166,7 +166,7 @@ namespace game.scoring {
 		
 		public static int GetMaxPlayerValueForStatistic(string statName) {
 			// Before any results are parsed the table is unset, so every statistic reads as 0.
-			if (s_maxPlayerStatistics && s_maxPlayerStatistics.hasOwnProperty(statName)) {
+			if (s_maxPlayerStatistics != null && s_maxPlayerStatistics.hasOwnProperty(statName)) {
 				return s_maxPlayerStatistics[statName];
 			}
 			return 0;
@@ -265,7 +265,7 @@ namespace game.scoring {
 			return null;
 		}
 
-		public static RxStatistics_Statistic GetSpecificStatisticForPlayerIndex(int playerIndex, string statName, bool lifetimeStat) {
+		public static RxStatistics_Statistic GetSpecificStatisticForPlayerIndex(int playerIndex, string statName, bool lifetimeStat = false) {
 			if (s_currentPlayerStats == null) {
 				return null;
 			}

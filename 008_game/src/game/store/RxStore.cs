@@ -260,7 +260,7 @@ namespace game.store
 		/// Requests the latest copy of the data from the server.
 		/// If a request is currently in progress, this will set a flag to indicate that we should retrieve the store data again once the current request is complete.
 		/// </summary>
-		public virtual void RetrieveStoreFromServer(bool forceUpdate, bool updatePlayerRecord = false)
+		public virtual void RetrieveStoreFromServer(bool forceUpdate = false, bool updatePlayerRecord = false)
 		{
 			//Never update the store while the game is loading
 			if (RxMaster.GetGameState() == 1)
@@ -873,7 +873,7 @@ namespace game.store
 		/// callers cannot tell the two cases apart. With an item filter, only offers containing
 		/// exactly that single item pass.
 		/// </summary>
-		public virtual Vector<RxStore_OfferInfo> GetOffersByStore(string storeName, string itemFilter)
+		public virtual Vector<RxStore_OfferInfo> GetOffersByStore(string storeName, string itemFilter = null)
 		{
 			RxStore_AisleInfo aisle = RxStore.instance.GetAisleByName(storeName);
 			if (aisle != null)
@@ -1662,7 +1662,7 @@ namespace game.store
 		/// <summary>
 		/// Gets an offer by aisle and name (and optionally quantity) allowing for multiple matches.
 		/// </summary>
-		public virtual RxStore_OfferInfo GetOfferByAisleAndItem(string aisleName, string itemName, int qty, int currency = -1)
+		public virtual RxStore_OfferInfo GetOfferByAisleAndItem(string aisleName, string itemName, int qty = -1, int currency = -1)
 		{
 			if (itemName == null || string.Empty == itemName)
 			{

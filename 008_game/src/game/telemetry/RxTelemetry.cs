@@ -78,7 +78,7 @@ namespace game.telemetry
 			game.network.RxTransactionServer.instance.SendMessage(@event);
 		}//End function
 		
-		public static void SendUIPanelActionTelemetryEvent(string panelId, string action, string vendorId)
+		public static void SendUIPanelActionTelemetryEvent(string panelId, string action, string vendorId = null)
 		{
 			game.messages.telemetry.RxTelemetry_UIPanelActionEvent @event = new game.messages.telemetry.RxTelemetry_UIPanelActionEvent();
 			@event.panelId = panelId;

@@ -25,5 +25,11 @@ namespace flash.globalization
 
 		/// <summary>Digits after the decimal separator.</summary>
 		public int fractionalDigits { get; set; }
+
+		/// <summary>The number with the locale's group and decimal separators and fractionalDigits digits.</summary>
+		public string formatNumber(double value)
+		{
+			return value.ToString("N" + fractionalDigits, m_culture);
+		}
 	}
 }

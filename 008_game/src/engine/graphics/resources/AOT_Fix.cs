@@ -666,7 +666,7 @@ namespace engine.graphics.resources
         /// then float2 the offsets are 0 and 3, and the vertex size is 20 bytes, which is 5 units.
         /// A dynamic buffer is filled with zeros so that it is ready before its first real upload.
         /// </summary>
-        public virtual bool Create(Stage3DProxy stage3DProxy, int numVertices, Vector<string> componentFormats, bool isDynamic)
+        public virtual bool Create(Stage3DProxy stage3DProxy, int numVertices, Vector<string> componentFormats, bool isDynamic = false)
         {
             if (componentFormats == null)
             {

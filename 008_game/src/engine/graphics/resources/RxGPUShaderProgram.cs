@@ -71,7 +71,7 @@ namespace engine.graphics.resources
 			}
 		}
 		
-		public virtual void LoadShaders(Stage3DProxy stage3DProxy, string vertexShaderURL, string fragmentShaderURL, Delegate onCompleteFunc, object param)
+		public virtual void LoadShaders(Stage3DProxy stage3DProxy, string vertexShaderURL, string fragmentShaderURL, Delegate onCompleteFunc = null, object param = null)
 		{
 			this.m_vertexShaderURL = vertexShaderURL;
 			this.m_fragmentShaderURL = fragmentShaderURL;
@@ -162,7 +162,7 @@ namespace engine.graphics.resources
 			return m_fragmentShader;
 		}
 		
-		public virtual Program3D GetShaderProgram(Vector<uint> textureFormats)
+		public virtual Program3D GetShaderProgram(Vector<uint> textureFormats = null)
 		{
 			if (m_fragmentShader != null) {
 				// Texture formats select a fragment permutation. Each permutation is uploaded on

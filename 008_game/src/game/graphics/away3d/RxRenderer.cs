@@ -1137,7 +1137,7 @@ namespace game.graphics.away3d {
             // minHigherResHudHeight is overwritten two lines below. Example: a value of 60 with a
             // UI scale of 1.5 gives 90. Then the low rectangle is 1024 x 630 and the high one 1280
             // x 630 for the sizes above.
-            uint minHigherResHudHeight = (uint)(backBufferHeight <= 768u ? minHudHeight : RxLaunchParameters.GetInt("minHudHeightHighRes"));
+            uint minHigherResHudHeight = (uint)(backBufferHeight <= 768u ? minHudHeight : (uint)RxLaunchParameters.GetInt("minHudHeightHighRes"));
             minHudHeight = (uint)(minHudHeight * RxUI.rootScaleFactor);
             minHigherResHudHeight = minHudHeight;
             m_sceneLowScissorRect = new Rectangle(0, 0, (double)gBufferWidth, (double)gBufferHeight - minHudHeight);
@@ -1346,7 +1346,7 @@ namespace game.graphics.away3d {
         /// A null image gives a material with no texture, which is still bound to the world-object
         /// family.
         /// </summary>
-        public virtual RxMaterial MakeWorldObjectMaterial(RxAssetImage image, uint features)
+        public virtual RxMaterial MakeWorldObjectMaterial(RxAssetImage image = null, uint features = 0)
         {
             RxMaterial material = new RxMaterial(image == null ? null : image.GetGPUTexture());
             RxMaterialPass materialPass = material.GetPass(0u);
@@ -1701,7 +1701,7 @@ namespace game.graphics.away3d {
             // A G-buffer failure throws. The ready signal is then never raised for this context.
             if (!m_gbuffer.Create(_stage3DProxy, 0u, 0u, 0u, (uint)numGBufferChannels))
             {
-                throw new RxException("Failed GBuffer.Create(): ", new { numGBufferTextures = numGBufferChannels }, null);
+                throw _root.Error_fn.Error(new RxException("Failed GBuffer.Create(): ", _root.Object_fn.Object(new string[]{"numGBufferTextures"}, new object[]{numGBufferChannels}), null));
             }
 
             // Create postfx buffers

@@ -65,7 +65,7 @@ namespace game.graphics.vfx
 		
 		public virtual void ParseFromXML(RxXMLNode node, string url)
 		{
-			_root.Object attributes = node.GetAttributes();
+			_root.Object attributes = (_root.Object)node.GetAttributes();
 			
 			// set the chain name
 			this.m_name = attributes["name"];
@@ -77,7 +77,7 @@ namespace game.graphics.vfx
 				for (int i = 0; i < numChildNodes; i++)
 				{
 					RxXMLNode childNode = node.GetChildren()[i];
-					_root.Object childAttributes = childNode.GetAttributes();
+					_root.Object childAttributes = (_root.Object)childNode.GetAttributes();
 					// Only the exact value "1" disables a child; any other value, or no attribute,
 					// keeps it.
 					if (childAttributes["disabled"] != "1")

@@ -36,7 +36,7 @@ namespace game.graphics.vfx
 
 		#region INIT/DEINIT
 
-        public RxWorldMaterialFX(RxMaterialPass materialPass) : base()
+        public RxWorldMaterialFX(RxMaterialPass materialPass = null) : base()
         {
 			InitMaterialFX(materialPass);
 		}

@@ -193,7 +193,7 @@ namespace game.graphics.vfx
 		
 		
 		// set the model
-		virtual public void SetModel(RxAssetModel model, Delegate onLoadListener)
+		virtual public void SetModel(RxAssetModel model, Delegate onLoadListener = null)
 		{
 			m_model = model;
 			m_onLoadListener = onLoadListener;

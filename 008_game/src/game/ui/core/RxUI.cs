@@ -299,7 +299,7 @@ namespace game.ui.core
         }
 
         /// PostLoadAssets
-        public static void PostLoadAssets(Delegate callback)
+        public static void PostLoadAssets(Delegate callback = null)
         {
     	}
 
@@ -1605,7 +1605,7 @@ namespace game.ui.core
 			{
 				s_showLevelCompleteOnLoad = false;
 
-				Rx3DDialogManager.instance.ShowLevelCompleteDialog(RxMaster.GetMapName());
+				Rx3DDialogManager.instance.ShowLevelCompleteDialog(RxMaster.GetMapName(), null);
 			}
 			else if (s_checkForPlayableBounties)
 			{
@@ -2505,7 +2505,7 @@ namespace game.ui.core
             SendTelemetryEvent(RxTelemetry_Send_UI_Event.TYPE_KEYBOARD_PRESS, inJSON);
         }
 
-        public static void SendItemEquipTelemetryEvent(RxItemRecord item, string uiAction, int itemComparison, RxItemRecord replacedItem = null)
+        public static void SendItemEquipTelemetryEvent(RxItemRecord item, string uiAction, int itemComparison = 0, RxItemRecord replacedItem = null)
         {
 			if (item == null)
 			{

@@ -44,7 +44,7 @@ namespace game.ui.core
 		/// </summary>
 		public static RxTelemetry_UIInfo CreateUITelemetryDataObject2(
 			string panelId,
-			string vendorId,
+			string vendorId = null,
 			string offerId = null,
 			string missionId = null)
 		{

@@ -60,7 +60,7 @@ namespace game.ui.tutorial
 		/// Clears any earlier command list first, so loading again replaces the steps rather than
 		/// appending to them.
 		/// </summary>
-		public virtual void LoadXML( string url, bool executeOnLoad )
+		public virtual void LoadXML( string url, bool executeOnLoad = true )
 		{
 			m_commands.length = 0;
 			m_assetXML = RxAssetXML.Load( url, 3 );

@@ -1345,7 +1345,7 @@ namespace game.ui3d.arena
 				if (rank > 0 && rank != this.m_currentLeaderboardRank)
 				{
 					this.m_currentLeaderboardRank = rank;
-					this.m_rankNumber.text = RxLocalizationManager.FormatNumber(this.m_currentLeaderboardRank, 0u, false);
+					this.m_rankNumber.text = RxLocalizationManager.FormatNumber(this.m_currentLeaderboardRank, 0, false);
 					this.m_rankNumber.visible = true;
 				}
 			}

@@ -65,14 +65,14 @@ namespace game.ui3d.battlepets
             {
                 m_fuseMaxLevelBtn = element as RxButton;
                 m_fuseMaxLevelBtn.SetLabel("Max");
-                m_fuseMaxLevelBtn.SetCallback(ShowFuseWithGemsDialog, false);
+                m_fuseMaxLevelBtn.SetCallback(ShowFuseWithGemsDialog, _root.Array_fn.Array(false));
                 m_fuseMaxLevelBtn.visible = RxLaunchParameters.GetBoolean("battlepetsFusionWithGems_MaxLevelBtnAvailable");
             }
             else if (name == "fuseNextLevelButton")
             {
                 m_fuseNextLevelBtn = element as RxButton;
                 m_fuseNextLevelBtn.SetLabel("Next");
-                m_fuseNextLevelBtn.SetCallback(ShowFuseWithGemsDialog, true);
+                m_fuseNextLevelBtn.SetCallback(ShowFuseWithGemsDialog, _root.Array_fn.Array(true));
                 m_fuseNextLevelBtn.visible = RxLaunchParameters.GetBoolean("battlepetsFusionWithGems_NextLevelBtnAvailable");
             }
             else if(name == "descLabel")

@@ -26,7 +26,7 @@ public class RxBattlePetsRaidDefensePanel : RxBattlePetsRaidPanelBase {
 	
 	// Constructor
 	public RxBattlePetsRaidDefensePanel()
-		: base("pet_raid_defenders", xflSymbolName)
+		: base("pet_raid_defenders", null)
 	{
 		transformCenter = "center";
 	}

@@ -839,7 +839,7 @@ namespace game.ui3d.battlepets
 			{
 				string resourceItem = matchRerollCost.currencyItem;
 				int resourceAmount = (int)matchRerollCost.price;
-				int resourceInStorage = RxBuildingManager.instance.GetCurrentResourceAmount(resourceItem);
+				int resourceInStorage = (int)RxBuildingManager.instance.GetCurrentResourceAmount(resourceItem);
 				if (resourceInStorage < resourceAmount)
 				{
 					canAfford = false;

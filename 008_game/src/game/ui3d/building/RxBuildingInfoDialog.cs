@@ -35,6 +35,10 @@ namespace game.ui3d.building{
 		
 		private bool m_isCurrencyStorage;
 		
+		public RxBuildingInfoDialog(RxBuilding building, string xflFileName = "building_dialog", string symbolName = null) : base(building, xflFileName, symbolName)
+		{
+		}
+		
 		
 		override protected void OnSkinPartAdded(string name, RxUI3DElement element)
 		{

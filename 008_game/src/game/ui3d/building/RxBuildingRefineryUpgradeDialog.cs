@@ -51,7 +51,7 @@ namespace game.ui3d.building {
                 if (this.m_productionSlotIcon != null) {
                     this.m_productionSlotIcon.SetIconUrl(game.scene.RxItemPackageAsset.GetInventoryImageUrl(this.m_refineryBuilding.GetNextLevelItemGenerated(), true, 3, false), false);
                     var toolTipObj = _root.Object_fn.Object();
-                    toolTipObj.titleId = "building_tooltip_refineryUpgradeSlot";
+                    ((dynamic)toolTipObj).titleId = "building_tooltip_refineryUpgradeSlot";
                     this.m_productionSlotIcon.SetTooltip(toolTipObj, "top", null, null, null, null, -1, 0, 0);
                 }
                 if (this.m_readyInLabel != null) {

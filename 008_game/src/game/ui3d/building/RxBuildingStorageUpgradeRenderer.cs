@@ -144,7 +144,7 @@ namespace game.ui3d.building
 				string subType = _root.String.charAt(buildingType, _root.String.get_length(buildingType) - 1);
 				int subId = -1;
 				if (subType == "A"  || subType == "B" || subType == "C")
-					subId = _root.String.charCodeAt(subType, 0) - 65;
+					subId = (int)_root.String.charCodeAt(subType, 0) - 65;
 				
 				RxBuildingUpgradeDialog dialog = new RxBuildingUpgradeDialog(building, subId,"building_dialog");
 				dialog.ShowModal(true);

@@ -59,6 +59,14 @@ namespace game.ui3d.building
 		private RxButton m_infoButton;
 		
 		private int m_selectedWorker = -1;
+
+		/// <summary>
+		/// selectedWorker picks the worker slot the dialog opens on (-1 lets it choose).
+		/// </summary>
+		public RxBuildingUpgradeDialog(RxBuilding building, int selectedWorker = -1, string xflFileName = "building_dialog", string symbolName = null) : base(building, xflFileName, symbolName)
+		{
+			m_selectedWorker = selectedWorker;
+		}
 		
 		/// <summary>
 		/// Parts start hidden here. RefreshDialogState decides later which of them are shown.

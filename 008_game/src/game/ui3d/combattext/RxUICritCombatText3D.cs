@@ -21,6 +21,15 @@ namespace game.ui3d.combattext
 		
 		private RxUICombatTextField3D m_labelContainer;
 		private RxUICombatTextField3D m_damageContainer;
+
+		/// <summary>
+		/// The label shows localeId; type picks the crit or super crit animation.
+		/// </summary>
+		public RxUICritCombatText3D(uint type, string xflFileName, string symbol, string localeId, uint overrideColor = 0) : base(xflFileName, symbol, overrideColor)
+		{
+			m_type = type;
+			m_localeId = localeId;
+		}
 		
 		protected override void ProcessItem(dynamic json, dynamic item)
 		{	
@@ -39,7 +48,7 @@ namespace game.ui3d.combattext
 					break;
 				
 				default:
-					base.ProcessItem(json, item);
+					base.ProcessItem((object)json, (object)item);
 					break;
 			}
 		}
@@ -52,7 +61,7 @@ namespace game.ui3d.combattext
 		
 			// Without a font the number text stays unset.
 			if (m_damageContainer.font != null)
-				m_damageContainer.text = RxLocalizationManager.FormatNumber(m_data, 0, false);
+				m_damageContainer.text = RxLocalizationManager.FormatNumber(PlayScript.DynamicRuntime.PSConverter.ToNumber(m_data), 0, false);
 		}
 			
 		public override void SetWorldPos(RxVector4 linkedWorldPos)

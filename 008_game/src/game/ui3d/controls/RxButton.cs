@@ -290,7 +290,7 @@ namespace game.ui3d.controls
 			}
 		}
 
-		public virtual void SetIconUrl(string url, bool supportsHiRes=false)
+		public virtual void SetIconUrl(string url = null, bool supportsHiRes=false)
 		{
 			if (this.m_icon != null) 
 			{
@@ -407,7 +407,7 @@ namespace game.ui3d.controls
 		/// hideIfZero is requested. For example, price 0 with defaults shows the label's free text
 		/// and no icon.
 		/// </summary>
-		public virtual void SetPriceValue(int price, int currency, bool hideIfZero=false, string currencyUrlOverride=null, bool keepIconSize=false, bool showFreeStringIfZero=true)
+		public virtual void SetPriceValue(int price, int currency = 0, bool hideIfZero=false, string currencyUrlOverride=null, bool keepIconSize=false, bool showFreeStringIfZero=true)
 		{
 			_root.Array args = Support.CreateArgumentsArray(new Action<int, int, bool, string, bool, bool>(this.SetPriceValue), price, currency, hideIfZero, currencyUrlOverride, keepIconSize, showFreeStringIfZero);
 			if (this.m_childrenCreated) 
@@ -462,7 +462,7 @@ namespace game.ui3d.controls
 			}
 		}
 
-		public virtual void SetPriceValueToOffer(RxStore_OfferInfo offer, bool hideIfZero)
+		public virtual void SetPriceValueToOffer(RxStore_OfferInfo offer, bool hideIfZero = false)
 		{
 			_root.Array args = Support.CreateArgumentsArray(new Action<RxStore_OfferInfo, bool>(this.SetPriceValueToOffer), offer, hideIfZero);
 			if (!this.m_childrenCreated) 
@@ -525,7 +525,7 @@ namespace game.ui3d.controls
 					}
 					else 
 					{
-						this.m_priceIcon.SetUrl(RxStore.GetIconUrlForCurrency(sellCurrency), false);
+						this.m_priceIcon.SetUrl(RxStore.GetIconUrlForCurrency(sellCurrency, true), false);
 					}
 				}
 			}
@@ -545,7 +545,7 @@ namespace game.ui3d.controls
 			this.m_clickSound = value;
 		}
 
-		public virtual void SetCounterValue(int value, bool hideIfZero=true)
+		public virtual void SetCounterValue(int value = 0, bool hideIfZero=true)
 		{
 			// Zero is hidden by default; pass hideIfZero false to show a 0 counter.
 			bool isVisible = hideIfZero == false || value != 0;
@@ -631,7 +631,7 @@ namespace game.ui3d.controls
 			return this.m_applyMouseDownFilter;
 		}
 
-		public virtual void FlipBackgroundImage(bool flipHorizontal, bool flipVertical)
+		public virtual void FlipBackgroundImage(bool flipHorizontal, bool flipVertical = false)
 		{
 			_root.Array args = Support.CreateArgumentsArray(new Action<bool, bool>(this.FlipBackgroundImage), flipHorizontal, flipVertical);
 			if (this.m_childrenCreated) 
@@ -647,7 +647,7 @@ namespace game.ui3d.controls
 				AddInternalInitCallback(new Action<bool, bool>(this.FlipBackgroundImage), args);
 			}
 		}
-		public virtual void FlipIconImage(bool flipHorizontal, bool flipVertical)
+		public virtual void FlipIconImage(bool flipHorizontal, bool flipVertical = false)
 		{
 			_root.Array args = Support.CreateArgumentsArray(new Action<bool, bool>(this.FlipIconImage), flipHorizontal, flipVertical);
 			if (this.m_childrenCreated) 
@@ -1157,6 +1157,11 @@ namespace game.ui3d.controls
 		{
 			this.m_autoLayoutIcon = autoLayout;
 			InvalidateBounds();
+		}
+
+		public virtual void SetAutoLayoutLabel(bool autoLayout)
+		{
+			SetAutoLayoutLabel(autoLayout, autoLayout);
 		}
 
 		public virtual void SetAutoLayoutLabel(bool layoutX, bool layoutY)

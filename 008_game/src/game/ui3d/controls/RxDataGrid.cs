@@ -265,7 +265,7 @@ namespace game.ui3d.controls
 			InvalidateLayout(false);
 		}
 		
-		public virtual void InvalidateLayout(bool numItemsChanged)
+		public virtual void InvalidateLayout(bool numItemsChanged = false)
 		{
 			// This overwrites rather than ORs the flag, so a later call with false before
 			// UpdateLayout drops a pending item-count change for SetViewRect.
@@ -400,7 +400,7 @@ namespace game.ui3d.controls
 			m_needsSetup = true;
 		}
 
-		public virtual void SetClippingEnabled(bool value)
+		public virtual void SetClippingEnabled(bool value = true)
 		{
 			m_clippingEnabled = value;
 			if (!value)
@@ -462,12 +462,12 @@ namespace game.ui3d.controls
 			if (m_scrollHelper != null) m_scrollHelper.ScrollTo(m_layout.GetScrollPositionForPage(pageIndex), duration);
 		}
 		
-		public virtual void ScrollToNextPage(double duration)
+		public virtual void ScrollToNextPage(double duration = 0.3)
 		{
 			ScrollToPage(m_layout.currentPage + 1, duration);
 		}
 		
-		public virtual void ScrollToPreviousPage(double duration)
+		public virtual void ScrollToPreviousPage(double duration = 0.3)
 		{
 			ScrollToPage(m_layout.currentPage - 1, duration);
 		}
@@ -951,7 +951,7 @@ namespace game.ui3d.controls
 		// Scroller Component
 		//--------------------
 		
-		public virtual void SetScrollBarComponent(RxScrollBarBase component, bool pageScrolling = false)
+		public virtual void SetScrollBarComponent(RxScrollBarBase component = null, bool pageScrolling = false)
 		{
 			if (m_scrollHelper != null) m_scrollHelper.SetScrollBar(component, m_layout.IsVerticalLayout());
 			// Touch scrolling is switched on only when the launch parameter allows it; clipping is
@@ -974,7 +974,7 @@ namespace game.ui3d.controls
 		}
 		
 		
-		public virtual void SetTouchScrollingEnabled(bool val, bool pullEnabled)
+		public virtual void SetTouchScrollingEnabled(bool val = true, bool pullEnabled = true)
 		{
 			//---No cross-platform support---
 			if (!RxLaunchParameters.GetBoolean("enableTouchScrolling")) return;
@@ -1010,7 +1010,7 @@ namespace game.ui3d.controls
 			SetSelectedIndex(index, sendEvent);
 		}
 
-		public virtual void SetSelectedIndex(int value, bool sendEvent = true)
+		public virtual void SetSelectedIndex(int value = -1, bool sendEvent = true)
 		{
 			m_selectionHelper.SetSelectedIndex(value, sendEvent);
 		}
@@ -1030,7 +1030,7 @@ namespace game.ui3d.controls
 			}
 		}
 		
-		public virtual void UpdateLayout(bool forceLayoutUpdate, bool layoutOnly, bool forceSetup = false)
+		public virtual void UpdateLayout(bool forceLayoutUpdate = false, bool layoutOnly = false, bool forceSetup = false)
 		{
 			if (!IsConfigured() || !m_layoutEnabled) return;
 			

@@ -491,7 +491,7 @@ namespace game.ui3d.controls{
 			m_hasPreviewInfo = hasInfo;
 		}
 
-		public virtual void SetAutoLayout(bool value)
+		public virtual void SetAutoLayout(bool value = true)
 		{
 			m_autoLayout = value;
 			InvalidateBounds(false);
@@ -1001,7 +1001,7 @@ namespace game.ui3d.controls{
 			}
 		}
 		
-		public virtual void SetTryToUsePreviewItemForTooltip(bool usePreview)
+		public virtual void SetTryToUsePreviewItemForTooltip(bool usePreview = true)
 		{
 			m_tryToUsePreviewItemForTooltip = usePreview;
 		}
@@ -1875,7 +1875,7 @@ namespace game.ui3d.controls{
 							if (!m_isInventorySlot || !(activePanel is RxInventoryPanel) || ((RxInventoryPanel) activePanel).GetCurrentView() != "stash")
 							{
 								showTooltip = false;
-								Rx3DDialogManager.instance.ShowLockboxDialog(m_itemRecord, !IsConfigFlagSet(CONFIG_INVENTORY_ITEM));
+								Rx3DDialogManager.instance.ShowLockboxDialog(m_itemRecord, !IsConfigFlagSet(CONFIG_INVENTORY_ITEM), null, null);
 							}
 						}
 						else if (m_itemRecord.IsInventoryChest())

@@ -477,7 +477,7 @@ namespace game.ui3d.controls
 			}
 		}
 		
-		public virtual void SetAnimCompleteCallback(Delegate callback, bool resetLockbox)
+		public virtual void SetAnimCompleteCallback(Delegate callback, bool resetLockbox = false)
 		{
 			m_resetLockbox = resetLockbox;
 			m_animCompleteCallback = callback;

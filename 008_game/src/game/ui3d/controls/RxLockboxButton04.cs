@@ -338,7 +338,7 @@ namespace game.ui3d.controls
 
             // The blade group starts spinning at 1 s and takes 1.5 s, so it finishes at 2.5 s.
             // LockboxShake is called only when this spin completes.
-            Tween.to(m_blades, 1.5, new { delay = 1, onComplete = LockboxShake, rotation = -270, ease = Cubic.easeInOut });
+            Tween.to(m_blades, 1.5, new { delay = 1, onComplete = new System.Action(LockboxShake), rotation = -270, ease = Cubic.easeInOut });
 
             // Starting at 2.5 s, right after the spin ends, the blades collapse back to (0,0) and
             // fade out. With a stagger of 0.05 s, blade 08 starts at 2.85 s and is gone by 3.2 s.

@@ -45,9 +45,9 @@ namespace game.ui3d.controls
                 // The grid grows to fit its items, so LayoutChildren can size the background from
                 // the grid's measured width and height.
                 this.m_dataGrid.GetLayout().SetSizeToContent(true);
-                ((m_dataGrid.addEventListener("childClicked", (System.Delegate)
-                (__fn = new Action<RxDataGridEvent>(this.OnMenuItemSelected)), false, 0U, true)));
-                ((m_dataGrid.addEventListener("setup", (System.Delegate)new Action<RxDataGridEvent>(this.OnDataGridInitialized), false, 0U, true)));
+                m_dataGrid.addEventListener("childClicked", (System.Delegate)
+                (__fn = new Action<RxDataGridEvent>(this.OnMenuItemSelected)), false, 0, true);
+                m_dataGrid.addEventListener("setup", (System.Delegate)new Action<RxDataGridEvent>(this.OnDataGridInitialized), false, 0, true);
             }));
 
         }
@@ -247,7 +247,7 @@ namespace game.ui3d.controls
             base.OnAddedToStage();
             // A stage-wide mouse-down listener supplies the close-on-outside-tap behaviour. It is
             // added with a weak reference, so the listener does not keep the menu alive.
-            this.stage.addEventListener("mouseDown", new Action<Event>(this.OnStageMouseDown), false, 0U, true);
+            this.stage.addEventListener("mouseDown", new Action<Event>(this.OnStageMouseDown), false, 0, true);
         }
 
         protected override void OnRemovedFromStage()

@@ -257,7 +257,7 @@ namespace game.ui3d.controls {
 			}
 		}
 
-		public virtual void SetInfoTextLocaleId(string localeId, _root.Array @params = null)
+		public virtual void SetInfoTextLocaleId(string localeId = null, _root.Array @params = null)
 		{
 			var boundArguments = PlayScript.Support.CreateArgumentsArray(new System.Action<string, _root.Array>(SetInfoTextLocaleId), new object[] { localeId, @params });
 			

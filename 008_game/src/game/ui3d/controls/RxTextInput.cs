@@ -205,7 +205,7 @@ namespace game.ui3d.controls
 			m_promptLabel.SetLocaleId(promptLocaleId, @params);
 		}
 		
-		virtual public void SetPromptFontColor(double r, double g, double b, double a)
+		virtual public void SetPromptFontColor(double r, double g, double b, double a = 1)
 		{
 			if ((object)m_promptLabel == null)
 			{

@@ -205,7 +205,7 @@ namespace game.ui3d.controls{
 		/// @param value The value to set the text label to.
 		/// @param showFreeStringIfZero If true, the string "Free" will be displayed if the value is 0.
 		/// @param customLocaleId An optional locale ID to use instead of locale_label_number.
-		virtual public void SetTextToFormattedInt(int value, bool showFreeStringIfZero, int maxPossible = - 1, string customLocaleId = null)
+		virtual public void SetTextToFormattedInt(int value, bool showFreeStringIfZero = false, int maxPossible = - 1, string customLocaleId = null)
 		{
 		}
 		
@@ -226,7 +226,7 @@ namespace game.ui3d.controls{
 		}
 		
 		
-		virtual public void SetLocaleId(string localeId, Array localParams = null, bool force = false)
+		virtual public void SetLocaleId(string localeId = null, Array localParams = null, bool force = false)
 		{
 		}
 		
@@ -274,7 +274,7 @@ namespace game.ui3d.controls{
 		/// maximum, so 5 with max 10 gives the two-parameter label_number_with_max and 5 alone
 		/// gives label_number.
 		/// </summary>
-		virtual public void SetLabelToFormattedInt(int value, bool showFreeStringIfZero, int maxPossible = - 1)
+		virtual public void SetLabelToFormattedInt(int value, bool showFreeStringIfZero = false, int maxPossible = - 1)
 		{
 			if(showFreeStringIfZero == true && value == 0)
 			{

@@ -1489,12 +1489,12 @@ namespace game.ui3d.controls
 			else
 			{
 				if (Dynamic.hasOwnProperty(_data, "htmlText"))
-					htmlText = data.htmlText;
+					htmlText = _data.htmlText;
 				else if (Dynamic.hasOwnProperty(_data, "text"))
-					text = data.text;
+					text = _data.text;
 
 				if (Dynamic.hasOwnProperty(_data, "color"))
-					color = data.color as RxVector4;
+					color = _data.color as RxVector4;
 			}
 
 			InvalidateDisplayState();

@@ -730,7 +730,7 @@ namespace game.ui3d.core {
 				this.UpdateScrollBarPositions();
 			}
 		}
-		public virtual void SetTouchScrollingEnabled( Boolean value, Boolean pullEnabled ) {
+		public virtual void SetTouchScrollingEnabled( Boolean value, Boolean pullEnabled = true ) {
 			this.m_touchScrollingEnabled = value;
 			this.m_pullEnabled = pullEnabled;
 			if ( value && this.m_content != null ) {

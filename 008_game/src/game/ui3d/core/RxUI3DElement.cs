@@ -930,7 +930,7 @@ namespace game.ui3d.core
 			return inverseMatrix.Transform2DPoint( x, y );
 		}
 		
-		public virtual RxVector4 localToGlobal( double x, double y ) {
+		public virtual RxVector4 localToGlobal( double x = 0, double y = 0 ) {
 			return concatenatedMatrix.Transform2DPoint( x, y );
 		}
 		
@@ -1351,7 +1351,7 @@ namespace game.ui3d.core
 		}
 						
 		// the newer, more functional type of tooltip
-		public virtual void SetTooltip(object tooltipData, string tooltipPlacement = "top", Point tooltipAnchorPoint = null, System.Type tooltipClass = null, string xflFileName = null, string xflSymbolName = null, int tooltipLayer = -1, double tooltipDelay = 0.0, uint showType = 0) {
+		public virtual void SetTooltip(object tooltipData = null, string tooltipPlacement = "top", Point tooltipAnchorPoint = null, System.Type tooltipClass = null, string xflFileName = null, string xflSymbolName = null, int tooltipLayer = -1, double tooltipDelay = 0.0, uint showType = 0) {
 			if (m_tooltipInfo == null) {
 				m_tooltipInfo = new RxTooltipElementInfo();
 			}

@@ -532,7 +532,7 @@ namespace game.ui3d.core
             return cbs;
         }
 
-        protected virtual void AddInternalInitCallback(Delegate callback, _root.Array @params)
+        protected virtual void AddInternalInitCallback(Delegate callback, _root.Array @params = null)
         {
             global::_root.Vector<engine.core.RxCallback> cbs = this.GetInternalInitCallbacks(); //: Vector.<RxCallback>
             cbs.push(new engine.core.RxCallback(callback, @params));

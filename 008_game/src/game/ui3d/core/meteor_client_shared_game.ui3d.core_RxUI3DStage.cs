@@ -968,7 +968,7 @@ namespace game.ui3d.core {
 			}
 		}
 
-		public static void HideSpotlight(object owner, bool force = false)
+		public static void HideSpotlight(object owner = null, bool force = false)
 		{
 			if (s_spotlight != null)
 			{

@@ -131,7 +131,7 @@ namespace game.ui3d.debug
 			}
 			else
 			{
-				AddInternalInitCallback((Action<Vector<object>>)this.SetDataSource, dataSource);
+				AddInternalInitCallback((Action<Vector<object>>)this.SetDataSource, Array_fn.Array((object)dataSource));
 			}
 		}
 		

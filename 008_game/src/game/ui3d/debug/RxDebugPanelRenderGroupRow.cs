@@ -100,7 +100,7 @@ namespace game.ui3d.debug
 			}
 			else
 			{
-				AddInternalInitCallback((System.Action<object>)SetData, data);
+				AddInternalInitCallback((System.Action<object>)SetData, Array_fn.Array(data));
 			}
 		}
 		

@@ -140,7 +140,7 @@ namespace game.ui3d.debug
 			}
 			else
 			{
-				AddInternalInitCallback((Action<object, Vector<string>, Delegate>)SetDataSourceForFilteredGrid, filterData, filterKeys, filterFunc);
+				AddInternalInitCallback((Action<object, Vector<string>, Delegate>)SetDataSourceForFilteredGrid, Array_fn.Array(filterData, filterKeys, filterFunc));
 			}	
 			
 			// This also runs when the call has only been queued; RefreshGrid then gives up early

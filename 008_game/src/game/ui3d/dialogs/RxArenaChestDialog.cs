@@ -151,7 +151,7 @@ namespace game.ui3d.dialogs
             }
             else
             {
-                AddInternalInitCallback(SetIsPreviewMode, isPreview);
+                AddInternalInitCallback(SetIsPreviewMode, Array_fn.Array(isPreview));
             }
 		}
 		
@@ -192,7 +192,7 @@ namespace game.ui3d.dialogs
 			else
 			{
 				// Queued like SetIsPreviewMode; the list is rebuilt again when the callback runs.
-				AddInternalInitCallback(SetRewardData, missionName);
+				AddInternalInitCallback(SetRewardData, Array_fn.Array(missionName));
 			}
 		}
 		

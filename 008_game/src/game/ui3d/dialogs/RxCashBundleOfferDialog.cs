@@ -38,6 +38,10 @@ namespace game.ui3d.dialogs
 		
 		private RxTextLabel m_savingsLabel;
 		
+		public RxCashBundleOfferDialog(string xflFileName = "bundle_offer", string xflSymbolName = null) : base(xflFileName, xflSymbolName)
+		{
+		}
+		
 		private RxTextLabel m_savingsTitle;
 		
 		private RxBitmap m_savingsBkg;

@@ -954,7 +954,7 @@ namespace game.ui3d.dialogs
 			}
 		}
 
-		virtual public void ToggleBusyState(bool value, string label = null, bool forceDisableCloseButton = false)
+		virtual public void ToggleBusyState(bool value = true, string label = null, bool forceDisableCloseButton = false)
 		{
 			Array internalCallbackArguments = Support.CreateArgumentsArray(new Action<bool, string, bool>(ToggleBusyState), new object[]{value, label, forceDisableCloseButton });
 			if (false == m_childrenCreated)

@@ -152,7 +152,7 @@ namespace game.ui3d.dialogs
 		
 		private Array m_flares;
 		
-		public RxUnlockChestDialog(RxHero hero, string offerName, RxStore_OfferInfo offer, RxItemRecord itemRecord = null, bool isPreview = false) : base("unlock_chest_dialog", null, false, 0)
+		public RxUnlockChestDialog(RxHero hero, string offerName, RxStore_OfferInfo offer = null, RxItemRecord itemRecord = null, bool isPreview = false) : base("unlock_chest_dialog", null, false, 0)
 		{
 			this.m_elapsed = double.NaN;
 			this.m_offer = offer;

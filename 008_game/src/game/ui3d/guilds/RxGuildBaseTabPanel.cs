@@ -33,7 +33,7 @@ namespace game.ui3d.guilds
 		protected RxBusyIndicator m_busyIndicator;
 		protected RxButton m_backButton;
 		protected Delegate m_backFunction;
-		public RxGuildBaseTabPanel(string symbol, RxArrayCollection content) : base(null, null, false, 0)
+		public RxGuildBaseTabPanel(string symbol = null, RxArrayCollection content = null) : base(null, null, false, 0)
 		{
 			m_content = content;
 			CreateFromXFL("guildpanel", symbol);

@@ -197,7 +197,7 @@ namespace game.ui3d.guilds
 			// text.
 			if (m_guildKeyDisplay != null && guildData)
 			{
-				m_guildKeyDisplay.SetLocaleId("label_number_with_max", new[]
+				m_guildKeyDisplay.SetLocaleId("label_number_with_max", new object[]
 				{
 					data.GetRaidCash(),
 					RxGlobalAssets.s_itemCSV.GetMappedUInt("inventoryMax", "special_guild_raid_cash", 0u)

@@ -21,6 +21,12 @@ namespace game.ui3d.guilds
 
 	public class RxGuildFriendSearchPanel : RxGuildBaseTabPanel
 	{
+		public RxGuildFriendSearchPanel(System.Delegate backCallback) : base("panels/FriendSearchPanel")
+		{
+			// m_backFunction is declared in the base class; the back button calls it.
+			m_backFunction = backCallback;
+		}
+
 		const double CHECK_DELAY = 5d;
 
 		protected static string s_inviteStr;
@@ -104,7 +110,7 @@ namespace game.ui3d.guilds
 				}
 			}
 
-			base.Refresh(e);
+			base.Refresh((object)e);
 		}
 
 		protected virtual void OnSearchReady(Event e = null)
@@ -319,7 +325,7 @@ namespace game.ui3d.guilds
 				}
 				else if (menuItem == s_inspectStr)
 				{
-					Rx3DDialogManager.instance.ShowGuildInspector(m_selectedElement.Guild);
+					Rx3DDialogManager.instance.ShowGuildInspector(m_selectedElement.Guild, false);
 				}
 			}
 			HideMenu();

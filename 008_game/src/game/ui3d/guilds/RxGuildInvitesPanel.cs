@@ -15,6 +15,14 @@ namespace game.ui3d.guilds
     /// </summary>
     public class RxGuildInvitesPanel : RxGuildBaseTabPanel
     {
+		/// <summary>
+		/// grade is the local member's guild grade; the dialog rebuilds the panel when it changes.
+		/// </summary>
+		public RxGuildInvitesPanel(int grade) : base("panels/InvitesPanel")
+		{
+			m_grade = grade;
+		}
+
 
         #region Sorting
 

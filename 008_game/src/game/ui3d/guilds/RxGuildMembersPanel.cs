@@ -15,6 +15,10 @@ namespace game.ui3d.guilds
     /// </summary>
     public class RxGuildMembersPanel : RxGuildBaseTabPanel
     {
+		public RxGuildMembersPanel(string symbol) : base(symbol)
+		{
+		}
+
 
 		private Vector<game.messages.guild.RxGuild_Member> m_memberData;
 

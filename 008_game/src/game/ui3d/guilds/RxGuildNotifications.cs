@@ -20,7 +20,7 @@ namespace game.ui3d.guilds
 	public class RxGuildNotifications : RxUI3DElement
 	{
 		private string m_leaderboardId;
-		private object m_inviteNotifications = new {};
+		private object m_inviteNotifications = Object_fn.Object();
 
 		public RxGuildNotifications() : base()
 		{
@@ -266,7 +266,7 @@ namespace game.ui3d.guilds
 				// to the top; unknown ids are skipped.
 				if (invite != null && Dynamic.hasOwnProperty(m_inviteNotifications, id))
 				{
-					var notification = m_inviteNotifications[id] as RxGuildNotification;
+					var notification = ((dynamic)m_inviteNotifications)[id] as RxGuildNotification;
 					if (notification != null) {
 						// Add/move invitation notification to top
 						Rx3DDialogManager.instance.QueueNotification(notification, 1);
@@ -320,7 +320,7 @@ namespace game.ui3d.guilds
 				
 				// Stored after queueing so the destroy handler can hide it and the error handler
 				// can requeue it by the same key.
-				m_inviteNotifications[invite.GetRumKey() ] = notification;
+				((dynamic)m_inviteNotifications)[invite.GetRumKey() ] = notification;
 			}
 		}
 
@@ -332,7 +332,7 @@ namespace game.ui3d.guilds
 			// ignored.
 			if (Dynamic.hasOwnProperty(m_inviteNotifications, invite.GetRumKey()))
 			{
-				var notification = m_inviteNotifications[invite.GetRumKey()] as RxGuildNotification;
+				var notification = ((dynamic)m_inviteNotifications)[invite.GetRumKey()] as RxGuildNotification;
 				if (notification != null) {
 					notification.Hide(true);
 				}

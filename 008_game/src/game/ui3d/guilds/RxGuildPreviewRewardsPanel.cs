@@ -19,7 +19,7 @@ namespace game.ui3d.guilds
 		/// Maps skin part names to setters, so OnSkinPartAdded stores each part without a chain of
 		/// name checks.
 		/// </summary>
-		private static readonly object s_elements;
+		private static readonly dynamic s_elements;
 		private RxTextLabel m_titleText;
 		private RxDataGrid m_rewardGrid;
 		private Vector<string> m_rewardsList;
@@ -27,7 +27,7 @@ namespace game.ui3d.guilds
 
 		static RxGuildPreviewRewardsPanel()
 		{
-			s_elements = new {};
+			s_elements = Object_fn.Object();
 			s_elements["title"] = new System.Action<RxGuildPreviewRewardsPanel, RxUI3DElement>((panel, elem) => { panel.m_titleText = elem as RxTextLabel; });
 			s_elements["rewardsGrid"] = new System.Action<RxGuildPreviewRewardsPanel, RxUI3DElement>((panel, elem) => { panel.m_rewardGrid = elem as RxDataGrid; });
 			s_elements["closeButton"] = new System.Action<RxGuildPreviewRewardsPanel, RxUI3DElement>((panel, elem) => { panel.m_closeButton = elem as RxButton; });

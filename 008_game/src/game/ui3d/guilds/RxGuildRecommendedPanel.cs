@@ -25,6 +25,12 @@ namespace game.ui3d.guilds
 	/// </summary>
 	public class RxGuildRecommendedPanel : RxGuildBaseTabPanel
 	{
+		public RxGuildRecommendedPanel(Delegate backCallback) : base("panels/RecommendedPanel")
+		{
+			// m_backFunction is declared in the base class; the back button calls it.
+			m_backFunction = backCallback;
+		}
+
 		public const int PAGE_SIZE = 3;
 		
 		int m_pageNumber = 0;

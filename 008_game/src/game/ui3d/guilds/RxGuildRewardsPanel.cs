@@ -13,6 +13,10 @@ namespace game.ui3d.guilds
 	/// </summary>
 	public class RxGuildRewardsPanel : RxGuildBaseTabPanel
 	{	
+		public RxGuildRewardsPanel(string symbol) : base(symbol)
+		{
+		}
+
 		RxTextLabel m_bonusDesc;
 
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element)

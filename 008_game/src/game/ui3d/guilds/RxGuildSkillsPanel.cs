@@ -27,6 +27,10 @@ namespace game.ui3d.guilds
 	/// </summary>
 	public class RxGuildSkillsPanel : RxGuildBaseTabPanel
 	{
+		public RxGuildSkillsPanel(string symbol) : base(symbol)
+		{
+		}
+
 		protected RxCurrencyDisplay m_guildContributionCurrency;
 		
 		RxTextLabel m_guildPointsLabel;

@@ -13,6 +13,17 @@ namespace game.ui3d.hud
 		private RxProgressBar m_progressBar;
 		private Delegate m_currentValueFunc;
 		private Delegate m_maxValueFunc;
+		
+		/// <summary>
+		/// The bar is built from the given layout; the two functions give its current and maximum
+		/// values.
+		/// </summary>
+		public RxActorProgressBar (Delegate currentValueFunc, Delegate maxValueFunc, string xflFileName, string symbolName) : base(new RxProgressBar(xflFileName, symbolName))
+		{
+			m_progressBar = (RxProgressBar)m_ui3dElement;
+			m_currentValueFunc = currentValueFunc;
+			m_maxValueFunc = maxValueFunc;
+		}
 		/// <summary>
 		/// Reads both value delegates on every display update; the bar stays hidden while the
 		/// current value is zero or negative, and animates over 0.3 seconds toward the new value.

@@ -109,7 +109,7 @@ namespace game.ui3d.hud
 			Refresh(true);
 		}
 
-		public virtual void Refresh(bool checkSymbol)
+		public virtual void Refresh(bool checkSymbol = false)
 		{
 			// Stop here if children are not created
 			if (!m_childrenCreated)

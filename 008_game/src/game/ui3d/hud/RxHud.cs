@@ -669,18 +669,18 @@ namespace game.ui3d.hud
 					if (m_actionBar != null)
 					{
 						m_actionBar.parent.removeChild(m_actionBar);
-						RxUI3DStage.instance.AddElementToLayer(m_actionBar, 5u);
+						RxUI3DStage.instance.AddElementToLayer(m_actionBar, 5);
 					}
 					if (m_hudToasterContainer != null)
 					{
 						m_hudToasterContainer.parent.removeChild(m_hudToasterContainer);
-						RxUI3DStage.instance.AddElementToLayer(m_hudToasterContainer, 6u);
+						RxUI3DStage.instance.AddElementToLayer(m_hudToasterContainer, 6);
 					}
 				}
 				UpdateMobileDebugUI();
 				if (m_debugPod != null)
 				{
-					RxUI3DStage.instance.AddElementToLayer(m_debugPod, 1u);
+					RxUI3DStage.instance.AddElementToLayer(m_debugPod, 1);
 				}
 				// Filled by index, not in declaration order. Each slot must match the HEALTH_BAR_*
 				// constants, which OnHeroTargetChanged uses as indices: 0 npc, 1 barrel, 2 enemy,
@@ -1372,7 +1372,7 @@ namespace game.ui3d.hud
 			if (m_findPartyPod != null)
 			{
 				m_findPartyPod.visible = !isFirstMap;
-				m_findPartyPod.Refresh(updateState: true);
+				m_findPartyPod.Refresh(true);
 			}
 			if (m_hudButtons != null)
 			{
@@ -1631,7 +1631,7 @@ namespace game.ui3d.hud
 			{
 				if (value)
 				{
-					RxUI3DStage.instance.AddElementToLayer(m_hudIcons, 0u);
+					RxUI3DStage.instance.AddElementToLayer(m_hudIcons, 0);
 				}
 				else
 				{
@@ -2175,7 +2175,7 @@ namespace game.ui3d.hud
 				{
 					m_targetHealthBar = m_healthBars[m_targetHealthBarType];
 					m_targetHealthBar.visible = true;
-					RxUI3DStage.instance.AddElementToLayer(m_targetHealthBar, 3u);
+					RxUI3DStage.instance.AddElementToLayer(m_targetHealthBar, 3);
 					// A bar that has not finished loading cannot be measured yet, so it is
 					// positioned once it dispatches RxInitialized. The hasEventListener check
 					// stops repeated target changes from stacking more than one positioning

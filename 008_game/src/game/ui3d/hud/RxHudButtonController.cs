@@ -240,7 +240,7 @@ namespace game.ui3d.hud
 		/// this controller does not handle. A name added twice to the same drawer is pushed twice,
 		/// so its counter is summed twice.
 		/// </summary>
-		public virtual bool OnButtonAdded(string name, RxUI3DElement element, RxHudButtonDrawer parentDrawer)
+		public virtual bool OnButtonAdded(string name, RxUI3DElement element, RxHudButtonDrawer parentDrawer = null)
 		{
 			// Create counter mapping
 			if (parentDrawer != null)

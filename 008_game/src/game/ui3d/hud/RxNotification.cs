@@ -32,6 +32,10 @@ namespace game.ui3d.hud
 		/// Data held back until the children exist; OnChildrenCreated applies it once.
 		/// </summary>
 		protected object m_pendingData;
+
+		public RxNotification(string xflFileName = null, string symbolName = null, bool preloadBitmaps = false) : base(xflFileName, symbolName, preloadBitmaps)
+		{
+		}
 		
 		protected RxButton m_declineButton;
 		
@@ -65,13 +69,13 @@ namespace game.ui3d.hud
 			this.DefineSkinPart("acceptButton", (bool)false, new Action<RxButton>(delegate (RxButton element)
 			{
 				this.m_acceptButton = (RxButton)element;
-				this.m_acceptButton.SetCallback(new Action(this.OnAcceptButtonClicked), default(object));
+				this.m_acceptButton.SetCallback(new Action(this.OnAcceptButtonClicked), null);
 				return;
 			}));
 			this.DefineSkinPart("declineButton", (bool)false, new Action<RxButton>(delegate (RxButton element)
 			{
 				this.m_declineButton = (RxButton)element;
-				this.m_declineButton.SetCallback(new Action(this.OnDeclineButtonClicked), default(object));
+				this.m_declineButton.SetCallback(new Action(this.OnDeclineButtonClicked), null);
 				return;
 			}));
 			this.DefineSkinPart("messageField", (bool)true, new Action<RxTextLabel>(delegate (RxTextLabel element)
@@ -148,7 +152,7 @@ namespace game.ui3d.hud
 					this.m_acceptButton.visible = buttonLabels != null && buttonLabels.length != 0;
 					if ((bool)this.m_acceptButton.visible)
 					{
-						this.m_acceptButton.SetLocaleId(PSConverter.ToString((object)buttonLabels.shift()), default(object));
+						this.m_acceptButton.SetLocaleId(PSConverter.ToString((object)buttonLabels.shift()), null);
 					}
 				}
 				if (this.m_declineButton != null)
@@ -158,7 +162,7 @@ namespace game.ui3d.hud
 					this.m_declineButton.visible = buttonLabels != null && buttonLabels.length != 0;
 					if ((bool)this.m_declineButton.visible)
 					{
-						this.m_declineButton.SetLocaleId(PSConverter.ToString((object)buttonLabels.shift()), default(object));
+						this.m_declineButton.SetLocaleId(PSConverter.ToString((object)buttonLabels.shift()), null);
 					}
 				}
 				if (this.m_messageField != null)

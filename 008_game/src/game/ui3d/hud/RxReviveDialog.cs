@@ -258,22 +258,22 @@ namespace game.ui3d.hud
 				if (mins > 0) {
 					if (mins == 1) {
 						if (secs == 1) {
-							labelText = RxLocalizationManager.GetStringByName("label_revive_min_sec", new[] { mins, secs }, false);
+							labelText = RxLocalizationManager.GetStringByName("label_revive_min_sec", Array_fn.Array(new[] { mins, secs }));
 						} else {
-							labelText = RxLocalizationManager.GetStringByName("label_revive_min_secs", new[] { mins, secs }, false);
+							labelText = RxLocalizationManager.GetStringByName("label_revive_min_secs", Array_fn.Array(new[] { mins, secs }));
 						}
 					} else {
 						if (secs == 1) {
-							labelText = RxLocalizationManager.GetStringByName("label_revive_mins_sec", new[] { mins, secs }, false);
+							labelText = RxLocalizationManager.GetStringByName("label_revive_mins_sec", Array_fn.Array(new[] { mins, secs }));
 						} else {
-							labelText = RxLocalizationManager.GetStringByName("label_revive_mins_secs", new[] { mins, secs }, false);
+							labelText = RxLocalizationManager.GetStringByName("label_revive_mins_secs", Array_fn.Array(new[] { mins, secs }));
 						}
 					}
 				} else {
 					if (secs == 1) {
-						labelText = RxLocalizationManager.GetStringByName("label_revive_sec", new[] { secs }, false);
+						labelText = RxLocalizationManager.GetStringByName("label_revive_sec", Array_fn.Array(new[] { secs }));
 					} else {
-						labelText = RxLocalizationManager.GetStringByName("label_revive_secs", new[] { secs }, false);
+						labelText = RxLocalizationManager.GetStringByName("label_revive_secs", Array_fn.Array(new[] { secs }));
 					}
 				}
 				m_timeCountdownLabel.htmlText = labelText;

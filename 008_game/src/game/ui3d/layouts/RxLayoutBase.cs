@@ -351,7 +351,7 @@ namespace game.ui3d.layouts
 			this.m_dataItemsChanged = false;
 			this.m_layoutInvalidated = false;
 		}
-		public virtual void OnDataItemAdded(int index, bool isSeparator)
+		public virtual void OnDataItemAdded(int index, bool isSeparator = false)
 		{
 			this.SetNumItems(this.m_numItems + 1);
 			this.m_dataItemsChanged = true;
@@ -377,7 +377,7 @@ namespace game.ui3d.layouts
 				this.m_addedIndices.push(index);
 			}
 		}
-		public virtual bool OnDataItemRemoved(int index, game.ui3d.core.RxUI3DElement renderer, bool isSeparator)
+		public virtual bool OnDataItemRemoved(int index, game.ui3d.core.RxUI3DElement renderer, bool isSeparator = false)
 		{
 			this.SetNumItems(this.m_numItems - 1);
 			this.m_dataItemsChanged = true;

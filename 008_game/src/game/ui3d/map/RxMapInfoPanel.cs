@@ -297,7 +297,7 @@ namespace game.ui3d.map
 			{
 				if (this.m_portrait1 != (object)null)
 				{
-					RxFriend friendForPartyIndex = RxPartyManager.instance.GetFriendForPartyIndex((int)1, false, (RxFriend)null);
+					RxFriend friendForPartyIndex = RxPartyManager.instance.GetFriendForPartyIndex((int)1, false, (Delegate)null);
 					// A portrait shows only for a party member whose player index is -1; any other
 					// member, or an empty slot, hides it.
 					if (friendForPartyIndex != (object)null && friendForPartyIndex.GetPlayerIndex() == -1)
@@ -312,7 +312,7 @@ namespace game.ui3d.map
 				}
 				if (this.m_portrait2 != (object)null)
 				{
-					RxFriend friendForPartyIndex2 = RxPartyManager.instance.GetFriendForPartyIndex((int)2, false, (RxFriend)null);
+					RxFriend friendForPartyIndex2 = RxPartyManager.instance.GetFriendForPartyIndex((int)2, false, (Delegate)null);
 					if (friendForPartyIndex2 != (object)null && friendForPartyIndex2.GetPlayerIndex() == -1)
 					{
 						this.m_portrait2.visible = true;

@@ -150,14 +150,14 @@ namespace game.ui3d.panels{
 						if((name == "nameField"))
 						{
 							this.m_nameField = element as RxTextLabel;
-							this.m_nameField.SetMaxLines((double)(1), (bool)(false));
+							this.m_nameField.SetMaxLines((int)(1), (bool)(false));
 						}
 						else
 						{
 							if((name == "addFriendButton"))
 							{
 								this.m_addFriendButton = element as RxButton;
-								this.m_addFriendButton.SetLocaleId((string)("dialog_inspector_make_friend"), (dynamic)(null), (bool)(false));
+								this.m_addFriendButton.SetLocaleId((string)("dialog_inspector_make_friend"), (dynamic)(null));
 								this.m_addFriendButton.SetCallback((Action)(new Action(this.OnAddFriendButtonClicked)), (dynamic)(null));
 							}
 							else
@@ -459,7 +459,7 @@ namespace game.ui3d.panels{
 						rowList.push((object)(rowData));
 					}
 				}
-				this.m_scoreGrid.SetDataProvider((dynamic)(new RxArrayCollection(rowList)), (string)(null), (string)(null));
+				this.m_scoreGrid.SetDataProvider((dynamic)(new RxArrayCollection(rowList)), (string)(null), (_root.Vector<int>)(null));
 			}
 		}
 		

@@ -96,7 +96,7 @@ namespace game.ui3d.panels
 			{
 				m_categoryList = element as RxDataGrid;
 				m_categoryList.addEventListener( "RxSelectionChanged", (System.Action<RxUISelectionEvent>)OnAisleSelected, false, 0, true );
-				m_categoryList.SetSelectionMode( 0U );
+				m_categoryList.SetSelectionMode( 0 );
 			}
 			
 			else if (name == "scrollBar")
@@ -128,7 +128,7 @@ namespace game.ui3d.panels
 			{
 				m_menuBar = element as RxDataGrid;
 				m_menuBar.SetClippingEnabled( false );
-				m_menuBar.SetSelectionMode( 3U );
+				m_menuBar.SetSelectionMode( 3 );
 				m_menuBar.addEventListener( "childAdded", (System.Action<RxDataGridEvent>)OnMenuBarChildAdded, false, 0, true );
 				m_menuBar.addEventListener( "resize", (System.Action<Event>)OnMenuBarResized, false, 0, true );
 				
@@ -226,7 +226,7 @@ namespace game.ui3d.panels
 					// An empty lastSeenPanel leaves the remembered panel unchanged.
 					if (lastSeenPanel != string.Empty)
 					{
-						Rx3DDialogManager.instance.SetLastPanelSeen( lastSeenPanel );
+						Rx3DDialogManager.instance.SetLastPanelSeen( lastSeenPanel, null );
 					}
 					Rx3DDialogManager.instance.ShowGamePanel( "shop", context, spawnerName, layer );
 				}

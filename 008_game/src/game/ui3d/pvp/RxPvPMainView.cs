@@ -27,6 +27,7 @@ using game.ui3d;
 using game.pvp;
 using Number = System.Double;
 using Object = _root.Object;
+using Array = _root.Array;
 
 namespace game.ui3d.pvp
 {
@@ -97,7 +98,7 @@ namespace game.ui3d.pvp
 			}
 			if (name == "findPartyBusyIndicator") {
 				m_findPartyBusyIndicator = element as RxBusyIndicator;
-				m_findPartyBusyIndicator.SetIconSize(element.width, element.height);
+				m_findPartyBusyIndicator.SetIconSize(PlayScript.DynamicRuntime.PSConverter.ToInt(element.width), PlayScript.DynamicRuntime.PSConverter.ToInt(element.height));
 				return;
 			}
 			if (name == "leaderboardButton") {
@@ -386,7 +387,7 @@ namespace game.ui3d.pvp
 				return NO_PRICE;
 			}
 			
-			return item.GetQuantity();
+			return (int)item.GetQuantity();
 		}
 
 		private RxMission_MissionScheduleData GetMissionScheduleData(String missionId)

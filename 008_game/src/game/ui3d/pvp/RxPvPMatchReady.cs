@@ -88,7 +88,7 @@ namespace game.ui3d.pvp
 					// The slot vector is sized lazily on the first slot part to the maximum party
 					// size. OnRemovedFromStage resets the length to 0, so the next skin load
 					// resizes it.
-					m_players.length = RxPartyManager.instance.GetMaxPartyMembers(); 
+					m_players.length = (uint)RxPartyManager.instance.GetMaxPartyMembers(); 
 				}
 				
 				// player2, player 3, player 4, etc..

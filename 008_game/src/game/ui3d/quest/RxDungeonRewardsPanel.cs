@@ -29,6 +29,10 @@ namespace game.ui3d.quest
 		private int m_missionIndex;
 		private bool m_confirmed;
 		
+		public RxDungeonRewardsPanel(string xflFileName = null, string symbolName = null, bool preloadBitmaps = false) : base(xflFileName, symbolName, preloadBitmaps)
+		{
+		}
+		
 		override protected void OnSkinPartAdded(string name, RxUI3DElement element)
 		{
 			if (name == "titleField")

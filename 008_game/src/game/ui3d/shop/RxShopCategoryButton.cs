@@ -82,13 +82,13 @@ namespace game.ui3d.shop
 				
 				if (m_icon != null)
 				{
-					m_icon.visible = m_enabled;
+					m_icon.visible = IsEnabled();
 					SetIconUrl(RxGlobalAssets.s_storeAislesCSV.GetMappedString("iconUrl", aisleName), false);
 				}			
 
 				if (m_lockIcon != null)
 				{
-					m_lockIcon.visible = !m_enabled;
+					m_lockIcon.visible = !IsEnabled();
 				}
 				
 				if (blockFlags == 0)

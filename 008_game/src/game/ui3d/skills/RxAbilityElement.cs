@@ -429,7 +429,7 @@ namespace game.ui3d.skills
 			}
 		}
 		
-		public virtual void SetAbilityLevelText(string stringId, _root.Array @params, bool isLocked, bool isNew)
+		public virtual void SetAbilityLevelText(string stringId, _root.Array @params, bool isLocked = false, bool isNew = false)
 		{
 			// Only one of the level and locked labels is visible at a time, and only when both
 			// skin parts are present.

@@ -27,6 +27,14 @@ public class RxAssignActionDialog : RxDialog
 	private int m_gridYPadding = 0;
 	private RxSkillBarSlot m_targetSlot;		// 记录技能要分配到哪个技能槽里
 
+	/// <summary>
+	/// isAssigningSkill lists skills to assign; otherwise the dialog lists consumables.
+	/// </summary>
+	public RxAssignActionDialog(bool isAssigningSkill, string xflFileName = null, string symbolName = null, bool preloadBitmaps = false, uint frame = 0) : base(xflFileName, symbolName, preloadBitmaps, frame)
+	{
+		m_isAssigningSkill = isAssigningSkill;
+	}
+
 	protected RxTextLabel m_titleLabel;
 	protected RxBitmap m_background;
 	protected RxDataGrid m_itemGrid;

@@ -158,7 +158,7 @@ namespace game.ui3d.skills
 			} else {
 				// Before the skin parts exist, the call is queued and replayed once the children
 				// are created.
-				AddInternalInitCallback (SetVisiblityOfKeyShortcut, value);
+				AddInternalInitCallback (SetVisiblityOfKeyShortcut, _root.Array_fn.Array(value));
 			}
 		}
 

@@ -54,6 +54,10 @@ public class RxReferAFriendPanel : RxPanel
     private bool 								referAFriendv2Enabled;
     private Vector<string> 					    friendGukeys;
 
+    public RxReferAFriendPanel(string xflFileName = null, string symbolName = null, bool preloadBitmaps = false) : base(xflFileName, symbolName, preloadBitmaps)
+    {
+    }
+
     /// <summary>
     /// Layer 1 gets a 1024 text renderer; layer 2 and every other layer get 128.
     /// </summary>

@@ -281,8 +281,8 @@ namespace game.ui3d.social{
 		{
 			RxPlayerStats_Data p1Stat = RxPlayerStatsManager.instance.Get(p1.rumPlayer);
 			RxPlayerStats_Data p2Stat = RxPlayerStatsManager.instance.Get(p2.rumPlayer);
-			int p1level = (p1Stat != null) ? p1Stat.playerLevel : 0;
-			int p2level = (p2Stat != null) ? p2Stat.playerLevel : 0;
+			int p1level = (p1Stat != null) ? (int)p1Stat.playerLevel : 0;
+			int p2level = (p2Stat != null) ? (int)p2Stat.playerLevel : 0;
 
 			if (p1level < p2level) 
 			{

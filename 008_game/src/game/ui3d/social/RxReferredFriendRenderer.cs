@@ -113,8 +113,8 @@ namespace game.ui3d.social{
 
 			if (m_nameLabel != null) {
 				// A screen name in the data overrides the one set in SetData.
-				if(data.screenName) {
-					m_nameLabel.text = data.screenName;
+				if(PlayScript.DynamicRuntime.PSConverter.ToBoolean(_data.screenName)) {
+					m_nameLabel.text = _data.screenName;
 				}
 			}
 

@@ -213,7 +213,7 @@ namespace game.ui3d.store
 		//----------------------------------
 		
 		private static Action<flash.events.Event> s_buyPlatinumRemovedHandler;
-		public static void ShowBuyPlatinumDialog(bool insufficientFunds)
+		public static void ShowBuyPlatinumDialog(bool insufficientFunds = false)
 		{
 			// When the paywall is disabled by a launch parameter, an information alert is shown in
 			// place of any purchase path. This alert is not added to the dialog chain.
@@ -452,7 +452,7 @@ namespace game.ui3d.store
 		//----------------------------------
 		
 		private static Action<flash.events.Event> s_addInventoryCapacityRemovedHandler;
-		public static ui3d.controls.RxDialog ShowAddInventoryCapacityDialog(bool insufficientFunds, int capacityNeeded = -1, string messageOverride = null, _root.Array messageOverrideParams = null)
+		public static ui3d.controls.RxDialog ShowAddInventoryCapacityDialog(bool insufficientFunds = false, int capacityNeeded = -1, string messageOverride = null, _root.Array messageOverrideParams = null)
 		{
 			ui3d.controls.RxDialog dialog = null;
 			
@@ -548,7 +548,7 @@ namespace game.ui3d.store
 		//----------------------------------
 		
 		private static Action<flash.events.Event> s_addVaultCapacityRemovedHandler;
-		public static void ShowAddVaultCapacityDialog(bool insufficientFunds)
+		public static void ShowAddVaultCapacityDialog(bool insufficientFunds = false)
 		{
 			messages.store.RxStore_OfferInfo offer = game.store.RxStore.instance.GetVaultCapacityOffer();
 			if (offer != null)
@@ -688,7 +688,7 @@ namespace game.ui3d.store
 				messages.store.RxStore_OfferInfo offer = s_openChestDialog.GetOffer();
 				if (offer != null)
 				{
-					messages.telemetry.RxTelemetry_UIInfo telemData = ui.core.RxUITelemetry.CreateUITelemetryDataObject("lockedChest");
+					messages.telemetry.RxTelemetry_UIInfo telemData = ui.core.RxUITelemetry.CreateUITelemetryDataObject2("lockedChest");
 					// The busy indicator is shown only when the request was actually sent. A
 					// failed check leaves the dialog usable.
 					bool requestSuccessful = RequestPurchase(offer, s_unlockChestPurchaseResponseHandler = s_unlockChestPurchaseResponseHandler ?? new Action<game.store.RxStore, game.messages.store.RxStore_PurchaseResponseMessage>(OnUnlockChestPurchaseResponseMessage), telemData, true);
@@ -742,7 +742,7 @@ namespace game.ui3d.store
 		//  CheckOfferRequirements
 		//----------------------------------
 		
-		public static bool CheckOfferRequirements(messages.store.RxStore_OfferInfo offer, messages.telemetry.RxTelemetry_UIInfo telemetryData, bool skipAllPopups = false, Vector<int> inventories = null)
+		public static bool CheckOfferRequirements(messages.store.RxStore_OfferInfo offer, messages.telemetry.RxTelemetry_UIInfo telemetryData = null, bool skipAllPopups = false, Vector<int> inventories = null)
 		{
 			if (offer == null)
 			{
@@ -1248,7 +1248,7 @@ namespace game.ui3d.store
 		//  ShowStoreErrorForResponse
 		//----------------------------------
 		
-		public static void ShowStoreErrorForResponse(uint response, messages.store.RxStore_OfferInfo offer)
+		public static void ShowStoreErrorForResponse(uint response, messages.store.RxStore_OfferInfo offer = null)
 		{
 			// Zero is a success code. Only the codes listed below are logged and reported, and any
 			// other non-zero code is ignored.

@@ -150,7 +150,7 @@ namespace game.ui3d.store{
 		/// </summary>
 		public override void SetData(dynamic data)
 		{
-			base.SetData(data);
+			base.SetData((object)data);
 			
 			m_offer = null;
 			

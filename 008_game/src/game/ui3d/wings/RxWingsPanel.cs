@@ -292,7 +292,7 @@ namespace game.ui3d.wings
 			// Read in the stat names from the CSV header row.
 			Array titleRow = RxGlobalAssets.s_wingStatsCSV.GetRowAsStringArray(0);
 			int count = 0;
-			int len = titleRow.length;
+			int len = (int)titleRow.length;
 			for (count = 0; count < len; count++)
 			{
 				try

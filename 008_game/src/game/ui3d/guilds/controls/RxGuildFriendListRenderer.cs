@@ -18,7 +18,7 @@ namespace game.ui3d.guilds.controls
 {	
 	public class RxGuildFriendListRenderer : RxGuildBaseListRenderer
 	{
-		static private readonly object s_elements = Object_fn.Object();
+		static private readonly dynamic s_elements = Object_fn.Object();
 		
 		public const int STATE_OFFLINE      = 0;
 		public const int STATE_ONLINE       = 1;
@@ -39,13 +39,13 @@ namespace game.ui3d.guilds.controls
 		
 		static RxGuildFriendListRenderer() 
 		{
-			s_elements["checkMark"] = (RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_checkmark = elem as RxBitmap 	;};
-			s_elements["playerIcon"] = (RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_playerIcon = elem as RxBitmap ;};
-			s_elements["nameLabel"] = (RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_nameLabel = elem as RxTextLabel 	;};
-			s_elements["idleLabel"] = (RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_idleLabel = elem as RxTextLabel 	;};
-			s_elements["bg1"] = (RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_bg1 = elem ;};
-			s_elements["over"] = (RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_highlight = elem ;};
-			s_elements["highlight"] = (RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_over = elem ;};
+			s_elements["checkMark"] = new System.Action<RxGuildFriendListRenderer, RxUI3DElement>((RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_checkmark = elem as RxBitmap 	;});
+			s_elements["playerIcon"] = new System.Action<RxGuildFriendListRenderer, RxUI3DElement>((RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_playerIcon = elem as RxBitmap ;});
+			s_elements["nameLabel"] = new System.Action<RxGuildFriendListRenderer, RxUI3DElement>((RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_nameLabel = elem as RxTextLabel 	;});
+			s_elements["idleLabel"] = new System.Action<RxGuildFriendListRenderer, RxUI3DElement>((RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_idleLabel = elem as RxTextLabel 	;});
+			s_elements["bg1"] = new System.Action<RxGuildFriendListRenderer, RxUI3DElement>((RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_bg1 = elem ;});
+			s_elements["over"] = new System.Action<RxGuildFriendListRenderer, RxUI3DElement>((RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_highlight = elem ;});
+			s_elements["highlight"] = new System.Action<RxGuildFriendListRenderer, RxUI3DElement>((RxGuildFriendListRenderer panel, RxUI3DElement elem) => { panel.m_over = elem ;});
 		}
 		
 		override protected void OnSkinPartAdded(string name, RxUI3DElement element)
@@ -125,7 +125,7 @@ namespace game.ui3d.guilds.controls
 				bool isInvited = RxGuildInvite.IsPlayerInvited(friend.GetRumKey());
 				// A friend who is already invited skips the guild member lookup. Either case turns
 				// the row off, so it cannot be picked.
-				bool isEnabled = !((isInvited) ? isInvited : RxGuildManager.instance.GetGuildMember(friend.GetRumKey()));
+				bool isEnabled = !((isInvited) ? isInvited : RxGuildManager.instance.GetGuildMember(friend.GetRumKey()) != null);
 				SetEnabled(isEnabled, false);
 				
 				if(m_checkmark != null)

@@ -66,13 +66,13 @@ namespace game.ui3d.guilds.controls
 							RxGuildManager.instance.KickPlayer(member.player);
 							break;
 						case DEMOTE:
-							RxGuildManager.instance.ChangeGrade(member.player, (uint)RxGuildGrade.MEMBER);
+							RxGuildManager.instance.ChangeGrade(member.player, (int)RxGuildGrade.MEMBER);
 							break;
 						case LEADER:
 							this.RequestOwnershipChange(member);
 							break;
 						case OFFICER: 
-							RxGuildManager.instance.ChangeGrade(member.player, (uint)RxGuildGrade.OFFICER);
+							RxGuildManager.instance.ChangeGrade(member.player, (int)RxGuildGrade.OFFICER);
 							break;
 						case CHAT:
 							if ((friend != null) && friend.IsOnline()) {

@@ -26,7 +26,7 @@ namespace game.ui3d.tutorial.commands
 		{
 			// Read in the constructor as well, so the id is set even if attribute loading does not
 			// assign it.
-			m_sequenceId = xmlData.GetAttributes () ["sequenceid"];
+			m_sequenceId = ((dynamic)xmlData.GetAttributes ())["sequenceid"];
 		}
 
 		protected override bool LoadAttribute (string name, string value, RxXMLNode xmlData)
@@ -49,7 +49,7 @@ namespace game.ui3d.tutorial.commands
 
 		public override void Execute ()
 		{
-			m_dialog = Rx3DDialogManager.instance.PlayConversation (m_sequenceId);
+			m_dialog = Rx3DDialogManager.instance.PlayConversation (m_sequenceId, null);
 			// If no dialog is returned, this step only ends when End is called from outside.
 			if(m_dialog != null)
 			{

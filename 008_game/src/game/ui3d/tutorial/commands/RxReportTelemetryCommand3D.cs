@@ -16,7 +16,7 @@ namespace game.ui3d.tutorial.commands
 			: base (xmlData, scriptRunner)
 		{
 			// Read in the constructor as well; LoadAttribute may clear or overwrite it later.
-			m_eventName = xmlData.GetAttributes () ["event"];
+			m_eventName = ((dynamic)xmlData.GetAttributes ())["event"];
 		}
 
 		protected override bool LoadAttribute (string name, string value, RxXMLNode xmlData)

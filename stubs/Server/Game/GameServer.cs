@@ -1,0 +1,192 @@
+// Stands in for the game server (TCP side), the one the client's game.network.RxTransactionServer connects to at
+// server_host:server_port. Only what the boot to the first screen asks: the login (RxLogin_ConnectMessage and
+// RxLogin_LoginPlayerMessage, answered by a successful RxLogin_LoginStatusMessage), the join (RxLogin_JoinRequest,
+// answered by RxSimulation_JoinResponse with player index 0), game-data requests for the server-hosted tables
+// (answered by an RxGameData_UpdateMessage carrying no row: the tables are empty), the map selection (answered by
+// RxSimulation_MapSelectedResponse with map "none", the welcome mode) and pings (answered by a pong). Every other
+// message is read past and answered with nothing. Each frame received and sent is logged to the console.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+
+namespace Server.Game
+{
+	public sealed class GameServer
+	{
+		private readonly TcpListener m_listener;
+
+		private GameServer(TcpListener listener)
+		{
+			m_listener = listener;
+		}
+
+		/// <summary>The port the server listens on.</summary>
+		public int Port
+		{
+			get { return ((IPEndPoint)m_listener.LocalEndpoint).Port; }
+		}
+
+		/// <summary>Listens on address:port (port 0 takes a free one) and accepts clients on a background task.</summary>
+		public static GameServer Start(IPAddress address, int port)
+		{
+			var listener = new TcpListener(address, port);
+			listener.Start();
+			var server = new GameServer(listener);
+			Log("listening on " + listener.LocalEndpoint);
+			Task.Run(server.AcceptLoop);
+			return server;
+		}
+
+		public void Stop()
+		{
+			m_listener.Stop();
+		}
+
+		private async Task AcceptLoop()
+		{
+			while (true)
+			{
+				TcpClient client;
+				try
+				{
+					client = await m_listener.AcceptTcpClientAsync().ConfigureAwait(false);
+				}
+				catch (Exception)
+				{
+					return; // stopped
+				}
+				_ = Task.Run(() => new GameSession(client).Run());
+			}
+		}
+
+		internal static void Log(string text)
+		{
+			Console.WriteLine("[game] " + text);
+		}
+	}
+
+	/// <summary>One client connection.</summary>
+	internal sealed class GameSession
+	{
+		private readonly TcpClient m_client;
+		private readonly NetworkStream m_stream;
+		private readonly string m_peer;
+
+		public GameSession(TcpClient client)
+		{
+			m_client = client;
+			m_client.NoDelay = true;
+			m_stream = client.GetStream();
+			m_peer = client.Client.RemoteEndPoint.ToString();
+		}
+
+		public void Run()
+		{
+			GameServer.Log("connection from " + m_peer);
+			try
+			{
+				int id;
+				byte[] payload;
+				while (Wire.ReadFrame(m_stream, out id, out payload))
+				{
+					if (!Handle(id, payload)) break;
+				}
+				GameServer.Log("connection from " + m_peer + " closed");
+			}
+			catch (Exception e) when (e is IOException || e is InvalidDataException || e is ObjectDisposedException)
+			{
+				GameServer.Log("connection from " + m_peer + " ended: " + e.Message);
+			}
+			finally
+			{
+				m_client.Dispose();
+			}
+		}
+
+		/// <summary>Reads one message and answers it; false ends the connection.</summary>
+		private bool Handle(int id, byte[] payload)
+		{
+			var r = new WireReader(payload);
+			string received = "<- " + id + " " + GameMessages.Name(id) + " (" + payload.Length + " bytes)";
+			switch (id)
+			{
+				case GameMessages.Connect:
+					GameServer.Log(received + " connectData=\"" + r.ReadString() + "\"");
+					return true;
+
+				case GameMessages.LoginPlayer:
+				{
+					LoginPlayer login = LoginPlayer.Read(r);
+					string info = "";
+					if (login.clientInfo.Count > 0)
+					{
+						ClientInfo c = login.clientInfo[0];
+						info = " target=" + c.target + " os=\"" + c.os + "\" device=\"" + c.device + "\" language=" + c.systemLanguage;
+					}
+					GameServer.Log(received + " network=" + login.network + " userName=" + login.userName + info);
+					Send(GameMessages.LoginStatus, GameMessages.WriteLoginStatus(GameMessages.StatusLoginSucceeded, string.Empty, 0),
+						"statusCode=1 (succeeded) flags=0");
+					return true;
+				}
+
+				case GameMessages.JoinRequest:
+					GameServer.Log(received + " sessionId=\"" + r.ReadString() + "\"");
+					Send(GameMessages.JoinResponse, GameMessages.WriteJoinResponse(0), "playerIndex=0");
+					return true;
+
+				case GameMessages.GameDataRequest:
+				{
+					string name = r.ReadString();
+					string nameSpace = r.ReadString();
+					GameServer.Log(received + " nameSpace=" + nameSpace + " name=\"" + name + "\"");
+					Send(GameMessages.GameDataUpdate, GameMessages.WriteGameDataUpdate(nameSpace, name, string.Empty),
+						"nameSpace=" + nameSpace + " name=\"" + name + "\" data=\"\" (no row)");
+					return true;
+				}
+
+				case GameMessages.MapSelected:
+				{
+					string mapName = r.ReadString();
+					string mapExtra = r.ReadString();
+					GameServer.Log(received + " mapName=" + mapName + " mapExtra=" + mapExtra);
+					Send(GameMessages.MapSelectedResponse, GameMessages.WriteMapSelectedResponse(0, "none", string.Empty),
+						"mapName=none mapReason=\"\" flags=0");
+					return true;
+				}
+
+				case GameMessages.Ping:
+				{
+					uint pingId = r.ReadUInt16();
+					GameServer.Log(received + " pingId=" + pingId);
+					Send(GameMessages.Pong, GameMessages.WritePong(pingId), "pingId=" + pingId);
+					return true;
+				}
+
+				case GameMessages.SetLocale:
+					GameServer.Log(received + " localeName=" + r.ReadString());
+					return true;
+
+				case GameMessages.RequestLogLevel:
+					GameServer.Log(received + " level=" + r.ReadUInt8());
+					return true;
+
+				case GameMessages.HangUp:
+					GameServer.Log(received);
+					return false;
+
+				default:
+					GameServer.Log(received);
+					return true;
+			}
+		}
+
+		private void Send(int id, byte[] payload, string fields)
+		{
+			byte[] frame = Wire.Frame(id, payload);
+			m_stream.Write(frame, 0, frame.Length);
+			GameServer.Log("-> " + id + " " + GameMessages.Name(id) + " (" + payload.Length + " bytes) " + fields);
+		}
+	}
+}
