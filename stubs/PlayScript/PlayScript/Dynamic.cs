@@ -192,7 +192,29 @@ namespace PlayScript
 				value = list.Count;
 				return true;
 			}
+			var cls = target as Type;
+			if (cls != null) return TryGetStaticMember(cls, name, out value);
 			return TryGetReflectedMember(target, name, out value);
+		}
+
+		/// <summary>A class's own static field, constant or property (an ActionScript class object's properties).</summary>
+		public static bool TryGetStaticMember(Type cls, string name, out object value)
+		{
+			value = null;
+			const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+			FieldInfo field = cls.GetField(name, flags);
+			if (field != null)
+			{
+				value = field.GetValue(null);
+				return true;
+			}
+			PropertyInfo property = cls.GetProperty(name, flags);
+			if (property != null && property.CanRead)
+			{
+				value = property.GetValue(null);
+				return true;
+			}
+			return false;
 		}
 
 		/// <summary>Writes a named property: the class's own field or property if it has one, otherwise a dynamic property.</summary>

@@ -29,7 +29,7 @@ namespace engine.loader
 		/// <summary>
 		/// Shared by the manifest download path; not read anywhere else in this class.
 		/// </summary>
-		private static RxFileLoaderProfile manifestProfile = new RxFileLoaderProfile("manifest", 120, 5, isLimitFreeloadedToMainLoadSite:true);
+		private static RxFileLoaderProfile manifestProfile = new RxFileLoaderProfile("manifest", 120, 5, true);
 		private static object s_loaders = _root.Object_fn.Object();
 		private static object s_requests = _root.Object_fn.Object();
 		

@@ -171,7 +171,7 @@ namespace engine.loader
 			}
 		}
 		
-		public static RxFileLoaderProfile cdnProfile = new RxFileLoaderProfile("cdn", 60, 10, isLimitFreeloadedToMainLoadSite:true);
+		public static RxFileLoaderProfile cdnProfile = new RxFileLoaderProfile("cdn", 60, 10, true);
 		public static RxFileLoaderProfile packageProfile = new RxFileLoaderProfile("package", 0, 3, false);
 		public static RxFileLoaderProfile precacheProfile = new RxFileLoaderProfile("precache", 0, 3, false);
 		public static RxFileLoaderProfile desktopProfile = new RxFileLoaderProfile("desktop", 0, 1, false);

@@ -623,7 +623,7 @@ namespace game.ui.core
             // back to the local player, and the same happens when the id no longer resolves.
             RxActor actor = msg.actorId == -1 ? null : RxSimulation.GetRxActorForActorId(msg.actorId);
             actor = actor == null ? RxHeroLocal.FindPlayer() : actor;
-            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_XP, msg.xp, supportHtml: true);
+            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_XP, msg.xp);
         }
 
         /// OnLocalHeroAwardedEventScore
@@ -631,7 +631,7 @@ namespace game.ui.core
         {
             RxActor actor = msg.actorId == -1 ? null : RxSimulation.GetRxActorForActorId(msg.actorId);
             actor = actor == null ? RxHeroLocal.FindPlayer() : actor;
-            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_EVENT_SCORE, msg.score, supportHtml: true);
+            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_EVENT_SCORE, msg.score);
         }
 
         /// OnLocalHeroAwardedTournamentScore
@@ -639,7 +639,7 @@ namespace game.ui.core
         {
             RxActor actor = msg.actorId == -1 ? null : RxSimulation.GetRxActorForActorId(msg.actorId);
             actor = actor == null ? RxHeroLocal.FindPlayer() : actor;
-            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_TOURNAMENT_SCORE, msg.score, supportHtml: true);
+            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_TOURNAMENT_SCORE, msg.score);
         }
 
         /// OnLocalHeroAwardedGuildScore
@@ -647,7 +647,7 @@ namespace game.ui.core
         {
             RxActor actor = msg.actorId == -1 ? null : RxSimulation.GetRxActorForActorId(msg.actorId);
             actor = actor == null ? RxHeroLocal.FindPlayer() : actor;
-            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_GUILD_SCORE, msg.score, supportHtml: true);
+            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_GUILD_SCORE, msg.score);
         }
 
         /// OnLocalHeroAwardedArenaScore
@@ -655,7 +655,7 @@ namespace game.ui.core
         {
             RxActor actor = msg.actorId == -1 ? null : RxSimulation.GetRxActorForActorId(msg.actorId);
             actor = actor == null ? RxHeroLocal.FindPlayer() : actor;
-            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_ARENA_SCORE, msg.score, supportHtml: true);
+            game.ui.combattext.RxUICombatTextManager.ShowCombatTextAtActorPosition(actor, game.ui.combattext.RxUICombatTextManager.TYPE_ARENA_SCORE, msg.score);
         }
 
         /// OnHeroLevelUp

@@ -958,7 +958,7 @@ namespace game.ui3d.arena
 		    string faqTitle = RxGlobalAssets.s_arenaconfigurationCSV.GetColString("faqTitle", rowNum);
 		    string faqDescription = RxGlobalAssets.s_arenaconfigurationCSV.GetColString("faqDescription", rowNum);
 		    Rx3DDialogManager.instance.SetLastPanelSeen("arena", string.Empty);
-            Rx3DDialogManager.instance.ShowSolsticeEventFAQ(faqTitle, faqDescription);
+            Rx3DDialogManager.instance.ShowFAQDialog("solsticeEventFAQ", faqTitle, faqDescription);
             this.Hide(true);
         }
 

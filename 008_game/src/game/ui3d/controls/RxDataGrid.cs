@@ -526,7 +526,7 @@ namespace game.ui3d.controls
 				else
 				{
 					// allocate
-					cell = Support.DynamicNew(m_separatorCellClass) as RxUI3DElement;
+					cell = Support.DynamicNew(m_separatorCellClass, new object[0]) as RxUI3DElement;
 				}
 			}
 			else if( m_recycleCells && m_listCellFactory == null && m_freeCells.length > 0)
@@ -539,7 +539,7 @@ namespace game.ui3d.controls
 			}
 			else if (m_listCellClass != null)
 			{
-				cell = Support.DynamicNew(m_listCellClass) as RxUI3DElement;
+				cell = Support.DynamicNew(m_listCellClass, new object[0]) as RxUI3DElement;
 			}
 			
 			if (cell != null)

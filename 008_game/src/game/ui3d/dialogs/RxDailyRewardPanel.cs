@@ -210,7 +210,7 @@ namespace game.ui3d.dialogs
 
         protected virtual void OnFAQButtonClicked()
         {
-            Rx3DDialogManager.instance.ShowSolsticeEventFAQ(m_faqTitle, m_faqDescription);
+            Rx3DDialogManager.instance.ShowFAQDialog("solsticeEventFAQ", m_faqTitle, m_faqDescription);
         }
 
         protected virtual void OnIconLoaded(flash.events.Event pEvent)

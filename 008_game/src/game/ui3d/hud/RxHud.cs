@@ -266,7 +266,7 @@ namespace game.ui3d.hud
 				m_dragonResourceCurrencyDisplay = element;
 				m_dragonResourceCurrencyDisplay.SetTooltipClass(typeof(RxBuildingResourceCurrencyTooltip));
 				m_dragonResourceCurrencyDisplay.SetCurrencyItemName("dragonResource");
-				m_dragonResourceCurrencyDisplay.SetCanPurchase(canPurchase: false);
+				m_dragonResourceCurrencyDisplay.SetCanPurchase(false);
 				m_dragonResourceCurrencyDisplay.SetShowsLimitInText(false);
 			});
 			DefineSkinPart<RxCurrencyDisplay>("buildingResourceADisplay", true, delegate (RxCurrencyDisplay element)
@@ -274,7 +274,7 @@ namespace game.ui3d.hud
 				m_buildingResourceACurrencyDisplay = element;
 				m_buildingResourceACurrencyDisplay.SetTooltipClass(typeof(RxBuildingResourceCurrencyTooltip));
 				m_buildingResourceACurrencyDisplay.SetCurrencyItemName("buildingResourceA");
-				m_buildingResourceACurrencyDisplay.SetCanPurchase(canPurchase: false);
+				m_buildingResourceACurrencyDisplay.SetCanPurchase(false);
 				m_buildingResourceACurrencyDisplay.SetShowsLimitInText(false);
 			});
 			DefineSkinPart<RxCurrencyDisplay>("buildingResourceBDisplay", true, delegate (RxCurrencyDisplay element)
@@ -282,7 +282,7 @@ namespace game.ui3d.hud
 				m_buildingResourceBCurrencyDisplay = element;
 				m_buildingResourceBCurrencyDisplay.SetTooltipClass(typeof(RxBuildingResourceCurrencyTooltip));
 				m_buildingResourceBCurrencyDisplay.SetCurrencyItemName("buildingResourceB");
-				m_buildingResourceBCurrencyDisplay.SetCanPurchase(canPurchase: false);
+				m_buildingResourceBCurrencyDisplay.SetCanPurchase(false);
 				m_buildingResourceBCurrencyDisplay.SetShowsLimitInText(false);
 			});
 			DefineSkinPart<RxCurrencyDisplay>("buildingResourceCDisplay", true, delegate (RxCurrencyDisplay element)
@@ -290,7 +290,7 @@ namespace game.ui3d.hud
 				m_buildingResourceCCurrencyDisplay = element;
 				m_buildingResourceCCurrencyDisplay.SetTooltipClass(typeof(RxBuildingResourceCurrencyTooltip));
 				m_buildingResourceCCurrencyDisplay.SetCurrencyItemName("buildingResourceC");
-				m_buildingResourceCCurrencyDisplay.SetCanPurchase(canPurchase: false);
+				m_buildingResourceCCurrencyDisplay.SetCanPurchase(false);
 				m_buildingResourceCCurrencyDisplay.SetShowsLimitInText(false);
 			});
 			DefineSkinPart<RxCurrencyDisplay>("gemCurrencyDisplay", true, delegate (RxCurrencyDisplay element)
@@ -301,7 +301,7 @@ namespace game.ui3d.hud
 			DefineSkinPart<RxCurrencyDisplay>("eventCurrencyDisplay", true, delegate (RxCurrencyDisplay element)
 			{
 				m_eventCurrencyDisplay = element;
-				m_eventCurrencyDisplay.SetCanPurchase(canPurchase: false);
+				m_eventCurrencyDisplay.SetCanPurchase(false);
 				m_eventCurrencyDisplay.visible = false;
 			});
 			DefineSkinPart<RxButton>("buyGemsButton", false, delegate (RxButton element)
@@ -404,7 +404,7 @@ namespace game.ui3d.hud
 				if (RxTarget.IsMobile())
 				{
 					RxLinearLayout rxLinearLayout = new RxLinearLayout();
-					rxLinearLayout.SetVerticalLayout(isVertical: false);
+					rxLinearLayout.SetVerticalLayout(false);
 					m_debugPod.SetLayout(rxLinearLayout);
 				}
 			});
@@ -877,12 +877,12 @@ namespace game.ui3d.hud
 					if (activeCurrencies[0] == "special_event_currency_entry" || activeCurrencies[0] == "special_event_currency_ice4")
 					{
 						m_eventCurrencyDisplay.SetCurrencyItemName("special_event_currency_reward");
-						m_eventCurrencyDisplay.SetCanPurchase(canPurchase: false);
+						m_eventCurrencyDisplay.SetCanPurchase(false);
 					}
 					else
 					{
 						m_eventCurrencyDisplay.SetCurrencyItemName(activeCurrencies[0]);
-						m_eventCurrencyDisplay.SetCanPurchase(canPurchase: true);
+						m_eventCurrencyDisplay.SetCanPurchase(true);
 					}
 					m_eventCurrencyDisplay.visible = true;
 				}
@@ -2771,7 +2771,7 @@ namespace game.ui3d.hud
 			{
 				Tween.killTweensOf(m_autoplayOptionsPanel);
 				Tween.killTweensOf(m_autoplayOptionsButton);
-				m_autoplayOptionsButton.SetSelected(true, dispatchEvent: false);
+				m_autoplayOptionsButton.SetSelected(true);
 				// The open x puts the panel's right part overlapping the autoplay button up to its
 				// centre. The options button sits directly to the panel's left.
 				int num = (int)(m_autoplayButton.x + (double)m_autoplayButton.width / 2.0 - m_autoplayOptionsWidth);
@@ -2859,7 +2859,7 @@ namespace game.ui3d.hud
 			{
 				Tween.killTweensOf(m_autoplayOptionsPanel);
 				Tween.killTweensOf(m_autoplayOptionsButton);
-				m_autoplayOptionsButton.SetSelected(false, dispatchEvent: false);
+				m_autoplayOptionsButton.SetSelected(false);
 				int num = (int)m_autoplayButton.x;
 				int num2 = (int)(num - m_autoplayOptionsButton.width);
 				double num3 = (double)m_autoplayButton.width / 2.0;

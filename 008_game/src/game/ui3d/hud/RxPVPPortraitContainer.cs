@@ -93,7 +93,7 @@ namespace game.ui3d.hud
 					m_playerDisplays.length = (uint)(num + 1);
 				}
 				RxPVPPlayerDisplay rxPVPPlayerDisplay = (m_playerDisplays[num] = element as RxPVPPlayerDisplay);
-				rxPVPPlayerDisplay.SetAutoUpdateInfo(autoUpdate: true);
+				rxPVPPlayerDisplay.SetAutoUpdateInfo(true);
 			}
 			else
 			{
@@ -120,7 +120,7 @@ namespace game.ui3d.hud
 			int num = 0;
 			while ((long)num < (long)m_playerDisplays.length)
 			{
-				RxFriend friendForPartyIndex = RxPartyManager.instance.GetFriendForPartyIndex(num, makeLocalPlayer: false);
+				RxFriend friendForPartyIndex = RxPartyManager.instance.GetFriendForPartyIndex(num);
 				UpdatePartyPortrait(friendForPartyIndex, num);
 				num++;
 			}
@@ -169,7 +169,7 @@ namespace game.ui3d.hud
 				}
 				else
 				{
-					m_lifeCountLabel.SetTextToFormattedInt(m_numLives, parenthesize: false);
+					m_lifeCountLabel.SetTextToFormattedInt(m_numLives);
 					m_lifeCountLabel.visible = true;
 				}
 			}

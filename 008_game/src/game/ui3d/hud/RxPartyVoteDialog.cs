@@ -272,7 +272,7 @@ namespace game.ui3d.hud
 			}
 			else
 			{
-				RxFriend friendWithRumKey = RxSocial.instance.GetFriendWithRumKey(m_voteRequest.playerId, allowPlaceholderFriend: true);
+				RxFriend friendWithRumKey = RxSocial.instance.GetFriendWithRumKey(m_voteRequest.playerId);
 				if (friendWithRumKey != null)
 				{
 					playerLabel = friendWithRumKey.GetUILabel();
@@ -472,7 +472,7 @@ namespace game.ui3d.hud
 		{
 			if (m_mode == 0)
 			{
-				RxPartyManager.instance.SendVoteResponse(accepted: true, m_voteRequest.voteId);
+				RxPartyManager.instance.SendVoteResponse(true, m_voteRequest.voteId);
 				// The accepting player now waits, and the message names the proposer.
 				SetMode(1);
 			}
@@ -482,7 +482,7 @@ namespace game.ui3d.hud
 		{
 			if (m_mode == 0)
 			{
-				RxPartyManager.instance.SendVoteResponse(accepted: false, m_voteRequest.voteId);
+				RxPartyManager.instance.SendVoteResponse(false, m_voteRequest.voteId);
 				SetMode(2);
 			}
 			else if (m_isVoteInitiator && m_mode == 1)

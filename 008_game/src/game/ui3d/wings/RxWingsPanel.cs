@@ -574,7 +574,7 @@ namespace game.ui3d.wings
 			Rx3DDialogManager.instance.SetLastPanelSeen("battlewings", string.Empty);
 			Rx3DDialogManager.instance.ShowFAQDialog("wingsFAQ", "wings_faq_title", "wings_faq_description");
 			
-			Hide(dontPutInLimbo:false);
+			Hide();
 		}
 		
 		private void OnPvPButtonClicked()
@@ -583,7 +583,7 @@ namespace game.ui3d.wings
 			
 			Rx3DDialogManager.instance.ShowGamePanel("pvp_main");
 			
-			Hide(dontPutInLimbo:false);
+			Hide();
 		}
 		
 		/// <summary>
@@ -591,7 +591,7 @@ namespace game.ui3d.wings
 		/// </summary>
 		private void OnCloseButtonClicked()
 		{
-			Hide(dontPutInLimbo:false);
+			Hide();
 			
 			// Don't have to wait for the panel, just go to the previously seen panel.
 			Rx3DDialogManager.instance.GotoLastPanelSeen();

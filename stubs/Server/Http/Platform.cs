@@ -1,0 +1,164 @@
+// Stands in for the platform (accounts, players, friends) and its social graph, as the client's
+// engine.network.RxPlatform and engine.social.RxSocial call them: form posts to <platform_url><resource> (the verb
+// of the v2 calls in the variable _method), GETs to <rumble_graph_url><rumKey>?access_token=..&channel=..; the client
+// reads a 200 JSON reply. Answered: rapiGame/rumPlayer/read/<key> and update/<key> (a player: gukey, screenName),
+// rapiGame/rumPlayer/update (preferred locale), v2/player/<id>/friends/list, v2/player/<id>/friends/invite (get),
+// v2/player/<id>/pushNotifications, and the social graph (no player here has a social-network profile). Players live
+// in memory for the life of the server: nobody has friends or invites yet.
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+
+namespace Server.Http
+{
+	/// <summary>The platform's accounts: one player per device identity (or per key the client names), in memory.</summary>
+	public sealed class Accounts
+	{
+		public sealed class Account
+		{
+			public string Id;
+			public string Token;
+			public string ScreenName;
+			public string PreferredLocale;
+		}
+
+		private readonly object m_lock = new object();
+		private readonly Dictionary<string, Account> m_byId = new Dictionary<string, Account>(StringComparer.Ordinal);
+		private readonly Dictionary<string, Account> m_byIdentity = new Dictionary<string, Account>(StringComparer.Ordinal);
+
+		/// <summary>The player of a device identity, made on its first launch.</summary>
+		public Account ForIdentity(string channel, string identity)
+		{
+			lock (m_lock)
+			{
+				string key = channel + "/" + identity;
+				Account account;
+				if (!m_byIdentity.TryGetValue(key, out account))
+				{
+					string id;
+					using (SHA1 sha = SHA1.Create())
+					{
+						id = "p" + Convert.ToHexString(sha.ComputeHash(Encoding.UTF8.GetBytes(key))).ToLowerInvariant().Substring(0, 15);
+					}
+					account = Find(id);
+					m_byIdentity[key] = account;
+				}
+				return account;
+			}
+		}
+
+		/// <summary>The player whose token is the given session, or null.</summary>
+		public Account FindBySession(string session)
+		{
+			lock (m_lock)
+			{
+				foreach (Account account in m_byId.Values)
+				{
+					if (account.Token == session)
+					{
+						return account;
+					}
+				}
+				return null;
+			}
+		}
+
+		/// <summary>The player with the given key, made on first mention.</summary>
+		public Account Find(string id)
+		{
+			lock (m_lock)
+			{
+				Account account;
+				if (!m_byId.TryGetValue(id, out account))
+				{
+					account = new Account { Id = id, Token = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant() };
+					m_byId[id] = account;
+				}
+				return account;
+			}
+		}
+	}
+
+	public sealed class Platform
+	{
+		private readonly Accounts m_accounts;
+		private readonly Action<string> m_log;
+
+		public Platform(Accounts accounts, Action<string> log)
+		{
+			m_accounts = accounts;
+			m_log = log;
+		}
+
+		/// <summary>/platform/...</summary>
+		public Reply Answer(Request request)
+		{
+			string[] s = request.Segments;
+			string method = (request.Variables["_method"] ?? request.Method).ToLowerInvariant();
+			m_log("[platform] " + method + " " + string.Join("/", s, 1, s.Length - 1));
+
+			if (s.Length == 3 && s[1] == "social")
+			{
+				// The social graph: nobody here has a profile on a social network.
+				return Reply.Json("{\"success\":false}");
+			}
+			if (s.Length >= 4 && s[1] == "rapiGame" && s[2] == "rumPlayer")
+			{
+				if (s.Length == 5 && s[3] == "read")
+				{
+					return PlayerReply(m_accounts.Find(s[4]));
+				}
+				if (s.Length == 5 && s[3] == "update")
+				{
+					Accounts.Account account = m_accounts.Find(s[4]);
+					string screenName = request.Variables["screenName"];
+					if (screenName != null)
+					{
+						account.ScreenName = screenName;
+					}
+					return PlayerReply(account);
+				}
+				if (s.Length == 4 && s[3] == "update" && request.Variables["gukey"] != null)
+				{
+					Accounts.Account account = m_accounts.Find(request.Variables["gukey"]);
+					string locale = request.Variables["preferredLocale"];
+					if (locale != null)
+					{
+						account.PreferredLocale = locale;
+					}
+					return PlayerReply(account);
+				}
+			}
+			if (s.Length >= 4 && s[1] == "v2" && s[2] == "player")
+			{
+				string rest = string.Join("/", s, 4, s.Length - 4);
+				if (rest == "friends/list" && method == "get")
+				{
+					return Reply.Json("{\"success\":true,\"friends\":[]}");
+				}
+				if (rest == "friends/invite" && method == "get")
+				{
+					return Reply.Json("{\"success\":true,\"pendingInvites\":[],\"sentInvites\":[]}");
+				}
+				if (rest == "pushNotifications")
+				{
+					return Reply.Json("{\"success\":true}");
+				}
+			}
+			return Reply.NotFound(request.Path);
+		}
+
+		private static Reply PlayerReply(Accounts.Account account)
+		{
+			var player = new Dictionary<string, object> { { "gukey", account.Id }, { "profiles", new object[0] } };
+			if (account.ScreenName != null)
+			{
+				player["screenName"] = account.ScreenName;
+			}
+			var reply = new Dictionary<string, object> { { "success", true }, { "object", player } };
+			return Reply.Json(JsonSerializer.Serialize(reply));
+		}
+	}
+}

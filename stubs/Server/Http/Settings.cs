@@ -1,0 +1,33 @@
+// Stands in for the deployment settings of the game's servers: where each of them is reached on this machine, and
+// what the deployment serves (the client version, the server group). Given on the command line (Program.cs).
+namespace Server.Http
+{
+	public sealed class Settings
+	{
+		/// <summary>The address every server listens on and the client is sent to.</summary>
+		public string Host = "127.0.0.1";
+
+		/// <summary>The HTTP port; 8080 is where the client asks deployment.jsp (fixed in its code).</summary>
+		public int HttpPort = 8080;
+
+		/// <summary>The game server's TCP port (Game/GameServer).</summary>
+		public int GamePort = 9001;
+
+		/// <summary>deployment.jsp's clientVersion: the version of the client the deployment serves.</summary>
+		public string ClientVersion = "1.0.0";
+
+		/// <summary>The canvas's server.group (the client's game_version); a group holding "dev" takes any client branch.</summary>
+		public string ServerGroup = "dev";
+
+		/// <summary>The country the canvas reports for the player.</summary>
+		public string Country = "US";
+
+		/// <summary>The content folder the CDN is built from.</summary>
+		public string ContentFolder;
+
+		public string BaseUrl
+		{
+			get { return "http://" + Host + ":" + HttpPort + "/"; }
+		}
+	}
+}
