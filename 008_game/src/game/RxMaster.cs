@@ -51,6 +51,10 @@ namespace game
 	public class RxMaster : _root.Object
 	{
 		public const uint NUM_LOAD_STAGES = 8;
+		/// <summary>
+		/// Entity type of the players' heroes.
+		/// </summary>
+		public const int PLAYER = RxEntityType.ENTITY_TYPE_HERO;
 
 		private static flash.display.Stage s_stage;
 		private static View3D s_view;

@@ -47,6 +47,7 @@ namespace Server.Cdn
 		public static CdnContent Build(string root, Action<string> log)
 		{
 			var content = new CdnContent();
+			Action<string> warn = message => log("[cdn] " + message);
 			var listed = new SortedDictionary<string, byte[]>(StringComparer.Ordinal);
 			var bundles = new SortedDictionary<string, List<KeyValuePair<string, byte[]>>>(StringComparer.Ordinal);
 
@@ -77,7 +78,7 @@ namespace Server.Cdn
 					try
 					{
 						string binaryPath;
-						byte[] packed = PackBinary(path, bytes, log, out binaryPath);
+						byte[] packed = PackBinary(path, bytes, warn, out binaryPath);
 						if (packed != null)
 						{
 							listed[binaryPath] = packed;
@@ -96,7 +97,7 @@ namespace Server.Cdn
 
 			foreach (KeyValuePair<string, List<KeyValuePair<string, byte[]>>> bundle in bundles)
 			{
-				listed[bundle.Key] = Packing.Work3Wrap(Bundle.Pack(bundle.Value, bundle.Key, log));
+				listed[bundle.Key] = Packing.Work3Wrap(Bundle.Pack(bundle.Value, bundle.Key, warn));
 			}
 
 			// Folder manifests, then the main manifest listing them.

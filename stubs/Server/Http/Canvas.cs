@@ -3,8 +3,9 @@
 // userInfo (base64 of JSON {identity:[{id, ...}, ...]}: the accounts the device holds) or mssk (a session), and
 // targetVersion; it reads a 200 JSON reply holding all 13 of server.host, server.port, server.group, user.id,
 // user.token, platformEndpoint, telemetryEndpoint, socialGraphEndpoint, chatHost, country, assetPath, requestId
-// and cashinLoadUrl (each read as a string). This canvas launches the player of the first identity, pointing every
-// endpoint at this machine's servers.
+// and cashinLoadUrl (each read as a string), and optional ones (current_region and available_regions: the server
+// region; playerGukey, playerAccessToken). This canvas launches the player of the first identity, pointing every
+// endpoint at this machine's servers, in the one region this deployment has.
 // deployment.jsp: asked (GET) at http://<server.host>:8080/master_war/deployment.jsp; the client reads JSON
 // {clientManifest: the hash of main.mf on the content host, clientVersion}.
 using System;
@@ -84,6 +85,8 @@ namespace Server.Http
 				{ "assetPath", baseUrl + "cdn/" },
 				{ "requestId", Guid.NewGuid().ToString("N") },
 				{ "cashinLoadUrl", baseUrl + "platform/cashin/" },
+				{ "current_region", m_settings.Region },
+				{ "available_regions", m_settings.Region },
 				{ "playerGukey", account.Id },
 				{ "playerAccessToken", account.Token },
 			};

@@ -22,6 +22,9 @@ namespace Server.Http
 		/// <summary>The country the canvas reports for the player.</summary>
 		public string Country = "US";
 
+		/// <summary>The server region the canvas puts the player in, the only one this deployment has.</summary>
+		public string Region = "local";
+
 		/// <summary>The content folder the CDN is built from.</summary>
 		public string ContentFolder;
 

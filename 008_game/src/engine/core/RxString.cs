@@ -10,6 +10,12 @@ namespace engine.core
 	{
 		private const string s_emptyString = "";
 
+		/// <summary>The string form of a value, as String(value) gives it.</summary>
+		public static string ToString(object value)
+		{
+			return PSConverter.ImplicitToString(value);
+		}
+
 		/// <summary>Returns true if a string has an expected prefix or beginning.</summary>
 		public static bool BeginsWith(string str, string prefix)
 		{

@@ -102,7 +102,7 @@ namespace engine.network
 			if (RxLaunchParameters.Exists("package_version")) 
 				o["packageVersion"] = RxLaunchParameters.GetString("package_version");
 			
-			string url = "https://logs-01.loggly.com/inputs/YOUR-LOGGLY-TOKEN/tag/kr-client/";
+			string url = RxLaunchParameters.Exists("loggly_url") ? RxLaunchParameters.GetString("loggly_url") : "https://logs-01.loggly.com/inputs/YOUR-LOGGLY-TOKEN/tag/kr-client/";
 			var req = new URLRequest(url);
 			req.method = "POST";
 			

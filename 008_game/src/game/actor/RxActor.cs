@@ -54,6 +54,32 @@ public class RxActor : RxEntity
 		ITEM = RxEntityType.ENTITY_TYPE_ITEM
 	}
 
+	/// <summary>
+	/// Actor state actions, as the simulation's state messages number them
+	/// (RxSimulation_ActorStateAction); snapping to a node is the teleport event.
+	/// </summary>
+	protected const int kActState_Attack = RxSimulation_ActorStateAction.attackActorEvent;
+	protected const int kActState_BreakCombo = RxSimulation_ActorStateAction.breakCombo;
+	protected const int kActState_BreakStreak = RxSimulation_ActorStateAction.breakStreak;
+	protected const int kActState_Delete = RxSimulation_ActorStateAction.deleteEvent;
+	protected const int kActState_Interaction = RxSimulation_ActorStateAction.interactionEvent;
+	protected const int kActState_PlaySequence = RxSimulation_ActorStateAction.playSeq;
+	protected const int kActState_RunActor = RxSimulation_ActorStateAction.runActorEvent;
+	protected const int kActState_RunNode = RxSimulation_ActorStateAction.runEvent;
+	protected const int kActState_Sleep = RxSimulation_ActorStateAction.sleepEvent;
+	protected const int kActState_SetSpeed = RxSimulation_ActorStateAction.speedEvent;
+	protected const int kActState_AllowMovementEvent = RxSimulation_ActorStateAction.setAllowMovementEvent;
+	protected const int kActState_SetCurrentNode = RxSimulation_ActorStateAction.teleportEvent;
+	protected const int kActState_Wake = RxSimulation_ActorStateAction.wakeEvent;
+	protected const int kActState_SendXP = RxSimulation_ActorStateAction.xpEvent;
+	/// <summary>
+	/// The death value of a delete event: the delete flag sends the actor through its death.
+	/// </summary>
+	protected enum kActDeadFlags { kActDeadFlagNone = 0, kActDeadFlagDelete = 1 }
+	/// <summary>
+	/// Stats the actor reads by name (server stat numbers).
+	/// </summary>
+	protected enum kActStatEnums { kActStat_MoveSpeedMult = game.messages.abilities.RxAbilities_StatType.moveSpeed }
 	public const int CLICK_PRIORITY_NONE = 0;
 	public const int CLICK_PRIORITY_BARREL = 9;
 	public const int CLICK_PRIORITY_FRIENDLY = 10;

@@ -108,7 +108,7 @@ namespace flash.net
 		private static void Append(StringBuilder sb, string key, object value)
 		{
 			if (sb.Length > 0) sb.Append('&');
-			sb.Append(Uri.EscapeDataString(key)).Append('=').Append(Uri.EscapeDataString(PlayScript.DynamicRuntime.PSConverter.ToString(value)));
+			sb.Append(Uri.EscapeDataString(key)).Append('=').Append(Uri.EscapeDataString(PlayScript.DynamicRuntime.PSConverter.ToString(value) ?? "null"));
 		}
 	}
 

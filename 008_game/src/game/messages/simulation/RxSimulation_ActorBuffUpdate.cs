@@ -6,6 +6,10 @@ namespace game.messages.simulation {
          public const uint OP_NONE = 0;
          public const uint OP_APPLY = 1;
          public const uint OP_REMOVE = 2;
+         // The names the actor code reads: adding is OP_APPLY; stats run up to the stat count.
+         public const uint OPERATION_ADD = OP_APPLY;
+         public const uint OPERATION_REMOVE = OP_REMOVE;
+         public const int STATTYPE_NUMTYPES = game.messages.abilities.RxAbilities_StatType.__ENUM_MEMBER_COUNT;
          public uint operation = 0;
          public int actorId = 0;
          public System.String buffGroupId;

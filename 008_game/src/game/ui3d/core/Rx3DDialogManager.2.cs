@@ -111,6 +111,12 @@ namespace game.ui3d.core
 			}
 		}
 
+		public virtual void ShowGuildLeaderboardDialog(string leaderboardId)
+		{
+			game.ui3d.guilds.RxGuildLeaderboardDialog dialog = new game.ui3d.guilds.RxGuildLeaderboardDialog(true, leaderboardId);
+			dialog.Show(true, 1, false);
+		}
+
 		public virtual void ShowReviveDialog()
 		{
 			RxLog.Info("dialog manager show revive dialog");
@@ -492,7 +498,7 @@ namespace game.ui3d.core
 			}
 			else
 			{
-				ShowGamePanel("skills", spawnerName: spawnerName);
+				ShowGamePanel("skills", vendorSpawnerName: spawnerName);
 			}
 		}
 
@@ -501,7 +507,7 @@ namespace game.ui3d.core
 			RxSkillsDetailDialog dialog = GetDialogByName("skillsDetail") as RxSkillsDetailDialog;
 			if (dialog == null)
 			{
-				dialog = new RxSkillsDetailDialog("skillspanel_rune", dialogName:"skillsDetail");
+				dialog = new RxSkillsDetailDialog("skillspanel_rune", symbolName:"skillsDetail");
 				dialog.name = "skillsDetail";
 			}
 
@@ -594,7 +600,7 @@ namespace game.ui3d.core
 			}
 			else
 			{
-				ShowGamePanel("inventory", view, spawnerName: spawnerName);
+				ShowGamePanel("inventory", view, vendorSpawnerName: spawnerName);
 			}
 		}
 
@@ -703,7 +709,7 @@ namespace game.ui3d.core
 				bool hideSummaryDialog = RxGlobalAssets.s_missionCSV.GetMappedInt("hideMissionSummaryDialog", missionId) == 1;
 				if (hideSummaryDialog)
 				{
-					HandleMissionDialogClose((int)missionIndex);
+					HandleMissionDialogClose((int)missionIndex, false);
 					return;
 				}
 

@@ -380,7 +380,7 @@ namespace game.ui3d.guilds
 												this.m_lastWeekButton.SetLocaleId("guild_leaderboards_prev", null);
 												this.m_lastWeekButton.SetCallback(delegate ()
 												{
-													Rx3DDialogManager.instance.ShowGuildLeaderboardDialog();
+													Rx3DDialogManager.instance.ShowGuildLeaderboardDialog(this.m_leaderboardId);
 												}, null);
 												// The previous-week button starts hidden, and
 												// Refresh hides it again when switching modes.

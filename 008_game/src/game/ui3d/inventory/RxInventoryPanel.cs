@@ -393,6 +393,11 @@ namespace game.ui3d.inventory
 			return m_actorViewer;
 		}
 		
+		public RxActorViewer actorHeroViewer
+		{
+			get { return m_actorViewer; }
+		}
+		
 		virtual public void OnPlayerClassChanged()
 		{
 			if (m_actorViewer != null)
