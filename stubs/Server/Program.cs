@@ -2,7 +2,7 @@
 // canvas, the deployment page, the platform, the telemetry and log collectors over HTTP on port 8080 (Http/, Cdn/),
 // and the game server over TCP on port 9001 (Game/). The app's package_info.xml points the client here.
 //
-//   Server [--cdn <folder>] [--http-port <port>] [--game-port <port>] [--client-version <version>]
+//   Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>]
 //
 // --cdn: the plain content files (default: 007_ANE/Assets/cdn of the repository holding the working folder or the
 // program). Runs until stopped (Ctrl+C or SIGTERM). Writes "Server: ready"
@@ -30,10 +30,11 @@ namespace Server
 				{
 					case "--cdn": settings.ContentFolder = value; i++; break;
 					case "--http-port": settings.HttpPort = int.Parse(value); i++; break;
+					case "--public-port": settings.PublicPort = int.Parse(value); i++; break;
 					case "--game-port": settings.GamePort = int.Parse(value); i++; break;
 					case "--client-version": settings.ClientVersion = value; i++; break;
 					default:
-						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--game-port <port>] [--client-version <version>]");
+						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>]");
 						return 2;
 				}
 			}
@@ -50,7 +51,7 @@ namespace Server
 			var canvas = new Canvas(settings, accounts, () => content.MainManifestHash, Log);
 			var platform = new Platform(accounts, Log);
 			var sinks = new Sinks(Log);
-			HttpServer http = HttpServer.Start(settings.Host, settings.HttpPort, request =>
+			HttpServer http = HttpServer.Start(settings.Host, new[] { settings.PublicPort, settings.HttpPort }, request =>
 			{
 				switch (request.Segments[0])
 				{

@@ -67,11 +67,12 @@ namespace Server.Http
 			m_log = log;
 		}
 
-		/// <summary>Starts listening on http://host:port/ and returns at once; requests are answered on the thread pool.</summary>
-		public static HttpServer Start(string host, int port, Func<Request, Reply> route, Action<string> log)
+		/// <summary>Starts listening on http://host:port/ for each port and returns at once; requests are answered on the thread pool.</summary>
+		public static HttpServer Start(string host, int[] ports, Func<Request, Reply> route, Action<string> log)
 		{
 			var server = new HttpServer(route, log);
-			server.m_listener.Prefixes.Add("http://" + host + ":" + port + "/");
+			foreach (int port in ports)
+				server.m_listener.Prefixes.Add("http://" + host + ":" + port + "/");
 			server.m_listener.Start();
 			Task.Run(server.Accept);
 			return server;

@@ -10,6 +10,12 @@ namespace Server.Http
 		/// <summary>The HTTP port; 8080 is where the client asks deployment.jsp (fixed in its code).</summary>
 		public int HttpPort = 8080;
 
+		/// <summary>
+		/// The port of the addresses the client is given (canvas, platform, CDN ...): the client checks reachability
+		/// by the platform address's host name alone, so these carry no port and are served on 80 too.
+		/// </summary>
+		public int PublicPort = 80;
+
 		/// <summary>The game server's TCP port (Game/GameServer).</summary>
 		public int GamePort = 9001;
 
@@ -30,7 +36,7 @@ namespace Server.Http
 
 		public string BaseUrl
 		{
-			get { return "http://" + Host + ":" + HttpPort + "/"; }
+			get { return "http://" + Host + (PublicPort == 80 ? "" : ":" + PublicPort) + "/"; }
 		}
 	}
 }
