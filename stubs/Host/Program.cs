@@ -34,6 +34,9 @@ namespace Host
 			string packageName = (string)XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root.Attribute("package");
 			Context.SetPackageName(packageName);
 
+			var looper = new MainLooper();
+			SynchronizationContext.SetSynchronizationContext(looper);
+
 			bool restart = false;
 			_root.NativeActivity.RestartRequested += () => restart = true;
 
@@ -50,6 +53,7 @@ namespace Host
 			long frame = 0;
 			while (frame < frames && !activity.IsFinishing)
 			{
+				looper.RunPosted();
 				view.RenderFrame();
 				frame++;
 				double wait = frame * FrameMilliseconds - clock.Elapsed.TotalMilliseconds;
@@ -69,6 +73,26 @@ namespace Host
 			}
 			console.WriteLine("Host: " + frame + " frames run");
 			return 0;
+		}
+
+		/// <summary>
+		/// The main thread's message queue, as Android's Looper gives it to the UI thread: what is posted
+		/// to it from any thread (an await's continuation ...) runs on the main thread before the next frame.
+		/// </summary>
+		sealed class MainLooper : SynchronizationContext
+		{
+			readonly System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)> m_posted = new System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)>();
+
+			public override void Post(SendOrPostCallback d, object state)
+			{
+				m_posted.Enqueue((d, state));
+			}
+
+			public void RunPosted()
+			{
+				for (int n = m_posted.Count; n > 0 && m_posted.TryDequeue(out var item); n--)
+					item.Item1(item.Item2);
+			}
 		}
 
 		/// <summary>Starts this program again in a new process (the app started over) and waits for it.</summary>

@@ -2,7 +2,7 @@
 // application's main class on a Stage. It makes the Stage, creates the main class, adds it to
 // the Stage (so it gets addedToStage), and on each frame runs the queued actions (within
 // MaxLoadQueueTime milliseconds), fires the due timers, finishes sounds that have played and
-// sends enterFrame. The view that hosts it passes on its size and the touches and keys it gets.
+// sends enterFrame. The view that hosts it passes on the keys it gets.
 // An error escaping the game's code during a frame goes to the main class's
 // loaderInfo.uncaughtErrorEvents when something listens there, and is thrown on otherwise.
 using System;
@@ -18,8 +18,6 @@ namespace PlayScript
 
 		private readonly Stage m_stage;
 		private DisplayObject m_main;
-		private InteractiveObject m_mouseDownTarget;
-		private InteractiveObject m_overTarget;
 
 		public Player(int width, int height)
 		{
@@ -61,46 +59,7 @@ namespace PlayScript
 			DisplayObject.Broadcast(Event.ENTER_FRAME, Report);
 		}
 
-		/// <summary>The view's new size.</summary>
-		public void OnResize(int width, int height)
-		{
-			flash.system.Capabilities.screenResolutionX = width;
-			flash.system.Capabilities.screenResolutionY = height;
-			Guard(() => m_stage.SetSize(width, height));
-		}
-
 		// --- input -----------------------------------------------------------------------------------
-
-		public void OnMouseDown(double x, double y)
-		{
-			Guard(() =>
-			{
-				InteractiveObject target = MoveMouse(x, y);
-				m_mouseDownTarget = target;
-				target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_DOWN, true, false, x, y));
-			});
-		}
-
-		public void OnMouseMove(double x, double y)
-		{
-			Guard(() => MoveMouse(x, y).dispatchEvent(new MouseEvent(MouseEvent.MOUSE_MOVE, true, false, x, y)));
-		}
-
-		public void OnMouseUp(double x, double y)
-		{
-			Guard(() =>
-			{
-				InteractiveObject target = MoveMouse(x, y);
-				target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_UP, true, false, x, y));
-				if (target == m_mouseDownTarget) target.dispatchEvent(new MouseEvent(MouseEvent.CLICK, true, false, x, y));
-				m_mouseDownTarget = null;
-			});
-		}
-
-		public void OnMouseWheel(double x, double y, int delta)
-		{
-			Guard(() => MoveMouse(x, y).dispatchEvent(new MouseEvent(MouseEvent.MOUSE_WHEEL, true, false, x, y, delta)));
-		}
 
 		public void OnKeyDown(uint keyCode)
 		{
@@ -110,22 +69,6 @@ namespace PlayScript
 		public void OnKeyUp(uint keyCode)
 		{
 			Guard(() => (m_stage.focus ?? (InteractiveObject)m_stage).dispatchEvent(new KeyboardEvent(KeyboardEvent.KEY_UP, true, false, keyCode)));
-		}
-
-		/// <summary>Moves the mouse to a stage point, sending mouseOut/mouseOver when the object under it changes.</summary>
-		private InteractiveObject MoveMouse(double x, double y)
-		{
-			m_stage.m_mouseX = x;
-			m_stage.m_mouseY = y;
-			InteractiveObject target = m_stage.HitTest(x, y) ?? m_stage;
-			if (target != m_overTarget)
-			{
-				InteractiveObject old = m_overTarget;
-				m_overTarget = target;
-				if (old != null) old.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_OUT, true, false, x, y));
-				target.dispatchEvent(new MouseEvent(MouseEvent.MOUSE_OVER, true, false, x, y));
-			}
-			return target;
 		}
 
 		// --- errors ------------------------------------------------------------------------------------
