@@ -148,7 +148,7 @@ namespace engine.social{
 			// the same network replaces the earlier one.
 			if (m_profiles == null)
 			{
-				m_profiles = new {};
+				m_profiles = _root.Object_fn.Object();
 			}
 			rum_player_info = ((Object)((dynamic) obj) .rumPlayer);
 			if (PS.ToBoolean(rum_player_info))
@@ -209,7 +209,7 @@ namespace engine.social{
 			}
 			if (m_profiles == null)
 			{
-				m_profiles = new {};
+				m_profiles = _root.Object_fn.Object();
 			}
 
 			if (fromLocal) {
@@ -273,7 +273,7 @@ namespace engine.social{
 
 			if (m_profiles == null)
 			{
-				m_profiles = new {};
+				m_profiles = _root.Object_fn.Object();
 			}
 			this.m_rumKey = ((String)((dynamic) obj) .gukey );
 			if (PS.Dynamic.hasOwnProperty(obj, "screenName"))
