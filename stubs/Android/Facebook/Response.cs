@@ -3,5 +3,12 @@ namespace Xamarin.Facebook
 {
 	public class Response : Java.Lang.Object
 	{
+		public Response(FacebookRequestError error)
+		{
+			Error = error;
+		}
+
+		/// <summary>What went wrong, or null when the request succeeded.</summary>
+		public FacebookRequestError Error { get; private set; }
 	}
 }

@@ -18,7 +18,7 @@ namespace PlayScript
 			{
 				if (name == "toString")
 				{
-					result = PSConverter.ImplicitToString(target);
+					result = PSConverter.ValueToString(target);
 					return true;
 				}
 				if (name == "hasOwnProperty" && args.Length == 1)

@@ -111,7 +111,7 @@ namespace PlayScript
 
 		public static string ToString(double value) { return PSConverter.NumberToString(value); }
 		public static string ToString(double value, int radix) { return PSConverter.NumberToString(value, radix); }
-		public static string ToString(object value) { return PSConverter.ImplicitToString(value); }
+		public static string ToString(object value) { return PSConverter.ValueToString(value); }
 		public static int ToInt32(double value) { return PSConverter.DoubleToInt(value); }
 		public static int ToInt32(object value) { return PSConverter.ToInt(value); }
 		public static uint ToUInt32(double value) { return PSConverter.DoubleToUInt(value); }

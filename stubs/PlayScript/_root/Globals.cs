@@ -17,7 +17,7 @@ namespace _root
 		{
 			var parts = new string[args == null ? 1 : args.Length];
 			if (args == null) parts[0] = "null";
-			else for (int i = 0; i < args.Length; i++) parts[i] = PSConverter.ImplicitToString(args[i]);
+			else for (int i = 0; i < args.Length; i++) parts[i] = PSConverter.ValueToString(args[i]);
 			PlayScript.Logger.Trace(string.Join(" ", parts));
 		}
 	}
@@ -146,7 +146,7 @@ namespace _root
 
 		public static string escape(object str)
 		{
-			return escape(PSConverter.ImplicitToString(str));
+			return escape(PSConverter.ValueToString(str));
 		}
 	}
 

@@ -138,7 +138,7 @@ namespace _root
 					foreach (var g in groups) args.Add(g);
 					args.Add(m.Index);
 					args.Add(s);
-					return PSConverter.ImplicitToString(Dynamic.InvokeDelegate(fn, args.ToArray()));
+					return PSConverter.ValueToString(Dynamic.InvokeDelegate(fn, args.ToArray()));
 				}
 				return ExpandReplacement(replText, m.Value, groups, m.Index, s);
 			};

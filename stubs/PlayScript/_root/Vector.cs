@@ -433,14 +433,16 @@ namespace _root
 			return m_list.ToArray();
 		}
 
+		/// <summary>Walks by index, as ActionScript's for each does: the loop may change the list, and what it appends is visited.</summary>
 		public IEnumerator<T> GetEnumerator()
 		{
-			return m_list.GetEnumerator();
+			for (int i = 0; i < m_list.Count; i++)
+				yield return m_list[i];
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			return m_list.GetEnumerator();
+			return GetEnumerator();
 		}
 
 		/// <summary>The enumerator the compiler emits for `for each (var v in vector)`.</summary>

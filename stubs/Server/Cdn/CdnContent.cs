@@ -2,7 +2,8 @@
 // content folder (007_ANE/Assets/cdn/ by default), each at the path the game asks for. Every file is listed under
 // its own path as it is; .csv, .xml, .json and .fnt files are also listed under the binary paths the client's
 // loaders ask for once the manifest is on (binary/<name>.bcsv, .bxml, .bjson, .bfnt), packed in those forms; a
-// folder named <name>.bdl is listed as one bundle at its path. Files are served by content hash.
+// folder named <name>.bdl is listed as one bundle at its path. Files are served by a hash of their path and content
+// (two paths of the same content are two files, as the client loads and caches each under its hash at once).
 // Manifests, in the client's engine.loader.RxFileManifest format: records of [u8 path byte count][path][20-character
 // hash][u32 size, big-endian], RxSPF.Work3-wrapped. A folder manifest lists the files of one folder (full relative
 // path -> hash and size of the served bytes); the folder of a path is what game.RxMain.PathFunction gives. The main
@@ -164,7 +165,10 @@ namespace Server.Cdn
 			string hash;
 			using (SHA1 sha = SHA1.Create())
 			{
-				hash = Convert.ToHexString(sha.ComputeHash(bytes)).ToLowerInvariant().Substring(0, 20);
+				byte[] named = Encoding.UTF8.GetBytes(path + "\n");
+				sha.TransformBlock(named, 0, named.Length, null, 0);
+				sha.TransformFinalBlock(bytes, 0, bytes.Length);
+				hash = Convert.ToHexString(sha.Hash).ToLowerInvariant().Substring(0, 20);
 			}
 			var item = new Item { Path = path, Hash = hash, Bytes = bytes };
 			if (!m_byHash.ContainsKey(hash))

@@ -36,7 +36,7 @@ namespace engine.network
 		/// </summary>
 		public static void RegisterMessage(uint id, Type type)
 		{
-			if (s_idMap[id])
+			if (s_idMap[id] != null)
 				RxLog.Error("attempt to register duplicate message id", Object_fn.Object(new string[] { "id" }, new object[] { id }));
 			else
 				s_idMap[id] = type;
@@ -584,13 +584,13 @@ namespace engine.network
 		/// </summary>
 		protected static int GetSize_object_array([AsUntyped] dynamic array, Type type, double __referenceDate)
 		{
-			int n = array.length;
+			int n = (int)array.length;
 			int sz = GetSize_uintv((uint)n);
-			bool fixedSize = ((dynamic)type)["fixedSize"];
+			bool fixedSize = (bool)PlayScript.Dynamic.GetMember(type, "fixedSize");
 			
 			if (fixedSize)
 			{
-				int binarySize = ((dynamic)type)["binarySize"];
+				int binarySize = (int)PlayScript.Dynamic.GetMember(type, "binarySize");
 				sz += n * binarySize;
 			}
 			else
@@ -610,11 +610,11 @@ namespace engine.network
 		protected static void Read_object_array(ByteArray data, [AsUntyped] dynamic values, Type type, double __referenceDate)
 		{
 			uint count = Read_uintv(data);
-			bool fixedSize = ((dynamic)type)["fixedSize"];
+			bool fixedSize = (bool)PlayScript.Dynamic.GetMember(type, "fixedSize");
 			
 			if (fixedSize)
 			{
-				int binarySize = ((dynamic)type)["binarySize"];
+				int binarySize = (int)PlayScript.Dynamic.GetMember(type, "binarySize");
 				// A binarySize of zero or less skips the tighter check, and no check is done at
 				// all in that case.
 				if (binarySize > 0)
@@ -626,7 +626,7 @@ namespace engine.network
 			}
 			
 			int n = (int)count;
-			values.length = n;
+			values.length = (uint)n;
 			
 			for (int i = 0; i < n; ++i)
 			{
@@ -639,7 +639,7 @@ namespace engine.network
 		
 		protected static void Write_object_array(ByteArray data, [AsUntyped] dynamic array, Type type, double __referenceDate)
 		{
-			int n = array.length;
+			int n = (int)array.length;
 			Write_uintv(data, (uint)n);
 			
 			foreach (RxNetMessageBase msg in array)

@@ -66,7 +66,7 @@ namespace engine.network
 			if (handlers != null)
 			{
 				foreach (Delegate func in handlers)
-					((dynamic)func)(msg);
+					((dynamic)func)((dynamic)msg);
 			}
 		}
 	}

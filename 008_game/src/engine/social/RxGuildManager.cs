@@ -331,7 +331,7 @@ namespace engine.social
 			if ( (((object)(configuration) != null)) )
 			{
 				string type;
-				foreach ( var item in configuration.GetChildren() )
+				foreach ( var item in configuration.GetChildren() ?? new _root.Vector<RxXMLNode>() )
 				{
 					type = item.GetTag();
 					if ( (((string)(type) == "option") || ((string)(type) == "var") || ((string)(type) == "svar") || ((string)(type) == "nvar")) )

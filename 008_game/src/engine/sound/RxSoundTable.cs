@@ -252,7 +252,7 @@ namespace engine.sound
 									flash.media.Sound s = asset.GetSound();
 									if(s != null)
 									{
-										int loops = mappingAttributes.loops;
+										int loops = PSConverter.ToInt(mappingAttributes.loops);
 										bool playSuccessful = channel.Play(s, volume, 0, loops, position, new Action(delegate()
 										{
 											// Undoes the increments made when playback succeeded,

@@ -335,7 +335,7 @@ namespace game.actor
 		private string UpdateQuestVFX()
 		{
     		string vfxName = null;
-    		foreach (string questId in m_linkedQuests)
+    		foreach (string questId in m_linkedQuests ?? new Vector<string>())
 			{
 				string checkVFX = null;
 

@@ -157,7 +157,7 @@ namespace game.actor
 			engine.core.RxXMLNode node = (engine.core.RxXMLNode)(GetXMLNode());
 			if ((object)node != null)
 			{
-				foreach (engine.core.RxXMLNode suiteNode in node.GetChildren())
+				foreach (engine.core.RxXMLNode suiteNode in node.GetChildren() ?? new _root.Vector<engine.core.RxXMLNode>())
 				{
 					// A duplicate suite name swaps in a fresh empty object, which drops every
 					// stance parsed for the earlier node.

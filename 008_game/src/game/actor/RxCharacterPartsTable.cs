@@ -175,7 +175,7 @@ namespace game.actor
 			RxXMLNode node = this.GetXMLNode();
 			if (node != null)
 			{
-				foreach (RxXMLNode child in node.GetChildren())
+				foreach (RxXMLNode child in node.GetChildren() ?? new _root.Vector<RxXMLNode>())
 				{
 					string tag = child.GetTag();
 					object attributes = child.GetAttributes();

@@ -54,7 +54,7 @@ namespace game.actor
 			if (rootNode != null && s_scripts == null)
 			{
 				s_scripts = _root.Object_fn.Object();
-				foreach (var node in rootNode.GetChildren())
+				foreach (var node in rootNode.GetChildren() ?? new _root.Vector<engine.core.RxXMLNode>())
 				{
 					object nodeAttributes = node.GetAttributes();
 					if (nodeAttributes != null)

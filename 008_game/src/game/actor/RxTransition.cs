@@ -37,7 +37,7 @@ namespace game.actor
 	
 				// Each child is one actor type's block, and its "name" attribute picks the slot it
 				// fills. A later block with the same name replaces the earlier one.
-				foreach(RxXMLNode node1 in rootNode.GetChildren())
+				foreach(RxXMLNode node1 in rootNode.GetChildren() ?? new _root.Vector<RxXMLNode>())
 				{
 					// move to next level
 					transitionNode = node1;

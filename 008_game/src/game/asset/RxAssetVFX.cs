@@ -200,7 +200,7 @@ namespace game.asset
 			m_chains = new _root.Object();
 			
 			//chains
-			foreach (RxXMLNode child in rootNode.GetChildren())
+			foreach (RxXMLNode child in rootNode.GetChildren() ?? new _root.Vector<RxXMLNode>())
 			{
 				if (child.GetTag() == "chain")
 				{

@@ -349,7 +349,7 @@ namespace game.core
 		/// </summary>
 		public static void Parse(engine.core.RxXMLNode root)
 		{
-			foreach (var rootChild in root.GetChildren())
+			foreach (var rootChild in root.GetChildren() ?? new _root.Vector<engine.core.RxXMLNode>())
 			{
 				engine.core.RxXMLNode node = (engine.core.RxXMLNode)rootChild;
 				object attributes = node.GetAttributes();

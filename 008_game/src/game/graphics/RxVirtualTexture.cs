@@ -104,7 +104,8 @@ namespace game.graphics
 			m_depthTarget = null;
 			m_depthDirty = true;
 			m_defaultColorTexture = null;
-			m_defaultDepthTexture = null;
+			// Black (no terrain depth, as viewports use) until a projection sets the default depth.
+			m_defaultDepthTexture = CreateSolidTexture(null, 0xFF000000u);
 			m_defaultDepth = 0;
 			m_colorLUT = null;
 		}

@@ -24,7 +24,7 @@ namespace game.managers {
 				PSGetMember secGetter = new PSGetMember("sec");
 				PSGetMember priceGetter = new PSGetMember("price");
 				PSSetIndex curveSetter = new PSSetIndex();
-				foreach (RxXMLNode curveNode in rootNode.GetChildren()) {
+				foreach (RxXMLNode curveNode in rootNode.GetChildren() ?? new _root.Vector<RxXMLNode>()) {
 					object curveXML = (object)curveNode.GetAttributes();
 					if (curveXML != null) {
 						string curveName = (string)nameGetter.GetMemberImplicitToString(curveXML);

@@ -42,7 +42,7 @@ namespace game.npcscripting
 			if (rootNode != null) {
 				RxXMLNode child;
 				
-				foreach (RxXMLNode child_loopVar in rootNode.GetChildren()) {
+				foreach (RxXMLNode child_loopVar in rootNode.GetChildren() ?? new _root.Vector<RxXMLNode>()) {
 					child = child_loopVar;
 					dynamic attrs = child.GetAttributes();
 					if (attrs != null) {

@@ -3,5 +3,7 @@ namespace Xamarin.Facebook.Model
 {
 	public interface IGraphUser : Android.Runtime.IJavaObject
 	{
+		string Id { get; }
+		string Name { get; }
 	}
 }

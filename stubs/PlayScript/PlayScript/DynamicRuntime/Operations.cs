@@ -18,7 +18,7 @@ namespace PlayScript.DynamicRuntime
 			if (IsNum(a) && IsNum(b)) return PSConverter.ToNumber(a) + PSConverter.ToNumber(b);
 			if (a is string || b is string || !IsPrimitive(a) || !IsPrimitive(b))
 			{
-				return PSConverter.ImplicitToString(a) + PSConverter.ImplicitToString(b);
+				return PSConverter.ValueToString(a) + PSConverter.ValueToString(b);
 			}
 			return PSConverter.ToNumber(a) + PSConverter.ToNumber(b);
 		}

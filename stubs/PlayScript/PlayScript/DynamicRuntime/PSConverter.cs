@@ -180,14 +180,13 @@ namespace PlayScript.DynamicRuntime
 		public static string ToString(uint value) { return value.ToString(CultureInfo.InvariantCulture); }
 		public static string ToString(bool value) { return value ? "true" : "false"; }
 
-		/// <summary>Implicit conversion to String, as for concatenation: null reads "null".</summary>
+		/// <summary>Implicit conversion to String, as when assigned to a String: null and undefined stay null.</summary>
 		public static string ImplicitToString(object value)
 		{
-			if (value == null) return "null";
 			return ToString(value);
 		}
 
-		public static string ImplicitToString(string value) { return value ?? "null"; }
+		public static string ImplicitToString(string value) { return value; }
 		public static string ImplicitToString(double value) { return NumberToString(value); }
 		public static string ImplicitToString(int value) { return value.ToString(CultureInfo.InvariantCulture); }
 		public static string ImplicitToString(uint value) { return value.ToString(CultureInfo.InvariantCulture); }

@@ -132,11 +132,11 @@ namespace flash.display
 			get { return m_context3D; }
 		}
 
-		/// <summary>Makes the context and sends context3DCreate at once.</summary>
+		/// <summary>Makes the context and sends context3DCreate afterwards (on a later frame), as Flash does.</summary>
 		public void requestContext3D(string context3DRenderMode = "auto", string profile = "baseline")
 		{
 			m_context3D = new Context3D(profile);
-			dispatchEvent(new Event(Event.CONTEXT3D_CREATE));
+			flash.desktop.NativeApplication.enqueueAction(() => dispatchEvent(new Event(Event.CONTEXT3D_CREATE)));
 		}
 
 		/// <summary>Makes a context of the first (most capable) profile listed.</summary>

@@ -82,15 +82,15 @@ namespace game.graphics.away3d
 		/// <summary>
 		/// Makes numDownsamples targets, each half the size of the one before (the first half the
 		/// scene size); with doExtraBlurs each also gets a same-size target for two-pass blurs. A
-		/// size of 0 is set later by Resize.
+		/// size of 0 is set later by Resize. A count of -1 (render targets off) makes none.
 		/// </summary>
 		public virtual void CreateRenderTargets(Stage3DProxy stage3DProxy, uint width, uint height, uint numDownsamples, bool doExtraBlurs)
 		{
 			DeleteRenderTargets();
-			for (uint i = 0; i < numDownsamples; ++i)
+			for (int i = 0; i < (int)numDownsamples; ++i)
 			{
-				uint w = width >> (int)(i + 1);
-				uint h = height >> (int)(i + 1);
+				uint w = width >> (i + 1);
+				uint h = height >> (i + 1);
 				m_downsampleTargets.push(CreateTarget(stage3DProxy, w, h));
 				if (doExtraBlurs)
 				{

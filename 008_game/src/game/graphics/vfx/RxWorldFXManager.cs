@@ -109,7 +109,7 @@ namespace game.graphics.vfx
             dynamic spriteSheets = _root.Object_fn.Object();
 	        RxXMLNode rootNode = xmlNode;
 	        
-	        foreach (RxXMLNode node in rootNode.GetChildren())
+	        foreach (RxXMLNode node in rootNode.GetChildren() ?? new _root.Vector<RxXMLNode>())
 	        {
 	            dynamic attributes = node.GetAttributes();
 	            dynamic children = node.GetChildren();

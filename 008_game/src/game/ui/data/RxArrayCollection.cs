@@ -286,7 +286,7 @@ namespace game.ui.data
 				return (int)m_filteredArray.length;
 			}
 			
-			return m_source.length;
+			return (int)m_source.length;
 		}
 		
 		/// Description:	Add an item to the end of the collection.

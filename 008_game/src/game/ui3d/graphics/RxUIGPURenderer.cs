@@ -95,7 +95,18 @@ namespace game.ui3d.graphics
 				WriteReservedConstants(batchCount, buffer);
 				for (int i = 0; i < batchCount; ++i)
 				{
-					WriteInfoForSprite(sprites[start + i], buffer, m_numReservedConstants + i * m_numConstantsPerSprite);
+					RxUIGPUSpriteInfo info = sprites[start + i];
+					// A sprite with no colour matrix (none on it or above it) draws with the
+					// identity, and one with no texture coordinates (a shape) with the full range.
+					if (info.colorMatrix == null)
+					{
+						info.colorMatrix = RxColorMatrixConstants.IDENTITY;
+					}
+					if (info.uvCoords == null)
+					{
+						info.uvCoords = new RxUVCoords();
+					}
+					WriteInfoForSprite(info, buffer, m_numReservedConstants + i * m_numConstantsPerSprite);
 				}
 				buffer.BindForVertexShader(stage3DProxy, 0, m_numReservedConstants + batchCount * m_numConstantsPerSprite);
 

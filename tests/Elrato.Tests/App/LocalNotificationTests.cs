@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Xunit;
+
+namespace Elrato.Tests.App
+{
+	public class LocalNotificationTests
+	{
+		// MainActivity keeps one alarm per notification id (the id is the PendingIntent's request code): scheduling
+		// an id again moves its alarm, cancelling removes it, and when the alarm goes off ElraTo_Android's
+		// LocalNotificationReceiver posts the notification under that id.
+		[Fact]
+		public void ScheduleReplaceCancelAndFire()
+		{
+			var activity = TheApp.Create();
+			var alarms = (AlarmManager)activity.GetSystemService(Context.AlarmService);
+			var notifications = (NotificationManager)activity.GetSystemService(Context.NotificationService);
+			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			try
+			{
+				activity.ScheduleNotification(71, now + 3600000, "Energy", "Your energy is full", "local", "{\"id\":\"71\"}");
+				activity.ScheduleNotification(71, now - 1000, "Energy", "Your energy is full", "local", "{\"id\":\"71\"}");
+				activity.ScheduleNotification(72, now - 1000, "Chest", "A chest is ready", "local", null);
+				Assert.Equal(new[] { now - 1000, now - 1000 }, alarms.Alarms.Select(a => a.TriggerAtMillis));
+
+				activity.CancelNotification(72, now - 1000, "Chest", "A chest is ready");
+				Assert.Equal(1, alarms.DeliverDue());
+
+				Notification shown = notifications.ActiveNotifications[71];
+				Assert.Equal("Energy", shown.ContentTitle);
+				Assert.Equal("Your energy is full", shown.ContentText);
+			}
+			finally
+			{
+				notifications.CancelAll();
+				TheApp.Destroy(activity);
+			}
+		}
+	}
+}
