@@ -479,7 +479,7 @@ namespace game.ui3d.core
                 }
                 catch (Exception e)
                 {
-                    global::_root.Error ex = PlayScript.Support.ConvertException(e); System.Console.WriteLine("TMPDBG " + name + " " + e);
+                    global::_root.Error ex = PlayScript.Support.ConvertException(e);
                     engine.core.RxLog.Error("exception in skin part init callback", _root.Object_fn.Object(
                         new string[] { "name", "xflFileName", "xflSymbolName", "element", "thisElement" },
                         new object[] { name, this.xflFileName, this.xflSymbolName, element, this }));

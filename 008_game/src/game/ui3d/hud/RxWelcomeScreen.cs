@@ -379,7 +379,7 @@ namespace game.ui3d.hud
 		}
 
 		protected override void OnChildrenCreated(Boolean success)
-        { System.Console.WriteLine("TMPDBG welcome children " + success + " stage=" + (stage != null) + " visible=" + visible);
+        {
             if (success) //this means, we have all the skin parts and can enable this screen
             {
 				// This pulses the play button's brightness forever (repeat -1, yoyo). The tween is
