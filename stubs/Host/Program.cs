@@ -1,7 +1,8 @@
 // Stands in for Android starting the app (the launcher, the activity manager and the GL render thread):
 // it takes the package name from the app's manifest, creates the launcher activity (MainActivity) with a
 // launch intent, runs OnCreate, OnStart and OnResume, then runs the frames of the view the activity set as
-// its content (GLView1), 60 a second, until the activity finishes or the given number of frames has run.
+// its content (GLView1), 60 a second, until the activity finishes or the given number of frames has run;
+// either way the activity is then paused, stopped and destroyed (at the frame count, as when the user leaves).
 // The game's log is the app's log, on standard output. Killing the process (Process.KillProcess) ends the
 // program as it ends the app; a restart asked for by the game starts the program again for the frames left.
 //
@@ -71,7 +72,11 @@ namespace Host
 					return StartAgain(frames == long.MaxValue ? null : (frames - frame).ToString());
 				return 0;
 			}
+			// The frame count is reached: the user leaves the app, and Android pauses, stops and destroys the activity.
 			console.WriteLine("Host: " + frame + " frames run");
+			instrumentation.CallActivityOnPause(activity);
+			instrumentation.CallActivityOnStop(activity);
+			instrumentation.CallActivityOnDestroy(activity);
 			return 0;
 		}
 
@@ -79,7 +84,7 @@ namespace Host
 		/// The main thread's message queue, as Android's Looper gives it to the UI thread: what is posted
 		/// to it from any thread (an await's continuation ...) runs on the main thread before the next frame.
 		/// </summary>
-		sealed class MainLooper : SynchronizationContext
+		public sealed class MainLooper : SynchronizationContext
 		{
 			readonly System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)> m_posted = new System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)>();
 

@@ -43,6 +43,21 @@ namespace Server
 				settings.ContentFolder = FindContentFolder();
 			}
 
+			Action stopServers = Start(settings);
+
+			var stop = new ManualResetEventSlim();
+			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };
+			stop.Wait();
+			stopServers();
+			return 0;
+		}
+
+		/// <summary>
+		/// Builds the content host from settings.ContentFolder and starts every server of settings; returns once they
+		/// all listen, with the action that stops them.
+		/// </summary>
+		public static Action Start(Settings settings)
+		{
 			CdnContent content = CdnContent.Build(settings.ContentFolder, Log);
 			Log("Server: content " + settings.ContentFolder + ": " + content.FileCount + " files in " + content.FolderCount + " folders, main.mf " + content.MainManifestHash);
 
@@ -70,13 +85,12 @@ namespace Server
 			Game.GameServer game = Game.GameServer.Start(IPAddress.Parse(settings.Host), settings.GamePort);
 			Log("Server: ready (http " + settings.BaseUrl + ", game " + settings.Host + ":" + game.Port + ")");
 
-			var stop = new ManualResetEventSlim();
-			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };
-			stop.Wait();
-			http.Stop();
-			game.Stop();
-			Log("Server: stopped");
-			return 0;
+			return () =>
+			{
+				http.Stop();
+				game.Stop();
+				Log("Server: stopped");
+			};
 		}
 
 		private static void Log(string line)

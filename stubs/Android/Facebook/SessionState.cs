@@ -4,10 +4,7 @@ namespace Xamarin.Facebook
 	public sealed class SessionState : Java.Lang.Object
 	{
 		public static readonly SessionState Created = new SessionState("CREATED", false, false);
-		public static readonly SessionState CreatedTokenLoaded = new SessionState("CREATED_TOKEN_LOADED", false, false);
 		public static readonly SessionState Opening = new SessionState("OPENING", false, false);
-		public static readonly SessionState Opened = new SessionState("OPENED", true, false);
-		public static readonly SessionState OpenedTokenUpdated = new SessionState("OPENED_TOKEN_UPDATED", true, false);
 		public static readonly SessionState ClosedLoginFailed = new SessionState("CLOSED_LOGIN_FAILED", false, true);
 		public static readonly SessionState Closed = new SessionState("CLOSED", false, true);
 

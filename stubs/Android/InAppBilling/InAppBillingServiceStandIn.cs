@@ -1,6 +1,6 @@
 // Stand-in for Google Play's in-app billing service (what Xamarin.InAppBilling's connection talks to). There is no
 // store here: it answers unpaid. It knows no products and nothing is owned, and buying fails with
-// BILLING_UNAVAILABLE, unless a test's own call sets otherwise (AddProduct, AddOwnedPurchase, PurchasesSucceed).
+// BILLING_UNAVAILABLE, unless a test's own call sets otherwise (AddProduct, PurchasesSucceed).
 // Answers use the real service's bundle keys and response codes.
 using System;
 using System.Collections.Generic;
@@ -40,15 +40,6 @@ namespace Xamarin.InAppBilling
 			lock (m_lock)
 			{
 				m_skuDetails[Field(skuDetailsJson, "productId")] = skuDetailsJson;
-			}
-		}
-
-		/// <summary>Makes a purchase owned, by its purchase data JSON (which names its "productId" and "purchaseToken").</summary>
-		public void AddOwnedPurchase(string purchaseDataJson, string signature)
-		{
-			lock (m_lock)
-			{
-				m_owned.Add(new Owned { ProductId = Field(purchaseDataJson, "productId"), Token = Field(purchaseDataJson, "purchaseToken"), Data = purchaseDataJson, Signature = signature });
 			}
 		}
 

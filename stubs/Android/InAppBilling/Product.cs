@@ -6,10 +6,6 @@ namespace Xamarin.InAppBilling
 	{
 		public string ProductId { get; set; }
 		public string Type { get; set; }
-		public string Price { get; set; }
 		public string Title { get; set; }
-		public string Description { get; set; }
-		public string Price_Currency_Code { get; set; }
-		public long Price_Amount_Micros { get; set; }
 	}
 }

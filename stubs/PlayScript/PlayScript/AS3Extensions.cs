@@ -17,7 +17,6 @@ public static class PlayScriptStringExtensions
 		public string concat(params object[] args) { return _root.String.concat(s, args); }
 		public int indexOf(string val, double startIndex = 0) { return _root.String.indexOf(s, val, startIndex); }
 		public int lastIndexOf(string val, double startIndex = 0x7FFFFFFF) { return _root.String.lastIndexOf(s, val, startIndex); }
-		public int localeCompare(string other, params object[] values) { return _root.String.localeCompare(s, other, values); }
 		public _root.Array match(object pattern) { return _root.String.match(s, pattern); }
 		public string replace(object pattern, object repl) { return _root.String.replace(s, pattern, repl); }
 		public int search(object pattern) { return _root.String.search(s, pattern); }
@@ -28,7 +27,6 @@ public static class PlayScriptStringExtensions
 		public string toLowerCase() { return _root.String.toLowerCase(s); }
 		public string toUpperCase() { return _root.String.toUpperCase(s); }
 		public string toLocaleLowerCase() { return _root.String.toLocaleLowerCase(s); }
-		public string toLocaleUpperCase() { return _root.String.toLocaleUpperCase(s); }
 		public string toString() { return s; }
 		public string valueOf() { return s; }
 
@@ -44,13 +42,9 @@ public static class PlayScriptStringStaticExtensions
 	extension(string)
 	{
 		public static int get_length(string s) { return s.Length; }
-		public static string fromCharCode(params object[] charCodes) { return _root.String.fromCharCode(charCodes); }
-		public static string charAt(string s, double index = 0) { return _root.String.charAt(s, index); }
-		public static double charCodeAt(string s, double index = 0) { return _root.String.charCodeAt(s, index); }
 		public static string concat(string s, params object[] args) { return _root.String.concat(s, args); }
 		public static int indexOf(string s, string val, double startIndex = 0) { return _root.String.indexOf(s, val, startIndex); }
 		public static int lastIndexOf(string s, string val, double startIndex = 0x7FFFFFFF) { return _root.String.lastIndexOf(s, val, startIndex); }
-		public static int localeCompare(string s, string other, params object[] values) { return _root.String.localeCompare(s, other, values); }
 		public static _root.Array match(string s, object pattern) { return _root.String.match(s, pattern); }
 		public static string replace(string s, object pattern, object repl) { return _root.String.replace(s, pattern, repl); }
 		public static int search(string s, object pattern) { return _root.String.search(s, pattern); }
@@ -59,9 +53,6 @@ public static class PlayScriptStringStaticExtensions
 		public static string substr(string s, double startIndex = 0, double len = 0x7fffffff) { return _root.String.substr(s, startIndex, len); }
 		public static string substring(string s, double startIndex = 0, double endIndex = 0x7fffffff) { return _root.String.substring(s, startIndex, endIndex); }
 		public static string toLowerCase(string s) { return _root.String.toLowerCase(s); }
-		public static string toUpperCase(string s) { return _root.String.toUpperCase(s); }
-		public static string toLocaleLowerCase(string s) { return _root.String.toLocaleLowerCase(s); }
-		public static string toLocaleUpperCase(string s) { return _root.String.toLocaleUpperCase(s); }
 	}
 }
 
@@ -70,8 +61,6 @@ public static class PlayScriptNumberExtensions
 	extension(double d)
 	{
 		public string toFixed(double fractionDigits = 0) { return _root.Number.toFixed(d, fractionDigits); }
-		public string toPrecision(double precision) { return _root.Number.toPrecision(d, precision); }
-		public string toExponential(double fractionDigits = 0) { return _root.Number.toExponential(d, fractionDigits); }
 		public string toString(double radix = 10) { return PSConverter.NumberToString(d, (int)radix); }
 	}
 
@@ -90,13 +79,6 @@ public static class PlayScriptNumberExtensions
 	/// <summary>ActionScript Math reached through System.Math.</summary>
 	extension(Math)
 	{
-		public static double abs(double x) { return _root.Math.abs(x); }
-		public static double acos(double x) { return _root.Math.acos(x); }
-		public static double asin(double x) { return _root.Math.asin(x); }
-		public static double atan(double x) { return _root.Math.atan(x); }
-		public static double atan2(double y, double x) { return _root.Math.atan2(y, x); }
-		public static double ceil(double x) { return _root.Math.ceil(x); }
-		public static double cos(double x) { return _root.Math.cos(x); }
 		public static double exp(double x) { return _root.Math.exp(x); }
 		public static double floor(double x) { return _root.Math.floor(x); }
 		public static double log(double x) { return _root.Math.log(x); }
@@ -104,12 +86,7 @@ public static class PlayScriptNumberExtensions
 		public static double max(params double[] values) { return _root.Math.max(values); }
 		public static double min(double a, double b) { return _root.Math.min(a, b); }
 		public static double min(params double[] values) { return _root.Math.min(values); }
-		public static double pow(double x, double y) { return _root.Math.pow(x, y); }
 		public static double random() { return _root.Math.random(); }
-		public static double round(double x) { return _root.Math.round(x); }
-		public static double sin(double x) { return _root.Math.sin(x); }
-		public static double sqrt(double x) { return _root.Math.sqrt(x); }
-		public static double tan(double x) { return _root.Math.tan(x); }
 	}
 }
 
@@ -123,8 +100,6 @@ public static class PlayScriptDelegateExtensions
 		public void InvokeAction1(object a1) { Dynamic.InvokeDelegate(fn, new object[] { a1 }); }
 		public void InvokeAction2(object a1, object a2) { Dynamic.InvokeDelegate(fn, new object[] { a1, a2 }); }
 		public void InvokeAction3(object a1, object a2, object a3) { Dynamic.InvokeDelegate(fn, new object[] { a1, a2, a3 }); }
-		public object InvokeFunc(params object[] args) { return Dynamic.InvokeDelegate(fn, args); }
-		public object InvokeFunc0() { return Dynamic.InvokeDelegate(fn, new object[0]); }
 		public object apply(object thisArg, object argArray = null) { return _root.Function.apply(fn, thisArg, argArray); }
 		public object call(object thisArg, params object[] args) { return _root.Function.call(fn, thisArg, args); }
 	}

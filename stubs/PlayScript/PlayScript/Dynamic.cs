@@ -257,11 +257,6 @@ namespace PlayScript
 			}
 		}
 
-		public static bool HasMember(object target, string name)
-		{
-			return hasOwnProperty(target, name);
-		}
-
 		// --- hasOwnProperty / delete / setProperty -----------------------------------------------
 
 		public static bool hasOwnProperty(object target, object name)
@@ -293,11 +288,6 @@ namespace PlayScript
 		public static void setProperty(object target, object name, object value)
 		{
 			SetIndex(target, name, value);
-		}
-
-		public static object getProperty(object target, object name)
-		{
-			return GetIndex(target, name);
 		}
 
 		/// <summary>delete target[key]: true when the property is gone afterwards.</summary>

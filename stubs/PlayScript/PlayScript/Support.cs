@@ -55,11 +55,6 @@ namespace PlayScript
 			return new _root.Array(args ?? new object[0]);
 		}
 
-		public static _root.Array CreateArgumentsArray(object[] args)
-		{
-			return new _root.Array(args ?? new object[0]);
-		}
-
 		/// <summary>The ...rest parameter as an Array.</summary>
 		public static _root.Array CreateVariadicArray(object[] args)
 		{
@@ -79,35 +74,16 @@ namespace PlayScript
 			var wrapped = new _root.Error(e.Message, 0, e);
 			return wrapped;
 		}
-
-		/// <summary>ActionScript typeof.</summary>
-		public static string TypeOf(object value)
-		{
-			if (value == null) return "object";
-			if (value is string) return "string";
-			if (value is bool) return "boolean";
-			if (PSConverter.IsNumber(value)) return "number";
-			if (value is Delegate) return "function";
-			if (value is _root.XML || value is _root.XMLList) return "xml";
-			return "object";
-		}
 	}
 
 	/// <summary>A function value that takes any arguments (ActionScript function(...args)).</summary>
 	public delegate TResult FuncP<TResult>(params object[] args);
-
-	/// <summary>An action that takes any arguments.</summary>
-	public delegate void ActionP(params object[] args);
 
 	/// <summary>PlayScript's Number helpers: conversions of numbers (ToString, ToInt32, ToUInt32) and the
 	/// ActionScript Number statics for code that reaches Number through this namespace.</summary>
 	public static class Number
 	{
 		public const double NaN = double.NaN;
-		public const double MAX_VALUE = double.MaxValue;
-		public const double MIN_VALUE = double.Epsilon;
-		public const double POSITIVE_INFINITY = double.PositiveInfinity;
-		public const double NEGATIVE_INFINITY = double.NegativeInfinity;
 
 		public static string ToString(double value) { return PSConverter.NumberToString(value); }
 		public static string ToString(double value, int radix) { return PSConverter.NumberToString(value, radix); }

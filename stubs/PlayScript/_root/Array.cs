@@ -338,16 +338,6 @@ namespace _root
 			return -1;
 		}
 
-		public int lastIndexOf(object searchElement, int fromIndex = 0x7fffffff)
-		{
-			int start = fromIndex < 0 ? fromIndex + m_list.Count : System.Math.Min(fromIndex, m_list.Count - 1);
-			for (int i = start; i >= 0; i--)
-			{
-				if (PSBinaryOperation.StrictEquals(m_list[i], searchElement)) return i;
-			}
-			return -1;
-		}
-
 		public string join(object sep = null)
 		{
 			string s = sep == null ? "," : PSConverter.ToString(sep);
@@ -357,12 +347,6 @@ namespace _root
 				parts[i] = m_list[i] == null ? "" : PSConverter.ToString(m_list[i]);
 			}
 			return string.Join(s, parts);
-		}
-
-		public Array reverse()
-		{
-			m_list.Reverse();
-			return this;
 		}
 
 		public Array filter(Delegate callback, object thisObject = null)
@@ -386,11 +370,6 @@ namespace _root
 			return result;
 		}
 
-		public void forEach(Delegate callback, object thisObject = null)
-		{
-			for (int i = 0; i < m_list.Count; i++) Dynamic.InvokeCallback(callback, m_list[i], i, this);
-		}
-
 		public bool some(Delegate callback, object thisObject = null)
 		{
 			for (int i = 0; i < m_list.Count; i++)
@@ -398,15 +377,6 @@ namespace _root
 				if (PSConverter.ToBoolean(Dynamic.InvokeCallback(callback, m_list[i], i, this))) return true;
 			}
 			return false;
-		}
-
-		public bool every(Delegate callback, object thisObject = null)
-		{
-			for (int i = 0; i < m_list.Count; i++)
-			{
-				if (!PSConverter.ToBoolean(Dynamic.InvokeCallback(callback, m_list[i], i, this))) return false;
-			}
-			return true;
 		}
 
 		/// <summary>sort(), sort(options), sort(compareFunction), sort(compareFunction, options).</summary>
@@ -493,11 +463,6 @@ namespace _root
 		public ArrayEnumeratorStruct GetValueEnumerator()
 		{
 			return new ArrayEnumeratorStruct(this);
-		}
-
-		public IEnumerable<object> AsEnumerable()
-		{
-			return m_list;
 		}
 
 		/// <summary>The elements converted to T.</summary>

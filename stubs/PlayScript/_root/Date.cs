@@ -104,38 +104,18 @@ namespace _root
 		public double time { get { return m_time; } set { m_time = value; } }
 		public override object valueOf() { return m_time; }
 
-		public double getFullYear() { return Valid ? Local.Year : double.NaN; }
-		public double getMonth() { return Valid ? Local.Month - 1 : double.NaN; }
 		public double getDate() { return Valid ? Local.Day : double.NaN; }
 		public double getDay() { return Valid ? (int)Local.DayOfWeek : double.NaN; }
-		public double getHours() { return Valid ? Local.Hour : double.NaN; }
 		public double getMinutes() { return Valid ? Local.Minute : double.NaN; }
 		public double getSeconds() { return Valid ? Local.Second : double.NaN; }
 		public double getMilliseconds() { return Valid ? Local.Millisecond : double.NaN; }
-		public double getUTCFullYear() { return Valid ? Utc.Year : double.NaN; }
-		public double getUTCMonth() { return Valid ? Utc.Month - 1 : double.NaN; }
-		public double getUTCDate() { return Valid ? Utc.Day : double.NaN; }
-		public double getUTCDay() { return Valid ? (int)Utc.DayOfWeek : double.NaN; }
-		public double getUTCHours() { return Valid ? Utc.Hour : double.NaN; }
-		public double getUTCMinutes() { return Valid ? Utc.Minute : double.NaN; }
-		public double getUTCSeconds() { return Valid ? Utc.Second : double.NaN; }
-		public double getUTCMilliseconds() { return Valid ? Utc.Millisecond : double.NaN; }
 		public double getTimezoneOffset() { return Valid ? -TimeZoneInfo.Local.GetUtcOffset(Utc).TotalMinutes : double.NaN; }
 
-		public double fullYear { get { return getFullYear(); } set { setFullYear(value); } }
-		public double month { get { return getMonth(); } set { setMonth(value); } }
 		public double date { get { return getDate(); } set { setDate(value); } }
 		public double day { get { return getDay(); } }
-		public double hours { get { return getHours(); } set { setHours(value); } }
 		public double minutes { get { return getMinutes(); } set { setMinutes(value); } }
 		public double seconds { get { return getSeconds(); } set { setSeconds(value); } }
 		public double milliseconds { get { return getMilliseconds(); } set { setMilliseconds(value); } }
-		public double fullYearUTC { get { return getUTCFullYear(); } }
-		public double monthUTC { get { return getUTCMonth(); } }
-		public double dateUTC { get { return getUTCDate(); } }
-		public double hoursUTC { get { return getUTCHours(); } }
-		public double minutesUTC { get { return getUTCMinutes(); } }
-		public double secondsUTC { get { return getUTCSeconds(); } }
 		public double timezoneOffset { get { return getTimezoneOffset(); } }
 
 		private double SetLocal(double y, double mo, double d, double h, double mi, double s, double ms)
@@ -150,28 +130,10 @@ namespace _root
 			return m_time;
 		}
 
-		public double setFullYear(double year, double month = double.NaN, double day = double.NaN)
-		{
-			var l = Local;
-			return SetLocal(year, double.IsNaN(month) ? l.Month - 1 : month, double.IsNaN(day) ? l.Day : day, l.Hour, l.Minute, l.Second, l.Millisecond);
-		}
-
-		public double setMonth(double month, double day = double.NaN)
-		{
-			var l = Local;
-			return SetLocal(l.Year, month, double.IsNaN(day) ? l.Day : day, l.Hour, l.Minute, l.Second, l.Millisecond);
-		}
-
 		public double setDate(double day)
 		{
 			var l = Local;
 			return SetLocal(l.Year, l.Month - 1, day, l.Hour, l.Minute, l.Second, l.Millisecond);
-		}
-
-		public double setHours(double hour, double minute = double.NaN, double second = double.NaN, double millisecond = double.NaN)
-		{
-			var l = Local;
-			return SetLocal(l.Year, l.Month - 1, l.Day, hour, double.IsNaN(minute) ? l.Minute : minute, double.IsNaN(second) ? l.Second : second, double.IsNaN(millisecond) ? l.Millisecond : millisecond);
 		}
 
 		public double setMinutes(double minute, double second = double.NaN, double millisecond = double.NaN)
@@ -192,42 +154,6 @@ namespace _root
 			return SetLocal(l.Year, l.Month - 1, l.Day, l.Hour, l.Minute, l.Second, millisecond);
 		}
 
-		public double setUTCFullYear(double year, double month = double.NaN, double day = double.NaN)
-		{
-			var u = Utc;
-			return SetUtc(year, double.IsNaN(month) ? u.Month - 1 : month, double.IsNaN(day) ? u.Day : day, u.Hour, u.Minute, u.Second, u.Millisecond);
-		}
-
-		public double setUTCMonth(double month, double day = double.NaN)
-		{
-			var u = Utc;
-			return SetUtc(u.Year, month, double.IsNaN(day) ? u.Day : day, u.Hour, u.Minute, u.Second, u.Millisecond);
-		}
-
-		public double setUTCDate(double day)
-		{
-			var u = Utc;
-			return SetUtc(u.Year, u.Month - 1, day, u.Hour, u.Minute, u.Second, u.Millisecond);
-		}
-
-		public double setUTCHours(double hour, double minute = double.NaN, double second = double.NaN, double millisecond = double.NaN)
-		{
-			var u = Utc;
-			return SetUtc(u.Year, u.Month - 1, u.Day, hour, double.IsNaN(minute) ? u.Minute : minute, double.IsNaN(second) ? u.Second : second, double.IsNaN(millisecond) ? u.Millisecond : millisecond);
-		}
-
-		public double setUTCMinutes(double minute, double second = double.NaN, double millisecond = double.NaN)
-		{
-			var u = Utc;
-			return SetUtc(u.Year, u.Month - 1, u.Day, u.Hour, minute, double.IsNaN(second) ? u.Second : second, double.IsNaN(millisecond) ? u.Millisecond : millisecond);
-		}
-
-		public double setUTCSeconds(double second, double millisecond = double.NaN)
-		{
-			var u = Utc;
-			return SetUtc(u.Year, u.Month - 1, u.Day, u.Hour, u.Minute, second, double.IsNaN(millisecond) ? u.Millisecond : millisecond);
-		}
-
 		private static string Offset(DateTime utc)
 		{
 			var off = TimeZoneInfo.Local.GetUtcOffset(utc);
@@ -242,34 +168,9 @@ namespace _root
 			return l.ToString("ddd MMM d HH:mm:ss ", CultureInfo.InvariantCulture) + Offset(Utc) + " " + l.Year;
 		}
 
-		public string toDateString()
-		{
-			return Valid ? Local.ToString("ddd MMM d yyyy", CultureInfo.InvariantCulture) : "Invalid Date";
-		}
-
-		public string toTimeString()
-		{
-			return Valid ? Local.ToString("HH:mm:ss ", CultureInfo.InvariantCulture) + Offset(Utc) : "Invalid Date";
-		}
-
-		public string toUTCString()
-		{
-			return Valid ? Utc.ToString("ddd MMM d HH:mm:ss yyyy 'UTC'", CultureInfo.InvariantCulture) : "Invalid Date";
-		}
-
 		public override string toLocaleString()
 		{
 			return Valid ? Local.ToString("ddd MMM d yyyy hh:mm:ss tt", CultureInfo.InvariantCulture) : "Invalid Date";
-		}
-
-		public string toLocaleDateString()
-		{
-			return toDateString();
-		}
-
-		public string toLocaleTimeString()
-		{
-			return Valid ? Local.ToString("hh:mm:ss tt", CultureInfo.InvariantCulture) : "Invalid Date";
 		}
 
 		public string toJSON(object key = null)

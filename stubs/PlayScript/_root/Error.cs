@@ -111,27 +111,6 @@ namespace _root
 		public SyntaxError(object message, object id = null) : base(message, id) { }
 	}
 
-	public class EvalError : Error
-	{
-		public EvalError() { }
-		public EvalError(string message, int id = 0) : base(message, id) { }
-		public EvalError(object message, object id = null) : base(message, id) { }
-	}
-
-	public class URIError : Error
-	{
-		public URIError() { }
-		public URIError(string message, int id = 0) : base(message, id) { }
-		public URIError(object message, object id = null) : base(message, id) { }
-	}
-
-	public class VerifyError : Error
-	{
-		public VerifyError() { }
-		public VerifyError(string message, int id = 0) : base(message, id) { }
-		public VerifyError(object message, object id = null) : base(message, id) { }
-	}
-
 	/// <summary>The global function Error(...): Error(x) converts x to an Error (an Error stays itself).</summary>
 	public static class Error_fn
 	{

@@ -63,12 +63,6 @@ namespace _root
 			return cls == null ? null : cls.m_type;
 		}
 
-		/// <summary>new cls(args...).</summary>
-		public object newInstance(params object[] args)
-		{
-			return Activator.CreateInstance(m_type, args);
-		}
-
 		public override bool Equals(object obj)
 		{
 			var other = obj as Class;

@@ -25,12 +25,6 @@ namespace _root
 	public static class isNaN_fn
 	{
 		public static bool isNaN(double value) { return double.IsNaN(value); }
-		public static bool isNaN(object value) { return double.IsNaN(PSConverter.ToNumber(value)); }
-	}
-
-	public static class isFinite_fn
-	{
-		public static bool isFinite(double value) { return !double.IsNaN(value) && !double.IsInfinity(value); }
 	}
 
 	public static class parseInt_fn
@@ -143,66 +137,6 @@ namespace _root
 			}
 			return sb.ToString();
 		}
-
-		public static string escape(object str)
-		{
-			return escape(PSConverter.ValueToString(str));
-		}
-	}
-
-	public static class unescape_fn
-	{
-		public static string unescape(string str)
-		{
-			if (str == null) return "null";
-			var sb = new StringBuilder();
-			for (int i = 0; i < str.Length; i++)
-			{
-				char c = str[i];
-				if (c == '%' && i + 5 < str.Length + 0 && str[i + 1] == 'u' && IsHex(str, i + 2, 4))
-				{
-					sb.Append((char)int.Parse(str.Substring(i + 2, 4), NumberStyles.HexNumber));
-					i += 5;
-				}
-				else if (c == '%' && IsHex(str, i + 1, 2))
-				{
-					sb.Append((char)int.Parse(str.Substring(i + 1, 2), NumberStyles.HexNumber));
-					i += 2;
-				}
-				else
-				{
-					sb.Append(c);
-				}
-			}
-			return sb.ToString();
-		}
-
-		private static bool IsHex(string s, int start, int count)
-		{
-			if (start + count > s.Length) return false;
-			for (int i = start; i < start + count; i++) if (PSConverter.HexDigit(s[i]) < 0) return false;
-			return true;
-		}
-	}
-
-	public static class encodeURIComponent_fn
-	{
-		public static string encodeURIComponent(string value) { return value == null ? "null" : Uri.EscapeDataString(value); }
-	}
-
-	public static class decodeURIComponent_fn
-	{
-		public static string decodeURIComponent(string value) { return value == null ? "null" : Uri.UnescapeDataString(value); }
-	}
-
-	public static class encodeURI_fn
-	{
-		public static string encodeURI(string value) { return value == null ? "null" : Uri.EscapeUriString(value); }
-	}
-
-	public static class decodeURI_fn
-	{
-		public static string decodeURI(string value) { return value == null ? "null" : Uri.UnescapeDataString(value); }
 	}
 
 	/// <summary>setTimeout(closure, delay, args...): calls closure once after delay milliseconds, from the frame loop.</summary>
@@ -243,22 +177,6 @@ namespace _root
 				timer.stop();
 				setTimeout_fn.s_timers.Remove(id);
 			}
-		}
-	}
-
-	public static class setInterval_fn
-	{
-		public static uint setInterval(Delegate closure, double delay, params object[] arguments)
-		{
-			return setTimeout_fn.Schedule(closure, delay, 0, arguments);
-		}
-	}
-
-	public static class clearInterval_fn
-	{
-		public static void clearInterval(uint id)
-		{
-			clearTimeout_fn.clearTimeout(id);
 		}
 	}
 

@@ -1,25 +1,18 @@
 // Stands in for the PlayScript runtime: the ActionScript builtin Math (lower-case AS3 names), plus the
-// System.Math names the compiled code reaches through `Math` (Abs, Min, Max, Floor, ...).
+// System.Math names the compiled code reaches through `Math` (Max, Log, Sign, ...).
 using System;
 
 namespace _root
 {
 	public static class Math
 	{
-		public const double E = System.Math.E;
 		public const double LN10 = 2.302585092994046;
-		public const double LN2 = 0.6931471805599453;
-		public const double LOG10E = 0.4342944819032518;
-		public const double LOG2E = 1.4426950408889634;
 		public const double PI = System.Math.PI;
-		public const double SQRT1_2 = 0.7071067811865476;
-		public const double SQRT2 = 1.4142135623730951;
 
 		private static readonly Random s_random = new Random();
 
 		public static double abs(double x) { return System.Math.Abs(x); }
 		public static double acos(double x) { return System.Math.Acos(x); }
-		public static double asin(double x) { return System.Math.Asin(x); }
 		public static double atan(double x) { return System.Math.Atan(x); }
 		public static double atan2(double y, double x) { return System.Math.Atan2(y, x); }
 		public static double ceil(double x) { return System.Math.Ceiling(x); }
@@ -80,24 +73,7 @@ namespace _root
 		}
 
 		// System.Math names reached through `Math` in files that import _root
-		public static double Abs(double x) { return System.Math.Abs(x); }
-		public static int Abs(int x) { return System.Math.Abs(x); }
-		public static float Abs(float x) { return System.Math.Abs(x); }
-		public static double Ceiling(double x) { return System.Math.Ceiling(x); }
-		public static double Floor(double x) { return System.Math.Floor(x); }
-		public static double Round(double x) { return System.Math.Round(x); }
-		public static double Round(double x, int digits) { return System.Math.Round(x, digits); }
-		public static double Sqrt(double x) { return System.Math.Sqrt(x); }
-		public static double Sin(double x) { return System.Math.Sin(x); }
-		public static double Cos(double x) { return System.Math.Cos(x); }
-		public static double Tan(double x) { return System.Math.Tan(x); }
-		public static double Atan2(double y, double x) { return System.Math.Atan2(y, x); }
-		public static double Pow(double x, double y) { return System.Math.Pow(x, y); }
 		public static double Log(double x) { return System.Math.Log(x); }
-		public static int Min(int a, int b) { return System.Math.Min(a, b); }
-		public static uint Min(uint a, uint b) { return System.Math.Min(a, b); }
-		public static double Min(double a, double b) { return System.Math.Min(a, b); }
-		public static float Min(float a, float b) { return System.Math.Min(a, b); }
 		public static int Max(int a, int b) { return System.Math.Max(a, b); }
 		public static uint Max(uint a, uint b) { return System.Math.Max(a, b); }
 		public static double Max(double a, double b) { return System.Math.Max(a, b); }

@@ -1,6 +1,6 @@
 // Stands in for the PlayScript runtime: the ActionScript builtins Number, int and uint as the compiled code
 // reaches them (static number methods with the value first: Number.toFixed(x, 2), Extensions.toString(n, 16))
-// and the global functions Number(...), int(...), uint(...) and Boolean(...).
+// and the global function Number(...).
 using System;
 using System.Globalization;
 using PlayScript.DynamicRuntime;
@@ -10,10 +10,6 @@ namespace _root
 	public static class Number
 	{
 		public const double NaN = double.NaN;
-		public const double MAX_VALUE = double.MaxValue;
-		public const double MIN_VALUE = double.Epsilon;
-		public const double POSITIVE_INFINITY = double.PositiveInfinity;
-		public const double NEGATIVE_INFINITY = double.NegativeInfinity;
 
 		public static string toFixed(double value, double fractionDigits = 0)
 		{
@@ -28,32 +24,9 @@ namespace _root
 			return s;
 		}
 
-		public static string toPrecision(double value, double precision)
-		{
-			int p = (int)precision;
-			if (p < 1 || p > 21) throw new RangeError("The precision argument must be between 1 and 21.");
-			if (double.IsNaN(value) || double.IsInfinity(value)) return PSConverter.NumberToString(value);
-			if (value == 0) return toFixed(0, p - 1);
-			int e = (int)System.Math.Floor(System.Math.Log10(System.Math.Abs(value)));
-			if (e < -6 || e >= p) return toExponential(value, p - 1);
-			return toFixed(value, System.Math.Max(0, p - 1 - e));
-		}
-
-		public static string toExponential(double value, double fractionDigits = 0)
-		{
-			int digits = (int)fractionDigits;
-			string s = value.ToString((digits > 0 ? "0." + new string('0', digits) : "0") + "e+0", CultureInfo.InvariantCulture);
-			return s;
-		}
-
 		public static string toString(double value, double radix = 10)
 		{
 			return PSConverter.NumberToString(value, (int)radix);
-		}
-
-		public static string toLocaleString(double value)
-		{
-			return PSConverter.NumberToString(value);
 		}
 
 		public static double valueOf(double value)
@@ -81,44 +54,9 @@ namespace _root
 		}
 	}
 
-	public static class int_fn
-	{
-		public static int @int(object value)
-		{
-			return PSConverter.ToInt(value);
-		}
-	}
-
-	public static class uint_fn
-	{
-		public static uint @uint(object value)
-		{
-			return PSConverter.ToUInt(value);
-		}
-	}
-
-	public static class Boolean_fn
-	{
-		public static bool Boolean(object value)
-		{
-			return PSConverter.ToBoolean(value);
-		}
-	}
-
-	public static class String_fn
-	{
-		public static string String(object value)
-		{
-			return PSConverter.ToString(value);
-		}
-	}
-
-	/// <summary>The ActionScript int class: its constants and the static form of its methods.</summary>
+	/// <summary>The ActionScript int class: the static form of its methods.</summary>
 	public static class @int
 	{
-		public const int MAX_VALUE = int.MaxValue;
-		public const int MIN_VALUE = int.MinValue;
-
 		public static string toString(int value, double radix = 10)
 		{
 			return PSConverter.NumberToString(value, (int)radix);
@@ -130,12 +68,9 @@ namespace _root
 		}
 	}
 
-	/// <summary>The ActionScript uint class: its constants and the static form of its methods.</summary>
+	/// <summary>The ActionScript uint class: the static form of its methods.</summary>
 	public static class @uint
 	{
-		public const uint MAX_VALUE = uint.MaxValue;
-		public const uint MIN_VALUE = uint.MinValue;
-
 		public static string toString(uint value, double radix = 10)
 		{
 			return PSConverter.NumberToString(value, (int)radix);

@@ -40,8 +40,6 @@ namespace _root
 			}
 		}
 
-		internal bool HasDynamicValues { get { return m_dynamic != null && m_dynamic.Count > 0; } }
-
 		/// <summary>Collection initializer: new Object { {"key", value} }.</summary>
 		public Object Add(string key, object value)
 		{

@@ -46,16 +46,11 @@ namespace _root
 		{
 		}
 
-		internal Regex Regex { get { return m_regex; } }
-
 		private string m_flags;
 		public string flags { get { return m_flags; } private set { m_flags = value; } }
 		public string source { get { return m_source; } }
 		public bool global { get { return m_global; } }
-		public bool ignoreCase { get { return (m_regex.Options & RegexOptions.IgnoreCase) != 0; } }
 		public bool multiline { get { return (m_regex.Options & RegexOptions.Multiline) != 0; } }
-		public bool dotall { get { return (m_regex.Options & RegexOptions.Singleline) != 0; } }
-		public bool extended { get { return (m_regex.Options & RegexOptions.IgnorePatternWhitespace) != 0; } }
 		public int lastIndex { get; set; }
 
 		/// <summary>exec: the next match from lastIndex (global) or from 0, or null.</summary>

@@ -1,7 +1,7 @@
 // Stands in for the PlayScript runtime: the ActionScript builtin String. The PlayScript compiler turns the
 // ActionScript string methods into static calls on this class with the string first (String.indexOf(s, "x", 0));
 // the same class also answers the System.String statics the compiled code names through `String`
-// (Empty, IsNullOrEmpty, CompareOrdinal, Format, Join, Concat).
+// (Empty, Compare, Join, Equals).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,15 +17,10 @@ namespace _root
 
 		public static readonly string Empty = "";
 
-		public static bool IsNullOrEmpty(string value) { return string.IsNullOrEmpty(value); }
-		public static bool IsNullOrWhiteSpace(string value) { return string.IsNullOrWhiteSpace(value); }
-		public static int CompareOrdinal(string a, string b) { return string.CompareOrdinal(a, b); }
 		public static int Compare(string a, string b) { return string.Compare(a, b, StringComparison.Ordinal); }
 		public static int Compare(string a, string b, StringComparison comparison) { return string.Compare(a, b, comparison); }
-		public static string Format(string format, params object[] args) { return string.Format(format, args); }
 		public static string Join(string separator, params string[] values) { return string.Join(separator, values); }
 		public static string Join<T>(string separator, IEnumerable<T> values) { return string.Join(separator, values); }
-		public static string Concat(params object[] values) { return string.Concat(values); }
 		public static bool Equals(string a, string b) { return string.Equals(a, b); }
 
 		protected String()
@@ -198,7 +193,6 @@ namespace _root
 		public static string toLowerCase(string s) { return s.ToLowerInvariant(); }
 		public static string toUpperCase(string s) { return s.ToUpperInvariant(); }
 		public static string toLocaleLowerCase(string s) { return s.ToLower(CultureInfo.CurrentCulture); }
-		public static string toLocaleUpperCase(string s) { return s.ToUpper(CultureInfo.CurrentCulture); }
 		public static string toString(string s) { return s; }
 		public static string valueOf(string s) { return s; }
 	}

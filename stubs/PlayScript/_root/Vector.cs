@@ -323,17 +323,6 @@ namespace _root
 			return -1;
 		}
 
-		public int lastIndexOf(T searchElement, int fromIndex = 0x7fffffff)
-		{
-			var eq = EqualityComparer<T>.Default;
-			int start = fromIndex < 0 ? fromIndex + m_list.Count : System.Math.Min(fromIndex, m_list.Count - 1);
-			for (int i = start; i >= 0; i--)
-			{
-				if (eq.Equals(m_list[i], searchElement)) return i;
-			}
-			return -1;
-		}
-
 		public string join(string sep = ",")
 		{
 			var parts = new string[m_list.Count];
@@ -371,11 +360,6 @@ namespace _root
 			return result;
 		}
 
-		public void forEach(Delegate callback, object thisObject = null)
-		{
-			for (int i = 0; i < m_list.Count; i++) Dynamic.InvokeCallback(callback, m_list[i], i, this);
-		}
-
 		public bool some(Delegate callback, object thisObject = null)
 		{
 			for (int i = 0; i < m_list.Count; i++)
@@ -383,15 +367,6 @@ namespace _root
 				if (PSConverter.ToBoolean(Dynamic.InvokeCallback(callback, m_list[i], i, this))) return true;
 			}
 			return false;
-		}
-
-		public bool every(Delegate callback, object thisObject = null)
-		{
-			for (int i = 0; i < m_list.Count; i++)
-			{
-				if (!PSConverter.ToBoolean(Dynamic.InvokeCallback(callback, m_list[i], i, this))) return false;
-			}
-			return true;
 		}
 
 		/// <summary>sort(compareFunction) or sort(options): sorts in place and returns this vector.</summary>
@@ -421,16 +396,6 @@ namespace _root
 		public VectorEnumeratorStruct GetValueEnumerator()
 		{
 			return new VectorEnumeratorStruct(this);
-		}
-
-		public IEnumerable<T> AsEnumerable()
-		{
-			return m_list;
-		}
-
-		public T[] ToArray()
-		{
-			return m_list.ToArray();
 		}
 
 		/// <summary>Walks by index, as ActionScript's for each does: the loop may change the list, and what it appends is visited.</summary>

@@ -202,16 +202,6 @@ namespace _root
 			return result;
 		}
 
-		public XMLList descendants(object name = null)
-		{
-			var result = new XMLList();
-			var el = Element;
-			if (el == null) return result;
-			string n = name == null ? "*" : PSConverter.ToString(name);
-			foreach (var c in el.Descendants()) if (n == "*" || c.Name.LocalName == n) result.Add(new XML(c, true));
-			return result;
-		}
-
 		public XMLList text()
 		{
 			var result = new XMLList();
@@ -224,13 +214,6 @@ namespace _root
 		{
 			var p = m_node.Parent;
 			return p == null ? null : new XML(p, true);
-		}
-
-		public int childIndex()
-		{
-			var n = m_node as XNode;
-			if (n == null || n.Parent == null) return -1;
-			return n.Parent.Nodes().Where(IsListed).ToList().IndexOf(n);
 		}
 
 		public XML appendChild(object child)
@@ -255,24 +238,6 @@ namespace _root
 			return this;
 		}
 
-		public XML prependChild(object child)
-		{
-			var el = Element;
-			if (el == null) return this;
-			var x = child as XML ?? new XML(child);
-			if (x.m_node is XElement) el.AddFirst(new XElement((XElement)x.m_node));
-			else if (x.m_node is XText) el.AddFirst(new XText(((XText)x.m_node).Value));
-			return this;
-		}
-
-		public XML setChildren(object value)
-		{
-			var el = Element;
-			if (el == null) return this;
-			el.RemoveNodes();
-			return appendChild(value);
-		}
-
 		public dynamic name()
 		{
 			var el = m_node as XElement;
@@ -280,14 +245,6 @@ namespace _root
 			var a = m_node as XAttribute;
 			if (a != null) return new QName(a.Name.NamespaceName, a.Name.LocalName);
 			return null;
-		}
-
-		public string localName()
-		{
-			var el = m_node as XElement;
-			if (el != null) return el.Name.LocalName;
-			var a = m_node as XAttribute;
-			return a != null ? a.Name.LocalName : null;
 		}
 
 		public void setName(object name)
@@ -317,11 +274,6 @@ namespace _root
 		{
 			var el = Element;
 			return el != null && el.HasElements;
-		}
-
-		public bool hasSimpleContent()
-		{
-			return !hasComplexContent();
 		}
 
 		public int length()
@@ -376,11 +328,6 @@ namespace _root
 		public static explicit operator uint(XML x) { return PSConverter.ToUInt(x == null ? null : x.toString()); }
 		public static explicit operator bool(XML x) { return x != null && x.toString() == "true"; }
 		public static explicit operator string(XML x) { return x == null ? null : x.toString(); }
-
-		public static bool ignoreWhitespace = true;
-		public static bool ignoreComments = true;
-		public static bool prettyPrinting = true;
-		public static int prettyIndent = 2;
 	}
 
 	/// <summary>An ordered list of XML nodes (the result of E4X queries).</summary>
@@ -470,13 +417,6 @@ namespace _root
 			return result;
 		}
 
-		public XMLList attributes()
-		{
-			var result = new XMLList();
-			foreach (var x in m_items) result.m_items.AddRange(x.attributes().m_items);
-			return result;
-		}
-
 		public XMLList elements(object name = null)
 		{
 			var result = new XMLList();
@@ -484,24 +424,10 @@ namespace _root
 			return result;
 		}
 
-		public XMLList descendants(object name = null)
-		{
-			var result = new XMLList();
-			foreach (var x in m_items) result.m_items.AddRange(x.descendants(name).m_items);
-			return result;
-		}
-
 		public bool hasOwnProperty(string name)
 		{
 			foreach (var x in m_items) if (x.hasOwnProperty(name)) return true;
 			return false;
-		}
-
-		public XMLList copy()
-		{
-			var result = new XMLList();
-			foreach (var x in m_items) result.m_items.Add(x.copy());
-			return result;
 		}
 
 		public string toString()
@@ -611,16 +537,6 @@ namespace _root
 		{
 			return new Query(name, false, false);
 		}
-
-		public static Query Descendants(Query query)
-		{
-			return new Query(query.Name, query.IsAttribute, true);
-		}
-
-		public static Query Descendants(string name)
-		{
-			return new Query(name, false, true);
-		}
 	}
 
 	public static class XML_fn
@@ -629,15 +545,6 @@ namespace _root
 		{
 			if (value is XML) return (XML)value;
 			return new XML(value);
-		}
-	}
-
-	public static class XMLList_fn
-	{
-		public static XMLList XMLList(object value)
-		{
-			if (value is XMLList) return (XMLList)value;
-			return new XMLList(value);
 		}
 	}
 }

@@ -148,7 +148,6 @@ namespace Android.App
 
 		internal void PerformCreate (Bundle savedInstanceState) { OnCreate (savedInstanceState); }
 		internal void PerformStart () { OnStart (); }
-		internal void PerformRestart () { OnRestart (); }
 		internal void PerformResume () { OnResume (); }
 		internal void PerformPause () { OnPause (); }
 		internal void PerformStop () { OnStop (); }

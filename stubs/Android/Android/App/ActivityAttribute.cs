@@ -9,8 +9,6 @@ namespace Android.App
 	{
 		public string Label { get; set; }
 		public string Icon { get; set; }
-		public string Name { get; set; }
-		public bool MainLauncher { get; set; }
 		/// <summary>Written as the manifest's configChanges list, e.g. "orientation|keyboard".</summary>
 		public string ConfigurationChanges { get; set; }
 		public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }

@@ -17,7 +17,6 @@ namespace Android.App
 
 		public void CallActivityOnCreate(Activity activity, Bundle icicle) { activity.PerformCreate(icicle); }
 		public void CallActivityOnStart(Activity activity) { activity.PerformStart(); }
-		public void CallActivityOnRestart(Activity activity) { activity.PerformRestart(); }
 		public void CallActivityOnResume(Activity activity) { activity.PerformResume(); }
 		public void CallActivityOnPause(Activity activity) { activity.PerformPause(); }
 		public void CallActivityOnStop(Activity activity) { activity.PerformStop(); }

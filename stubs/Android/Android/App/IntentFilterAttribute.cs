@@ -14,7 +14,5 @@ namespace Android.App
 
 		public string[] Actions { get; private set; }
 		public string[] Categories { get; set; }
-		public string DataScheme { get; set; }
-		public int Priority { get; set; }
 	}
 }

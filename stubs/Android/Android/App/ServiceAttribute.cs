@@ -6,8 +6,6 @@ namespace Android.App
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
 	public sealed class ServiceAttribute : Attribute
 	{
-		public string Name { get; set; }
-		public bool Exported { get; set; }
 		public string Permission { get; set; }
 	}
 }

@@ -17,7 +17,6 @@ namespace Android.Graphics
 
 		public byte A { get { return (byte)(m_argb >> 24); } }
 		public byte R { get { return (byte)(m_argb >> 16); } }
-		public byte G { get { return (byte)(m_argb >> 8); } }
 		public byte B { get { return (byte)m_argb; } }
 
 		public static Color Argb(int alpha, int red, int green, int blue)

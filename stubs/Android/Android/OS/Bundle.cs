@@ -31,11 +31,6 @@ namespace Android.OS
 			return map.Count;
 		}
 
-		public bool ContainsKey (string key)
-		{
-			return key != null && map.ContainsKey (key);
-		}
-
 		public void Remove (string key)
 		{
 			if (key != null)
@@ -59,24 +54,15 @@ namespace Android.OS
 		public void PutDouble (string key, double value) { Put (key, value); }
 
 		public string GetString (string key) { return Get<string> (key, null); }
-		public string GetString (string key, string defaultValue) { return Get (key, defaultValue); }
 		public int GetInt (string key) { return Get (key, 0); }
 		public int GetInt (string key, int defaultValue) { return Get (key, defaultValue); }
-		public float GetFloat (string key) { return Get (key, 0f); }
-		public double GetDouble (string key) { return Get (key, 0.0); }
 
 		// Added for the app (007_ANE/009_root): parcelables and string lists, the keys, and Get, which hands a
 		// value out as a Java object as the real one does (Java.Lang.String, Integer, Float, Double, ArrayList).
-		public bool IsEmpty {
-			get { return map.Count == 0; }
-		}
-
 		public ICollection<string> KeySet ()
 		{
 			return new List<string> (map.Keys);
 		}
-
-		public void PutParcelable (string key, IParcelable value) { Put (key, value); }
 
 		public void PutStringArrayList (string key, IList<string> value)
 		{

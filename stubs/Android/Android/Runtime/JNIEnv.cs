@@ -143,11 +143,6 @@ namespace Android.Runtime
 			return cachedJniClassHandle;
 		}
 
-		public static IntPtr FindClass (Type type)
-		{
-			return FindClass (JniName (type));
-		}
-
 		static string ClassNameOf (IntPtr klass)
 		{
 			var r = Lookup (klass);
@@ -264,11 +259,6 @@ namespace Android.Runtime
 			return text == null ? IntPtr.Zero : NewLocalValue ("java/lang/String", text);
 		}
 
-		public static IntPtr NewString (Java.Lang.String text)
-		{
-			return text == null ? IntPtr.Zero : NewString (text.ToString ());
-		}
-
 		public static string GetString (IntPtr value, JniHandleOwnership transfer)
 		{
 			if (value == IntPtr.Zero)
@@ -303,29 +293,20 @@ namespace Android.Runtime
 		public static void CallVoidMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { }
 		public static IntPtr CallObjectMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return IntPtr.Zero; }
 		public static bool CallBooleanMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return false; }
-		public static sbyte CallByteMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return 0; }
-		public static char CallCharMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return '\0'; }
-		public static short CallShortMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return 0; }
 		public static int CallIntMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return 0; }
 		public static long CallLongMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return 0; }
-		public static float CallFloatMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return 0; }
-		public static double CallDoubleMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return 0; }
 
 		public static void CallNonvirtualVoidMethod (IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { }
 		public static IntPtr CallNonvirtualObjectMethod (IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return IntPtr.Zero; }
 		public static bool CallNonvirtualBooleanMethod (IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return false; }
 		public static int CallNonvirtualIntMethod (IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
 		public static long CallNonvirtualLongMethod (IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
-		public static float CallNonvirtualFloatMethod (IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
-		public static double CallNonvirtualDoubleMethod (IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
 
 		public static void CallStaticVoidMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { }
 		public static IntPtr CallStaticObjectMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return IntPtr.Zero; }
 		public static bool CallStaticBooleanMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return false; }
 		public static int CallStaticIntMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
 		public static long CallStaticLongMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
-		public static float CallStaticFloatMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
-		public static double CallStaticDoubleMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
 
 		// ---- fields of Java objects: none is held, reads give the default, writes are dropped -----
 
@@ -333,22 +314,12 @@ namespace Android.Runtime
 		public static bool GetBooleanField (IntPtr jobject, IntPtr jfieldID) { return false; }
 		public static int GetIntField (IntPtr jobject, IntPtr jfieldID) { return 0; }
 		public static long GetLongField (IntPtr jobject, IntPtr jfieldID) { return 0; }
-		public static float GetFloatField (IntPtr jobject, IntPtr jfieldID) { return 0; }
-		public static double GetDoubleField (IntPtr jobject, IntPtr jfieldID) { return 0; }
 		public static IntPtr GetStaticObjectField (IntPtr jclass, IntPtr jfieldID) { return IntPtr.Zero; }
-		public static bool GetStaticBooleanField (IntPtr jclass, IntPtr jfieldID) { return false; }
-		public static int GetStaticIntField (IntPtr jclass, IntPtr jfieldID) { return 0; }
-		public static long GetStaticLongField (IntPtr jclass, IntPtr jfieldID) { return 0; }
 
 		public static void SetField (IntPtr jobject, IntPtr jfieldID, IntPtr val) { }
 		public static void SetField (IntPtr jobject, IntPtr jfieldID, bool val) { }
 		public static void SetField (IntPtr jobject, IntPtr jfieldID, int val) { }
 		public static void SetField (IntPtr jobject, IntPtr jfieldID, long val) { }
-		public static void SetField (IntPtr jobject, IntPtr jfieldID, float val) { }
-		public static void SetField (IntPtr jobject, IntPtr jfieldID, double val) { }
 		public static void SetStaticField (IntPtr jclass, IntPtr jfieldID, IntPtr val) { }
-		public static void SetStaticField (IntPtr jclass, IntPtr jfieldID, bool val) { }
-		public static void SetStaticField (IntPtr jclass, IntPtr jfieldID, int val) { }
-		public static void SetStaticField (IntPtr jclass, IntPtr jfieldID, long val) { }
 	}
 }

@@ -6,8 +6,6 @@ namespace Android.Runtime
 {
 	public struct JValue
 	{
-		public static JValue Zero = new JValue (IntPtr.Zero);
-
 		readonly long j;
 		readonly double d;
 		readonly IntPtr l;
@@ -22,8 +20,5 @@ namespace Android.Runtime
 		public JValue (double value) : this () { d = value; }
 		public JValue (IntPtr value) : this () { l = value; }
 		public JValue (IJavaObject value) : this () { l = value == null ? IntPtr.Zero : value.Handle; }
-
-		/// <summary>The object handle this argument carries, IntPtr.Zero for a primitive or null.</summary>
-		public IntPtr Handle { get { return l; } }
 	}
 }

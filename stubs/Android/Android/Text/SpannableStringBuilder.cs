@@ -26,11 +26,6 @@ namespace Android.Text
 			m_text = new StringBuilder(text ?? "");
 		}
 
-		public IInputFilter[] GetFilters()
-		{
-			return m_filters;
-		}
-
 		public void SetFilters(IInputFilter[] filters)
 		{
 			m_filters = filters ?? s_noFilters;

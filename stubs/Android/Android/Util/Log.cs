@@ -16,11 +16,6 @@ namespace Android.Util
 			return 0;
 		}
 
-		public static int Verbose(string tag, string msg)
-		{
-			return Write('V', tag, msg);
-		}
-
 		public static int Debug(string tag, string msg)
 		{
 			return Write('D', tag, msg);
@@ -29,11 +24,6 @@ namespace Android.Util
 		public static int Info(string tag, string msg)
 		{
 			return Write('I', tag, msg);
-		}
-
-		public static int Warn(string tag, string msg)
-		{
-			return Write('W', tag, msg);
 		}
 
 		public static int Error(string tag, string msg)

@@ -1,5 +1,5 @@
 // Stand-in for Android.Views.Display of Mono.Android (Xamarin.Android): the device screen. There is none here; its
-// size is what the host sets (SetSize), a 720x1280 portrait screen until then.
+// size is that of a 720x1280 portrait screen.
 namespace Android.Views
 {
 	public class Display : Java.Lang.Object
@@ -12,13 +12,6 @@ namespace Android.Views
 		internal static Display Default
 		{
 			get { return s_default; }
-		}
-
-		/// <summary>Sets the size in pixels the device screen reports (stand-in only: the host's window size).</summary>
-		public static void SetSize(int width, int height)
-		{
-			s_default.m_width = width;
-			s_default.m_height = height;
 		}
 
 		public void GetSize(Android.Graphics.Point outSize)

@@ -12,11 +12,6 @@ namespace Android.Views
 			m_code = code;
 		}
 
-		public KeyEventActions Action
-		{
-			get { return m_action; }
-		}
-
 		public Keycode KeyCode
 		{
 			get { return m_code; }

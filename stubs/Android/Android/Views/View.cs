@@ -79,19 +79,6 @@ namespace Android.Views
 			get { return null; }
 		}
 
-		public ViewTreeObserver ViewTreeObserver
-		{
-			get
-			{
-				View root = this;
-				while (root.m_parent != null)
-					root = root.m_parent;
-				if (root.m_treeObserver == null)
-					root.m_treeObserver = new ViewTreeObserver();
-				return root.m_treeObserver;
-			}
-		}
-
 		public float GetX()
 		{
 			return m_x;
@@ -111,11 +98,6 @@ namespace Android.Views
 		{
 			m_y = y;
 		}
-
-		public int PaddingLeft { get { return m_paddingLeft; } }
-		public int PaddingTop { get { return m_paddingTop; } }
-		public int PaddingRight { get { return m_paddingRight; } }
-		public int PaddingBottom { get { return m_paddingBottom; } }
 
 		public virtual void SetPadding(int left, int top, int right, int bottom)
 		{

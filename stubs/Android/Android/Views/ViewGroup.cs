@@ -14,11 +14,6 @@ namespace Android.Views
 		{
 		}
 
-		public int ChildCount
-		{
-			get { return m_children.Count; }
-		}
-
 		public View GetChildAt(int index)
 		{
 			return index >= 0 && index < m_children.Count ? m_children[index] : null;
@@ -71,7 +66,6 @@ namespace Android.Views
 
 		public class LayoutParams : Java.Lang.Object
 		{
-			public const int FillParent = -1;
 			public const int MatchParent = -1;
 			public const int WrapContent = -2;
 

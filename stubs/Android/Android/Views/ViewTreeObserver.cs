@@ -13,21 +13,5 @@ namespace Android.Views
 		}
 
 		readonly List<IOnGlobalLayoutListener> m_layoutListeners = new List<IOnGlobalLayoutListener>();
-
-		public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener listener)
-		{
-			m_layoutListeners.Add(listener);
-		}
-
-		public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener listener)
-		{
-			m_layoutListeners.Remove(listener);
-		}
-
-		public void DispatchOnGlobalLayout()
-		{
-			foreach (var listener in m_layoutListeners.ToArray())
-				listener.OnGlobalLayout();
-		}
 	}
 }

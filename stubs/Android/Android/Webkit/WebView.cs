@@ -25,11 +25,6 @@ namespace Android.Webkit
 			get { return m_settings; }
 		}
 
-		public string Url
-		{
-			get { return m_url; }
-		}
-
 		public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName)
 		{
 			m_interfaces[interfaceName] = obj;

@@ -14,16 +14,6 @@ namespace Android.Widget
 		{
 		}
 
-		public int SelectionStart
-		{
-			get { return Math.Min(m_selectionStart, Length()); }
-		}
-
-		public int SelectionEnd
-		{
-			get { return Math.Min(m_selectionEnd, Length()); }
-		}
-
 		public void SetSelection(int index)
 		{
 			SetSelection(index, index);

@@ -1,7 +1,7 @@
 // Stand-in for Android.Widget.TextView of Mono.Android (Xamarin.Android). Nothing is drawn; the view keeps its text
 // and settings. Setting Text runs the input filters over the new text (against empty text, as Android's setText
-// does) and tells the text watchers before, during and after; later edits (Append) go through the editable text,
-// which does the same. OnEditorAction is what an input method calls for its action key, raising EditorAction.
+// does) and tells the text watchers before, during and after. OnEditorAction is what an input method calls for its
+// action key, raising EditorAction.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -61,17 +61,6 @@ namespace Android.Widget
 				w.AfterTextChanged(m_text);
 		}
 
-		/// <summary>The text as an editable; changes made through it are filtered and watched.</summary>
-		public IEditable EditableText
-		{
-			get { return m_text; }
-		}
-
-		public void Append(string text)
-		{
-			m_text.Append(new Java.Lang.String(text ?? ""));
-		}
-
 		public int Length()
 		{
 			return m_text.Length();
@@ -95,11 +84,6 @@ namespace Android.Widget
 		public void SetTextColor(Android.Graphics.Color color)
 		{
 			m_textColor = color.ToArgb();
-		}
-
-		public int CurrentTextColor
-		{
-			get { return m_textColor; }
 		}
 
 		public GravityFlags Gravity { get; set; }
@@ -134,11 +118,6 @@ namespace Android.Widget
 			m_maxLines = maxLines;
 		}
 
-		public int MaxLines
-		{
-			get { return m_maxLines; }
-		}
-
 		public void SetWidth(int pixels)
 		{
 			m_width = pixels;
@@ -160,19 +139,9 @@ namespace Android.Widget
 			m_text.SetFilters(m_filters);
 		}
 
-		public IInputFilter[] GetFilters()
-		{
-			return m_filters;
-		}
-
 		public void AddTextChangedListener(ITextWatcher watcher)
 		{
 			m_watchers.Add(watcher);
-		}
-
-		public void RemoveTextChangedListener(ITextWatcher watcher)
-		{
-			m_watchers.Remove(watcher);
 		}
 
 		public bool SelectAllOnFocus { get; private set; }

@@ -16,11 +16,6 @@ namespace Android.Gms.Common
 			m_errorCode = errorCode;
 		}
 
-		public int ErrorCode
-		{
-			get { return m_errorCode; }
-		}
-
 		/// <summary>Whether a user action (started by StartResolutionForResult) could fix the failure.</summary>
 		public bool HasResolution
 		{

@@ -16,7 +16,5 @@ namespace Java.Interop
 		}
 
 		public string Name { get; private set; }
-		public string SuperArgumentsString { get; set; }
-		public Type[] Throws { get; set; }
 	}
 }

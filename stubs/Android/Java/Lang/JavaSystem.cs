@@ -19,10 +19,5 @@ namespace Java.Lang
 				env [(string) entry.Key] = (string) entry.Value;
 			return env;
 		}
-
-		public static string Getenv (string name)
-		{
-			return System.Environment.GetEnvironmentVariable (name);
-		}
 	}
 }

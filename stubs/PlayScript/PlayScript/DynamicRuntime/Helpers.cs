@@ -1,6 +1,6 @@
 // Stands in for the PlayScript runtime: the smaller helpers of PlayScript.DynamicRuntime the compiled code names
-// (Operators.GetIndex/SetIndex, the int/uint casts PSInt/PSUInt, the C#-interop casts, an Array seen as a
-// Vector) and playscript.PSArray, the rest-arguments list.
+// (Operators.GetIndex/SetIndex, the uint cast PSUInt, an Array seen as a Vector, and classes that the compiled
+// files only name in using aliases) and playscript.PSArray, the rest-arguments list.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,35 +15,20 @@ namespace PlayScript.DynamicRuntime
 		public static void SetIndex(object o, object key, object value) { Dynamic.SetIndex(o, key, value); }
 	}
 
-	/// <summary>ActionScript int(x).</summary>
+	/// <summary>ActionScript int(x); the compiled files only name it (using aliases).</summary>
 	public static class PSInt
 	{
-		public static int cast(double value) { return PSConverter.DoubleToInt(value); }
-		public static int cast(object value) { return PSConverter.ToInt(value); }
 	}
 
 	/// <summary>ActionScript uint(x): the value modulo 2^32.</summary>
 	public static class PSUInt
 	{
-		public static uint cast(double value) { return PSConverter.DoubleToUInt(value); }
 		public static uint cast(long value) { return (uint)value; }
-		public static uint cast(object value) { return PSConverter.ToUInt(value); }
 	}
 
-	/// <summary>A C# cast on an untyped value, with ActionScript's coercions for numbers and strings.</summary>
+	/// <summary>A C# cast on an untyped value; the compiled files only name it (using aliases).</summary>
 	public static class CSharpCast
 	{
-		public static T Cast<T>(object value)
-		{
-			try
-			{
-				return PSConverter.ConvertTo<T>(value);
-			}
-			catch (_root.TypeError e)
-			{
-				throw new CSharpCastException(e.message);
-			}
-		}
 	}
 
 	/// <summary>Raised when a C# cast of an untyped value fails.</summary>
@@ -58,16 +43,11 @@ namespace PlayScript.DynamicRuntime
 	public static class CSharpOperators
 	{
 		public static object Add(object a, object b) { return PSBinaryOperation.Add(a, b); }
-		public static bool Equality(object a, object b) { return PSBinaryOperation.Eq(a, b); }
 	}
 
-	/// <summary>ActionScript `is` / `as` on any value.</summary>
+	/// <summary>ActionScript `is` / `as` on any value; the compiled files only name it (using aliases).</summary>
 	public static class AsInstanceofExtension
 	{
-		public static bool IsInstanceOf(object value, Type type)
-		{
-			return value != null && type.IsInstanceOfType(value);
-		}
 	}
 
 	/// <summary>An Array seen as a Vector.&lt;T&gt;: a vector holding the array's elements converted to T.</summary>
@@ -106,10 +86,9 @@ namespace PlayScript.Core
 		public ArrayClass(params object[] values) : base(values) { }
 	}
 
-	/// <summary>ActionScript uint(x).</summary>
+	/// <summary>ActionScript uint(x); the compiled files only name it (using aliases).</summary>
 	public static class UInt32
 	{
-		public static uint cast(double value) { return PSConverter.DoubleToUInt(value); }
 	}
 }
 
@@ -129,7 +108,6 @@ namespace PlayScript.BuiltIn
 		public static int get_length(string s) { return s.Length; }
 		public static _root.Array split(string s, object delimiter, double limit = 0x7fffffff) { return _root.String.split(s, delimiter, limit); }
 		public static int indexOf(string s, string val, double startIndex = 0) { return _root.String.indexOf(s, val, startIndex); }
-		public static string substr(string s, double startIndex = 0, double len = 0x7fffffff) { return _root.String.substr(s, startIndex, len); }
 		public static string replace(string s, object pattern, object repl) { return _root.String.replace(s, pattern, repl); }
 	}
 }
@@ -183,11 +161,9 @@ namespace PlayScript.RuntimeTypes
 
 namespace PlayScript.Flash
 {
-	/// <summary>Flash-compatibility switches of the runtime.</summary>
+	/// <summary>Flash-compatibility switches of the runtime; the compiled files only name it (using aliases).</summary>
 	public static class FlashCompat
 	{
-		/// <summary>Whether untyped values follow Flash's undefined/null distinctions (this runtime: null is undefined).</summary>
-		public static bool StrictUndefined = false;
 	}
 
 	/// <summary>A list of ints.</summary>

@@ -309,11 +309,6 @@ namespace PlayScript.DynamicRuntime
 			return value is bool;
 		}
 
-		public static bool IsString(object value)
-		{
-			return value is string;
-		}
-
 		/// <summary>value as Number: the number, or NaN... ActionScript `as Number` gives null for non-numbers; typed as double that is 0.</summary>
 		public static double AsNumber(object value)
 		{
@@ -330,17 +325,7 @@ namespace PlayScript.DynamicRuntime
 			return IsUInt(value) ? ToUInt(value) : 0;
 		}
 
-		public static string AsString(object value)
-		{
-			return value as string;
-		}
-
 		public static object UntypedToObject(object value)
-		{
-			return value;
-		}
-
-		public static object ToObject(object value)
 		{
 			return value;
 		}

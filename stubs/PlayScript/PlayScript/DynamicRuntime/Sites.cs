@@ -17,8 +17,6 @@ namespace PlayScript.DynamicRuntime
 			m_name = name;
 		}
 
-		public string Name { get { return m_name; } }
-
 		public static object GetMemberValue(object target, string name)
 		{
 			if (target == null) return null;
@@ -27,7 +25,6 @@ namespace PlayScript.DynamicRuntime
 
 		public object GetMemberToUntyped(object o) { return Dynamic.GetMember(o, m_name); }
 		public object GetMemberToObject(object o) { return Dynamic.GetMember(o, m_name); }
-		public dynamic GetMemberToDynamic(object o) { return Dynamic.GetMember(o, m_name); }
 		public string GetMemberToString(object o) { return PSConverter.ToString(Dynamic.GetMember(o, m_name)); }
 		public string GetMemberImplicitToString(object o) { return PSConverter.ImplicitToString(Dynamic.GetMember(o, m_name)); }
 		public double GetMemberToNumber(object o) { return PSConverter.ToNumber(Dynamic.GetMember(o, m_name)); }
@@ -36,7 +33,6 @@ namespace PlayScript.DynamicRuntime
 		public bool GetMemberToBoolean(object o) { return PSConverter.ToBoolean(Dynamic.GetMember(o, m_name)); }
 		public bool GetMemberImplicitToBoolean(object o) { return PSConverter.ToBoolean(Dynamic.GetMember(o, m_name)); }
 		public T GetMemberToReference<T>(object o) { return PSConverter.ConvertTo<T>(Dynamic.GetMember(o, m_name)); }
-		public T GetMember<T>(object o) { return PSConverter.ConvertTo<T>(Dynamic.GetMember(o, m_name)); }
 	}
 
 	/// <summary>obj.name = value on an untyped obj.</summary>
@@ -49,17 +45,11 @@ namespace PlayScript.DynamicRuntime
 			m_name = name;
 		}
 
-		public string Name { get { return m_name; } }
-
 		public string SetMemberToString(object o, string value) { Dynamic.SetMember(o, m_name, value); return value; }
 		public double SetMemberToNumber(object o, double value) { Dynamic.SetMember(o, m_name, value); return value; }
 		public int SetMemberToInt(object o, int value) { Dynamic.SetMember(o, m_name, value); return value; }
-		public uint SetMemberToUInt(object o, uint value) { Dynamic.SetMember(o, m_name, value); return value; }
 		public bool SetMemberToBoolean(object o, bool value) { Dynamic.SetMember(o, m_name, value); return value; }
-		public object SetMemberToObject(object o, object value) { Dynamic.SetMember(o, m_name, value); return value; }
-		public object SetMemberToUntyped(object o, object value) { Dynamic.SetMember(o, m_name, value); return value; }
 		public T SetMemberToReference<T>(object o, T value) { Dynamic.SetMember(o, m_name, value); return value; }
-		public T SetMember<T>(object o, T value) { Dynamic.SetMember(o, m_name, value); return value; }
 	}
 
 	/// <summary>obj[key] read on an untyped obj.</summary>
@@ -69,16 +59,10 @@ namespace PlayScript.DynamicRuntime
 		{
 		}
 
-		/// <summary>The key as the target wants it: numbers stay numbers for lists, anything goes for dictionaries.</summary>
-		public object ConvertIndex(object o, object key) { return key; }
-		public object ConvertIndex(object o, string key) { return key; }
-		public object ConvertIndex(object o, int key) { return key; }
 		public object ConvertIndex(object o, uint key) { return key; }
-		public object ConvertIndex(object o, double key) { return key; }
 
 		public object GetIndexToUntyped(object o, object key) { return Dynamic.GetIndex(o, key); }
 		public object GetIndexImplicitToObject(object o, object key) { return Dynamic.GetIndex(o, key); }
-		public object GetIndexToObject(object o, object key) { return Dynamic.GetIndex(o, key); }
 		public string GetIndexToString(object o, object key) { return PSConverter.ToString(Dynamic.GetIndex(o, key)); }
 		public string GetIndexImplicitToString(object o, object key) { return PSConverter.ImplicitToString(Dynamic.GetIndex(o, key)); }
 		public double GetIndexToNumber(object o, object key) { return PSConverter.ToNumber(Dynamic.GetIndex(o, key)); }
@@ -98,11 +82,7 @@ namespace PlayScript.DynamicRuntime
 		{
 		}
 
-		public object ConvertIndex(object o, object key) { return key; }
-		public object ConvertIndex(object o, string key) { return key; }
-		public object ConvertIndex(object o, int key) { return key; }
 		public object ConvertIndex(object o, uint key) { return key; }
-		public object ConvertIndex(object o, double key) { return key; }
 
 		public string SetIndexToString(object o, object key, string value) { Dynamic.SetIndex(o, key, value); return value; }
 		public double SetIndexToNumber(object o, object key, double value) { Dynamic.SetIndex(o, key, value); return value; }
@@ -110,9 +90,7 @@ namespace PlayScript.DynamicRuntime
 		public uint SetIndexToUInt(object o, object key, uint value) { Dynamic.SetIndex(o, key, value); return value; }
 		public bool SetIndexToBoolean(object o, object key, bool value) { Dynamic.SetIndex(o, key, value); return value; }
 		public object SetIndexToObject(object o, object key, object value) { Dynamic.SetIndex(o, key, value); return value; }
-		public object SetIndexToUntyped(object o, object key, object value) { Dynamic.SetIndex(o, key, value); return value; }
 		public T SetIndexToReference<T>(object o, object key, T value) { Dynamic.SetIndex(o, key, value); return value; }
-		public T SetIndex<T>(object o, object key, T value) { Dynamic.SetIndex(o, key, value); return value; }
 	}
 
 	/// <summary>fn(args...) where fn is an untyped function value.</summary>
@@ -136,13 +114,9 @@ namespace PlayScript.DynamicRuntime
 		public void InvokeAction3<A1, A2, A3>(object fn, A1 a1, A2 a2, A3 a3) { Call(fn, a1, a2, a3); }
 		public void InvokeAction4<A1, A2, A3, A4>(object fn, A1 a1, A2 a2, A3 a3, A4 a4) { Call(fn, a1, a2, a3, a4); }
 		public void InvokeAction5<A1, A2, A3, A4, A5>(object fn, A1 a1, A2 a2, A3 a3, A4 a4, A5 a5) { Call(fn, a1, a2, a3, a4, a5); }
-		public void InvokeAction6<A1, A2, A3, A4, A5, A6>(object fn, A1 a1, A2 a2, A3 a3, A4 a4, A5 a5, A6 a6) { Call(fn, a1, a2, a3, a4, a5, a6); }
 		public R InvokeFunc0<R>(object fn) { return PSConverter.ConvertTo<R>(Call(fn)); }
 		public R InvokeFunc1<A1, R>(object fn, A1 a1) { return PSConverter.ConvertTo<R>(Call(fn, a1)); }
-		public R InvokeFunc2<A1, A2, R>(object fn, A1 a1, A2 a2) { return PSConverter.ConvertTo<R>(Call(fn, a1, a2)); }
 		public R InvokeFunc3<A1, A2, A3, R>(object fn, A1 a1, A2 a2, A3 a3) { return PSConverter.ConvertTo<R>(Call(fn, a1, a2, a3)); }
-		public R InvokeFunc4<A1, A2, A3, A4, R>(object fn, A1 a1, A2 a2, A3 a3, A4 a4) { return PSConverter.ConvertTo<R>(Call(fn, a1, a2, a3, a4)); }
-		public R InvokeFunc5<A1, A2, A3, A4, A5, R>(object fn, A1 a1, A2 a2, A3 a3, A4 a4, A5 a5) { return PSConverter.ConvertTo<R>(Call(fn, a1, a2, a3, a4, a5)); }
 		public object InvokeOverflow(object fn, params object[] args) { return Call(fn, args); }
 	}
 
@@ -163,15 +137,10 @@ namespace PlayScript.DynamicRuntime
 			return Dynamic.InvokeMember(o, m_name, args);
 		}
 
-		public void InvokeAction0(object o) { Call(o); }
 		public void InvokeAction1<A1>(object o, A1 a1) { Call(o, a1); }
 		public void InvokeAction2<A1, A2>(object o, A1 a1, A2 a2) { Call(o, a1, a2); }
-		public void InvokeAction3<A1, A2, A3>(object o, A1 a1, A2 a2, A3 a3) { Call(o, a1, a2, a3); }
-		public void InvokeAction4<A1, A2, A3, A4>(object o, A1 a1, A2 a2, A3 a3, A4 a4) { Call(o, a1, a2, a3, a4); }
 		public R InvokeFunc0<R>(object o) { return PSConverter.ConvertTo<R>(Call(o)); }
 		public R InvokeFunc1<A1, R>(object o, A1 a1) { return PSConverter.ConvertTo<R>(Call(o, a1)); }
-		public R InvokeFunc2<A1, A2, R>(object o, A1 a1, A2 a2) { return PSConverter.ConvertTo<R>(Call(o, a1, a2)); }
 		public R InvokeFunc3<A1, A2, A3, R>(object o, A1 a1, A2 a2, A3 a3) { return PSConverter.ConvertTo<R>(Call(o, a1, a2, a3)); }
-		public object InvokeOverflow(object o, params object[] args) { return Call(o, args); }
 	}
 }

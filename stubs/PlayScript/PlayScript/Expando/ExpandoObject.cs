@@ -79,13 +79,9 @@ namespace PlayScript.Expando
 	{
 	}
 
-	/// <summary>Debug view of an expando's contents.</summary>
+	/// <summary>Debug view of an expando's contents; the compiled files only name it (using aliases).</summary>
 	public static class debug
 	{
-		public static string Dump(object value)
-		{
-			return _root.JSON.stringify(value);
-		}
 	}
 }
 

@@ -221,13 +221,6 @@ namespace flash.display
 			return GetBounds(m);
 		}
 
-		public bool hitTestPoint(double x, double y, bool shapeFlag = false)
-		{
-			Stage s = stage;
-			Rectangle r = s == null ? getBounds(this) : getBounds(s);
-			return r.contains(x, y);
-		}
-
 		// --- geometry -----------------------------------------------------------------------------
 
 		/// <summary>The area covered by this object's own content, in its own coordinates.</summary>
@@ -484,33 +477,6 @@ namespace flash.display
 			{
 				SendStageEvent(child, type);
 			}
-		}
-
-		/// <summary>The deepest visible, mouse-enabled object under a stage point (this container when none).</summary>
-		internal InteractiveObject HitTest(double stageX, double stageY)
-		{
-			if (!visible) return null;
-			if (mouseChildren)
-			{
-				for (int i = m_children.Count - 1; i >= 0; i--)
-				{
-					DisplayObject child = m_children[i];
-					if (!child.visible) continue;
-					var container = child as DisplayObjectContainer;
-					if (container != null)
-					{
-						InteractiveObject hit = container.HitTest(stageX, stageY);
-						if (hit != null) return hit;
-					}
-					else
-					{
-						var io = child as InteractiveObject;
-						if (io != null && io.mouseEnabled && child.hitTestPoint(stageX, stageY)) return io;
-					}
-				}
-			}
-			if (this is Stage) return this;
-			return mouseEnabled && hitTestPoint(stageX, stageY) ? this : null;
 		}
 	}
 }

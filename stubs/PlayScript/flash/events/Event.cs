@@ -76,14 +76,6 @@ namespace flash.events
 			m_stopImmediatePropagation = true;
 		}
 
-		public void preventDefault()
-		{
-			if (m_cancelable)
-			{
-				m_defaultPrevented = true;
-			}
-		}
-
 		internal bool isDefaultPrevented()
 		{
 			return m_defaultPrevented;

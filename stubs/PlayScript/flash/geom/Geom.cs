@@ -21,12 +21,6 @@ namespace flash.geom
 			y = ya;
 		}
 
-		public void copyFrom(Point sourcePoint)
-		{
-			x = sourcePoint.x;
-			y = sourcePoint.y;
-		}
-
 		public Point clone()
 		{
 			return new Point(x, y);
@@ -143,14 +137,6 @@ namespace flash.geom
 			return new Rectangle(l, t, r - l, b - t);
 		}
 
-		public void inflate(double dx, double dy)
-		{
-			x -= dx;
-			y -= dy;
-			width += 2 * dx;
-			height += 2 * dy;
-		}
-
 		public override string toString()
 		{
 			return "(x=" + flash.FlashRuntime.Num(x) + ", y=" + flash.FlashRuntime.Num(y) + ", w=" + flash.FlashRuntime.Num(width) + ", h=" + flash.FlashRuntime.Num(height) + ")";
@@ -186,11 +172,6 @@ namespace flash.geom
 			ty = tya;
 		}
 
-		public void copyFrom(Matrix sourceMatrix)
-		{
-			setTo(sourceMatrix.a, sourceMatrix.b, sourceMatrix.c, sourceMatrix.d, sourceMatrix.tx, sourceMatrix.ty);
-		}
-
 		public Matrix clone()
 		{
 			return new Matrix(a, b, c, d, tx, ty);
@@ -219,12 +200,6 @@ namespace flash.geom
 		public void scale(double sx, double sy)
 		{
 			concat(new Matrix(sx, 0, 0, sy, 0, 0));
-		}
-
-		public void translate(double dx, double dy)
-		{
-			tx += dx;
-			ty += dy;
 		}
 
 		public Point transformPoint(Point point)

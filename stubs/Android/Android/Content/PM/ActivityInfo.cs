@@ -6,7 +6,6 @@ namespace Android.Content.PM
 	{
 		public string Name;
 		public string PackageName;
-		public int Icon;
 		public ScreenOrientation ScreenOrientation = ScreenOrientation.Unspecified;
 		/// <summary>The activity's meta-data, or null when it has none (only asked for with PackageInfoFlags.MetaData).</summary>
 		public Android.OS.Bundle MetaData;

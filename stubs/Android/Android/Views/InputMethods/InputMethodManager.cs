@@ -7,18 +7,6 @@ namespace Android.Views.InputMethods
 		View m_servedView;
 		bool m_shown;
 
-		/// <summary>Whether the soft keyboard is up.</summary>
-		public bool IsAcceptingText
-		{
-			get { return m_shown; }
-		}
-
-		/// <summary>The view the keyboard types into, while it is up.</summary>
-		public View ServedView
-		{
-			get { return m_shown ? m_servedView : null; }
-		}
-
 		public bool ShowSoftInput(View view, ShowFlags flags)
 		{
 			if (view == null || view.Visibility != ViewStates.Visible)
