@@ -72,11 +72,6 @@ namespace Xamarin.Facebook
 			m_permissions.Clear();
 		}
 
-		public SessionState State
-		{
-			get { return m_state; }
-		}
-
 		public bool IsOpened
 		{
 			get { return m_state.IsOpened; }

@@ -4,7 +4,6 @@ namespace Xamarin.Facebook
 	public sealed class SessionState : Java.Lang.Object
 	{
 		public static readonly SessionState Created = new SessionState("CREATED", false, false);
-		public static readonly SessionState Opening = new SessionState("OPENING", false, false);
 		public static readonly SessionState ClosedLoginFailed = new SessionState("CLOSED_LOGIN_FAILED", false, true);
 		public static readonly SessionState Closed = new SessionState("CLOSED", false, true);
 

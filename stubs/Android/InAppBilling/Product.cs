@@ -5,7 +5,5 @@ namespace Xamarin.InAppBilling
 	public class Product
 	{
 		public string ProductId { get; set; }
-		public string Type { get; set; }
-		public string Title { get; set; }
 	}
 }

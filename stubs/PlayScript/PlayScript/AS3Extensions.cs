@@ -45,9 +45,7 @@ public static class PlayScriptStringStaticExtensions
 		public static string concat(string s, params object[] args) { return _root.String.concat(s, args); }
 		public static int indexOf(string s, string val, double startIndex = 0) { return _root.String.indexOf(s, val, startIndex); }
 		public static int lastIndexOf(string s, string val, double startIndex = 0x7FFFFFFF) { return _root.String.lastIndexOf(s, val, startIndex); }
-		public static _root.Array match(string s, object pattern) { return _root.String.match(s, pattern); }
 		public static string replace(string s, object pattern, object repl) { return _root.String.replace(s, pattern, repl); }
-		public static int search(string s, object pattern) { return _root.String.search(s, pattern); }
 		public static string slice(string s, double startIndex = 0, double endIndex = 0x7fffffff) { return _root.String.slice(s, startIndex, endIndex); }
 		public static _root.Array split(string s, object delimiter, double limit = 0x7fffffff) { return _root.String.split(s, delimiter, limit); }
 		public static string substr(string s, double startIndex = 0, double len = 0x7fffffff) { return _root.String.substr(s, startIndex, len); }
@@ -66,22 +64,17 @@ public static class PlayScriptNumberExtensions
 
 	extension(int i)
 	{
-		public string toFixed(double fractionDigits = 0) { return _root.Number.toFixed(i, fractionDigits); }
 		public string toString(double radix = 10) { return PSConverter.NumberToString(i, (int)radix); }
 	}
 
 	extension(uint u)
 	{
-		public string toFixed(double fractionDigits = 0) { return _root.Number.toFixed(u, fractionDigits); }
 		public string toString(double radix = 10) { return PSConverter.NumberToString(u, (int)radix); }
 	}
 
 	/// <summary>ActionScript Math reached through System.Math.</summary>
 	extension(Math)
 	{
-		public static double exp(double x) { return _root.Math.exp(x); }
-		public static double floor(double x) { return _root.Math.floor(x); }
-		public static double log(double x) { return _root.Math.log(x); }
 		public static double max(double a, double b) { return _root.Math.max(a, b); }
 		public static double max(params double[] values) { return _root.Math.max(values); }
 		public static double min(double a, double b) { return _root.Math.min(a, b); }
@@ -101,7 +94,6 @@ public static class PlayScriptDelegateExtensions
 		public void InvokeAction2(object a1, object a2) { Dynamic.InvokeDelegate(fn, new object[] { a1, a2 }); }
 		public void InvokeAction3(object a1, object a2, object a3) { Dynamic.InvokeDelegate(fn, new object[] { a1, a2, a3 }); }
 		public object apply(object thisArg, object argArray = null) { return _root.Function.apply(fn, thisArg, argArray); }
-		public object call(object thisArg, params object[] args) { return _root.Function.call(fn, thisArg, args); }
 	}
 }
 

@@ -1,6 +1,6 @@
 // Stands in for the PlayScript runtime: PlayScript.Support, the helpers the compiler calls for ActionScript
 // statements that C# lacks (delete, the `in` operator, new on a class value, rest/arguments arrays, turning a
-// caught .NET exception into an ActionScript Error, typeof).
+// caught .NET exception into an ActionScript Error).
 using System;
 using System.Collections;
 using System.Reflection;
@@ -98,7 +98,6 @@ namespace PlayScript
 		public static uint ToUInt(object value) { return PSConverter.ToUInt(value); }
 		public static double ToNumber(object value) { return PSConverter.ToNumber(value); }
 
-		public static string toFixed(double value, double fractionDigits = 0) { return _root.Number.toFixed(value, fractionDigits); }
 		public static string toString(double value, double radix = 10) { return PSConverter.NumberToString(value, (int)radix); }
 	}
 

@@ -370,15 +370,6 @@ namespace _root
 			return result;
 		}
 
-		public bool some(Delegate callback, object thisObject = null)
-		{
-			for (int i = 0; i < m_list.Count; i++)
-			{
-				if (PSConverter.ToBoolean(Dynamic.InvokeCallback(callback, m_list[i], i, this))) return true;
-			}
-			return false;
-		}
-
 		/// <summary>sort(), sort(options), sort(compareFunction), sort(compareFunction, options).</summary>
 		public Array sort(params object[] args)
 		{
@@ -515,11 +506,6 @@ namespace _root
 			public dynamic Current
 			{
 				get { return m_array.m_list[m_index]; }
-			}
-
-			public void Reset()
-			{
-				m_index = -1;
 			}
 		}
 

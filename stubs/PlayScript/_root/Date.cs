@@ -1,5 +1,5 @@
 // Stands in for the PlayScript runtime: the ActionScript builtin Date over System.DateTime (milliseconds since
-// 1970-01-01 UTC, local-time and UTC accessors, Date.parse, Date.UTC).
+// 1970-01-01 UTC, local-time accessors, Date.parse).
 using System;
 using System.Globalization;
 using PlayScript.DynamicRuntime;
@@ -66,11 +66,6 @@ namespace _root
 			return (local.ToUniversalTime() - s_epoch).TotalMilliseconds;
 		}
 
-		public static double UTC(double year, double month, double date = 1, double hour = 0, double minute = 0, double second = 0, double millisecond = 0)
-		{
-			return FromParts(year, month, date, hour, minute, second, millisecond);
-		}
-
 		/// <summary>Date.parse: milliseconds since the epoch for a date string, NaN if it cannot be read.</summary>
 		public static double parse(string date)
 		{
@@ -106,16 +101,10 @@ namespace _root
 
 		public double getDate() { return Valid ? Local.Day : double.NaN; }
 		public double getDay() { return Valid ? (int)Local.DayOfWeek : double.NaN; }
-		public double getMinutes() { return Valid ? Local.Minute : double.NaN; }
-		public double getSeconds() { return Valid ? Local.Second : double.NaN; }
-		public double getMilliseconds() { return Valid ? Local.Millisecond : double.NaN; }
 		public double getTimezoneOffset() { return Valid ? -TimeZoneInfo.Local.GetUtcOffset(Utc).TotalMinutes : double.NaN; }
 
 		public double date { get { return getDate(); } set { setDate(value); } }
 		public double day { get { return getDay(); } }
-		public double minutes { get { return getMinutes(); } set { setMinutes(value); } }
-		public double seconds { get { return getSeconds(); } set { setSeconds(value); } }
-		public double milliseconds { get { return getMilliseconds(); } set { setMilliseconds(value); } }
 		public double timezoneOffset { get { return getTimezoneOffset(); } }
 
 		private double SetLocal(double y, double mo, double d, double h, double mi, double s, double ms)
@@ -124,34 +113,10 @@ namespace _root
 			return m_time;
 		}
 
-		private double SetUtc(double y, double mo, double d, double h, double mi, double s, double ms)
-		{
-			m_time = FromParts(y, mo, d, h, mi, s, ms);
-			return m_time;
-		}
-
 		public double setDate(double day)
 		{
 			var l = Local;
 			return SetLocal(l.Year, l.Month - 1, day, l.Hour, l.Minute, l.Second, l.Millisecond);
-		}
-
-		public double setMinutes(double minute, double second = double.NaN, double millisecond = double.NaN)
-		{
-			var l = Local;
-			return SetLocal(l.Year, l.Month - 1, l.Day, l.Hour, minute, double.IsNaN(second) ? l.Second : second, double.IsNaN(millisecond) ? l.Millisecond : millisecond);
-		}
-
-		public double setSeconds(double second, double millisecond = double.NaN)
-		{
-			var l = Local;
-			return SetLocal(l.Year, l.Month - 1, l.Day, l.Hour, l.Minute, second, double.IsNaN(millisecond) ? l.Millisecond : millisecond);
-		}
-
-		public double setMilliseconds(double millisecond)
-		{
-			var l = Local;
-			return SetLocal(l.Year, l.Month - 1, l.Day, l.Hour, l.Minute, l.Second, millisecond);
 		}
 
 		private static string Offset(DateTime utc)

@@ -1,4 +1,4 @@
-// Stands in for the PlayScript runtime: the ActionScript builtins Function (apply/call on a delegate),
+// Stands in for the PlayScript runtime: the ActionScript builtins Function (apply on a delegate),
 // Class, Namespace and QName.
 using System;
 using PlayScript;
@@ -27,12 +27,6 @@ namespace _root
 			var d = fn as Delegate;
 			if (d == null) throw new TypeError("Error #1006: value is not a function.");
 			return apply(d, thisArg, argArray);
-		}
-
-		/// <summary>fn.call(thisArg, args...).</summary>
-		public static object call(Delegate fn, object thisArg, params object[] args)
-		{
-			return Dynamic.InvokeDelegate(fn, args ?? new object[0]);
 		}
 
 		public static int get_length(Delegate fn)

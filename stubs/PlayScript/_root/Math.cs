@@ -1,5 +1,5 @@
 // Stands in for the PlayScript runtime: the ActionScript builtin Math (lower-case AS3 names), plus the
-// System.Math names the compiled code reaches through `Math` (Max, Log, Sign, ...).
+// System.Math names the compiled code reaches through `Math` (Max).
 using System;
 
 namespace _root
@@ -17,7 +17,6 @@ namespace _root
 		public static double atan2(double y, double x) { return System.Math.Atan2(y, x); }
 		public static double ceil(double x) { return System.Math.Ceiling(x); }
 		public static double cos(double x) { return System.Math.Cos(x); }
-		public static double exp(double x) { return System.Math.Exp(x); }
 		public static double floor(double x) { return System.Math.Floor(x); }
 		public static double log(double x) { return System.Math.Log(x); }
 		public static double pow(double x, double y) { return System.Math.Pow(x, y); }
@@ -73,11 +72,9 @@ namespace _root
 		}
 
 		// System.Math names reached through `Math` in files that import _root
-		public static double Log(double x) { return System.Math.Log(x); }
 		public static int Max(int a, int b) { return System.Math.Max(a, b); }
 		public static uint Max(uint a, uint b) { return System.Math.Max(a, b); }
 		public static double Max(double a, double b) { return System.Math.Max(a, b); }
 		public static float Max(float a, float b) { return System.Math.Max(a, b); }
-		public static int Sign(double x) { return System.Math.Sign(x); }
 	}
 }

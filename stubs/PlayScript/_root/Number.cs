@@ -35,7 +35,7 @@ namespace _root
 		}
 	}
 
-	/// <summary>The global functions Number(x), int(x), uint(x), Boolean(x) and String(x), and Number's statics reached through Number_fn.</summary>
+	/// <summary>The global function Number(x), and Number's statics reached through Number_fn.</summary>
 	public static class Number_fn
 	{
 		public static double Number(object value)
@@ -61,11 +61,6 @@ namespace _root
 		{
 			return PSConverter.NumberToString(value, (int)radix);
 		}
-
-		public static string toFixed(int value, double fractionDigits = 0)
-		{
-			return _root.Number.toFixed(value, fractionDigits);
-		}
 	}
 
 	/// <summary>The ActionScript uint class: the static form of its methods.</summary>
@@ -83,11 +78,6 @@ namespace _root
 		public static string toString(double value, double radix = 10)
 		{
 			return PSConverter.NumberToString(value, (int)radix);
-		}
-
-		public static string toFixed(double value, double fractionDigits = 0)
-		{
-			return _root.Number.toFixed(value, fractionDigits);
 		}
 	}
 }

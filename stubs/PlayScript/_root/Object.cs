@@ -94,16 +94,6 @@ namespace _root
 			return Dynamic.hasOwnProperty(target, name);
 		}
 
-		public virtual bool propertyIsEnumerable(string name)
-		{
-			return m_dynamic != null && m_dynamic.ContainsKey(name);
-		}
-
-		public virtual bool isPrototypeOf(object other)
-		{
-			return other != null && GetType().IsAssignableFrom(other.GetType());
-		}
-
 		/// <summary>Removes a dynamic property (ActionScript delete); true when the object has no such property afterwards.</summary>
 		public virtual bool deleteProperty(string name)
 		{
@@ -173,10 +163,6 @@ namespace _root
 		public override string ToString()
 		{
 			return toString();
-		}
-
-		public virtual void setPropertyIsEnumerable(string name, bool isEnum)
-		{
 		}
 
 		/// <summary>The class of this object (ActionScript obj.constructor).</summary>

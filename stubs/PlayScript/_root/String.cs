@@ -1,7 +1,7 @@
 // Stands in for the PlayScript runtime: the ActionScript builtin String. The PlayScript compiler turns the
 // ActionScript string methods into static calls on this class with the string first (String.indexOf(s, "x", 0));
 // the same class also answers the System.String statics the compiled code names through `String`
-// (Empty, Compare, Join, Equals).
+// (Equals).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,12 +15,6 @@ namespace _root
 	{
 		// --- System.String statics reached through the name `String` -----------------------------
 
-		public static readonly string Empty = "";
-
-		public static int Compare(string a, string b) { return string.Compare(a, b, StringComparison.Ordinal); }
-		public static int Compare(string a, string b, StringComparison comparison) { return string.Compare(a, b, comparison); }
-		public static string Join(string separator, params string[] values) { return string.Join(separator, values); }
-		public static string Join<T>(string separator, IEnumerable<T> values) { return string.Join(separator, values); }
 		public static bool Equals(string a, string b) { return string.Equals(a, b); }
 
 		protected String()

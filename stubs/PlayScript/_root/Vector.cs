@@ -70,15 +70,7 @@ namespace _root
 			m_fixed = @fixed;
 		}
 
-		internal List<T> List { get { return m_list; } }
-
 		public Type ElementType { get { return typeof(T); } }
-
-		public bool @fixed
-		{
-			get { return m_fixed; }
-			set { m_fixed = value; }
-		}
 
 		public uint length
 		{
@@ -91,8 +83,6 @@ namespace _root
 				else while (m_list.Count < n) m_list.Add(default(T));
 			}
 		}
-
-		public int Count { get { return m_list.Count; } }
 
 		private void CheckFixed()
 		{
@@ -432,11 +422,6 @@ namespace _root
 			public T Current
 			{
 				get { return m_vector.m_list[m_index]; }
-			}
-
-			public void Reset()
-			{
-				m_index = -1;
 			}
 		}
 

@@ -48,7 +48,6 @@ namespace _root
 			m_node = node;
 		}
 
-		internal XObject Node { get { return m_node; } }
 		internal XElement Element { get { return m_node as XElement; } }
 
 		private static XObject Clone(XObject node)
@@ -531,11 +530,6 @@ namespace _root
 		public static Query Elements(Query query)
 		{
 			return query;
-		}
-
-		public static Query Elements(string name)
-		{
-			return new Query(name, false, false);
 		}
 	}
 

@@ -106,10 +106,6 @@ namespace Android.App
 		{
 		}
 
-		protected virtual void OnRestart ()
-		{
-		}
-
 		protected virtual void OnResume ()
 		{
 		}

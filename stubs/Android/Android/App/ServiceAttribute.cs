@@ -6,6 +6,5 @@ namespace Android.App
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
 	public sealed class ServiceAttribute : Attribute
 	{
-		public string Permission { get; set; }
 	}
 }

@@ -98,25 +98,10 @@ namespace Android.Content
 			get { return component; }
 		}
 
-		public virtual Intent SetComponent (ComponentName value)
-		{
-			component = value;
-			return this;
-		}
-
-		public virtual ActivityFlags Flags {
-			get { return flags; }
-			set { flags = value; }
-		}
-
 		public virtual Intent AddFlags (ActivityFlags value)
 		{
 			flags |= value;
 			return this;
-		}
-
-		public virtual ICollection<string> Categories {
-			get { return categories; }
 		}
 
 		public virtual Intent AddCategory (string category)

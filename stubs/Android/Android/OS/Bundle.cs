@@ -26,17 +26,6 @@ namespace Android.OS
 		{
 		}
 
-		public int Size ()
-		{
-			return map.Count;
-		}
-
-		public void Remove (string key)
-		{
-			if (key != null)
-				map.Remove (key);
-		}
-
 		internal void Put (string key, object value)
 		{
 			map [key ?? ""] = value;

@@ -11,10 +11,5 @@ namespace Android.Views
 			m_action = action;
 			m_code = code;
 		}
-
-		public Keycode KeyCode
-		{
-			get { return m_code; }
-		}
 	}
 }

@@ -13,7 +13,6 @@ namespace Android.Views
 		readonly Context m_context;
 		internal ViewGroup m_parent;
 		ViewStates m_visibility = ViewStates.Visible;
-		ViewTreeObserver m_treeObserver;
 		float m_x;
 		float m_y;
 		int m_paddingLeft, m_paddingTop, m_paddingRight, m_paddingBottom;
@@ -147,12 +146,6 @@ namespace Android.Views
 			var handler = FocusChange;
 			if (handler != null)
 				handler(this, new FocusChangeEventArgs(false, gainFocus));
-		}
-
-		/// <summary>Offers a key event to the view before the input method gets it.</summary>
-		public virtual bool DispatchKeyEventPreIme(KeyEvent e)
-		{
-			return OnKeyPreIme(e.KeyCode, e);
 		}
 
 		public virtual bool OnKeyPreIme(Keycode keyCode, KeyEvent e)

@@ -19,11 +19,6 @@ namespace Android.Views
 			return index >= 0 && index < m_children.Count ? m_children[index] : null;
 		}
 
-		public virtual void AddView(View child)
-		{
-			AddView(child, child.LayoutParameters ?? new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent));
-		}
-
 		public virtual void AddView(View child, LayoutParams layoutParams)
 		{
 			if (child == null)
@@ -67,7 +62,6 @@ namespace Android.Views
 		public class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
-			public const int WrapContent = -2;
 
 			public int Width;
 			public int Height;

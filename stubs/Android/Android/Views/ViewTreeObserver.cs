@@ -1,6 +1,5 @@
-// Stand-in for Android.Views.ViewTreeObserver of Mono.Android (Xamarin.Android): keeps the global-layout listeners
-// of a view tree and calls them when a layout pass is dispatched.
-using System.Collections.Generic;
+// Stand-in for Android.Views.ViewTreeObserver of Mono.Android (Xamarin.Android): only its global-layout listener
+// interface, which the app's LayoutListener implements.
 using Android.Runtime;
 
 namespace Android.Views
@@ -11,7 +10,5 @@ namespace Android.Views
 		{
 			void OnGlobalLayout();
 		}
-
-		readonly List<IOnGlobalLayoutListener> m_layoutListeners = new List<IOnGlobalLayoutListener>();
 	}
 }

@@ -24,11 +24,6 @@ namespace Android.Widget
 			get { return m_context; }
 		}
 
-		public virtual int Count
-		{
-			get { return m_objects.Count; }
-		}
-
 		public T GetItem(int position)
 		{
 			return m_objects[position];
@@ -37,11 +32,6 @@ namespace Android.Widget
 		public void Add(T item)
 		{
 			m_objects.Add(item);
-		}
-
-		public void Clear()
-		{
-			m_objects.Clear();
 		}
 
 		public virtual View GetView(int position, View convertView, ViewGroup parent)

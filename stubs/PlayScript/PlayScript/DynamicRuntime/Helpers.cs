@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PlayScript.DynamicRuntime;
 
 namespace PlayScript.DynamicRuntime
 {
@@ -119,8 +118,6 @@ namespace PlayScript.RegExp
 	{
 		public static _root.Array split(string s, object delimiter, double limit = 0x7fffffff) { return _root.String.split(s, delimiter, limit); }
 		public static string replace(string s, object pattern, object repl) { return _root.String.replace(s, pattern, repl); }
-		public static _root.Array match(string s, object pattern) { return _root.String.match(s, pattern); }
-		public static int search(string s, object pattern) { return _root.String.search(s, pattern); }
 	}
 }
 
