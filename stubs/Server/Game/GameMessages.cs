@@ -24,6 +24,20 @@ namespace Server.Game
 		public const int GameDataUpdate = 51740;           // RxGameData_UpdateMessage
 		public const int MapSelectedResponse = 25224;      // RxSimulation_MapSelectedResponse
 		public const int Pong = 36161;                     // RxSimulation_Pong
+		public const int RequestPlayerState = 53141;       // RxRequestPlayerStateMessage: playerIndex int8, fixed size
+		public const int PlayerState = 64356;              // RxPlayerStateMessage
+		public const int PlayerClassStatus = 21344;        // RxSimulation_PlayerClassStatus
+		public const int InventoryUpdate = 23993;          // RxInventory_InventoryUpdateMessage
+		public const int MapLoaded = 1247;                 // RxSimulation_MapLoaded: no payload, fixed size
+		public const int CreateActor = 21980;              // RxSimulation_CreateActorMessage
+		/// <summary>RxSimulation_ActorType of a player's hero.</summary>
+		public const uint ActorTypeHero = 5;
+
+		/// <summary>RxPlatform_PlayerClassConstants.PLAYER_CLASS_KNIGHT and RxInventory_Type.knightEquipment.</summary>
+		public const uint ClassKnight = 0;
+		public const uint InventoryKnightEquipment = 2;
+		/// <summary>Slots of an equipment inventory (RxEquipmentInventory's capacity); an empty slot is net id 0.</summary>
+		public const int EquipmentSlots = 61;
 
 		/// <summary>RxLogin_LoginStatus.STATUS_LOGIN_SUCCEEDED.</summary>
 		public const uint StatusLoginSucceeded = 1;
@@ -44,13 +58,17 @@ namespace Server.Game
 			{ GameDataUpdate, "RxGameData_UpdateMessage" },
 			{ MapSelectedResponse, "RxSimulation_MapSelectedResponse" },
 			{ Pong, "RxSimulation_Pong" },
+			{ PlayerState, "RxPlayerStateMessage" },
+			{ PlayerClassStatus, "RxSimulation_PlayerClassStatus" },
+			{ InventoryUpdate, "RxInventory_InventoryUpdateMessage" },
+			{ RequestPlayerState, "RxRequestPlayerStateMessage" },
+			{ MapLoaded, "RxSimulation_MapLoaded" },
+			{ CreateActor, "RxSimulation_CreateActorMessage" },
 			// Other messages the client sends while it loads; this server reads past them.
-			{ 1247, "RxSimulation_MapLoaded" },
 			{ 4288, "RxSimulation_PlayerInputMessage" },
 			{ 4323, "RxInventory_ItemRequest" },
 			{ 16520, "RxSimulation_ClientStatus" },
 			{ 24825, "RxProgression_NotifyWelcomeScreenReady" },
-			{ 53141, "RxRequestPlayerStateMessage" },
 			{ 59929, "RxTelemetry_BootPerformance" },
 		};
 
@@ -95,6 +113,97 @@ namespace Server.Game
 			w.WriteUInt8(flags);
 			w.WriteString(mapName);
 			w.WriteString(mapReason);
+			return w.ToArray();
+		}
+
+		/// <summary>RxPlayerStateMessage: additionalExperience int32, playerIndex int8, experience int32 (fixed size 9).</summary>
+		public static byte[] WritePlayerState(int playerIndex, int experience, int additionalExperience)
+		{
+			var w = new WireWriter();
+			w.WriteInt32(additionalExperience);
+			w.WriteInt8(playerIndex);
+			w.WriteInt32(experience);
+			return w.ToArray();
+		}
+
+		/// <summary>RxSimulation_PlayerClassStatus: promotionMaxLevels u16[], promotionLevels u16[], wizardTitles,
+		/// knightTitles, activeTitles (string arrays), characterTypes u8[], archerTitles, currentClass u8, classLevels u8[],
+		/// playerIndex int8, unlockedClassFlags u8. Arrays are a uintv count then the elements.</summary>
+		public static byte[] WritePlayerClassStatus(int playerIndex, uint currentClass, uint[] classLevels, uint[] characterTypes,
+			uint unlockedClassFlags, uint[] promotionLevels, uint[] promotionMaxLevels)
+		{
+			var w = new WireWriter();
+			w.WriteUintv((uint)promotionMaxLevels.Length);
+			foreach (uint v in promotionMaxLevels) w.WriteUInt16(v);
+			w.WriteUintv((uint)promotionLevels.Length);
+			foreach (uint v in promotionLevels) w.WriteUInt16(v);
+			w.WriteUintv(0); // wizardTitles
+			w.WriteUintv(0); // knightTitles
+			w.WriteUintv(0); // activeTitles
+			w.WriteUintv((uint)characterTypes.Length);
+			foreach (uint v in characterTypes) w.WriteUInt8(v);
+			w.WriteUintv(0); // archerTitles
+			w.WriteUInt8(currentClass);
+			w.WriteUintv((uint)classLevels.Length);
+			foreach (uint v in classLevels) w.WriteUInt8(v);
+			w.WriteInt8(playerIndex);
+			w.WriteUInt8(unlockedClassFlags);
+			return w.ToArray();
+		}
+
+		/// <summary>RxInventory_InventoryUpdateMessage: playerIndex int8, inventoryType uintv, inventory uintv[].</summary>
+		public static byte[] WriteInventoryUpdate(int playerIndex, uint inventoryType, uint[] inventory)
+		{
+			var w = new WireWriter();
+			w.WriteInt8(playerIndex);
+			w.WriteUintv(inventoryType);
+			w.WriteUintv((uint)inventory.Length);
+			foreach (uint v in inventory) w.WriteUintv(v);
+			return w.ToArray();
+		}
+
+		/// <summary>RxSimulation_CreateActorMessage for a player's hero standing at (x, y), in the client's field order.
+		/// No owner or target (-1), no lifetime, overrides, idle path or quests.</summary>
+		public static byte[] WriteCreateHero(int actorId, int playerIndex, string playerGukey, string spawner, double health,
+			int level, int spawnNode)
+		{
+			var w = new WireWriter();
+			w.WriteFloat(0);              // entityX
+			w.WriteUintv(0);              // animationOverrides
+			w.WriteString(string.Empty);  // abilityName
+			w.WriteString(string.Empty);  // entityItem
+			w.WriteInt32(0);              // dead
+			w.WriteInt32(0);              // faction
+			w.WriteUintv(ActorTypeHero);  // actorType
+			w.WriteDouble(health);        // health
+			w.WriteGukey(playerGukey);    // playerGukey
+			w.WriteString(spawner);       // entitySpawner
+			w.WriteFloat(0);              // maxLifetime
+			w.WriteUintv(0);              // triggeredQuests
+			w.WriteInt32(spawnNode);      // entityNode1
+			w.WriteString(string.Empty);  // entityId
+			w.WriteString(string.Empty);  // className
+			w.WriteInt32(-1);             // targetId
+			w.WriteUintv(0);              // spawnerOverrides
+			w.WriteFloat(0);              // entityY
+			w.WriteFloat(0);              // entityAngle
+			w.WriteFloat(0);              // lifetimeRemaining
+			w.WriteInt32(0);              // xpIncrementLevel
+			w.WriteUInt8(0);              // noHealthBarOverride
+			w.WriteFloat(0);              // entitySpeed
+			w.WriteInt32(actorId);        // actorId
+			w.WriteUInt8(0);              // healthBarOverride
+			w.WriteUintv(0);              // team
+			w.WriteInt32(0);              // spawnedSeqAbilityId
+			w.WriteUintv(0);              // idlePath
+			w.WriteInt8(playerIndex);     // playerIndex
+			w.WriteDouble(health);        // healthMax
+			w.WriteUInt8(0);              // clickable
+			w.WriteInt32(-1);             // ownerId
+			w.WriteInt32(spawnNode);      // spawnNode
+			w.WriteUInt8(0);              // isInteractiveOverride
+			w.WriteInt32(spawnNode);      // entityNode0
+			w.WriteInt32(level);          // level
 			return w.ToArray();
 		}
 

@@ -3,7 +3,9 @@
 // RxLogin_LoginPlayerMessage, answered by a successful RxLogin_LoginStatusMessage), the join (RxLogin_JoinRequest,
 // answered by RxSimulation_JoinResponse with player index 0), game-data requests for the server-hosted tables
 // (answered by an RxGameData_UpdateMessage carrying no row: the tables are empty), the map selection (answered by
-// RxSimulation_MapSelectedResponse with map "none", the welcome mode) and pings (answered by a pong). Every other
+// RxSimulation_MapSelectedResponse with map "none", the welcome mode), the player-state request (answered
+// with a fresh player's state: experience, class status and an empty equipment inventory), the map-loaded
+// notice (answered by the creation of the player's hero) and pings (answered by a pong). Every other
 // message is read past and answered with nothing. Each frame received and sent is logged to the console.
 using System;
 using System.IO;
@@ -73,6 +75,8 @@ namespace Server.Game
 		private readonly TcpClient m_client;
 		private readonly NetworkStream m_stream;
 		private readonly string m_peer;
+		private string m_playerGukey;
+		private int m_playerIndex; // the index the join gives the player (0: one player per connection)
 
 		public GameSession(TcpClient client)
 		{
@@ -126,6 +130,7 @@ namespace Server.Game
 						info = " target=" + c.target + " os=\"" + c.os + "\" device=\"" + c.device + "\" language=" + c.systemLanguage;
 					}
 					GameServer.Log(received + " network=" + login.network + " userName=" + login.userName + info);
+					m_playerGukey = login.userName;
 					Send(GameMessages.LoginStatus, GameMessages.WriteLoginStatus(GameMessages.StatusLoginSucceeded, string.Empty, 0),
 						"statusCode=1 (succeeded) flags=0");
 					return true;
@@ -133,7 +138,7 @@ namespace Server.Game
 
 				case GameMessages.JoinRequest:
 					GameServer.Log(received + " sessionId=\"" + r.ReadString() + "\"");
-					Send(GameMessages.JoinResponse, GameMessages.WriteJoinResponse(0), "playerIndex=0");
+					Send(GameMessages.JoinResponse, GameMessages.WriteJoinResponse(m_playerIndex), "playerIndex=" + m_playerIndex);
 					return true;
 
 				case GameMessages.GameDataRequest:
@@ -161,6 +166,30 @@ namespace Server.Game
 					uint pingId = r.ReadUInt16();
 					GameServer.Log(received + " pingId=" + pingId);
 					Send(GameMessages.Pong, GameMessages.WritePong(pingId), "pingId=" + pingId);
+					return true;
+				}
+
+				case GameMessages.RequestPlayerState:
+				{
+					// A fresh player: a level-1 knight with no experience, titles or items.
+					int playerIndex = r.ReadInt8();
+					GameServer.Log(received + " playerIndex=" + playerIndex);
+					Send(GameMessages.PlayerState, GameMessages.WritePlayerState(playerIndex, 0, 0),
+						"playerIndex=" + playerIndex + " experience=0 additionalExperience=0");
+					Send(GameMessages.PlayerClassStatus, GameMessages.WritePlayerClassStatus(playerIndex, GameMessages.ClassKnight,
+						new uint[] { 1, 1, 1 }, new uint[] { 0, 0, 0 }, 1u << (int)GameMessages.ClassKnight, new uint[] { 0, 0, 0 },
+						new uint[] { 0, 0, 0 }), "playerIndex=" + playerIndex + " currentClass=knight classLevels=1,1,1");
+					Send(GameMessages.InventoryUpdate, GameMessages.WriteInventoryUpdate(playerIndex, GameMessages.InventoryKnightEquipment,
+						new uint[GameMessages.EquipmentSlots]), "playerIndex=" + playerIndex + " inventoryType=knightEquipment inventory=61 empty slots");
+					return true;
+				}
+
+				case GameMessages.MapLoaded:
+				{
+					// The player's hero enters the (welcome) map: a level-1 hero at node 0.
+					GameServer.Log(received);
+					Send(GameMessages.CreateActor, GameMessages.WriteCreateHero(1, m_playerIndex, m_playerGukey, "Hero", 100, 1, 0),
+						"actorId=1 actorType=hero playerIndex=" + m_playerIndex + " playerGukey=" + m_playerGukey + " spawner=Hero");
 					return true;
 				}
 

@@ -96,6 +96,31 @@ namespace Server.Game
 			m_data.WriteByte((byte)value);
 		}
 
+		public void WriteInt32(int value)
+		{
+			WriteUInt16((uint)(value >> 16) & 0xFFFF);
+			WriteUInt16((uint)value & 0xFFFF);
+		}
+
+		public void WriteFloat(float value)
+		{
+			WriteInt32(BitConverter.SingleToInt32Bits(value));
+		}
+
+		public void WriteDouble(double value)
+		{
+			long bits = BitConverter.DoubleToInt64Bits(value);
+			WriteInt32((int)(bits >> 32));
+			WriteInt32((int)bits);
+		}
+
+		/// <summary>An RxGukey: 32 hex digits as four big-endian 32-bit words (null is the zero key).</summary>
+		public void WriteGukey(string value)
+		{
+			for (int i = 0; i < 4; i++)
+				WriteInt32(value == null ? 0 : (int)Convert.ToUInt32(value.Substring(i * 8, 8), 16));
+		}
+
 		public void WriteUintv(uint value)
 		{
 			Wire.PutUintv(m_data, value);

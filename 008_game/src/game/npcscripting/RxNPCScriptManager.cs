@@ -17,7 +17,7 @@ namespace game.npcscripting
 	{
 		
 		
-		private static dynamic s_scripts = new Object();
+		private static dynamic s_scripts = new _root.Object();
 		
 		
 
