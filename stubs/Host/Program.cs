@@ -48,11 +48,33 @@ namespace Host
 			instrumentation.CallActivityOnStart(activity);
 			instrumentation.CallActivityOnResume(activity);
 
+			long frame = RunFrames(activity, looper, ran => ran < frames && !activity.IsFinishing);
+
+			bool finished = activity.IsFinishing;
+			if (finished)
+				console.WriteLine("Host: the activity finished after " + frame + " frames");
+			else
+				// The frame count is reached: the user leaves the app, and Android pauses, stops and destroys the activity.
+				console.WriteLine("Host: " + frame + " frames run");
+			instrumentation.CallActivityOnPause(activity);
+			instrumentation.CallActivityOnStop(activity);
+			instrumentation.CallActivityOnDestroy(activity);
+			if (finished && restart)
+				return StartAgain(frames == long.MaxValue ? null : (frames - frame).ToString());
+			return 0;
+		}
+
+		/// <summary>
+		/// Runs the frames of the view the activity set as its content, 60 a second, each after what was posted to
+		/// the main thread, while go (given the frames run so far) holds; returns how many frames ran.
+		/// </summary>
+		public static long RunFrames(Android.App.Activity activity, MainLooper looper, Func<long, bool> go)
+		{
 			var content = (ViewGroup)activity.FindViewById(Android.Resource.Id.Content);
 			var view = (GLView1)content.GetChildAt(0);
 			var clock = Stopwatch.StartNew();
 			long frame = 0;
-			while (frame < frames && !activity.IsFinishing)
+			while (go(frame))
 			{
 				looper.RunPosted();
 				view.RenderFrame();
@@ -61,23 +83,7 @@ namespace Host
 				if (wait > 0)
 					Thread.Sleep(TimeSpan.FromMilliseconds(wait));
 			}
-
-			if (activity.IsFinishing)
-			{
-				console.WriteLine("Host: the activity finished after " + frame + " frames");
-				instrumentation.CallActivityOnPause(activity);
-				instrumentation.CallActivityOnStop(activity);
-				instrumentation.CallActivityOnDestroy(activity);
-				if (restart)
-					return StartAgain(frames == long.MaxValue ? null : (frames - frame).ToString());
-				return 0;
-			}
-			// The frame count is reached: the user leaves the app, and Android pauses, stops and destroys the activity.
-			console.WriteLine("Host: " + frame + " frames run");
-			instrumentation.CallActivityOnPause(activity);
-			instrumentation.CallActivityOnStop(activity);
-			instrumentation.CallActivityOnDestroy(activity);
-			return 0;
+			return frame;
 		}
 
 		/// <summary>

@@ -1,5 +1,5 @@
 // Stands in for the game's servers, run on this machine and reached at 127.0.0.1 only: the content host (CDN), the
-// canvas, the deployment page, the platform, the telemetry and log collectors over HTTP on port 8080 (Http/, Cdn/),
+// canvas, the deployment page, the platform, the telemetry and log collectors over HTTP on ports 8080 and 80 (Http/, Cdn/),
 // and the game server over TCP on port 9001 (Game/). The app's package_info.xml points the client here.
 //
 //   Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>]
@@ -82,7 +82,7 @@ namespace Server
 						return Reply.NotFound(request.Path);
 				}
 			}, Log);
-			Game.GameServer game = Game.GameServer.Start(IPAddress.Parse(settings.Host), settings.GamePort);
+			Game.GameServer game = Game.GameServer.Start(IPAddress.Parse(settings.Host), settings.GamePort, Log);
 			Log("Server: ready (http " + settings.BaseUrl + ", game " + settings.Host + ":" + game.Port + ")");
 
 			return () =>

@@ -13,6 +13,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using Server.Game;
 
 namespace Server.Cdn
 {
@@ -32,7 +33,7 @@ namespace Server.Cdn
 		{
 			WriteString(output, element.Name.LocalName, strings);
 			List<XAttribute> attributes = element.Attributes().Where(a => !a.IsNamespaceDeclaration).ToList();
-			WriteUintv(output, (uint)attributes.Count);
+			Wire.PutUintv(output, (uint)attributes.Count);
 			foreach (XAttribute attribute in attributes)
 			{
 				WriteString(output, attribute.Name.LocalName, strings);
@@ -52,7 +53,7 @@ namespace Server.Cdn
 				}
 			}
 			WriteString(output, text ?? "", strings);
-			WriteUintv(output, (uint)children.Count);
+			Wire.PutUintv(output, (uint)children.Count);
 			foreach (XElement child in children)
 			{
 				WriteNode(output, child, strings);
@@ -64,28 +65,13 @@ namespace Server.Cdn
 			int index;
 			if (strings.TryGetValue(value, out index))
 			{
-				WriteUintv(output, ((uint)index << 1) | 1);
+				Wire.PutUintv(output, ((uint)index << 1) | 1);
 				return;
 			}
 			strings[value] = strings.Count;
 			byte[] bytes = Encoding.UTF8.GetBytes(value);
-			WriteUintv(output, (uint)bytes.Length << 1);
+			Wire.PutUintv(output, (uint)bytes.Length << 1);
 			output.Write(bytes, 0, bytes.Length);
-		}
-
-		/// <summary>engine.types.RxUintv.Put.</summary>
-		public static void WriteUintv(Stream output, uint value)
-		{
-			if (value > 0x1FFFFFFF) throw new InvalidDataException("value out of uintv range: " + value);
-			for (int i = 0; i < 3; i++)
-			{
-				uint b = value & 0x7F;
-				if ((value & ~0x7Fu) != 0) b |= 0x80;
-				output.WriteByte((byte)b);
-				value >>= 7;
-				if (value == 0) return;
-			}
-			output.WriteByte((byte)value);
 		}
 	}
 }

@@ -133,25 +133,26 @@ namespace Server.Cdn
 		{
 			binaryPath = null;
 			string extension = Path.GetExtension(path);
+			byte[] packed;
 			switch (extension)
 			{
 				case ".csv":
-					// RxAssetCSV_Binary.GetMappedURL: "binary/" + url.replace(".csv", ".bcsv") (first occurrence).
-					binaryPath = "binary/" + ReplaceFirst(path, ".csv", ".bcsv");
-					return Packing.Work3Wrap(BinaryCsv.Pack(bytes, path, log));
+					packed = BinaryCsv.Pack(bytes, path, log);
+					break;
 				case ".xml":
-					binaryPath = "binary/" + ReplaceFirst(path, ".xml", ".bxml");
-					return Packing.Work3Wrap(BinaryXml.Pack(bytes));
 				case ".fnt":
 					// RxBitmapFont is an RxAssetXML: its binary form is the XML node stream.
-					binaryPath = "binary/" + ReplaceFirst(path, ".fnt", ".bfnt");
-					return Packing.Work3Wrap(BinaryXml.Pack(bytes));
+					packed = BinaryXml.Pack(bytes);
+					break;
 				case ".json":
-					binaryPath = "binary/" + ReplaceFirst(path, ".json", ".bjson");
-					return Packing.Work3Wrap(BinaryJson.Pack(bytes, path, log));
+					packed = BinaryJson.Pack(bytes, path, log);
+					break;
 				default:
 					return null;
 			}
+			// As RxAssetCSV_Binary.GetMappedURL: "binary/" + url.replace(".csv", ".bcsv") (first occurrence).
+			binaryPath = "binary/" + ReplaceFirst(path, extension, ".b" + extension.Substring(1));
+			return Packing.Work3Wrap(packed);
 		}
 
 		private static string ReplaceFirst(string text, string find, string replacement)

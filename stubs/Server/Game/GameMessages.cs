@@ -17,6 +17,8 @@ namespace Server.Game
 		public const int Ping = 12796;                     // RxSimulation_Ping: pingId u16, fixed size
 		public const int SetLocale = 8011;                 // RxLocalization_SetLocale: localeName
 		public const int RequestLogLevel = 3649;           // RxLog_RequestLogLevel: level u8, fixed size
+		public const int RequestPlayerState = 53141;       // RxRequestPlayerStateMessage: playerIndex int8, fixed size
+		public const int MapLoaded = 1247;                 // RxSimulation_MapLoaded: no payload, fixed size
 
 		// Server to client.
 		public const int LoginStatus = 15669;              // RxLogin_LoginStatusMessage
@@ -24,11 +26,9 @@ namespace Server.Game
 		public const int GameDataUpdate = 51740;           // RxGameData_UpdateMessage
 		public const int MapSelectedResponse = 25224;      // RxSimulation_MapSelectedResponse
 		public const int Pong = 36161;                     // RxSimulation_Pong
-		public const int RequestPlayerState = 53141;       // RxRequestPlayerStateMessage: playerIndex int8, fixed size
 		public const int PlayerState = 64356;              // RxPlayerStateMessage
 		public const int PlayerClassStatus = 21344;        // RxSimulation_PlayerClassStatus
 		public const int InventoryUpdate = 23993;          // RxInventory_InventoryUpdateMessage
-		public const int MapLoaded = 1247;                 // RxSimulation_MapLoaded: no payload, fixed size
 		public const int CreateActor = 21980;              // RxSimulation_CreateActorMessage
 		/// <summary>RxSimulation_ActorType of a player's hero.</summary>
 		public const uint ActorTypeHero = 5;

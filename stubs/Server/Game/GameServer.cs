@@ -18,10 +18,12 @@ namespace Server.Game
 	public sealed class GameServer
 	{
 		private readonly TcpListener m_listener;
+		private readonly Action<string> m_log;
 
-		private GameServer(TcpListener listener)
+		private GameServer(TcpListener listener, Action<string> log)
 		{
 			m_listener = listener;
+			m_log = text => log("[game] " + text);
 		}
 
 		/// <summary>The port the server listens on.</summary>
@@ -31,12 +33,12 @@ namespace Server.Game
 		}
 
 		/// <summary>Listens on address:port (port 0 takes a free one) and accepts clients on a background task.</summary>
-		public static GameServer Start(IPAddress address, int port)
+		public static GameServer Start(IPAddress address, int port, Action<string> log)
 		{
 			var listener = new TcpListener(address, port);
 			listener.Start();
-			var server = new GameServer(listener);
-			Log("listening on " + listener.LocalEndpoint);
+			var server = new GameServer(listener, log);
+			server.m_log("listening on " + listener.LocalEndpoint);
 			Task.Run(server.AcceptLoop);
 			return server;
 		}
@@ -59,13 +61,8 @@ namespace Server.Game
 				{
 					return; // stopped
 				}
-				_ = Task.Run(() => new GameSession(client).Run());
+				_ = Task.Run(() => new GameSession(client, m_log).Run());
 			}
-		}
-
-		internal static void Log(string text)
-		{
-			Console.WriteLine("[game] " + text);
 		}
 	}
 
@@ -75,12 +72,14 @@ namespace Server.Game
 		private readonly TcpClient m_client;
 		private readonly NetworkStream m_stream;
 		private readonly string m_peer;
+		private readonly Action<string> m_log;
 		private string m_playerGukey;
-		private int m_playerIndex; // the index the join gives the player (0: one player per connection)
+		private const int PlayerIndex = 0; // the index the join gives the player (one player per connection)
 
-		public GameSession(TcpClient client)
+		public GameSession(TcpClient client, Action<string> log)
 		{
 			m_client = client;
+			m_log = log;
 			m_client.NoDelay = true;
 			m_stream = client.GetStream();
 			m_peer = client.Client.RemoteEndPoint.ToString();
@@ -88,7 +87,7 @@ namespace Server.Game
 
 		public void Run()
 		{
-			GameServer.Log("connection from " + m_peer);
+			m_log("connection from " + m_peer);
 			try
 			{
 				int id;
@@ -97,11 +96,11 @@ namespace Server.Game
 				{
 					if (!Handle(id, payload)) break;
 				}
-				GameServer.Log("connection from " + m_peer + " closed");
+				m_log("connection from " + m_peer + " closed");
 			}
 			catch (Exception e) when (e is IOException || e is InvalidDataException || e is ObjectDisposedException)
 			{
-				GameServer.Log("connection from " + m_peer + " ended: " + e.Message);
+				m_log("connection from " + m_peer + " ended: " + e.Message);
 			}
 			finally
 			{
@@ -117,7 +116,7 @@ namespace Server.Game
 			switch (id)
 			{
 				case GameMessages.Connect:
-					GameServer.Log(received + " connectData=\"" + r.ReadString() + "\"");
+					m_log(received + " connectData=\"" + r.ReadString() + "\"");
 					return true;
 
 				case GameMessages.LoginPlayer:
@@ -129,7 +128,7 @@ namespace Server.Game
 						ClientInfo c = login.clientInfo[0];
 						info = " target=" + c.target + " os=\"" + c.os + "\" device=\"" + c.device + "\" language=" + c.systemLanguage;
 					}
-					GameServer.Log(received + " network=" + login.network + " userName=" + login.userName + info);
+					m_log(received + " network=" + login.network + " userName=" + login.userName + info);
 					m_playerGukey = login.userName;
 					Send(GameMessages.LoginStatus, GameMessages.WriteLoginStatus(GameMessages.StatusLoginSucceeded, string.Empty, 0),
 						"statusCode=1 (succeeded) flags=0");
@@ -137,15 +136,15 @@ namespace Server.Game
 				}
 
 				case GameMessages.JoinRequest:
-					GameServer.Log(received + " sessionId=\"" + r.ReadString() + "\"");
-					Send(GameMessages.JoinResponse, GameMessages.WriteJoinResponse(m_playerIndex), "playerIndex=" + m_playerIndex);
+					m_log(received + " sessionId=\"" + r.ReadString() + "\"");
+					Send(GameMessages.JoinResponse, GameMessages.WriteJoinResponse(PlayerIndex), "playerIndex=" + PlayerIndex);
 					return true;
 
 				case GameMessages.GameDataRequest:
 				{
 					string name = r.ReadString();
 					string nameSpace = r.ReadString();
-					GameServer.Log(received + " nameSpace=" + nameSpace + " name=\"" + name + "\"");
+					m_log(received + " nameSpace=" + nameSpace + " name=\"" + name + "\"");
 					Send(GameMessages.GameDataUpdate, GameMessages.WriteGameDataUpdate(nameSpace, name, string.Empty),
 						"nameSpace=" + nameSpace + " name=\"" + name + "\" data=\"\" (no row)");
 					return true;
@@ -155,7 +154,7 @@ namespace Server.Game
 				{
 					string mapName = r.ReadString();
 					string mapExtra = r.ReadString();
-					GameServer.Log(received + " mapName=" + mapName + " mapExtra=" + mapExtra);
+					m_log(received + " mapName=" + mapName + " mapExtra=" + mapExtra);
 					Send(GameMessages.MapSelectedResponse, GameMessages.WriteMapSelectedResponse(0, "none", string.Empty),
 						"mapName=none mapReason=\"\" flags=0");
 					return true;
@@ -164,7 +163,7 @@ namespace Server.Game
 				case GameMessages.Ping:
 				{
 					uint pingId = r.ReadUInt16();
-					GameServer.Log(received + " pingId=" + pingId);
+					m_log(received + " pingId=" + pingId);
 					Send(GameMessages.Pong, GameMessages.WritePong(pingId), "pingId=" + pingId);
 					return true;
 				}
@@ -173,7 +172,7 @@ namespace Server.Game
 				{
 					// A fresh player: a level-1 knight with no experience, titles or items.
 					int playerIndex = r.ReadInt8();
-					GameServer.Log(received + " playerIndex=" + playerIndex);
+					m_log(received + " playerIndex=" + playerIndex);
 					Send(GameMessages.PlayerState, GameMessages.WritePlayerState(playerIndex, 0, 0),
 						"playerIndex=" + playerIndex + " experience=0 additionalExperience=0");
 					Send(GameMessages.PlayerClassStatus, GameMessages.WritePlayerClassStatus(playerIndex, GameMessages.ClassKnight,
@@ -187,26 +186,26 @@ namespace Server.Game
 				case GameMessages.MapLoaded:
 				{
 					// The player's hero enters the (welcome) map: a level-1 hero at node 0.
-					GameServer.Log(received);
-					Send(GameMessages.CreateActor, GameMessages.WriteCreateHero(1, m_playerIndex, m_playerGukey, "Hero", 100, 1, 0),
-						"actorId=1 actorType=hero playerIndex=" + m_playerIndex + " playerGukey=" + m_playerGukey + " spawner=Hero");
+					m_log(received);
+					Send(GameMessages.CreateActor, GameMessages.WriteCreateHero(1, PlayerIndex, m_playerGukey, "Hero", 100, 1, 0),
+						"actorId=1 actorType=hero playerIndex=" + PlayerIndex + " playerGukey=" + m_playerGukey + " spawner=Hero");
 					return true;
 				}
 
 				case GameMessages.SetLocale:
-					GameServer.Log(received + " localeName=" + r.ReadString());
+					m_log(received + " localeName=" + r.ReadString());
 					return true;
 
 				case GameMessages.RequestLogLevel:
-					GameServer.Log(received + " level=" + r.ReadUInt8());
+					m_log(received + " level=" + r.ReadUInt8());
 					return true;
 
 				case GameMessages.HangUp:
-					GameServer.Log(received);
+					m_log(received);
 					return false;
 
 				default:
-					GameServer.Log(received);
+					m_log(received);
 					return true;
 			}
 		}
@@ -215,7 +214,7 @@ namespace Server.Game
 		{
 			byte[] frame = Wire.Frame(id, payload);
 			m_stream.Write(frame, 0, frame.Length);
-			GameServer.Log("-> " + id + " " + GameMessages.Name(id) + " (" + payload.Length + " bytes) " + fields);
+			m_log("-> " + id + " " + GameMessages.Name(id) + " (" + payload.Length + " bytes) " + fields);
 		}
 	}
 }

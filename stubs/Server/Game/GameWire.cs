@@ -51,14 +51,7 @@ namespace Server.Game
 
 		public uint ReadUintv()
 		{
-			uint value = 0;
-			for (int i = 0; i < 3; i++)
-			{
-				uint b = ReadUInt8();
-				value |= (b & 0x7F) << (7 * i);
-				if ((b & 0x80) == 0) return value;
-			}
-			return value | ((uint)ReadUInt8() << 21);
+			return Wire.GetUintv(() => ReadUInt8());
 		}
 
 		public string ReadString()
@@ -181,6 +174,19 @@ namespace Server.Game
 			output.WriteByte((byte)value);
 		}
 
+		/// <summary>A uintv from the bytes readByte gives.</summary>
+		public static uint GetUintv(Func<int> readByte)
+		{
+			uint value = 0;
+			for (int i = 0; i < 3; i++)
+			{
+				uint b = (uint)readByte();
+				value |= (b & 0x7F) << (7 * i);
+				if ((b & 0x80) == 0) return value;
+			}
+			return value | ((uint)readByte() << 21);
+		}
+
 		/// <summary>One frame: id, the length unless the id is fixed-size, the payload.</summary>
 		public static byte[] Frame(int id, byte[] payload)
 		{
@@ -209,15 +215,7 @@ namespace Server.Game
 			int length;
 			if (!FixedSizes.TryGetValue(id, out length))
 			{
-				uint value = 0;
-				int i = 0;
-				for (; i < 3; i++)
-				{
-					int b = ReadByte(input);
-					value |= (uint)(b & 0x7F) << (7 * i);
-					if ((b & 0x80) == 0) break;
-				}
-				if (i == 3) value |= (uint)ReadByte(input) << 21;
+				uint value = GetUintv(() => ReadByte(input));
 				if (value > MaxMessageSize) throw new InvalidDataException("message " + id + " length " + value + " exceeds " + MaxMessageSize);
 				length = (int)value;
 			}

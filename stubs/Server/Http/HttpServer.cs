@@ -1,5 +1,6 @@
-// Stands in for the game's HTTP servers, all on one port of 127.0.0.1 (8080: the client asks deployment.jsp at
-// http://<server_host>:8080, the port fixed in its code), told apart by the first segment of the path:
+// Stands in for the game's HTTP servers, all on the same ports of 127.0.0.1 (8080: the client asks deployment.jsp at
+// http://<server_host>:8080, the port fixed in its code; and 80, Settings.PublicPort), told apart by the first
+// segment of the path:
 //   /cdn/<hash>                         the content host (Cdn/CdnContent)
 //   /canvas/<channel>/<game>.json       the canvas's game launch (Canvas)
 //   /master_war/deployment.jsp          the game server's deployment page (Canvas)
@@ -16,7 +17,7 @@ using System.Web;
 
 namespace Server.Http
 {
-	/// <summary>One request as the handlers see it: method, path segments after the first, and the variables of the
+	/// <summary>One request as the handlers see it: method, path and its segments, the body, and the variables of the
 	/// query string and of a form body.</summary>
 	public sealed class Request
 	{

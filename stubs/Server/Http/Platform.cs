@@ -21,7 +21,6 @@ namespace Server.Http
 			public string Id;
 			public string Token;
 			public string ScreenName;
-			public string PreferredLocale;
 		}
 
 		private readonly object m_lock = new object();
@@ -122,13 +121,7 @@ namespace Server.Http
 				}
 				if (s.Length == 4 && s[3] == "update" && request.Variables["gukey"] != null)
 				{
-					Accounts.Account account = m_accounts.Find(request.Variables["gukey"]);
-					string locale = request.Variables["preferredLocale"];
-					if (locale != null)
-					{
-						account.PreferredLocale = locale;
-					}
-					return PlayerReply(account);
+					return PlayerReply(m_accounts.Find(request.Variables["gukey"]));
 				}
 			}
 			if (s.Length >= 4 && s[1] == "v2" && s[2] == "player")

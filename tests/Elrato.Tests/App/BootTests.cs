@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using Android.Views;
 using com.torvator.elrato.shared;
 using engine.core;
 using game.ui.core;
@@ -52,19 +51,10 @@ namespace Elrato.Tests.App
 				activity = TheApp.Create();
 				TheApp.Instrumentation.CallActivityOnStart(activity);
 				TheApp.Instrumentation.CallActivityOnResume(activity);
-				var view = (GLView1)((ViewGroup)activity.FindViewById(Android.Resource.Id.Content)).GetChildAt(0);
 
 				var clock = Stopwatch.StartNew();
-				long frame = 0;
-				while (!WelcomeScreenShown() && errors.Count == 0 && clock.Elapsed < TimeSpan.FromSeconds(60))
-				{
-					looper.RunPosted();
-					view.RenderFrame();
-					frame++;
-					double wait = frame * 1000.0 / 60 - clock.Elapsed.TotalMilliseconds;
-					if (wait > 0)
-						Thread.Sleep(TimeSpan.FromMilliseconds(wait));
-				}
+				long frame = Host.Program.RunFrames(activity, looper,
+					ran => !WelcomeScreenShown() && errors.Count == 0 && clock.Elapsed < TimeSpan.FromSeconds(60));
 
 				Assert.Empty(errors);
 				Assert.True(WelcomeScreenShown(), "no welcome screen after " + frame + " frames; last stage started: " + stage);

@@ -123,11 +123,11 @@ namespace away3d.containers
 				RxMatrix4x4 local = transform;
 				if (m_parent == null)
 				{
-					CopyMatrix(m_sceneTransform, local);
+					m_sceneTransform.Copy(local);
 				}
 				else
 				{
-					MulAffine(m_sceneTransform, local, m_parent.sceneTransform);
+					RxMatrix4x4.Mul4x3(m_sceneTransform, local, m_parent.sceneTransform);
 				}
 				return m_sceneTransform;
 			}
@@ -286,46 +286,6 @@ namespace away3d.containers
 				m_rotationZ = 0;
 				m_rotationX = System.Math.Atan2(sy * r10, r11);
 			}
-		}
-
-		private static void CopyMatrix(RxMatrix4x4 dst, RxMatrix4x4 src)
-		{
-			dst.m00 = src.m00; dst.m01 = src.m01; dst.m02 = src.m02; dst.m03 = src.m03;
-			dst.m10 = src.m10; dst.m11 = src.m11; dst.m12 = src.m12; dst.m13 = src.m13;
-			dst.m20 = src.m20; dst.m21 = src.m21; dst.m22 = src.m22; dst.m23 = src.m23;
-			dst.m30 = src.m30; dst.m31 = src.m31; dst.m32 = src.m32; dst.m33 = src.m33;
-		}
-
-		/// <summary>
-		/// dst = a * b for affine row-vector matrices (last column 0, 0, 0, 1).
-		/// </summary>
-		private static void MulAffine(RxMatrix4x4 dst, RxMatrix4x4 a, RxMatrix4x4 b)
-		{
-			double a00 = a.m00, a01 = a.m01, a02 = a.m02;
-			double a10 = a.m10, a11 = a.m11, a12 = a.m12;
-			double a20 = a.m20, a21 = a.m21, a22 = a.m22;
-			double a30 = a.m30, a31 = a.m31, a32 = a.m32;
-			double b00 = b.m00, b01 = b.m01, b02 = b.m02;
-			double b10 = b.m10, b11 = b.m11, b12 = b.m12;
-			double b20 = b.m20, b21 = b.m21, b22 = b.m22;
-			double b30 = b.m30, b31 = b.m31, b32 = b.m32;
-
-			dst.m00 = (float)(a00 * b00 + a01 * b10 + a02 * b20);
-			dst.m01 = (float)(a00 * b01 + a01 * b11 + a02 * b21);
-			dst.m02 = (float)(a00 * b02 + a01 * b12 + a02 * b22);
-			dst.m03 = 0;
-			dst.m10 = (float)(a10 * b00 + a11 * b10 + a12 * b20);
-			dst.m11 = (float)(a10 * b01 + a11 * b11 + a12 * b21);
-			dst.m12 = (float)(a10 * b02 + a11 * b12 + a12 * b22);
-			dst.m13 = 0;
-			dst.m20 = (float)(a20 * b00 + a21 * b10 + a22 * b20);
-			dst.m21 = (float)(a20 * b01 + a21 * b11 + a22 * b21);
-			dst.m22 = (float)(a20 * b02 + a21 * b12 + a22 * b22);
-			dst.m23 = 0;
-			dst.m30 = (float)(a30 * b00 + a31 * b10 + a32 * b20 + b30);
-			dst.m31 = (float)(a30 * b01 + a31 * b11 + a32 * b21 + b31);
-			dst.m32 = (float)(a30 * b02 + a31 * b12 + a32 * b22 + b32);
-			dst.m33 = 1;
 		}
 
 		/// <summary>

@@ -36,11 +36,6 @@ namespace engine.asset
 			m_name = name;
 		}
 
-		public virtual string GetName()
-		{
-			return m_name;
-		}
-
 		/// <summary>
 		/// Loads an asset through the static Load(url, priority, ...) of assetClass, passing args
 		/// after the priority (missing ones take Load's defaults), and holds the reference the

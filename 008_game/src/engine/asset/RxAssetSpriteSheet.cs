@@ -68,11 +68,6 @@ namespace engine.asset
 			return m_numCols;
 		}
 
-		public virtual uint GetNumRows()
-		{
-			return m_numRows;
-		}
-
 		public virtual uint GetNumFrames()
 		{
 			return m_numCols * m_numRows;

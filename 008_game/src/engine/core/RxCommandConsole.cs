@@ -172,11 +172,6 @@ namespace engine.core
 			PlayScript.Dynamic.SetIndex(m_commands, key, command);
 		}
 
-		public virtual bool HasCommand(string name)
-		{
-			return name != null && PlayScript.Dynamic.hasOwnProperty(m_commands, _root.String.toLowerCase(name));
-		}
-
 		/// <summary>
 		/// Runs one command line. Words are separated by spaces; a word in double quotes may hold
 		/// spaces. The handler gets an Array of the words as CommandArguments. The line is echoed

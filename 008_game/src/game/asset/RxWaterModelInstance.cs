@@ -51,11 +51,6 @@ namespace game.asset
 			}
 		}
 
-		public virtual RxWaterShaderParameters GetWaterParameters()
-		{
-			return m_waterParameters;
-		}
-
 		private void SetupMaterial(RxMaterial material, RxShaderFamilyBase waterFamily)
 		{
 			if (material == null)

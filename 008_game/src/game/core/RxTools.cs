@@ -17,8 +17,6 @@ namespace game.core
 
 		private bool m_open;
 		private string m_url;
-		private bool m_borderHidden;
-		private bool m_scrollingEnabled = true;
 
 		public static RxTools getInstance()
 		{
@@ -35,12 +33,10 @@ namespace game.core
 
 		public virtual void webViewSetBorderHidden(bool hidden)
 		{
-			m_borderHidden = hidden;
 		}
 
 		public virtual void webViewSetScrollingEnabled(bool enabled)
 		{
-			m_scrollingEnabled = enabled;
 		}
 
 		public virtual bool webViewIsOpen()

@@ -39,7 +39,6 @@ namespace game.graphics
 			public RxAssetVirtualTextureImage m_image;
 			public RxGPUTexture2D m_texture;
 			public RxVirtualTextureCallback m_callback;
-			public bool m_loading;
 			public bool m_done;
 			public uint m_lastUsed;
 		}
@@ -492,7 +491,7 @@ namespace game.graphics
 			entry.m_type = type;
 			entry.m_sliceIndex = sliceIndex;
 			entry.m_lastUsed = m_useStamp;
-			entry.m_callback = new RxVirtualTextureCallback(sliceIndex, type);
+			entry.m_callback = new RxVirtualTextureCallback();
 			entry.m_image = new RxAssetVirtualTextureImage(SLICE_FLAGS);
 			entry.m_image.SetCallback(entry.m_callback);
 			entry.m_image.SetURL(m_info.GetSliceURLs(sliceIndex)[type]);
@@ -569,7 +568,6 @@ namespace game.graphics
 				entry.m_texture = null;
 			}
 			entry.m_done = true;
-			entry.m_loading = false;
 		}
 
 		private void StartWorker()
@@ -617,7 +615,6 @@ namespace game.graphics
 			{
 				return;
 			}
-			entry.m_loading = true;
 			entry.m_done = false;
 			++m_numTextureLoads;
 			entry.m_image.Load(RxAsset.PRIORITY_LOW);
@@ -632,7 +629,6 @@ namespace game.graphics
 			{
 				return;
 			}
-			entry.m_loading = false;
 			entry.m_done = true;
 			entry.m_callback.m_success = image.IsLoaded();
 			if (entry.m_callback.m_success)

@@ -7,12 +7,10 @@ namespace game.pathfinding
 	public class RxBitSet : _root.Object
 	{
 		private uint[] m_words;
-		private int m_capacity;
 
 		public RxBitSet(int capacity)
 		{
 			m_words = new uint[0];
-			m_capacity = 0;
 			SetCapacity(capacity);
 		}
 
@@ -40,7 +38,6 @@ namespace game.pathfinding
 			{
 				m_words[numWords - 1] &= (1u << extraBits) - 1u;
 			}
-			m_capacity = capacity;
 		}
 
 		public virtual void ClearAll()

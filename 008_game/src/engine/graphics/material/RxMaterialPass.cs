@@ -205,11 +205,6 @@ namespace engine.graphics.material
 			m_enabled = enable;
 		}
 
-		public virtual bool IsEnabled()
-		{
-			return m_enabled;
-		}
-
 		public virtual void SetShaderFamily(RxShaderFamilyBase shaderFamily)
 		{
 			m_shaderFamily = shaderFamily;
@@ -241,11 +236,6 @@ namespace engine.graphics.material
 		public virtual void SetColorRGBA(double r, double g, double b, double a)
 		{
 			m_color.Set(r, g, b, a);
-		}
-
-		public virtual RxVector4 GetColor()
-		{
-			return m_color;
 		}
 
 		public virtual void SetEmissiveRGBA(double r, double g, double b, double a)

@@ -25,11 +25,6 @@ namespace engine.graphics.renderable
 			m_subMesh = subMesh;
 		}
 
-		public virtual SubMesh GetSubMesh()
-		{
-			return m_subMesh;
-		}
-
 		public virtual void Delete()
 		{
 			m_subMesh = null;

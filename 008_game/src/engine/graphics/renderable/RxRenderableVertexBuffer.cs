@@ -22,15 +22,6 @@ namespace engine.graphics.renderable
 			return m_mesh;
 		}
 
-		public virtual void Delete()
-		{
-			if (m_mesh != null)
-			{
-				m_mesh.Release();
-				m_mesh = null;
-			}
-		}
-
 		public virtual bool IsSkinned()
 		{
 			return false;

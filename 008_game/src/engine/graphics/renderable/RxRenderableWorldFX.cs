@@ -23,11 +23,6 @@ namespace engine.graphics.renderable
 			m_worldFX = worldFX;
 		}
 
-		public virtual RxWorldBaseFX GetWorldFX()
-		{
-			return m_worldFX;
-		}
-
 		public virtual bool IsSkinned()
 		{
 			return false;

@@ -11,14 +11,12 @@ namespace engine.graphics.shader
 	/// </summary>
 	public class RxConstantBuffer : _root.Object
 	{
-		private uint m_numRegisters;
 		private Vector<double> m_constants;
 		private Vector<double> m_upload;
 		private RxRotTrans m_rotTrans;
 
 		public RxConstantBuffer(uint numRegisters)
 		{
-			m_numRegisters = numRegisters;
 			m_constants = new Vector<double>(4 * numRegisters, true);
 			m_upload = new Vector<double>(0, false);
 			m_rotTrans = new RxRotTrans();

@@ -14,7 +14,6 @@ namespace engine.graphics.shader
 	/// </summary>
 	public class RxShaderBase : _root.Object
 	{
-		protected string m_url;
 		protected uint m_regUsage;
 		private RxAssetShader m_asset;
 		private Action m_assetCallback;
@@ -27,7 +26,6 @@ namespace engine.graphics.shader
 
 		public RxShaderBase()
 		{
-			m_url = null;
 			m_regUsage = 0;
 			m_asset = null;
 			m_assetCallback = null;
@@ -41,7 +39,6 @@ namespace engine.graphics.shader
 		public virtual void Load(Stage3DProxy stage3DProxy, string url, Action<RxShaderBase, object> onSuccess, Action<RxShaderBase, object> onFail, object param)
 		{
 			ReleaseAsset();
-			m_url = url;
 			m_asset = RxAssetShader.Load(url, RxAsset.PRIORITY_HIGHEST);
 			RxAssetShader asset = m_asset;
 			m_assetCallback = () =>
@@ -91,11 +88,6 @@ namespace engine.graphics.shader
 		public virtual void SetRegUsage(uint regUsage)
 		{
 			m_regUsage = regUsage;
-		}
-
-		public virtual string GetURL()
-		{
-			return m_url;
 		}
 
 		public virtual void Delete()

@@ -10,30 +10,14 @@ namespace engine.tween.easing
 	public class Linear : _root.Object
 	{
 		public static readonly Func<double, double, double, double, double> easeNone = EaseNone;
-		public static readonly Func<double, double, double, double, double> easeIn = EaseIn;
-		public static readonly Func<double, double, double, double, double> easeOut = EaseOut;
-		public static readonly Func<double, double, double, double, double> easeInOut = EaseInOut;
+		public static readonly Func<double, double, double, double, double> easeOut = EaseNone;
+		public static readonly Func<double, double, double, double, double> easeInOut = EaseNone;
 
 		public Linear() : base()
 		{
 		}
 
 		private static double EaseNone(double t, double b, double c, double d)
-		{
-			return c * t / d + b;
-		}
-
-		private static double EaseIn(double t, double b, double c, double d)
-		{
-			return c * t / d + b;
-		}
-
-		private static double EaseOut(double t, double b, double c, double d)
-		{
-			return c * t / d + b;
-		}
-
-		private static double EaseInOut(double t, double b, double c, double d)
 		{
 			return c * t / d + b;
 		}

@@ -11,8 +11,6 @@ namespace engine.tween.easing
 	public class Strong : _root.Object
 	{
 		public static readonly Func<double, double, double, double, double> easeIn = EaseIn;
-		public static readonly Func<double, double, double, double, double> easeOut = EaseOut;
-		public static readonly Func<double, double, double, double, double> easeInOut = EaseInOut;
 
 		public Strong() : base()
 		{
@@ -22,23 +20,6 @@ namespace engine.tween.easing
 		{
 			t /= d;
 			return c * t * t * t * t * t + b;
-		}
-
-		private static double EaseOut(double t, double b, double c, double d)
-		{
-			t = t / d - 1;
-			return c * (t * t * t * t * t + 1) + b;
-		}
-
-		private static double EaseInOut(double t, double b, double c, double d)
-		{
-			t /= d / 2;
-			if (t < 1)
-			{
-				return c / 2 * t * t * t * t * t + b;
-			}
-			t -= 2;
-			return c / 2 * (t * t * t * t * t + 2) + b;
 		}
 	}
 }

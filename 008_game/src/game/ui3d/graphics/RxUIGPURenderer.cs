@@ -61,11 +61,6 @@ namespace game.ui3d.graphics
 			}
 		}
 
-		public virtual bool RequiresTexture()
-		{
-			return m_requiresTexture;
-		}
-
 		/// <summary>
 		/// Draws count sprites of the list starting at first, all with the texture and clip rect of
 		/// the first one. A renderer that requires a texture draws nothing without one.

@@ -21,7 +21,6 @@ namespace game.ui3d.hud
 		private RxTextLabel m_guildNameLabel;
 		private RxTextLabel m_playerTitleLabel;
 
-		private RxActor m_anchorActor;
 		private RxHero m_friendActor;
 		private RxUIAnchor m_anchor;
 		private bool m_showName = true;
@@ -87,7 +86,6 @@ namespace game.ui3d.hud
 				m_anchor.AnchorToActor(null);
 				m_anchor = null;
 			}
-			m_anchorActor = actor;
 			if (actor != null)
 			{
 				m_anchor = new RxUIAnchor(this);

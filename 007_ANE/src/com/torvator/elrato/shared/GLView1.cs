@@ -34,12 +34,12 @@ namespace com.torvator.elrato.shared
 		}
 
 		/// <summary>
-		/// One frame of the render thread; does nothing while paused. Returns whether a frame ran.
+		/// One frame of the render thread; does nothing while paused.
 		/// </summary>
-		public bool RenderFrame ()
+		public void RenderFrame ()
 		{
 			if (m_paused) {
-				return false;
+				return;
 			}
 			if (m_player == null) {
 				var size = new Point ();
@@ -48,7 +48,6 @@ namespace com.torvator.elrato.shared
 				m_player.LoadClass (m_mainClass);
 			}
 			m_player.OnFrame ();
-			return true;
 		}
 
 		/// <summary>
