@@ -93,6 +93,9 @@ namespace Server
 			};
 		}
 
+		/// <summary>Every line the servers log, as they log it (a test in the same process reads what they did).</summary>
+		public static event Action<string> Logged;
+
 		private static void Log(string line)
 		{
 			lock (s_consoleLock)
@@ -100,6 +103,7 @@ namespace Server
 				Console.Out.WriteLine(line);
 				Console.Out.Flush();
 			}
+			Logged?.Invoke(line);
 		}
 
 		/// <summary>007_ANE/Assets/cdn of the first folder up from the working folder, then from the program, holding it.</summary>

@@ -67,13 +67,15 @@ namespace Server.Game
 	}
 
 	/// <summary>One client connection.</summary>
-	internal sealed class GameSession
+	internal sealed partial class GameSession
 	{
 		private readonly TcpClient m_client;
 		private readonly NetworkStream m_stream;
 		private readonly string m_peer;
 		private readonly Action<string> m_log;
 		private string m_playerGukey;
+		/// <summary>The state of the player logged in on this connection.</summary>
+		public Player Player;
 		private const int PlayerIndex = 0; // the index the join gives the player (one player per connection)
 
 		public GameSession(TcpClient client, Action<string> log)
@@ -130,6 +132,7 @@ namespace Server.Game
 					}
 					m_log(received + " network=" + login.network + " userName=" + login.userName + info);
 					m_playerGukey = login.userName;
+					Player = Player.Get(m_playerGukey);
 					Send(GameMessages.LoginStatus, GameMessages.WriteLoginStatus(GameMessages.StatusLoginSucceeded, string.Empty, 0),
 						"statusCode=1 (succeeded) flags=0");
 					return true;
@@ -205,7 +208,8 @@ namespace Server.Game
 					return false;
 
 				default:
-					m_log(received);
+					Func<GameSession, byte[], string> handler;
+					m_log(received + (s_handlers.TryGetValue(id, out handler) ? " " + handler(this, payload) : ""));
 					return true;
 			}
 		}

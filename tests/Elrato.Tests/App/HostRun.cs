@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+namespace Elrato.Tests.App
+{
+	/// <summary>
+	/// The app run as the README runs it: stubs/Host in a process of its own, with the device's input lines written to
+	/// its standard input and its log read from its standard output; the game's servers (stubs/Server) in this process,
+	/// so that a test reads what they logged and the state they keep (Server.Game.Player).
+	/// </summary>
+	sealed class HostRun : IDisposable
+	{
+		readonly Process m_host;
+		readonly Action m_stopServers;
+		readonly string m_storage;
+		readonly List<string> m_log = new List<string>();
+		readonly Action<string> m_serverLine;
+
+		HostRun()
+		{
+			string bin = AppContext.BaseDirectory;
+			m_storage = Path.Combine(Path.GetTempPath(), "elrato-run-" + Guid.NewGuid().ToString("N"));
+			m_serverLine = line => Add("server: " + line);
+			Server.Program.Logged += m_serverLine;
+			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = Path.Combine(bin, "assets", "cdn") });
+			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+			start.ArgumentList.Add(Path.Combine(bin, "Host.dll"));
+			start.Environment["PLAYSCRIPT_APP_DIR"] = Path.Combine(bin, "assets");
+			start.Environment["PLAYSCRIPT_STORAGE"] = m_storage;
+			m_host = Process.Start(start);
+			m_host.OutputDataReceived += (sender, e) => { if (e.Data != null) Add(e.Data); };
+			m_host.ErrorDataReceived += (sender, e) => { if (e.Data != null) Add(e.Data); };
+			m_host.BeginOutputReadLine();
+			m_host.BeginErrorReadLine();
+		}
+
+		/// <summary>Starts the servers and the app, and waits until the welcome screen is ready for the user.</summary>
+		public static HostRun ToWelcomeScreen()
+		{
+			var run = new HostRun();
+			run.WaitFor("welcome_screen_ready", 90);
+			return run;
+		}
+
+		void Add(string line)
+		{
+			lock (m_log)
+			{
+				m_log.Add(line);
+				Monitor.PulseAll(m_log);
+			}
+		}
+
+		/// <summary>One line of device input (shared/JOBS.md: tap, drag, back, text).</summary>
+		public void Input(string line)
+		{
+			m_host.StandardInput.WriteLine(line);
+			m_host.StandardInput.Flush();
+		}
+
+		/// <summary>Waits for the first line from now on that holds text; fails with the log's end if none comes in time.</summary>
+		public string WaitFor(string text, int seconds = 30)
+		{
+			int from;
+			lock (m_log)
+				from = m_log.Count;
+			return WaitFor(text, seconds, from);
+		}
+
+		/// <summary>Waits for the first line of the whole log that holds text.</summary>
+		public string WaitForAny(string text, int seconds = 30)
+		{
+			return WaitFor(text, seconds, 0);
+		}
+
+		string WaitFor(string text, int seconds, int from)
+		{
+			var clock = Stopwatch.StartNew();
+			lock (m_log)
+			{
+				while (true)
+				{
+					for (int i = from; i < m_log.Count; i++)
+						if (m_log[i].Contains(text))
+							return m_log[i];
+					from = m_log.Count;
+					TimeSpan left = TimeSpan.FromSeconds(seconds) - clock.Elapsed;
+					if (left <= TimeSpan.Zero || m_host.HasExited)
+						Assert.Fail("no \"" + text + "\" in the log within " + seconds + " s; it ends with:\n" + string.Join("\n", m_log.Skip(Math.Max(0, m_log.Count - 40))));
+					Monitor.Wait(m_log, left < TimeSpan.FromMilliseconds(500) ? left : TimeSpan.FromMilliseconds(500));
+				}
+			}
+		}
+
+		/// <summary>The lines of the log so far that report an error.</summary>
+		public List<string> Errors
+		{
+			get
+			{
+				lock (m_log)
+					return m_log.Where(line => line.Contains("[ERROR]") || line.Contains("[EXCEPTION]") || line.Contains("[TERMINATED]") || line.Contains("Unhandled exception")).ToList();
+			}
+		}
+
+		public void Dispose()
+		{
+			try
+			{
+				if (!m_host.HasExited)
+					m_host.Kill(true);
+				m_host.WaitForExit();
+			}
+			finally
+			{
+				Server.Program.Logged -= m_serverLine;
+				m_stopServers();
+				try { Directory.Delete(m_storage, true); }
+				catch (IOException) { }
+				catch (UnauthorizedAccessException) { }
+			}
+		}
+	}
+}
