@@ -70,8 +70,8 @@ namespace engine
 					double rotY = PlayScript.DynamicRuntime.PSConverter.ToNumber((string)data["rotY"]);
 					double rotZ = PlayScript.DynamicRuntime.PSConverter.ToNumber((string)data["rotZ"]);
 					// A missing or falsy "diffuse" attribute falls back to white (0xffffff).
-					uint diffuse = PlayScript.DynamicRuntime.PSConverter.ToBoolean((string)data["diffuse"]) ? (uint)data["diffuse"] : 0xffffff;
-					uint ambient = (uint)data["ambient"];
+					uint diffuse = PlayScript.DynamicRuntime.PSConverter.ToBoolean((string)data["diffuse"]) ? PlayScript.DynamicRuntime.PSConverter.ToUInt(data["diffuse"]) : 0xffffff;
+					uint ambient = PlayScript.DynamicRuntime.PSConverter.ToUInt(data["ambient"]);
 
 					var mtx = RxMatrix4x4.PoolAlloc();
 					mtx.RotateX(rotX * (Math.PI / 180));

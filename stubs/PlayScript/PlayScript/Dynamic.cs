@@ -498,6 +498,12 @@ namespace PlayScript
 			if (target == null) throw new _root.TypeError("Error #1009: Cannot access a property or method of a null object reference (calling " + name + ").");
 			args = args ?? new object[0];
 			MethodInfo best = FindMethod(target.GetType(), name, args.Length);
+			// A class is an object too: cls.name(...) calls its static method.
+			if (best == null && target is Type)
+			{
+				best = FindMethod((Type)target, name, args.Length);
+				if (best != null && !best.IsStatic) best = null;
+			}
 			if (best != null)
 			{
 				try

@@ -535,7 +535,7 @@ namespace _root
 		void IList.Remove(object value) { m_list.Remove(value); }
 	}
 
-	/// <summary>The global function Array(...): Array() is empty, Array(n) has n slots, otherwise the arguments are the elements.</summary>
+	/// <summary>The array literal [a, b, ...] as PlayScript compiles it: the arguments are the elements, [n] too (new Array(n) has n slots).</summary>
 	public static class Array_fn
 	{
 		public static Array Array()
@@ -545,7 +545,6 @@ namespace _root
 
 		public static Array Array(params object[] args)
 		{
-			if (args != null && args.Length == 1 && (args[0] is int || args[0] is uint || args[0] is double)) return new Array(args[0]);
 			return new Array(args);
 		}
 

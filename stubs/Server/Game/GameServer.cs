@@ -158,8 +158,9 @@ namespace Server.Game
 					string mapName = r.ReadString();
 					string mapExtra = r.ReadString();
 					m_log(received + " mapName=" + mapName + " mapExtra=" + mapExtra);
-					Send(GameMessages.MapSelectedResponse, GameMessages.WriteMapSelectedResponse(0, "none", string.Empty),
-						"mapName=none mapReason=\"\" flags=0");
+					string selected = SelectMap(mapExtra);
+					Send(GameMessages.MapSelectedResponse, GameMessages.WriteMapSelectedResponse(0, selected, string.Empty),
+						"mapName=" + selected + " mapReason=\"\" flags=0");
 					return true;
 				}
 
@@ -192,6 +193,7 @@ namespace Server.Game
 					m_log(received);
 					Send(GameMessages.CreateActor, GameMessages.WriteCreateHero(1, PlayerIndex, m_playerGukey, "Hero", 100, 1, 0),
 						"actorId=1 actorType=hero playerIndex=" + PlayerIndex + " playerGukey=" + m_playerGukey + " spawner=Hero");
+					SendMapsUnlocked();
 					return true;
 				}
 
