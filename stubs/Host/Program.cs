@@ -3,8 +3,9 @@
 // launch intent, runs OnCreate, OnStart and OnResume, then runs the frames of the view the activity set as
 // its content (GLView1), 60 a second, until the activity finishes or the given number of frames has run;
 // either way the activity is then paused, stopped and destroyed (at the frame count, as when the user leaves).
-// The game's log is the app's log, on standard output. Killing the process (Process.KillProcess) ends the
-// program as it ends the app; a restart asked for by the game starts the program again for the frames left.
+// The game's log is the app's log, on standard output; the device's input comes on standard input (DeviceInput).
+// Killing the process (Process.KillProcess) ends the program as it ends the app; a restart asked for by the game
+// starts the program again for the frames left, and hands it the input.
 //
 //   Host [frames]     (no frames: run until the game quits)
 //
@@ -47,6 +48,7 @@ namespace Host
 			instrumentation.CallActivityOnCreate(activity, null);
 			instrumentation.CallActivityOnStart(activity);
 			instrumentation.CallActivityOnResume(activity);
+			DeviceInput.Start(activity, looper, console);
 
 			long frame = RunFrames(activity, looper, ran => ran < frames && !activity.IsFinishing);
 
@@ -115,8 +117,10 @@ namespace Host
 				start.ArgumentList.Add(typeof(Program).Assembly.Location);
 			if (frames != null)
 				start.ArgumentList.Add(frames);
+			start.RedirectStandardInput = true;
 			using (Process process = Process.Start(start))
 			{
+				DeviceInput.HandOn(process.StandardInput);
 				process.WaitForExit();
 				return process.ExitCode;
 			}

@@ -83,6 +83,17 @@ namespace Android.App
 			return Content.FindViewById (id);
 		}
 
+		/// <summary>The view of the window that has focus (a text field being typed into); null when none has.</summary>
+		public View CurrentFocus {
+			get { return Content.FindFocus (); }
+		}
+
+		/// <summary>A touch of the screen, handed to the window's views; true when one handled it.</summary>
+		public virtual bool DispatchTouchEvent (MotionEvent ev)
+		{
+			return Content.DispatchTouchEvent (ev);
+		}
+
 		public virtual void AddContentView (View view, ViewGroup.LayoutParams layoutParams)
 		{
 			Content.AddView (view, layoutParams);

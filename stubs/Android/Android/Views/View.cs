@@ -1,6 +1,7 @@
 // Stand-in for Android.Views.View of Mono.Android (Xamarin.Android). Nothing is drawn; a view keeps its state
 // (parent, layout parameters, visibility, position, padding, background, focus) as the real one does. One view at
-// a time holds focus; hiding a focused view takes its focus away, which raises FocusChange at once.
+// a time holds focus; hiding a focused view takes its focus away, which raises FocusChange at once. Touches go to
+// the top-most visible view that handles them (no view is measured: each covers its parent).
 using System;
 using Android.Content;
 
@@ -151,6 +152,27 @@ namespace Android.Views
 		public virtual bool OnKeyPreIme(Keycode keyCode, KeyEvent e)
 		{
 			return false;
+		}
+
+		/// <summary>Hands a touch to the view (its OnTouchEvent); true when it was handled.</summary>
+		public virtual bool DispatchTouchEvent(MotionEvent e)
+		{
+			return m_visibility == ViewStates.Visible && OnTouchEvent(e);
+		}
+
+		/// <summary>What the view does with a touch; true when it handled it.</summary>
+		public virtual bool OnTouchEvent(MotionEvent e)
+		{
+			return false;
+		}
+
+		/// <summary>The focused view in the tree under this view; null when none has focus.</summary>
+		internal View FindFocus()
+		{
+			for (View v = s_focused; v != null; v = v.m_parent)
+				if (v == this)
+					return s_focused;
+			return null;
 		}
 
 		public class FocusChangeEventArgs : EventArgs

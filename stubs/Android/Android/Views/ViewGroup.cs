@@ -30,6 +30,17 @@ namespace Android.Views
 			m_children.Add(child);
 		}
 
+		/// <summary>Hands a touch to the children, top-most first, until one handles it.</summary>
+		public override bool DispatchTouchEvent(MotionEvent e)
+		{
+			if (Visibility != ViewStates.Visible)
+				return false;
+			for (int i = m_children.Count - 1; i >= 0; i--)
+				if (m_children[i].DispatchTouchEvent(e))
+					return true;
+			return OnTouchEvent(e);
+		}
+
 		internal override View FindViewTraversal(int id)
 		{
 			if (Id == id)

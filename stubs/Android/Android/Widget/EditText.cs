@@ -14,6 +14,16 @@ namespace Android.Widget
 		{
 		}
 
+		public int SelectionStart
+		{
+			get { return m_selectionStart; }
+		}
+
+		public int SelectionEnd
+		{
+			get { return m_selectionEnd; }
+		}
+
 		public void SetSelection(int index)
 		{
 			SetSelection(index, index);

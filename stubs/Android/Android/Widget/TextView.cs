@@ -61,6 +61,12 @@ namespace Android.Widget
 				w.AfterTextChanged(m_text);
 		}
 
+		/// <summary>The text as it is edited in place (what a keyboard types into).</summary>
+		public IEditable EditableText
+		{
+			get { return m_text; }
+		}
+
 		public int Length()
 		{
 			return m_text.Length();

@@ -51,6 +51,33 @@ namespace com.torvator.elrato.shared
 		}
 
 		/// <summary>
+		/// A touch goes to the game as the Stage's mouse (down, moved, up) at its point, on the render
+		/// thread's next frame.
+		/// </summary>
+		public override bool OnTouchEvent (MotionEvent e)
+		{
+			PlayScript.Player player = m_player;
+			if (player == null) {
+				return false;
+			}
+			float x = e.GetX ();
+			float y = e.GetY ();
+			switch (e.Action) {
+			case MotionEventActions.Down:
+				flash.desktop.NativeApplication.enqueueAction (() => player.OnMouseDown (x, y));
+				break;
+			case MotionEventActions.Move:
+				flash.desktop.NativeApplication.enqueueAction (() => player.OnMouseMove (x, y));
+				break;
+			case MotionEventActions.Up:
+			case MotionEventActions.Cancel:
+				flash.desktop.NativeApplication.enqueueAction (() => player.OnMouseUp (x, y));
+				break;
+			}
+			return true;
+		}
+
+		/// <summary>
 		/// The back key goes to the game as the Flash back key (a key down and up on the Stage), on the
 		/// render thread's next frame.
 		/// </summary>

@@ -1,0 +1,135 @@
+// Part of the host: stands in for the device's touch screen, back key and soft keyboard, and for Android handing
+// their events to the activity on the main thread (posted to its looper, so each runs before the next frame).
+// The input is read from standard input, a line at a time as it comes, on a thread of its own:
+//
+//   tap X Y                a finger down and, a moment later, up at screen pixel (X, Y)
+//   drag X1 Y1 X2 Y2       a finger down at (X1, Y1), moved over a few frames to (X2, Y2), up
+//   back                   the back key: to the focused view first (OnKeyPreIme), then the activity's OnBackPressed
+//   text WORDS             typed into the focused text field a key at a time, then its done key (the editor action)
+//
+// The end of the input changes nothing: the app keeps running.
+using System;
+using System.IO;
+using System.Threading;
+using Android.Views;
+using Android.Widget;
+
+namespace Host
+{
+	static class DeviceInput
+	{
+		const int DragMoves = 10;
+		const int FrameMilliseconds = 17;
+
+		static Android.App.Activity s_activity;
+		static SynchronizationContext s_mainThread;
+		static TextWriter s_console;
+		/// <summary>Where each line goes: this app, or the app started over in a new process.</summary>
+		static Action<string> s_take = Take;
+
+		/// <summary>Starts reading the device's input for the activity.</summary>
+		public static void Start(Android.App.Activity activity, SynchronizationContext mainThread, TextWriter console)
+		{
+			s_activity = activity;
+			s_mainThread = mainThread;
+			s_console = console;
+			var reader = new Thread(() =>
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+					s_take(line);
+			});
+			reader.IsBackground = true;
+			reader.Name = "input";
+			reader.Start();
+		}
+
+		/// <summary>From now on the input goes to the app started over (its standard input).</summary>
+		public static void HandOn(TextWriter startedOver)
+		{
+			s_take = line =>
+			{
+				startedOver.WriteLine(line);
+				startedOver.Flush();
+			};
+		}
+
+		static void Take(string line)
+		{
+			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				return;
+			s_console.WriteLine("Host: input " + line.Trim());
+			if (words[0] == "tap" && words.Length == 3)
+			{
+				float x = float.Parse(words[1]), y = float.Parse(words[2]);
+				Touch(MotionEventActions.Down, x, y);
+				Thread.Sleep(6 * FrameMilliseconds);
+				Touch(MotionEventActions.Up, x, y);
+			}
+			else if (words[0] == "drag" && words.Length == 5)
+			{
+				float x1 = float.Parse(words[1]), y1 = float.Parse(words[2]), x2 = float.Parse(words[3]), y2 = float.Parse(words[4]);
+				Touch(MotionEventActions.Down, x1, y1);
+				for (int i = 1; i <= DragMoves; i++)
+				{
+					Thread.Sleep(FrameMilliseconds);
+					Touch(MotionEventActions.Move, x1 + (x2 - x1) * i / DragMoves, y1 + (y2 - y1) * i / DragMoves);
+				}
+				Thread.Sleep(FrameMilliseconds);
+				Touch(MotionEventActions.Up, x2, y2);
+			}
+			else if (words[0] == "back" && words.Length == 1)
+			{
+				OnMainThread(() =>
+				{
+					View focused = s_activity.CurrentFocus;
+					if (focused == null || !focused.OnKeyPreIme(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back)))
+						s_activity.OnBackPressed();
+				});
+			}
+			else if (words[0] == "text" && words.Length > 1)
+			{
+				string typed = line.Trim().Substring("text".Length).Trim();
+				OnMainThread(() => Type(typed));
+			}
+			else
+			{
+				s_console.WriteLine("Host: not an input line (tap X Y, drag X1 Y1 X2 Y2, back, text WORDS): " + line);
+			}
+		}
+
+		static void Touch(MotionEventActions action, float x, float y)
+		{
+			long now = Environment.TickCount64;
+			MotionEvent touch = MotionEvent.Obtain(now, now, action, x, y, MetaKeyStates.None);
+			OnMainThread(() => s_activity.DispatchTouchEvent(touch));
+		}
+
+		/// <summary>Types the text into the focused text field a key at a time, each over the selection, then presses done.</summary>
+		static void Type(string typed)
+		{
+			var field = s_activity.CurrentFocus as EditText;
+			if (field == null)
+			{
+				s_console.WriteLine("Host: no text field has focus; typed nothing");
+				return;
+			}
+			foreach (char key in typed)
+			{
+				Android.Text.IEditable text = field.EditableText;
+				int start = Math.Min(Math.Min(field.SelectionStart, field.SelectionEnd), text.Length());
+				int end = Math.Min(Math.Max(field.SelectionStart, field.SelectionEnd), text.Length());
+				int length = text.Length();
+				text.Replace(start, end, new Java.Lang.String(key.ToString()), 0, 1);
+				field.SetSelection(start + text.Length() - length + (end - start));
+			}
+			field.OnEditorAction(Android.Views.InputMethods.ImeAction.Done);
+		}
+
+		static void OnMainThread(Action action)
+		{
+			s_mainThread.Post(_ => action(), null);
+		}
+	}
+}
