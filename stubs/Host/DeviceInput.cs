@@ -4,10 +4,11 @@
 //
 //   tap X Y                a finger down and, a moment later, up at screen pixel (X, Y)
 //   drag X1 Y1 X2 Y2       a finger down at (X1, Y1), moved over a few frames to (X2, Y2), up
-//   back                   the back key: to the focused view first (OnKeyPreIme), then the activity's OnBackPressed
+//   back                   the back key: to an open native dialog (cancels it, when it can be), else to the focused
+//                          view first (OnKeyPreIme), then the activity's OnBackPressed
 //   text WORDS             typed into the focused text field a key at a time, then its done key (the editor action)
 //
-// The end of the input changes nothing: the app keeps running.
+// The end of the input changes nothing: the app keeps running. A native dialog the game opens is shown as a line.
 using System;
 using System.IO;
 using System.Threading;
@@ -24,6 +25,7 @@ namespace Host
 		static Android.App.Activity s_activity;
 		static SynchronizationContext s_mainThread;
 		static TextWriter s_console;
+		static _root.NativeDialog s_dialog;
 		/// <summary>Where each line goes: this app, or the app started over in a new process.</summary>
 		static Action<string> s_take = Take;
 
@@ -33,6 +35,11 @@ namespace Host
 			s_activity = activity;
 			s_mainThread = mainThread;
 			s_console = console;
+			_root.NativeDialog.Shown += dialog =>
+			{
+				s_dialog = dialog;
+				s_console.WriteLine("Host: dialog \"" + dialog.Title + "\": " + dialog.Message + (dialog.Buttons == null ? "" : " [" + dialog.Buttons.join(", ") + "]"));
+			};
 			var reader = new Thread(() =>
 			{
 				string line;
@@ -84,7 +91,9 @@ namespace Host
 				OnMainThread(() =>
 				{
 					View focused = s_activity.CurrentFocus;
-					if (focused == null || !focused.OnKeyPreIme(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back)))
+					if (s_dialog != null && s_dialog.IsOpen)
+						s_dialog.Press(-1);
+					else if (focused == null || !focused.OnKeyPreIme(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back)))
 						s_activity.OnBackPressed();
 				});
 			}

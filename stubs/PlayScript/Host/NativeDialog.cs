@@ -41,6 +41,12 @@ namespace _root
 			get { return m_message; }
 		}
 
+		/// <summary>Whether the dialog is still shown (no button pressed, not cancelled or dismissed).</summary>
+		public bool IsOpen
+		{
+			get { return !m_closed; }
+		}
+
 		/// <summary>The button labels; null for a dialog without buttons.</summary>
 		public Array Buttons
 		{
