@@ -66,27 +66,38 @@ namespace Host
 			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 				return;
-			s_console.WriteLine("Host: input " + line.Trim());
-			if (words[0] == "tap" && words.Length == 3)
+			var at = new float[words.Length - 1];
+			bool numbers = true;
+			for (int i = 1; i < words.Length; i++)
+				numbers &= float.TryParse(words[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out at[i - 1]);
+			bool tap = words[0] == "tap" && at.Length == 2 && numbers;
+			bool drag = words[0] == "drag" && at.Length == 4 && numbers;
+			bool back = words[0] == "back" && at.Length == 0;
+			bool text = words[0] == "text" && at.Length > 0;
+			if (!tap && !drag && !back && !text)
 			{
-				float x = float.Parse(words[1]), y = float.Parse(words[2]);
-				Touch(MotionEventActions.Down, x, y);
-				Thread.Sleep(6 * FrameMilliseconds);
-				Touch(MotionEventActions.Up, x, y);
+				s_console.WriteLine("Host: not an input line (tap X Y, drag X1 Y1 X2 Y2, back, text WORDS): " + line);
+				return;
 			}
-			else if (words[0] == "drag" && words.Length == 5)
+			s_console.WriteLine("Host: input " + line.Trim());
+			if (tap)
 			{
-				float x1 = float.Parse(words[1]), y1 = float.Parse(words[2]), x2 = float.Parse(words[3]), y2 = float.Parse(words[4]);
-				Touch(MotionEventActions.Down, x1, y1);
+				Touch(MotionEventActions.Down, at[0], at[1]);
+				Thread.Sleep(6 * FrameMilliseconds);
+				Touch(MotionEventActions.Up, at[0], at[1]);
+			}
+			else if (drag)
+			{
+				Touch(MotionEventActions.Down, at[0], at[1]);
 				for (int i = 1; i <= DragMoves; i++)
 				{
 					Thread.Sleep(FrameMilliseconds);
-					Touch(MotionEventActions.Move, x1 + (x2 - x1) * i / DragMoves, y1 + (y2 - y1) * i / DragMoves);
+					Touch(MotionEventActions.Move, at[0] + (at[2] - at[0]) * i / DragMoves, at[1] + (at[3] - at[1]) * i / DragMoves);
 				}
 				Thread.Sleep(FrameMilliseconds);
-				Touch(MotionEventActions.Up, x2, y2);
+				Touch(MotionEventActions.Up, at[2], at[3]);
 			}
-			else if (words[0] == "back" && words.Length == 1)
+			else if (back)
 			{
 				OnMainThread(() =>
 				{
@@ -97,14 +108,10 @@ namespace Host
 						s_activity.OnBackPressed();
 				});
 			}
-			else if (words[0] == "text" && words.Length > 1)
+			else
 			{
 				string typed = line.Trim().Substring("text".Length).Trim();
 				OnMainThread(() => Type(typed));
-			}
-			else
-			{
-				s_console.WriteLine("Host: not an input line (tap X Y, drag X1 Y1 X2 Y2, back, text WORDS): " + line);
 			}
 		}
 
