@@ -118,6 +118,7 @@ namespace com.torvator.elrato.shared
 			ANE.RxGooglePlayStoreImpl.Init(this);
 			ANE.GooglePlayServices_Droid.Init();
 			ANE.Facebook_Droid.Init();
+			ANE.AdjustIO_Droid.Init();
 			engine.samsung.RxInAppPurchasing_SamsungImpl.Init();
 			game.ui3d.core.RxTextInputProxy_Droid.Init();
 
