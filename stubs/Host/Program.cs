@@ -59,6 +59,8 @@ namespace Host
 			instrumentation.CallActivityOnPause(activity);
 			instrumentation.CallActivityOnStop(activity);
 			instrumentation.CallActivityOnDestroy(activity);
+			// With the app left, the device's alarm clock sends the alarms now due (a local notification is posted).
+			((Android.App.AlarmManager)activity.GetSystemService(Context.AlarmService)).DeliverDue();
 			if (finished && restart)
 				return StartAgain(frames == long.MaxValue ? null : (frames - frame).ToString());
 			return 0;

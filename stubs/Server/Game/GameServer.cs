@@ -141,6 +141,7 @@ namespace Server.Game
 				case GameMessages.JoinRequest:
 					m_log(received + " sessionId=\"" + r.ReadString() + "\"");
 					Send(GameMessages.JoinResponse, GameMessages.WriteJoinResponse(PlayerIndex), "playerIndex=" + PlayerIndex);
+					SendLocalNotifications();
 					return true;
 
 				case GameMessages.GameDataRequest:

@@ -34,8 +34,9 @@ namespace Server.Game
 		/// <summary>Sends one of the client's message classes, packed as the client unpacks it.</summary>
 		public void Send(RxNetMessageBase message, string fields)
 		{
+			// Dates go as seconds from now: the client reads them against the time the message arrives.
 			var data = new ByteArray();
-			message.ToBinary(data, double.NaN);
+			message.ToBinary(data, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0);
 			byte[] payload = data.getRawArray();
 			if (message.IsCompressed() && !message.IsFixedSize())
 			{
