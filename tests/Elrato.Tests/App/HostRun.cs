@@ -18,18 +18,22 @@ namespace Elrato.Tests.App
 		readonly Process m_host;
 		readonly Action m_stopServers;
 		readonly string m_storage;
+		readonly bool m_ownStorage;
 		readonly List<string> m_log = new List<string>();
 		readonly Action<string> m_serverLine;
 
-		HostRun()
+		HostRun(string storage, long frames)
 		{
 			string bin = AppContext.BaseDirectory;
-			m_storage = Path.Combine(Path.GetTempPath(), "elrato-run-" + Guid.NewGuid().ToString("N"));
+			m_ownStorage = storage == null;
+			m_storage = storage ?? Path.Combine(Path.GetTempPath(), "elrato-run-" + Guid.NewGuid().ToString("N"));
 			m_serverLine = line => Add("server: " + line);
 			Server.Program.Logged += m_serverLine;
 			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = Path.Combine(bin, "assets", "cdn") });
 			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 			start.ArgumentList.Add(Path.Combine(bin, "Host.dll"));
+			if (frames > 0)
+				start.ArgumentList.Add(frames.ToString());
 			start.Environment["PLAYSCRIPT_APP_DIR"] = Path.Combine(bin, "assets");
 			start.Environment["PLAYSCRIPT_STORAGE"] = m_storage;
 			m_host = Process.Start(start);
@@ -39,10 +43,13 @@ namespace Elrato.Tests.App
 			m_host.BeginErrorReadLine();
 		}
 
-		/// <summary>Starts the servers and the app, and waits until the welcome screen is ready for the user.</summary>
-		public static HostRun ToWelcomeScreen()
+		/// <summary>
+		/// Starts the servers and the app, and waits until the welcome screen is ready for the user. The app keeps its
+		/// files in storage (a fresh folder if null), and is left after frames (0: it runs until the end of the test).
+		/// </summary>
+		public static HostRun ToWelcomeScreen(string storage = null, long frames = 0)
 		{
-			var run = new HostRun();
+			var run = new HostRun(storage, frames);
 			run.WaitFor("welcome_screen_ready", 90);
 			return run;
 		}
@@ -97,6 +104,13 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		/// <summary>The lines of the log so far that hold text.</summary>
+		public List<string> Lines(string text)
+		{
+			lock (m_log)
+				return m_log.Where(line => line.Contains(text)).ToList();
+		}
+
 		/// <summary>The lines of the log so far that report an error.</summary>
 		public List<string> Errors
 		{
@@ -119,9 +133,12 @@ namespace Elrato.Tests.App
 			{
 				Server.Program.Logged -= m_serverLine;
 				m_stopServers();
-				try { Directory.Delete(m_storage, true); }
-				catch (IOException) { }
-				catch (UnauthorizedAccessException) { }
+				if (m_ownStorage)
+				{
+					try { Directory.Delete(m_storage, true); }
+					catch (IOException) { }
+					catch (UnauthorizedAccessException) { }
+				}
 			}
 		}
 	}
