@@ -38,5 +38,18 @@ namespace Elrato.Tests.App
 				TheApp.Destroy(activity);
 			}
 		}
+
+		// The game schedules the notifications the game server sends it (RxLocalNotificationManager, the rows of
+		// localnotifications.csv) through the activity; when the user leaves the app, the due one is posted.
+		[Fact]
+		public void GameSchedulesItsNotifications_TheDueOneIsPostedWhenTheAppIsLeft()
+		{
+			using (var run = HostRun.ToWelcomeScreen(null, 1800))
+			{
+				run.WaitForAny("notifications=1");
+				run.WaitFor("NotificationManager: notify 1: Elrato - Your hero is waiting for you.", 60);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
