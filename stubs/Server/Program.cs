@@ -58,7 +58,6 @@ namespace Server
 		/// </summary>
 		public static Action Start(Settings settings)
 		{
-			ContentFolder = settings.ContentFolder;
 			CdnContent content = CdnContent.Build(settings.ContentFolder, Log);
 			Game.Tables.Folder = settings.ContentFolder;
 			Log("Server: content " + settings.ContentFolder + ": " + content.FileCount + " files in " + content.FolderCount + " folders, main.mf " + content.MainManifestHash);
@@ -94,9 +93,6 @@ namespace Server
 				Log("Server: stopped");
 			};
 		}
-
-		/// <summary>The content folder of the servers started last (the tables the game server reads).</summary>
-		internal static string ContentFolder;
 
 		/// <summary>Every line the servers log, as they log it (a test in the same process reads what they did).</summary>
 		public static event Action<string> Logged;

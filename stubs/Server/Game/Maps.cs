@@ -32,12 +32,12 @@ namespace Server.Game
 			return Player.Map;
 		}
 
-		/// <summary>Every map of levels.csv, unlocked.</summary>
+		/// <summary>Every map of levels.csv, unlocked (the client's csv rows count from 1: row 0 is the header).</summary>
 		private void SendMapsUnlocked()
 		{
 			var message = new RxProgression_MapsUnlockedMessage();
 			var levels = Tables.Rows("levels.csv");
-			for (int row = 0; row < levels.Count; row++)
+			for (int row = 1; row <= levels.Count; row++)
 				message.mapState.push(new RxProgression_MapState { csvRow = (uint)row, flags = RxProgression_MapState.STATE_UNLOCKED });
 			Send(message, levels.Count + " maps unlocked");
 		}

@@ -4,8 +4,6 @@
 // after the join, once the client listens for them (RxSimulation.BeginLoading), and whenever the client asks
 // (RxNotifications_RequestLocalNotificationUpdate, on resume).
 using System;
-using System.IO;
-using System.Linq;
 using System.Runtime.CompilerServices;
 using game.messages.notifications;
 
@@ -25,7 +23,7 @@ namespace Server.Game
 
 		internal void SendLocalNotifications()
 		{
-			int rows = File.ReadLines(Path.Combine(Program.ContentFolder, "localnotifications.csv")).Count(line => line.Length > 0) - 1;
+			int rows = Tables.Rows("localnotifications.csv").Count;
 			var update = new RxNotifications_LocalNotificationUpdate();
 			double due = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 2000;
 			for (uint row = 1; row <= rows; row++)
