@@ -47,19 +47,21 @@ namespace _root
 			return this;
 		}
 
-		/// <summary>Dynamic property by name; a missing property reads as undefined (null).</summary>
+		/// <summary>Dynamic property by name (a null name is "null", as in ActionScript); a missing property reads as undefined (null).</summary>
 		public virtual dynamic this[string key]
 		{
 			get
 			{
 				object value;
+				key ??= "null";
 				if (m_dynamic != null && m_dynamic.TryGetValue(key, out value)) return value;
-				if (key != null && Dynamic.TryGetReflectedMember(this, key, out value)) return value;
+				if (Dynamic.TryGetReflectedMember(this, key, out value)) return value;
 				return null;
 			}
 			set
 			{
-				if (key != null && Dynamic.TrySetReflectedMember(this, key, value)) return;
+				key ??= "null";
+				if (Dynamic.TrySetReflectedMember(this, key, value)) return;
 				DynamicValues[key] = value;
 			}
 		}
