@@ -2,10 +2,10 @@
 // canvas, the deployment page, the platform, the telemetry and log collectors over HTTP on ports 8080 and 80 (Http/, Cdn/),
 // and the game server over TCP on port 9001 (Game/). The app's package_info.xml points the client here.
 //
-//   Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>]
+//   Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance]
 //
 // --cdn: the plain content files (default: 007_ANE/Assets/cdn of the repository holding the working folder or the
-// program). Runs until stopped (Ctrl+C or SIGTERM). Writes "Server: ready"
+// program). --maintenance: the canvas reports the game in maintenance. Runs until stopped (Ctrl+C or SIGTERM). Writes "Server: ready"
 // once every port listens; everything the client asks is logged on standard output.
 using System;
 using System.IO;
@@ -33,8 +33,9 @@ namespace Server
 					case "--public-port": settings.PublicPort = int.Parse(value); i++; break;
 					case "--game-port": settings.GamePort = int.Parse(value); i++; break;
 					case "--client-version": settings.ClientVersion = value; i++; break;
+					case "--maintenance": settings.Maintenance = true; break;
 					default:
-						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>]");
+						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance]");
 						return 2;
 				}
 			}

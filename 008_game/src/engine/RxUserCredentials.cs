@@ -35,13 +35,13 @@ namespace engine
 			
 			public static void Initialize()
 			{
-				RxUserCredentials.s_id = RxLaunchParameters.GetString("evtevel_id");
+				RxUserCredentials.s_id = RxLaunchParameters.GetString("rumble_id");
 				
-				RxUserCredentials.s_channel = RxLaunchParameters.GetString("evtevel_channel");
+				RxUserCredentials.s_channel = RxLaunchParameters.GetString("rumble_channel");
 
-				RxUserCredentials.s_token = RxLaunchParameters.GetString("evtevel_token");
+				RxUserCredentials.s_token = RxLaunchParameters.GetString("rumble_token");
 
-				RxUserCredentials.s_bucket = RxLaunchParameters.GetInt("evtevel_bucket");
+				RxUserCredentials.s_bucket = RxLaunchParameters.GetInt("rumble_bucket");
 			}
 			
 			public static string GetID()

@@ -4,8 +4,9 @@
 // targetVersion; it reads a 200 JSON reply holding all 13 of server.host, server.port, server.group, user.id,
 // user.token, platformEndpoint, telemetryEndpoint, socialGraphEndpoint, chatHost, country, assetPath, requestId
 // and cashinLoadUrl (each read as a string), and optional ones (current_region and available_regions: the server
-// region; playerGukey, playerAccessToken). This canvas launches the player of the first identity, pointing every
-// endpoint at this machine's servers, in the one region this deployment has.
+// region; available_languages_list; locale: the player's preferred locale; mobileMaintenance; playerGukey,
+// playerAccessToken). This canvas launches the player of the first identity, pointing every endpoint at this
+// machine's servers, in the region the player chose on the game server (Game/Account.cs), else the default one.
 // deployment.jsp: asked (GET) at http://<server.host>:8080/master_war/deployment.jsp; the client reads JSON
 // {clientManifest: the hash of main.mf on the content host, clientVersion}.
 using System;
@@ -85,11 +86,20 @@ namespace Server.Http
 				{ "assetPath", baseUrl + "cdn/" },
 				{ "requestId", Guid.NewGuid().ToString("N") },
 				{ "cashinLoadUrl", baseUrl + "platform/cashin/" },
-				{ "current_region", m_settings.Region },
-				{ "available_regions", m_settings.Region },
+				{ "current_region", Game.Player.Get(account.Id).Region ?? m_settings.Region },
+				{ "available_regions", m_settings.Regions },
+				{ "available_languages_list", m_settings.Languages },
 				{ "playerGukey", account.Id },
 				{ "playerAccessToken", account.Token },
 			};
+			if (account.Locale != null)
+			{
+				reply["locale"] = account.Locale;
+			}
+			if (m_settings.Maintenance)
+			{
+				reply["mobileMaintenance"] = "true";
+			}
 			return Reply.Json(JsonSerializer.Serialize(reply));
 		}
 

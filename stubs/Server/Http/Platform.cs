@@ -1,10 +1,11 @@
 // Stands in for the platform (accounts, players, friends) and its social graph, as the client's
 // engine.network.RxPlatform and engine.social.RxSocial call them: form posts to <platform_url><resource> (the verb
 // of the v2 calls in the variable _method), GETs to <rumble_graph_url><rumKey>?access_token=..&channel=..; the client
-// reads a 200 JSON reply. Answered: rapiGame/rumPlayer/read/<key> and update/<key> (a player: gukey, screenName),
-// rapiGame/rumPlayer/update (preferred locale), v2/player/<id>/friends/list, v2/player/<id>/friends/invite (get),
-// v2/player/<id>/pushNotifications, and the social graph (no player here has a social-network profile). Players live
-// in memory for the life of the server: nobody has friends or invites yet.
+// reads a 200 JSON reply. Answered: rapiGame/rumPlayer/read/<key> and update/<key> (a player: gukey, screenName; a
+// screen name another player has is refused), rapiGame/rumPlayer/update (preferred locale, kept for the canvas),
+// v2/player/<id>/friends/list, v2/player/<id>/friends/invite (get), v2/player/<id>/pushNotifications, and the social
+// graph (no player here has a social-network profile). Players live in memory for the life of the server: nobody has
+// friends or invites yet.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -21,13 +22,15 @@ namespace Server.Http
 			public string Id;
 			public string Token;
 			public string ScreenName;
+			/// <summary>The locale the player last chose (rumPlayer/update preferredLocale), or null.</summary>
+			public string Locale;
 		}
 
 		private readonly object m_lock = new object();
 		private readonly Dictionary<string, Account> m_byId = new Dictionary<string, Account>(StringComparer.Ordinal);
 		private readonly Dictionary<string, Account> m_byIdentity = new Dictionary<string, Account>(StringComparer.Ordinal);
 
-		/// <summary>The player of a device identity, made on its first launch.</summary>
+		/// <summary>The player of a device identity, made on its first launch; its key is a gukey (32 hex digits, as RxGukey reads it).</summary>
 		public Account ForIdentity(string channel, string identity)
 		{
 			lock (m_lock)
@@ -39,7 +42,7 @@ namespace Server.Http
 					string id;
 					using (SHA1 sha = SHA1.Create())
 					{
-						id = "p" + Convert.ToHexString(sha.ComputeHash(Encoding.UTF8.GetBytes(key))).ToLowerInvariant().Substring(0, 15);
+						id = Convert.ToHexString(sha.ComputeHash(Encoding.UTF8.GetBytes(key))).ToLowerInvariant().Substring(0, 32);
 					}
 					account = Find(id);
 					m_byIdentity[key] = account;
@@ -61,6 +64,22 @@ namespace Server.Http
 					}
 				}
 				return null;
+			}
+		}
+
+		/// <summary>Whether a player other than account goes by screenName (names differ by more than case).</summary>
+		public bool NameTaken(string screenName, Account account)
+		{
+			lock (m_lock)
+			{
+				foreach (Account other in m_byId.Values)
+				{
+					if (other != account && string.Equals(other.ScreenName, screenName, StringComparison.OrdinalIgnoreCase))
+					{
+						return true;
+					}
+				}
+				return false;
 			}
 		}
 
@@ -113,6 +132,11 @@ namespace Server.Http
 				{
 					Accounts.Account account = m_accounts.Find(s[4]);
 					string screenName = request.Variables["screenName"];
+					if (screenName != null && m_accounts.NameTaken(screenName, account))
+					{
+						m_log("[platform] screen name \"" + screenName + "\" refused: another player has it");
+						return Reply.Json("{\"success\":false,\"errorText\":\"screen name taken\"}");
+					}
 					if (screenName != null)
 					{
 						account.ScreenName = screenName;
@@ -121,7 +145,9 @@ namespace Server.Http
 				}
 				if (s.Length == 4 && s[3] == "update" && request.Variables["gukey"] != null)
 				{
-					return PlayerReply(m_accounts.Find(request.Variables["gukey"]));
+					Accounts.Account account = m_accounts.Find(request.Variables["gukey"]);
+					account.Locale = request.Variables["preferredLocale"] ?? account.Locale;
+					return PlayerReply(account);
 				}
 			}
 			if (s.Length >= 4 && s[1] == "v2" && s[2] == "player")

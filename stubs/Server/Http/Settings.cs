@@ -28,8 +28,17 @@ namespace Server.Http
 		/// <summary>The country the canvas reports for the player.</summary>
 		public string Country = "US";
 
-		/// <summary>The server region the canvas puts the player in, the only one this deployment has.</summary>
+		/// <summary>The server region the canvas puts a player in who has chosen none.</summary>
 		public string Region = "local";
+
+		/// <summary>The server regions the canvas offers (available_regions), each served by these same servers.</summary>
+		public string Regions = "local,local2";
+
+		/// <summary>The languages the canvas offers (available_languages_list): each has its strings under cdn/localization.</summary>
+		public string Languages = "en,fr,de,ru";
+
+		/// <summary>The canvas reports mobile maintenance (mobileMaintenance): the client shows its maintenance dialog.</summary>
+		public bool Maintenance;
 
 		/// <summary>The content folder the CDN is built from.</summary>
 		public string ContentFolder;

@@ -117,7 +117,7 @@ namespace game.ui3d.dialogs
 		{
 			// The permission request is made only on mobile or under the "fb" launch channel.
 			// Elsewhere the dialog just closes.
-			if (RxTarget.IsMobile() || (RxLaunchParameters.GetString( "evtevel_channel") == "fb"))
+			if (RxTarget.IsMobile() || (RxLaunchParameters.GetString( "rumble_channel") == "fb"))
 			{
 				// The dialog closes once the request finishes, whether it succeeded or failed; the
 				// token and error are not inspected.
