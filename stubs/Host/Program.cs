@@ -40,6 +40,7 @@ namespace Host
 
 			bool restart = false;
 			_root.NativeActivity.RestartRequested += () => restart = true;
+			NativeDialogs.Start(console);
 
 			var instrumentation = new Android.App.Instrumentation();
 			Intent launch = Intent.MakeMainActivity(new ComponentName(packageName, typeof(MainActivity).FullName));

@@ -41,6 +41,12 @@ namespace _root
 			get { return m_message; }
 		}
 
+		/// <summary>Whether the dialog is closed: a button was pressed, or the game dismissed it.</summary>
+		public bool Closed
+		{
+			get { return m_closed; }
+		}
+
 		/// <summary>The button labels; null for a dialog without buttons.</summary>
 		public Array Buttons
 		{

@@ -27,7 +27,7 @@ namespace game.ui3d.dialogs
 
 		private uint m_reloadCount = 0;
 
-		public RxMaintenanceDialog() : base()
+		public RxMaintenanceDialog() : base("maintenance")
 		{
 		}
 
