@@ -60,7 +60,8 @@ namespace Server.Http
 				m_log("[canvas] " + channel + "/" + game + ": no account to launch (no identity, or an unknown session)");
 				return Reply.Json("{\"success\":false,\"errorText\":\"no account\"}", 403);
 			}
-			m_log("[canvas] launch " + channel + "/" + game + " for player " + account.Id + " (targetVersion " + (request.Variables["targetVersion"] ?? "none") + ")");
+			string region = Game.Player.Get(account.Id).Region ?? m_settings.Region;
+			m_log("[canvas] launch " + channel + "/" + game + " for player " + account.Id + " in region " + region + (account.Locale != null ? ", locale " + account.Locale : "") + (m_settings.Maintenance ? " (maintenance)" : "") + " (targetVersion " + (request.Variables["targetVersion"] ?? "none") + ")");
 
 			string baseUrl = m_settings.BaseUrl;
 			var reply = new Dictionary<string, object>
@@ -86,7 +87,7 @@ namespace Server.Http
 				{ "assetPath", baseUrl + "cdn/" },
 				{ "requestId", Guid.NewGuid().ToString("N") },
 				{ "cashinLoadUrl", baseUrl + "platform/cashin/" },
-				{ "current_region", Game.Player.Get(account.Id).Region ?? m_settings.Region },
+				{ "current_region", region },
 				{ "available_regions", m_settings.Regions },
 				{ "available_languages_list", m_settings.Languages },
 				{ "playerGukey", account.Id },
