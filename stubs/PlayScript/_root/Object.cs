@@ -40,6 +40,17 @@ namespace _root
 			}
 		}
 
+		/// <summary>An object is true as a condition, as in ActionScript (also through dynamic).</summary>
+		public static bool operator true(Object value)
+		{
+			return value != null;
+		}
+
+		public static bool operator false(Object value)
+		{
+			return value == null;
+		}
+
 		/// <summary>Collection initializer: new Object { {"key", value} }.</summary>
 		public Object Add(string key, object value)
 		{
