@@ -19,6 +19,7 @@ namespace Server.Game
 	{
 		private readonly TcpListener m_listener;
 		private readonly Action<string> m_log;
+		private readonly System.Collections.Concurrent.ConcurrentDictionary<TcpClient, bool> m_clients = new System.Collections.Concurrent.ConcurrentDictionary<TcpClient, bool>();
 
 		private GameServer(TcpListener listener, Action<string> log)
 		{
@@ -43,9 +44,12 @@ namespace Server.Game
 			return server;
 		}
 
+		/// <summary>Stops listening and closes the connections, as the server's end does.</summary>
 		public void Stop()
 		{
 			m_listener.Stop();
+			foreach (TcpClient client in m_clients.Keys)
+				client.Dispose();
 		}
 
 		private async Task AcceptLoop()
@@ -61,7 +65,12 @@ namespace Server.Game
 				{
 					return; // stopped
 				}
-				_ = Task.Run(() => new GameSession(client, m_log).Run());
+				m_clients[client] = true;
+				_ = Task.Run(() =>
+				{
+					new GameSession(client, m_log).Run();
+					m_clients.TryRemove(client, out _);
+				});
 			}
 		}
 	}

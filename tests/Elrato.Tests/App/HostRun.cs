@@ -16,18 +16,19 @@ namespace Elrato.Tests.App
 	sealed class HostRun : IDisposable
 	{
 		readonly Process m_host;
-		readonly Action m_stopServers;
+		Action m_stopServers;
 		readonly string m_storage;
 		readonly List<string> m_log = new List<string>();
 		readonly Action<string> m_serverLine;
 
-		HostRun()
+		HostRun(bool servers = true)
 		{
 			string bin = AppContext.BaseDirectory;
 			m_storage = Path.Combine(Path.GetTempPath(), "elrato-run-" + Guid.NewGuid().ToString("N"));
 			m_serverLine = line => Add("server: " + line);
 			Server.Program.Logged += m_serverLine;
-			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = Path.Combine(bin, "assets", "cdn") });
+			if (servers)
+				StartServers();
 			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 			start.ArgumentList.Add(Path.Combine(bin, "Host.dll"));
 			start.Environment["PLAYSCRIPT_APP_DIR"] = Path.Combine(bin, "assets");
@@ -45,6 +46,25 @@ namespace Elrato.Tests.App
 			var run = new HostRun();
 			run.WaitFor("welcome_screen_ready", 90);
 			return run;
+		}
+
+		/// <summary>Starts the app with no server running on this machine.</summary>
+		public static HostRun WithoutServers()
+		{
+			return new HostRun(false);
+		}
+
+		/// <summary>Starts the game's servers (again), as the README starts stubs/Server.</summary>
+		public void StartServers(bool maintenance = false)
+		{
+			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = Path.Combine(AppContext.BaseDirectory, "assets", "cdn"), Maintenance = maintenance });
+		}
+
+		/// <summary>Stops the game's servers, as stopping stubs/Server does.</summary>
+		public void StopServers()
+		{
+			m_stopServers();
+			m_stopServers = null;
 		}
 
 		void Add(string line)
@@ -118,7 +138,7 @@ namespace Elrato.Tests.App
 			finally
 			{
 				Server.Program.Logged -= m_serverLine;
-				m_stopServers();
+				m_stopServers?.Invoke();
 				try { Directory.Delete(m_storage, true); }
 				catch (IOException) { }
 				catch (UnauthorizedAccessException) { }
