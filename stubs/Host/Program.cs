@@ -3,8 +3,9 @@
 // launch intent, runs OnCreate, OnStart and OnResume, then runs the frames of the view the activity set as
 // its content (GLView1), 60 a second, until the activity finishes or the given number of frames has run;
 // either way the activity is then paused, stopped and destroyed (at the frame count, as when the user leaves).
-// The game's log is the app's log, on standard output. Killing the process (Process.KillProcess) ends the
-// program as it ends the app; a restart asked for by the game starts the program again for the frames left.
+// The game's log is the app's log, on standard output; the device's input comes on standard input (DeviceInput).
+// Killing the process (Process.KillProcess) ends the program as it ends the app; a restart asked for by the game
+// starts the program again for the frames left, and hands it the input.
 //
 //   Host [frames]     (no frames: run until the game quits)
 //
@@ -40,7 +41,6 @@ namespace Host
 
 			bool restart = false;
 			_root.NativeActivity.RestartRequested += () => restart = true;
-			NativeDialogs.Start(console);
 
 			var instrumentation = new Android.App.Instrumentation();
 			Intent launch = Intent.MakeMainActivity(new ComponentName(packageName, typeof(MainActivity).FullName));
@@ -48,6 +48,7 @@ namespace Host
 			instrumentation.CallActivityOnCreate(activity, null);
 			instrumentation.CallActivityOnStart(activity);
 			instrumentation.CallActivityOnResume(activity);
+			DeviceInput.Start(activity, looper, console);
 
 			long frame = RunFrames(activity, looper, ran => ran < frames && !activity.IsFinishing);
 
@@ -60,6 +61,8 @@ namespace Host
 			instrumentation.CallActivityOnPause(activity);
 			instrumentation.CallActivityOnStop(activity);
 			instrumentation.CallActivityOnDestroy(activity);
+			// With the app left, the device's alarm clock sends the alarms now due (a local notification is posted).
+			((Android.App.AlarmManager)activity.GetSystemService(Context.AlarmService)).DeliverDue();
 			if (finished && restart)
 				return StartAgain(frames == long.MaxValue ? null : (frames - frame).ToString());
 			return 0;
@@ -116,8 +119,10 @@ namespace Host
 				start.ArgumentList.Add(typeof(Program).Assembly.Location);
 			if (frames != null)
 				start.ArgumentList.Add(frames);
+			start.RedirectStandardInput = true;
 			using (Process process = Process.Start(start))
 			{
+				DeviceInput.HandOn(process.StandardInput);
 				process.WaitForExit();
 				return process.ExitCode;
 			}

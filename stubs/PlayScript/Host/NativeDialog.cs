@@ -41,10 +41,10 @@ namespace _root
 			get { return m_message; }
 		}
 
-		/// <summary>Whether the dialog is closed: a button was pressed, or the game dismissed it.</summary>
-		public bool Closed
+		/// <summary>Whether the dialog is still shown (no button pressed, not cancelled or dismissed).</summary>
+		public bool IsOpen
 		{
-			get { return m_closed; }
+			get { return !m_closed; }
 		}
 
 		/// <summary>The button labels; null for a dialog without buttons.</summary>
