@@ -3,9 +3,13 @@
 // (001-006, 010) wrap. So this stand-in keeps only what the managed side hands over itself: the class
 // names it looks up, the strings, arrays and collections it passes, and one handle for every Java object
 // it creates (the managed peers of Java.Lang.Object). A call into a Java method or a read of a Java field
-// returns the default of its type (IntPtr.Zero, 0, false, null); a write to a Java field is dropped.
+// returns the default of its type (IntPtr.Zero, 0, false, null); a write to a Java field is dropped. Two kinds of
+// call are answered: those of a Java class that a stand-in of an SDK service adds (AddJavaClass, e.g. the Samsung
+// in-app purchase service in stubs/Android/Samsung), and those on an object of a managed class, which run the
+// native callback that the method's [Register] connector names, as the class's Java callable wrapper does.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace Android.Runtime
@@ -25,6 +29,8 @@ namespace Android.Runtime
 		static readonly Dictionary<IntPtr, Ref> s_refs = new Dictionary<IntPtr, Ref> ();
 		static readonly Dictionary<string, IntPtr> s_classes = new Dictionary<string, IntPtr> ();
 		static readonly Dictionary<string, IntPtr> s_members = new Dictionary<string, IntPtr> ();
+		static readonly Dictionary<IntPtr, string[]> s_memberNames = new Dictionary<IntPtr, string[]> ();
+		static readonly Dictionary<string, JavaMethods> s_javaClasses = new Dictionary<string, JavaMethods> ();
 		static long s_next = 0x1000;
 
 		static IntPtr Add (Ref r)
@@ -154,8 +160,10 @@ namespace Android.Runtime
 			var key = kind + ":" + ClassNameOf (klass) + "." + name + sig;
 			lock (s_lock) {
 				IntPtr id;
-				if (!s_members.TryGetValue (key, out id))
+				if (!s_members.TryGetValue (key, out id)) {
 					s_members [key] = id = new IntPtr (++s_next);
+					s_memberNames [id] = new[] { ClassNameOf (klass), name, sig };
+				}
 				return id;
 			}
 		}
@@ -288,12 +296,64 @@ namespace Android.Runtime
 			return result;
 		}
 
-		// ---- calls into Java: no Java SDK is loaded, each returns its type's default ----------------
+		// ---- calls into Java: an added Java class or a managed peer answers; else no Java SDK is loaded and each
+		// returns its type's default ----------------
 
-		public static void CallVoidMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { }
-		public static IntPtr CallObjectMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return IntPtr.Zero; }
+		/// <summary>A Java class of the VM: answers a call of its method (name, signature) on self (IntPtr.Zero if static).</summary>
+		internal delegate object JavaMethods (IntPtr self, string name, string signature, JValue[] args);
+
+		internal static void AddJavaClass (string className, JavaMethods methods)
+		{
+			lock (s_lock)
+				s_javaClasses [className] = methods;
+		}
+
+		static object Call (IntPtr jobject, IntPtr jmethod, JValue[] parms)
+		{
+			string[] member;
+			JavaMethods methods = null;
+			lock (s_lock) {
+				if (!s_memberNames.TryGetValue (jmethod, out member))
+					return null;
+				s_javaClasses.TryGetValue (member [0], out methods);
+			}
+			if (methods != null)
+				return methods (jobject, member [1], member [2], parms);
+			var peer = PeekPeer (jobject);
+			var own = peer == null ? null : peer.GetType ().GetCustomAttribute<RegisterAttribute> (false);
+			return peer == null || (own != null && own.DoNotGenerateAcw) ? null : CallPeer (peer, jobject, member [1], member [2], parms);
+		}
+
+		/// <summary>Runs the native callback that the [Register] connector of the peer's Java method names.</summary>
+		static object CallPeer (Java.Lang.Object peer, IntPtr jobject, string name, string signature, JValue[] parms)
+		{
+			var type = peer.GetType ();
+			var declarers = type.GetInterfaces ().ToList ();
+			for (var t = type; t != null; t = t.BaseType)
+				declarers.Add (t);
+			foreach (var t in declarers)
+				foreach (var m in t.GetMethods (BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)) {
+					var reg = m.GetCustomAttribute<RegisterAttribute> (false);
+					if (reg == null || reg.Name != name || reg.Signature != signature || string.IsNullOrEmpty (reg.Connector))
+						continue;
+					var connector = reg.Connector.Split (':');
+					var owner = connector.Length > 1 ? t.Assembly.GetType (connector [1].Split (',') [0].Trim ().Replace ('/', '+')) : t;
+					var native = (Delegate) owner.GetMethod (connector [0], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke (null, null);
+					var types = native.Method.GetParameters ();
+					var args = new object [types.Length];
+					args [0] = IntPtr.Zero;
+					args [1] = jobject;
+					for (int i = 2; i < args.Length; i++)
+						args [i] = parms [i - 2].As (types [i].ParameterType);
+					return native.DynamicInvoke (args);
+				}
+			return null;
+		}
+
+		public static void CallVoidMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { Call (jobject, jmethod, parms); }
+		public static IntPtr CallObjectMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return (IntPtr) (Call (jobject, jmethod, parms) ?? IntPtr.Zero); }
 		public static bool CallBooleanMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return false; }
-		public static int CallIntMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return 0; }
+		public static int CallIntMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return (int) (Call (jobject, jmethod, parms) ?? 0); }
 		public static long CallLongMethod (IntPtr jobject, IntPtr jmethod, params JValue[] parms) { return 0; }
 
 		public static void CallNonvirtualVoidMethod (IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { }
@@ -303,7 +363,7 @@ namespace Android.Runtime
 		public static long CallNonvirtualLongMethod (IntPtr jobject, IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
 
 		public static void CallStaticVoidMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { }
-		public static IntPtr CallStaticObjectMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return IntPtr.Zero; }
+		public static IntPtr CallStaticObjectMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return (IntPtr) (Call (IntPtr.Zero, jmethod, parms) ?? IntPtr.Zero); }
 		public static bool CallStaticBooleanMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return false; }
 		public static int CallStaticIntMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
 		public static long CallStaticLongMethod (IntPtr jclass, IntPtr jmethod, params JValue[] parms) { return 0; }
