@@ -59,6 +59,7 @@ namespace Server
 		public static Action Start(Settings settings)
 		{
 			CdnContent content = CdnContent.Build(settings.ContentFolder, Log);
+			Game.GameSession.ContentFolder = settings.ContentFolder;
 			Log("Server: content " + settings.ContentFolder + ": " + content.FileCount + " files in " + content.FolderCount + " folders, main.mf " + content.MainManifestHash);
 
 			var accounts = new Accounts();

@@ -192,6 +192,7 @@ namespace Server.Game
 					m_log(received);
 					Send(GameMessages.CreateActor, GameMessages.WriteCreateHero(1, PlayerIndex, m_playerGukey, "Hero", 100, 1, 0),
 						"actorId=1 actorType=hero playerIndex=" + PlayerIndex + " playerGukey=" + m_playerGukey + " spawner=Hero");
+					HeroEntered?.Invoke(this);
 					return true;
 				}
 

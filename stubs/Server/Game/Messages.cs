@@ -15,6 +15,12 @@ namespace Server.Game
 	{
 		private static readonly Dictionary<int, Func<GameSession, byte[], string>> s_handlers = new Dictionary<int, Func<GameSession, byte[], string>>();
 
+		/// <summary>The content host's plain tables (007_ANE/Assets/cdn), which a job's file reads as the client does.</summary>
+		public static string ContentFolder;
+
+		/// <summary>What a job's file sends once the player's hero has entered a map (its balances, its bag ...).</summary>
+		public static event Action<GameSession> HeroEntered;
+
 		/// <summary>Answers the client's message T with handler, which returns what the log shows of it.</summary>
 		public static void On<T>(Func<GameSession, T, string> handler) where T : RxNetMessageBase, new()
 		{

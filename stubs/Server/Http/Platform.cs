@@ -3,7 +3,7 @@
 // of the v2 calls in the variable _method), GETs to <rumble_graph_url><rumKey>?access_token=..&channel=..; the client
 // reads a 200 JSON reply. Answered: rapiGame/rumPlayer/read/<key> and update/<key> (a player: gukey, screenName),
 // rapiGame/rumPlayer/update (preferred locale), v2/player/<id>/friends/list, v2/player/<id>/friends/invite (get),
-// v2/player/<id>/pushNotifications, and the social graph (no player here has a social-network profile). Players live
+// v2/player/<id>/pushNotifications, cashin (the paywall: Game/Store.cs), and the social graph (no player here has a social-network profile). Players live
 // in memory for the life of the server: nobody has friends or invites yet.
 using System;
 using System.Collections.Generic;
@@ -98,6 +98,10 @@ namespace Server.Http
 			string method = (request.Variables["_method"] ?? request.Method).ToLowerInvariant();
 			m_log("[platform] " + method + " " + string.Join("/", s, 1, s.Length - 1));
 
+			if (s.Length == 2 && s[1] == "cashin")
+			{
+				return Game.Store.Paywall(request);
+			}
 			if (s.Length == 3 && s[1] == "social")
 			{
 				// The social graph: nobody here has a profile on a social network.

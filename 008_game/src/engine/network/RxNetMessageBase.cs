@@ -586,7 +586,7 @@ namespace engine.network
 		{
 			int n = (int)array.length;
 			int sz = GetSize_uintv((uint)n);
-			bool fixedSize = (bool)PlayScript.Dynamic.GetMember(type, "fixedSize");
+			bool fixedSize = PlayScript.Dynamic.GetMember(type, "fixedSize") is true;
 			
 			if (fixedSize)
 			{
@@ -610,7 +610,7 @@ namespace engine.network
 		protected static void Read_object_array(ByteArray data, [AsUntyped] dynamic values, Type type, double __referenceDate)
 		{
 			uint count = Read_uintv(data);
-			bool fixedSize = (bool)PlayScript.Dynamic.GetMember(type, "fixedSize");
+			bool fixedSize = PlayScript.Dynamic.GetMember(type, "fixedSize") is true;
 			
 			if (fixedSize)
 			{
