@@ -1,6 +1,8 @@
 // Stand-in for Xamarin.InAppBilling.InAppBillingHandler of the Xamarin.InAppBilling component: buys products from
 // the connected billing service and reports through its events. With no store here a purchase is not made (the
-// service answers BILLING_UNAVAILABLE through BuyProductError) unless a test's own call lets it through.
+// service answers BILLING_UNAVAILABLE through BuyProductError) unless a test's own call lets it through; a purchase
+// made comes back as the store's purchase screen returns it, in the activity's result for request 1001 (which the app
+// hands to HandleActivityResult).
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -23,6 +25,8 @@ namespace Xamarin.InAppBilling
 	{
 		readonly Activity m_activity;
 		readonly InAppBillingServiceStandIn m_service;
+		Purchase m_purchase;
+		const int PurchaseRequestCode = 1001;
 
 		internal InAppBillingHandler(Activity activity, InAppBillingServiceStandIn service)
 		{
@@ -54,14 +58,24 @@ namespace Xamarin.InAppBilling
 					handler(response, product.ProductId);
 				return;
 			}
-			var purchased = OnProductPurchased;
-			if (purchased != null)
-				purchased(response, purchase, data, signature);
+			m_purchase = purchase;
+			var result = new Intent();
+			result.PutExtra("RESPONSE_CODE", response);
+			result.PutExtra("INAPP_PURCHASE_DATA", data);
+			result.PutExtra("INAPP_DATA_SIGNATURE", signature);
+			m_activity.DeliverResult(PurchaseRequestCode, Result.Ok, result);
 		}
 
-		/// <summary>Takes the result of the store's purchase activity; none is started here, so there is none to take.</summary>
+		/// <summary>Takes the result of the store's purchase screen (request 1001) and reports the purchase it holds.</summary>
 		public void HandleActivityResult(int requestCode, Result resultCode, Intent data)
 		{
+			if (requestCode != PurchaseRequestCode || data == null || m_purchase == null)
+				return;
+			Bundle extras = data.Extras;
+			var purchased = OnProductPurchased;
+			if (purchased != null)
+				purchased(extras.GetInt("RESPONSE_CODE"), m_purchase, extras.GetString("INAPP_PURCHASE_DATA"), extras.GetString("INAPP_DATA_SIGNATURE"));
+			m_purchase = null;
 		}
 	}
 }

@@ -159,7 +159,7 @@ namespace engine.mobile {
 			}
 			this.DoLoadCatalog(offers, new Action<Vector<RxInAppPurchasingOffer>>(delegate (Vector<RxInAppPurchasingOffer> theOffers)
 			{
-				foreach (RxInAppPurchasingOffer offer in theOffers) {
+				foreach (RxInAppPurchasingOffer offer in theOffers ?? new Vector<RxInAppPurchasingOffer>()) {
 					new PSSetIndex().SetIndexToReference<RxInAppPurchasingOffer>(this.m_offerCatalog, offer.offerId, offer);
 				}
 				if (callback != null) {
@@ -172,8 +172,7 @@ namespace engine.mobile {
 		}
 		
 		/// <summary>
-		/// Default when no store is available: report no offers. Overrides must call back with a
-		/// vector, because the caching step in OnPaywallLoaded iterates it.
+		/// Default when no store is available: report no offers.
 		/// </summary>
 		protected virtual void DoLoadCatalog(Vector<RxInAppPurchasingOffer> offers, Delegate callback) {
 			if (callback != null) {

@@ -99,7 +99,13 @@ namespace Android.App
 		{
 			Android.Util.Log.Info ("ActivityManager", "no activity here to handle " + intent + "; result canceled");
 			if (requestCode >= 0)
-				RunOnUiThread (() => OnActivityResult (requestCode, Result.Canceled, null));
+				DeliverResult (requestCode, Result.Canceled, null);
+		}
+
+		/// <summary>Hands the activity the result of one it started (a service's own screen, as billing's purchase screen), as Android does when that one finishes.</summary>
+		internal void DeliverResult (int requestCode, Result resultCode, Intent data)
+		{
+			RunOnUiThread (() => OnActivityResult (requestCode, resultCode, data));
 		}
 
 		protected virtual void OnStart ()

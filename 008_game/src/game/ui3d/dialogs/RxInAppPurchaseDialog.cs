@@ -52,6 +52,14 @@ namespace game.ui3d.dialogs
         // sale name label update data
         private Timer m_saleInfoTimer = null;
 
+        /// <summary>
+        /// The store's purchase dialog, from the "paywall" layout; the offer list starts empty.
+        /// </summary>
+        public RxInAppPurchaseDialog() : base("paywall")
+        {
+            m_offers = new Vector<RxInAppPurchasingOffer>();
+        }
+
         #region overrides
 
         /// <summary>
