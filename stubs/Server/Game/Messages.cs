@@ -15,9 +15,6 @@ namespace Server.Game
 	{
 		private static readonly Dictionary<int, Func<GameSession, byte[], string>> s_handlers = new Dictionary<int, Func<GameSession, byte[], string>>();
 
-		/// <summary>The content host's plain tables (007_ANE/Assets/cdn), which a job's file reads as the client does.</summary>
-		public static string ContentFolder;
-
 		/// <summary>What a job's file sends once the player's hero has entered a map (its balances, its bag ...).</summary>
 		public static event Action<GameSession> HeroEntered;
 
@@ -40,8 +37,9 @@ namespace Server.Game
 		/// <summary>Sends one of the client's message classes, packed as the client unpacks it.</summary>
 		public void Send(RxNetMessageBase message, string fields)
 		{
+			// Dates go as seconds from now: the client reads them against the time the message arrives.
 			var data = new ByteArray();
-			message.ToBinary(data, double.NaN);
+			message.ToBinary(data, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0);
 			byte[] payload = data.getRawArray();
 			if (message.IsCompressed() && !message.IsFixedSize())
 			{
