@@ -150,9 +150,9 @@ namespace game.ui3d.controls
 					string type = PSConverter.ImplicitToString(itemData[1]);
 
 					m_amountLabel.SetLocaleId("iap_item_amount",
-					                          new Array(new object[] {
+					                          _root.Array_fn.Array(
 						                          amount
-					                          }));
+					                          ));
 
 					// Only the platinum type sets the item label. Other types keep whatever text
 					// the label already had.

@@ -215,7 +215,7 @@ namespace game.ui3d.dialogs
 
                 // price discount label
                 if (m_savingsLabel != null)
-                    m_savingsLabel.SetLocaleId("label_value_percent", new Array(m_iapOffer.discountRate));
+                    m_savingsLabel.SetLocaleId("label_value_percent", Array_fn.Array(m_iapOffer.discountRate));
 
                 // price label
                 if (m_priceLabel != null)
