@@ -8,7 +8,8 @@
 //                          view first (OnKeyPreIme), then the activity's OnBackPressed
 //   text WORDS             typed into the focused text field a key at a time, then its done key (the editor action)
 //
-// The end of the input changes nothing: the app keeps running. A native dialog the game opens is shown as a line.
+// The end of the input changes nothing: the app keeps running. A native dialog the game opens is shown as a line, and
+// while it is open a tap goes to it (NativeDialogs).
 using System;
 using System.IO;
 using System.Threading;
@@ -38,7 +39,7 @@ namespace Host
 			_root.NativeDialog.Shown += dialog =>
 			{
 				s_dialog = dialog;
-				s_console.WriteLine("Host: dialog \"" + dialog.Title + "\": " + dialog.Message + (dialog.Buttons == null ? "" : " [" + dialog.Buttons.join(", ") + "]"));
+				s_console.WriteLine("Host: dialog \"" + dialog.Title + "\": " + dialog.Message + NativeDialogs.Describe(dialog));
 			};
 			var reader = new Thread(() =>
 			{
@@ -80,7 +81,12 @@ namespace Host
 				return;
 			}
 			s_console.WriteLine("Host: input " + line.Trim());
-			if (tap)
+			if (tap && s_dialog != null && s_dialog.IsOpen)
+			{
+				_root.NativeDialog dialog = s_dialog;
+				OnMainThread(() => NativeDialogs.Tap(dialog, at[0], at[1]));
+			}
+			else if (tap)
 			{
 				Touch(MotionEventActions.Down, at[0], at[1]);
 				Thread.Sleep(6 * FrameMilliseconds);

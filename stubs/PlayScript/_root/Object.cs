@@ -40,6 +40,17 @@ namespace _root
 			}
 		}
 
+		/// <summary>An object is true as a condition, as in ActionScript (also through dynamic).</summary>
+		public static bool operator true(Object value)
+		{
+			return value != null;
+		}
+
+		public static bool operator false(Object value)
+		{
+			return value == null;
+		}
+
 		/// <summary>Collection initializer: new Object { {"key", value} }.</summary>
 		public Object Add(string key, object value)
 		{
@@ -47,19 +58,21 @@ namespace _root
 			return this;
 		}
 
-		/// <summary>Dynamic property by name; a missing property reads as undefined (null).</summary>
+		/// <summary>Dynamic property by name (a null name is "null", as in ActionScript); a missing property reads as undefined (null).</summary>
 		public virtual dynamic this[string key]
 		{
 			get
 			{
 				object value;
+				key ??= "null";
 				if (m_dynamic != null && m_dynamic.TryGetValue(key, out value)) return value;
-				if (key != null && Dynamic.TryGetReflectedMember(this, key, out value)) return value;
+				if (Dynamic.TryGetReflectedMember(this, key, out value)) return value;
 				return null;
 			}
 			set
 			{
-				if (key != null && Dynamic.TrySetReflectedMember(this, key, value)) return;
+				key ??= "null";
+				if (Dynamic.TrySetReflectedMember(this, key, value)) return;
 				DynamicValues[key] = value;
 			}
 		}

@@ -16,20 +16,21 @@ namespace Elrato.Tests.App
 	sealed class HostRun : IDisposable
 	{
 		readonly Process m_host;
-		readonly Action m_stopServers;
+		Action m_stopServers;
 		readonly string m_storage;
 		readonly bool m_ownStorage;
 		readonly List<string> m_log = new List<string>();
 		readonly Action<string> m_serverLine;
 
-		HostRun(string storage, long frames)
+		HostRun(string storage, long frames, bool servers = true)
 		{
 			string bin = AppContext.BaseDirectory;
 			m_ownStorage = storage == null;
 			m_storage = storage ?? Path.Combine(Path.GetTempPath(), "elrato-run-" + Guid.NewGuid().ToString("N"));
 			m_serverLine = line => Add("server: " + line);
 			Server.Program.Logged += m_serverLine;
-			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = Path.Combine(bin, "assets", "cdn") });
+			if (servers)
+				StartServers();
 			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 			start.ArgumentList.Add(Path.Combine(bin, "Host.dll"));
 			if (frames > 0)
@@ -52,6 +53,25 @@ namespace Elrato.Tests.App
 			var run = new HostRun(storage, frames);
 			run.WaitFor("welcome_screen_ready", 90);
 			return run;
+		}
+
+		/// <summary>Starts the app with no server running on this machine.</summary>
+		public static HostRun WithoutServers()
+		{
+			return new HostRun(null, 0, false);
+		}
+
+		/// <summary>Starts the game's servers (again), as the README starts stubs/Server.</summary>
+		public void StartServers(bool maintenance = false)
+		{
+			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = Path.Combine(AppContext.BaseDirectory, "assets", "cdn"), Maintenance = maintenance });
+		}
+
+		/// <summary>Stops the game's servers, as stopping stubs/Server does.</summary>
+		public void StopServers()
+		{
+			m_stopServers();
+			m_stopServers = null;
 		}
 
 		void Add(string line)
@@ -132,7 +152,7 @@ namespace Elrato.Tests.App
 			finally
 			{
 				Server.Program.Logged -= m_serverLine;
-				m_stopServers();
+				m_stopServers?.Invoke();
 				if (m_ownStorage)
 				{
 					try { Directory.Delete(m_storage, true); }
