@@ -204,6 +204,7 @@ namespace Server.Game
 					Send(GameMessages.CreateActor, GameMessages.WriteCreateHero(1, PlayerIndex, m_playerGukey, "Hero", 100, 1, 0),
 						"actorId=1 actorType=hero playerIndex=" + PlayerIndex + " playerGukey=" + m_playerGukey + " spawner=Hero");
 					SendMapsUnlocked();
+					HeroEntered?.Invoke(this);
 					return true;
 				}
 

@@ -150,7 +150,7 @@ namespace game.ui3d.controls
 					string type = PSConverter.ImplicitToString(itemData[1]);
 
 					m_amountLabel.SetLocaleId("iap_item_amount",
-					                          new Array(
+					                          _root.Array_fn.Array(
 						                          amount
 					                          ));
 
