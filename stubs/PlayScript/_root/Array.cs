@@ -545,6 +545,8 @@ namespace _root
 
 		public static Array Array(params object[] args)
 		{
+			// Array((object)new T[] { a, b }) is how the compiled code passes the elements as one C# array.
+			if (args != null && args.Length == 1 && args[0] is System.Array) return global::_root.Array.FromEnumerable((System.Array)args[0]);
 			return new Array(args);
 		}
 
