@@ -9,7 +9,7 @@
 //   text WORDS             typed into the focused text field a key at a time, then its done key (the editor action)
 //
 // The end of the input changes nothing: the app keeps running. A native dialog the game opens is shown as a line, and
-// while it is open a tap goes to it (NativeDialogs).
+// while it is open a tap in its box goes to it (NativeDialogs).
 using System;
 using System.IO;
 using System.Threading;
@@ -81,7 +81,7 @@ namespace Host
 				return;
 			}
 			s_console.WriteLine("Host: input " + line.Trim());
-			if (tap && s_dialog != null && s_dialog.IsOpen)
+			if (tap && s_dialog != null && s_dialog.IsOpen && NativeDialogs.Holds(at[0], at[1]))
 			{
 				_root.NativeDialog dialog = s_dialog;
 				OnMainThread(() => NativeDialogs.Tap(dialog, at[0], at[1]));
