@@ -1,9 +1,30 @@
+using System.Threading;
 using Xunit;
 
 namespace Elrato.Tests.App
 {
 	public class AccountTests
 	{
+		// The options panel (the welcome screen's settings bar) lists the languages the canvas offers; choosing French
+		// loads the French strings from the content host and hands them to the screens.
+		[Fact]
+		public void ChoosingFrenchInTheOptions_LoadsTheFrenchStrings()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			{
+				Thread.Sleep(3000); // the welcome screen fades its content and settings bar in
+				run.Input("tap 662 58");
+				Thread.Sleep(2000); // the options panel shows
+				run.Input("tap 193 223");
+				Thread.Sleep(1000);
+				run.Input("tap 360 370");
+				run.WaitFor("set locale fr");
+				run.WaitFor("binary/localization/fr/strings.bcsv");
+				run.WaitFor("RxLocalizationManager.OnLocaleAssetsLoaded");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// With no server on the machine the boot's gameLaunch fails three times, logs the device out (no account is
 		// current yet) and shows the native "Unavailable" dialog, with no uncaught error; once the server is up, its
 		// button starts the app over, which boots to the welcome screen.
