@@ -11,6 +11,9 @@ namespace Server.Game
 	{
 		/// <summary>The map the "default" map name stands for: the town.</summary>
 		public const string Town = "b01mhub";
+		/// <summary>The actor id the player's hero is created with, and the wire's "no node".</summary>
+		public const int HeroActorId = 1;
+		public const uint NoNode = 65535;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterMaps()
@@ -21,6 +24,15 @@ namespace Server.Game
 				session.Send(new RxProgression_NextServer { server = "default", port = (uint)((IPEndPoint)session.m_client.Client.LocalEndPoint).Port },
 					"server=default (this one), next map " + session.Player.Map);
 				return "mapName=" + request.mapName + " portalName=" + request.portalName;
+			});
+			// A touch on the ground (no actor) sends the hero there: it runs to the node.
+			On<RxSimulation_PlayerInputMessage>((session, request) =>
+			{
+				if (request.actorId == 0 && request.node != NoNode)
+					session.Send(new RxSimulation_ActorStateMessage { actorId = HeroActorId, action = RxSimulation_ActorStateAction.runEvent, node0 = request.node,
+						node1 = NoNode, inputSequenceNumber = request.inputId, allowMovement = 1, level = 1, speed = 1, simTime = 0 },
+						"actorId=" + HeroActorId + " runEvent node=" + request.node);
+				return "actorId=" + request.actorId + " node=" + request.node + " inputId=" + request.inputId;
 			});
 		}
 
