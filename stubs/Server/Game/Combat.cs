@@ -1,0 +1,88 @@
+// Stands in for the game server: combat in a dungeon. When the hero enters a map of type "level" (levels.csv), the
+// map's monsters (every row of maps/<map>/spawner.csv that is not the hero) are created
+// (RxSimulation_CreateActorMessage), at full health. The hero's attack on one (RxSimulation_PlayerInputMessage,
+// BUTTON_ATTACK) takes the attack1 damage of the hero's ability (abilities.csv, abilitySword) off its health
+// (RxSimulation_ActorHealthUpdateMessage); at no health it dies (the client reads its death from that update) and the
+// hero is awarded its experience (RxSimulation_HeroAwardedXP).
+using System.Collections.Generic;
+using System.Globalization;
+using game.messages.simulation;
+
+namespace Server.Game
+{
+	public sealed partial class Player
+	{
+		/// <summary>The monsters alive on the player's map, by actor id: their health.</summary>
+		public readonly Dictionary<int, double> Monsters = new Dictionary<int, double>();
+		/// <summary>The experience the hero has gained.</summary>
+		public int Experience;
+	}
+
+	internal sealed partial class GameSession
+	{
+		/// <summary>Monster actor ids follow the hero's (1).</summary>
+		private const int FirstMonsterId = 100;
+		/// <summary>The stand-in's monster: its health and the experience its death awards (no table holds them).</summary>
+		private const double MonsterHealth = 100;
+		private const int MonsterXp = 10;
+		private uint m_healthStateId;
+
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RegisterCombat()
+		{
+			HeroEntered += session => session.CreateMonsters();
+			On<RxSimulation_PlayerInputMessage>((session, input) =>
+			{
+				if (input.buttonName == RxSimulation_PlayerInputMessage.BUTTON_ATTACK)
+					session.Attack(input.actorId);
+				return "buttonName=" + input.buttonName + " actorId=" + input.actorId + " abilityId=" + input.abilityId;
+			});
+		}
+
+		private void CreateMonsters()
+		{
+			Player.Monsters.Clear();
+			var level = Tables.Rows("levels.csv").Find(row => row["identifier"] == Player.Map);
+			if (level == null || level["type"] != "level")
+				return;
+			int actorId = FirstMonsterId;
+			foreach (var spawner in Tables.Rows("maps/" + Player.Map + "/spawner.csv"))
+			{
+				if (spawner["type"] == "hero")
+					continue;
+				var monster = new RxSimulation_CreateActorMessage
+				{
+					actorId = actorId, actorType = (uint)RxSimulation_ActorType.grunt, entitySpawner = spawner["name"],
+					entityId = spawner["name"], entityItem = string.Empty, abilityName = string.Empty,
+					className = string.Empty, playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = MonsterHealth,
+					healthMax = MonsterHealth, entityX = 0, entityY = 0, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0,
+					maxLifetime = 0, clickable = 1, faction = 1, team = 1,
+				};
+				Send(monster, "actorId=" + actorId + " spawner=" + spawner["name"] + " character=" + spawner["character"] + " health=" + MonsterHealth);
+				Player.Monsters[actorId++] = MonsterHealth;
+			}
+		}
+
+		private void Attack(int actorId)
+		{
+			double health;
+			if (!Player.Monsters.TryGetValue(actorId, out health))
+				return;
+			var ability = Tables.Rows("abilities.csv").Find(row => row["name"] == "abilitySword");
+			health = System.Math.Max(0, health - double.Parse(ability["attack1"], CultureInfo.InvariantCulture));
+			var update = new RxSimulation_ActorHealthUpdateMessage { actorId = actorId };
+			update.healthState.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
+			update.healthState.health = health;
+			update.healthState.healthMax = MonsterHealth;
+			Send(update, "actorId=" + actorId + " health=" + health + "/" + MonsterHealth);
+			Player.Monsters[actorId] = health;
+			if (health > 0)
+				return;
+			Player.Monsters.Remove(actorId);
+			int xp = MonsterXp;
+			Player.Experience += xp;
+			Send(new RxSimulation_HeroAwardedXP { actorId = actorId, xp = xp, type = RxSimulation_HeroAwardedXP.XP_TYPE_ACTOR_KILLED },
+				"actorId=" + actorId + " xp=" + xp + " (hero experience " + Player.Experience + ")");
+		}
+	}
+}
