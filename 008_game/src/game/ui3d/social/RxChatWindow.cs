@@ -10,7 +10,7 @@ using game.ui3d.core;
 namespace game.ui3d.social
 {
 	/// <summary>
-	/// The chat window: one tab per conversation (the global, guild and party rooms that exist,
+	/// The chat window: one tab per conversation (the global, town, guild and party rooms that exist,
 	/// and any private conversation opened), the selected conversation's messages, and a text
 	/// input that sends to it. The window keeps the messages it is given while it exists. Its
 	/// state is 0 when collapsed to the tabs and input, 1 when open, and 2 when open for typing.
@@ -24,7 +24,7 @@ namespace game.ui3d.social
 		/// <summary>
 		/// Room ids that get a tab whenever their conversation exists.
 		/// </summary>
-		private static readonly string[] ROOM_TABS = new string[] { "global", RxChatManager.GUILD_ROOM, RxChatManager.ROOM_ID_PARTY };
+		private static readonly string[] ROOM_TABS = new string[] { "global", RxChatManager.TOWN_ROOM, RxChatManager.GUILD_ROOM, RxChatManager.ROOM_ID_PARTY };
 
 		protected RxDataGrid m_tabBar;
 		protected RxDataGrid m_messageList;
