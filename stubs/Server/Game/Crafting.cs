@@ -1,0 +1,64 @@
+// Stands in for the game server's crafting (game.messages.crafting): a recipe crafted at the forge
+// (RxCrafting_CraftRecipeRequest, its recipeId the client's row of craftingrecipes.csv) takes the marked material
+// (inputItem1, the item of inputItemGukeys1) from the player's bag and the recipe's price (the _special_forge offer
+// named by inputOfferName) from the balance, and gives outputItem1 to the bag; the RxCrafting_CraftRecipeResponse
+// carries the new item. A wrong recipe, a missing material or too little currency sets the response's failure flags
+// and changes nothing.
+using System.Linq;
+using game.messages.crafting;
+using game.messages.inventory;
+
+namespace Server.Game
+{
+	internal sealed partial class GameSession
+	{
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RegisterCrafting()
+		{
+			On<RxCrafting_CraftRecipeRequest>((session, request) =>
+			{
+				var recipes = Tables.Rows("craftingrecipes.csv");
+				var recipe = request.recipeId >= 1 && request.recipeId <= recipes.Count ? recipes[(int)request.recipeId - 1] : null;
+				uint flags = recipe == null ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE : 0u;
+				Store.Offer cost = recipe == null ? null : Store.Offers.FirstOrDefault(o => o.Aisle == "_special_forge" && o.Items[0].Item == recipe["inputOfferName"]);
+				uint materialId = request.inputItemGukeys1.length > 0 ? request.inputItemGukeys1[0] : 0u;
+				RxInventory_ItemDescription material;
+				if (recipe != null && recipe["inputItem1"] != string.Empty
+					&& !(session.Player.Items.TryGetValue(materialId, out material) && material.summaryInfo.originalName == recipe["inputItem1"]))
+					flags |= RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1;
+				if (cost != null && session.Player.Balances[cost.Currency] < cost.Price)
+					flags |= RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY;
+				var response = new RxCrafting_CraftRecipeResponse { failureFlags = flags, requestedOperation = request.operation, requestedRecipeId = (int)request.recipeId };
+				if (flags == 0u)
+				{
+					if (session.Player.Items.ContainsKey(materialId))
+						session.Take(materialId);
+					if (cost != null)
+						session.Player.Balances[cost.Currency] -= (int)cost.Price;
+					int slot = System.Array.IndexOf(session.Player.Bag, 0u);
+					session.Give(recipe["outputItem1"], 1);
+					response.updatedItemDesc = session.Player.Items[session.Player.Bag[slot]];
+					response.updatedItemSlotIndex = (uint)slot;
+					session.SendBalances();
+				}
+				session.Send(response, "recipeId=" + request.recipeId + " failureFlags=" + flags + (flags == 0u ? " item=" + recipe["outputItem1"] : ""));
+				return "recipeId=" + request.recipeId + " operation=" + request.operation + " input1=" + materialId;
+			});
+		}
+
+		/// <summary>Takes one of the item of this net id from the player: a stack loses one, a last one leaves the bag.</summary>
+		private void Take(uint id)
+		{
+			RxInventory_ItemDescription item = Player.Items[id];
+			if (item.dynamicInfo.quantity > 1u)
+			{
+				item.dynamicInfo.quantity--;
+				Send(new RxInventory_ItemDescriptionUpdateMessage { desc = item }, "gukey=" + id + " quantity=" + item.dynamicInfo.quantity);
+				return;
+			}
+			Player.Items.Remove(id);
+			Player.Bag[System.Array.IndexOf(Player.Bag, id)] = 0u;
+			SendBag();
+		}
+	}
+}
