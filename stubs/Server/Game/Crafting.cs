@@ -3,10 +3,12 @@
 // (inputItem1, the item of inputItemGukeys1) from the player's bag and the recipe's price (the _special_forge offer
 // named by inputOfferName) from the balance, and gives outputItem1 to the bag; the RxCrafting_CraftRecipeResponse
 // carries the new item. A wrong recipe, a missing material or too little currency sets the response's failure flags
-// and changes nothing.
+// and changes nothing. When the hero enters a map the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type) is sent
+// idle, the state in which the forge view offers its modes.
 using System.Linq;
 using game.messages.crafting;
 using game.messages.inventory;
+using game.messages.inventoryEscrow;
 
 namespace Server.Game
 {
@@ -44,6 +46,13 @@ namespace Server.Game
 				session.Send(response, "recipeId=" + request.recipeId + " failureFlags=" + flags + (flags == 0u ? " item=" + recipe["outputItem1"] : ""));
 				return "recipeId=" + request.recipeId + " operation=" + request.operation + " input1=" + materialId;
 			});
+
+			HeroEntered += session =>
+			{
+				var forge = new RxInventoryEscrow_SlotStatus { escrowType = (uint)game.inventory.RxInventoryEscrow.Type.forge, slotIndex = 0u };
+				forge.slotData.state = RxInventoryEscrow_SlotData.STATE_IDLE;
+				session.Send(forge, "escrowType=forge slotIndex=0 state=idle");
+			};
 		}
 
 		/// <summary>Takes one of the item of this net id from the player: a stack loses one, a last one leaves the bag.</summary>
