@@ -2,8 +2,9 @@
 // canvas, the deployment page, the platform, the telemetry and log collectors over HTTP on ports 8080 and 80 (Http/, Cdn/),
 // and the game server over TCP on port 9001 (Game/). The app's package_info.xml points the client here.
 //
-//   Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance]
+//   Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>]
 //
+// --debug-account: the player (gukey) granted the debug panel and command console at login (none by default).
 // --cdn: the plain content files (default: 007_ANE/Assets/cdn of the repository holding the working folder or the
 // program). --maintenance: the canvas reports the game in maintenance. Runs until stopped (Ctrl+C or SIGTERM). Writes "Server: ready"
 // once every port listens; everything the client asks is logged on standard output.
@@ -34,8 +35,9 @@ namespace Server
 					case "--game-port": settings.GamePort = int.Parse(value); i++; break;
 					case "--client-version": settings.ClientVersion = value; i++; break;
 					case "--maintenance": settings.Maintenance = true; break;
+					case "--debug-account": settings.DebugAccount = value; i++; break;
 					default:
-						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance]");
+						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>]");
 						return 2;
 				}
 			}
@@ -61,6 +63,7 @@ namespace Server
 		{
 			CdnContent content = CdnContent.Build(settings.ContentFolder, Log);
 			Game.Tables.Folder = settings.ContentFolder;
+			Game.GameSession.DebugAccount = settings.DebugAccount;
 			Log("Server: content " + settings.ContentFolder + ": " + content.FileCount + " files in " + content.FolderCount + " folders, main.mf " + content.MainManifestHash);
 
 			var accounts = new Accounts();

@@ -142,8 +142,9 @@ namespace Server.Game
 					m_log(received + " network=" + login.network + " userName=" + login.userName + info);
 					m_playerGukey = login.userName;
 					Player = Player.Get(m_playerGukey);
-					Send(GameMessages.LoginStatus, GameMessages.WriteLoginStatus(GameMessages.StatusLoginSucceeded, string.Empty, 0),
-						"statusCode=1 (succeeded) flags=0");
+					uint flags = m_playerGukey == DebugAccount ? 128u : 0u; // 128: the debug panel and the full command console
+					Send(GameMessages.LoginStatus, GameMessages.WriteLoginStatus(GameMessages.StatusLoginSucceeded, string.Empty, flags),
+						"statusCode=1 (succeeded) flags=" + flags);
 					return true;
 				}
 

@@ -40,6 +40,9 @@ namespace Server.Http
 		/// <summary>The canvas reports mobile maintenance (mobileMaintenance): the client shows its maintenance dialog.</summary>
 		public bool Maintenance;
 
+		/// <summary>The account (gukey) the game server grants the debug and console permissions to at login; none if null.</summary>
+		public string DebugAccount;
+
 		/// <summary>The content folder the CDN is built from.</summary>
 		public string ContentFolder;
 

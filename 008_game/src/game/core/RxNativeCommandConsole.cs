@@ -6,7 +6,8 @@ namespace game.core
 	/// <summary>
 	/// The device's own text console, shown over the game while the debug command console is
 	/// open. It keeps the console's output; while shown, text written to it goes to the device
-	/// output (standard output), and showing it prints everything it holds.
+	/// output (standard output), and showing it prints everything it holds. Its input line is a
+	/// native text field (RxTextInputProxy): a line entered there runs in the game's console.
 	/// </summary>
 	public class RxNativeCommandConsole : _root.Object
 	{
@@ -14,6 +15,7 @@ namespace game.core
 
 		private StringBuilder m_text = new StringBuilder();
 		private bool m_visible;
+		private game.ui3d.core.RxTextInputProxy m_input;
 
 		public static RxNativeCommandConsole instance
 		{
@@ -76,11 +78,29 @@ namespace game.core
 				m_visible = true;
 				Console.Out.Write(m_text.ToString());
 			}
+			if (m_input == null)
+			{
+				m_input = game.ui3d.core.RxTextInputProxy.NewInstance();
+				m_input.clearOnEnter = true;
+				m_input.SetEnterCallback(OnInputEnter);
+			}
+			m_input.visible = true;
+			m_input.Focus();
+		}
+
+		private void OnInputEnter()
+		{
+			RxGameCommandConsole.instance.Execute(m_input.text);
 		}
 
 		public virtual void Hide()
 		{
 			m_visible = false;
+			if (m_input != null)
+			{
+				m_input.EndFocus();
+				m_input.visible = false;
+			}
 		}
 	}
 }
