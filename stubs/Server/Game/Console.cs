@@ -6,12 +6,6 @@ using game.messages.simulation;
 
 namespace Server.Game
 {
-	public sealed partial class Player
-	{
-		/// <summary>The hero's experience.</summary>
-		public int Experience;
-	}
-
 	internal sealed partial class GameSession
 	{
 		/// <summary>The gukey granted the debug panel and console permissions at login (Settings.DebugAccount), or null.</summary>
