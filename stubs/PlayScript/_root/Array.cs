@@ -552,7 +552,8 @@ namespace _root
 
 		public static Array Array(IEnumerable values)
 		{
-			return global::_root.Array.FromEnumerable(values);
+			// [obj]: an object that is not a list is one element.
+			return values is Object && !(values is IList) ? new Array((object)values) : global::_root.Array.FromEnumerable(values);
 		}
 
 		/// <summary>Array("s"): one string is one element, not a list of its characters.</summary>

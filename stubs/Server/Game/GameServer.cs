@@ -2,7 +2,7 @@
 // server_host:server_port. Only what the boot to the first screen asks: the login (RxLogin_ConnectMessage and
 // RxLogin_LoginPlayerMessage, answered by a successful RxLogin_LoginStatusMessage), the join (RxLogin_JoinRequest,
 // answered by RxSimulation_JoinResponse with player index 0), game-data requests for the server-hosted tables
-// (answered by an RxGameData_UpdateMessage carrying no row: the tables are empty), the map selection (answered by
+// (answered by an RxGameData_UpdateMessage with the row of Quests.Row, or none), the map selection (answered by
 // RxSimulation_MapSelectedResponse with map "none", the welcome mode), the player-state request (answered
 // with a fresh player's state: experience, class status and an empty equipment inventory), the map-loaded
 // notice (answered by the creation of the player's hero) and pings (answered by a pong). Every other
@@ -158,8 +158,9 @@ namespace Server.Game
 					string name = r.ReadString();
 					string nameSpace = r.ReadString();
 					m_log(received + " nameSpace=" + nameSpace + " name=\"" + name + "\"");
-					Send(GameMessages.GameDataUpdate, GameMessages.WriteGameDataUpdate(nameSpace, name, string.Empty),
-						"nameSpace=" + nameSpace + " name=\"" + name + "\" data=\"\" (no row)");
+					string data = Quests.Row(nameSpace, name);
+					Send(GameMessages.GameDataUpdate, GameMessages.WriteGameDataUpdate(nameSpace, name, data),
+						"nameSpace=" + nameSpace + " name=\"" + name + "\" data=" + (data.Length > 0 ? data : "\"\" (no row)"));
 					return true;
 				}
 

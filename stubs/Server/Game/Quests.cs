@@ -1,0 +1,147 @@
+// Stands in for the game server's quests and missions (game.messages.quest, game.messages.mission): its own tables
+// of them (the server-hosted "quest", "mission" and "missionschedule" tables the client asks for a row at a time with
+// RxGameData_RequestMessage, answered as JSON of column to cell), the hero's quests and the mission slots.
+// When the hero enters a map, each quest of the table is sent with its state (RxQuest_QuestStateChanged); a quest in
+// progress whose map the hero has entered is thereby done: it is sent complete and its reward items (gold) go to the
+// balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission whose quests
+// are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
+// accepts a mission in a slot or completes it (its reward to the balance, the completed list sent again); one the player
+// can't do is answered with its failing result and nothing changes.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using game.messages.mission;
+using game.messages.quest;
+using game.messages.simulation;
+
+namespace Server.Game
+{
+	public sealed partial class Player
+	{
+		/// <summary>The state of each quest the player has (RxQuest_QuestStateChanged.STATE_*), by quest id.</summary>
+		public readonly Dictionary<string, uint> Quests = new Dictionary<string, uint>();
+		/// <summary>The missions the player has completed (claimed).</summary>
+		public readonly List<string> CompletedMissions = new List<string>();
+		/// <summary>The mission accepted in each slot (null: not accepted).</summary>
+		public readonly string[] MissionSlots = new string[RxMission_Constants.NUM_MISSION_SLOTS];
+	}
+
+	/// <summary>The server's quest and mission tables.</summary>
+	public static class Quests
+	{
+		/// <summary>The quests: the map where the hero does each one (entering it), and its row of the "quest" table.</summary>
+		public static readonly (string Id, string Map, Dictionary<string, string> Row)[] Table =
+		{
+			("visit_dungeon", "b01m001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_PROXIMITY_LOCATION }, { "quantity", "1" },
+				{ "descriptionTextId", "quest_visit_dungeon_description" }, { "rewardItems", "100_gold" }, { "category", "main" }, { "spawnerTargets", "" }, { "entityTargets", "" },
+				{ "startDialogSequence", "" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
+		};
+
+		/// <summary>The missions: each one's slot, the quests it holds, its row of the "mission" table. unlock_shop is the
+		/// clientvars' shopButtonUnlockMission.</summary>
+		public static readonly (string Id, int Slot, string[] QuestIds, Dictionary<string, string> Row)[] Missions =
+		{
+			("unlock_shop", 0, new[] { "visit_dungeon" }, new Dictionary<string, string> { { "type", "mission" }, { "taskType", "quest" },
+				{ "taskArgument", "visit_dungeon" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_unlock_shop_title" },
+				{ "uiDescription", "mission_unlock_shop_description" }, { "uiIcon", "" }, { "rewardItems", "50_gold" },
+				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
+				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" } }),
+		};
+
+		/// <summary>The JSON of the row a game-data request asks for, or "" for one the server has not.</summary>
+		public static string Row(string nameSpace, string name)
+		{
+			Dictionary<string, string> row = nameSpace == "quest" ? Table.FirstOrDefault(q => q.Id == name).Row
+				: nameSpace == "mission" ? Missions.FirstOrDefault(m => m.Id == name).Row : null;
+			return row == null ? string.Empty : JsonSerializer.Serialize(row);
+		}
+
+		/// <summary>The gold of a reward list ("100_gold,...": count_item).</summary>
+		public static int Gold(string rewardItems)
+		{
+			return rewardItems.Split(',').Where(item => item.EndsWith("_gold")).Sum(item => int.Parse(item.Substring(0, item.IndexOf('_'))));
+		}
+	}
+
+	internal sealed partial class GameSession
+	{
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RegisterQuests()
+		{
+			HeroEntered += session =>
+			{
+				foreach (var quest in Quests.Table)
+				{
+					Player player = session.Player;
+					uint state;
+					if (!player.Quests.TryGetValue(quest.Id, out state))
+						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
+					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map)
+					{
+						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_COMPLETE;
+						player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += Quests.Gold(quest.Row["rewardItems"]);
+						session.SendBalances();
+					}
+					session.Send(new RxQuest_QuestStateChanged { questId = quest.Id, state = state, taskProgess = state == RxQuest_QuestStateChanged.STATE_COMPLETE ? 1 : 0 },
+						"questId=" + quest.Id + " state=" + state + (state == RxQuest_QuestStateChanged.STATE_COMPLETE ? " (complete, reward " + quest.Row["rewardItems"] + ")" : " (in progress)"));
+				}
+				session.SendMissions();
+			};
+
+			On<RxMission_OperationRequest>((session, request) =>
+			{
+				Player player = session.Player;
+				var mission = Quests.Missions.FirstOrDefault(m => m.Id == request.missionId && m.Slot == request.slot);
+				uint result = mission.Id == null ? RxMission_MissionOperationResult.INVALID_MISSION
+					: player.CompletedMissions.Contains(mission.Id) ? RxMission_MissionOperationResult.ALREADY_COMPLETED
+					: request.operation == RxMission_OperationRequest.OP_ACCEPT ? (player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
+					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
+					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
+				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACCEPT)
+					player.MissionSlots[mission.Slot] = mission.Id;
+				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_COMPLETE)
+				{
+					player.CompletedMissions.Add(mission.Id);
+					player.MissionSlots[mission.Slot] = null;
+					player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += Quests.Gold(mission.Row["rewardItems"]);
+					session.SendBalances();
+				}
+				session.Send(new RxMission_OperationResult { operation = request.operation, missionId = request.missionId, slot = request.slot, result = result },
+					"missionId=" + request.missionId + " slot=" + request.slot + " result=" + result);
+				session.SendMissions();
+				return "operation=" + request.operation + " missionId=" + request.missionId + " slot=" + request.slot;
+			});
+		}
+
+		/// <summary>A mission's slot state from its quests: pending completion once all are complete, else in progress.</summary>
+		private uint MissionState(string[] questIds)
+		{
+			uint state;
+			return questIds.All(id => Player.Quests.TryGetValue(id, out state) && state == RxQuest_QuestStateChanged.STATE_COMPLETE)
+				? RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION : RxMission_SlotStateUpdateMessage.STATE_IN_PROGRESS;
+		}
+
+		/// <summary>The completed missions, then each mission slot: its mission while not completed, else empty.</summary>
+		private void SendMissions()
+		{
+			var completed = new RxMission_CompletedMissionsUpdate { pageIndex = 0, numPages = 1 };
+			foreach (string id in Player.CompletedMissions)
+				completed.completedMissions.push(id);
+			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
+			foreach (var mission in Quests.Missions)
+			{
+				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
+				if (!Player.CompletedMissions.Contains(mission.Id))
+				{
+					slot.missionId = mission.Id;
+					slot.state = MissionState(mission.QuestIds);
+					foreach (string id in mission.QuestIds.Where(id => Player.Quests.GetValueOrDefault(id) == RxQuest_QuestStateChanged.STATE_COMPLETE))
+						slot.completedQuestIds.push(id);
+					slot.taskCount = (uint)slot.completedQuestIds.length;
+				}
+				Send(slot, "slot=" + mission.Slot + " missionId=" + slot.missionId + " state=" + slot.state);
+			}
+		}
+	}
+}
