@@ -44,7 +44,7 @@ namespace Server.Game
 			("unlock_shop", 0, new[] { "visit_dungeon" }, new Dictionary<string, string> { { "type", "mission" }, { "taskType", "quest" },
 				{ "taskArgument", "visit_dungeon" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_unlock_shop_title" },
 				{ "uiDescription", "mission_unlock_shop_description" }, { "uiIcon", "" }, { "rewardItems", "50_gold" },
-				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "tutorial", "newgame" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" } }),
 		};
