@@ -312,7 +312,7 @@ namespace game.ui.tutorial
 			dynamic commandMap;
 			RxUICommand command;
 
-			foreach ( RxXMLNode node in xmlList )
+			foreach ( RxXMLNode node in xmlList ?? new Vector<RxXMLNode>() )
 			{
 				xml = node;
 				// Tags are compared in lower case, so the keys of s_3dCommandMap must be lower
