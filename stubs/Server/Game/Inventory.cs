@@ -61,7 +61,7 @@ namespace Server.Game
 			foreach (uint id in Inventory(type))
 				message.inventory.push(id);
 			Send(message, "playerIndex=" + PlayerIndex + " inventoryType=" + RxInventory_Type.toString((int)type) + " inventory="
-				+ string.Join(",", Inventory(type).Select((id, slot) => slot + ":" + id).Where((s, slot) => Inventory(type)[slot] != 0)));
+				+ string.Join(",", Inventory(type).Where(id => id != 0)) + " (" + Inventory(type).Length + " slots)");
 		}
 	}
 }
