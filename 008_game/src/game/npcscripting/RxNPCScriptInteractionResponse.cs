@@ -46,7 +46,7 @@ namespace game.npcscripting
 						newObj.m_type = typeAttr;
 						newObj.m_sequence = sequenceAttr;
 						
-						foreach (RxXMLNode child_loopVar in node.GetChildren()) {
+						foreach (RxXMLNode child_loopVar in node.GetChildren() ?? new Vector<RxXMLNode>()) {
 							RxXMLNode child = child_loopVar;
 							
 							// Unlike the VFX parser, conditions that fail to parse are dropped
