@@ -28,11 +28,11 @@ namespace Server.Game
 			// A touch on the ground (no actor) sends the hero there: it runs to the node.
 			On<RxSimulation_PlayerInputMessage>((session, request) =>
 			{
-				if (request.actorId == 0 && request.node != NoNode)
+				if (request.buttonName == RxSimulation_PlayerInputMessage.BUTTON_RUN && request.node != NoNode)
 					session.Send(new RxSimulation_ActorStateMessage { actorId = HeroActorId, action = RxSimulation_ActorStateAction.runEvent, node0 = request.node,
 						node1 = NoNode, inputSequenceNumber = request.inputId, allowMovement = 1, level = 1, speed = 1, simTime = 0 },
 						"actorId=" + HeroActorId + " runEvent node=" + request.node);
-				return "actorId=" + request.actorId + " node=" + request.node + " inputId=" + request.inputId;
+				return "button=" + request.buttonName + " actorId=" + request.actorId + " node=" + request.node + " inputId=" + request.inputId;
 			});
 		}
 
