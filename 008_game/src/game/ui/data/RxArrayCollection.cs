@@ -306,7 +306,7 @@ namespace game.ui.data
 				RxDataProviderEvent @event = new RxDataProviderEvent("itemAdded");
 				@event.data = value;
 				// The index is the source position, even while a filter is set.
-				@event.index = m_source.length - 1;
+				@event.index = (int)(m_source.length - 1);
 				dispatchEvent(@event);
 			}
 			

@@ -15,7 +15,7 @@ namespace game.ui3d.core
 	/// else its "type", chooses the kind:
 	///   "shape"  - an RxShape filled with "color" (0xRRGGBB);
 	///   "text"   - an RxTextLabelPrimitive ("textType" "input" gives an RxTextInput) styled from
-	///              "font", "size", "color", "align", "multiline", "wordWrap", "html" and filled
+	///              "font", "size", "color", "align", "multiline", "wordWrap", "width", "height", "html" and filled
 	///              from "localeId" or "text";
 	///   "bitmap" - an RxBitmap showing "url", nine-sliced when "scale9Grid" is [left, top, width,
 	///              height];
@@ -117,6 +117,10 @@ namespace game.ui3d.core
 			if (Has(childInfo, "width"))
 			{
 				label.width = PSConverter.ToNumber(Get(childInfo, "width"));
+			}
+			if (Has(childInfo, "height"))
+			{
+				label.height = PSConverter.ToNumber(Get(childInfo, "height"));
 			}
 			if (Has(childInfo, "html"))
 			{

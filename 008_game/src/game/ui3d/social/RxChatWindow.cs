@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using _root;
+using engine.core;
 using engine.social;
 using game.ui.data;
 using game.ui.events;
@@ -185,6 +186,7 @@ namespace game.ui3d.social
 				UpdateSelectedTab();
 			}
 			bool shown = IsTabSelected(gukey) && stage != null && m_state != STATE_COLLAPSED;
+			RxLog.Info("RxChatWindow: message in " + gukey + (shown ? ", shown" : ", kept"), new { from = message.from, message = message.message });
 			if (shown && m_messageList != null)
 			{
 				// The newest message is at the end of the list.
