@@ -12,16 +12,26 @@ namespace Elrato.Tests.App
 		{
 			using (HostRun run = HostRun.ToWelcomeScreen())
 			{
-				Thread.Sleep(3000); // the welcome screen fades its content and settings bar in
-				run.Input("tap 662 58");
-				Thread.Sleep(2000); // the options panel shows
-				run.Input("tap 193 223");
-				Thread.Sleep(1000);
+				// The welcome screen fades its content and settings bar in, the panel then lays its parts out: each tap is
+				// repeated until the log shows what it opens.
+				TapUntil(run, "tap 662 58", "RxOptionsDialog: shown");
+				TapUntil(run, "tap 193 223", "RxOptionsDialog: language list open");
 				run.Input("tap 360 370");
 				run.WaitFor("set locale fr");
 				run.WaitFor("binary/localization/fr/strings.bcsv");
 				run.WaitFor("RxLocalizationManager.OnLocaleAssetsLoaded");
 				Assert.Empty(run.Errors);
+			}
+		}
+
+		static void TapUntil(HostRun run, string tap, string logLine)
+		{
+			for (int i = 0; run.Lines(logLine).Count == 0; i++)
+			{
+				Assert.True(i < 10, "no \"" + logLine + "\" after " + tap);
+				run.Input(tap);
+				for (int wait = 0; wait < 10 && run.Lines(logLine).Count == 0; wait++)
+					Thread.Sleep(300);
 			}
 		}
 

@@ -336,6 +336,10 @@ namespace game.ui3d.dialogs
 		{
 			if (this.m_childrenCreated)
 			{
+				if (this.stage != null)
+				{
+					engine.core.RxLog.Info("RxOptionsDialog: shown");
+				}
 				if (this.m_soundCheckBox != null)
 				{
 					this.m_soundCheckBox.toggled = !engine.sound.RxSoundChannel.IsMute(0);
@@ -722,6 +726,7 @@ namespace game.ui3d.dialogs
 			{
 				// Opening or closing the language dropdown clears its tooltip.
 				this.m_languageDropdown.SetTooltip(null, "top", null, null, null, null, -1, 0.4, 0u);
+				engine.core.RxLog.Info("RxOptionsDialog: language list " + @event.type);
 			}
 		}
 		public override void Render(game.ui3d.graphics.utils.RxUIRenderState renderState, bool layoutOnly)
