@@ -18,19 +18,23 @@ namespace Server.Game
 		/// <summary>What a job's file sends once the player's hero has entered a map (its balances, its bag ...).</summary>
 		public static event Action<GameSession> HeroEntered;
 
-		/// <summary>Answers the client's message T with handler, which returns what the log shows of it.</summary>
+		/// <summary>Answers the client's message T with handler (after any handler registered before), which returns what the log shows of it.</summary>
 		public static void On<T>(Func<GameSession, T, string> handler) where T : RxNetMessageBase, new()
 		{
 			var probe = new T();
 			if (!probe.IsFixedSize())
 				Wire.FixedSizes.Remove(probe.GetId());
+			Func<GameSession, byte[], string> previous;
+			s_handlers.TryGetValue(probe.GetId(), out previous);
 			s_handlers[probe.GetId()] = (session, payload) =>
 			{
 				var message = new T();
 				var data = new ByteArray();
 				data.setRawArray(payload);
 				message.FromBinary(data, double.NaN);
-				return handler(session, message);
+				// Several jobs answer one message (a touch moves the hero, attacks, passes the pet hub's entrance): each in turn.
+				string read = previous == null ? "" : previous(session, payload), more = handler(session, message);
+				return read == "" || more == "" ? read + more : read + "; " + more;
 			};
 		}
 

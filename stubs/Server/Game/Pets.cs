@@ -1,0 +1,91 @@
+// Stands in for the game server's battle pets (game.messages.battlepets): the pet hub is on (the server tuning variable
+// battlePetsEnabled, sent when the hero enters a map); in the town the pet hub's entrance stands (the town spawner.csv
+// row with an onInteractionSequence, created as a neutral actor beside the hero), and the hero's interaction with it
+// plays that sequence on the hero (RxSimulation_QueueSequenceOnTargets), which takes the client into the pet hub. The player's pets are the
+// first row of each group of battlepets.csv (csvRow as the client counts rows: the header is row 0); the pets' state is
+// sent when the client asks (RxBattlePets_PetsStateRequestMessage) and after a summon. A summon of a pet the player has
+// is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE).
+using System.Collections.Generic;
+using System.Linq;
+using game.messages.battlepets;
+using game.messages.gamedata;
+using game.messages.simulation;
+
+namespace Server.Game
+{
+	public sealed partial class Player
+	{
+		/// <summary>The player's pets, by group: their battlepets.csv row (as the client counts rows).</summary>
+		public readonly Dictionary<string, int> Pets = Tables.Rows("battlepets.csv").Select((row, i) => new { group = row["group"], csvRow = i + 1 })
+			.GroupBy(pet => pet.group).ToDictionary(group => group.Key, group => group.First().csvRow);
+	}
+
+	internal sealed partial class GameSession
+	{
+		/// <summary>The pet hub's entrance actor in the town (its actor id follows the hero's).</summary>
+		private const int PetHubActorId = 90;
+		/// <summary>Where it stands: beside the hero, who starts at the town's origin.</summary>
+		private const double PetHubX = 300;
+
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RegisterPets()
+		{
+			HeroEntered += session =>
+			{
+				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1 }, "battlePetsEnabled=1");
+				var entrance = session.PetHubEntrance();
+				if (entrance != null)
+					session.Send(new RxSimulation_CreateActorMessage
+					{
+						actorId = PetHubActorId, actorType = (uint)RxSimulation_ActorType.noncombat, entitySpawner = entrance["name"],
+						entityId = entrance["name"], entityItem = string.Empty, abilityName = string.Empty, className = string.Empty,
+						playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = 1, healthMax = 1, entityX = PetHubX, entityY = 0, entityAngle = 0, entitySpeed = 0,
+						lifetimeRemaining = 0, maxLifetime = 0, clickable = 1, team = (uint)RxSimulation_ActorTeam.neutral,
+					}, "actorId=" + PetHubActorId + " spawner=" + entrance["name"]);
+			};
+			// The hero interacts with the pet hub's entrance (a touch on it).
+			On<RxSimulation_PlayerInputMessage>((session, request) =>
+			{
+				var entrance = session.PetHubEntrance();
+				if (entrance == null || request.actorId != PetHubActorId || request.buttonName != RxSimulation_PlayerInputMessage.BUTTON_INTERACT)
+					return "";
+				var sequence = new RxSimulation_QueueSequenceOnTargets { seqName = entrance["onInteractionSequence"], start = 1, isImmediate = 1,
+					targetActorId = HeroActorId, originActorId = PetHubActorId, interactorId = HeroActorId, abilityId = 65535, eventUniqueId = string.Empty };
+				sequence.actorIds.push(HeroActorId);
+				session.Send(sequence, "seqName=" + sequence.seqName + " on the hero (" + entrance["name"] + ")");
+				return "pet hub entrance";
+			});
+			On<RxBattlePets_PetsStateRequestMessage>((session, request) =>
+			{
+				session.SendPets();
+				return "";
+			});
+			On<RxBattlePets_PetSummonRequestMessage>((session, request) =>
+			{
+				bool owned = session.Player.Pets.ContainsKey(request.petGroup);
+				session.Send(new RxBattlePets_PetSummonResponseMessage { request = request,
+					response = (uint)(owned ? RxBattlePets_PetSummonResponse.SUCCESS : RxBattlePets_PetSummonResponse.FAILURE) },
+					"petGroup=" + request.petGroup + (owned ? " SUCCESS" : " FAILURE (not the player's)"));
+				if (owned)
+					session.SendPets();
+				return "petGroup=" + request.petGroup;
+			});
+		}
+
+		/// <summary>The town's pet hub entrance: the player's map's spawner row with an interaction sequence, if any.</summary>
+		private Dictionary<string, string> PetHubEntrance()
+		{
+			if (Player.Map == null || Player.Map == "none")
+				return null;
+			return Tables.Rows("maps/" + Player.Map + "/spawner.csv").Find(row => !string.IsNullOrEmpty(row["onInteractionSequence"]));
+		}
+
+		private void SendPets()
+		{
+			var state = new RxBattlePets_PetsStateMessage();
+			foreach (var pet in Player.Pets)
+				state.petsState.push(new RxBattlePets_PetState { id = Tables.Rows("battlepets.csv")[pet.Value - 1]["id"], csvRow = pet.Value, maxQuality = string.Empty });
+			Send(state, "pets=" + string.Join(",", Player.Pets.Keys));
+		}
+	}
+}
