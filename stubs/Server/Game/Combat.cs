@@ -1,11 +1,15 @@
 // Stands in for the game server: combat in a dungeon. When the hero enters a map of type "level" (levels.csv), the
 // map's monsters (every row of maps/<map>/spawner.csv that is not the hero) are created
-// (RxSimulation_CreateActorMessage), at full health. The hero's attack on one (RxSimulation_PlayerInputMessage,
+// (RxSimulation_CreateActorMessage), at full health, where the map's layout.xml places their spawner (the client takes
+// the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage,
 // BUTTON_ATTACK) takes the attack1 damage of the hero's ability (abilities.csv, abilitySword) off its health
 // (RxSimulation_ActorHealthUpdateMessage); at no health it dies (the client reads its death from that update) and the
 // hero is awarded its experience (RxSimulation_HeroAwardedXP).
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using game.messages.simulation;
 
 namespace Server.Game
@@ -46,17 +50,19 @@ namespace Server.Game
 			if (level == null || level["type"] != "level")
 				return;
 			int actorId = FirstMonsterId;
+			var layout = XElement.Load(Path.Combine(Tables.Folder, "maps", Player.Map, "layout.xml")).Elements("entity");
 			foreach (var spawner in Tables.Rows("maps/" + Player.Map + "/spawner.csv"))
 			{
 				if (spawner["type"] == "hero")
 					continue;
+				var entity = layout.FirstOrDefault(e => (string)e.Attribute("spawner") == spawner["name"]);
 				var monster = new RxSimulation_CreateActorMessage
 				{
 					actorId = actorId, actorType = (uint)RxSimulation_ActorType.grunt, entitySpawner = spawner["name"],
 					entityId = spawner["name"], entityItem = string.Empty, abilityName = string.Empty,
 					className = string.Empty, playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = MonsterHealth,
-					healthMax = MonsterHealth, entityX = 0, entityY = 0, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0,
-					maxLifetime = 0, clickable = 1, faction = 1, team = 1,
+					healthMax = MonsterHealth, entityX = (double?)entity?.Attribute("x") ?? 0, entityY = (double?)entity?.Attribute("y") ?? 0, spawnNode = -1, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0,
+					maxLifetime = 0, clickable = 1, faction = 1, team = (uint)RxSimulation_ActorTeam.enemy,
 				};
 				Send(monster, "actorId=" + actorId + " spawner=" + spawner["name"] + " character=" + spawner["character"] + " health=" + MonsterHealth);
 				Player.Monsters[actorId++] = MonsterHealth;

@@ -24,13 +24,16 @@ namespace Server.Game
 			var probe = new T();
 			if (!probe.IsFixedSize())
 				Wire.FixedSizes.Remove(probe.GetId());
+			// A second handler of the same message (another job's) runs after the first.
+			s_handlers.TryGetValue(probe.GetId(), out var first);
 			s_handlers[probe.GetId()] = (session, payload) =>
 			{
 				var message = new T();
 				var data = new ByteArray();
 				data.setRawArray(payload);
 				message.FromBinary(data, double.NaN);
-				return handler(session, message);
+				string fields = first == null ? null : first(session, payload);
+				return fields == null ? handler(session, message) : fields + "; " + handler(session, message);
 			};
 		}
 

@@ -1190,7 +1190,7 @@ namespace game.actor
 				int xpIncrementLevel,
 				int spawnNode, int faction)
 		{
-			InitializeActorState(view, gameCamera, x, y, maxLifetime, triggerX, triggerY, ownerId, angle, idlePath, spawnerName, RxSimulation_ActorTeam.friendly, faction, level, xpIncrementLevel, spawnNode, 0, null);
+			InitializeActorState(view, gameCamera, x, y, maxLifetime, triggerX, triggerY, ownerId, angle, idlePath, spawnerName, RxSimulation_ActorTeam.friendly, faction, level, xpIncrementLevel, spawnNode, 0, this is RxHeroLocal ? "mouse" : null);
 
 			InitializeHeroMembers();
 			DispatchHeroInitialization();
