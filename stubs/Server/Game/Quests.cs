@@ -3,8 +3,8 @@
 // RxGameData_RequestMessage, answered as JSON of column to cell), the hero's quests and the mission slots.
 // When the hero enters a map, each quest of the table is sent with its state (RxQuest_QuestStateChanged); a quest in
 // progress whose map the hero has entered is thereby done: it is sent complete and its reward items (gold) go to the
-// balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission whose quests
-// are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
+// balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission is available
+// until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
 // accepts a mission in a slot or completes it (its reward to the balance, the completed list sent again); one the player
 // can't do is answered with its failing result and nothing changes.
 using System.Collections.Generic;
@@ -33,7 +33,7 @@ namespace Server.Game
 		public static readonly (string Id, string Map, Dictionary<string, string> Row)[] Table =
 		{
 			("visit_dungeon", "b01m001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_PROXIMITY_LOCATION }, { "quantity", "1" },
-				{ "descriptionTextId", "quest_visit_dungeon_description" }, { "rewardItems", "100_gold" }, { "category", "main" }, { "spawnerTargets", "" }, { "entityTargets", "" },
+				{ "descriptionTextId", "quest_visit_dungeon_description" }, { "rewardItems", "100 gold" }, { "knightRewardItems", "" }, { "category", "main" }, { "spawnerTargets", "" }, { "entityTargets", "" },
 				{ "startDialogSequence", "" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
 		};
 
@@ -43,9 +43,9 @@ namespace Server.Game
 		{
 			("unlock_shop", 0, new[] { "visit_dungeon" }, new Dictionary<string, string> { { "type", "mission" }, { "taskType", "quest" },
 				{ "taskArgument", "visit_dungeon" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_unlock_shop_title" },
-				{ "uiDescription", "mission_unlock_shop_description" }, { "uiIcon", "" }, { "rewardItems", "50_gold" },
+				{ "uiDescription", "mission_unlock_shop_description" }, { "uiIcon", "" }, { "rewardItems", "50 gold" }, { "knightRewardItems", "" },
 				{ "tutorial", "newgame" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
-				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
+				{ "gotoPanel", "" }, { "group", "main" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" } }),
 		};
 
@@ -57,10 +57,10 @@ namespace Server.Game
 			return row == null ? string.Empty : JsonSerializer.Serialize(row);
 		}
 
-		/// <summary>The gold of a reward list ("100_gold,...": count_item).</summary>
+		/// <summary>The gold of a reward list ("100 gold,...": count item).</summary>
 		public static int Gold(string rewardItems)
 		{
-			return rewardItems.Split(',').Where(item => item.EndsWith("_gold")).Sum(item => int.Parse(item.Substring(0, item.IndexOf('_'))));
+			return rewardItems.Split(',').Where(item => item.EndsWith(" gold")).Sum(item => int.Parse(item.Substring(0, item.IndexOf(' '))));
 		}
 	}
 
@@ -96,7 +96,7 @@ namespace Server.Game
 				uint result = mission.Id == null ? RxMission_MissionOperationResult.INVALID_MISSION
 					: player.CompletedMissions.Contains(mission.Id) ? RxMission_MissionOperationResult.ALREADY_COMPLETED
 					: request.operation == RxMission_OperationRequest.OP_ACCEPT ? (player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
-					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
+					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.MissionSlots[mission.Slot] == mission.Id && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACCEPT)
 					player.MissionSlots[mission.Slot] = mission.Id;
@@ -122,7 +122,8 @@ namespace Server.Game
 				? RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION : RxMission_SlotStateUpdateMessage.STATE_IN_PROGRESS;
 		}
 
-		/// <summary>The completed missions, then each mission slot: its mission while not completed, else empty.</summary>
+		/// <summary>The completed missions, then each mission slot: its mission while not completed (available until accepted),
+		/// else empty.</summary>
 		private void SendMissions()
 		{
 			var completed = new RxMission_CompletedMissionsUpdate { pageIndex = 0, numPages = 1 };
@@ -135,7 +136,7 @@ namespace Server.Game
 				if (!Player.CompletedMissions.Contains(mission.Id))
 				{
 					slot.missionId = mission.Id;
-					slot.state = MissionState(mission.QuestIds);
+					slot.state = Player.MissionSlots[mission.Slot] == mission.Id ? MissionState(mission.QuestIds) : RxMission_SlotStateUpdateMessage.STATE_AVAILABLE;
 					foreach (string id in mission.QuestIds.Where(id => Player.Quests.GetValueOrDefault(id) == RxQuest_QuestStateChanged.STATE_COMPLETE))
 						slot.completedQuestIds.push(id);
 					slot.taskCount = (uint)slot.completedQuestIds.length;

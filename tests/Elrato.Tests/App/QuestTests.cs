@@ -5,17 +5,24 @@ namespace Elrato.Tests.App
 	public class QuestTests
 	{
 		// Entering the town, the hero gets the stand-in's quest (its row from the server-hosted quest table) and the
-		// mission slot that holds it, and the client takes both in with no error.
+		// mission slot that holds it, available; the HUD's mission icon opens the mission info dialog, whose button
+		// accepts the mission: the server answers it started and the slot goes in progress, with no error.
 		[Fact]
-		public void Play_GivesTheQuestAndItsMission()
+		public void Play_GivesTheQuestAndItsMission_TheMissionDialogStartsIt()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("server: [game] -> 47676 message (20 bytes) questId=visit_dungeon state=1 (in progress)", 60);
-				run.WaitForAny("server: [game] -> 6028 message (21 bytes) slot=0 missionId=unlock_shop state=2");
+				run.WaitForAny("server: [game] -> 6028 message (21 bytes) slot=0 missionId=unlock_shop state=1");
 				run.WaitForAny("nameSpace=mission name=\"unlock_shop\" data={");
 				run.WaitForAny("GameState = rendering", 60);
+				run.WaitFor("firstLoad=true"); // the client's load report, once the loading screen is gone
+				run.Input("tap 85 720"); // the HUD's mission icon 0
+				System.Threading.Thread.Sleep(3000); // the dialog logs nothing as it opens
+				run.Input("tap 360 857"); // the dialog's accept button
+				run.WaitFor("server: [game] -> 43136 message (18 bytes) missionId=unlock_shop slot=0 result=0", 20);
+				run.WaitForAny("server: [game] -> 6028 message (21 bytes) slot=0 missionId=unlock_shop state=2", 10);
 				Assert.Empty(run.Errors);
 			}
 		}
