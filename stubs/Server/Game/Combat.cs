@@ -79,6 +79,7 @@ namespace Server.Game
 			if (health > 0)
 				return;
 			Player.Monsters.Remove(actorId);
+			MonsterKilled?.Invoke(this, actorId);
 			int xp = MonsterXp;
 			Player.Experience += xp;
 			Send(new RxSimulation_HeroAwardedXP { actorId = actorId, xp = xp, type = RxSimulation_HeroAwardedXP.XP_TYPE_ACTOR_KILLED },

@@ -2,7 +2,8 @@
 // of them (the server-hosted "quest", "mission" and "missionschedule" tables the client asks for a row at a time with
 // RxGameData_RequestMessage, answered as JSON of column to cell), the hero's quests and the mission slots.
 // When the hero enters a map, each quest of the table is sent with its state (RxQuest_QuestStateChanged); a quest in
-// progress whose map the hero has entered is thereby done: it is sent complete and its reward items (gold) go to the
+// progress whose map the hero has entered is thereby done (a kill quest: once a monster of its targets dies there,
+// RxSimulation_ActorTriggeredQuest names the actor): it is sent complete and its reward items (gold) go to the
 // balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission is available
 // until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
 // accepts a mission in a slot or completes it (its reward to the balance, the completed list sent again); one the player
@@ -29,11 +30,15 @@ namespace Server.Game
 	/// <summary>The server's quest and mission tables.</summary>
 	public static class Quests
 	{
-		/// <summary>The quests: the map where the hero does each one (entering it), and its row of the "quest" table.</summary>
+		/// <summary>The quests: the map where the hero does each one (entering it, or for a kill quest killing a monster of
+		/// its spawnerTargets there), and its row of the "quest" table.</summary>
 		public static readonly (string Id, string Map, Dictionary<string, string> Row)[] Table =
 		{
 			("visit_dungeon", "b01m001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_PROXIMITY_LOCATION }, { "quantity", "1" },
 				{ "descriptionTextId", "quest_visit_dungeon_description" }, { "rewardItems", "100 gold" }, { "knightRewardItems", "" }, { "category", "main" }, { "spawnerTargets", "" }, { "entityTargets", "" },
+				{ "startDialogSequence", "" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
+			("kill_grunt", "b01m001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_KILL }, { "quantity", "1" },
+				{ "descriptionTextId", "quest_kill_grunt_description" }, { "rewardItems", "100 gold" }, { "knightRewardItems", "" }, { "category", "main" }, { "spawnerTargets", "Grunt" }, { "entityTargets", "" },
 				{ "startDialogSequence", "" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
 		};
 
@@ -44,7 +49,7 @@ namespace Server.Game
 			("unlock_shop", 0, new[] { "visit_dungeon" }, new Dictionary<string, string> { { "type", "mission" }, { "taskType", "quest" },
 				{ "taskArgument", "visit_dungeon" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_unlock_shop_title" },
 				{ "uiDescription", "mission_unlock_shop_description" }, { "uiIcon", "" }, { "rewardItems", "50 gold" }, { "knightRewardItems", "" },
-				{ "tutorial", "newgame" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "tutorial", "newgame" }, { "uiIntroDialogSequence", "unlock_shop_intro_1" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "main" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" } }),
 		};
@@ -77,16 +82,25 @@ namespace Server.Game
 					uint state;
 					if (!player.Quests.TryGetValue(quest.Id, out state))
 						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
-					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map)
-					{
-						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_COMPLETE;
-						player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += Quests.Gold(quest.Row["rewardItems"]);
-						session.SendBalances();
-					}
-					session.Send(new RxQuest_QuestStateChanged { questId = quest.Id, state = state, taskProgess = state == RxQuest_QuestStateChanged.STATE_COMPLETE ? 1 : 0 },
-						"questId=" + quest.Id + " state=" + state + (state == RxQuest_QuestStateChanged.STATE_COMPLETE ? " (complete, reward " + quest.Row["rewardItems"] + ")" : " (in progress)"));
+					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map && quest.Row["type"] != RxQuest_StateRecord.TASK_TYPE_STRING_KILL)
+						session.CompleteQuest(quest.Id, quest.Row);
+					else
+						session.SendQuest(quest.Id, state, quest.Row);
 				}
 				session.SendMissions();
+			};
+			// A monster's death on a kill quest's map (the spawner of one of its targets) completes it: the server tells
+			// which actor triggered it, then the quest's state and its reward.
+			MonsterKilled += (session, actorId) =>
+			{
+				string spawner = Tables.Rows("maps/" + session.Player.Map + "/spawner.csv").Where(row => row["type"] != "hero").ElementAt(actorId - FirstMonsterId)["name"];
+				foreach (var quest in Quests.Table.Where(q => q.Map == session.Player.Map && q.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_KILL
+					&& q.Row["spawnerTargets"].Split(',').Contains(spawner) && session.Player.Quests.GetValueOrDefault(q.Id) == RxQuest_QuestStateChanged.STATE_IN_PROGRESS))
+				{
+					session.Send(new RxSimulation_ActorTriggeredQuest { actorId = actorId, questId = quest.Id }, "actorId=" + actorId + " questId=" + quest.Id);
+					session.CompleteQuest(quest.Id, quest.Row);
+					session.SendMissions();
+				}
 			};
 
 			On<RxMission_OperationRequest>((session, request) =>
@@ -112,6 +126,25 @@ namespace Server.Game
 				session.SendMissions();
 				return "operation=" + request.operation + " missionId=" + request.missionId + " slot=" + request.slot;
 			});
+		}
+
+		/// <summary>A monster of the player's map has died: its actor id, which Combat.cs gives the map's spawners in their
+		/// order from FirstMonsterId on (Combat.cs raises it).</summary>
+		public static event System.Action<GameSession, int> MonsterKilled;
+
+		/// <summary>The quest done: complete, its reward's gold to the balance.</summary>
+		private void CompleteQuest(string id, Dictionary<string, string> row)
+		{
+			Player.Quests[id] = RxQuest_QuestStateChanged.STATE_COMPLETE;
+			Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += Quests.Gold(row["rewardItems"]);
+			SendBalances();
+			SendQuest(id, RxQuest_QuestStateChanged.STATE_COMPLETE, row);
+		}
+
+		private void SendQuest(string id, uint state, Dictionary<string, string> row)
+		{
+			Send(new RxQuest_QuestStateChanged { questId = id, state = state, taskProgess = state == RxQuest_QuestStateChanged.STATE_COMPLETE ? 1 : 0 },
+				"questId=" + id + " state=" + state + (state == RxQuest_QuestStateChanged.STATE_COMPLETE ? " (complete, reward " + row["rewardItems"] + ")" : " (in progress)"));
 		}
 
 		/// <summary>A mission's slot state from its quests: pending completion once all are complete, else in progress.</summary>

@@ -5,10 +5,11 @@ namespace Elrato.Tests.App
 	public class QuestTests
 	{
 		// Entering the town, the hero gets the stand-in's quest (its row from the server-hosted quest table) and the
-		// mission slot that holds it, available; the HUD's mission icon opens the mission info dialog, whose button
-		// accepts the mission: the server answers it started and the slot goes in progress, with no error.
+		// mission slot that holds it, available; the HUD's mission icon plays the mission's intro conversation, then opens
+		// the mission info dialog, whose button accepts the mission: the server answers it started and the slot goes in
+		// progress, with no error.
 		[Fact]
-		public void Play_GivesTheQuestAndItsMission_TheMissionDialogStartsIt()
+		public void Play_GivesTheQuestAndItsMission_TheMissionIconStartsIt()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
@@ -18,8 +19,13 @@ namespace Elrato.Tests.App
 				run.WaitForAny("nameSpace=mission name=\"unlock_shop\" data={");
 				run.WaitForAny("GameState = rendering", 60);
 				run.WaitFor("firstLoad=true"); // the client's load report, once the loading screen is gone
-				run.Input("tap 85 720"); // the HUD's mission icon 0
-				System.Threading.Thread.Sleep(3000); // the dialog logs nothing as it opens
+				// The dialogs log nothing as they open: the taps wait a little for each.
+				run.Input("tap 85 720"); // the HUD's mission icon 0: the mission's intro conversation (questtext.csv)
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 1163"); // continue: its second message
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 1163"); // continue: the conversation ends, the mission info dialog opens
+				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 360 857"); // the dialog's accept button
 				run.WaitFor("server: [game] -> 43136 message (18 bytes) missionId=unlock_shop slot=0 result=0", 20);
 				run.WaitForAny("server: [game] -> 6028 message (21 bytes) slot=0 missionId=unlock_shop state=2", 10);

@@ -218,7 +218,7 @@ namespace game.ui3d.quest
 					// After this loop, dataIndex holds the list position of the last prereq
 					// checked, or -1 if that one is not listed. Each listed prereq is queued for
 					// removal 2 seconds later, so positions computed now can shift afterwards.
-					foreach (string preReqQuestId in preReqs)
+					foreach (string preReqQuestId in preReqs ?? new _root.Array())
 					{
 						dataIndex = this.m_questData.GetIndexOfItem(preReqQuestId);
 						if (dataIndex != -1)
