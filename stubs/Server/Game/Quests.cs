@@ -2,9 +2,10 @@
 // of them (the server-hosted "quest", "mission" and "missionschedule" tables the client asks for a row at a time with
 // RxGameData_RequestMessage, answered as JSON of column to cell), the hero's quests and the mission slots.
 // When the hero enters a map, each quest of the table is sent with its state (RxQuest_QuestStateChanged); a quest in
-// progress whose map the hero has entered is thereby done: it is sent complete and its reward items (gold) go to the
-// balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission whose quests
-// are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
+// progress whose map the hero has entered is thereby done (a kill quest: once a monster of its targets dies there,
+// RxSimulation_ActorTriggeredQuest names the actor): it is sent complete and its reward items (gold) go to the
+// balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission is available
+// until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
 // accepts a mission in a slot or completes it (its reward to the balance, the completed list sent again); one the player
 // can't do is answered with its failing result and nothing changes.
 using System.Collections.Generic;
@@ -29,11 +30,15 @@ namespace Server.Game
 	/// <summary>The server's quest and mission tables.</summary>
 	public static class Quests
 	{
-		/// <summary>The quests: the map where the hero does each one (entering it), and its row of the "quest" table.</summary>
+		/// <summary>The quests: the map where the hero does each one (entering it, or for a kill quest killing a monster of
+		/// its spawnerTargets there), and its row of the "quest" table.</summary>
 		public static readonly (string Id, string Map, Dictionary<string, string> Row)[] Table =
 		{
 			("visit_dungeon", "b01m001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_PROXIMITY_LOCATION }, { "quantity", "1" },
-				{ "descriptionTextId", "quest_visit_dungeon_description" }, { "rewardItems", "100_gold" }, { "category", "main" }, { "spawnerTargets", "" }, { "entityTargets", "" },
+				{ "descriptionTextId", "quest_visit_dungeon_description" }, { "rewardItems", "100 gold" }, { "knightRewardItems", "" }, { "category", "main" }, { "spawnerTargets", "" }, { "entityTargets", "" },
+				{ "startDialogSequence", "" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
+			("kill_grunt", "b01m001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_KILL }, { "quantity", "1" },
+				{ "descriptionTextId", "quest_kill_grunt_description" }, { "rewardItems", "100 gold" }, { "knightRewardItems", "" }, { "category", "main" }, { "spawnerTargets", "Grunt" }, { "entityTargets", "" },
 				{ "startDialogSequence", "" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
 		};
 
@@ -43,9 +48,9 @@ namespace Server.Game
 		{
 			("unlock_shop", 0, new[] { "visit_dungeon" }, new Dictionary<string, string> { { "type", "mission" }, { "taskType", "quest" },
 				{ "taskArgument", "visit_dungeon" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_unlock_shop_title" },
-				{ "uiDescription", "mission_unlock_shop_description" }, { "uiIcon", "" }, { "rewardItems", "50_gold" },
-				{ "tutorial", "newgame" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
-				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
+				{ "uiDescription", "mission_unlock_shop_description" }, { "uiIcon", "" }, { "rewardItems", "50 gold" }, { "knightRewardItems", "" },
+				{ "tutorial", "newgame" }, { "uiIntroDialogSequence", "unlock_shop_intro_1" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "" }, { "group", "main" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" } }),
 		};
 
@@ -57,10 +62,10 @@ namespace Server.Game
 			return row == null ? string.Empty : JsonSerializer.Serialize(row);
 		}
 
-		/// <summary>The gold of a reward list ("100_gold,...": count_item).</summary>
+		/// <summary>The gold of a reward list ("100 gold,...": count item).</summary>
 		public static int Gold(string rewardItems)
 		{
-			return rewardItems.Split(',').Where(item => item.EndsWith("_gold")).Sum(item => int.Parse(item.Substring(0, item.IndexOf('_'))));
+			return rewardItems.Split(',').Where(item => item.EndsWith(" gold")).Sum(item => int.Parse(item.Substring(0, item.IndexOf(' '))));
 		}
 	}
 
@@ -77,16 +82,25 @@ namespace Server.Game
 					uint state;
 					if (!player.Quests.TryGetValue(quest.Id, out state))
 						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
-					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map)
-					{
-						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_COMPLETE;
-						player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += Quests.Gold(quest.Row["rewardItems"]);
-						session.SendBalances();
-					}
-					session.Send(new RxQuest_QuestStateChanged { questId = quest.Id, state = state, taskProgess = state == RxQuest_QuestStateChanged.STATE_COMPLETE ? 1 : 0 },
-						"questId=" + quest.Id + " state=" + state + (state == RxQuest_QuestStateChanged.STATE_COMPLETE ? " (complete, reward " + quest.Row["rewardItems"] + ")" : " (in progress)"));
+					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map && quest.Row["type"] != RxQuest_StateRecord.TASK_TYPE_STRING_KILL)
+						session.CompleteQuest(quest.Id, quest.Row);
+					else
+						session.SendQuest(quest.Id, state, quest.Row);
 				}
 				session.SendMissions();
+			};
+			// A monster's death on a kill quest's map (the spawner of one of its targets) completes it: the server tells
+			// which actor triggered it, then the quest's state and its reward.
+			MonsterKilled += (session, actorId) =>
+			{
+				string spawner = Tables.Rows("maps/" + session.Player.Map + "/spawner.csv").Where(row => row["type"] != "hero").ElementAt(actorId - FirstMonsterId)["name"];
+				foreach (var quest in Quests.Table.Where(q => q.Map == session.Player.Map && q.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_KILL
+					&& q.Row["spawnerTargets"].Split(',').Contains(spawner) && session.Player.Quests.GetValueOrDefault(q.Id) == RxQuest_QuestStateChanged.STATE_IN_PROGRESS))
+				{
+					session.Send(new RxSimulation_ActorTriggeredQuest { actorId = actorId, questId = quest.Id }, "actorId=" + actorId + " questId=" + quest.Id);
+					session.CompleteQuest(quest.Id, quest.Row);
+					session.SendMissions();
+				}
 			};
 
 			On<RxMission_OperationRequest>((session, request) =>
@@ -96,7 +110,7 @@ namespace Server.Game
 				uint result = mission.Id == null ? RxMission_MissionOperationResult.INVALID_MISSION
 					: player.CompletedMissions.Contains(mission.Id) ? RxMission_MissionOperationResult.ALREADY_COMPLETED
 					: request.operation == RxMission_OperationRequest.OP_ACCEPT ? (player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
-					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
+					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.MissionSlots[mission.Slot] == mission.Id && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACCEPT)
 					player.MissionSlots[mission.Slot] = mission.Id;
@@ -114,6 +128,25 @@ namespace Server.Game
 			});
 		}
 
+		/// <summary>A monster of the player's map has died: its actor id, which Combat.cs gives the map's spawners in their
+		/// order from FirstMonsterId on (Combat.cs raises it).</summary>
+		public static event System.Action<GameSession, int> MonsterKilled;
+
+		/// <summary>The quest done: complete, its reward's gold to the balance.</summary>
+		private void CompleteQuest(string id, Dictionary<string, string> row)
+		{
+			Player.Quests[id] = RxQuest_QuestStateChanged.STATE_COMPLETE;
+			Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += Quests.Gold(row["rewardItems"]);
+			SendBalances();
+			SendQuest(id, RxQuest_QuestStateChanged.STATE_COMPLETE, row);
+		}
+
+		private void SendQuest(string id, uint state, Dictionary<string, string> row)
+		{
+			Send(new RxQuest_QuestStateChanged { questId = id, state = state, taskProgess = state == RxQuest_QuestStateChanged.STATE_COMPLETE ? 1 : 0 },
+				"questId=" + id + " state=" + state + (state == RxQuest_QuestStateChanged.STATE_COMPLETE ? " (complete, reward " + row["rewardItems"] + ")" : " (in progress)"));
+		}
+
 		/// <summary>A mission's slot state from its quests: pending completion once all are complete, else in progress.</summary>
 		private uint MissionState(string[] questIds)
 		{
@@ -122,7 +155,8 @@ namespace Server.Game
 				? RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION : RxMission_SlotStateUpdateMessage.STATE_IN_PROGRESS;
 		}
 
-		/// <summary>The completed missions, then each mission slot: its mission while not completed, else empty.</summary>
+		/// <summary>The completed missions, then each mission slot: its mission while not completed (available until accepted),
+		/// else empty.</summary>
 		private void SendMissions()
 		{
 			var completed = new RxMission_CompletedMissionsUpdate { pageIndex = 0, numPages = 1 };
@@ -135,7 +169,7 @@ namespace Server.Game
 				if (!Player.CompletedMissions.Contains(mission.Id))
 				{
 					slot.missionId = mission.Id;
-					slot.state = MissionState(mission.QuestIds);
+					slot.state = Player.MissionSlots[mission.Slot] == mission.Id ? MissionState(mission.QuestIds) : RxMission_SlotStateUpdateMessage.STATE_AVAILABLE;
 					foreach (string id in mission.QuestIds.Where(id => Player.Quests.GetValueOrDefault(id) == RxQuest_QuestStateChanged.STATE_COMPLETE))
 						slot.completedQuestIds.push(id);
 					slot.taskCount = (uint)slot.completedQuestIds.length;
