@@ -1779,7 +1779,7 @@ namespace game
 						{
 							if (m_itemClickCallback != null)
 							{
-								(m_itemClickCallback).DynamicInvoke(itemSlot, this);
+								_root.Function.apply(m_itemClickCallback, null, _root.Array_fn.Array(itemSlot, this));
 							}
 						}
 						else

@@ -1,6 +1,6 @@
 // Stands in for the game server's inventory (game.messages.inventory): the hero's starting gear in the bag, and the
 // moves of items between the bag and the equipment inventory. On entering a map the player gets a sword and a plate
-// armour in the bag the first time (then the equipment inventory as the player left it); an
+// armour in the bag the first time (then the vault and the equipment inventories as the player left them); an
 // RxInventory_SwapInventoryItemsByIndexMessage (the client's equip, unequip and bag moves) swaps the two slots in the
 // player's state and is answered with the RxInventory_InventoryUpdateMessage of each inventory it touched.
 using System.Linq;
@@ -13,6 +13,8 @@ namespace Server.Game
 	{
 		/// <summary>The hero's equipment inventory (knightEquipment): the net id of the item in each slot, 0 for an empty one.</summary>
 		public readonly uint[] Equipment = new uint[GameMessages.EquipmentSlots];
+		/// <summary>The vault and the equipment of the hero's other classes: empty slots, sent so the client holds each of its inventories.</summary>
+		public readonly uint[] Vault = new uint[Store.BagSlots], ArcherEquipment = new uint[GameMessages.EquipmentSlots], WizardEquipment = new uint[GameMessages.EquipmentSlots];
 		/// <summary>Whether the starting gear was given.</summary>
 		public bool Outfitted;
 	}
@@ -30,8 +32,21 @@ namespace Server.Game
 					session.Give("sword", 1);
 					session.Give("plate_armor", 1);
 				}
-				session.SendInventory(RxInventory_Type.knightEquipment);
+				foreach (uint type in new uint[] { RxInventory_Type.vault, RxInventory_Type.knightEquipment, RxInventory_Type.archerEquipment, RxInventory_Type.wizardEquipment })
+					session.SendInventory(type);
 			};
+
+			// The client asks for the description of each item it holds but does not know (on a new connection, the net ids
+			// it was sent are forgotten): answered with the item's description.
+			On<RxInventory_ItemRequest>((session, request) =>
+			{
+				if (!session.Player.Items.TryGetValue(request.id, out RxInventory_ItemDescription description))
+					return "refused: no item " + request.id;
+				string action = RxInventory_ItemAction.toString((int)request.action);
+				if (request.action == RxInventory_ItemAction.ACTION_UPDATE)
+					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = description }, "gukey=" + request.id + " item=" + description.summaryInfo.fullName);
+				return "action=" + action + " id=" + request.id;
+			});
 
 			On<RxInventory_SwapInventoryItemsByIndexMessage>((session, request) =>
 			{
@@ -49,10 +64,11 @@ namespace Server.Game
 			});
 		}
 
-		/// <summary>The slots of the player's inventory of a type: the bag or the equipment; none for another.</summary>
+		/// <summary>The slots of the player's inventory of a type.</summary>
 		private uint[] Inventory(uint type)
 		{
-			return type == RxInventory_Type.general ? Player.Bag : type == RxInventory_Type.knightEquipment ? Player.Equipment : null;
+			return type == RxInventory_Type.general ? Player.Bag : type == RxInventory_Type.vault ? Player.Vault : type == RxInventory_Type.knightEquipment ? Player.Equipment
+				: type == RxInventory_Type.archerEquipment ? Player.ArcherEquipment : type == RxInventory_Type.wizardEquipment ? Player.WizardEquipment : null;
 		}
 
 		private void SendInventory(uint type)

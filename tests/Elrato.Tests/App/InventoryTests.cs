@@ -6,7 +6,8 @@ namespace Elrato.Tests.App
 	{
 		// Play reaches the town; on the hero's entering, the stand-in gives the starting gear (a sword and a plate
 		// armour) into the bag and sends the bag and the (empty) equipment inventory the client's inventory manager
-		// keeps, with no error in the app's log.
+		// keeps; the client's requests for the items' descriptions are answered, and the HUD's items button opens the
+		// inventory panel, with no error in the app's log.
 		[Fact]
 		public void EnteringTheTown_TheHeroHoldsItsGear()
 		{
@@ -16,6 +17,12 @@ namespace Elrato.Tests.App
 				run.WaitFor("GameState = rendering", 60);
 				run.WaitForAny("RxInventory_InventoryUpdateMessage (35 bytes) playerIndex=0 inventoryType=general inventory=1000,1001 (30 slots)");
 				run.WaitForAny("inventoryType=knightEquipment inventory=");
+				// The client asks for the descriptions of the net ids it holds on the new connection.
+				run.WaitForAny("RxInventory_ItemRequest (13 bytes) action=ACTION_UPDATE id=1001");
+				// The HUD's items button opens the inventory panel, which lists the bag.
+				run.Input("tap 93 350");
+				run.WaitFor("Host: input tap 93 350");
+				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}
 		}
