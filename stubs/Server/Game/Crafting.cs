@@ -1,6 +1,6 @@
 // Stands in for the game server's crafting (game.messages.crafting): a recipe crafted at the forge
 // (RxCrafting_CraftRecipeRequest, its recipeId the client's row of craftingrecipes.csv) takes the marked material
-// (inputItem1, the item of inputItemGukeys1) from the player's bag and the recipe's price (the _special_forge offer
+// (the item of inputItemGukeys1 that meets inputItem1: that item, or equipment of the quality it names) from the player's bag and the recipe's price (the _special_forge offer
 // named by inputOfferName) from the balance, and gives outputItem1 to the bag; the RxCrafting_CraftRecipeResponse
 // carries the new item. A wrong recipe, a missing material or too little currency sets the response's failure flags
 // and changes nothing. When the hero enters a map the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type) is sent
@@ -26,7 +26,7 @@ namespace Server.Game
 				uint materialId = request.inputItemGukeys1.length > 0 ? request.inputItemGukeys1[0] : 0u;
 				RxInventory_ItemDescription material;
 				if (recipe != null && recipe["inputItem1"] != string.Empty
-					&& !(session.Player.Items.TryGetValue(materialId, out material) && material.summaryInfo.originalName == recipe["inputItem1"]))
+					&& !(session.Player.Items.TryGetValue(materialId, out material) && Satisfies(recipe["inputItem1"], material.summaryInfo.originalName)))
 					flags |= RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1;
 				if (cost != null && session.Player.Balances[cost.Currency] < cost.Price)
 					flags |= RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY;
@@ -53,6 +53,14 @@ namespace Server.Game
 				forge.slotData.state = RxInventoryEscrow_SlotData.STATE_IDLE;
 				session.Send(forge, "escrowType=forge slotIndex=0 state=idle");
 			};
+		}
+
+		/// <summary>Whether an item meets a recipe's input: the item itself, or for special_randomItem_&lt;quality&gt;Equipment an
+		/// equippable item (item.csv equipLevel set) of that quality.</summary>
+		private static bool Satisfies(string required, string item)
+		{
+			var row = Tables.Rows("item.csv").FirstOrDefault(r => r["name"] == item);
+			return required == item || row != null && row["equipLevel"] != string.Empty && required == "special_randomItem_" + row["quality"] + "Equipment";
 		}
 
 		/// <summary>Takes one of the item of this net id from the player: a stack loses one, a last one leaves the bag.</summary>

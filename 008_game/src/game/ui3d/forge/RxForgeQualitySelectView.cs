@@ -473,7 +473,7 @@ namespace game.ui3d.forge
 					c = RxCraftingManager.GetRowDataForRecipe(PSConverter.ToInt(a1[i]));
 					if (PSConverter.ToBoolean((object)c))
 					{
-						if (a2 >= c.craftingLevelMin && a2 <= c.craftingLevelMax && c.outputQuantity1 > -1)
+						if (PSBinaryOperation.GreaterThanOrEqualUIntObj(a2, c.craftingLevelMin) && PSBinaryOperation.LessThanOrEqualUIntObj(a2, c.craftingLevelMax) && PSBinaryOperation.GreaterThanObjInt(c.outputQuantity1, -1))
 						{
 							return _root.Object_fn.Object(new string[]{"row", "data"}, new object[]{a1[i], c});
 						}

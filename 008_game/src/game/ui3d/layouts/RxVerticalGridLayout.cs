@@ -228,7 +228,7 @@ namespace game.ui3d.layouts
 					
 					if ((object)content != null) {
 						var cells = content.GetChildren();
-						foreach (RxUI3DElement cell in cells) {
+						foreach (RxUI3DElement cell in cells ?? new _root.Vector<RxUI3DElement>()) {
 							if (m_autoSizeRendererWidth) { cell.width = m_itemWidth; }
 							if (m_autoSizeRendererHeight) { cell.height = m_itemHeight; }
 						}

@@ -1,0 +1,56 @@
+// Stands in for the game server's special events (game.messages.specialevents) and the panel times it keeps
+// (game.messages.persist). The server's schedule holds one event, the forge event, running from an hour ago for a day; its
+// announcement (announcement_id forge_event, the showpaneltimes.csv row the client's timed dialogs show in the town) sends
+// the player to the forge (announcedialog_id inventory, context forge). When the hero enters a map the player's panel
+// times (RxPersist_ShowPanelTimes: when each timed dialog was last shown, kept from RxPersist_PanelShown) and the schedule
+// (RxSpecialEvents_EventScheduleUpdate) are sent.
+using System;
+using game.messages.persist;
+using game.messages.specialevents;
+
+namespace Server.Game
+{
+	public sealed partial class Player
+	{
+		/// <summary>The player's timed dialogs and toasters shown, with their count and last date.</summary>
+		public readonly RxPersist_ShowPanelTimes PanelTimes = new RxPersist_ShowPanelTimes { creationDate = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), lastResetDate = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
+	}
+
+	internal sealed partial class GameSession
+	{
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RegisterSpecialEvents()
+		{
+			On<RxPersist_PanelShown>((session, request) =>
+			{
+				var times = session.Player.PanelTimes.panelTimes;
+				RxPersist_ShowPanelTime time = null;
+				for (int i = 0; i < times.length; i++)
+					if (times[i].id == request.id && times[i].isHudToaster == request.isHudToaster)
+						time = times[i];
+				if (time == null)
+					times.push(time = new RxPersist_ShowPanelTime { id = request.id, isHudToaster = request.isHudToaster });
+				time.count++;
+				time.lastShownDate = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+				return "id=" + request.id + " isHudToaster=" + request.isHudToaster + " count=" + time.count;
+			});
+
+			HeroEntered += session =>
+			{
+				session.Send(session.Player.PanelTimes, "panelTimes=" + session.Player.PanelTimes.panelTimes.length);
+				double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+				var update = new RxSpecialEvents_EventScheduleUpdate();
+				update.events.push(new RxSpecialEvent_EventScheduleData
+				{
+					eventId = "forge_event", startDate = now - 3600000, endDate = now + 86400000, announcement_id = "forge_event",
+					announceheader_id = "special_event_forge_title", announcedetail_id = "special_event_forge_description", announceimage = "",
+					announceaccept_id = "special_event_forge_accept", announceclose_id = "special_event_close",
+					announcedialog_id = "inventory", announcedialog_context = "forge", eventTags = "", notificationGroup = "",
+					feature_dialog_bonusid = "", statusMessageId = "", gate_mission = "", eventCurrency = "", faqtitle = "", faqdescription = "",
+					toasterIcon = "", toasterType = ""
+				});
+				session.Send(update, "events=forge_event (inventory/forge)");
+			};
+		}
+	}
+}
