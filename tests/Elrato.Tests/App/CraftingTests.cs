@@ -16,7 +16,8 @@ namespace Elrato.Tests.App
 				run.Input("tap 420 980");
 				run.WaitFor("GameState = rendering", 60);
 				run.WaitFor("server: [game] <- 32535 message (16 bytes) id=forge_event isHudToaster=False count=1");
-				run.WaitFor("firstLoad=true");
+				run.WaitForAny("special_event_dialog_3d.bjson");
+				System.Threading.Thread.Sleep(2000); // its show animation
 				run.Input("tap 360 550"); // the special event dialog's accept button
 				run.WaitFor("\"mapping\":\"uiForgePanelOpen\"");
 				run.Input("tap 200 400"); // the forge view's Forge mode

@@ -1018,8 +1018,8 @@ namespace game.ui.core
 		/// IsTutorialCompleted
 		public static bool IsTutorialCompleted(string tutorialId)
 		{
-			// A missing id reads as undefined, so this relies on dynamic conversion to give false.
-			return s_completedTutorials[tutorialId];
+			// A missing id reads as undefined: not completed.
+			return s_completedTutorials[tutorialId] == true;
 		}
 
 		public static void DumpCompleteTutorials()
