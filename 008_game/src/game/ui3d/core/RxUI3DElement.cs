@@ -1482,7 +1482,11 @@ namespace game.ui3d.core
 			RxTooltipBase retVal = null;
 			if (m_tooltipInfo != null) {
 				System.Type cls = m_tooltipInfo.tooltipClass;
-				retVal = System.Activator.CreateInstance(cls) as RxTooltipBase;
+				// ActionScript's new cls() takes the constructor's default arguments.
+				System.Reflection.ConstructorInfo ctor = cls.GetConstructors()[0];
+				object[] args = new object[ctor.GetParameters().Length];
+				System.Array.Fill(args, System.Type.Missing);
+				retVal = ctor.Invoke(args) as RxTooltipBase;
 				
 				if (retVal != null && !string.IsNullOrEmpty(m_tooltipInfo.xflFileName)) {
 					retVal.CreateFromXFL(m_tooltipInfo.xflFileName, m_tooltipInfo.xflSymbolName);

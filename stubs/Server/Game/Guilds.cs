@@ -1,0 +1,99 @@
+// Stands in for the game server's guilds (game.messages.guild): the guilds of the run, in memory. A guild is created
+// at the price guildconfig.xml names (the file the client reads), with its creator as owner; the guild's info and
+// member list are sent to its members as they change (create, leave, member actions).
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using game.messages.guild;
+using game.messages.simulation;
+using PlayScript;
+
+namespace Server.Game
+{
+	public sealed partial class Player
+	{
+		/// <summary>The guild the player is in, or null.</summary>
+		public Guild Guild;
+	}
+
+	public sealed class Guild
+	{
+		public static readonly List<Guild> All = new List<Guild>();
+
+		public string Id, Name, Motto, Motd;
+		public uint Icon, InvitePermissions, MaxMembers;
+		/// <summary>Member gukey to grade (RxGuild_Grade).</summary>
+		public readonly Dictionary<string, uint> Grades = new Dictionary<string, uint>();
+
+		public RxGuild_Summary Summary()
+		{
+			return new RxGuild_Summary { id = Id, name = Name, motto = Motto, motd = Motd, icon = Icon, invitePermissions = InvitePermissions,
+				nMembers = (uint)Grades.Count, nMaxMembers = MaxMembers, level = 1, skillLevel = 1, raidId = "", raidLeaderboardId = "" };
+		}
+	}
+
+	internal sealed partial class GameSession
+	{
+		/// <summary>An option of guildconfig.xml: the attribute of the option of that name.</summary>
+		private static string GuildConfig(string option, string attribute)
+		{
+			return (string)XDocument.Load(System.IO.Path.Combine(Tables.Folder, "guildconfig.xml")).Descendants("option")
+				.FirstOrDefault(o => (string)o.Attribute("name") == option)?.Attribute(attribute);
+		}
+
+		/// <summary>The player's guild info (none when the player has left), then the guild's members.</summary>
+		private void SendGuildInfo()
+		{
+			Guild guild = Player.Guild;
+			var info = new RxGuild_InfoResponse { player = Player.Gukey, info = guild?.Summary() ?? new RxGuild_Summary(), grade = guild == null ? 0u : guild.Grades[Player.Gukey] };
+			Send(info, "player=" + info.player + (guild == null ? " guild=none" : " guild=" + guild.Id + " name=\"" + guild.Name + "\" grade=" + info.grade));
+			if (guild == null)
+				return;
+			var members = new RxGuild_MembersResponse();
+			foreach (var m in guild.Grades)
+				members.members.push(new RxGuild_Member { player = m.Key, grade = m.Value });
+			Send(members, "members=" + string.Join(",", guild.Grades.Select(m => m.Key + ":" + m.Value)));
+		}
+
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RegisterGuilds()
+		{
+			On<RxGuild_Create>((session, request) =>
+			{
+				string name = (request.name ?? "").Trim();
+				int cost = int.Parse(GuildConfig("cost", "amount") ?? "0");
+				int currency = GuildConfig("cost", "currency") == "gold" ? RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD : RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM;
+				int result = -1;
+				lock (Guild.All)
+				{
+					if (session.Player.Guild != null)
+						result = RxGuild_CreateResult.FAIL_OWNER;
+					else if (name.Length < 3)
+						result = RxGuild_CreateResult.FAIL_NAME;
+					else if (Guild.All.Any(g => string.Equals(g.Name, name, System.StringComparison.OrdinalIgnoreCase)))
+						result = RxGuild_CreateResult.FAIL_NAME_TAKEN;
+					else if (session.Player.Balances[currency] < cost)
+						result = RxGuild_CreateResult.FAIL_MONEY;
+					else
+					{
+						var guild = new Guild { Id = System.Guid.NewGuid().ToString("N"), Name = name, Motto = request.motto, Motd = request.motd, Icon = request.icon,
+							InvitePermissions = request.invitePermissions, MaxMembers = uint.Parse(GuildConfig("startingValues", "memberCap") ?? "20") };
+						guild.Grades[session.Player.Gukey] = RxGuild_Grade.OWNER;
+						Guild.All.Add(guild);
+						session.Player.Guild = guild;
+						session.Player.Balances[currency] -= cost;
+					}
+				}
+				if (result >= 0)
+				{
+					session.Send(new RxGuild_CreateResponse { result = (uint)result }, "result=" + RxGuild_CreateResult.toString(result));
+					return "name=\"" + request.name + "\"";
+				}
+				session.SendBalances();
+				session.SendGuildInfo();
+				session.Send(new RxGuild_MembershipChange { isJoin = 1 }, "isJoin=1");
+				return "name=\"" + request.name + "\" icon=" + request.icon;
+			});
+		}
+	}
+}
