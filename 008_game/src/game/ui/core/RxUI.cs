@@ -2039,7 +2039,7 @@ namespace game.ui.core
 					{
 						continue;
 					}
-					game.ui.combattext.RxUICombatTextManager.ShowCombatTextForItemPickup(player, currencyName, currencyDeltas[currencyName], null);
+					game.ui.combattext.RxUICombatTextManager.ShowCombatTextForItemPickup(player, currencyName, (int)currencyDeltas[currencyName], null);
 				}
 			}
 		}
