@@ -18,7 +18,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("server: [game] -> 6028 message (21 bytes) slot=0 missionId=unlock_shop state=1");
 				run.WaitForAny("nameSpace=mission name=\"unlock_shop\" data={");
 				run.WaitForAny("GameState = rendering", 60);
-				run.WaitFor("firstLoad=true"); // the client's load report, once the loading screen is gone
+				run.WaitForAny("RxTextInputProxy", 60); // the chat window's input: the HUD's last part is up
 				// The dialogs log nothing as they open: the taps wait a little for each.
 				run.Input("tap 85 720"); // the HUD's mission icon 0: the mission's intro conversation (questtext.csv)
 				System.Threading.Thread.Sleep(3000);
