@@ -2,7 +2,7 @@
 // canvas, the deployment page, the platform, the telemetry and log collectors over HTTP on ports 8080 and 80 (Http/, Cdn/),
 // and the game server over TCP on port 9001 (Game/). The app's package_info.xml points the client here.
 //
-//   Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>]
+//   Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>] [--special-event forge_event]
 //
 // --debug-account: the player (gukey) granted the debug panel and command console at login (none by default).
 // --cdn: the plain content files (default: 007_ANE/Assets/cdn of the repository holding the working folder or the
@@ -36,8 +36,9 @@ namespace Server
 					case "--client-version": settings.ClientVersion = value; i++; break;
 					case "--maintenance": settings.Maintenance = true; break;
 					case "--debug-account": settings.DebugAccount = value; i++; break;
+					case "--special-event": settings.SpecialEvent = value; i++; break;
 					default:
-						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>]");
+						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>] [--special-event forge_event]");
 						return 2;
 				}
 			}
@@ -64,6 +65,7 @@ namespace Server
 			CdnContent content = CdnContent.Build(settings.ContentFolder, Log);
 			Game.Tables.Folder = settings.ContentFolder;
 			Game.GameSession.DebugAccount = settings.DebugAccount;
+			Game.GameSession.SpecialEvent = settings.SpecialEvent;
 			Log("Server: content " + settings.ContentFolder + ": " + content.FileCount + " files in " + content.FolderCount + " folders, main.mf " + content.MainManifestHash);
 
 			var accounts = new Accounts();

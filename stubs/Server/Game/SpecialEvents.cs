@@ -1,5 +1,5 @@
 // Stands in for the game server's special events (game.messages.specialevents) and the panel times it keeps
-// (game.messages.persist). The server's schedule holds one event, the forge event, running from an hour ago for a day; its
+// (game.messages.persist). The server's schedule holds, when --special-event forge_event names it, the forge event, running from an hour ago for a day; its
 // announcement (announcement_id forge_event, the showpaneltimes.csv row the client's timed dialogs show in the town) sends
 // the player to the forge (announcedialog_id inventory, context forge). When the hero enters a map the player's panel
 // times (RxPersist_ShowPanelTimes: when each timed dialog was last shown, kept from RxPersist_PanelShown) and the schedule
@@ -18,6 +18,9 @@ namespace Server.Game
 
 	internal sealed partial class GameSession
 	{
+		/// <summary>The special event the schedule runs (Settings.SpecialEvent): the forge event, or none.</summary>
+		public static string SpecialEvent;
+
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterSpecialEvents()
 		{
@@ -38,6 +41,8 @@ namespace Server.Game
 			HeroEntered += session =>
 			{
 				session.Send(session.Player.PanelTimes, "panelTimes=" + session.Player.PanelTimes.panelTimes.length);
+				if (SpecialEvent != "forge_event")
+					return;
 				double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 				var update = new RxSpecialEvents_EventScheduleUpdate();
 				update.events.push(new RxSpecialEvent_EventScheduleData

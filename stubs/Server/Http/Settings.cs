@@ -43,6 +43,9 @@ namespace Server.Http
 		/// <summary>The account (gukey) the game server grants the debug and console permissions to at login; none if null.</summary>
 		public string DebugAccount;
 
+		/// <summary>The special event the game server's schedule runs (forge_event, the one it knows); none if null.</summary>
+		public string SpecialEvent;
+
 		/// <summary>The content folder the CDN is built from.</summary>
 		public string ContentFolder;
 

@@ -11,7 +11,7 @@ namespace Elrato.Tests.App
 		[Fact]
 		public void ForgeEvent_OpensTheForge()
 		{
-			using (var run = HostRun.ToWelcomeScreen())
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "forge_event"))
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("GameState = rendering", 60);
