@@ -1250,7 +1250,7 @@ namespace game.actor
 				{
 					string itemType = item.GetType();
 					_root.Vector<int> indices = RxEquipmentInventory.GetEquippableIndicesFromSlotName(itemType);
-					foreach (int i in indices)
+					foreach (int i in indices ?? new _root.Vector<int>())
 					{
 						RxItemRecord equippedItem = equipment.GetItemAtIndex(i);
 						if (equippedItem == null)
