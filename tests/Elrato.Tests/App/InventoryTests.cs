@@ -7,7 +7,7 @@ namespace Elrato.Tests.App
 		// Play reaches the town; on the hero's entering, the stand-in gives the starting gear (a sword and a plate
 		// armour) into the bag and sends the bag and the (empty) equipment inventory the client's inventory manager
 		// keeps; the client's requests for the items' descriptions are answered, and the HUD's items button opens the
-		// inventory panel, with no error in the app's log.
+		// inventory panel; a tap on the sword there equips it, as the stand-in confirms, with no error in the app's log.
 		[Fact]
 		public void EnteringTheTown_TheHeroHoldsItsGear()
 		{
@@ -20,9 +20,14 @@ namespace Elrato.Tests.App
 				// The client asks for the descriptions of the net ids it holds on the new connection.
 				run.WaitForAny("RxInventory_ItemRequest (13 bytes) action=ACTION_UPDATE id=1001");
 				// The HUD's items button opens the inventory panel, which lists the bag.
+				System.Threading.Thread.Sleep(10000);
 				run.Input("tap 93 350");
 				run.WaitFor("Host: input tap 93 350");
-				System.Threading.Thread.Sleep(3000);
+				System.Threading.Thread.Sleep(8000);
+				// The sword in the grid's first cell is equipped: the stand-in moves it to the knight's equipment.
+				run.Input("tap 92 408");
+				run.WaitForAny("inventoryType=knightEquipment inventory=1000 (61 slots)");
+				run.WaitForAny("source=general,0 destination=knightEquipment,1 item=1000");
 				Assert.Empty(run.Errors);
 			}
 		}
