@@ -70,7 +70,7 @@ namespace game.ui3d.map
 		private RxUI3DElement m_controlPod;
 		private RxButton m_zoomButton;
 
-        private Vector<RxMapFlag> m_mapNodes;
+        private Vector<RxMapFlag> m_mapNodes = new Vector<RxMapFlag>(); // before the base constructor, which adds the nodes at once when the layout is cached
 
 		private RxUI3DElement m_fogBgRegion2;
 		private RxUI3DElement m_fogFgRegion2;
@@ -91,7 +91,6 @@ namespace game.ui3d.map
 			m_scaleToFit = true;
 			m_maxZoom = 1;
 			
-			m_mapNodes = new Vector<RxMapFlag>();
 			
 			m_waitingForBitmapLoad = true;
 			
