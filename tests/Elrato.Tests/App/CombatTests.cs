@@ -1,0 +1,28 @@
+using Xunit;
+
+namespace Elrato.Tests.App
+{
+	public class CombatTests
+	{
+		// In the dungeon b01m001 a tap on the grunt (its spawner.csv row, placed by layout.xml) runs the hero to it and
+		// attacks it with the basic ability (abilities.csv abilitySword: basicattack, melee): each BUTTON_ATTACK takes
+		// the ability's attack1 off its health until it dies, and the hero is awarded its experience, with no error.
+		// The hero reaches the dungeon through map travel (issue 14), which has not landed: until then the test is
+		// skipped (it passes with the server's map answer giving b01m001 for Play).
+		[Fact(Skip = "the hero reaches b01m001 through map travel (issue 14)")]
+		public void TappingTheGrunt_AttacksItUntilItDies_TheHeroGainsExperience()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("spawner=Grunt character=grunt health=100", 60);
+				run.WaitFor("GameState = rendering", 60);
+				run.Input("tap 384 1055"); // the grunt
+				run.WaitFor("server: [game] -> 37553 message (22 bytes) actorId=100 health=60/100", 30);
+				run.WaitFor("actorId=100 health=0/100", 20);
+				run.WaitFor("server: [game] -> 56148 message (9 bytes) actorId=100 xp=10 (hero experience 10)", 10);
+				Assert.Empty(run.Errors);
+			}
+		}
+	}
+}
