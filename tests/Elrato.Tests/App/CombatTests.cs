@@ -17,10 +17,15 @@ namespace Elrato.Tests.App
 				run.Input("tap 420 980");
 				run.WaitFor("spawner=Grunt character=grunt health=100", 60);
 				run.WaitFor("GameState = rendering", 60);
-				run.Input("tap 384 1055"); // the grunt
-				run.WaitFor("server: [game] -> 37553 message (22 bytes) actorId=100 health=60/100", 30);
-				run.WaitFor("actorId=100 health=0/100", 20);
-				run.WaitFor("server: [game] -> 56148 message (9 bytes) actorId=100 xp=10 (hero experience 10)", 10);
+				// The grunt takes taps once its model is up: the tap is repeated until the hero targets it (BUTTON_NOTIFY_TARGET).
+				for (int i = 0; i < 12 && run.Lines("buttonName=7 actorId=100").Count == 0; i++)
+				{
+					run.Input("tap 384 1055"); // the grunt
+					System.Threading.Thread.Sleep(5000);
+				}
+				run.WaitForAny("server: [game] -> 37553 message (22 bytes) actorId=100 health=60/100", 30);
+				run.WaitForAny("actorId=100 health=0/100", 20);
+				run.WaitForAny("server: [game] -> 56148 message (9 bytes) actorId=100 xp=10 (hero experience 10)", 10);
 				Assert.Empty(run.Errors);
 			}
 		}
