@@ -25,6 +25,12 @@ namespace Server.Game
 		public readonly List<string> CompletedMissions = new List<string>();
 		/// <summary>The mission accepted in each slot (null: not accepted).</summary>
 		public readonly string[] MissionSlots = new string[RxMission_Constants.NUM_MISSION_SLOTS];
+
+		/// <summary>Whether the mission is under way in its slot: accepted there, or an achievement (needs no accept).</summary>
+		public bool Accepted(string id, int slot)
+		{
+			return MissionSlots[slot] == id || Game.Quests.Missions.First(m => m.Id == id).Row["type"] == "achievement";
+		}
 	}
 
 	/// <summary>The server's quest and mission tables.</summary>
@@ -40,10 +46,14 @@ namespace Server.Game
 			("kill_grunt", "b01m001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_KILL }, { "quantity", "1" },
 				{ "descriptionTextId", "quest_kill_grunt_description" }, { "rewardItems", "100 gold" }, { "knightRewardItems", "" }, { "category", "main" }, { "spawnerTargets", "Grunt" }, { "entityTargets", "" },
 				{ "startDialogSequence", "" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
+			("visit_town", "b01mhub", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_PROXIMITY_LOCATION }, { "quantity", "1" },
+				{ "descriptionTextId", "quest_visit_town_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "achievement" }, { "spawnerTargets", "" }, { "entityTargets", "" },
+				{ "startDialogSequence", "" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
 		};
 
 		/// <summary>The missions: each one's slot, the quests it holds, its row of the "mission" table. unlock_shop is the
-		/// clientvars' shopButtonUnlockMission.</summary>
+		/// clientvars' shopButtonUnlockMission (and the vendors' achievements unlockMissionNew); an achievement
+		/// (type achievement: the achievements panel's) is in progress from the start, needing no accept.</summary>
 		public static readonly (string Id, int Slot, string[] QuestIds, Dictionary<string, string> Row)[] Missions =
 		{
 			("unlock_shop", 0, new[] { "visit_dungeon" }, new Dictionary<string, string> { { "type", "mission" }, { "taskType", "quest" },
@@ -52,6 +62,12 @@ namespace Server.Game
 				{ "tutorial", "newgame" }, { "uiIntroDialogSequence", "unlock_shop_intro_1" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "main" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" } }),
+			("first_steps", 1, new[] { "visit_town" }, new Dictionary<string, string> { { "type", "achievement" }, { "taskType", "quest" },
+				{ "taskArgument", "visit_town" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_first_steps_title" },
+				{ "uiDescription", "mission_first_steps_description" }, { "uiIcon", "" }, { "rewardItems", "20 gold" }, { "knightRewardItems", "" },
+				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
+				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 		};
 
 		/// <summary>The JSON of the row a game-data request asks for, or "" for one the server has not.</summary>
@@ -87,6 +103,8 @@ namespace Server.Game
 					else
 						session.SendQuest(quest.Id, state, quest.Row);
 				}
+				// The mission schedule (the timed bounty and event missions): the stand-in schedules none.
+				session.Send(new RxMission_MissionScheduleUpdate(), "missions=0");
 				session.SendMissions();
 			};
 			// A monster's death on a kill quest's map (the spawner of one of its targets) completes it: the server tells
@@ -106,11 +124,11 @@ namespace Server.Game
 			On<RxMission_OperationRequest>((session, request) =>
 			{
 				Player player = session.Player;
-				var mission = Quests.Missions.FirstOrDefault(m => m.Id == request.missionId && m.Slot == request.slot);
+				var mission = Quests.Missions.FirstOrDefault(m => (m.Id == request.missionId || string.IsNullOrEmpty(request.missionId)) && m.Slot == request.slot);
 				uint result = mission.Id == null ? RxMission_MissionOperationResult.INVALID_MISSION
 					: player.CompletedMissions.Contains(mission.Id) ? RxMission_MissionOperationResult.ALREADY_COMPLETED
 					: request.operation == RxMission_OperationRequest.OP_ACCEPT ? (player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
-					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.MissionSlots[mission.Slot] == mission.Id && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
+					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.Accepted(mission.Id, mission.Slot) && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACCEPT)
 					player.MissionSlots[mission.Slot] = mission.Id;
@@ -121,8 +139,8 @@ namespace Server.Game
 					player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += Quests.Gold(mission.Row["rewardItems"]);
 					session.SendBalances();
 				}
-				session.Send(new RxMission_OperationResult { operation = request.operation, missionId = request.missionId, slot = request.slot, result = result },
-					"missionId=" + request.missionId + " slot=" + request.slot + " result=" + result);
+				session.Send(new RxMission_OperationResult { operation = request.operation, missionId = mission.Id ?? request.missionId, slot = request.slot, result = result },
+					"missionId=" + (mission.Id ?? request.missionId) + " slot=" + request.slot + " result=" + result);
 				session.SendMissions();
 				return "operation=" + request.operation + " missionId=" + request.missionId + " slot=" + request.slot;
 			});
@@ -169,7 +187,7 @@ namespace Server.Game
 				if (!Player.CompletedMissions.Contains(mission.Id))
 				{
 					slot.missionId = mission.Id;
-					slot.state = Player.MissionSlots[mission.Slot] == mission.Id ? MissionState(mission.QuestIds) : RxMission_SlotStateUpdateMessage.STATE_AVAILABLE;
+					slot.state = Player.Accepted(mission.Id, mission.Slot) ? MissionState(mission.QuestIds) : RxMission_SlotStateUpdateMessage.STATE_AVAILABLE;
 					foreach (string id in mission.QuestIds.Where(id => Player.Quests.GetValueOrDefault(id) == RxQuest_QuestStateChanged.STATE_COMPLETE))
 						slot.completedQuestIds.push(id);
 					slot.taskCount = (uint)slot.completedQuestIds.length;

@@ -7,7 +7,7 @@ namespace Elrato.Tests.App
 		// Entering the town, the hero gets the stand-in's quest (its row from the server-hosted quest table) and the
 		// mission slot that holds it, available; the HUD's mission icon plays the mission's intro conversation, then opens
 		// the mission info dialog, whose button accepts the mission: the server answers it started and the slot goes in
-		// progress, with no error.
+		// progress, with no error. Then the achievements panel lists an achievement and claims its reward.
 		[Fact]
 		public void Play_GivesTheQuestAndItsMission_TheMissionIconStartsIt()
 		{
@@ -30,6 +30,14 @@ namespace Elrato.Tests.App
 				run.WaitFor("server: [game] -> 43136 message (18 bytes) missionId=unlock_shop slot=0 result=0", 20);
 				run.WaitForAny("server: [game] -> 6028 message (21 bytes) slot=0 missionId=unlock_shop state=2", 10);
 				Assert.Empty(run.Errors);
+				// The achievements button (shown once the achievements vendor's mission is in a slot) opens the panel; the
+				// achievement done on entering the town is collected: its reward arrives.
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 623 350");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 500 400"); // the achievement's collect button
+				run.WaitFor("server: [game] -> 43136 message (18 bytes) missionId=first_steps slot=1 result=0", 20);
+				run.WaitForAny("server: [game] -> 19469 message (77 bytes) gold=1020");
 			}
 		}
 	}
