@@ -1,7 +1,8 @@
-// Stands in for the game server: the mission state the shop's unlock reads. The client opens the shop from the HUD only
-// once the mission its client variable shopButtonUnlockMission names (clientvars.xml, the same file the client reads)
-// is in the player's completed missions (RxMissionManager.IsShopUnlocked); the player of this stand-in has completed
-// it, and the server says so when the hero enters a map (RxMission_CompletedMissionsUpdate, one page).
+// Stands in for the game server: the mission state the shop's and the daily log-in bonus's unlocks read. The client opens
+// the shop (and the daily log-in bonus) from the HUD only once the mission its client variable shopButtonUnlockMission
+// (dailyLoginButtonUnlockMission) names (clientvars.xml, the same file the client reads) is in the player's completed
+// missions (RxMissionManager.IsShopUnlocked, IsDailyLoginBonusUnlocked); the player of this stand-in has completed them,
+// and the server says so when the hero enters a map (RxMission_CompletedMissionsUpdate, one page).
 using System.Linq;
 using System.Xml.Linq;
 using game.messages.mission;
@@ -15,13 +16,14 @@ namespace Server.Game
 		{
 			HeroEntered += session =>
 			{
-				string mission = (string)XDocument.Load(System.IO.Path.Combine(Tables.Folder, "clientvars.xml")).Root.Elements("var")
-					.Select(v => v.Attribute("shopButtonUnlockMission")).FirstOrDefault(a => a != null);
-				if (mission == null)
+				string[] missions = XDocument.Load(System.IO.Path.Combine(Tables.Folder, "clientvars.xml")).Root.Elements("var")
+					.Select(v => (string)(v.Attribute("shopButtonUnlockMission") ?? v.Attribute("dailyLoginButtonUnlockMission"))).Where(a => a != null).ToArray();
+				if (missions.Length == 0)
 					return;
 				var update = new RxMission_CompletedMissionsUpdate { pageIndex = 0, numPages = 1 };
-				update.completedMissions.push(mission);
-				session.Send(update, "completedMissions=" + mission + " (the shop's unlock)");
+				foreach (string mission in missions)
+					update.completedMissions.push(mission);
+				session.Send(update, "completedMissions=" + string.Join(",", missions) + " (the shop's and the daily log-in bonus's unlocks)");
 			};
 		}
 	}

@@ -90,8 +90,8 @@ namespace game.ui3d.dialogs{
 			else if(name == "descriptionLabel")
 			{
 				m_descriptionLabel = element as RxTextLabel;
-				// The day count is passed as a parameter of the description text.
-				m_descriptionLabel.SetLocaleId("daily_login_description", new _root.Array((int)RxDailyLoginBonusManager.BONUS_DAY_COUNT));
+				// The day count is passed as the one parameter of the description text.
+				m_descriptionLabel.SetLocaleId("daily_login_description", new _root.Array(new object[] { (int)RxDailyLoginBonusManager.BONUS_DAY_COUNT }));
 			}
 			else if (name == "closeButton")
 			{

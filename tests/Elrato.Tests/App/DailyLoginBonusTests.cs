@@ -1,0 +1,40 @@
+using Xunit;
+
+namespace Elrato.Tests.App
+{
+	public class DailyLoginBonusTests
+	{
+		// The daily log-in bonus through the app: in the town the HUD's daily log-in button (unlocked by the mission
+		// clientvars.xml's dailyLoginButtonUnlockMission names) opens the calendar (ui/json/web/daily_login_bonus_3d.json:
+		// day 1's collect button at 20,385 of the stage, 100,675 on the screen); its collect claims day 1's reward of
+		// dailyloginbonus.csv (a potion), the game server gives it and answers with the new state, and the collection
+		// dialog shows. Collected, day 1 takes no second claim and day 2 waits for tomorrow: no second claim is sent.
+		[Fact]
+		public void CollectingTheDailyBonus_GivesTheDaysRewardOnce()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("firstLoad=true");
+				Assert.Contains("numCollected=0 lastCollectionDay=0 lastLoginDay=1", run.WaitForAny("-> 16996"));
+				run.Input("tap 270 497");
+				run.WaitFor("panelId=daily_login_bonus_panel|standard");
+				for (int i = 0; i < 20 && run.Lines("item=potion quantity=1").Count == 0; i++)
+				{
+					run.Input("tap 100 675"); // until the calendar has its parts (its layout loads after the panel shows)
+					System.Threading.Thread.Sleep(1000);
+				}
+				run.WaitForAny("item=potion quantity=1");
+				Assert.Contains("numCollected=1 lastCollectionDay=1 lastLoginDay=1", run.WaitForAny("numCollected=1"));
+				run.Input("tap 560 1140"); // the collection dialog's OK
+				System.Threading.Thread.Sleep(2000); // no line tells that the dialog has gone
+				run.Input("tap 100 675");  // day 1 again
+				run.Input("tap 267 675");  // day 2
+				System.Threading.Thread.Sleep(3000);
+				Assert.Single(run.Lines("<- 43308"));
+				Assert.Empty(run.Errors);
+			}
+		}
+	}
+}
