@@ -43,7 +43,7 @@ namespace game.ui3d.dialogs{
 
 		protected RxTextLabel m_titleLabel;
 		protected RxTextLabel m_descriptionLabel;
-		protected Vector<RxDailyLoginBonusElement> m_bonusElements;
+		protected Vector<RxDailyLoginBonusElement> m_bonusElements = new Vector<RxDailyLoginBonusElement>(0);
 		protected RxTextLabel m_timeRemainingLabel;
 
 		protected Delegate m_initializedCallback;
@@ -59,8 +59,6 @@ namespace game.ui3d.dialogs{
 		public RxDailyLoginBonusPanel(string xflFileName="daily_login_bonus", string symbolName=null, bool preloadBitmaps=true, Delegate callback=null) : 
 			base(xflFileName, symbolName, preloadBitmaps, 0)
 		{
-			m_bonusElements = new Vector<RxDailyLoginBonusElement>(0);
-
 			m_initializedCallback = callback;
 			transformCenter = "center";
 
