@@ -2,7 +2,8 @@
 // the shop (and the daily log-in bonus) from the HUD only once the mission its client variable shopButtonUnlockMission
 // (dailyLoginButtonUnlockMission) names (clientvars.xml, the same file the client reads) is in the player's completed
 // missions (RxMissionManager.IsShopUnlocked, IsDailyLoginBonusUnlocked); the player of this stand-in has completed them,
-// and the server says so when the hero enters a map (RxMission_CompletedMissionsUpdate, one page).
+// and the server says so when the hero enters a map (RxMission_CompletedMissionsUpdate, one page, with the player's other
+// completed missions).
 using System.Linq;
 using System.Xml.Linq;
 using game.messages.mission;
@@ -20,10 +21,14 @@ namespace Server.Game
 					.Select(v => (string)(v.Attribute("shopButtonUnlockMission") ?? v.Attribute("dailyLoginButtonUnlockMission"))).Where(a => a != null).ToArray();
 				if (missions.Length == 0)
 					return;
+				// One list carries them with the missions the player completed (Quests.cs sends the same list): a page 0 replaces
+				// the client's whole list.
+				foreach (string mission in missions.Where(m => !session.Player.CompletedMissions.Contains(m)))
+					session.Player.CompletedMissions.Add(mission);
 				var update = new RxMission_CompletedMissionsUpdate { pageIndex = 0, numPages = 1 };
-				foreach (string mission in missions)
+				foreach (string mission in session.Player.CompletedMissions)
 					update.completedMissions.push(mission);
-				session.Send(update, "completedMissions=" + string.Join(",", missions) + " (the shop's and the daily log-in bonus's unlocks)");
+				session.Send(update, "completedMissions=" + string.Join(",", session.Player.CompletedMissions) + " (with the shop's and the daily log-in bonus's unlocks)");
 			};
 		}
 	}

@@ -19,9 +19,10 @@ namespace Elrato.Tests.App
 				run.Input("tap 270 350"); // the HUD's shop button: in the right drawer, 112,190 of the stage
 				run.WaitFor("panelId=shop_bestsellers");
 				run.Input("tap 188 567");
-				run.WaitFor("item=potion quantity=1");
-				Assert.Contains("gold=950 platinum=50", run.WaitFor("-> 19469"));
+				// The server's three answers come at once: the response is waited for, the others looked up in the whole log.
 				run.WaitFor("offerId=bestsellers_potion_1 response=RESPONSE_SUCCESS");
+				run.WaitForAny("item=potion quantity=1");
+				run.WaitForAny("gold=950 platinum=50");
 				Assert.Empty(run.Errors);
 			}
 		}
