@@ -53,7 +53,8 @@ namespace Server.Game
 
 		/// <summary>The missions: each one's slot, the quests it holds, its row of the "mission" table. unlock_shop is the
 		/// clientvars' shopButtonUnlockMission (and the vendors' achievements unlockMissionNew); an achievement
-		/// (type achievement: the achievements panel's) is in progress from the start, needing no accept.</summary>
+		/// (type achievement: the achievements panel's) is in progress from the start, needing no accept; enter_dungeon's go-to
+		/// button opens the map panel (gotoPanel), the town's way to the dungeon.</summary>
 		public static readonly (string Id, int Slot, string[] QuestIds, Dictionary<string, string> Row)[] Missions =
 		{
 			("unlock_shop", 0, new[] { "visit_dungeon" }, new Dictionary<string, string> { { "type", "mission" }, { "taskType", "quest" },
@@ -68,14 +69,21 @@ namespace Server.Game
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
+			("enter_dungeon", 2, new[] { "visit_dungeon" }, new Dictionary<string, string> { { "type", "achievement" }, { "taskType", "quest" },
+				{ "taskArgument", "visit_dungeon" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_enter_dungeon_title" },
+				{ "uiDescription", "mission_enter_dungeon_description" }, { "uiIcon", "" }, { "rewardItems", "20 gold" }, { "knightRewardItems", "" },
+				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "map" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
+				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 		};
 
-		/// <summary>The JSON of the row a game-data request asks for, or "" for one the server has not.</summary>
+		/// <summary>The JSON of the row a game-data request asks for (an empty cell as null, as the client's CSV reads one), or ""
+		/// for one the server has not.</summary>
 		public static string Row(string nameSpace, string name)
 		{
 			Dictionary<string, string> row = nameSpace == "quest" ? Table.FirstOrDefault(q => q.Id == name).Row
 				: nameSpace == "mission" ? Missions.FirstOrDefault(m => m.Id == name).Row : null;
-			return row == null ? string.Empty : JsonSerializer.Serialize(row);
+			return row == null ? string.Empty : JsonSerializer.Serialize(row.ToDictionary(cell => cell.Key, cell => cell.Value == "" ? null : cell.Value));
 		}
 
 		/// <summary>The gold of a reward list ("100 gold,...": count item).</summary>

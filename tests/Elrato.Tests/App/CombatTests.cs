@@ -7,16 +7,14 @@ namespace Elrato.Tests.App
 		// In the dungeon b01m001 a tap on the grunt (its spawner.csv row, placed by layout.xml) runs the hero to it and
 		// attacks it with the basic ability (abilities.csv abilitySword: basicattack, melee): each BUTTON_ATTACK takes
 		// the ability's attack1 off its health until it dies, and the hero is awarded its experience, with no error.
-		// The hero reaches the dungeon through map travel (issue 14), which has not landed: until then the test is
-		// skipped (it passes with the server's map answer giving b01m001 for Play).
-		[Fact(Skip = "the hero reaches b01m001 through map travel (issue 14)")]
+		// The hero reaches the dungeon through the map panel (HostRun.PlayToTheDungeon).
+		[Fact]
 		public void TappingTheGrunt_AttacksItUntilItDies_TheHeroGainsExperience()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.Input("tap 420 980");
-				run.WaitFor("spawner=Grunt character=grunt health=100", 60);
-				run.WaitFor("GameState = rendering", 60);
+				run.PlayToTheDungeon();
+				run.WaitForAny("spawner=Grunt character=grunt health=100");
 				// The grunt takes taps once its model is up: the tap is repeated until the hero targets it (BUTTON_NOTIFY_TARGET).
 				for (int i = 0; i < 12 && run.Lines("buttonName=7 actorId=100").Count == 0; i++)
 				{

@@ -55,6 +55,32 @@ namespace Elrato.Tests.App
 			return run;
 		}
 
+		/// <summary>
+		/// From the welcome screen, Play into the town, then the map travel to the dungeon b01m001 as the README's row
+		/// runs it: the HUD's achievements button, the go-to button of the achievement enter_dungeon (the map panel), the
+		/// dungeon's flag and the map info panel's normal banner; returns once the dungeon renders.
+		/// </summary>
+		public void PlayToTheDungeon()
+		{
+			Input("tap 420 980");
+			WaitFor("firstLoad=true", 90);
+			Input("tap 623 350");
+			WaitFor("panelId=achievements");
+			// The go-to button takes taps once the panel's cells are laid out: tapped until the map panel opens.
+			for (int i = 0; i < 10 && Lines("panelId=mappanel").Count == 0; i++)
+			{
+				Input("tap 667 650");
+				Thread.Sleep(2000);
+			}
+			WaitForAny("panelId=mappanel");
+			Thread.Sleep(3000);
+			Input("tap 360 533");
+			Thread.Sleep(2000);
+			Input("tap 567 1167");
+			WaitFor("loading map: b01m001", 30);
+			WaitFor("GameState = rendering", 60);
+		}
+
 		/// <summary>Starts the app with no server running on this machine.</summary>
 		public static HostRun WithoutServers()
 		{
