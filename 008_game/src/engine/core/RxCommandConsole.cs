@@ -33,7 +33,7 @@ namespace engine.core
 		/// <summary>
 		/// One word of a command line. It reads as the text of the word (implicitly), and casts to
 		/// a number as ActionScript would convert the text, so handlers can write
-		/// (string)@params[1], (int)@params[2] or @params[1] == "on".
+		/// (string)@params[1], (int)@params[2], @params[1].toLowerCase() or @params[1] == "on".
 		/// </summary>
 		public sealed class CommandArgument
 		{
@@ -62,6 +62,11 @@ namespace engine.core
 			public static explicit operator uint(CommandArgument argument)
 			{
 				return PSConverter.ToUInt(argument.m_text);
+			}
+
+			public string toLowerCase()
+			{
+				return _root.String.toLowerCase(m_text);
 			}
 
 			public static explicit operator bool(CommandArgument argument)

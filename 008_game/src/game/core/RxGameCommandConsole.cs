@@ -546,7 +546,7 @@ namespace game.core
 						{
 							game.messages.petraiding.RxPetRaiding_AssignAttackerMessage msg = new game.messages.petraiding.RxPetRaiding_AssignAttackerMessage();
 							msg.petGroup = @params[2];
-							msg.slot = @params[3];
+							msg.slot = (int)@params[3];
 							RxTransactionServer.instance.SendMessage(msg);
 						}
 					}
@@ -556,7 +556,7 @@ namespace game.core
 						{
 							game.messages.petraiding.RxPetRaiding_AssignDefenderMessage msg = new game.messages.petraiding.RxPetRaiding_AssignDefenderMessage();
 							msg.petGroup = @params[2];
-							msg.slot = @params[3];
+							msg.slot = (int)@params[3];
 							RxTransactionServer.instance.SendMessage(msg);
 						}
 					}
@@ -751,7 +751,7 @@ namespace game.core
 			}
 
 			var rxSimulation_DebugAddApprenticeXP = new game.messages.simulation.RxSimulation_DebugAddApprenticeXP();
-			rxSimulation_DebugAddApprenticeXP.xpToAdd = @params[1];
+			rxSimulation_DebugAddApprenticeXP.xpToAdd = (int)@params[1];
 
 			RxTransactionServer.instance.SendMessage(rxSimulation_DebugAddApprenticeXP);
 		}
@@ -1916,7 +1916,7 @@ namespace game.core
                     else
                     {
                         var msg = new game.messages.guild.RxGuild_DEBUG_SetRaidCurrencyMessage();
-						msg.amount = @params[3];
+						msg.amount = (int)@params[3];
                         RxTransactionServer.instance.SendMessage(msg);
                     }
                     break;
@@ -1928,7 +1928,7 @@ namespace game.core
                     else
                     {
                         var msg = new game.messages.guild.RxGuild_DEBUG_AddRaidDamageMessage();
-						msg.amount = @params[3];
+						msg.amount = (int)@params[3];
                         RxTransactionServer.instance.SendMessage(msg);
                     }
                     break;
@@ -1969,7 +1969,7 @@ namespace game.core
 			}
 
 			var msg = new game.messages.simulation.RxSimulation_DebugSetPlayerLevel();
-			msg.level = @params[1];
+			msg.level = (uint)@params[1];
 			RxTransactionServer.instance.SendMessage(msg);
 		}
 
@@ -1982,7 +1982,7 @@ namespace game.core
 			}
 
 			var msg = new game.messages.simulation.RxSimulation_DebugAddExperience();
-			msg.experienceToAdd = @params[1];
+			msg.experienceToAdd = (int)@params[1];
 			RxTransactionServer.instance.SendMessage(msg);
 		}
 
@@ -2009,7 +2009,7 @@ namespace game.core
 				else
 				{
 					var msg = new game.messages.simulation.RxSimulation_DebugSetPromotions();
-					msg.promotions = @params[1];
+					msg.promotions = (uint)@params[1];
 					RxTransactionServer.instance.SendMessage(msg);
 				}
 				break;
@@ -2053,9 +2053,9 @@ namespace game.core
 			}
 
 			var msg = new game.messages.simulation.RxSimulation_DebugSetWingLevel();
-			msg.wingMilestoneLevel = @params[1];
-			msg.wingPowerLevel = @params[2];
-			msg.wingApperanceLevel = @params[3];
+			msg.wingMilestoneLevel = (uint)@params[1];
+			msg.wingPowerLevel = (uint)@params[2];
+			msg.wingApperanceLevel = (uint)@params[3];
 			RxTransactionServer.instance.SendMessage(msg);
 		}
 
@@ -2081,7 +2081,7 @@ namespace game.core
 							int amount = -1;
 							if (@params.length >= 4)
 							{
-								amount = @params[3];
+								amount = (int)@params[3];
 							}
 
 							if (amount <= 0)
@@ -2634,10 +2634,10 @@ namespace game.core
 			game.messages.store.RxStore_OfferInfo offer = null;
 			// The offer index, currency, amount and currency type are read from the second and
 			// third words before the subcommand is known; each case uses only the ones it needs.
-			uint offerIndex = (UInt32)@params[2];
+			uint offerIndex = PlayScript.DynamicRuntime.PSConverter.ToUInt(@params[2]);
 			uint i;
 			string currency = (string)@params[2];
-			int amount = (int)@params[3];
+			int amount = PlayScript.DynamicRuntime.PSConverter.ToInt(@params[3]);
 			int currencyType = RxStore.GetCurrencyFromString( currency );
 
 			if (@params.length > 1)
