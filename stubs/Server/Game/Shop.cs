@@ -1,9 +1,9 @@
-// Stands in for the game server: the mission state the shop's and the daily log-in bonus's unlocks read. The client opens
-// the shop (and the daily log-in bonus) from the HUD only once the mission its client variable shopButtonUnlockMission
-// (dailyLoginButtonUnlockMission) names (clientvars.xml, the same file the client reads) is in the player's completed
-// missions (RxMissionManager.IsShopUnlocked, IsDailyLoginBonusUnlocked); the player of this stand-in has completed them,
-// and the server says so when the hero enters a map (RxMission_CompletedMissionsUpdate, one page, with the player's other
-// completed missions).
+// Stands in for the game server: the mission state the shop's, the daily log-in bonus's and the apprentice's unlocks read.
+// The client opens the shop (the daily log-in bonus, the apprentice) from the HUD only once the mission its client variable
+// shopButtonUnlockMission (dailyLoginButtonUnlockMission, apprenticeButtonUnlockMission) names (clientvars.xml, the same
+// file the client reads) is in the player's completed missions (RxMissionManager.IsShopUnlocked, IsDailyLoginBonusUnlocked,
+// IsApprenticeUnlocked); the player of this stand-in has completed them, and the server says so when the hero enters a map
+// (RxMission_CompletedMissionsUpdate, one page, with the player's other completed missions).
 using System.Linq;
 using System.Xml.Linq;
 using game.messages.mission;
@@ -18,7 +18,8 @@ namespace Server.Game
 			HeroEntered += session =>
 			{
 				string[] missions = XDocument.Load(System.IO.Path.Combine(Tables.Folder, "clientvars.xml")).Root.Elements("var")
-					.Select(v => (string)(v.Attribute("shopButtonUnlockMission") ?? v.Attribute("dailyLoginButtonUnlockMission"))).Where(a => a != null).ToArray();
+					.Select(v => (string)(v.Attribute("shopButtonUnlockMission") ?? v.Attribute("dailyLoginButtonUnlockMission") ?? v.Attribute("apprenticeButtonUnlockMission")))
+					.Where(a => a != null).ToArray();
 				if (missions.Length == 0)
 					return;
 				// One list carries them with the missions the player completed (Quests.cs sends the same list): a page 0 replaces

@@ -28,9 +28,10 @@ namespace game.ui3d.dialogs
 		private RxEquipmentSlot m_rewardItemSlot;
 		/// <summary>
 		/// Format is "count itemId" or just "itemId"; for example "3 sword" gives quantity 3,
-		/// "sword" gives quantity 1. An empty string means no reward item to show.
+		/// "sword" gives quantity 1. An empty string means no reward item to show. Set with the
+		/// field: a cached layout adds the skin parts inside the base constructor.
 		/// </summary>
-		protected string m_rewardItemName;
+		protected string m_rewardItemName = string.Empty;
 		
 		private Delegate m_initializedCallback;
 		
@@ -38,7 +39,6 @@ namespace game.ui3d.dialogs
 			: base(xflFileName, symbolName, preloadBitmaps, 0)
 		{
 			m_initializedCallback = callback;
-			m_rewardItemName = string.Empty;
 		}
 
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element)
