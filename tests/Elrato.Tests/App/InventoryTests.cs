@@ -7,7 +7,8 @@ namespace Elrato.Tests.App
 		// Play reaches the town; on the hero's entering, the stand-in gives the starting gear (a sword and a plate
 		// armour) into the bag and sends the bag and the (empty) equipment inventory the client's inventory manager
 		// keeps; the client's requests for the items' descriptions are answered, and the HUD's items button opens the
-		// inventory panel; a tap on the sword there equips it, as the stand-in confirms, with no error in the app's log.
+		// inventory panel; a tap on the sword there equips it, as the stand-in confirms, and a tap on the actor viewer's slot takes it off,
+		// with no error in the app's log.
 		[Fact]
 		public void EnteringTheTown_TheHeroHoldsItsGear()
 		{
@@ -28,6 +29,10 @@ namespace Elrato.Tests.App
 				run.Input("tap 92 408");
 				run.WaitForAny("inventoryType=knightEquipment inventory=1000 (61 slots)");
 				run.WaitForAny("source=general,0 destination=knightEquipment,1 item=1000");
+				// The actor viewer's slot shows the equipped sword: a tap there takes it off again.
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 92 142");
+				run.WaitForAny("source=knightEquipment,1 destination=general,0 item=1000");
 				Assert.Empty(run.Errors);
 			}
 		}

@@ -21,7 +21,7 @@ namespace game.actor
 	/// of the renderer's viewports, chosen with SetViewportIndex; dragging across the viewport
 	/// turns the actor when dragging is enabled.
 	/// </summary>
-	public class RxActorViewer : RxXFLElement
+	public class RxActorViewer : RxXFLElement, RxIUIInventoryView
 	{
 		private const string EQUIP_SLOT_PREFIX = "equipSlot";
 
@@ -118,6 +118,18 @@ namespace game.actor
 				ShowActor();
 			}
 			m_actorViewport.SetVisible(m_viewportVisible && stage != null);
+		}
+
+		/// <summary>
+		/// As the inventory panel's items view: shows the panel's hero and its equipment.
+		/// </summary>
+		public virtual void InitializeView(RxHero hero, RxInventoryPanel owner)
+		{
+			SetActor(hero);
+		}
+
+		public virtual void CloseView()
+		{
 		}
 
 		public virtual RxActor3DViewport GetActorViewport()
