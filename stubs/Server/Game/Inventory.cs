@@ -2,10 +2,12 @@
 // moves of items between the bag and the equipment inventory. On entering a map the player gets a sword and a plate
 // armour in the bag the first time (then the vault and the equipment inventories as the player left them); an
 // RxInventory_SwapInventoryItemsByIndexMessage (the client's equip, unequip and bag moves) swaps the two slots in the
-// player's state and is answered with the RxInventory_InventoryUpdateMessage of each inventory it touched.
+// player's state and is answered with the RxInventory_InventoryUpdateMessage of each inventory it touched. An
+// RxInventory_ItemRequest sells the item (its sell price, from item.csv, goes to the balance) or uses one of it.
 using System.Linq;
 using game.messages.inventory;
 using game.messages.inventoryPresentation;
+using game.messages.simulation;
 
 namespace Server.Game
 {
@@ -45,6 +47,20 @@ namespace Server.Game
 				string action = RxInventory_ItemAction.toString((int)request.action);
 				if (request.action == RxInventory_ItemAction.ACTION_UPDATE)
 					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = description }, "gukey=" + request.id + " item=" + description.summaryInfo.fullName);
+				else if (request.action == RxInventory_ItemAction.ACTION_SELL)
+				{
+					uint quantity = System.Math.Min(request.quantity, description.dynamicInfo.quantity);
+					for (uint i = 0; i < quantity; i++)
+						session.Take(request.id);
+					session.Player.Balances[description.sellCurrency == 1 ? RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM : RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += description.sell * (int)quantity;
+					session.SendBalances();
+				}
+				else if (request.action == RxInventory_ItemAction.ACTION_USE)
+				{
+					session.Take(request.id);
+					session.Send(new RxInventory_UseInventoryItemResponse { playerIndex = PlayerIndex, itemId = request.id, response = RxInventory_UseInventoryItemResponse.RESPONSE_SUCCESS },
+						"itemId=" + request.id + " item=" + description.summaryInfo.fullName + " response=success");
+				}
 				return "action=" + action + " id=" + request.id;
 			});
 

@@ -36,5 +36,37 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// A potion bought in the shop is used from the bag (the stand-in takes it and answers the use), and in sell mode a
+		// tap on the sword sells it for its price in item.csv (1000 gold, less 50 for the potion, plus 10).
+		[Fact]
+		public void FromTheBag_APotionIsUsedAndTheSwordSold()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("firstLoad=true");
+				run.Input("tap 270 350");
+				run.WaitFor("panelId=shop_bestsellers");
+				run.Input("tap 188 567");
+				run.WaitFor("offerId=bestsellers_potion_1 response=RESPONSE_SUCCESS");
+				run.Input("tap 650 45"); // the shop's close button
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 93 350");
+				run.WaitFor("panelId=inventorypanel");
+				System.Threading.Thread.Sleep(5000);
+				// The potion in the grid's third cell.
+				run.Input("tap 425 408");
+				run.WaitForAny("itemId=1002 item=potion response=success");
+				// The pod's sell button, then the sword.
+				run.Input("tap 420 880");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 92 408");
+				run.WaitForAny("action=ACTION_SELL id=1000");
+				run.WaitForAny("gold=960 platinum=50");
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }

@@ -1982,7 +1982,7 @@ namespace game.ui3d.core
 					m_gpuVars.clipRect.copyFrom(m_localClipRect);
 				}
 				
-				if (RxScreenDPI.IsHiRes())
+				if (RxUI.rootScaleFactor != 1.0)
 				{
 					double rootScale = RxUI.rootScaleFactor;
 					m_gpuVars.clipRect.width *= rootScale;
