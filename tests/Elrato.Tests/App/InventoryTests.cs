@@ -7,7 +7,8 @@ namespace Elrato.Tests.App
 		// Play reaches the town; on the hero's entering, the stand-in gives the starting gear (a sword and a plate
 		// armour) into the bag and sends the bag and the (empty) equipment inventory the client's inventory manager
 		// keeps; the client's requests for the items' descriptions are answered, and the HUD's items button opens the
-		// inventory panel; a tap on the sword there equips it, as the stand-in confirms, with no error in the app's log.
+		// inventory panel; a tap on the sword there equips it, as the stand-in confirms, and a tap on the actor viewer's slot takes it off,
+		// with no error in the app's log.
 		[Fact]
 		public void EnteringTheTown_TheHeroHoldsItsGear()
 		{
@@ -28,6 +29,42 @@ namespace Elrato.Tests.App
 				run.Input("tap 92 408");
 				run.WaitForAny("inventoryType=knightEquipment inventory=1000 (61 slots)");
 				run.WaitForAny("source=general,0 destination=knightEquipment,1 item=1000");
+				// The actor viewer's slot shows the equipped sword: a tap there takes it off again.
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 92 142");
+				run.WaitForAny("source=knightEquipment,1 destination=general,0 item=1000");
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// A potion bought in the shop is used from the bag (the stand-in takes it and answers the use), and in sell mode a
+		// tap on the sword sells it for its price in item.csv (1000 gold, less 50 for the potion, plus 10).
+		[Fact]
+		public void FromTheBag_APotionIsUsedAndTheSwordSold()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("firstLoad=true");
+				run.Input("tap 270 350");
+				run.WaitFor("panelId=shop_bestsellers");
+				run.Input("tap 188 567");
+				run.WaitFor("offerId=bestsellers_potion_1 response=RESPONSE_SUCCESS");
+				run.Input("tap 650 45"); // the shop's close button
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 93 350");
+				run.WaitFor("panelId=inventorypanel");
+				System.Threading.Thread.Sleep(5000);
+				// The potion in the grid's third cell.
+				run.Input("tap 425 408");
+				run.WaitForAny("itemId=1002 item=potion response=success");
+				// The pod's sell button, then the sword.
+				run.Input("tap 420 880");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 92 408");
+				run.WaitForAny("action=ACTION_SELL id=1000");
+				run.WaitForAny("gold=960 platinum=50");
 				Assert.Empty(run.Errors);
 			}
 		}
