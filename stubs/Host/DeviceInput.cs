@@ -7,6 +7,8 @@
 //   back                   the back key: to an open native dialog (cancels it, when it can be), else to the focused
 //                          view first (OnKeyPreIme), then the activity's OnBackPressed
 //   text WORDS             typed into the focused text field a key at a time, then its done key (the editor action)
+//   notification ID        a finger on the notification ID in the status bar (once the app is left and it is shown):
+//                          its content intent is sent, which starts the app
 //
 // The end of the input changes nothing: the app keeps running. A native dialog the game opens is shown as a line, and
 // while it is open a tap in its box goes to it (NativeDialogs).
@@ -29,6 +31,8 @@ namespace Host
 		static _root.NativeDialog s_dialog;
 		/// <summary>Where each line goes: this app, or the app started over in a new process.</summary>
 		static Action<string> s_take = Take;
+		/// <summary>Set when the input ends.</summary>
+		public static readonly ManualResetEventSlim Ended = new ManualResetEventSlim();
 
 		/// <summary>Starts reading the device's input for the activity.</summary>
 		public static void Start(Android.App.Activity activity, SynchronizationContext mainThread, TextWriter console)
@@ -46,6 +50,7 @@ namespace Host
 				string line;
 				while ((line = Console.In.ReadLine()) != null)
 					s_take(line);
+				Ended.Set();
 			});
 			reader.IsBackground = true;
 			reader.Name = "input";
@@ -75,9 +80,10 @@ namespace Host
 			bool drag = words[0] == "drag" && at.Length == 4 && numbers;
 			bool back = words[0] == "back" && at.Length == 0;
 			bool text = words[0] == "text" && at.Length > 0;
-			if (!tap && !drag && !back && !text)
+			bool notification = words[0] == "notification" && at.Length == 1 && numbers;
+			if (!tap && !drag && !back && !text && !notification)
 			{
-				s_console.WriteLine("Host: not an input line (tap X Y, drag X1 Y1 X2 Y2, back, text WORDS): " + line);
+				s_console.WriteLine("Host: not an input line (tap X Y, drag X1 Y1 X2 Y2, back, text WORDS, notification ID): " + line);
 				return;
 			}
 			s_console.WriteLine("Host: input " + line.Trim());
@@ -102,6 +108,19 @@ namespace Host
 				}
 				Thread.Sleep(FrameMilliseconds);
 				Touch(MotionEventActions.Up, at[2], at[3]);
+			}
+			else if (notification)
+			{
+				var notifications = (Android.App.NotificationManager)s_activity.GetSystemService(Android.Content.Context.NotificationService);
+				Android.App.Notification shown;
+				if (!notifications.ActiveNotifications.TryGetValue((int)at[0], out shown))
+					s_console.WriteLine("Host: no notification " + (int)at[0] + " is shown");
+				else
+				{
+					if ((shown.Flags & Android.App.NotificationFlags.AutoCancel) != 0)
+						notifications.Cancel((int)at[0]);
+					shown.ContentIntent.Send();
+				}
 			}
 			else if (back)
 			{

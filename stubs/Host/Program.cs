@@ -5,9 +5,11 @@
 // either way the activity is then paused, stopped and destroyed (at the frame count, as when the user leaves).
 // The game's log is the app's log, on standard output; the device's input comes on standard input (DeviceInput).
 // Killing the process (Process.KillProcess) ends the program as it ends the app; a restart asked for by the game
-// starts the program again for the frames left, and hands it the input.
+// starts the program again for the frames left, and hands it the input. Once the app is left, while a notification
+// is shown and the input goes on, a tap on it (DeviceInput: notification ID) starts the program again with the
+// notification's launch intent (its string extras given as --extra NAME VALUE), as Android starts the activity.
 //
-//   Host [frames]     (no frames: run until the game quits)
+//   Host [frames] [--extra NAME VALUE ...]     (no frames: run until the game quits)
 //
 // The app's assets are read from PLAYSCRIPT_APP_DIR, by default the assets folder beside the program (a
 // copy of 007_ANE/Assets); its own files go to PLAYSCRIPT_STORAGE.
@@ -28,7 +30,7 @@ namespace Host
 
 		public static int Main(string[] args)
 		{
-			long frames = args.Length > 0 ? long.Parse(args[0]) : long.MaxValue;
+			long frames = args.Length > 0 && args[0] != "--extra" ? long.Parse(args[0]) : long.MaxValue;
 			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PLAYSCRIPT_APP_DIR")))
 				Environment.SetEnvironmentVariable("PLAYSCRIPT_APP_DIR", Path.Combine(AppContext.BaseDirectory, "assets"));
 			TextWriter console = Console.Out;
@@ -44,6 +46,8 @@ namespace Host
 
 			var instrumentation = new Android.App.Instrumentation();
 			Intent launch = Intent.MakeMainActivity(new ComponentName(packageName, typeof(MainActivity).FullName));
+			for (int i = Array.IndexOf(args, "--extra"); i >= 0 && i + 2 < args.Length; i += 3)
+				launch.PutExtra(args[i + 1], args[i + 2]);
 			Android.App.Activity activity = instrumentation.NewActivity(typeof(MainActivity), launch);
 			instrumentation.CallActivityOnCreate(activity, null);
 			instrumentation.CallActivityOnStart(activity);
@@ -65,6 +69,9 @@ namespace Host
 			((Android.App.AlarmManager)activity.GetSystemService(Context.AlarmService)).DeliverDue();
 			if (finished && restart)
 				return StartAgain(frames == long.MaxValue ? null : (frames - frame).ToString());
+			Intent tapped = WaitForNotificationTap(activity);
+			if (tapped != null)
+				return StartAgain(frames == long.MaxValue ? null : frames.ToString(), tapped.Extras);
 			return 0;
 		}
 
@@ -110,8 +117,28 @@ namespace Host
 			}
 		}
 
-		/// <summary>Starts this program again in a new process (the app started over) and waits for it.</summary>
-		static int StartAgain(string frames)
+		/// <summary>
+		/// While a notification is shown and the input goes on, waits for the user to tap one; returns the intent its tap
+		/// starts the activity with, or null when the input ends first.
+		/// </summary>
+		static Intent WaitForNotificationTap(Android.App.Activity activity)
+		{
+			var notifications = (Android.App.NotificationManager)activity.GetSystemService(Context.NotificationService);
+			if (notifications.ActiveNotifications.Count == 0)
+				return null;
+			Intent tapped = null;
+			var started = new ManualResetEventSlim();
+			Android.App.Activity.Starting = (type, intent) =>
+			{
+				tapped = intent;
+				started.Set();
+			};
+			WaitHandle.WaitAny(new[] { started.WaitHandle, DeviceInput.Ended.WaitHandle });
+			return tapped;
+		}
+
+		/// <summary>Starts this program again in a new process (the app started over, with the extras of its launch intent) and waits for it.</summary>
+		static int StartAgain(string frames, Android.OS.Bundle extras = null)
 		{
 			string program = Environment.ProcessPath;
 			var start = new ProcessStartInfo(program);
@@ -119,6 +146,14 @@ namespace Host
 				start.ArgumentList.Add(typeof(Program).Assembly.Location);
 			if (frames != null)
 				start.ArgumentList.Add(frames);
+			foreach (string name in extras == null ? new string[0] : extras.KeySet())
+			{
+				if (extras.GetString(name) == null)
+					continue;
+				start.ArgumentList.Add("--extra");
+				start.ArgumentList.Add(name);
+				start.ArgumentList.Add(extras.GetString(name));
+			}
 			start.RedirectStandardInput = true;
 			using (Process process = Process.Start(start))
 			{

@@ -51,5 +51,21 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// A tap on the posted notification starts the app with its launch intent; the app reads the notification's data
+		// as launch parameters and reports the launch with its funnel telemetry.
+		[Fact]
+		public void TappingTheNotification_StartsTheAppWhichReportsIt()
+		{
+			using (var run = HostRun.ToWelcomeScreen(null, 1800))
+			{
+				run.WaitFor("NotificationManager: notify 1:", 60);
+				run.Input("notification 1");
+				string ready = run.WaitFor("game_load_40_welcome_screen_ready", 90);
+				Assert.Contains("\"client_notification_message_id\":\"come_back|local_notification_come_back\"", ready);
+				Assert.Contains("\"client_notification_method\":\"local\"", ready);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }

@@ -167,7 +167,13 @@ namespace Android.App
 		internal void PerformDestroy () { OnDestroy (); }
 		internal void PerformNewIntent (Intent intent) { OnNewIntent (intent); }
 
-		/// <summary>Hands an intent to the running activity of the given class (as a new intent), if there is one.</summary>
+		/// <summary>
+		/// The system (the host) starts an activity for an intent sent when none of its class is running; with no one
+		/// set, the intent is dropped.
+		/// </summary>
+		public static Action<Type, Intent> Starting;
+
+		/// <summary>Hands an intent to the running activity of the given class (as a new intent), else has it started.</summary>
 		internal static void DeliverNewIntent (Type activityType, Intent intent)
 		{
 			Activity target = null;
@@ -178,6 +184,8 @@ namespace Android.App
 			}
 			if (target != null)
 				target.RunOnUiThread (() => target.PerformNewIntent (intent));
+			else if (Starting != null)
+				Starting (activityType, intent);
 			else
 				Android.Util.Log.Info ("ActivityManager", "no running activity for " + intent);
 		}
