@@ -14,6 +14,8 @@ namespace Server.Game
 	{
 		/// <summary>The guild the player is in, or null.</summary>
 		public Guild Guild;
+		/// <summary>How many guilds the player has joined (created ones included).</summary>
+		public uint GuildsJoined;
 	}
 
 	public sealed class Guild
@@ -81,6 +83,7 @@ namespace Server.Game
 						guild.Grades[session.Player.Gukey] = RxGuild_Grade.OWNER;
 						Guild.All.Add(guild);
 						session.Player.Guild = guild;
+						session.Player.GuildsJoined++;
 						session.Player.Balances[currency] -= cost;
 					}
 				}
@@ -91,6 +94,7 @@ namespace Server.Game
 				}
 				session.SendBalances();
 				session.SendGuildInfo();
+				session.Send(new RxGuild_NumGuildsJoined { nGuildsJoined = session.Player.GuildsJoined }, "nGuildsJoined=" + session.Player.GuildsJoined);
 				session.Send(new RxGuild_MembershipChange { isJoin = 1 }, "isJoin=1");
 				return "name=\"" + request.name + "\" icon=" + request.icon;
 			});

@@ -8,7 +8,8 @@ namespace Elrato.Tests.App
 		// Creating a guild through the app: in the town the HUD's guild button opens the guild panel
 		// (cdn/ui/json/web/guildpanel_3d.json), its create button the create dialog; a name of two letters leaves the
 		// create button disabled (its tooltip tells why) and sends nothing; a valid name, the second emblem and the
-		// create button send RxGuild_Create, and the game server makes the hero the owner (grade 2) of the new guild.
+		// create button send RxGuild_Create, and the game server makes the hero the owner (grade 2) of the new guild;
+		// the first guild joined goes to the ad trackers (RxAdTracking's joinedguild event, Adjust token 4zziw7).
 		[Fact]
 		public void CreateGuild_MakesTheHeroItsLeader()
 		{
@@ -46,6 +47,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("<- 40862");
 				Assert.Single(run.Lines("<- 40862"));
 				Assert.Contains("gold=500", run.Lines("-> 19469")[^1]);
+				run.WaitForAny("I/Adjust: trackEvent 4zziw7");
 				Assert.Empty(run.Errors);
 			}
 		}
