@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace Elrato.Tests.App
@@ -15,6 +18,42 @@ namespace Elrato.Tests.App
 				string boot = run.WaitForAny("RxTelemetry_BootPerformance");
 				Assert.Matches("bootTime=[0-9.]+ loadedBytes=[1-9][0-9]* cacheBytes=0 ", boot);
 				Assert.Empty(run.Errors);
+			}
+		}
+
+		// On a device below the recommended Android version (clientvars.xml recommendedAndroidOS above the device's 19),
+		// RxClientError reports it at the boot in its native dialog; "Don't Show Again" saves the setting, and the next
+		// start on the same storage shows no warning.
+		[Fact]
+		public void ClientErrorWarning_DontShowAgainHolds()
+		{
+			string cdn = Path.Combine(Path.GetTempPath(), "elrato-cdn-" + Guid.NewGuid().ToString("N"));
+			string storage = cdn + "-storage";
+			try
+			{
+				foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "assets", "cdn"), "*", SearchOption.AllDirectories))
+				{
+					string copy = Path.Combine(cdn, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "assets", "cdn"), file));
+					Directory.CreateDirectory(Path.GetDirectoryName(copy));
+					File.Copy(file, copy);
+				}
+				string vars = Path.Combine(cdn, "clientvars.xml");
+				File.WriteAllText(vars, File.ReadAllText(vars).Replace("recommendedAndroidOS=\"19\"", "recommendedAndroidOS=\"21\""));
+				using (var run = HostRun.ToWelcomeScreen(storage, 0, null, cdn))
+				{
+					Assert.Contains("[\"OK\" at 210 740, \"Don't Show Again\" at 510 740]", run.WaitForAny("Host: dialog \"Android Version Not Recommended\""));
+					run.Input("tap 510 740");
+					run.WaitFor("Host: input tap 510 740");
+					Thread.Sleep(2000);
+					Assert.Empty(run.Errors);
+				}
+				using (var run = HostRun.ToWelcomeScreen(storage, 0, null, cdn))
+					Assert.Empty(run.Lines("android_os_not_recommended"));
+			}
+			finally
+			{
+				Directory.Delete(cdn, true);
+				Directory.Delete(storage, true);
 			}
 		}
 	}
