@@ -21,6 +21,37 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The options' report-bug button opens the report-bug panel (RxBugPanel); the summary and the description typed on
+		// the soft keyboard, a type picked and submit post the report through RxJiraClient. Its address is the launch
+		// parameters the code hides (jl ...), which no stand-in gives, so the post goes to the bare path and fails.
+		[Fact]
+		public void ReportBugPanel_PostsTheTypedReport()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 662 58"); // options
+				run.WaitFor("RxOptionsDialog: shown");
+				Thread.Sleep(1000);
+				run.Input("tap 93 1207"); // report bug
+				Thread.Sleep(4000);
+				run.Input("tap 210 190"); // the summary
+				run.WaitFor("GotFocus");
+				run.Input("text The door will not open");
+				run.WaitFor("Lost Focus");
+				run.Input("tap 210 373"); // the description
+				run.WaitFor("GotFocus");
+				run.Input("text I tapped the door twice");
+				run.WaitFor("Lost Focus");
+				run.Input("tap 210 623"); // the type's list
+				Thread.Sleep(1500);
+				run.Input("tap 360 770"); // Crash
+				Thread.Sleep(1500);
+				run.Input("tap 443 1173"); // submit
+				run.WaitFor("Jira Bug submission failed");
+				Assert.Equal(new[] { "D/elrato: [ERROR] RxHTTPRequest: I/O Error {\"request\":\"/rest/api/2/issue/\"}" }, run.Errors);
+			}
+		}
+
 		// On a device below the recommended Android version (clientvars.xml recommendedAndroidOS above the device's 19),
 		// RxClientError reports it at the boot in its native dialog; "Don't Show Again" saves the setting, and the next
 		// start on the same storage shows no warning.
