@@ -38,6 +38,9 @@ namespace Host
 			string packageName = (string)XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root.Attribute("package");
 			Context.SetPackageName(packageName);
 
+			// A URL the game opens (navigateToURL) goes to Android as a view intent, for the browser or the store's app.
+			flash.net.navigateToURL_fn.Handler = (url, window) => console.WriteLine("Host: intent android.intent.action.VIEW " + url);
+
 			var looper = new MainLooper();
 			SynchronizationContext.SetSynchronizationContext(looper);
 
