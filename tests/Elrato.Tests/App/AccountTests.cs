@@ -24,6 +24,23 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The welcome screen's new-content pod opens its patch notes (welcome.xml's url); in the town the achievements
+		// panel's Google Play button tries the Play Games sign-in, which the device (no Google Play services) refuses.
+		[Fact]
+		public void PatchNotesOpen_AndThePlayGamesSignInIsRefused()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			{
+				TapUntil(run, "tap 533 733", "navigateToURL: http://127.0.0.1/patch-notes/1.0?channel=aos&locale=en");
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitForAny("RxTextInputProxy", 60);
+				TapUntil(run, "tap 623 350", "achievements_3d.bjson");
+				TapUntil(run, "tap 110 1007", "Google Play Services - Connection Failed - ConnectionResult{statusCode=SERVICE_MISSING");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		static void TapUntil(HostRun run, string tap, string logLine)
 		{
 			for (int i = 0; run.Lines(logLine).Count == 0; i++)
