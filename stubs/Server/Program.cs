@@ -37,8 +37,9 @@ namespace Server
 					case "--maintenance": settings.Maintenance = true; break;
 					case "--debug-account": settings.DebugAccount = value; i++; break;
 					case "--special-event": settings.SpecialEvent = value; i++; break;
+					case "--status-message": settings.StatusMessage = value; i++; break;
 					default:
-						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>] [--special-event forge_event]");
+						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>] [--special-event forge_event] [--status-message <text>]");
 						return 2;
 				}
 			}
@@ -66,6 +67,7 @@ namespace Server
 			Game.Tables.Folder = settings.ContentFolder;
 			Game.GameSession.DebugAccount = settings.DebugAccount;
 			Game.GameSession.SpecialEvent = settings.SpecialEvent;
+			Game.GameSession.StatusMessage = settings.StatusMessage;
 			Log("Server: content " + settings.ContentFolder + ": " + content.FileCount + " files in " + content.FolderCount + " folders, main.mf " + content.MainManifestHash);
 
 			var accounts = new Accounts();

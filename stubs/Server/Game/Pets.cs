@@ -32,7 +32,8 @@ namespace Server.Game
 		{
 			HeroEntered += session =>
 			{
-				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1 }, "battlePetsEnabled=1 enableAchievements=1");
+				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, serverStatusMessage = StatusMessageJson() },
+					"battlePetsEnabled=1 enableAchievements=1 serverStatusMessage=" + StatusMessageJson());
 				var entrance = session.PetHubEntrance();
 				if (entrance != null)
 					session.Send(new RxSimulation_CreateActorMessage

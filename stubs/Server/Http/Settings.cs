@@ -46,6 +46,9 @@ namespace Server.Http
 		/// <summary>The special event the game server's schedule runs (forge_event, the one it knows); none if null.</summary>
 		public string SpecialEvent;
 
+		/// <summary>The status message the game server's tuning variables carry (serverStatusMessage); none if null.</summary>
+		public string StatusMessage;
+
 		/// <summary>The content folder the CDN is built from.</summary>
 		public string ContentFolder;
 

@@ -89,6 +89,25 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// A server started with a status message: in the town the message's banner (RxServerStatusMessageDialog) shows;
+		// the settings bar's notification button hides it and shows it again.
+		[Fact]
+		public void StatusMessage_TheBannerShowsInTheTown_AndTheNotificationButtonTogglesIt()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen(statusMessage: "Servers restart at noon"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("RxServerStatusMessageDialog: shown", 90);
+				Assert.Contains(run.Lines("serverStatusMessage={\"type\":\"message\",\"message\":\"Servers restart at noon\"}"), line => line.StartsWith("server: "));
+				run.WaitForAny("RxTextInputProxy", 60);
+				// The settings bar's notification button, right of the chat window's expand button.
+				TapUntil(run, "tap 714 60", "RxServerStatusMessageDialog: hidden");
+				run.Input("tap 714 60");
+				run.WaitFor("RxServerStatusMessageDialog: shown");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// A server that comes back in maintenance (its canvas reports mobileMaintenance) gets the maintenance dialog.
 		[Fact]
 		public void ServerComesBackInMaintenance_TheMaintenanceDialogShows()

@@ -22,7 +22,7 @@ namespace Elrato.Tests.App
 		readonly List<string> m_log = new List<string>();
 		readonly Action<string> m_serverLine;
 
-		HostRun(string storage, long frames, bool servers = true, string specialEvent = null)
+		HostRun(string storage, long frames, bool servers = true, string specialEvent = null, string statusMessage = null)
 		{
 			string bin = AppContext.BaseDirectory;
 			m_ownStorage = storage == null;
@@ -30,7 +30,7 @@ namespace Elrato.Tests.App
 			m_serverLine = line => Add("server: " + line);
 			Server.Program.Logged += m_serverLine;
 			if (servers)
-				StartServers(specialEvent: specialEvent);
+				StartServers(specialEvent: specialEvent, statusMessage: statusMessage);
 			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 			start.ArgumentList.Add(Path.Combine(bin, "Host.dll"));
 			if (frames > 0)
@@ -48,9 +48,9 @@ namespace Elrato.Tests.App
 		/// Starts the servers and the app, and waits until the welcome screen is ready for the user. The app keeps its
 		/// files in storage (a fresh folder if null), and is left after frames (0: it runs until the end of the test).
 		/// </summary>
-		public static HostRun ToWelcomeScreen(string storage = null, long frames = 0, string specialEvent = null)
+		public static HostRun ToWelcomeScreen(string storage = null, long frames = 0, string specialEvent = null, string statusMessage = null)
 		{
-			var run = new HostRun(storage, frames, true, specialEvent);
+			var run = new HostRun(storage, frames, true, specialEvent, statusMessage);
 			run.WaitFor("welcome_screen_ready", 90);
 			return run;
 		}
@@ -62,9 +62,9 @@ namespace Elrato.Tests.App
 		}
 
 		/// <summary>Starts the game's servers (again), as the README starts stubs/Server.</summary>
-		public void StartServers(bool maintenance = false, string specialEvent = null)
+		public void StartServers(bool maintenance = false, string specialEvent = null, string statusMessage = null)
 		{
-			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = Path.Combine(AppContext.BaseDirectory, "assets", "cdn"), Maintenance = maintenance, SpecialEvent = specialEvent });
+			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = Path.Combine(AppContext.BaseDirectory, "assets", "cdn"), Maintenance = maintenance, SpecialEvent = specialEvent, StatusMessage = statusMessage });
 		}
 
 		/// <summary>Stops the game's servers, as stopping stubs/Server does.</summary>

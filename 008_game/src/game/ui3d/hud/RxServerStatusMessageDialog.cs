@@ -219,6 +219,7 @@ namespace game.ui3d.hud
 			// Clicking anywhere on the panel closes it. This is paired with the removal in
 			// OnRemovedFromStage, which also reports ServerMessageHidden.
 			addEventListener("click", new Action<Event>(OnCloseButtonClicked), false, 0, true);
+			RxLog.Info("RxServerStatusMessageDialog: shown");
 			RxGameEventDispatcher.instance.ServerMessageShown();
 		}
 		
@@ -226,6 +227,7 @@ namespace game.ui3d.hud
 		{
 			base.OnRemovedFromStage();
 			removeEventListener("click", new Action<Event>(OnCloseButtonClicked), false);
+			RxLog.Info("RxServerStatusMessageDialog: hidden");
 			RxGameEventDispatcher.instance.ServerMessageHidden();
 		}
 		
