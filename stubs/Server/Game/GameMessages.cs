@@ -139,7 +139,8 @@ namespace Server.Game
 			foreach (uint v in promotionLevels) w.WriteUInt16(v);
 			w.WriteUintv(0); // wizardTitles
 			w.WriteUintv(0); // knightTitles
-			w.WriteUintv(0); // activeTitles
+			w.WriteUintv((uint)classLevels.Length); // activeTitles: no title chosen in any class (the client's "label_no_title")
+			for (int i = 0; i < classLevels.Length; i++) w.WriteString("label_no_title");
 			w.WriteUintv((uint)characterTypes.Length);
 			foreach (uint v in characterTypes) w.WriteUInt8(v);
 			w.WriteUintv(0); // archerTitles

@@ -144,6 +144,7 @@ namespace Server.Http
 					if (screenName != null)
 					{
 						account.ScreenName = screenName;
+						m_log("[platform] screen name of " + account.Id + " set to \"" + screenName + "\"");
 					}
 					return PlayerReply(account);
 				}

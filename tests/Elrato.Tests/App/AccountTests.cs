@@ -41,6 +41,51 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// In the town the hero's party portrait offers "edit info": the update-avatar dialog renames the hero on the
+		// platform and sends the avatar to the game server. A second device then asks for the same name: the platform
+		// refuses it and the dialog reports the failure.
+		[Fact]
+		public void UpdateAvatarDialog_RenamesTheHero_AndASecondDeviceIsRefusedTheName()
+		{
+			using (HostRun first = HostRun.ToWelcomeScreen())
+			{
+				Rename(first, "Alice");
+				first.WaitForAny("set to \"Alice\"");
+				first.WaitForAny("avatarId=knight");
+				using (HostRun second = HostRun.WithoutServers())
+				{
+					second.WaitFor("welcome_screen_ready", 90);
+					Rename(second, "Alice");
+					second.WaitForAny("server: [platform] screen name \"Alice\" refused: another player has it");
+					second.WaitForAny("Failed to update screen name {\"error\":\"screen name taken\"}");
+					Assert.Empty(second.Errors);
+				}
+				Assert.Empty(first.Errors);
+			}
+		}
+
+		/// <summary>From the welcome screen: Play, the party portrait's menu, "edit info", the name typed, update.</summary>
+		static void Rename(HostRun run, string name)
+		{
+			run.Input("tap 420 980");
+			run.WaitFor("GameState = rendering", 60);
+			run.WaitFor("RxTextInputProxy", 60);
+			// The portrait's menu and the dialog log nothing as they open: the name field's focus shows the dialog is up.
+			for (int i = 0; run.Lines("GotFocus").Count == 0; i++)
+			{
+				Assert.True(i < 5, "no update-avatar dialog");
+				run.Input("tap 713 333"); // the hero's party portrait: its menu
+				Thread.Sleep(2000);
+				run.Input("tap 550 313"); // the menu's "edit info"
+				Thread.Sleep(2000);
+				run.Input("tap 210 430"); // the dialog's name field
+				Thread.Sleep(1000);
+			}
+			run.Input("text " + name);
+			run.WaitFor("OnEditorAction");
+			run.Input("tap 577 998"); // update
+		}
+
 		static void TapUntil(HostRun run, string tap, string logLine)
 		{
 			for (int i = 0; run.Lines(logLine).Count == 0; i++)
