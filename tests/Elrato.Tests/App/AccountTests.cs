@@ -134,6 +134,20 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// In the town the HUD's network status display (RxNetworkStatusDisplay) follows the game server's pongs: a local
+		// server answers at once, so its first reading is good.
+		[Fact]
+		public void InTheTown_TheNetworkStatusDisplayReadsTheServersPongs()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("RxNetworkStatusDisplay: state 1 (1 good, 2 unstable, 3 poor)", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// A server started with a status message: in the town the message's banner (RxServerStatusMessageDialog) shows;
 		// the settings bar's notification button hides it and shows it again.
 		[Fact]

@@ -190,6 +190,7 @@ namespace game.ui3d.hud
 				// Only an actual state change moves any icon or sends telemetry.
 				return;
 			}
+			RxLog.Info("RxNetworkStatusDisplay: state " + this.m_state + " (1 good, 2 unstable, 3 poor), ping " + (int)this.m_pingMS + " ms");
 			// A first reading of green sends no telemetry. Every other change does.
 			if ((uint)this.m_state != RxNetworkStatusDisplay.STATE_GOOD || oldState != RxNetworkStatusDisplay.STATE_UNINITALIZED)
 			{
