@@ -21,7 +21,7 @@ namespace Java.Lang
 		{
 		}
 
-		public Throwable (IntPtr handle, JniHandleOwnership transfer) : base (JNIEnv.GetClassNameFromInstance (handle))
+		public Throwable (IntPtr handle, JniHandleOwnership transfer) : base (JNIEnv.PeekValue (handle) as string ?? JNIEnv.GetClassNameFromInstance (handle))
 		{
 			this.handle = handle;
 		}

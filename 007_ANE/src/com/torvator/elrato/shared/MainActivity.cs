@@ -119,6 +119,7 @@ namespace com.torvator.elrato.shared
 			ANE.GooglePlayServices_Droid.Init();
 			ANE.Facebook_Droid.Init();
 			ANE.AdjustIO_Droid.Init();
+			game.core.Platform101XPWrapper.Init();
 			engine.samsung.RxInAppPurchasing_SamsungImpl.Init();
 			game.ui3d.core.RxTextInputProxy_Droid.Init();
 
