@@ -36,11 +36,14 @@ namespace Server.Game
 			});
 		}
 
-		/// <summary>The map a selection answers: the welcome mode ("none") for the first map of a session, else the player's map.</summary>
+		/// <summary>The map a selection answers: the welcome mode ("none") for the first map of a session, else the player's map
+		/// (the town before the player has one: a reconnect's "refresh" brings the client back into the game).</summary>
 		private string SelectMap(string mapExtra)
 		{
 			if (mapExtra == "first")
 				Player.Map = "none";
+			else if (Player.Map == "none")
+				Player.Map = Town;
 			return Player.Map;
 		}
 

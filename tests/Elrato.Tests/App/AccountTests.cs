@@ -115,7 +115,7 @@ namespace Elrato.Tests.App
 		}
 
 		// When the game server goes away the client reports the disconnect in the native error dialog; once the server
-		// is back, its button reconnects (a warm refresh: gameLaunch again, then the game server's login).
+		// is back, its button reconnects (a warm refresh: gameLaunch again, then the game server's login) into the game.
 		[Fact]
 		public void ServerStopsAndStartsAgain_TheClientReconnectsAndLogsInAgain()
 		{
@@ -128,7 +128,8 @@ namespace Elrato.Tests.App
 				run.Input("tap 360 740");
 				run.WaitFor("Canvas: calling gameLaunch from RxMaster.WarmRefresh");
 				run.WaitFor("login succeeded");
-				run.WaitFor("on map selected: none");
+				run.WaitFor("on map selected: b01mhub");
+				run.WaitFor("GameState = rendering", 60);
 				Assert.DoesNotContain(run.Errors, line => line.Contains("[EXCEPTION]") || line.Contains("Unhandled exception"));
 			}
 		}
