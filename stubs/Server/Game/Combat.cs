@@ -1,12 +1,11 @@
 // Stands in for the game server: combat in a dungeon. When the hero enters a map of type "level" (levels.csv), the
 // map's monsters (every row of maps/<map>/spawner.csv that is not the hero) are created
 // (RxSimulation_CreateActorMessage), at full health, where the map's layout.xml places their spawner (the client takes
-// the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage,
-// BUTTON_ATTACK) takes the attack1 damage of the hero's ability (abilities.csv, abilitySword) off its health
-// (RxSimulation_ActorHealthUpdateMessage); at no health it dies (the client reads its death from that update) and the
-// hero is awarded its experience (RxSimulation_HeroAwardedXP).
+// the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage, BUTTON_ATTACK) takes the stand-in's
+// damage off its health (RxSimulation_ActorHealthUpdateMessage; no client table holds damage: abilities.csv's attack1
+// names the attack's sequence); at no health it dies (the client reads its death from that update) and the hero is
+// awarded its experience (RxSimulation_HeroAwardedXP).
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -29,6 +28,8 @@ namespace Server.Game
 		/// <summary>The stand-in's monster: its health and the experience its death awards (no table holds them).</summary>
 		private const double MonsterHealth = 100;
 		private const int MonsterXp = 10;
+		/// <summary>The damage of one attack of the hero.</summary>
+		private const double AttackDamage = 40;
 		private uint m_healthStateId;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
@@ -74,8 +75,7 @@ namespace Server.Game
 			double health;
 			if (!Player.Monsters.TryGetValue(actorId, out health))
 				return;
-			var ability = Tables.Rows("abilities.csv").Find(row => row["name"] == "abilitySword");
-			health = System.Math.Max(0, health - double.Parse(ability["attack1"], CultureInfo.InvariantCulture));
+			health = System.Math.Max(0, health - AttackDamage);
 			var update = new RxSimulation_ActorHealthUpdateMessage { actorId = actorId };
 			update.healthState.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
 			update.healthState.health = health;
