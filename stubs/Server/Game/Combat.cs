@@ -4,11 +4,16 @@
 // the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage, BUTTON_ATTACK) takes the stand-in's
 // damage off its health (RxSimulation_ActorHealthUpdateMessage; no client table holds damage: abilities.csv's attack1
 // names the attack's sequence); at no health it dies (the client reads its death from that update) and the hero is
-// awarded its experience (RxSimulation_HeroAwardedXP).
+// awarded its experience (RxSimulation_HeroAwardedXP). A monster that lives on strikes back at the hero
+// (RxSimulation_QueueAttackMessage with the hero's health after it); at no health the hero dies and gets the paid
+// revive's data (RxSimulation_PlayerReviveDataMessage: gold, on a click); the revive request
+// (RxSimulation_PlayerRequestPaidRevive) takes its gold and gives the hero back its health. The death of the map's last
+// monster completes the level (RxQuest_LevelComplete).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using game.messages.quest;
 using game.messages.simulation;
 
 namespace Server.Game
@@ -19,6 +24,8 @@ namespace Server.Game
 		public readonly Dictionary<int, double> Monsters = new Dictionary<int, double>();
 		/// <summary>The experience the hero has gained.</summary>
 		public int Experience;
+		/// <summary>The hero's health on the map.</summary>
+		public double HeroHealth;
 	}
 
 	internal sealed partial class GameSession
@@ -28,19 +35,43 @@ namespace Server.Game
 		/// <summary>The stand-in's monster: its health and the experience its death awards (no table holds them).</summary>
 		private const double MonsterHealth = 100;
 		private const int MonsterXp = 10;
-		/// <summary>The damage of one attack of the hero.</summary>
+		/// <summary>The damage of one attack of the hero, and of a monster's strike back.</summary>
 		private const double AttackDamage = 40;
+		private const double MonsterDamage = 50;
+		/// <summary>The hero (actor 1, created with 100 health) and the gold its revive costs.</summary>
+		private const int HeroId = 1;
+		private const double HeroHealthMax = 100;
+		private const int ReviveGold = 50;
 		private uint m_healthStateId;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterCombat()
 		{
-			HeroEntered += session => session.CreateMonsters();
+			HeroEntered += session =>
+			{
+				session.Player.HeroHealth = HeroHealthMax;
+				session.CreateMonsters();
+			};
 			On<RxSimulation_PlayerInputMessage>((session, input) =>
 			{
 				if (input.buttonName == RxSimulation_PlayerInputMessage.BUTTON_ATTACK)
 					session.Attack(input.actorId);
 				return "buttonName=" + input.buttonName + " actorId=" + input.actorId + " abilityId=" + input.abilityId;
+			});
+			On<RxSimulation_PlayerRequestPaidRevive>((session, request) =>
+			{
+				var balances = session.Player.Balances;
+				if (session.Player.HeroHealth > 0 || balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] < ReviveGold)
+				{
+					session.Send(new RxSimulation_PlayerPaidReviveFailureResponse(), "");
+					return "expectedPrice=" + request.expectedPrice + " (refused)";
+				}
+				balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] -= ReviveGold;
+				session.SendBalances();
+				session.Send(new RxSimulation_PlayerPaidReviveSuccessResponse(), "");
+				session.Player.HeroHealth = HeroHealthMax;
+				session.SendHealth(HeroId, HeroHealthMax, HeroHealthMax);
+				return "expectedPrice=" + request.expectedPrice;
 			});
 		}
 
@@ -76,20 +107,57 @@ namespace Server.Game
 			if (!Player.Monsters.TryGetValue(actorId, out health))
 				return;
 			health = System.Math.Max(0, health - AttackDamage);
-			var update = new RxSimulation_ActorHealthUpdateMessage { actorId = actorId };
-			update.healthState.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
-			update.healthState.health = health;
-			update.healthState.healthMax = MonsterHealth;
-			Send(update, "actorId=" + actorId + " health=" + health + "/" + MonsterHealth);
+			SendHealth(actorId, health, MonsterHealth);
 			Player.Monsters[actorId] = health;
 			if (health > 0)
+			{
+				StrikeBack(actorId);
 				return;
+			}
 			Player.Monsters.Remove(actorId);
 			MonsterKilled?.Invoke(this, actorId);
 			int xp = MonsterXp;
 			Player.Experience += xp;
 			Send(new RxSimulation_HeroAwardedXP { actorId = actorId, xp = xp, type = RxSimulation_HeroAwardedXP.XP_TYPE_ACTOR_KILLED },
 				"actorId=" + actorId + " xp=" + xp + " (hero experience " + Player.Experience + ")");
+			if (Player.Monsters.Count == 0)
+				Send(new RxQuest_LevelComplete { status = RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
+					"map=" + Player.Map + " complete (its last monster dead)");
+		}
+
+		private void SendHealth(int actorId, double health, double healthMax)
+		{
+			var update = new RxSimulation_ActorHealthUpdateMessage { actorId = actorId };
+			update.healthState.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
+			update.healthState.health = health;
+			update.healthState.healthMax = healthMax;
+			Send(update, "actorId=" + actorId + " health=" + health + "/" + healthMax);
+		}
+
+		private void StrikeBack(int monsterId)
+		{
+			if (Player.HeroHealth <= 0)
+				return;
+			Player.HeroHealth = System.Math.Max(0, Player.HeroHealth - MonsterDamage);
+			var attack = new RxSimulation_QueueAttackMessage
+			{
+				attackingActorId = monsterId, targetActorId = HeroId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
+				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, pathHitTime = 0, baseDamageToTarget = MonsterDamage,
+				actualDamageToTarget = MonsterDamage, actualThornsDamageToAttacker = 0,
+			};
+			attack.targetHealthStateAfterAttack.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
+			attack.targetHealthStateAfterAttack.health = Player.HeroHealth;
+			attack.targetHealthStateAfterAttack.healthMax = HeroHealthMax;
+			attack.attackerHealthStateAfterAttack.health = Player.Monsters[monsterId];
+			attack.attackerHealthStateAfterAttack.healthMax = MonsterHealth;
+			Send(attack, "actorId=" + monsterId + " strikes actorId=" + HeroId + " health=" + Player.HeroHealth + "/" + HeroHealthMax);
+			if (Player.HeroHealth > 0)
+				return;
+			Send(new RxSimulation_PlayerReviveDataMessage
+			{
+				reviveDate = 0, isReviveDateValid = 0, reviveDelayStartType = "click",
+				paidReviveCurrency = RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD, paidRevivePrice = ReviveGold,
+			}, "actorId=" + HeroId + " dead, revive for " + ReviveGold + " gold");
 		}
 	}
 }
