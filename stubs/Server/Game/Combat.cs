@@ -144,6 +144,8 @@ namespace Server.Game
 				attackingActorId = monsterId, targetActorId = HeroId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
 				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, pathHitTime = 0, baseDamageToTarget = MonsterDamage,
 				actualDamageToTarget = MonsterDamage, actualThornsDamageToAttacker = 0,
+				// The stand-in's monster strikes with the basic ability: its abilities.csv row (ids count rows from 1).
+				attackAbilityId = (uint)Tables.Rows("abilities.csv").FindIndex(row => row["name"] == "abilitySword") + 1,
 			};
 			attack.targetHealthStateAfterAttack.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
 			attack.targetHealthStateAfterAttack.health = Player.HeroHealth;

@@ -5,27 +5,48 @@ namespace Elrato.Tests.App
 	public class CombatTests
 	{
 		// In the dungeon b01m001 a tap on the grunt (its spawner.csv row, placed by layout.xml) runs the hero to it and
-		// attacks it with the basic ability (abilities.csv abilitySword: basicattack, melee): each BUTTON_ATTACK takes
-		// the ability's attack1 off its health until it dies, and the hero is awarded its experience, with no error.
+		// attacks it with the basic ability (abilities.csv abilitySword: basicattack, melee, the sequence knightSwordAttack):
+		// each BUTTON_ATTACK takes the stand-in's damage off its health, and the grunt strikes back at the hero. The hero
+		// dies at the second strike: the revive dialog's button (a paid revive, in gold) gives it its health back; the
+		// next attack kills the grunt, the hero is awarded its experience, and the level is complete: the level complete
+		// dialog's close button leads to the town. No error on the way.
 		// The hero reaches the dungeon through the map panel (HostRun.PlayToTheDungeon).
 		[Fact]
-		public void TappingTheGrunt_AttacksItUntilItDies_TheHeroGainsExperience()
+		public void TappingTheGrunt_FightsItToItsDeath_ThroughTheHerosDeathAndRevive()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
 				run.PlayToTheDungeon();
 				run.WaitForAny("spawner=Grunt character=grunt health=100");
 				// The grunt takes taps once its model is up: the tap is repeated until the hero targets it (BUTTON_NOTIFY_TARGET).
-				for (int i = 0; i < 12 && run.Lines("buttonName=7 actorId=100").Count == 0; i++)
-				{
-					run.Input("tap 384 1055"); // the grunt
-					System.Threading.Thread.Sleep(5000);
-				}
+				TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
 				run.WaitForAny("server: [game] -> 37553 message (22 bytes) actorId=100 health=60/100", 30);
-				run.WaitForAny("actorId=100 health=0/100", 20);
+				run.WaitForAny("server: [game] -> 62779 message (87 bytes) actorId=100 strikes actorId=1 health=0/100", 30);
+				run.WaitForAny("revive screen on show buttons anim complete", 20);
+				run.Input("tap 360 640"); // the revive button
+				run.WaitForAny("expectedPrice=50", 20);
+				run.WaitForAny("actorId=1 health=100/100", 10);
+				TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
 				run.WaitForAny("server: [game] -> 56148 message (9 bytes) actorId=100 xp=10 (hero experience 10)", 10);
+				run.WaitForAny("map=b01m001 complete", 10);
+				// The level complete dialog shows its close button after 2.5 s; the town then loads.
+				int rendered = run.Lines("GameState = rendering").Count;
+				TapUntil(run, "tap 360 1220", "<- 20030 message (9 bytes) mapName=b01mhub");
+				for (int i = 0; i < 60 && run.Lines("GameState = rendering").Count == rendered; i++)
+					System.Threading.Thread.Sleep(1000);
+				Assert.NotEqual(rendered, run.Lines("GameState = rendering").Count);
 				Assert.Empty(run.Errors);
 			}
+		}
+
+		static void TapUntil(HostRun run, string tap, string line)
+		{
+			for (int i = 0; i < 12 && run.Lines(line).Count == 0; i++)
+			{
+				run.Input(tap);
+				System.Threading.Thread.Sleep(5000);
+			}
+			run.WaitForAny(line, 5);
 		}
 	}
 }
