@@ -4,7 +4,8 @@
 // the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage, BUTTON_ATTACK) takes the stand-in's
 // damage off its health (RxSimulation_ActorHealthUpdateMessage; no client table holds damage: abilities.csv's attack1
 // names the attack's sequence); at no health it dies (the client reads its death from that update) and the hero is
-// awarded its experience (RxSimulation_HeroAwardedXP). A monster that lives on strikes back at the hero
+// awarded its experience (RxSimulation_HeroAwardedXP), then the hero's experience and level (RxSimulation_ActorStateMessage
+// xpEvent; a new level of experience.csv first gets RxSimulation_PlayerLevelUpMessage). A monster that lives on strikes back at the hero
 // (RxSimulation_QueueAttackMessage with the hero's health after it); at no health the hero dies and gets the paid
 // revive's data (RxSimulation_PlayerReviveDataMessage: gold, on a click); the revive request
 // (RxSimulation_PlayerRequestPaidRevive) takes its gold and gives the hero back its health. The death of the map's last
@@ -24,8 +25,9 @@ namespace Server.Game
 		public readonly Dictionary<int, double> Monsters = new Dictionary<int, double>();
 		/// <summary>The experience the hero has gained.</summary>
 		public int Experience;
-		/// <summary>The hero's health on the map.</summary>
+		/// <summary>The hero's health on the map, and its level (experience.csv: the rows whose experience it has).</summary>
 		public double HeroHealth;
+		public int HeroLevel = 1;
 	}
 
 	internal sealed partial class GameSession
@@ -120,6 +122,18 @@ namespace Server.Game
 			Player.Experience += xp;
 			Send(new RxSimulation_HeroAwardedXP { actorId = actorId, xp = xp, type = RxSimulation_HeroAwardedXP.XP_TYPE_ACTOR_KILLED },
 				"actorId=" + actorId + " xp=" + xp + " (hero experience " + Player.Experience + ")");
+			int level = Tables.Rows("experience.csv").Count(row => int.Parse(row["experience"]) <= Player.Experience);
+			if (level > Player.HeroLevel)
+			{
+				Player.HeroLevel = level;
+				Send(new RxSimulation_PlayerLevelUpMessage { playerIndex = PlayerIndex, newLevel = (uint)level },
+					"playerIndex=" + PlayerIndex + " newLevel=" + level);
+			}
+			Send(new RxSimulation_ActorStateMessage
+			{
+				actorId = HeroId, action = RxSimulation_ActorStateAction.xpEvent, node0 = RxSimulation_ActorStateMessage.INVALID_NODE,
+				node1 = RxSimulation_ActorStateMessage.INVALID_NODE, xp = (uint)Player.Experience, level = (uint)Player.HeroLevel,
+			}, "actorId=" + HeroId + " xpEvent xp=" + Player.Experience + " level=" + Player.HeroLevel);
 			if (Player.Monsters.Count == 0)
 				Send(new RxQuest_LevelComplete { status = RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
 					"map=" + Player.Map + " complete (its last monster dead)");

@@ -8,8 +8,8 @@ namespace Elrato.Tests.App
 		// attacks it with the basic ability (abilities.csv abilitySword: basicattack, melee, the sequence knightSwordAttack):
 		// each BUTTON_ATTACK takes the stand-in's damage off its health, and the grunt strikes back at the hero. The hero
 		// dies at the second strike: the revive dialog's button (a paid revive, in gold) gives it its health back; the
-		// next attack kills the grunt, the hero is awarded its experience, and the level is complete: the level complete
-		// dialog's close button leads to the town. No error on the way.
+		// next attack kills the grunt, the hero is awarded its experience (level 2 of experience.csv: the level-up dialog),
+		// and the level is complete: the level complete dialog's close button leads to the town. No error on the way.
 		// The hero reaches the dungeon through the map panel (HostRun.PlayToTheDungeon).
 		[Fact]
 		public void TappingTheGrunt_FightsItToItsDeath_ThroughTheHerosDeathAndRevive()
@@ -26,8 +26,15 @@ namespace Elrato.Tests.App
 				run.Input("tap 360 640"); // the revive button
 				run.WaitForAny("expectedPrice=50", 20);
 				run.WaitForAny("actorId=1 health=100/100", 10);
+				int storeRequests = run.Lines("RxStore: Request store from server.").Count;
 				TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
 				run.WaitForAny("server: [game] -> 56148 message (9 bytes) actorId=100 xp=10 (hero experience 10)", 10);
+				run.WaitForAny("playerIndex=0 newLevel=2", 10);
+				run.WaitForAny("actorId=1 xpEvent xp=10 level=2", 10);
+				// The client's level-up (RxHeroLocal.SetXP: the store asked again, then RxUI.OnHeroLevelUp's dialog).
+				for (int i = 0; i < 20 && run.Lines("RxStore: Request store from server.").Count == storeRequests; i++)
+					System.Threading.Thread.Sleep(500);
+				Assert.NotEqual(storeRequests, run.Lines("RxStore: Request store from server.").Count);
 				run.WaitForAny("map=b01m001 complete", 10);
 				// The level complete dialog shows its close button after 2.5 s; the town then loads.
 				int rendered = run.Lines("GameState = rendering").Count;
