@@ -1,15 +1,20 @@
 // Stands in for the game server: combat in a dungeon. When the hero enters a map of type "level" (levels.csv), the
 // map's monsters (every row of maps/<map>/spawner.csv that is not the hero) are created
 // (RxSimulation_CreateActorMessage), at full health, where the map's layout.xml places their spawner (the client takes
-// the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage,
-// BUTTON_ATTACK) takes the attack1 damage of the hero's ability (abilities.csv, abilitySword) off its health
-// (RxSimulation_ActorHealthUpdateMessage); at no health it dies (the client reads its death from that update) and the
-// hero is awarded its experience (RxSimulation_HeroAwardedXP).
+// the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage, BUTTON_ATTACK) takes the stand-in's
+// damage off its health (RxSimulation_ActorHealthUpdateMessage; no client table holds damage: abilities.csv's attack1
+// names the attack's sequence); at no health it dies (the client reads its death from that update) and the hero is
+// awarded its experience (RxSimulation_HeroAwardedXP), then the hero's experience and level (RxSimulation_ActorStateMessage
+// xpEvent; a new level of experience.csv first gets RxSimulation_PlayerLevelUpMessage). A monster that lives on strikes back at the hero
+// (RxSimulation_QueueAttackMessage with the hero's health after it); at no health the hero dies and gets the paid
+// revive's data (RxSimulation_PlayerReviveDataMessage: gold, on a click); the revive request
+// (RxSimulation_PlayerRequestPaidRevive) takes its gold and gives the hero back its health. The death of the map's last
+// monster completes the level (RxQuest_LevelComplete).
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using game.messages.quest;
 using game.messages.simulation;
 
 namespace Server.Game
@@ -20,6 +25,9 @@ namespace Server.Game
 		public readonly Dictionary<int, double> Monsters = new Dictionary<int, double>();
 		/// <summary>The experience the hero has gained.</summary>
 		public int Experience;
+		/// <summary>The hero's health on the map, and its level (experience.csv: the rows whose experience it has).</summary>
+		public double HeroHealth;
+		public int HeroLevel = 1;
 	}
 
 	internal sealed partial class GameSession
@@ -29,17 +37,43 @@ namespace Server.Game
 		/// <summary>The stand-in's monster: its health and the experience its death awards (no table holds them).</summary>
 		private const double MonsterHealth = 100;
 		private const int MonsterXp = 10;
+		/// <summary>The damage of one attack of the hero, and of a monster's strike back.</summary>
+		private const double AttackDamage = 40;
+		private const double MonsterDamage = 50;
+		/// <summary>The hero (actor 1, created with 100 health) and the gold its revive costs.</summary>
+		private const int HeroId = 1;
+		private const double HeroHealthMax = 100;
+		private const int ReviveGold = 50;
 		private uint m_healthStateId;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterCombat()
 		{
-			HeroEntered += session => session.CreateMonsters();
+			HeroEntered += session =>
+			{
+				session.Player.HeroHealth = HeroHealthMax;
+				session.CreateMonsters();
+			};
 			On<RxSimulation_PlayerInputMessage>((session, input) =>
 			{
 				if (input.buttonName == RxSimulation_PlayerInputMessage.BUTTON_ATTACK)
 					session.Attack(input.actorId);
 				return "buttonName=" + input.buttonName + " actorId=" + input.actorId + " abilityId=" + input.abilityId;
+			});
+			On<RxSimulation_PlayerRequestPaidRevive>((session, request) =>
+			{
+				var balances = session.Player.Balances;
+				if (session.Player.HeroHealth > 0 || balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] < ReviveGold)
+				{
+					session.Send(new RxSimulation_PlayerPaidReviveFailureResponse(), "");
+					return "expectedPrice=" + request.expectedPrice + " (refused)";
+				}
+				balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] -= ReviveGold;
+				session.SendBalances();
+				session.Send(new RxSimulation_PlayerPaidReviveSuccessResponse(), "");
+				session.Player.HeroHealth = HeroHealthMax;
+				session.SendHealth(HeroId, HeroHealthMax, HeroHealthMax);
+				return "expectedPrice=" + request.expectedPrice;
 			});
 		}
 
@@ -74,22 +108,72 @@ namespace Server.Game
 			double health;
 			if (!Player.Monsters.TryGetValue(actorId, out health))
 				return;
-			var ability = Tables.Rows("abilities.csv").Find(row => row["name"] == "abilitySword");
-			health = System.Math.Max(0, health - double.Parse(ability["attack1"], CultureInfo.InvariantCulture));
-			var update = new RxSimulation_ActorHealthUpdateMessage { actorId = actorId };
-			update.healthState.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
-			update.healthState.health = health;
-			update.healthState.healthMax = MonsterHealth;
-			Send(update, "actorId=" + actorId + " health=" + health + "/" + MonsterHealth);
+			health = System.Math.Max(0, health - AttackDamage);
+			SendHealth(actorId, health, MonsterHealth);
 			Player.Monsters[actorId] = health;
 			if (health > 0)
+			{
+				StrikeBack(actorId);
 				return;
+			}
 			Player.Monsters.Remove(actorId);
 			MonsterKilled?.Invoke(this, actorId);
 			int xp = MonsterXp;
 			Player.Experience += xp;
 			Send(new RxSimulation_HeroAwardedXP { actorId = actorId, xp = xp, type = RxSimulation_HeroAwardedXP.XP_TYPE_ACTOR_KILLED },
 				"actorId=" + actorId + " xp=" + xp + " (hero experience " + Player.Experience + ")");
+			int level = Tables.Rows("experience.csv").Count(row => int.Parse(row["experience"]) <= Player.Experience);
+			if (level > Player.HeroLevel)
+			{
+				Player.HeroLevel = level;
+				Send(new RxSimulation_PlayerLevelUpMessage { playerIndex = PlayerIndex, newLevel = (uint)level },
+					"playerIndex=" + PlayerIndex + " newLevel=" + level);
+			}
+			Send(new RxSimulation_ActorStateMessage
+			{
+				actorId = HeroId, action = RxSimulation_ActorStateAction.xpEvent, node0 = RxSimulation_ActorStateMessage.INVALID_NODE,
+				node1 = RxSimulation_ActorStateMessage.INVALID_NODE, xp = (uint)Player.Experience, level = (uint)Player.HeroLevel,
+			}, "actorId=" + HeroId + " xpEvent xp=" + Player.Experience + " level=" + Player.HeroLevel);
+			if (Player.Monsters.Count == 0)
+				Send(new RxQuest_LevelComplete { status = RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
+					"map=" + Player.Map + " complete (its last monster dead)");
+		}
+
+		private void SendHealth(int actorId, double health, double healthMax)
+		{
+			var update = new RxSimulation_ActorHealthUpdateMessage { actorId = actorId };
+			update.healthState.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
+			update.healthState.health = health;
+			update.healthState.healthMax = healthMax;
+			Send(update, "actorId=" + actorId + " health=" + health + "/" + healthMax);
+		}
+
+		private void StrikeBack(int monsterId)
+		{
+			if (Player.HeroHealth <= 0)
+				return;
+			Player.HeroHealth = System.Math.Max(0, Player.HeroHealth - MonsterDamage);
+			var attack = new RxSimulation_QueueAttackMessage
+			{
+				attackingActorId = monsterId, targetActorId = HeroId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
+				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, pathHitTime = 0, baseDamageToTarget = MonsterDamage,
+				actualDamageToTarget = MonsterDamage, actualThornsDamageToAttacker = 0,
+				// The stand-in's monster strikes with the basic ability: its abilities.csv row (ids count rows from 1).
+				attackAbilityId = (uint)Tables.Rows("abilities.csv").FindIndex(row => row["name"] == "abilitySword") + 1,
+			};
+			attack.targetHealthStateAfterAttack.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
+			attack.targetHealthStateAfterAttack.health = Player.HeroHealth;
+			attack.targetHealthStateAfterAttack.healthMax = HeroHealthMax;
+			attack.attackerHealthStateAfterAttack.health = Player.Monsters[monsterId];
+			attack.attackerHealthStateAfterAttack.healthMax = MonsterHealth;
+			Send(attack, "actorId=" + monsterId + " strikes actorId=" + HeroId + " health=" + Player.HeroHealth + "/" + HeroHealthMax);
+			if (Player.HeroHealth > 0)
+				return;
+			Send(new RxSimulation_PlayerReviveDataMessage
+			{
+				reviveDate = 0, isReviveDateValid = 0, reviveDelayStartType = "click",
+				paidReviveCurrency = RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD, paidRevivePrice = ReviveGold,
+			}, "actorId=" + HeroId + " dead, revive for " + ReviveGold + " gold");
 		}
 	}
 }
