@@ -2202,7 +2202,7 @@ namespace game.mission
 		
 		public virtual bool IsAchievementType(string missionId)
 		{
-			if (missionId == null)
+			if (missionId == null || missionId == string.Empty)
 				return false;
 			else
 			{
