@@ -8,12 +8,18 @@
 // until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
 // accepts a mission in a slot or completes it (its reward to the balance, the completed list sent again); one the player
 // can't do is answered with its failing result and nothing changes.
+// A town NPC (a spawner.csv row with an npcScript) stands where the map's layout.xml puts it; the hero's interaction with
+// it (the hero's attack with the interact ability) has it play its script's interaction response (npcscripts.xml) and
+// gives the talk quest that targets it, whose start conversation the client plays; the conversation's end
+// (RxQuest_TalkTaskCompletedMessage) completes that quest.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using game.messages.mission;
 using game.messages.quest;
 using game.messages.simulation;
+using System.Xml.Linq;
 
 namespace Server.Game
 {
@@ -49,6 +55,9 @@ namespace Server.Game
 			("visit_town", "b01mhub", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_PROXIMITY_LOCATION }, { "quantity", "1" },
 				{ "descriptionTextId", "quest_visit_town_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "achievement" }, { "spawnerTargets", "" }, { "entityTargets", "" },
 				{ "startDialogSequence", "" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
+			("talk_knight", "b01mhub", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_TALK }, { "quantity", "1" },
+				{ "descriptionTextId", "quest_talk_knight_description" }, { "rewardItems", "10 gold" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "" }, { "entityTargets", "Knight" },
+				{ "startDialogSequence", "talk_knight_1" }, { "associatedMap", "b01mhub" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
 		};
 
 		/// <summary>The missions: each one's slot, the quests it holds, its row of the "mission" table. unlock_shop is the
@@ -105,7 +114,11 @@ namespace Server.Game
 					Player player = session.Player;
 					uint state;
 					if (!player.Quests.TryGetValue(quest.Id, out state))
+					{
+						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK)
+							continue; // given by its NPC
 						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
+					}
 					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map && quest.Row["type"] != RxQuest_StateRecord.TASK_TYPE_STRING_KILL)
 						session.CompleteQuest(quest.Id, quest.Row);
 					else
@@ -114,6 +127,7 @@ namespace Server.Game
 				// The mission schedule (the timed bounty and event missions): the stand-in schedules none.
 				session.Send(new RxMission_MissionScheduleUpdate(), "missions=0");
 				session.SendMissions();
+				session.CreateNpcs();
 			};
 			// A monster's death on a kill quest's map (the spawner of one of its targets) completes it: the server tells
 			// which actor triggered it, then the quest's state and its reward.
@@ -128,6 +142,33 @@ namespace Server.Game
 					session.SendMissions();
 				}
 			};
+
+			// The hero's interaction with an NPC: it plays its script's response; the talk quest on it is given.
+			On<RxSimulation_PlayerInputMessage>((session, input) =>
+			{
+				var npc = session.Npcs().ElementAtOrDefault(input.actorId - FirstNpcId);
+				if (npc == null || input.actorId < FirstNpcId || input.buttonName != RxSimulation_PlayerInputMessage.BUTTON_ATTACK)
+					return "";
+				string sequence = XElement.Load(Path.Combine(Tables.Folder, "npcscripts.xml")).Elements("npcscript").First(script => (string)script.Attribute("name") == npc["npcScript"])
+					.Elements("interactionResponse").Select(response => (string)response.Attribute("sequence")).First();
+				session.Send(new RxSimulation_ActorStateMessage { actorId = input.actorId, action = RxSimulation_ActorStateAction.playSeq, sequence = sequence,
+					targetId = HeroActorId, abilityId = -1, node0 = NoNode, node1 = NoNode, allowMovement = 1, level = 1, speed = 1, simTime = 0 },
+					"actorId=" + input.actorId + " playSeq " + sequence + " (npcScript " + npc["npcScript"] + ")");
+				foreach (var quest in Quests.Table.Where(q => q.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK && q.Row["entityTargets"].Split(',').Contains(npc["name"])
+					&& !session.Player.Quests.ContainsKey(q.Id)))
+				{
+					session.Player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
+					session.SendQuest(quest.Id, RxQuest_QuestStateChanged.STATE_IN_PROGRESS, quest.Row);
+				}
+				return "npc " + npc["name"];
+			});
+			On<RxQuest_TalkTaskCompletedMessage>((session, message) =>
+			{
+				var quest = Quests.Table.FirstOrDefault(q => q.Id == message.questId && q.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK);
+				if (quest.Id != null && session.Player.Quests.GetValueOrDefault(quest.Id) == RxQuest_QuestStateChanged.STATE_IN_PROGRESS)
+					session.CompleteQuest(quest.Id, quest.Row);
+				return "questId=" + message.questId;
+			});
 
 			On<RxMission_OperationRequest>((session, request) =>
 			{
@@ -157,6 +198,35 @@ namespace Server.Game
 		/// <summary>A monster of the player's map has died: its actor id, which Combat.cs gives the map's spawners in their
 		/// order from FirstMonsterId on (Combat.cs raises it).</summary>
 		public static event System.Action<GameSession, int> MonsterKilled;
+
+		/// <summary>NPC actor ids follow the pet hub entrance's.</summary>
+		private const int FirstNpcId = 91;
+
+		/// <summary>The NPCs of the player's map: its spawner rows with an npcScript.</summary>
+		private List<Dictionary<string, string>> Npcs()
+		{
+			return Player.Map == null || Player.Map == "none" ? new List<Dictionary<string, string>>()
+				: Tables.Rows("maps/" + Player.Map + "/spawner.csv").Where(row => !string.IsNullOrEmpty(row["npcScript"])).ToList();
+		}
+
+		/// <summary>Each NPC of the map, neutral, where the map's layout.xml places its spawner.</summary>
+		private void CreateNpcs()
+		{
+			var npcs = Npcs();
+			var layout = npcs.Count == 0 ? null : XElement.Load(Path.Combine(Tables.Folder, "maps", Player.Map, "layout.xml")).Elements("entity");
+			for (int i = 0; i < npcs.Count; i++)
+			{
+				var entity = layout.FirstOrDefault(e => (string)e.Attribute("spawner") == npcs[i]["name"]);
+				Send(new RxSimulation_CreateActorMessage
+				{
+					actorId = FirstNpcId + i, actorType = (uint)RxSimulation_ActorType.noncombat, entitySpawner = npcs[i]["name"],
+					entityId = npcs[i]["name"], entityItem = string.Empty, abilityName = string.Empty, className = string.Empty,
+					playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = 1, healthMax = 1, entityX = (double?)entity?.Attribute("x") ?? 0,
+					entityY = (double?)entity?.Attribute("y") ?? 0, spawnNode = -1, entityAngle = 0, entitySpeed = 0,
+					lifetimeRemaining = 0, maxLifetime = 0, clickable = 1, team = (uint)RxSimulation_ActorTeam.neutral,
+				}, "actorId=" + (FirstNpcId + i) + " spawner=" + npcs[i]["name"] + " npcScript=" + npcs[i]["npcScript"]);
+			}
+		}
 
 		/// <summary>The quest done: complete, its reward's gold to the balance.</summary>
 		private void CompleteQuest(string id, Dictionary<string, string> row)

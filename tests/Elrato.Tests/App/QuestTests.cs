@@ -38,6 +38,42 @@ namespace Elrato.Tests.App
 				run.Input("tap 500 400"); // the achievement's collect button
 				run.WaitFor("server: [game] -> 43136 message (18 bytes) missionId=first_steps slot=1 result=0", 20);
 				run.WaitForAny("server: [game] -> 19469 message (77 bytes) gold=1020");
+				run.WaitForAny("slot=1 missionId= state=0"); // the emptied slot
+				System.Threading.Thread.Sleep(2000);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// A tap on the town's knight (an NPC with the npcScript hub_knight) has the hero interact with it: the stand-in plays
+		// the script's interaction response and gives the talk quest on the knight, whose start conversation (questtext.csv,
+		// the knight's and the hero's portraits) the client plays; its end completes the quest and the reward arrives.
+		[Fact]
+		public void TalkingToTheKnight_CompletesTheTalkQuest_AndItsRewardArrives()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("server: [game] -> 21980 RxSimulation_CreateActorMessage (128 bytes) actorId=91 spawner=Knight npcScript=hub_knight", 60);
+				run.WaitForAny("GameState = rendering", 60);
+				run.WaitForAny("RxTextInputProxy", 60);
+				// The knight's model comes up after the map renders: tapped until the hero interacts with it.
+				for (int i = 0; i < 10 && run.Lines("playSeq hub_knight_interact").Count == 0; i++)
+				{
+					run.Input("tap 115 1055");
+					System.Threading.Thread.Sleep(3000);
+				}
+				run.WaitForAny("server: [game] -> 47676 message (18 bytes) questId=talk_knight state=1 (in progress)");
+				run.WaitForAny("talk_knight has the following startDialogSequence: talk_knight_1");
+				// The conversation's two messages: continue until it ends.
+				for (int i = 0; i < 6 && run.Lines("<- 318 message").Count == 0; i++)
+				{
+					System.Threading.Thread.Sleep(3000);
+					run.Input("tap 360 1163");
+				}
+				run.WaitForAny("server: [game] <- 318 message (13 bytes) questId=talk_knight");
+				run.WaitForAny("server: [game] -> 47676 message (18 bytes) questId=talk_knight state=2 (complete, reward 10 gold)");
+				run.WaitForAny("server: [game] -> 19469 message (77 bytes) gold=1010");
+				Assert.Empty(run.Errors);
 			}
 		}
 	}
