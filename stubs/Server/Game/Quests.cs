@@ -170,6 +170,9 @@ namespace Server.Game
 				return "questId=" + message.questId;
 			});
 
+			// A tutorial's start and end (the client's tutorial runner): nothing to answer.
+			On<game.messages.progression.RxProgression_TutorialEventMessage>((session, message) => "tutorialId=" + message.tutorialId + " event=" + message.@event);
+
 			On<RxMission_OperationRequest>((session, request) =>
 			{
 				Player player = session.Player;

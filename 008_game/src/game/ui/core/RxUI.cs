@@ -1067,7 +1067,7 @@ namespace game.ui.core
 
 		public static bool IsTutorialInProgress(string tutorialId)
 		{
-			return s_inprogressTutorials[tutorialId];
+			return s_inprogressTutorials[tutorialId] == true;
 		}
 
 		public static bool IsTutorialGroupActive(string groupName)
