@@ -46,7 +46,8 @@ namespace Elrato.Tests.App
 
 		// A tap on the town's knight (an NPC with the npcScript hub_knight) has the hero interact with it: the stand-in plays
 		// the script's interaction response and gives the talk quest on the knight, whose start conversation (questtext.csv,
-		// the knight's and the hero's portraits) the client plays; its end completes the quest and the reward arrives.
+		// the knight's and the hero's portraits) the client plays; its end completes the quest and the reward arrives. Then
+		// the tutorial that follows it waits for the tap on the mission icon it highlights.
 		[Fact]
 		public void TalkingToTheKnight_CompletesTheTalkQuest_AndItsRewardArrives()
 		{
@@ -73,6 +74,12 @@ namespace Elrato.Tests.App
 				run.WaitForAny("server: [game] <- 318 message (13 bytes) questId=talk_knight");
 				run.WaitForAny("server: [game] -> 47676 message (18 bytes) questId=talk_knight state=2 (complete, reward 10 gold)");
 				run.WaitForAny("server: [game] -> 19469 message (77 bytes) gold=1010");
+				// The completed quest starts the tutorial on the HUD's mission icon (tooltip, spotlight); it ends at the icon's tap.
+				run.WaitForAny("server: [game] <- 32224 message (31 bytes) tutorialId=knight_mission event=0");
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Lines("tutorialId=knight_mission event=1"));
+				run.Input("tap 85 720");
+				run.WaitFor("server: [game] <- 32224 message (17 bytes) tutorialId=knight_mission event=1");
 				Assert.Empty(run.Errors);
 			}
 		}
