@@ -24,6 +24,67 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// In the town the achievements panel's Google Play button tries the Play Games sign-in, which the device (no Google
+		// Play services) refuses.
+		[Fact]
+		public void ThePlayGamesSignIn_IsRefused()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitForAny("RxTextInputProxy", 60);
+				TapUntil(run, "tap 623 350", "achievements_3d.bjson");
+				TapUntil(run, "tap 110 1007", "Google Play Services - Connection Failed - ConnectionResult{statusCode=SERVICE_MISSING");
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// In the town the hero's party portrait offers "edit info": the update-avatar dialog renames the hero on the
+		// platform and sends the avatar to the game server. A second device then asks for the same name: the platform
+		// refuses it and the dialog reports the failure.
+		[Fact]
+		public void UpdateAvatarDialog_RenamesTheHero_AndASecondDeviceIsRefusedTheName()
+		{
+			using (HostRun first = HostRun.ToWelcomeScreen())
+			{
+				Rename(first, "Alice");
+				first.WaitForAny("set to \"Alice\"");
+				first.WaitForAny("avatarId=knight");
+				using (HostRun second = HostRun.WithoutServers())
+				{
+					second.WaitFor("welcome_screen_ready", 90);
+					Rename(second, "Alice");
+					second.WaitForAny("server: [platform] screen name \"Alice\" refused: another player has it");
+					second.WaitForAny("Failed to update screen name {\"error\":\"screen name taken\"}");
+					Assert.Empty(second.Errors);
+				}
+				Assert.Empty(first.Errors);
+			}
+		}
+
+		/// <summary>From the welcome screen: Play, the party portrait's menu, "edit info", the name typed, update.</summary>
+		static void Rename(HostRun run, string name)
+		{
+			run.Input("tap 420 980");
+			run.WaitFor("GameState = rendering", 60);
+			run.WaitFor("RxTextInputProxy", 60);
+			// The portrait's menu and the dialog log nothing as they open: the name field's focus shows the dialog is up.
+			for (int i = 0; run.Lines("GotFocus").Count == 0; i++)
+			{
+				Assert.True(i < 5, "no update-avatar dialog");
+				run.Input("tap 713 333"); // the hero's party portrait: its menu
+				Thread.Sleep(2000);
+				run.Input("tap 550 313"); // the menu's "edit info"
+				Thread.Sleep(2000);
+				run.Input("tap 210 430"); // the dialog's name field
+				Thread.Sleep(1000);
+			}
+			run.Input("text " + name);
+			run.WaitFor("OnEditorAction");
+			run.Input("tap 577 998"); // update
+		}
+
 		static void TapUntil(HostRun run, string tap, string logLine)
 		{
 			for (int i = 0; run.Lines(logLine).Count == 0; i++)
@@ -54,7 +115,7 @@ namespace Elrato.Tests.App
 		}
 
 		// When the game server goes away the client reports the disconnect in the native error dialog; once the server
-		// is back, its button reconnects (a warm refresh: gameLaunch again, then the game server's login).
+		// is back, its button reconnects (a warm refresh: gameLaunch again, then the game server's login) into the game.
 		[Fact]
 		public void ServerStopsAndStartsAgain_TheClientReconnectsAndLogsInAgain()
 		{
@@ -67,8 +128,42 @@ namespace Elrato.Tests.App
 				run.Input("tap 360 740");
 				run.WaitFor("Canvas: calling gameLaunch from RxMaster.WarmRefresh");
 				run.WaitFor("login succeeded");
-				run.WaitFor("on map selected: none");
+				run.WaitFor("on map selected: b01mhub");
+				run.WaitFor("GameState = rendering", 60);
 				Assert.DoesNotContain(run.Errors, line => line.Contains("[EXCEPTION]") || line.Contains("Unhandled exception"));
+			}
+		}
+
+		// In the town the HUD's network status display (RxNetworkStatusDisplay) follows the game server's pongs: a local
+		// server answers at once, so its first reading is good.
+		[Fact]
+		public void InTheTown_TheNetworkStatusDisplayReadsTheServersPongs()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("RxNetworkStatusDisplay: state 1 (1 good, 2 unstable, 3 poor)", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// A server started with a status message: in the town the message's banner (RxServerStatusMessageDialog) shows;
+		// the settings bar's notification button hides it and shows it again.
+		[Fact]
+		public void StatusMessage_TheBannerShowsInTheTown_AndTheNotificationButtonTogglesIt()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen(statusMessage: "Servers restart at noon"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("RxServerStatusMessageDialog: shown", 90);
+				Assert.Contains(run.Lines("serverStatusMessage={\"type\":\"message\",\"message\":\"Servers restart at noon\"}"), line => line.StartsWith("server: "));
+				run.WaitForAny("RxTextInputProxy", 60);
+				// The settings bar's notification button, right of the chat window's expand button.
+				TapUntil(run, "tap 714 60", "RxServerStatusMessageDialog: hidden");
+				run.Input("tap 714 60");
+				run.WaitFor("RxServerStatusMessageDialog: shown");
+				Assert.Empty(run.Errors);
 			}
 		}
 
