@@ -1,11 +1,32 @@
 // Stands in for the game server's answers to the command console's debug messages (RxGameCommandConsole): the
 // experience added by "addplayerexperience" goes to the player's state and back to the client in an
-// RxPlayerStateMessage, as the player-state request is answered. The debug permissions go at login to the account
-// Settings.DebugAccount names (GameServer.cs).
+// RxPlayerStateMessage, as the player-state request is answered; the level ("setplayerlevel") and promotions
+// ("promote") go back in the class status and a level-up message, the wings' levels ("setwinglevel", "resetwing") in
+// the wings' state; "killcharacter" sends the hero's health update at none, "invinciblecharacter" and "infinitemana"
+// toggle the player's flags; "debugGrantPet" gives the battlepets.csv row of that id, "inv debuggrant" the item (as the
+// store gives), "resetDailyLogin" starts the calendar again, "resetannounce" forgets the panels shown; "resetcharacter"
+// gives the player a fresh state at the next login; "debugtimeoffset" keeps the offset for the run. The debug
+// permissions go at login to the account Settings.DebugAccount names (GameServer.cs).
+using game.messages.dailyloginbonus;
+using game.messages.inventory;
+using game.messages.login;
 using game.messages.simulation;
 
 namespace Server.Game
 {
+	public sealed partial class Player
+	{
+		/// <summary>The hero's level and the knight's promotions, as the console sets them.</summary>
+		public uint Level = 1, Promotions;
+		/// <summary>The wings' levels: milestone, power (stat) and appearance (skin).</summary>
+		public int WingMilestoneLevel, WingPowerLevel, WingAppearanceLevel;
+		public bool Invincible, InfiniteMana;
+		/// <summary>Set by "resetcharacter": the next login starts a fresh player.</summary>
+		public bool ResetAtLogin;
+		/// <summary>The debug time offset, in minutes.</summary>
+		public int TimeOffsetMinutes;
+	}
+
 	internal sealed partial class GameSession
 	{
 		/// <summary>The gukey granted the debug panel and console permissions at login (Settings.DebugAccount), or null.</summary>
@@ -21,6 +42,115 @@ namespace Server.Game
 					"playerIndex=" + PlayerIndex + " experience=" + session.Player.Experience);
 				return "experienceToAdd=" + request.experienceToAdd;
 			});
+			On<RxSimulation_DebugSetPlayerLevel>((session, request) =>
+			{
+				session.Player.Level = request.level;
+				session.SendClassStatus();
+				session.Send(new RxSimulation_PlayerLevelUpMessage { playerIndex = PlayerIndex, newLevel = request.level },
+					"playerIndex=" + PlayerIndex + " newLevel=" + request.level);
+				return "level=" + request.level;
+			});
+			On<RxSimulation_DebugSetPromotions>((session, request) =>
+			{
+				session.Player.Promotions = request.promotions;
+				session.SendClassStatus();
+				return "promotions=" + request.promotions;
+			});
+			On<RxSimulation_DebugSetWingLevel>((session, request) =>
+			{
+				session.SendWings((int)request.wingMilestoneLevel, (int)request.wingPowerLevel, (int)request.wingApperanceLevel);
+				return "wingMilestoneLevel=" + request.wingMilestoneLevel + " wingPowerLevel=" + request.wingPowerLevel + " wingApperanceLevel=" + request.wingApperanceLevel;
+			});
+			On<RxSimulation_DebugResetWings>((session, request) =>
+			{
+				session.SendWings(0, 0, 0);
+				return "";
+			});
+			On<RxSimulation_DebugKillCharacter>((session, request) =>
+			{
+				var update = new RxSimulation_ActorHealthUpdateMessage { actorId = HeroActorId };
+				update.healthState.stateId = ++session.m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
+				update.healthState.health = 0;
+				update.healthState.healthMax = HeroHealth;
+				session.Send(update, "actorId=" + HeroActorId + " health=0/" + HeroHealth);
+				return "";
+			});
+			On<RxSimulation_DebugInvincibleCharacter>((session, request) =>
+			{
+				session.Player.Invincible = !session.Player.Invincible;
+				return "invincible=" + session.Player.Invincible;
+			});
+			On<RxSimulation_DebugInfiniteMana>((session, request) =>
+			{
+				session.Player.InfiniteMana = !session.Player.InfiniteMana;
+				return "infiniteMana=" + session.Player.InfiniteMana;
+			});
+			On<RxSimulation_DebugGrantPet>((session, request) =>
+			{
+				var rows = Tables.Rows("battlepets.csv");
+				int index = rows.FindIndex(row => row["id"] == request.petId);
+				if (index < 0)
+					return "petId=" + request.petId + " (no such pet)";
+				session.Player.Pets[rows[index]["group"]] = index + 1;
+				session.SendPets();
+				return "petId=" + request.petId;
+			});
+			On<RxInventory_DebugGrantItem>((session, request) =>
+			{
+				session.Give(request.item, (uint)request.quantity);
+				session.SendBalances();
+				return "item=" + request.item + " quantity=" + request.quantity;
+			});
+			On<RxDailyLoginBonus_DebugResetCalendar>((session, request) =>
+			{
+				session.Player.DailyLoginStartDay = -1;
+				session.Player.DailyLoginCollected = session.Player.DailyLoginLastCollectionDay = 0;
+				session.SendDailyLoginState();
+				return "";
+			});
+			On<RxSimulation_DebugResetPanelsShown>((session, request) =>
+			{
+				session.Player.PanelTimes.panelTimes.length = 0;
+				session.Send(session.Player.PanelTimes, "panelTimes=0");
+				return "";
+			});
+			On<RxLogin_ResetCharacterMessage>((session, request) =>
+			{
+				session.Player.ResetAtLogin = true;
+				return "the player starts fresh at the next login";
+			});
+			On<RxSimulation_DebugTimeOffset>((session, request) =>
+			{
+				session.Player.TimeOffsetMinutes = request.timeOffsetInMinutes;
+				return "timeOffsetInMinutes=" + request.timeOffsetInMinutes;
+			});
+		}
+
+		/// <summary>The hero's health at creation (GameServer.cs's hero).</summary>
+		private const double HeroHealth = 100;
+
+		/// <summary>The class status as the player-state request sends it, with the console's level and promotions for the knight.</summary>
+		private void SendClassStatus()
+		{
+			var status = new RxSimulation_PlayerClassStatus { playerIndex = PlayerIndex, currentClass = GameMessages.ClassKnight,
+				unlockedClassFlags = 1u << (int)GameMessages.ClassKnight };
+			for (uint playerClass = 0; playerClass < 3; playerClass++)
+			{
+				status.classLevels.push(playerClass == GameMessages.ClassKnight ? Player.Level : 1);
+				status.characterTypes.push(0);
+				status.promotionLevels.push(playerClass == GameMessages.ClassKnight ? Player.Promotions : 0);
+				status.promotionMaxLevels.push(0);
+			}
+			Send(status, "playerIndex=" + PlayerIndex + " currentClass=knight level=" + Player.Level + " promotions=" + Player.Promotions);
+		}
+
+		private void SendWings(int milestone, int power, int appearance)
+		{
+			Player.WingMilestoneLevel = milestone;
+			Player.WingPowerLevel = power;
+			Player.WingAppearanceLevel = appearance;
+			Send(new RxSimulation_PlayerWingsStateMessage { wingMilestoneLevel = milestone, statLevel = power, skinLevel = appearance },
+				"wingMilestoneLevel=" + milestone + " statLevel=" + power + " skinLevel=" + appearance);
 		}
 	}
 }

@@ -17,10 +17,11 @@ namespace Server.Game
 			Gukey = gukey;
 		}
 
-		/// <summary>The player logging in under gukey: the one of an earlier login of the run, or a fresh one.</summary>
+		/// <summary>The player logging in under gukey: the one of an earlier login of the run, or a fresh one (also after "resetcharacter").</summary>
 		public static Player Get(string gukey)
 		{
-			return s_players.GetOrAdd(gukey ?? string.Empty, key => new Player(key));
+			Player player = s_players.GetOrAdd(gukey ?? string.Empty, key => new Player(key));
+			return player.ResetAtLogin ? s_players[player.Gukey] = new Player(player.Gukey) : player;
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		static void TapUntil(HostRun run, string tap, string logLine)
+		internal static void TapUntil(HostRun run, string tap, string logLine)
 		{
 			for (int i = 0; run.Lines(logLine).Count == 0; i++)
 			{

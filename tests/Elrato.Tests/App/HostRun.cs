@@ -22,7 +22,7 @@ namespace Elrato.Tests.App
 		readonly List<string> m_log = new List<string>();
 		readonly Action<string> m_serverLine;
 
-		HostRun(string storage, long frames, bool servers = true, string specialEvent = null)
+		HostRun(string storage, long frames, bool servers = true, string specialEvent = null, string debugAccount = null)
 		{
 			string bin = AppContext.BaseDirectory;
 			m_ownStorage = storage == null;
@@ -30,7 +30,7 @@ namespace Elrato.Tests.App
 			m_serverLine = line => Add("server: " + line);
 			Server.Program.Logged += m_serverLine;
 			if (servers)
-				StartServers(specialEvent: specialEvent);
+				StartServers(specialEvent: specialEvent, debugAccount: debugAccount);
 			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 			start.ArgumentList.Add(Path.Combine(bin, "Host.dll"));
 			if (frames > 0)
@@ -47,10 +47,11 @@ namespace Elrato.Tests.App
 		/// <summary>
 		/// Starts the servers and the app, and waits until the welcome screen is ready for the user. The app keeps its
 		/// files in storage (a fresh folder if null), and is left after frames (0: it runs until the end of the test).
+		/// The game server grants the debug permissions to the gukey debugAccount (its --debug-account).
 		/// </summary>
-		public static HostRun ToWelcomeScreen(string storage = null, long frames = 0, string specialEvent = null)
+		public static HostRun ToWelcomeScreen(string storage = null, long frames = 0, string specialEvent = null, string debugAccount = null)
 		{
-			var run = new HostRun(storage, frames, true, specialEvent);
+			var run = new HostRun(storage, frames, true, specialEvent, debugAccount);
 			run.WaitFor("welcome_screen_ready", 90);
 			return run;
 		}
@@ -88,9 +89,10 @@ namespace Elrato.Tests.App
 		}
 
 		/// <summary>Starts the game's servers (again), as the README starts stubs/Server.</summary>
-		public void StartServers(bool maintenance = false, string specialEvent = null)
+		public void StartServers(bool maintenance = false, string specialEvent = null, string debugAccount = null)
 		{
-			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = Path.Combine(AppContext.BaseDirectory, "assets", "cdn"), Maintenance = maintenance, SpecialEvent = specialEvent });
+			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = Path.Combine(AppContext.BaseDirectory, "assets", "cdn"), Maintenance = maintenance, SpecialEvent = specialEvent,
+				DebugAccount = debugAccount });
 		}
 
 		/// <summary>Stops the game's servers, as stopping stubs/Server does.</summary>
