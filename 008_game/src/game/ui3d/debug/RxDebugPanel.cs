@@ -1505,7 +1505,7 @@ namespace game.ui3d.debug
 
 		private void OnAddApprenticeXPToApprentice()
 		{
-			RxCommandConsole.instance.Execute("awardApprenticeXPUsage " + m_addApprenticeXpInputRow.GetValue());
+			RxCommandConsole.instance.Execute("awardApprenticeXP " + m_addApprenticeXpInputRow.GetValue());
 		}
 
 		private void OnFakeLeaderboardsClicked()
