@@ -1048,7 +1048,7 @@ namespace game.core
 						{
 							// The range is "start-end". A single number "5" lists from 5 to the
 							// last slot, and "3-7" lists slots 3 to 7 inclusive.
-							Array rangeParams = _root.String.split(@params[3] as string, "-");
+							Array rangeParams = _root.String.split((string)@params[3], "-");
 
 							if (rangeParams.length > 0)
 							{
@@ -1760,7 +1760,7 @@ namespace game.core
 					RxGuildManager.instance.UpdateEmblemRequest(RxGuildManager.instance.TranslateListIdxToIcon((int)_root.parseInt_fn.parseInt((string)@params[3], 0u)));
 					break;
 				case "invitePermissions":
-					string permStr = @params[3] as string;
+					string permStr = (string)@params[3];
 					// The permission is upper-cased before lookup, so typing is case-insensitive
 					// here, unlike guild create.
 					permStr = _root.String.toUpperCase(permStr);
@@ -2488,7 +2488,7 @@ namespace game.core
 			}
 			else if (@params.length == 3)
 			{
-				locale = (@params[2] as String);
+				locale = ((string)@params[2]);
 				// set and getstring need exactly one value; "locale set en-us" changes the locale.
 				switch ((string)@params[1].toLowerCase())
 				{
@@ -3027,7 +3027,7 @@ namespace game.core
 			}
 
 			// Subcommands are lower-cased, so the mixed-case names in the usage text match.
-			switch (_root.String.toLowerCase(@params[1] as String))
+			switch (_root.String.toLowerCase((string)@params[1]))
 			{
 				case "toggledebug":
 					if (@params.length == 3)
@@ -3431,7 +3431,7 @@ namespace game.core
 			{
 				// Short chest names are expanded to their full type; any other word is passed on
 				// as it is, and no word gives the "good" chest.
-				string chestType = (@params.length < 3) ? "special_chestGood" : (@params[2] as string);
+				string chestType = (@params.length < 3) ? "special_chestGood" : ((string)@params[2]);
 				switch (chestType)
 				{
 					case "good": chestType = "special_chestGood"; break;
@@ -3445,7 +3445,7 @@ namespace game.core
 			}
 			else if (dialogName == "chestopen")
 			{
-				string chestType = (@params.length <= 2) ? "special_chestGood" : (@params[2] as string);
+				string chestType = (@params.length <= 2) ? "special_chestGood" : ((string)@params[2]);
 				// When no offer holds that chest, the first offer in the "chests" aisle is used,
 				// so the dialog still has items to show.
 				offer = RxStore.instance.GetOfferByAisleAndItem("chests", chestType, -1, -1);
@@ -3471,7 +3471,7 @@ namespace game.core
 				string alertType = null;
 				if (@params.length > 2)
 				{
-					alertType = @params[2] as string;
+					alertType = (string)@params[2];
 				}
 				// No alert type, or an unknown one, shows the default store error alert.
 				if (alertType != null)
@@ -3627,13 +3627,13 @@ namespace game.core
 			}
 			else if (dialogName == "vendorunlock")
 			{
-				string vendorId = (@params.length < 3) ? "baker" : (@params[2] as string);
+				string vendorId = (@params.length < 3) ? "baker" : ((string)@params[2]);
 				game.ui3d.core.Rx3DDialogManager.instance.ShowVendorUnlockPanel(vendorId, RxVendor.EntranceDisplay.kOpen);
 			}
 			else if (dialogName == "newfeature")
 			{
-				var announcementId = (@params.length < 3) ? "bounty" : (@params[2] as string);
-				var bgImage = (@params.length < 4) ? "frames/announcement_bounty_bg.jxr" : (@params[3] as string);
+				var announcementId = (@params.length < 3) ? "bounty" : ((string)@params[2]);
+				var bgImage = (@params.length < 4) ? "frames/announcement_bounty_bg.jxr" : ((string)@params[3]);
 				game.ui3d.core.Rx3DDialogManager.instance.ShowNewFeatureDialog(announcementId, bgImage, string.Empty, string.Empty);
 			}
 			else if (dialogName == "textsmoothing")
@@ -3642,7 +3642,7 @@ namespace game.core
 			}
 			else if (dialogName == "itemoffer")
 			{
-				offer = RxStore.instance.GetOfferByAisleAndTelemetryId("_itemoffer", @params.length <= 2 ? "weapon_offer_1" : (@params[2] as string));
+				offer = RxStore.instance.GetOfferByAisleAndTelemetryId("_itemoffer", @params.length <= 2 ? "weapon_offer_1" : ((string)@params[2]));
 				game.ui3d.core.Rx3DDialogManager.instance.ShowItemOfferDialog(offer, "_itemoffer");
 			}
 			else if (dialogName == "crosspromo")
