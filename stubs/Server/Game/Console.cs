@@ -4,13 +4,15 @@
 // ("promote") go back in the class status and a level-up message, the wings' levels ("setwinglevel", "resetwing") in
 // the wings' state; "killcharacter" sends the hero's health update at none, "invinciblecharacter" and "infinitemana"
 // toggle the player's flags; "debugGrantPet" gives the battlepets.csv row of that id, "inv debuggrant" the item (as the
-// store gives), "resetDailyLogin" starts the calendar again, "resetannounce" forgets the panels shown; "resetcharacter"
-// gives the player a fresh state at the next login; "debugtimeoffset" keeps the offset for the run. The debug
-// permissions go at login to the account Settings.DebugAccount names (GameServer.cs).
+// store gives), "store grantmoney" the currency to the balance; "resetDailyLogin" starts the calendar again,
+// "resetannounce" forgets the panels shown; "resetcharacter" gives the player a fresh state at the next login;
+// "debugtimeoffset" keeps the offset for the run. The debug permissions go at login to the account
+// Settings.DebugAccount names (GameServer.cs).
 using game.messages.dailyloginbonus;
 using game.messages.inventory;
 using game.messages.login;
 using game.messages.simulation;
+using game.messages.store;
 
 namespace Server.Game
 {
@@ -100,6 +102,14 @@ namespace Server.Game
 				session.Give(request.item, (uint)request.quantity);
 				session.SendBalances();
 				return "item=" + request.item + " quantity=" + request.quantity;
+			});
+			On<RxStore_DebugGrantCurrency>((session, request) =>
+			{
+				if (request.currency >= session.Player.Balances.Length)
+					return "currency=" + request.currency + " (no such balance)";
+				session.Player.Balances[request.currency] += request.amount;
+				session.SendBalances();
+				return "currency=" + request.currency + " amount=" + request.amount;
 			});
 			On<RxDailyLoginBonus_DebugResetCalendar>((session, request) =>
 			{
