@@ -85,7 +85,7 @@ namespace Elrato.Tests.App
 			run.Input("tap 577 998"); // update
 		}
 
-		static void TapUntil(HostRun run, string tap, string logLine)
+		internal static void TapUntil(HostRun run, string tap, string logLine)
 		{
 			for (int i = 0; run.Lines(logLine).Count == 0; i++)
 			{
