@@ -1,9 +1,10 @@
 // Stands in for the game server's battle pets (game.messages.battlepets): the pet hub is on (the server tuning variable
 // battlePetsEnabled, sent when the hero enters a map); in the town the pet hub's entrance stands (the town spawner.csv
-// row with an onInteractionSequence, created as a neutral actor beside the hero), and the hero's interaction with it
-// plays that sequence on the hero (RxSimulation_QueueSequenceOnTargets), which takes the client into the pet hub. The player's pets are the
+// row with an onInteractionSequence, created as a neutral actor before the hero), and the hero's interaction with it
+// (the hero's attack on it with the interact ability) has it play that sequence with the hero as its interactor
+// (RxSimulation_ActorStateMessage playSeq), which takes the client into the pet hub. The player's pets are the
 // first row of each group of battlepets.csv (csvRow as the client counts rows: the header is row 0); the pets' state is
-// sent when the client asks (RxBattlePets_PetsStateRequestMessage) and after a summon. A summon of a pet the player has
+// sent on entering a map, when the client asks (RxBattlePets_PetsStateRequestMessage) and after a summon. A summon of a pet the player has
 // is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE).
 using System.Collections.Generic;
 using System.Linq;
@@ -24,8 +25,8 @@ namespace Server.Game
 	{
 		/// <summary>The pet hub's entrance actor in the town (its actor id follows the hero's).</summary>
 		private const int PetHubActorId = 90;
-		/// <summary>Where it stands: beside the hero, who starts at the town's origin.</summary>
-		private const double PetHubX = 300;
+		/// <summary>Where it stands: before the hero, who starts at the town's origin, on the screen below the HUD's buttons.</summary>
+		private const double PetHubX = -200, PetHubY = -500;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterPets()
@@ -33,26 +34,27 @@ namespace Server.Game
 			HeroEntered += session =>
 			{
 				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1 }, "battlePetsEnabled=1 enableAchievements=1");
+				session.SendPets();
 				var entrance = session.PetHubEntrance();
 				if (entrance != null)
 					session.Send(new RxSimulation_CreateActorMessage
 					{
 						actorId = PetHubActorId, actorType = (uint)RxSimulation_ActorType.noncombat, entitySpawner = entrance["name"],
 						entityId = entrance["name"], entityItem = string.Empty, abilityName = string.Empty, className = string.Empty,
-						playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = 1, healthMax = 1, entityX = PetHubX, entityY = 0, entityAngle = 0, entitySpeed = 0,
+						playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = 1, healthMax = 1, entityX = PetHubX, entityY = PetHubY, spawnNode = -1, entityAngle = 0, entitySpeed = 0,
 						lifetimeRemaining = 0, maxLifetime = 0, clickable = 1, team = (uint)RxSimulation_ActorTeam.neutral,
 					}, "actorId=" + PetHubActorId + " spawner=" + entrance["name"]);
 			};
-			// The hero interacts with the pet hub's entrance (a touch on it).
+			// The hero interacts with the pet hub's entrance (a touch on it: the hero's attack with the interact ability).
 			On<RxSimulation_PlayerInputMessage>((session, request) =>
 			{
 				var entrance = session.PetHubEntrance();
-				if (entrance == null || request.actorId != PetHubActorId || request.buttonName != RxSimulation_PlayerInputMessage.BUTTON_INTERACT)
+				if (entrance == null || request.actorId != PetHubActorId || request.buttonName != RxSimulation_PlayerInputMessage.BUTTON_ATTACK)
 					return "";
-				var sequence = new RxSimulation_QueueSequenceOnTargets { seqName = entrance["onInteractionSequence"], start = 1, isImmediate = 1,
-					targetActorId = HeroActorId, originActorId = PetHubActorId, interactorId = HeroActorId, abilityId = 65535, eventUniqueId = string.Empty };
-				sequence.actorIds.push(HeroActorId);
-				session.Send(sequence, "seqName=" + sequence.seqName + " on the hero (" + entrance["name"] + ")");
+				// The entrance plays its sequence with the hero as its interactor (its target, which the sequence's travelToPetHub reads).
+				session.Send(new RxSimulation_ActorStateMessage { actorId = PetHubActorId, action = RxSimulation_ActorStateAction.playSeq, sequence = entrance["onInteractionSequence"],
+					targetId = HeroActorId, abilityId = -1, node0 = NoNode, node1 = NoNode, allowMovement = 1, level = 1, speed = 1, simTime = 0 },
+					"actorId=" + PetHubActorId + " playSeq " + entrance["onInteractionSequence"] + " interactor=" + HeroActorId);
 				return "pet hub entrance";
 			});
 			On<RxBattlePets_PetsStateRequestMessage>((session, request) =>

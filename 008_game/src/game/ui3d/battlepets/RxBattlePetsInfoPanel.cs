@@ -12,7 +12,6 @@ using game.ui.data;
 using game.ui.utils;
 using game.ui3d.controls;
 using game.ui3d.core;
-using game.ui3d.events;
 
 namespace game.ui3d.battlepets
 {
@@ -80,7 +79,8 @@ namespace game.ui3d.battlepets
 					break;
 				case "statsGrid":
 					m_statsGrid = element as RxDataGrid;
-					m_statsGrid.addEventListener(RxDataGridEvent.CHILD_ADDED, new Action<RxDataGridEvent>(OnStatRendererAdded), false, 0, true);
+					// A stat row takes the pet's group when it is made, before the grid sets its data (the stat index).
+					m_statsGrid.SetCellClassInitializer(new Action<RxUI3DElement, int>((cell, index) => (cell as RxBattlePetsStatRenderer).SetGroup(m_petGroup)));
 					break;
 				case "skillsGrid":
 					m_skillsGrid = element as RxDataGrid;
@@ -308,18 +308,6 @@ namespace game.ui3d.battlepets
 				m_fusionView.SetGroup(m_petGroup);
 			}
 			InvalidateBounds();
-		}
-
-		/// <summary>
-		/// Stat rows made after the pet was set take its group here.
-		/// </summary>
-		private void OnStatRendererAdded(RxDataGridEvent @event)
-		{
-			RxBattlePetsStatRenderer renderer = @event.child as RxBattlePetsStatRenderer;
-			if (renderer != null)
-			{
-				renderer.SetGroup(m_petGroup);
-			}
 		}
 	}
 }
