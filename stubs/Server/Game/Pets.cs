@@ -4,7 +4,8 @@
 // (the hero's attack on it with the interact ability) has it play that sequence with the hero as its interactor
 // (RxSimulation_ActorStateMessage playSeq), which takes the client into the pet hub. The player's pets are the
 // first row of each group of battlepets.csv (csvRow as the client counts rows: the header is row 0); the pets' state is
-// sent on entering a map, when the client asks (RxBattlePets_PetsStateRequestMessage) and after a summon. A summon of a pet the player has
+// sent on entering a map, when the client asks (RxBattlePets_PetsStateRequestMessage) and after a summon or an evolution.
+// An evolution (RxBattlePets_PetEvolutionRequestMessage; an egg's is its hatching) moves the pet to its row's evoResult. A summon of a pet the player has
 // is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE).
 using System.Collections.Generic;
 using System.Linq;
@@ -62,6 +63,20 @@ namespace Server.Game
 				session.SendPets();
 				return "";
 			});
+			// Evolving (or hatching an egg, a level-0 row) moves the pet to its row's evoResult, when it has one.
+			On<RxBattlePets_PetEvolutionRequestMessage>((session, request) =>
+			{
+				int row;
+				string result = session.Player.Pets.TryGetValue(request.petGroup, out row) ? Tables.Rows("battlepets.csv")[row - 1]["evoResult"] : "";
+				int next = Tables.Rows("battlepets.csv").FindIndex(pet => pet["id"] == result) + 1;
+				if (next > 0)
+					session.Player.Pets[request.petGroup] = next;
+				session.Send(new RxBattlePets_PetEvolutionResponseMessage { petGroup = request.petGroup, offerId = request.offerId ?? string.Empty,
+					response = (uint)(next > 0 ? RxBattlePets_PetEvolutionResponse.SUCCESS : RxBattlePets_PetEvolutionResponse.FAILURE) },
+					"petGroup=" + request.petGroup + (next > 0 ? " SUCCESS, now " + result : " FAILURE (no evolution)"));
+				session.SendPets();
+				return "petGroup=" + request.petGroup;
+			});
 			On<RxBattlePets_PetSummonRequestMessage>((session, request) =>
 			{
 				bool owned = session.Player.Pets.ContainsKey(request.petGroup);
@@ -87,7 +102,7 @@ namespace Server.Game
 			var state = new RxBattlePets_PetsStateMessage();
 			foreach (var pet in Player.Pets)
 				state.petsState.push(new RxBattlePets_PetState { id = Tables.Rows("battlepets.csv")[pet.Value - 1]["id"], csvRow = pet.Value, maxQuality = string.Empty });
-			Send(state, "pets=" + string.Join(",", Player.Pets.Keys));
+			Send(state, "pets=" + string.Join(",", Player.Pets.Values.Select(row => Tables.Rows("battlepets.csv")[row - 1]["id"])));
 		}
 	}
 }

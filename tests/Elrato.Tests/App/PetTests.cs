@@ -20,5 +20,37 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// A tap on the pet hub's entrance takes the hero into the pet hub; there the HUD's pet list button opens the
+		// list, the egg's row its info panel, and its hatch button asks the stand-in to hatch it: the pet takes its
+		// row's evoResult (drake_0 -> drake_1), the list gets the hatched pet and the hatch result shows, with no error.
+		[Fact]
+		public void HatchingTheEggFromItsInfoPanel_AddsThePetToTheList()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("pets=wolf_1,drake_0", 60);
+				run.WaitFor("GameState = rendering", 60);
+				// The entrance takes taps once its model is up: the tap is repeated until the hero interacts with it.
+				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+				{
+					run.Input("tap 384 1055"); // the pet hub's entrance
+					System.Threading.Thread.Sleep(5000);
+				}
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 447 915"); // the HUD's pet list button, above the chat window the pet hub moves down
+				run.WaitFor("battlepet_list_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 523"); // the list's second row: the egg
+				run.WaitFor("battlepet_pet_info_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 227 757"); // the evolution view's hatch button
+				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
+				run.WaitFor("pets=wolf_1,drake_1", 10);
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }

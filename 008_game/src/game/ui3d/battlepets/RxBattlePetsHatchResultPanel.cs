@@ -24,9 +24,11 @@ namespace game.ui3d.battlepets
 		
 		private RxUI3DElement m_flare01;
 
-		public RxBattlePetsHatchResultPanel(RxBattlePets_PetState petState) : base("battlepet_pet_info", "hatch_result")
+		public RxBattlePetsHatchResultPanel(RxBattlePets_PetState petState) : base()
 		{
 			m_petState = petState;
+			// The layout is made once the pet is set: its skin parts read it, and a layout already loaded adds them at once.
+			CreateFromXFL("battlepet_pet_info", "hatch_result");
 		}
 		
 		override protected void OnSkinPartAdded(string name, RxUI3DElement element)
