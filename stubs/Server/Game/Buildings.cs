@@ -3,10 +3,14 @@
 // buildings are sent (RxBuildings_BuildingStateMessage). Collecting from a building (RxBuildings_CollectFromBuildingMessage)
 // adds what it produced since its last collection (battlepetbuildingstats.csv: rateInSeconds a second, at most its
 // capacity, and no more than the storage of all buildings holds of that resource) to the player's balance (Store's
-// Balances), restarts its production and sends the building and the balances.
+// Balances), restarts its production and sends the building and the balances. The buildings the map's spawner.csv names
+// stand there as building actors (its layout.xml places them); the hero's interaction with one plays its row's
+// onInteractionSequence on the hero (interactResourceBuilding: the building's panels in the pet hub).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using game.messages.buildings;
 using game.messages.simulation;
 
@@ -35,7 +39,22 @@ namespace Server.Game
 				foreach (string id in session.Player.Buildings.Keys)
 					state.buildingState.buildings.push(session.Building(id));
 				session.Send(state, "buildings=" + string.Join(",", session.Player.Buildings.Keys));
+				session.CreateBuildingActors();
 			};
+			// The hero's interaction with a building actor (its attack with the pet hub's interact ability) plays the building's
+			// spawner row's onInteractionSequence on the hero, whose target the building is (its interactResourceBuilding event).
+			On<RxSimulation_PlayerInputMessage>((session, request) =>
+			{
+				int index = request.actorId - FirstBuildingActorId;
+				var spawner = index >= 0 && index < session.m_buildingSpawners.Count ? session.m_buildingSpawners[index] : null;
+				if (spawner == null || request.buttonName != RxSimulation_PlayerInputMessage.BUTTON_ATTACK)
+					return "";
+				var sequence = new RxSimulation_QueueSequenceOnTargets { seqName = spawner["onInteractionSequence"], start = 1, isImmediate = 1,
+					targetActorId = HeroActorId, originActorId = HeroActorId, interactorId = -1, abilityId = request.abilityId, eventUniqueId = string.Empty };
+				sequence.actorIds.push(HeroActorId);
+				session.Send(sequence, "seqName=" + sequence.seqName + " on the hero (building " + spawner["name"] + ")");
+				return "building " + spawner["name"];
+			});
 
 			On<RxBuildings_CollectFromBuildingMessage>((session, request) =>
 			{
@@ -64,6 +83,33 @@ namespace Server.Game
 				session.SendBalances();
 				return "instanceIds=" + string.Join(",", request.instanceIds);
 			});
+		}
+
+		/// <summary>Building actor ids follow the pet hub entrance's.</summary>
+		private const int FirstBuildingActorId = 91;
+		/// <summary>The spawner.csv rows of the player's map that stand for the player's buildings, by actor id from FirstBuildingActorId.</summary>
+		private List<Dictionary<string, string>> m_buildingSpawners = new List<Dictionary<string, string>>();
+
+		/// <summary>The player's buildings that the map's spawner.csv places (a row named by the instance id) stand there as building actors, where layout.xml puts them.</summary>
+		private void CreateBuildingActors()
+		{
+			m_buildingSpawners = Player.Map == null || Player.Map == "none" ? new List<Dictionary<string, string>>()
+				: Tables.Rows("maps/" + Player.Map + "/spawner.csv").Where(row => Player.Buildings.ContainsKey(row["name"])).ToList();
+			if (m_buildingSpawners.Count == 0)
+				return;
+			var layout = XElement.Load(Path.Combine(Tables.Folder, "maps", Player.Map, "layout.xml")).Elements("entity");
+			for (int i = 0; i < m_buildingSpawners.Count; i++)
+			{
+				var entity = layout.FirstOrDefault(e => (string)e.Attribute("spawner") == m_buildingSpawners[i]["name"]);
+				Send(new RxSimulation_CreateActorMessage
+				{
+					actorId = FirstBuildingActorId + i, actorType = (uint)RxSimulation_ActorType.building, entitySpawner = m_buildingSpawners[i]["name"],
+					entityId = m_buildingSpawners[i]["name"], entityItem = string.Empty, abilityName = string.Empty, className = string.Empty,
+					playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = 1, healthMax = 1, entityX = (double?)entity?.Attribute("x") ?? 0,
+					entityY = (double?)entity?.Attribute("y") ?? 0, spawnNode = -1, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0, maxLifetime = 0,
+					clickable = 1, team = (uint)RxSimulation_ActorTeam.neutral,
+				}, "actorId=" + (FirstBuildingActorId + i) + " building=" + m_buildingSpawners[i]["name"]);
+			}
 		}
 
 		private RxBuildings_Building Building(string id)

@@ -89,12 +89,12 @@ namespace Server.Game
 			});
 		}
 
-		/// <summary>The town's pet hub entrance: the player's map's spawner row with an interaction sequence, if any.</summary>
+		/// <summary>The town's pet hub entrance: the player's map's spawner row with an interaction sequence that is not a building's, if any.</summary>
 		private Dictionary<string, string> PetHubEntrance()
 		{
 			if (Player.Map == null || Player.Map == "none")
 				return null;
-			return Tables.Rows("maps/" + Player.Map + "/spawner.csv").Find(row => !string.IsNullOrEmpty(row["onInteractionSequence"]));
+			return Tables.Rows("maps/" + Player.Map + "/spawner.csv").Find(row => !string.IsNullOrEmpty(row["onInteractionSequence"]) && !Player.Buildings.ContainsKey(row["name"]));
 		}
 
 		private void SendPets()

@@ -47,11 +47,13 @@ namespace game.ui3d.building
 
 		private RxOfferDialog m_offerDialog;
 
-		public RxBuildingButtons(RxBuildingActor buildingActor)  : base("building_buttons", null, false)
+		public RxBuildingButtons(RxBuildingActor buildingActor)  : base()
 		{
 			m_selectedBuildingActor = buildingActor;
 			m_centerAligned = true;
 			mouseChildren = true;
+			// The layout is made once the building is set: its skin parts read it, and a layout already loaded adds them at once.
+			CreateFromXFL("building_buttons", null, false);
 		}
 
 		public static bool IsOpen()
