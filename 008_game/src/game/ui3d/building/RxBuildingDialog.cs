@@ -69,10 +69,12 @@ namespace game.ui3d.building
 		protected Array m_storageDisplays;
 		#endregion
 
-		public RxBuildingDialog( RxBuilding building, string xflFileName, string symbolName ) : base(xflFileName, symbolName, false, 0u)
+		public RxBuildingDialog( RxBuilding building, string xflFileName, string symbolName ) : base(null, null, false, 0u)
 		{
 			m_storageDisplays = new Array();
 			m_building = building;
+			// The layout is made once the building is set: its parts read it, and a layout already loaded adds them at once.
+			CreateFromXFL(xflFileName, symbolName);
 		}
 
 		#region Protected Methods
