@@ -6,11 +6,14 @@
 // first row of each group of battlepets.csv (csvRow as the client counts rows: the header is row 0); the pets' state is
 // sent on entering a map, when the client asks (RxBattlePets_PetsStateRequestMessage) and after a summon or an evolution.
 // An evolution (RxBattlePets_PetEvolutionRequestMessage; an egg's is its hatching) moves the pet to its row's evoResult. A summon of a pet the player has
-// is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE).
+// is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE). Pet raiding
+// (game.messages.petraiding) is on: the raid teams (RxPetRaiding_PetAssignmentsMessage) are sent on entering a map and
+// after a defender is set (RxPetRaiding_AssignDefenderMessage).
 using System.Collections.Generic;
 using System.Linq;
 using game.messages.battlepets;
 using game.messages.gamedata;
+using game.messages.petraiding;
 using game.messages.simulation;
 
 namespace Server.Game
@@ -18,6 +21,8 @@ namespace Server.Game
 	public sealed partial class Player
 	{
 		/// <summary>The player's pets, by group: their battlepets.csv row (as the client counts rows).</summary>
+		/// <summary>The player's pet raid defenders, by slot: the pet group.</summary>
+		public readonly Dictionary<int, string> Defenders = new Dictionary<int, string>();
 		public readonly Dictionary<string, int> Pets = Tables.Rows("battlepets.csv").Select((row, i) => new { group = row["group"], csvRow = i + 1 })
 			.GroupBy(pet => pet.group).ToDictionary(group => group.Key, group => group.First().csvRow);
 	}
@@ -36,6 +41,7 @@ namespace Server.Game
 			{
 				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1 }, "battlePetsEnabled=1 enableAchievements=1");
 				session.SendPets();
+				session.SendRaidingState();
 				var entrance = session.PetHubEntrance();
 				if (entrance != null)
 					session.Send(new RxSimulation_CreateActorMessage
@@ -57,6 +63,16 @@ namespace Server.Game
 					targetId = HeroActorId, abilityId = -1, node0 = NoNode, node1 = NoNode, allowMovement = 1, level = 1, speed = 1, simTime = 0 },
 					"actorId=" + PetHubActorId + " playSeq " + entrance["onInteractionSequence"] + " interactor=" + HeroActorId);
 				return "pet hub entrance";
+			});
+			// A defender set in a slot (the defense panel): an owned pet, or the empty slot's name to clear it.
+			On<RxPetRaiding_AssignDefenderMessage>((session, request) =>
+			{
+				if (request.petGroup == RxPetRaiding_Constants.EMPTY_SLOT_NAME || !session.Player.Pets.ContainsKey(request.petGroup))
+					session.Player.Defenders.Remove(request.slot);
+				else
+					session.Player.Defenders[request.slot] = request.petGroup;
+				session.SendRaidingState();
+				return "slot=" + request.slot + " petGroup=" + request.petGroup;
 			});
 			On<RxBattlePets_PetsStateRequestMessage>((session, request) =>
 			{
@@ -95,6 +111,15 @@ namespace Server.Game
 			if (Player.Map == null || Player.Map == "none")
 				return null;
 			return Tables.Rows("maps/" + Player.Map + "/spawner.csv").Find(row => !string.IsNullOrEmpty(row["onInteractionSequence"]) && !Player.Buildings.ContainsKey(row["name"]));
+		}
+
+		/// <summary>The raid teams (which also open raiding): the defenders as the player set them, no attackers.</summary>
+		private void SendRaidingState()
+		{
+			var state = new RxPetRaiding_PetAssignmentsMessage();
+			foreach (var defender in Player.Defenders)
+				state.defenders.push(new RxPetRaiding_PetAssignment { slot = defender.Key, petGroup = defender.Value });
+			Send(state, "raid teams, defenders=" + string.Join(",", Player.Defenders.Select(defender => defender.Key + ":" + defender.Value)));
 		}
 
 		private void SendPets()

@@ -52,5 +52,32 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// In the pet hub the HUD's defense button (raiding is on: the stand-in's raid teams) opens the defense panel, and a tap
+		// on a pet of its grid sets it as the first defender: the stand-in keeps it and sends the teams back, with no error.
+		[Fact]
+		public void APetTappedInTheDefensePanel_BecomesADefender()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("raid teams, defenders=", 60);
+				run.WaitFor("GameState = rendering", 60);
+				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+				{
+					run.Input("tap 384 1055"); // the pet hub's entrance
+					System.Threading.Thread.Sleep(5000);
+				}
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 270 915"); // the HUD's defense button
+				run.WaitFor("pet_raid_defenders_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 160 632"); // the grid's first pet (the wolf; an egg is no defender)
+				run.WaitFor("slot=0 petGroup=wolf", 20);
+				run.WaitForAny("raid teams, defenders=0:wolf", 10); // sent before the server logs the request it answers
+				System.Threading.Thread.Sleep(2000);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
