@@ -32,7 +32,7 @@ namespace Server.Game
 		/// <summary>The pet hub's entrance actor in the town (its actor id follows the hero's).</summary>
 		private const int PetHubActorId = 90;
 		/// <summary>Where it stands: before the hero, who starts at the town's origin, on the screen below the HUD's buttons.</summary>
-		private const double PetHubX = -200, PetHubY = -500;
+		private const double PetHubX = -70, PetHubY = -530;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterPets()

@@ -33,7 +33,7 @@ namespace Elrato.Tests.App
 				run.WaitFor("GameState = rendering", 60);
 				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
 				{
-					run.Input("tap 384 1055"); // the pet hub's entrance
+					run.Input("tap 550 1045"); // the pet hub's entrance
 					System.Threading.Thread.Sleep(5000);
 				}
 				System.Threading.Thread.Sleep(3000);

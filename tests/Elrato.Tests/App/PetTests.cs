@@ -35,7 +35,7 @@ namespace Elrato.Tests.App
 				// The entrance takes taps once its model is up: the tap is repeated until the hero interacts with it.
 				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
 				{
-					run.Input("tap 384 1055"); // the pet hub's entrance
+					run.Input("tap 550 1045"); // the pet hub's entrance
 					System.Threading.Thread.Sleep(5000);
 				}
 				System.Threading.Thread.Sleep(3000);
@@ -47,7 +47,7 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 227 757"); // the evolution view's hatch button
 				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
-				run.WaitFor("pets=wolf_1,drake_1", 10);
+				run.WaitForAny("pets=wolf_1,drake_1", 10); // sent with the answer, before the server logs the request
 				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}
@@ -65,7 +65,7 @@ namespace Elrato.Tests.App
 				run.WaitFor("GameState = rendering", 60);
 				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
 				{
-					run.Input("tap 384 1055"); // the pet hub's entrance
+					run.Input("tap 550 1045"); // the pet hub's entrance
 					System.Threading.Thread.Sleep(5000);
 				}
 				System.Threading.Thread.Sleep(3000);
