@@ -1,14 +1,19 @@
 // Stands in for the game server's battle pets (game.messages.battlepets): the pet hub is on (the server tuning variable
 // battlePetsEnabled, sent when the hero enters a map); in the town the pet hub's entrance stands (the town spawner.csv
-// row with an onInteractionSequence, created as a neutral actor beside the hero), and the hero's interaction with it
-// plays that sequence on the hero (RxSimulation_QueueSequenceOnTargets), which takes the client into the pet hub. The player's pets are the
+// row with an onInteractionSequence, created as a neutral actor before the hero), and the hero's interaction with it
+// (the hero's attack on it with the interact ability) has it play that sequence with the hero as its interactor
+// (RxSimulation_ActorStateMessage playSeq), which takes the client into the pet hub. The player's pets are the
 // first row of each group of battlepets.csv (csvRow as the client counts rows: the header is row 0); the pets' state is
-// sent when the client asks (RxBattlePets_PetsStateRequestMessage) and after a summon. A summon of a pet the player has
-// is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE).
+// sent on entering a map, when the client asks (RxBattlePets_PetsStateRequestMessage) and after a summon or an evolution.
+// An evolution (RxBattlePets_PetEvolutionRequestMessage; an egg's is its hatching) moves the pet to its row's evoResult. A summon of a pet the player has
+// is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE). Pet raiding
+// (game.messages.petraiding) is on: the raid teams (RxPetRaiding_PetAssignmentsMessage) are sent on entering a map and
+// after a defender is set (RxPetRaiding_AssignDefenderMessage).
 using System.Collections.Generic;
 using System.Linq;
 using game.messages.battlepets;
 using game.messages.gamedata;
+using game.messages.petraiding;
 using game.messages.simulation;
 
 namespace Server.Game
@@ -16,6 +21,8 @@ namespace Server.Game
 	public sealed partial class Player
 	{
 		/// <summary>The player's pets, by group: their battlepets.csv row (as the client counts rows).</summary>
+		/// <summary>The player's pet raid defenders, by slot: the pet group.</summary>
+		public readonly Dictionary<int, string> Defenders = new Dictionary<int, string>();
 		public readonly Dictionary<string, int> Pets = Tables.Rows("battlepets.csv").Select((row, i) => new { group = row["group"], csvRow = i + 1 })
 			.GroupBy(pet => pet.group).ToDictionary(group => group.Key, group => group.First().csvRow);
 	}
@@ -24,8 +31,8 @@ namespace Server.Game
 	{
 		/// <summary>The pet hub's entrance actor in the town (its actor id follows the hero's).</summary>
 		private const int PetHubActorId = 90;
-		/// <summary>Where it stands: beside the hero, who starts at the town's origin.</summary>
-		private const double PetHubX = 300;
+		/// <summary>Where it stands: before the hero, who starts at the town's origin, on the screen below the HUD's buttons.</summary>
+		private const double PetHubX = -70, PetHubY = -530;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterPets()
@@ -34,32 +41,58 @@ namespace Server.Game
 			{
 				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson() },
 					"battlePetsEnabled=1 enableAchievements=1 apprenticeXPToLevel=" + ApprenticeXPToLevel + " serverStatusMessage=" + StatusMessageJson());
+				session.SendPets();
+				session.SendRaidingState();
 				var entrance = session.PetHubEntrance();
 				if (entrance != null)
 					session.Send(new RxSimulation_CreateActorMessage
 					{
 						actorId = PetHubActorId, actorType = (uint)RxSimulation_ActorType.noncombat, entitySpawner = entrance["name"],
 						entityId = entrance["name"], entityItem = string.Empty, abilityName = string.Empty, className = string.Empty,
-						playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = 1, healthMax = 1, entityX = PetHubX, entityY = 0, entityAngle = 0, entitySpeed = 0,
+						playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = 1, healthMax = 1, entityX = PetHubX, entityY = PetHubY, spawnNode = -1, entityAngle = 0, entitySpeed = 0,
 						lifetimeRemaining = 0, maxLifetime = 0, clickable = 1, team = (uint)RxSimulation_ActorTeam.neutral,
 					}, "actorId=" + PetHubActorId + " spawner=" + entrance["name"]);
 			};
-			// The hero interacts with the pet hub's entrance (a touch on it).
+			// The hero interacts with the pet hub's entrance (a touch on it: the hero's attack with the interact ability).
 			On<RxSimulation_PlayerInputMessage>((session, request) =>
 			{
 				var entrance = session.PetHubEntrance();
-				if (entrance == null || request.actorId != PetHubActorId || request.buttonName != RxSimulation_PlayerInputMessage.BUTTON_INTERACT)
+				if (entrance == null || request.actorId != PetHubActorId || request.buttonName != RxSimulation_PlayerInputMessage.BUTTON_ATTACK)
 					return "";
-				var sequence = new RxSimulation_QueueSequenceOnTargets { seqName = entrance["onInteractionSequence"], start = 1, isImmediate = 1,
-					targetActorId = HeroActorId, originActorId = PetHubActorId, interactorId = HeroActorId, abilityId = 65535, eventUniqueId = string.Empty };
-				sequence.actorIds.push(HeroActorId);
-				session.Send(sequence, "seqName=" + sequence.seqName + " on the hero (" + entrance["name"] + ")");
+				// The entrance plays its sequence with the hero as its interactor (its target, which the sequence's travelToPetHub reads).
+				session.Send(new RxSimulation_ActorStateMessage { actorId = PetHubActorId, action = RxSimulation_ActorStateAction.playSeq, sequence = entrance["onInteractionSequence"],
+					targetId = HeroActorId, abilityId = -1, node0 = NoNode, node1 = NoNode, allowMovement = 1, level = 1, speed = 1, simTime = 0 },
+					"actorId=" + PetHubActorId + " playSeq " + entrance["onInteractionSequence"] + " interactor=" + HeroActorId);
 				return "pet hub entrance";
+			});
+			// A defender set in a slot (the defense panel): an owned pet, or the empty slot's name to clear it.
+			On<RxPetRaiding_AssignDefenderMessage>((session, request) =>
+			{
+				if (request.petGroup == RxPetRaiding_Constants.EMPTY_SLOT_NAME || !session.Player.Pets.ContainsKey(request.petGroup))
+					session.Player.Defenders.Remove(request.slot);
+				else
+					session.Player.Defenders[request.slot] = request.petGroup;
+				session.SendRaidingState();
+				return "slot=" + request.slot + " petGroup=" + request.petGroup;
 			});
 			On<RxBattlePets_PetsStateRequestMessage>((session, request) =>
 			{
 				session.SendPets();
 				return "";
+			});
+			// Evolving (or hatching an egg, a level-0 row) moves the pet to its row's evoResult, when it has one.
+			On<RxBattlePets_PetEvolutionRequestMessage>((session, request) =>
+			{
+				int row;
+				string result = session.Player.Pets.TryGetValue(request.petGroup, out row) ? Tables.Rows("battlepets.csv")[row - 1]["evoResult"] : "";
+				int next = Tables.Rows("battlepets.csv").FindIndex(pet => pet["id"] == result) + 1;
+				if (next > 0)
+					session.Player.Pets[request.petGroup] = next;
+				session.Send(new RxBattlePets_PetEvolutionResponseMessage { petGroup = request.petGroup, offerId = request.offerId ?? string.Empty,
+					response = (uint)(next > 0 ? RxBattlePets_PetEvolutionResponse.SUCCESS : RxBattlePets_PetEvolutionResponse.FAILURE) },
+					"petGroup=" + request.petGroup + (next > 0 ? " SUCCESS, now " + result : " FAILURE (no evolution)"));
+				session.SendPets();
+				return "petGroup=" + request.petGroup;
 			});
 			On<RxBattlePets_PetSummonRequestMessage>((session, request) =>
 			{
@@ -73,12 +106,21 @@ namespace Server.Game
 			});
 		}
 
-		/// <summary>The town's pet hub entrance: the player's map's spawner row with an interaction sequence, if any.</summary>
+		/// <summary>The town's pet hub entrance: the player's map's spawner row with an interaction sequence that is not a building's, if any.</summary>
 		private Dictionary<string, string> PetHubEntrance()
 		{
 			if (Player.Map == null || Player.Map == "none")
 				return null;
-			return Tables.Rows("maps/" + Player.Map + "/spawner.csv").Find(row => !string.IsNullOrEmpty(row["onInteractionSequence"]));
+			return Tables.Rows("maps/" + Player.Map + "/spawner.csv").Find(row => !string.IsNullOrEmpty(row["onInteractionSequence"]) && !Player.Buildings.ContainsKey(row["name"]));
+		}
+
+		/// <summary>The raid teams (which also open raiding): the defenders as the player set them, no attackers.</summary>
+		private void SendRaidingState()
+		{
+			var state = new RxPetRaiding_PetAssignmentsMessage();
+			foreach (var defender in Player.Defenders)
+				state.defenders.push(new RxPetRaiding_PetAssignment { slot = defender.Key, petGroup = defender.Value });
+			Send(state, "raid teams, defenders=" + string.Join(",", Player.Defenders.Select(defender => defender.Key + ":" + defender.Value)));
 		}
 
 		private void SendPets()
@@ -86,7 +128,7 @@ namespace Server.Game
 			var state = new RxBattlePets_PetsStateMessage();
 			foreach (var pet in Player.Pets)
 				state.petsState.push(new RxBattlePets_PetState { id = Tables.Rows("battlepets.csv")[pet.Value - 1]["id"], csvRow = pet.Value, maxQuality = string.Empty });
-			Send(state, "pets=" + string.Join(",", Player.Pets.Keys));
+			Send(state, "pets=" + string.Join(",", Player.Pets.Values.Select(row => Tables.Rows("battlepets.csv")[row - 1]["id"])));
 		}
 	}
 }
