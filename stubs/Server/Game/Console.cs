@@ -1,7 +1,9 @@
 // Stands in for the game server's answers to the command console's debug messages (RxGameCommandConsole): the
 // experience added by "addplayerexperience" goes to the player's state and back to the client in an
-// RxPlayerStateMessage, as the player-state request is answered. The debug permissions go at login to the account
+// RxPlayerStateMessage, as the player-state request is answered; an item granted by "inv debuggrant" or "inv fill"
+// (RxInventory_DebugGrantItem) goes to the bag as Store.cs's Give gives it. The debug permissions go at login to the account
 // Settings.DebugAccount names (GameServer.cs).
+using game.messages.inventory;
 using game.messages.simulation;
 
 namespace Server.Game
@@ -21,6 +23,9 @@ namespace Server.Game
 					"playerIndex=" + PlayerIndex + " experience=" + session.Player.Experience);
 				return "experienceToAdd=" + request.experienceToAdd;
 			});
+
+			On<RxInventory_DebugGrantItem>((session, request) =>
+				"item=" + request.item + " quantity=" + request.quantity + (session.Give(request.item, (uint)request.quantity) ? "" : " refused: the bag is full"));
 		}
 	}
 }
