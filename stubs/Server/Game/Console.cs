@@ -3,10 +3,10 @@
 // RxPlayerStateMessage, as the player-state request is answered; the level ("setplayerlevel") and promotions
 // ("promote") go back in the class status and a level-up message, the wings' levels ("setwinglevel", "resetwing") in
 // the wings' state; "killcharacter" sends the hero's health update at none, "invinciblecharacter" and "infinitemana"
-// toggle the player's flags; "debugGrantPet" gives the battlepets.csv row of that id, "inv debuggrant" the item (as the
-// store gives), "store grantmoney" the currency to the balance; "resetDailyLogin" starts the calendar again,
-// "resetannounce" forgets the panels shown; "resetcharacter" gives the player a fresh state at the next login;
-// "debugtimeoffset" keeps the offset for the run. The debug permissions go at login to the account
+// toggle the player's flags; "debugGrantPet" gives the battlepets.csv row of that id, "inv debuggrant" and "inv fill"
+// the item (as the store gives; refused when the bag is full), "store grantmoney" the currency to the balance;
+// "resetDailyLogin" starts the calendar again, "resetannounce" forgets the panels shown; "resetcharacter" gives the
+// player a fresh state at the next login; "debugtimeoffset" keeps the offset for the run. The debug permissions go at login to the account
 // Settings.DebugAccount names (GameServer.cs).
 using game.messages.dailyloginbonus;
 using game.messages.inventory;
@@ -99,9 +99,9 @@ namespace Server.Game
 			});
 			On<RxInventory_DebugGrantItem>((session, request) =>
 			{
-				session.Give(request.item, (uint)request.quantity);
+				bool given = session.Give(request.item, (uint)request.quantity);
 				session.SendBalances();
-				return "item=" + request.item + " quantity=" + request.quantity;
+				return "item=" + request.item + " quantity=" + request.quantity + (given ? "" : " refused: the bag is full");
 			});
 			On<RxStore_DebugGrantCurrency>((session, request) =>
 			{
