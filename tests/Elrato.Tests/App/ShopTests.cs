@@ -1,3 +1,4 @@
+using System.Threading;
 using Xunit;
 
 namespace Elrato.Tests.App
@@ -24,6 +25,31 @@ namespace Elrato.Tests.App
 				run.WaitForAny("item=potion quantity=1");
 				run.WaitForAny("gold=950 platinum=50");
 				Assert.Empty(run.Errors);
+			}
+		}
+
+		// An item offer from the HUD: the offers toaster (slot 0, hud_toasters.csv item_offer) shows the timed dialog that
+		// showpaneltimes.csv's item_offer row names, the _itemoffer aisle's 10 potions for 300 gold (500 before); a tap on
+		// it opens the item offer dialog (the server records the panel as shown), and its buy button sends the purchase.
+		// The placeholder font leaves the original price's strikethrough a negative width, the one error on the path.
+		[Fact]
+		public void ItemOfferFromTheHudToaster_BuysTheOffer()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				for (int i = 0; i < 10 && run.Lines("id=item_offer isHudToaster=False").Count == 0; i++)
+				{
+					run.Input("tap 189 1147"); // the offers toaster (slot 0), once the store has come
+					Thread.Sleep(2000);
+				}
+				run.WaitForAny("id=item_offer isHudToaster=False");
+				run.Input("tap 327 692"); // the dialog's buy button
+				run.WaitFor("offerId=itemoffer_potion_10 response=RESPONSE_SUCCESS");
+				run.WaitForAny("item=potion quantity=10");
+				run.WaitForAny("gold=700 platinum=50");
+				Assert.All(run.Errors, error => Assert.Contains("strikethrough0", error));
 			}
 		}
 	}

@@ -670,12 +670,12 @@ namespace game.ui3d.core{
 				// A repeat limit of -1 means unlimited and 0 means never show. Any other value N
 				// allows the panel until its server-recorded count reaches N. Example: N = 3 with
 				// count 3 is blocked.
-				if (dialog.repeatNum as dynamic != -1) {
-					if (dialog.repeatNum as dynamic == 0) {
+				if (PSConverter.ToInt((object)dialog.repeatNum) != -1) {
+					if (PSConverter.ToInt((object)dialog.repeatNum) == 0) {
 						this.ConsiderVerboseOutput("panel ( " + Convert.ToString((dialog.id)) + " ) not valid because panel repeat num is zero");
 						return false;
 					}
-					else if (prevTimeShown != null && (long)prevTimeShown.count >= (dialog.repeatNum as dynamic)) {
+					else if (prevTimeShown != null && (long)prevTimeShown.count >= (PSConverter.ToInt((object)dialog.repeatNum))) {
 						this.ConsiderVerboseOutput("panel ( " + Convert.ToString((dialog.id)) + " ) not valid because panel repeat num ( " + Convert.ToString((dialog.repeatNum)) + " )  <= shown num ( " + PSConverter.ImplicitToString((object)prevTimeShown.count) + " )");
 						return false;
 					}
