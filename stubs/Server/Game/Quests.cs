@@ -202,8 +202,8 @@ namespace Server.Game
 		/// order from FirstMonsterId on (Combat.cs raises it).</summary>
 		public static event System.Action<GameSession, int> MonsterKilled;
 
-		/// <summary>NPC actor ids follow the pet hub entrance's.</summary>
-		private const int FirstNpcId = 91;
+		/// <summary>NPC actor ids come before the pet hub entrance's (90) and the buildings' (Buildings.cs, 91 on).</summary>
+		private const int FirstNpcId = 80;
 
 		/// <summary>The NPCs of the player's map: its spawner rows with an npcScript.</summary>
 		private List<Dictionary<string, string>> Npcs()

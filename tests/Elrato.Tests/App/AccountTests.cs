@@ -18,8 +18,8 @@ namespace Elrato.Tests.App
 				TapUntil(run, "tap 193 223", "RxOptionsDialog: language list open");
 				run.Input("tap 360 370");
 				run.WaitFor("set locale fr");
-				run.WaitFor("binary/localization/fr/strings.bcsv");
-				run.WaitFor("RxLocalizationManager.OnLocaleAssetsLoaded");
+				run.WaitForAny("binary/localization/fr/strings.bcsv"); // the server's line may come before the app's
+				run.WaitForAny("RxLocalizationManager.OnLocaleAssetsLoaded");
 				Assert.Empty(run.Errors);
 			}
 		}

@@ -54,7 +54,7 @@ namespace Elrato.Tests.App
 			using (var run = HostRun.ToWelcomeScreen())
 			{
 				run.Input("tap 420 980");
-				run.WaitFor("server: [game] -> 21980 RxSimulation_CreateActorMessage (128 bytes) actorId=91 spawner=Knight npcScript=hub_knight", 60);
+				run.WaitFor("server: [game] -> 21980 RxSimulation_CreateActorMessage (128 bytes) actorId=80 spawner=Knight npcScript=hub_knight", 60);
 				run.WaitForAny("GameState = rendering", 60);
 				run.WaitForAny("RxTextInputProxy", 60);
 				// The knight's model comes up after the map renders: tapped until the hero interacts with it.
