@@ -71,6 +71,7 @@ namespace Server
 			Log("Server: content " + settings.ContentFolder + ": " + content.FileCount + " files in " + content.FolderCount + " folders, main.mf " + content.MainManifestHash);
 
 			var accounts = new Accounts();
+			Game.GameSession.Accounts = accounts;
 			var contentHost = new ContentHost(content, Log);
 			var canvas = new Canvas(settings, accounts, () => content.MainManifestHash, Log);
 			var platform = new Platform(accounts, Log);

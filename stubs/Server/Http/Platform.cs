@@ -3,9 +3,11 @@
 // of the v2 calls in the variable _method), GETs to <rumble_graph_url><rumKey>?access_token=..&channel=..; the client
 // reads a 200 JSON reply. Answered: rapiGame/rumPlayer/read/<key> and update/<key> (a player: gukey, screenName; a
 // screen name another player has is refused), rapiGame/rumPlayer/update (preferred locale, kept for the canvas),
-// v2/player/<id>/friends/list, v2/player/<id>/friends/invite (get), v2/player/<id>/pushNotifications, cashin (the paywall: Game/Store.cs), and
-// the social graph (no player here has a social-network profile). Players live in memory for the life of the server: nobody has
-// friends or invites yet.
+// v2/player/<id>/friends/list (the player's friends), v2/player/<id>/friends/invite (get: the requests received and sent; post:
+// a friend request to toPlayer, which makes the two friends when toPlayer had asked first), friends/invite/accept and decline
+// (fromPlayer's request), friends/friendship (delete: the friendship with toPlayer ends), v2/player/<id>/pushNotifications,
+// cashin (the paywall: Game/Store.cs), and the social graph (no player here has a social-network profile). Players, their
+// friends and requests live in memory for the life of the server.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -24,7 +26,12 @@ namespace Server.Http
 			public string ScreenName;
 			/// <summary>The locale the player last chose (rumPlayer/update preferredLocale), or null.</summary>
 			public string Locale;
+			/// <summary>Keys of the player's friends, and of the players whose friend request waits for this player's answer.</summary>
+			public readonly HashSet<string> Friends = new HashSet<string>(), InvitesFrom = new HashSet<string>();
 		}
+
+		/// <summary>Raised with the two players' keys when a friend request or friendship between them changes.</summary>
+		public static Action<string, string> FriendsChanged;
 
 		private readonly object m_lock = new object();
 		private readonly Dictionary<string, Account> m_byId = new Dictionary<string, Account>(StringComparer.Ordinal);
@@ -80,6 +87,74 @@ namespace Server.Http
 					}
 				}
 				return false;
+			}
+		}
+
+		/// <summary>The keys of the players whose screen name begins with prefix (case aside).</summary>
+		public List<string> WithScreenName(string prefix)
+		{
+			lock (m_lock)
+			{
+				var keys = new List<string>();
+				foreach (Account account in m_byId.Values)
+				{
+					if (account.ScreenName != null && account.ScreenName.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+					{
+						keys.Add(account.Id);
+					}
+				}
+				return keys;
+			}
+		}
+
+		/// <summary>
+		/// A friendship step between two players: "invite" (from asks to; they become friends if to had asked from), "accept"
+		/// (from's request to to), "decline", "wipeout" (the friendship or request ends); false when there is nothing to do.
+		/// </summary>
+		public bool Befriend(string step, Account from, Account to)
+		{
+			lock (m_lock)
+			{
+				switch (step)
+				{
+					case "invite":
+						if (from == to || from.Friends.Contains(to.Id))
+						{
+							return false;
+						}
+						return from.InvitesFrom.Contains(to.Id) ? Befriend("accept", to, from) : to.InvitesFrom.Add(from.Id);
+					case "accept":
+						if (!to.InvitesFrom.Remove(from.Id))
+						{
+							return false;
+						}
+						from.Friends.Add(to.Id);
+						return to.Friends.Add(from.Id);
+					case "decline":
+						return to.InvitesFrom.Remove(from.Id);
+					default:
+						from.InvitesFrom.Remove(to.Id);
+						to.InvitesFrom.Remove(from.Id);
+						from.Friends.Remove(to.Id);
+						return to.Friends.Remove(from.Id);
+				}
+			}
+		}
+
+		/// <summary>The players whose keys are given, and those who wait for an answer from player (the requests it sent).</summary>
+		public List<Account> Named(IEnumerable<string> ids, Account waitingOn = null)
+		{
+			lock (m_lock)
+			{
+				var list = new List<Account>();
+				foreach (Account account in m_byId.Values)
+				{
+					if ((ids != null && System.Linq.Enumerable.Contains(ids, account.Id)) || (waitingOn != null && account.InvitesFrom.Contains(waitingOn.Id)))
+					{
+						list.Add(account);
+					}
+				}
+				return list;
 			}
 		}
 
@@ -158,13 +233,27 @@ namespace Server.Http
 			if (s.Length >= 4 && s[1] == "v2" && s[2] == "player")
 			{
 				string rest = string.Join("/", s, 4, s.Length - 4);
+				Accounts.Account player = m_accounts.Find(s[3]);
 				if (rest == "friends/list" && method == "get")
 				{
-					return Reply.Json("{\"success\":true,\"friends\":[]}");
+					return FriendsReply("friends", m_accounts.Named(player.Friends), null, null);
 				}
 				if (rest == "friends/invite" && method == "get")
 				{
-					return Reply.Json("{\"success\":true,\"pendingInvites\":[],\"sentInvites\":[]}");
+					return FriendsReply("pendingInvites", m_accounts.Named(player.InvitesFrom), "sentInvites", m_accounts.Named(null, player));
+				}
+				if (rest == "friends/invite" || rest == "friends/invite/accept" || rest == "friends/invite/decline" || rest == "friends/friendship")
+				{
+					// A friend request (invite, post), its answer (invite/accept, invite/decline) or the end of a friendship.
+					string step = rest == "friends/invite" ? "invite" : rest == "friends/friendship" ? "wipeout" : rest.Substring(15);
+					Accounts.Account other = m_accounts.Find(request.Variables["toPlayer"] ?? request.Variables["fromPlayer"] ?? "");
+					bool done = step == "invite" || step == "wipeout" ? m_accounts.Befriend(step, player, other) : m_accounts.Befriend(step, other, player);
+					m_log("[platform] friends " + step + " " + player.Id + " / " + other.Id + ": " + (done ? "done" : "refused"));
+					if (done)
+					{
+						Accounts.FriendsChanged?.Invoke(player.Id, other.Id);
+					}
+					return done ? Reply.Json("{\"success\":true}") : Reply.Json("{\"success\":false,\"errorText\":\"no such friend request\"}", 400);
 				}
 				if (rest == "pushNotifications")
 				{
@@ -172,6 +261,18 @@ namespace Server.Http
 				}
 			}
 			return Reply.NotFound(request.Path);
+		}
+
+		/// <summary>The players as the friend list's entries (gukey, screenName, channel rg), under name (and name2).</summary>
+		private static Reply FriendsReply(string name, List<Accounts.Account> players, string name2, List<Accounts.Account> players2)
+		{
+			Func<List<Accounts.Account>, object> entries = list => list.ConvertAll(a => new Dictionary<string, object> { { "gukey", a.Id }, { "screenName", a.ScreenName ?? "" }, { "channel", "rg" } });
+			var reply = new Dictionary<string, object> { { "success", true }, { name, entries(players) } };
+			if (name2 != null)
+			{
+				reply[name2] = entries(players2);
+			}
+			return Reply.Json(JsonSerializer.Serialize(reply));
 		}
 
 		private static Reply PlayerReply(Accounts.Account account)

@@ -220,7 +220,7 @@ namespace engine.social {
 			}
 			RxFriend friend;
 			foreach (var entry in m_rumKeyToRxFriendMap) {
-				friend = (RxFriend)entry;
+				friend = (RxFriend)m_rumKeyToRxFriendMap[entry];
 				if (screenName == friend.GetScreenName()) {
 					return friend;
 				}
@@ -852,8 +852,8 @@ namespace engine.social {
 			}
 			if (clearCurrentFlags) {
 				RxFriend friend;
-				foreach (RxFriend entry in m_rumKeyToRxFriendMap) {
-					friend = entry;
+				foreach (string entry in m_rumKeyToRxFriendMap) {
+					friend = m_rumKeyToRxFriendMap[entry];
 					friend.SetIsFacebookFriend(false);
 					friend.SetIsRumbleFriend(false);
 					friend.SetReceivedFriendRequestGukey(null);

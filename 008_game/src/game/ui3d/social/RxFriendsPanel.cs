@@ -88,6 +88,10 @@ namespace game.ui3d.social
 
 		private int m_tabIndex;
 
+		public RxFriendsPanel() : base("friends")
+		{
+		}
+
 		/// <summary>
 		/// Zero until the frame skin part has been added, so callers can read it before the skin
 		/// loads.

@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading;
+using Xunit;
+
+namespace Elrato.Tests.App
+{
+	public class FriendsTests
+	{
+		// In the town the HUD's friends button opens the friends panel, its add-friend button the add-friend dialog: the
+		// screen name typed there is looked up on the game server and the friend request goes to that player on the
+		// platform. Once the other player (an account the platform holds, named as its device would name it) accepts, the
+		// hero's friend list holds one friend.
+		[Fact]
+		public void AddingAFriendByScreenName_SendsTheRequest_AndTheAcceptedFriendIsListed()
+		{
+			const string Bob = "b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0";
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("RxTextInputProxy", 60);
+				TapUntil(run, "tap 447 423", "friends_3d.bjson");
+				TapUntil(run, "tap 262 953", "add_friend_dialog_3d.bjson");
+				TapUntil(run, "tap 310 607", "GotFocus");
+				run.Input("text Bob");
+				run.WaitFor("OnEditorAction");
+				run.Input("tap 310 810"); // confirm
+				string invite = run.WaitForAny("[platform] friends invite ", 30);
+				string hero = invite.Substring(invite.IndexOf("friends invite ") + 15, 32);
+				Assert.Contains(" / " + Bob + ": done", invite);
+				run.WaitForAny("friends of " + hero + " changed");
+				Post(platform, "v2/player/" + Bob + "/friends/invite/accept", "fromPlayer", hero);
+				run.WaitForAny("numFriends=1", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		static void Post(HttpClient platform, string resource, string name, string value)
+		{
+			var form = new FormUrlEncodedContent(new Dictionary<string, string> { { name, value } });
+			Assert.True(platform.PostAsync("http://127.0.0.1/platform/" + resource, form).Result.IsSuccessStatusCode);
+		}
+
+		static void TapUntil(HostRun run, string tap, string logLine)
+		{
+			for (int i = 0; run.Lines(logLine).Count == 0; i++)
+			{
+				Assert.True(i < 10, "no \"" + logLine + "\" after " + tap);
+				run.Input(tap);
+				for (int wait = 0; wait < 10 && run.Lines(logLine).Count == 0; wait++)
+					Thread.Sleep(500);
+			}
+		}
+	}
+}
