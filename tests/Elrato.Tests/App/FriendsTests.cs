@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Threading;
 using Xunit;
 
 namespace Elrato.Tests.App
@@ -22,9 +21,9 @@ namespace Elrato.Tests.App
 				run.Input("tap 420 980");
 				run.WaitFor("GameState = rendering", 60);
 				run.WaitFor("RxTextInputProxy", 60);
-				TapUntil(run, "tap 447 423", "friends_3d.bjson");
-				TapUntil(run, "tap 262 953", "add_friend_dialog_3d.bjson");
-				TapUntil(run, "tap 310 607", "GotFocus");
+				AccountTests.TapUntil(run, "tap 447 423", "friends_3d.bjson");
+				AccountTests.TapUntil(run, "tap 262 953", "add_friend_dialog_3d.bjson");
+				AccountTests.TapUntil(run, "tap 310 607", "GotFocus");
 				run.Input("text Bob");
 				run.WaitFor("OnEditorAction");
 				run.Input("tap 310 810"); // confirm
@@ -42,17 +41,6 @@ namespace Elrato.Tests.App
 		{
 			var form = new FormUrlEncodedContent(new Dictionary<string, string> { { name, value } });
 			Assert.True(platform.PostAsync("http://127.0.0.1/platform/" + resource, form).Result.IsSuccessStatusCode);
-		}
-
-		static void TapUntil(HostRun run, string tap, string logLine)
-		{
-			for (int i = 0; run.Lines(logLine).Count == 0; i++)
-			{
-				Assert.True(i < 10, "no \"" + logLine + "\" after " + tap);
-				run.Input(tap);
-				for (int wait = 0; wait < 10 && run.Lines(logLine).Count == 0; wait++)
-					Thread.Sleep(500);
-			}
 		}
 	}
 }

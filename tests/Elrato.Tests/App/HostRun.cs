@@ -18,7 +18,7 @@ namespace Elrato.Tests.App
 		readonly Process m_host;
 		Action m_stopServers;
 		readonly string m_storage;
-		readonly bool m_ownStorage;
+		bool m_ownStorage;
 		readonly List<string> m_log = new List<string>();
 		readonly Action<string> m_serverLine;
 
@@ -81,6 +81,38 @@ namespace Elrato.Tests.App
 			Input("tap 567 1167");
 			WaitFor("loading map: b01m001", 30);
 			WaitFor("GameState = rendering", 60);
+		}
+
+		/// <summary>
+		/// From a fresh start, the debug account's way to the console in the town, as the README's console row runs it: a
+		/// first start gives the player's gukey (its login's userName) and is left; the second, with the server granting
+		/// that gukey the console (--debug-account), turns Show Debug on in the options, plays into the town and opens the
+		/// HUD's console. The run returned keeps the storage of both until it is disposed.
+		/// </summary>
+		public static HostRun ToTheConsole(out string gukey)
+		{
+			string storage = Path.Combine(Path.GetTempPath(), "elrato-run-" + Guid.NewGuid().ToString("N"));
+			// The first run is left as the user leaves it (at its frame count), so the next one starts clean.
+			using (var first = ToWelcomeScreen(storage, 1800))
+			{
+				string login = first.WaitForAny("userName=");
+				gukey = login.Substring(login.IndexOf("userName=") + 9).Split(' ')[0];
+				first.WaitFor("MainActivity OnDestroy", 60);
+			}
+			var run = ToWelcomeScreen(storage, debugAccount: gukey);
+			run.m_ownStorage = true;
+			run.WaitForAny("flags=128");
+			AccountTests.TapUntil(run, "tap 662 58", "RxOptionsDialog: shown");
+			// The panel lays its parts out before its Show Debug box takes the tap (no log line tells).
+			Thread.Sleep(5000);
+			run.Input("tap 410 730");
+			Thread.Sleep(1000);
+			run.Input("back");
+			AccountTests.TapUntil(run, "tap 420 980", "mapName=b01mhub");
+			run.WaitFor("GameState = rendering", 90);
+			// The HUD fades its buttons in: the console button is tapped until the console's input has the focus.
+			AccountTests.TapUntil(run, "tap 270 863", "GotFocus");
+			return run;
 		}
 
 		/// <summary>Starts the app with no server running on this machine.</summary>

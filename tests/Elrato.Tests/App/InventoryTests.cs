@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -80,44 +77,18 @@ namespace Elrato.Tests.App
 		[Fact]
 		public void AtTheCap_ThePurchaseShowsTheAddCapacityDialog()
 		{
-			string storage = Path.Combine(Path.GetTempPath(), "elrato-run-" + Guid.NewGuid().ToString("N"));
-			try
+			using (var run = HostRun.ToTheConsole(out _))
 			{
-				string gukey;
-				using (var run = HostRun.ToWelcomeScreen(storage, 900))
-				{
-					gukey = Regex.Match(run.WaitForAny("userName="), "userName=([0-9a-f]+)").Groups[1].Value;
-					run.WaitFor("MainActivity OnDestroy", 60);
-				}
-				using (var run = HostRun.ToWelcomeScreen(storage, 0, null, null, gukey))
-				{
-					run.Input("tap 662 58"); // options
-					run.WaitFor("RxOptionsDialog: shown");
-					Thread.Sleep(1000);
-					run.Input("tap 410 730"); // Show Debug
-					Thread.Sleep(1000);
-					run.Input("back");
-					Thread.Sleep(1000);
-					run.Input("tap 420 980");
-					run.WaitFor("GameState = rendering", 60);
-					run.WaitFor("firstLoad=true");
-					run.Input("tap 270 863"); // the HUD's console button
-					Thread.Sleep(3000);
-					run.Input("text inv fill");
-					run.WaitFor("inventoryType=general inventory=" + string.Join(",", Enumerable.Range(1000, 30)) + " (30 slots)");
-					run.Input("tap 270 863");
-					Thread.Sleep(1000);
-					run.Input("tap 270 350");
-					run.WaitFor("panelId=shop_bestsellers");
-					run.Input("tap 188 567");
-					run.WaitFor("panelId=addInventory elementId= vendorId=hud_shop offerId=special_inventorySlot_5");
-					Assert.Empty(run.Lines("response=RESPONSE_"));
-					Assert.Empty(run.Errors);
-				}
-			}
-			finally
-			{
-				Directory.Delete(storage, true);
+				run.Input("text inv fill");
+				run.WaitFor("inventoryType=general inventory=" + string.Join(",", Enumerable.Range(1000, 30)) + " (30 slots)");
+				run.Input("tap 270 863");
+				Thread.Sleep(1000);
+				run.Input("tap 270 350");
+				run.WaitFor("panelId=shop_bestsellers");
+				run.Input("tap 188 567");
+				run.WaitFor("panelId=addInventory elementId= vendorId=hud_shop offerId=special_inventorySlot_5");
+				Assert.Empty(run.Lines("response=RESPONSE_"));
+				Assert.Empty(run.Errors);
 			}
 		}
 	}

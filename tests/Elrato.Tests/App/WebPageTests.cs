@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -47,50 +44,23 @@ namespace Elrato.Tests.App
 		[Fact]
 		public void RateGameAndCrossPromoLink_OpenTheirLinks()
 		{
-			string storage = Path.Combine(Path.GetTempPath(), "elrato-run-" + Guid.NewGuid().ToString("N"));
-			try
+			using (var run = HostRun.ToTheConsole(out _))
 			{
-				string gukey;
-				// A first run, left at its frame count, gives the player's gukey.
-				using (var run = HostRun.ToWelcomeScreen(storage, 900))
-				{
-					gukey = Regex.Match(run.WaitForAny("userName="), "userName=([0-9a-f]+)").Groups[1].Value;
-					run.WaitFor("MainActivity OnDestroy", 60);
-				}
-				using (var run = HostRun.ToWelcomeScreen(storage, 0, null, null, gukey))
-				{
-					run.Input("tap 662 58"); // options
-					run.WaitFor("RxOptionsDialog: shown");
-					Thread.Sleep(1000);
-					run.Input("tap 410 730"); // Show Debug
-					Thread.Sleep(1000);
-					run.Input("back");
-					Thread.Sleep(1000);
-					run.Input("tap 420 980");
-					run.WaitFor("GameState = rendering", 60);
-					run.WaitFor("firstLoad=true");
-					run.Input("tap 270 863"); // the HUD's console button
-					Thread.Sleep(3000);
-					run.Input("text dialog rategame");
-					run.WaitFor("binary/ui/json/tablet/rate_game_dialog_3d.bjson");
-					Thread.Sleep(2000);
-					run.Input("tap 193 800"); // Yes
-					run.WaitFor("Host: intent android.intent.action.VIEW market://details?id=YOUR_ANDROID_PACKAGE_ID&locale=en");
-					run.Input("tap 270 863"); // the console, still open, closes; the next tap opens it
-					Thread.Sleep(1000);
-					run.Input("tap 270 863");
-					Thread.Sleep(3000);
-					run.Input("text dialog crosspromolink");
-					run.WaitFor("binary/ui/json/web/tablet_cross_promo_3d.bjson");
-					Thread.Sleep(2000);
-					run.Input("tap 360 848"); // the link button
-					run.WaitFor("Host: intent android.intent.action.VIEW https://links.example/crosspromo-android?locale=en");
-					Assert.Empty(run.Errors);
-				}
-			}
-			finally
-			{
-				Directory.Delete(storage, true);
+				run.Input("text dialog rategame");
+				run.WaitFor("binary/ui/json/tablet/rate_game_dialog_3d.bjson");
+				Thread.Sleep(2000);
+				run.Input("tap 193 800"); // Yes
+				run.WaitFor("Host: intent android.intent.action.VIEW market://details?id=YOUR_ANDROID_PACKAGE_ID&locale=en");
+				run.Input("tap 270 863"); // the console, still open, closes; the next tap opens it
+				Thread.Sleep(1000);
+				run.Input("tap 270 863");
+				Thread.Sleep(3000);
+				run.Input("text dialog crosspromolink");
+				run.WaitFor("binary/ui/json/web/tablet_cross_promo_3d.bjson");
+				Thread.Sleep(2000);
+				run.Input("tap 360 848"); // the link button
+				run.WaitFor("Host: intent android.intent.action.VIEW https://links.example/crosspromo-android?locale=en");
+				Assert.Empty(run.Errors);
 			}
 		}
 	}
