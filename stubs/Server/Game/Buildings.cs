@@ -8,9 +8,7 @@
 // onInteractionSequence on the hero (interactResourceBuilding: the building's panels in the pet hub).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using game.messages.buildings;
 using game.messages.simulation;
 
@@ -97,19 +95,9 @@ namespace Server.Game
 				: Tables.Rows("maps/" + Player.Map + "/spawner.csv").Where(row => Player.Buildings.ContainsKey(row["name"])).ToList();
 			if (m_buildingSpawners.Count == 0)
 				return;
-			var layout = XElement.Load(Path.Combine(Tables.Folder, "maps", Player.Map, "layout.xml")).Elements("entity");
 			for (int i = 0; i < m_buildingSpawners.Count; i++)
-			{
-				var entity = layout.FirstOrDefault(e => (string)e.Attribute("spawner") == m_buildingSpawners[i]["name"]);
-				Send(new RxSimulation_CreateActorMessage
-				{
-					actorId = FirstBuildingActorId + i, actorType = (uint)RxSimulation_ActorType.building, entitySpawner = m_buildingSpawners[i]["name"],
-					entityId = m_buildingSpawners[i]["name"], entityItem = string.Empty, abilityName = string.Empty, className = string.Empty,
-					playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = 1, healthMax = 1, entityX = (double?)entity?.Attribute("x") ?? 0,
-					entityY = (double?)entity?.Attribute("y") ?? 0, spawnNode = -1, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0, maxLifetime = 0,
-					clickable = 1, team = (uint)RxSimulation_ActorTeam.neutral,
-				}, "actorId=" + (FirstBuildingActorId + i) + " building=" + m_buildingSpawners[i]["name"]);
-			}
+				SendSpawnerActor(FirstBuildingActorId + i, (uint)RxSimulation_ActorType.building, m_buildingSpawners[i]["name"], 1, (uint)RxSimulation_ActorTeam.neutral,
+					"building=" + m_buildingSpawners[i]["name"]);
 		}
 
 		private RxBuildings_Building Building(string id)

@@ -84,23 +84,28 @@ namespace Server.Game
 			if (level == null || level["type"] != "level")
 				return;
 			int actorId = FirstMonsterId;
-			var layout = XElement.Load(Path.Combine(Tables.Folder, "maps", Player.Map, "layout.xml")).Elements("entity");
 			foreach (var spawner in Tables.Rows("maps/" + Player.Map + "/spawner.csv"))
 			{
 				if (spawner["type"] == "hero")
 					continue;
-				var entity = layout.FirstOrDefault(e => (string)e.Attribute("spawner") == spawner["name"]);
-				var monster = new RxSimulation_CreateActorMessage
-				{
-					actorId = actorId, actorType = (uint)RxSimulation_ActorType.grunt, entitySpawner = spawner["name"],
-					entityId = spawner["name"], entityItem = string.Empty, abilityName = string.Empty,
-					className = string.Empty, playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = MonsterHealth,
-					healthMax = MonsterHealth, entityX = (double?)entity?.Attribute("x") ?? 0, entityY = (double?)entity?.Attribute("y") ?? 0, spawnNode = -1, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0,
-					maxLifetime = 0, clickable = 1, faction = 1, team = (uint)RxSimulation_ActorTeam.enemy,
-				};
-				Send(monster, "actorId=" + actorId + " spawner=" + spawner["name"] + " character=" + spawner["character"] + " health=" + MonsterHealth);
+				SendSpawnerActor(actorId, (uint)RxSimulation_ActorType.grunt, spawner["name"], MonsterHealth, (uint)RxSimulation_ActorTeam.enemy,
+					"spawner=" + spawner["name"] + " character=" + spawner["character"] + " health=" + MonsterHealth, 1);
 				Player.Monsters[actorId++] = MonsterHealth;
 			}
+		}
+
+		/// <summary>Creates the actor of the player's map's spawner (its spawner.csv row's name) where the map's layout.xml puts
+		/// the spawner (the client takes the nearest node); Combat.cs's monsters, Quests.cs's NPCs, Buildings.cs's buildings.</summary>
+		private void SendSpawnerActor(int actorId, uint type, string spawner, double health, uint team, string fields, int faction = 0)
+		{
+			var entity = XElement.Load(Path.Combine(Tables.Folder, "maps", Player.Map, "layout.xml")).Elements("entity").FirstOrDefault(e => (string)e.Attribute("spawner") == spawner);
+			Send(new RxSimulation_CreateActorMessage
+			{
+				actorId = actorId, actorType = type, entitySpawner = spawner, entityId = spawner, entityItem = string.Empty,
+				abilityName = string.Empty, className = string.Empty, playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = health,
+				healthMax = health, entityX = (double?)entity?.Attribute("x") ?? 0, entityY = (double?)entity?.Attribute("y") ?? 0, spawnNode = -1,
+				entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0, maxLifetime = 0, clickable = 1, faction = faction, team = team,
+			}, "actorId=" + actorId + " " + fields);
 		}
 
 		private void Attack(int actorId)

@@ -216,19 +216,9 @@ namespace Server.Game
 		private void CreateNpcs()
 		{
 			var npcs = Npcs();
-			var layout = npcs.Count == 0 ? null : XElement.Load(Path.Combine(Tables.Folder, "maps", Player.Map, "layout.xml")).Elements("entity");
 			for (int i = 0; i < npcs.Count; i++)
-			{
-				var entity = layout.FirstOrDefault(e => (string)e.Attribute("spawner") == npcs[i]["name"]);
-				Send(new RxSimulation_CreateActorMessage
-				{
-					actorId = FirstNpcId + i, actorType = (uint)RxSimulation_ActorType.noncombat, entitySpawner = npcs[i]["name"],
-					entityId = npcs[i]["name"], entityItem = string.Empty, abilityName = string.Empty, className = string.Empty,
-					playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = 1, healthMax = 1, entityX = (double?)entity?.Attribute("x") ?? 0,
-					entityY = (double?)entity?.Attribute("y") ?? 0, spawnNode = -1, entityAngle = 0, entitySpeed = 0,
-					lifetimeRemaining = 0, maxLifetime = 0, clickable = 1, team = (uint)RxSimulation_ActorTeam.neutral,
-				}, "actorId=" + (FirstNpcId + i) + " spawner=" + npcs[i]["name"] + " npcScript=" + npcs[i]["npcScript"]);
-			}
+				SendSpawnerActor(FirstNpcId + i, (uint)RxSimulation_ActorType.noncombat, npcs[i]["name"], 1, (uint)RxSimulation_ActorTeam.neutral,
+					"spawner=" + npcs[i]["name"] + " npcScript=" + npcs[i]["npcScript"]);
 		}
 
 		/// <summary>The quest done: complete, its reward's gold to the balance.</summary>
