@@ -376,10 +376,9 @@ namespace engine.social
 			var isCurrentWeek = message.query.type == 0 ||
 					message.query.type == 6;
 			var records = ReadSearchResponse(message);
-			// The cache is chosen by the response offset. Only an offset of exactly 1 writes into
-			// m_topLeaderboards; every other offset, including 0, lands in the paged
-			// m_leaderboards cache.
-			dynamic leaderboards =  message.query.offset != 1 ? m_leaderboards : m_topLeaderboards;
+			// The cache is chosen by the response offset: page 0 (offset 0) is the top board, as
+			// the request caches it; every other offset lands in the paged m_leaderboards cache.
+			dynamic leaderboards =  message.query.offset != 0 ? m_leaderboards : m_topLeaderboards;
 			if (PlayScript.Dynamic.hasOwnProperty(leaderboards, message.query.searchLeaderboardId) == false)
 			{
 				leaderboards[message.query.searchLeaderboardId] = new LeaderboardData();
@@ -440,7 +439,7 @@ namespace engine.social
 		{
 			var records = ReadSearchResponse(message);
 			// The same offset rule as the guild response picks the cache for player pages.
-			dynamic leaderboards =  message.query.offset != 1 ? m_leaderboards : m_topLeaderboards;
+			dynamic leaderboards =  message.query.offset != 0 ? m_leaderboards : m_topLeaderboards;
 			if (PlayScript.Dynamic.hasOwnProperty(leaderboards, message.query.searchLeaderboardId) == false)
 			{
 				leaderboards[message.query.searchLeaderboardId] = new LeaderboardData();

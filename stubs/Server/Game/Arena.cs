@@ -1,0 +1,83 @@
+// Stands in for the game server's arena events and player leaderboards (game.messages.specialevents, game.messages.guild's
+// RxGuild_Search). When --special-event arena_event names it, the schedule sent as the hero enters a map holds the arena
+// event (from an hour ago for a week) with its leaderboard, weeklyPlayerArenaSum (type arena, leading to the arena panel;
+// its rewards are leaderboardrewards.csv's row arena_event). A player leaderboard's entries are the stand-in's players, each
+// with its score on that board (0 until it scores), highest first: a page of them (RxGuild_Search types 0, 1 and 6,
+// from its offset) or one player's place (type 2, the query's offset is the rank from 1), answered with RxGuild_SearchResponse.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using game.messages.guild;
+using game.messages.specialevents;
+
+namespace Server.Game
+{
+	public sealed partial class Player
+	{
+		/// <summary>The player's score on each player leaderboard (by its platform leaderboard id).</summary>
+		public readonly Dictionary<string, int> LeaderboardScores = new Dictionary<string, int>();
+
+		/// <summary>The stand-in's players on a leaderboard: each player of the run, highest score first.</summary>
+		public static List<Player> Leaderboard(string leaderboardId)
+		{
+			return s_players.Values.OrderByDescending(p => p.LeaderboardScores.GetValueOrDefault(leaderboardId)).ThenBy(p => p.Gukey, StringComparer.Ordinal).ToList();
+		}
+	}
+
+	internal sealed partial class GameSession
+	{
+		public const string ArenaLeaderboardId = "weeklyPlayerArenaSum";
+
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RegisterArena()
+		{
+			HeroEntered += session =>
+			{
+				if (SpecialEvent != "arena_event")
+					return;
+				double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+				var update = new RxSpecialEvents_EventScheduleUpdate();
+				update.events.push(new RxSpecialEvent_EventScheduleData
+				{
+					eventId = "arena_event", startDate = now - 3600000, endDate = now + 7 * 86400000.0, announcement_id = "",
+					announceheader_id = "arena_event_title", announcedetail_id = "arena_event_description", announceimage = "",
+					announceaccept_id = "", announceclose_id = "", announcedialog_id = "arena", announcedialog_context = "", eventTags = "",
+					notificationGroup = "", feature_dialog_bonusid = "", statusMessageId = "", gate_mission = "", eventCurrency = "",
+					faqtitle = "", faqdescription = "", toasterIcon = "", toasterType = ""
+				});
+				update.leaderboards.push(new RxSpecialEvent_LeaderboardData
+				{
+					eventId = "arena_event", isLeaderboardEventActive = 1, leaderboardType = "arena", targetAction = "arena", leaderboardMissions = "",
+					leaderboardBonusObjectives = "", leaderboardScoreMultStat = "", leaderboardDescription = "arena_event_description", leaderboardImage = "",
+					leaderboardTitle = "arena_event_title", platformLeaderboardId = ArenaLeaderboardId, activity = "", testGroup = ""
+				});
+				session.Send(update, "events=arena_event leaderboards=" + ArenaLeaderboardId + " (arena)");
+			};
+			On<RxGuild_Search>((session, request) =>
+			{
+				if (request.searchLeaderboardEntityType != 1)
+					return "";
+				string asked = "leaderboard=" + request.searchLeaderboardId + " type=" + request.type + " offset=" + request.offset;
+				List<Player> players = Player.Leaderboard(request.searchLeaderboardId);
+				var response = new RxGuild_SearchResponse { query = request, totalResults = players.Count };
+				IEnumerable<Player> results = players.Skip(Math.Max(request.offset, 0)).Take((int)request.pageSize);
+				if (request.type == 2)
+				{
+					int place = players.FindIndex(p => p.Gukey == request.searchGuildGukey);
+					request.offset = place + 1;
+					results = players.Skip(place).Take(place < 0 ? 0 : 1);
+				}
+				var entries = new List<string>();
+				foreach (Player player in results)
+				{
+					int score = player.LeaderboardScores.GetValueOrDefault(request.searchLeaderboardId);
+					response.results.push(new RxGuild_LeaderboardRecord { guild = player.Gukey, isGuild = 0, score = score });
+					entries.Add(player.Gukey + ":" + score);
+				}
+				session.Send(response, "leaderboard=" + request.searchLeaderboardId + " type=" + request.type + " offset=" + request.offset + " entries=" +
+					string.Join(",", entries) + " of " + players.Count);
+				return asked;
+			});
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using System.Threading;
+using Xunit;
+
+namespace Elrato.Tests.App
+{
+	public class ArenaTests
+	{
+		// The leaderboards through the app: with the arena event running (its schedule names the arena leaderboard), the
+		// HUD's leaderboard button opens the combined leaderboard panel on that board; the client asks the server for the
+		// top page and the player's place, answered from the stand-in's players (the hero, with no arena score yet), and
+		// the panel's rewards button opens the board's rewards (leaderboardrewards.csv's row of the event).
+		[Fact]
+		public void TheArenaLeaderboard_ListsThePlayersAndItsRewards()
+		{
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "arena_event"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				run.WaitForAny("events=arena_event leaderboards=weeklyPlayerArenaSum");
+				for (int i = 0; i < 10 && run.Lines("combined_leaderboards_3d.bjson").Count == 0; i++)
+				{
+					run.Input("tap 270 423"); // the HUD's leaderboard button, enabled once the event's leaderboard is active
+					Thread.Sleep(2000);
+				}
+				string top = run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=");
+				Assert.EndsWith(":0 of 1", top);
+				run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=2 offset=1 entries=");
+				for (int i = 0; i < 10 && run.Lines("leaderboard_rewards_3d.bjson").Count == 0; i++)
+				{
+					run.Input("tap 593 1125"); // the panel's rewards button
+					Thread.Sleep(2000);
+				}
+				run.WaitForAny("leaderboard_rewards_3d.bjson");
+				Thread.Sleep(3000); // the dialog fills its places from the table
+				Assert.Empty(run.Errors);
+			}
+		}
+	}
+}
