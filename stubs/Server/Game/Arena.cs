@@ -1,7 +1,8 @@
 // Stands in for the game server's arena events and player leaderboards (game.messages.specialevents, game.messages.guild's
-// RxGuild_Search). When --special-event arena_event names it, the schedule sent as the hero enters a map holds the arena
-// event (from an hour ago for a week) with its leaderboard, weeklyPlayerArenaSum (type arena, leading to the arena panel;
-// its rewards are leaderboardrewards.csv's row arena_event). A player leaderboard's entries are the stand-in's players, each
+// RxGuild_Search). When --special-event arena_event names it, the schedule sent as the hero enters a map holds two events
+// (from an hour ago for a week), each with its leaderboard: arena_event's weeklyPlayerArenaSum (type arena, leading to the
+// arena panel; its rewards are leaderboardrewards.csv's row arena_event) and hunt_event's weeklyPlayerEventSum (type event,
+// whose FAQ texts the generic leaderboard FAQ shows). A player leaderboard's entries are the stand-in's players, each
 // with its score on that board (0 until it scores), highest first: a page of them (RxGuild_Search types 0, 1 and 6,
 // from its offset) or one player's place (type 2, the query's offset is the rank from 1), answered with RxGuild_SearchResponse.
 using System;
@@ -26,7 +27,7 @@ namespace Server.Game
 
 	internal sealed partial class GameSession
 	{
-		public const string ArenaLeaderboardId = "weeklyPlayerArenaSum";
+		public const string ArenaLeaderboardId = "weeklyPlayerArenaSum", EventLeaderboardId = "weeklyPlayerEventSum";
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterArena()
@@ -35,23 +36,10 @@ namespace Server.Game
 			{
 				if (SpecialEvent != "arena_event")
 					return;
-				double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 				var update = new RxSpecialEvents_EventScheduleUpdate();
-				update.events.push(new RxSpecialEvent_EventScheduleData
-				{
-					eventId = "arena_event", startDate = now - 3600000, endDate = now + 7 * 86400000.0, announcement_id = "",
-					announceheader_id = "arena_event_title", announcedetail_id = "arena_event_description", announceimage = "",
-					announceaccept_id = "", announceclose_id = "", announcedialog_id = "arena", announcedialog_context = "", eventTags = "",
-					notificationGroup = "", feature_dialog_bonusid = "", statusMessageId = "", gate_mission = "", eventCurrency = "",
-					faqtitle = "", faqdescription = "", toasterIcon = "", toasterType = ""
-				});
-				update.leaderboards.push(new RxSpecialEvent_LeaderboardData
-				{
-					eventId = "arena_event", isLeaderboardEventActive = 1, leaderboardType = "arena", targetAction = "arena", leaderboardMissions = "",
-					leaderboardBonusObjectives = "", leaderboardScoreMultStat = "", leaderboardDescription = "arena_event_description", leaderboardImage = "",
-					leaderboardTitle = "arena_event_title", platformLeaderboardId = ArenaLeaderboardId, activity = "", testGroup = ""
-				});
-				session.Send(update, "events=arena_event leaderboards=" + ArenaLeaderboardId + " (arena)");
+				AddLeaderboardEvent(update, "arena_event", "arena", ArenaLeaderboardId, "", "");
+				AddLeaderboardEvent(update, "hunt_event", "event", EventLeaderboardId, "leaderboard_faq_title", "leaderboard_faq_description");
+				session.Send(update, "events=arena_event,hunt_event leaderboards=" + ArenaLeaderboardId + " (arena)," + EventLeaderboardId + " (event)");
 			};
 			On<RxGuild_Search>((session, request) =>
 			{
@@ -77,6 +65,26 @@ namespace Server.Game
 				session.Send(response, "leaderboard=" + request.searchLeaderboardId + " type=" + request.type + " offset=" + request.offset + " entries=" +
 					string.Join(",", entries) + " of " + players.Count);
 				return asked;
+			});
+		}
+
+		/// <summary>An event of the schedule, from an hour ago for a week, with its player leaderboard of a type (its target action the same).</summary>
+		private static void AddLeaderboardEvent(RxSpecialEvents_EventScheduleUpdate update, string eventId, string type, string leaderboardId, string faqTitle, string faqDescription)
+		{
+			double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			update.events.push(new RxSpecialEvent_EventScheduleData
+			{
+				eventId = eventId, startDate = now - 3600000, endDate = now + 7 * 86400000.0, announcement_id = "",
+				announceheader_id = eventId + "_title", announcedetail_id = eventId + "_description", announceimage = "",
+				announceaccept_id = "", announceclose_id = "", announcedialog_id = "", announcedialog_context = "", eventTags = "",
+				notificationGroup = "", feature_dialog_bonusid = "", statusMessageId = "", gate_mission = "", eventCurrency = "",
+				faqtitle = faqTitle, faqdescription = faqDescription, toasterIcon = "", toasterType = ""
+			});
+			update.leaderboards.push(new RxSpecialEvent_LeaderboardData
+			{
+				eventId = eventId, isLeaderboardEventActive = 1, leaderboardType = type, targetAction = type, leaderboardMissions = "",
+				leaderboardBonusObjectives = "", leaderboardScoreMultStat = "", leaderboardDescription = eventId + "_description", leaderboardImage = "",
+				leaderboardTitle = eventId + "_title", platformLeaderboardId = leaderboardId, activity = "", testGroup = ""
 			});
 		}
 	}

@@ -16,7 +16,7 @@ namespace Elrato.Tests.App
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("firstLoad=true", 90);
-				run.WaitForAny("events=arena_event leaderboards=weeklyPlayerArenaSum");
+				run.WaitForAny("events=arena_event,hunt_event leaderboards=weeklyPlayerArenaSum");
 				for (int i = 0; i < 10 && run.Lines("combined_leaderboards_3d.bjson").Count == 0; i++)
 				{
 					run.Input("tap 270 423"); // the HUD's leaderboard button, enabled once the event's leaderboard is active
