@@ -879,6 +879,7 @@ namespace game
             m_globalDataFiles.Add(RxGlobalAssets.s_tournamentconfigCSV = RxAssetCSV.Load("tournamentconfig.csv"));
             m_globalDataFiles.Add(RxGlobalAssets.s_leaderboardRewardsCSV = RxAssetCSV.Load("leaderboardrewards.csv"));
             m_globalDataFiles.Add(RxGlobalAssets.s_leaderboardTypesCSV = RxAssetCSV.Load("leaderboard_types.csv"));
+            m_globalDataFiles.Add(RxGlobalAssets.s_arenaconfigurationCSV = RxAssetCSV.Load("arenaconfiguration.csv"));
             m_globalDataFiles.Add(RxGlobalAssets.s_characterCSV = RxAssetCSV.Load("character.csv"));
             m_globalDataFiles.Add(RxGlobalAssets.s_cinematicsCSV = RxAssetCSV.Load("cinematics.csv"));
             m_globalDataFiles.Add(RxGlobalAssets.s_craftingRecipesCSV = RxAssetCSV.Load("craftingrecipes.csv"));

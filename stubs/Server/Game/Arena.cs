@@ -37,8 +37,8 @@ namespace Server.Game
 				if (SpecialEvent != "arena_event")
 					return;
 				var update = new RxSpecialEvents_EventScheduleUpdate();
-				AddLeaderboardEvent(update, "arena_event", "arena", ArenaLeaderboardId, "", "");
-				AddLeaderboardEvent(update, "hunt_event", "event", EventLeaderboardId, "leaderboard_faq_title", "leaderboard_faq_description");
+				AddLeaderboardEvent(update, "arena_event", "arena", ArenaLeaderboardId, "", "", "arenaActive:arena_event");
+				AddLeaderboardEvent(update, "hunt_event", "event", EventLeaderboardId, "leaderboard_faq_title", "leaderboard_faq_description", "");
 				session.Send(update, "events=arena_event,hunt_event leaderboards=" + ArenaLeaderboardId + " (arena)," + EventLeaderboardId + " (event)");
 			};
 			On<RxGuild_Search>((session, request) =>
@@ -68,15 +68,16 @@ namespace Server.Game
 			});
 		}
 
-		/// <summary>An event of the schedule, from an hour ago for a week, with its player leaderboard of a type (its target action the same).</summary>
-		private static void AddLeaderboardEvent(RxSpecialEvents_EventScheduleUpdate update, string eventId, string type, string leaderboardId, string faqTitle, string faqDescription)
+		/// <summary>An event of the schedule, from an hour ago for a week, with its player leaderboard of a type (its target action the same);
+		/// tags as the client reads them ("arenaActive:arena_event": the arena's event, whose value names its arena mission).</summary>
+		private static void AddLeaderboardEvent(RxSpecialEvents_EventScheduleUpdate update, string eventId, string type, string leaderboardId, string faqTitle, string faqDescription, string tags)
 		{
 			double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			update.events.push(new RxSpecialEvent_EventScheduleData
 			{
 				eventId = eventId, startDate = now - 3600000, endDate = now + 7 * 86400000.0, announcement_id = "",
 				announceheader_id = eventId + "_title", announcedetail_id = eventId + "_description", announceimage = "",
-				announceaccept_id = "", announceclose_id = "", announcedialog_id = "", announcedialog_context = "", eventTags = "",
+				announceaccept_id = "", announceclose_id = "", announcedialog_id = "", announcedialog_context = "", eventTags = tags,
 				notificationGroup = "", feature_dialog_bonusid = "", statusMessageId = "", gate_mission = "", eventCurrency = "",
 				faqtitle = faqTitle, faqdescription = faqDescription, toasterIcon = "", toasterType = ""
 			});

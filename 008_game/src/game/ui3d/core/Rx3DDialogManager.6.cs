@@ -104,6 +104,12 @@ public partial class Rx3DDialogManager : EventDispatcher {
 			panel.Show();
 		}
 		private void ShowArenaPanel() {
+			game.ui3d.arena.RxArenaView panel = GetDialogByName("arena") as game.ui3d.arena.RxArenaView;
+			if (panel == null) {
+				panel = new game.ui3d.arena.RxArenaView();
+				panel.name = "arena";
+			}
+			panel.Show();
 		}
 		private void ShowPvPMainPanel() {
 			game.ui3d.pvp.RxPvPMainView panel = GetDialogByName("pvp_main") as game.ui3d.pvp.RxPvPMainView;
