@@ -940,9 +940,7 @@ namespace game.ui3d.hud
 					m_leaderboardButton.SetTooltip("label_event_leaderboard", "right");
 				}
 				
-				// The key stored here is "leaderBoardButton", but OnButtonAdded registers the name
-				// "leaderboardButton". The drawer sum matches stored values by exact name.
-				StoreCounterValue("leaderBoardButton", notificationCount);
+				StoreCounterValue("leaderboardButton", notificationCount);
 			}
 		}
 
