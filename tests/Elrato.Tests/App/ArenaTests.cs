@@ -22,8 +22,10 @@ namespace Elrato.Tests.App
 					run.Input("tap 270 423"); // the HUD's leaderboard button, enabled once the event's leaderboard is active
 					Thread.Sleep(2000);
 				}
+				string login = run.WaitForAny("userName=");
+				string gukey = login.Substring(login.IndexOf("userName=") + 9).Split(' ')[0];
 				string top = run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=");
-				Assert.EndsWith(":0 of 1", top);
+				Assert.Contains(gukey + ":0", top); // the hero, with no arena score yet, among the server's players
 				run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=2 offset=1 entries=");
 				for (int i = 0; i < 10 && run.Lines("leaderboard_rewards_3d.bjson").Count == 0; i++)
 				{
@@ -32,6 +34,24 @@ namespace Elrato.Tests.App
 				}
 				run.WaitForAny("leaderboard_rewards_3d.bjson");
 				Thread.Sleep(3000); // the dialog fills its places from the table
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The arena panel through the console's "dialog arena" (the code's way to it while no arena mission is active): with
+		// the arena event on, the panel opens (arenaconfiguration.csv's row of the event tagged arenaActive), asks for the
+		// arena board for its mini leaderboard, and its play button, with no arena energy for a match, offers energy.
+		[Fact]
+		public void TheArenaPanel_OffersEnergyWhenThereIsNoneForAMatch()
+		{
+			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
+			{
+				run.Input("text dialog arena");
+				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
+				run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=");
+				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
+				run.Input("tap 127 1042"); // play
+				run.WaitFor("panelId=buyArenaEnergy");
 				Assert.Empty(run.Errors);
 			}
 		}

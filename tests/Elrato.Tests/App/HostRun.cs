@@ -89,7 +89,7 @@ namespace Elrato.Tests.App
 		/// that gukey the console (--debug-account), turns Show Debug on in the options, plays into the town and opens the
 		/// HUD's console. The run returned keeps the storage of both until it is disposed.
 		/// </summary>
-		public static HostRun ToTheConsole(out string gukey)
+		public static HostRun ToTheConsole(out string gukey, string specialEvent = null)
 		{
 			string storage = Path.Combine(Path.GetTempPath(), "elrato-run-" + Guid.NewGuid().ToString("N"));
 			// The first run is left as the user leaves it (at its frame count), so the next one starts clean.
@@ -99,7 +99,7 @@ namespace Elrato.Tests.App
 				gukey = login.Substring(login.IndexOf("userName=") + 9).Split(' ')[0];
 				first.WaitFor("MainActivity OnDestroy", 60);
 			}
-			var run = ToWelcomeScreen(storage, debugAccount: gukey);
+			var run = ToWelcomeScreen(storage, specialEvent: specialEvent, debugAccount: gukey);
 			run.m_ownStorage = true;
 			run.WaitForAny("flags=128");
 			AccountTests.TapUntil(run, "tap 662 58", "RxOptionsDialog: shown");
