@@ -39,8 +39,10 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// A potion bought in the shop is used from the bag (the stand-in takes it and answers the use), and in sell mode a
-		// tap on the sword sells it for its price in item.csv (1000 gold, less 50 for the potion, plus 10).
+		// A potion bought in the shop is used from the bag (the stand-in takes it and answers the use): the pod's filter
+		// dropdown (inventoryfilters.csv) set to Consumables lists it in the grid's first cell, where the sword was; with
+		// All Items again, in sell mode a tap on the sword sells it for its price in item.csv (1000 gold, less 50 for the
+		// potion, plus 10).
 		[Fact]
 		public void FromTheBag_APotionIsUsedAndTheSwordSold()
 		{
@@ -58,9 +60,19 @@ namespace Elrato.Tests.App
 				run.Input("tap 93 350");
 				run.WaitFor("panelId=inventorypanel");
 				System.Threading.Thread.Sleep(5000);
-				// The potion in the grid's third cell.
-				run.Input("tap 425 408");
+				// The filter dropdown's Consumables row: the potion alone, in the grid's first cell.
+				run.Input("tap 183 275");
+				Thread.Sleep(2000);
+				run.Input("tap 333 500");
+				Thread.Sleep(2000);
+				run.Input("tap 92 408");
 				run.WaitForAny("itemId=1002 item=potion response=success");
+				Assert.Empty(run.Lines("source=general,0"));
+				// All Items again.
+				run.Input("tap 183 275");
+				Thread.Sleep(2000);
+				run.Input("tap 333 367");
+				Thread.Sleep(2000);
 				// The pod's sell button, then the sword.
 				run.Input("tap 420 880");
 				System.Threading.Thread.Sleep(2000);
