@@ -4,6 +4,10 @@
 // RxInventory_SwapInventoryItemsByIndexMessage (the client's equip, unequip and bag moves) swaps the two slots in the
 // player's state and is answered with the RxInventory_InventoryUpdateMessage of each inventory it touched. An
 // RxInventory_ItemRequest sells the item (its sell price, from item.csv, goes to the balance) or uses one of it.
+// A lockbox (an item.csv row with a lockboxId) carries its contents (Lockboxes) in its description; an
+// RxInventory_OpenLockboxRequest takes the lockbox (or, to open one again, the price of the _special_lockbox offer of its
+// open-again item) and gives one of its items, answered with RxInventory_OpenLockboxResponse.
+using System.Collections.Generic;
 using System.Linq;
 using game.messages.inventory;
 using game.messages.inventoryPresentation;
@@ -19,6 +23,40 @@ namespace Server.Game
 		public readonly uint[] Vault = new uint[Store.BagSlots], ArcherEquipment = new uint[GameMessages.EquipmentSlots], WizardEquipment = new uint[GameMessages.EquipmentSlots];
 		/// <summary>Whether the starting gear was given.</summary>
 		public bool Outfitted;
+		/// <summary>The lockboxes opened, by the net id they had: an open again names that id.</summary>
+		public readonly Dictionary<uint, string> OpenedLockboxes = new Dictionary<uint, string>();
+	}
+
+	/// <summary>The server's lockbox contents, by item.csv's lockboxId: the lockbox dialog's look (RxLockboxButton type), the
+	/// featured and common items (an open gives one of them) and the item whose _special_lockbox offer prices an open again.</summary>
+	public static class Lockboxes
+	{
+		public static readonly (string Id, int Type, string[] Featured, string[] Common, string OpenAgainCost)[] Rows =
+		{
+			("sun", 1, new[] { "sword_good" }, new[] { "potion", "ore" }, "lockbox_key"),
+		};
+
+		/// <summary>The contents of the lockbox item (none for another item).</summary>
+		public static (string Id, int Type, string[] Featured, string[] Common, string OpenAgainCost) Of(string item)
+		{
+			string lockboxId = Tables.Rows("item.csv").FirstOrDefault(r => r["name"] == item)?["lockboxId"];
+			return Rows.FirstOrDefault(row => row.Id == lockboxId);
+		}
+
+		/// <summary>Puts the lockbox's contents in its description.</summary>
+		public static void Describe(RxInventory_ItemDescription description)
+		{
+			var lockbox = Of(description.summaryInfo.fullName);
+			if (lockbox.Id == null)
+				return;
+			RxInventory_LockboxInfo info = description.staticInfo.lockboxInfo;
+			info.type = lockbox.Type;
+			info.openAgainCost = lockbox.OpenAgainCost;
+			foreach (string item in lockbox.Featured)
+				info.featuredItems.push(item);
+			foreach (string item in lockbox.Common)
+				info.commonItems.push(item);
+		}
 	}
 
 	internal sealed partial class GameSession
@@ -62,6 +100,42 @@ namespace Server.Game
 						"itemId=" + request.id + " item=" + description.summaryInfo.fullName + " response=success");
 				}
 				return "action=" + action + " id=" + request.id;
+			});
+
+			On<RxInventory_OpenLockboxRequest>((session, request) =>
+			{
+				string item;
+				if (request.reopen == 0u)
+					item = session.Player.Items.TryGetValue(request.id, out RxInventory_ItemDescription lockboxItem) ? lockboxItem.summaryInfo.fullName : null;
+				else
+					session.Player.OpenedLockboxes.TryGetValue(request.id, out item);
+				var lockbox = item == null ? default : Lockboxes.Of(item);
+				Store.Offer again = lockbox.Id == null ? null : Store.Offers.FirstOrDefault(o => o.Aisle == "_special_lockbox" && o.Items[0].Item == lockbox.OpenAgainCost);
+				var response = new RxInventory_OpenLockboxResponse { reopen = request.reopen };
+				bool freesSlot = request.reopen == 0u && item != null && session.Player.Items[request.id].dynamicInfo.quantity == 1u;
+				if (lockbox.Id == null || request.reopen != 0u && again == null)
+					response.result = RxInventory_OpenLockboxResponse.RESULT_GENERAL_ERROR;
+				else if (request.reopen != 0u && session.Player.Balances[again.Currency] < again.Price)
+					response.result = RxInventory_OpenLockboxResponse.RESULT_INSUFFICIENT_FUNDS;
+				else if (!freesSlot && !session.Player.Bag.Contains(0u))
+					response.result = RxInventory_OpenLockboxResponse.RESULT_INVENTORY_FULL;
+				else
+				{
+					if (request.reopen == 0u)
+						session.Take(request.id);
+					else
+					{
+						session.Player.Balances[again.Currency] -= (int)again.Price;
+						session.SendBalances();
+					}
+					session.Player.OpenedLockboxes[request.id] = item;
+					string[] contents = lockbox.Featured.Concat(lockbox.Common).ToArray();
+					int slot = System.Array.IndexOf(session.Player.Bag, 0u);
+					session.Give(contents[System.Random.Shared.Next(contents.Length)], 1);
+					response.desc = session.Player.Items[session.Player.Bag[slot]];
+				}
+				session.Send(response, "item=" + item + " reward=" + response.desc.summaryInfo.fullName + " result=" + response.result);
+				return "id=" + request.id + " reopen=" + request.reopen + " type=" + request.type;
 			});
 
 			On<RxInventory_SwapInventoryItemsByIndexMessage>((session, request) =>

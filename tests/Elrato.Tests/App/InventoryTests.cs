@@ -83,6 +83,36 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The shop's lockbox offer opens the lockbox dialog (preview); its buy-and-open button buys the lockbox (the stand-in
+		// puts it in the bag) and opens it: the stand-in takes it and gives one of its items, which the dialog shows; a tap on
+		// the reward collects it and the dialog's No button closes it.
+		[Fact]
+		public void FromTheShop_ALockboxIsBoughtAndOpened()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("firstLoad=true");
+				run.Input("tap 270 350");
+				run.WaitFor("panelId=shop_bestsellers");
+				run.Input("tap 532 567");
+				run.WaitFor("lockbox_dialog_02_3d");
+				Thread.Sleep(4000);
+				run.Input("tap 535 1050");
+				run.WaitFor("offerId=bestsellers_lockbox_sun response=RESPONSE_SUCCESS");
+				run.WaitForAny("id=1002 reopen=0");
+				string opened = run.WaitForAny("item=lockbox_sun reward=");
+				Assert.Contains("result=0", opened);
+				Thread.Sleep(5000);
+				run.Input("tap 328 218");
+				Thread.Sleep(3000);
+				run.Input("tap 185 1050");
+				Thread.Sleep(2000);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// The debug account's console fills the bag ("inv fill": one item granted per open slot, the stand-in puts each
 		// in the bag); with the bag at its 30 slots a potion bought in the shop does not fit, so the add-capacity offer
 		// dialog (the store's inventory slot offer) shows instead of the purchase.
