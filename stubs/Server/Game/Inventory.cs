@@ -6,7 +6,9 @@
 // RxInventory_ItemRequest sells the item (its sell price, from item.csv, goes to the balance) or uses one of it.
 // A lockbox (an item.csv row with a lockboxId) carries its contents (Lockboxes) in its description; an
 // RxInventory_OpenLockboxRequest takes the lockbox (or, to open one again, the price of the _special_lockbox offer of its
-// open-again item) and gives one of its items, answered with RxInventory_OpenLockboxResponse.
+// open-again item) and gives one of its items, answered with RxInventory_OpenLockboxResponse. The server's loot tables
+// (LootTables, named by chests.csv) answer RxInventory_LootTableRequest, and an RxInventory_ItemPreviewRequest is answered
+// with the item's description.
 using System.Collections.Generic;
 using System.Linq;
 using game.messages.inventory;
@@ -34,6 +36,12 @@ namespace Server.Game
 		public static readonly (string Id, int Type, string[] Featured, string[] Common, string OpenAgainCost)[] Rows =
 		{
 			("sun", 1, new[] { "sword_good" }, new[] { "potion", "ore" }, "lockbox_key"),
+		};
+
+		/// <summary>The server's loot tables (chests.csv names them for a chest): item, featured (1) or not, chance.</summary>
+		public static readonly Dictionary<string, (string Item, uint Featured, double Chance)[]> LootTables = new Dictionary<string, (string, uint, double)[]>
+		{
+			{ "chest_gold_loot", new[] { ("sword_good", 1u, 0.2), ("potion", 0u, 0.5), ("ore", 0u, 0.3) } },
 		};
 
 		/// <summary>The contents of the lockbox item (none for another item).</summary>
@@ -136,6 +144,22 @@ namespace Server.Game
 				}
 				session.Send(response, "item=" + item + " reward=" + response.desc.summaryInfo.fullName + " result=" + response.result);
 				return "id=" + request.id + " reopen=" + request.reopen + " type=" + request.type;
+			});
+
+			On<RxInventory_LootTableRequest>((session, request) =>
+			{
+				var response = new RxInventory_LootTableResponse { tableName = request.tableName };
+				if (request.tableName != null && Lockboxes.LootTables.TryGetValue(request.tableName, out var rows))
+					foreach (var row in rows)
+						response.rows.push(new RxInventory_LootTableRow { itemName = row.Item, isFeatured = row.Featured, chance = row.Chance });
+				session.Send(response, "tableName=" + request.tableName + " rows=" + response.rows.length);
+				return "tableName=" + request.tableName;
+			});
+
+			On<RxInventory_ItemPreviewRequest>((session, request) =>
+			{
+				session.Send(new RxInventory_ItemPreviewResponse { requestedName = request.itemName, desc = Description(request.itemName, 1) }, "item=" + request.itemName);
+				return "itemName=" + request.itemName;
 			});
 
 			On<RxInventory_SwapInventoryItemsByIndexMessage>((session, request) =>

@@ -85,9 +85,10 @@ namespace Elrato.Tests.App
 
 		// The shop's lockbox offer opens the lockbox dialog (preview); its buy-and-open button buys the lockbox (the stand-in
 		// puts it in the bag) and opens it: the stand-in takes it and gives one of its items, which the dialog shows; a tap on
-		// the reward collects it and the dialog's No button closes it.
+		// the reward collects it and the dialog's No button closes it. The shop's chest offer opens the chest dialog with the
+		// chest's loot table (chests.csv); its buy button buys the chest's items, which the opened chest's dialog shows.
 		[Fact]
-		public void FromTheShop_ALockboxIsBoughtAndOpened()
+		public void FromTheShop_ALockboxAndAChestAreBoughtAndOpened()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
@@ -108,6 +109,17 @@ namespace Elrato.Tests.App
 				run.Input("tap 328 218");
 				Thread.Sleep(3000);
 				run.Input("tap 185 1050");
+				Thread.Sleep(2000);
+				run.Input("tap 188 834");
+				run.WaitFor("panelId=unlockchestdialog");
+				run.WaitForAny("tableName=chest_gold_loot rows=3");
+				Thread.Sleep(4000);
+				run.Input("tap 360 1083");
+				run.WaitFor("offerId=bestsellers_chest_gold response=RESPONSE_SUCCESS");
+				run.WaitForAny("item=potion quantity=2");
+				run.WaitFor("chest_open_3d");
+				Thread.Sleep(3000);
+				run.Input("tap 360 1050");
 				Thread.Sleep(2000);
 				Assert.Empty(run.Errors);
 			}
