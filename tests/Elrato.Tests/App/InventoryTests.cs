@@ -85,7 +85,7 @@ namespace Elrato.Tests.App
 
 		// The shop's lockbox offer opens the lockbox dialog (preview); its buy-and-open button buys the lockbox (the stand-in
 		// puts it in the bag) and opens it: the stand-in takes it and gives one of its items, which the dialog shows; a tap on
-		// the reward collects it and the dialog's No button closes it. The shop's chest offer opens the chest dialog with the
+		// the reward collects it, the open-again button opens another for the gems, and the dialog's No button closes it. The shop's chest offer opens the chest dialog with the
 		// chest's loot table (chests.csv); its buy button buys the chest's items, which the opened chest's dialog shows.
 		[Fact]
 		public void FromTheShop_ALockboxAndAChestAreBoughtAndOpened()
@@ -105,6 +105,13 @@ namespace Elrato.Tests.App
 				run.WaitForAny("id=1002 reopen=0");
 				string opened = run.WaitForAny("item=lockbox_sun reward=");
 				Assert.Contains("result=0", opened);
+				Thread.Sleep(5000);
+				run.Input("tap 328 218");
+				Thread.Sleep(3000);
+				// Open again: the stand-in takes the price of the _special_lockbox offer instead of a lockbox.
+				run.Input("tap 535 1050");
+				run.WaitFor("id=1002 reopen=1");
+				run.WaitForAny("gold=1000 platinum=30");
 				Thread.Sleep(5000);
 				run.Input("tap 328 218");
 				Thread.Sleep(3000);
