@@ -39,8 +39,10 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// A potion bought in the shop is used from the bag (the stand-in takes it and answers the use), and in sell mode a
-		// tap on the sword sells it for its price in item.csv (1000 gold, less 50 for the potion, plus 10).
+		// A potion bought in the shop is used from the bag (the stand-in takes it and answers the use): the pod's filter
+		// dropdown (inventoryfilters.csv) set to Consumables lists it in the grid's first cell, where the sword was; with
+		// All Items again, in sell mode a tap on the sword sells it for its price in item.csv (1000 gold, less 50 for the
+		// potion, plus 10).
 		[Fact]
 		public void FromTheBag_APotionIsUsedAndTheSwordSold()
 		{
@@ -58,15 +60,74 @@ namespace Elrato.Tests.App
 				run.Input("tap 93 350");
 				run.WaitFor("panelId=inventorypanel");
 				System.Threading.Thread.Sleep(5000);
-				// The potion in the grid's third cell.
-				run.Input("tap 425 408");
+				// The filter dropdown's Consumables row: the potion alone, in the grid's first cell.
+				run.Input("tap 183 275");
+				Thread.Sleep(2000);
+				run.Input("tap 333 500");
+				Thread.Sleep(2000);
+				run.Input("tap 92 408");
 				run.WaitForAny("itemId=1002 item=potion response=success");
+				Assert.Empty(run.Lines("source=general,0"));
+				// All Items again.
+				run.Input("tap 183 275");
+				Thread.Sleep(2000);
+				run.Input("tap 333 367");
+				Thread.Sleep(2000);
 				// The pod's sell button, then the sword.
 				run.Input("tap 420 880");
 				System.Threading.Thread.Sleep(2000);
 				run.Input("tap 92 408");
 				run.WaitForAny("action=ACTION_SELL id=1000");
 				run.WaitForAny("gold=960 platinum=50");
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The shop's lockbox offer opens the lockbox dialog (preview); its buy-and-open button buys the lockbox (the stand-in
+		// puts it in the bag) and opens it: the stand-in takes it and gives one of its items, which the dialog shows; a tap on
+		// the reward collects it, the open-again button opens another for the gems, and the dialog's No button closes it. The shop's chest offer opens the chest dialog with the
+		// chest's loot table (chests.csv); its buy button buys the chest's items, which the opened chest's dialog shows.
+		[Fact]
+		public void FromTheShop_ALockboxAndAChestAreBoughtAndOpened()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("firstLoad=true");
+				run.Input("tap 270 350");
+				run.WaitFor("panelId=shop_bestsellers");
+				run.Input("tap 532 567");
+				run.WaitFor("lockbox_dialog_02_3d");
+				Thread.Sleep(4000);
+				run.Input("tap 535 1050");
+				run.WaitFor("offerId=bestsellers_lockbox_sun response=RESPONSE_SUCCESS");
+				run.WaitForAny("id=1002 reopen=0");
+				string opened = run.WaitForAny("item=lockbox_sun reward=");
+				Assert.Contains("result=0", opened);
+				Thread.Sleep(5000);
+				run.Input("tap 328 218");
+				Thread.Sleep(3000);
+				// Open again: the stand-in takes the price of the _special_lockbox offer instead of a lockbox.
+				run.Input("tap 535 1050");
+				run.WaitFor("id=1002 reopen=1");
+				run.WaitForAny("gold=1000 platinum=30");
+				Thread.Sleep(5000);
+				run.Input("tap 328 218");
+				Thread.Sleep(3000);
+				run.Input("tap 185 1050");
+				Thread.Sleep(2000);
+				run.Input("tap 188 834");
+				run.WaitFor("panelId=unlockchestdialog");
+				run.WaitForAny("tableName=chest_gold_loot rows=3");
+				Thread.Sleep(4000);
+				run.Input("tap 360 1083");
+				run.WaitFor("offerId=bestsellers_chest_gold response=RESPONSE_SUCCESS");
+				run.WaitForAny("item=potion quantity=2");
+				run.WaitFor("chest_open_3d");
+				Thread.Sleep(3000);
+				run.Input("tap 360 1050");
+				Thread.Sleep(2000);
 				Assert.Empty(run.Errors);
 			}
 		}
