@@ -1,5 +1,5 @@
 // Stands in for the game server: combat in a dungeon. When the hero enters a map of type "level" (levels.csv), the
-// map's monsters (every row of maps/<map>/spawner.csv that is not the hero) are created
+// map's monsters (every row of maps/<map>/spawner.csv of team enemy) are created
 // (RxSimulation_CreateActorMessage), at full health, where the map's layout.xml places their spawner (the client takes
 // the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage, BUTTON_ATTACK) takes the stand-in's
 // damage off its health (RxSimulation_ActorHealthUpdateMessage; no client table holds damage: abilities.csv's attack1
@@ -8,8 +8,11 @@
 // xpEvent; a new level of experience.csv first gets RxSimulation_PlayerLevelUpMessage). A monster that lives on strikes back at the hero
 // (RxSimulation_QueueAttackMessage with the hero's health after it); at no health the hero dies and gets the paid
 // revive's data (RxSimulation_PlayerReviveDataMessage: gold, on a click); the revive request
-// (RxSimulation_PlayerRequestPaidRevive) takes its gold and gives the hero back its health. The death of the map's last
-// monster completes the level (RxQuest_LevelComplete).
+// (RxSimulation_PlayerRequestPaidRevive) takes its gold and gives the hero back its health. A monster's death drops the
+// stand-in's loot at the hero's feet (an item actor, RxSimulation_CreateActorMessage of type item, on the node the killing
+// input names); its pickup request (RxSimulation_ItemPickupRequestMessage) puts it in the bag (Store.cs's Give) and is
+// answered with RxSimulation_ItemPickupResponseMessage. The death of the map's last monster completes the level
+// (RxQuest_LevelComplete).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -28,6 +31,8 @@ namespace Server.Game
 		/// <summary>The hero's health on the map, and its level (experience.csv: the rows whose experience it has).</summary>
 		public double HeroHealth;
 		public int HeroLevel = 1;
+		/// <summary>The items dropped on the player's map and not picked up yet, by actor id.</summary>
+		public readonly Dictionary<int, string> Loot = new Dictionary<int, string>();
 	}
 
 	internal sealed partial class GameSession
@@ -44,7 +49,13 @@ namespace Server.Game
 		private const int HeroId = 1;
 		private const double HeroHealthMax = 100;
 		private const int ReviveGold = 50;
+		/// <summary>What a monster's death drops (no client table holds loot), where the dropped items' actor ids start, and
+		/// the height and speed of the drop's arc.</summary>
+		private const string LootItem = "potion";
+		private const int FirstLootId = 1000;
+		private const double LootHeight = 40, LootSpeed = 300;
 		private uint m_healthStateId;
+		private int m_lootDropped;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterCombat()
@@ -57,8 +68,21 @@ namespace Server.Game
 			On<RxSimulation_PlayerInputMessage>((session, input) =>
 			{
 				if (input.buttonName == RxSimulation_PlayerInputMessage.BUTTON_ATTACK)
-					session.Attack(input.actorId);
+					session.Attack(input.actorId, (int)input.localHeroNode);
 				return "buttonName=" + input.buttonName + " actorId=" + input.actorId + " abilityId=" + input.abilityId;
+			});
+			On<RxSimulation_ItemPickupRequestMessage>((session, request) =>
+			{
+				string item;
+				uint response = RxSimulation_ItemPickupResponseMessage.RESPONSE_INVALID_ITEM;
+				if (session.Player.Loot.TryGetValue(request.actorId, out item))
+				{
+					response = session.Give(item, 1) ? RxSimulation_ItemPickupResponseMessage.RESPONSE_SUCCESS : RxSimulation_ItemPickupResponseMessage.RESPONSE_INVENTORY_FULL;
+					if (response == RxSimulation_ItemPickupResponseMessage.RESPONSE_SUCCESS)
+						session.Player.Loot.Remove(request.actorId);
+				}
+				session.Send(new RxSimulation_ItemPickupResponseMessage { actorId = request.actorId, response = response }, "actorId=" + request.actorId + " response=" + response);
+				return "actorId=" + request.actorId + " item=" + item;
 			});
 			On<RxSimulation_PlayerRequestPaidRevive>((session, request) =>
 			{
@@ -80,13 +104,14 @@ namespace Server.Game
 		private void CreateMonsters()
 		{
 			Player.Monsters.Clear();
+			Player.Loot.Clear();
 			var level = Tables.Rows("levels.csv").Find(row => row["identifier"] == Player.Map);
 			if (level == null || level["type"] != "level")
 				return;
 			int actorId = FirstMonsterId;
 			foreach (var spawner in Tables.Rows("maps/" + Player.Map + "/spawner.csv"))
 			{
-				if (spawner["type"] == "hero")
+				if (spawner["team"] != "enemy")
 					continue;
 				SendSpawnerActor(actorId, (uint)RxSimulation_ActorType.grunt, spawner["name"], MonsterHealth, (uint)RxSimulation_ActorTeam.enemy,
 					"spawner=" + spawner["name"] + " character=" + spawner["character"] + " health=" + MonsterHealth, 1);
@@ -108,7 +133,7 @@ namespace Server.Game
 			}, "actorId=" + actorId + " " + fields);
 		}
 
-		private void Attack(int actorId)
+		private void Attack(int actorId, int heroNode)
 		{
 			double health;
 			if (!Player.Monsters.TryGetValue(actorId, out health))
@@ -139,9 +164,24 @@ namespace Server.Game
 				actorId = HeroId, action = RxSimulation_ActorStateAction.xpEvent, node0 = RxSimulation_ActorStateMessage.INVALID_NODE,
 				node1 = RxSimulation_ActorStateMessage.INVALID_NODE, xp = (uint)Player.Experience, level = (uint)Player.HeroLevel,
 			}, "actorId=" + HeroId + " xpEvent xp=" + Player.Experience + " level=" + Player.HeroLevel);
+			DropLoot(heroNode);
 			if (Player.Monsters.Count == 0)
 				Send(new RxQuest_LevelComplete { status = RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
 					"map=" + Player.Map + " complete (its last monster dead)");
+		}
+
+		/// <summary>Drops the stand-in's loot at the hero's feet: an item actor on the hero's node (its amount in level).</summary>
+		private void DropLoot(int node)
+		{
+			int lootId = FirstLootId + m_lootDropped++;
+			Player.Loot[lootId] = LootItem;
+			Send(new RxSimulation_CreateActorMessage
+			{
+				actorId = lootId, actorType = (uint)RxSimulation_ActorType.item, entitySpawner = string.Empty, entityId = string.Empty, entityItem = LootItem,
+				abilityName = string.Empty, className = string.Empty, playerIndex = -1, targetId = -1, ownerId = -1, level = 1, health = 0, healthMax = 0,
+				entityX = 0, entityY = 0, entityNode0 = node, entityNode1 = node, spawnNode = -1, entityAngle = LootHeight, entitySpeed = LootSpeed,
+				lifetimeRemaining = 0, maxLifetime = 0, clickable = 1,
+			}, "actorId=" + lootId + " item=" + LootItem + " dropped at node " + node);
 		}
 
 		private void SendHealth(int actorId, double health, double healthMax)

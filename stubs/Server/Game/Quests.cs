@@ -133,7 +133,7 @@ namespace Server.Game
 			// which actor triggered it, then the quest's state and its reward.
 			MonsterKilled += (session, actorId) =>
 			{
-				string spawner = Tables.Rows("maps/" + session.Player.Map + "/spawner.csv").Where(row => row["type"] != "hero").ElementAt(actorId - FirstMonsterId)["name"];
+				string spawner = Tables.Rows("maps/" + session.Player.Map + "/spawner.csv").Where(row => row["team"] == "enemy").ElementAt(actorId - FirstMonsterId)["name"];
 				foreach (var quest in Quests.Table.Where(q => q.Map == session.Player.Map && q.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_KILL
 					&& q.Row["spawnerTargets"].Split(',').Contains(spawner) && session.Player.Quests.GetValueOrDefault(q.Id) == RxQuest_QuestStateChanged.STATE_IN_PROGRESS))
 				{

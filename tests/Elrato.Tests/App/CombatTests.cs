@@ -46,6 +46,27 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The grunt's death drops the stand-in's loot (a potion) at the hero's feet, where the hero fought it (node 2, on
+		// screen at about 128 1010): a tap on it picks it up (RxSimulation_ItemPickupRequest), and the server puts it in the bag.
+		[Fact]
+		public void TheGruntsLoot_TappedOnTheGround_GoesIntoTheBag()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.PlayToTheDungeon();
+				run.WaitForAny("spawner=Grunt character=grunt health=100");
+				TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
+				run.WaitForAny("revive screen on show buttons anim complete", 60);
+				run.Input("tap 360 640"); // the revive button
+				run.WaitForAny("actorId=1 health=100/100", 20);
+				TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				run.WaitForAny("actorId=1000 item=potion dropped at node 2", 10);
+				TapUntil(run, "tap 128 1010", "-> 54776 message (5 bytes) actorId=1000 response=0");
+				run.WaitForAny("inventoryType=general inventory=1000,1001,1002 ", 5);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		static void TapUntil(HostRun run, string tap, string line)
 		{
 			for (int i = 0; i < 12 && run.Lines(line).Count == 0; i++)
