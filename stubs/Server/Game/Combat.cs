@@ -1,9 +1,10 @@
 // Stands in for the game server: combat in a dungeon. When the hero enters a map of type "level" (levels.csv), the
 // map's monsters (every row of maps/<map>/spawner.csv of team enemy) are created
 // (RxSimulation_CreateActorMessage), at full health, where the map's layout.xml places their spawner (the client takes
-// the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage, BUTTON_ATTACK) takes the stand-in's
-// damage off its health (RxSimulation_ActorHealthUpdateMessage; no client table holds damage: abilities.csv's attack1
-// names the attack's sequence); at no health it dies (the client reads its death from that update) and the hero is
+// the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage, BUTTON_ATTACK) takes the damage of the
+// ability it used (its abilities.csv row's damage) off its health: the attack (RxSimulation_QueueAttackMessage, whose
+// damage the client shows as combat text over the monster), then the health (RxSimulation_ActorHealthUpdateMessage,
+// which alone carries a health state); at no health it dies (the client reads its death from that update) and the hero is
 // awarded its experience (RxSimulation_HeroAwardedXP), then the hero's experience and level (RxSimulation_ActorStateMessage
 // xpEvent; a new level of experience.csv first gets RxSimulation_PlayerLevelUpMessage). A monster that lives on strikes back at the hero
 // (RxSimulation_QueueAttackMessage with the hero's health after it); at no health the hero dies and gets the paid
@@ -42,8 +43,7 @@ namespace Server.Game
 		/// <summary>The stand-in's monster: its health and the experience its death awards (no table holds them).</summary>
 		private const double MonsterHealth = 100;
 		private const int MonsterXp = 10;
-		/// <summary>The damage of one attack of the hero, and of a monster's strike back.</summary>
-		private const double AttackDamage = 40;
+		/// <summary>The damage of a monster's strike back (the hero's comes from abilities.csv).</summary>
 		private const double MonsterDamage = 50;
 		/// <summary>The hero (actor 1, created with 100 health) and the gold its revive costs.</summary>
 		private const int HeroId = 1;
@@ -68,7 +68,7 @@ namespace Server.Game
 			On<RxSimulation_PlayerInputMessage>((session, input) =>
 			{
 				if (input.buttonName == RxSimulation_PlayerInputMessage.BUTTON_ATTACK)
-					session.Attack(input.actorId, (int)input.localHeroNode);
+					session.Attack(input.actorId, (int)input.localHeroNode, input.abilityId);
 				return "buttonName=" + input.buttonName + " actorId=" + input.actorId + " abilityId=" + input.abilityId;
 			});
 			On<RxSimulation_ItemPickupRequestMessage>((session, request) =>
@@ -133,12 +133,20 @@ namespace Server.Game
 			}, "actorId=" + actorId + " " + fields);
 		}
 
-		private void Attack(int actorId, int heroNode)
+		private void Attack(int actorId, int heroNode, uint abilityId)
 		{
 			double health;
 			if (!Player.Monsters.TryGetValue(actorId, out health))
 				return;
-			health = System.Math.Max(0, health - AttackDamage);
+			// Ability ids count abilities.csv's rows from 1.
+			double damage = double.Parse(Tables.Rows("abilities.csv")[(int)abilityId - 1]["damage"]);
+			health = System.Math.Max(0, health - damage);
+			Send(new RxSimulation_QueueAttackMessage
+			{
+				attackingActorId = HeroId, targetActorId = actorId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
+				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, pathHitTime = 0, baseDamageToTarget = damage,
+				actualDamageToTarget = damage, actualThornsDamageToAttacker = 0, attackAbilityId = abilityId,
+			}, "actorId=" + HeroId + " strikes actorId=" + actorId + " damage=" + damage);
 			SendHealth(actorId, health, MonsterHealth);
 			Player.Monsters[actorId] = health;
 			if (health > 0)

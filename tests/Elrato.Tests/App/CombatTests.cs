@@ -6,7 +6,7 @@ namespace Elrato.Tests.App
 	{
 		// In the dungeon b01m001 a tap on the grunt (its spawner.csv row, placed by layout.xml) runs the hero to it and
 		// attacks it with the basic ability (abilities.csv abilitySword: basicattack, melee, the sequence knightSwordAttack):
-		// each BUTTON_ATTACK takes the stand-in's damage off its health, and the grunt strikes back at the hero. The hero
+		// each BUTTON_ATTACK takes the ability's damage off its health, and the grunt strikes back at the hero. The hero
 		// dies at the second strike: the revive dialog's button (a paid revive, in gold) gives it its health back; the
 		// next attack kills the grunt, the hero is awarded its experience (level 2 of experience.csv: the level-up dialog),
 		// and the level is complete: the level complete dialog's close button leads to the town. No error on the way.
@@ -20,7 +20,9 @@ namespace Elrato.Tests.App
 				run.WaitForAny("spawner=Grunt character=grunt health=100");
 				// The grunt takes taps once its model is up: the tap is repeated until the hero targets it (BUTTON_NOTIFY_TARGET).
 				TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
-				run.WaitForAny("server: [game] -> 37553 message (22 bytes) actorId=100 health=60/100", 30);
+				// The hero's hit: the attack with its damage (abilities.csv abilitySword: 40; the client's combat text), then the health.
+				run.WaitForAny("actorId=1 strikes actorId=100 damage=40", 30);
+				run.WaitForAny("server: [game] -> 37553 message (22 bytes) actorId=100 health=60/100", 10);
 				run.WaitForAny("server: [game] -> 62779 message (87 bytes) actorId=100 strikes actorId=1 health=0/100", 30);
 				run.WaitForAny("revive screen on show buttons anim complete", 20);
 				run.Input("tap 360 640"); // the revive button
