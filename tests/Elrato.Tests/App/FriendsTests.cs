@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Threading;
 using Xunit;
 
 namespace Elrato.Tests.App
@@ -9,9 +10,9 @@ namespace Elrato.Tests.App
 		// In the town the HUD's friends button opens the friends panel, its add-friend button the add-friend dialog: the
 		// screen name typed there is looked up on the game server and the friend request goes to that player on the
 		// platform. Once the other player (an account the platform holds, named as its device would name it) accepts, the
-		// hero's friend list holds one friend.
+		// hero's friend list holds one friend; the row's menu removes the friend again.
 		[Fact]
-		public void AddingAFriendByScreenName_SendsTheRequest_AndTheAcceptedFriendIsListed()
+		public void AddingAFriendByScreenName_SendsTheRequest_AndTheAcceptedFriendIsListed_ThenRemoved()
 		{
 			const string Bob = "b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0";
 			using (HostRun run = HostRun.ToWelcomeScreen())
@@ -33,6 +34,17 @@ namespace Elrato.Tests.App
 				run.WaitForAny("friends of " + hero + " changed");
 				Post(platform, "v2/player/" + Bob + "/friends/invite/accept", "fromPlayer", hero);
 				run.WaitForAny("numFriends=1", 30);
+				Thread.Sleep(3000); // the dialog's controls unlock once its success text has faded (1.7 s)
+				run.Input("tap 618 407"); // the add-friend dialog's close
+				for (int i = 0; run.Lines("friends/friendship").Count == 0; i++)
+				{
+					Assert.True(i < 5, "the row's menu removed no friend");
+					Thread.Sleep(3000);
+					run.Input("tap 445 500"); // Bob's row opens its menu
+					Thread.Sleep(3000);
+					run.Input("tap 633 560"); // remove friend
+				}
+				run.WaitForAny("numFriends=0", 30);
 				Assert.Empty(run.Errors);
 			}
 		}
