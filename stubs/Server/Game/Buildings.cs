@@ -6,9 +6,16 @@
 // Balances), restarts its production and sends the building and the balances. The buildings the map's spawner.csv names
 // stand there as building actors (its layout.xml places them); the hero's interaction with one plays its row's
 // onInteractionSequence on the hero (interactResourceBuilding: the building's panels in the pet hub).
+// An upgrade (RxBuildings_StartBuildingUpgradeMessage) takes the price of the building's upgradeCost offer (Store's _special
+// aisle) from the balances, if the player has it all and the building has a next level and nothing else upgrades, and finishes
+// after the level's upgradeTimeInSeconds (RxBuildings_BuildingUpdatedMessage at the next level), or at once when the rest of its
+// time is bought (RxBuildings_RequestBuildingUpgradeSpeedUpMessage). Buying the missing materials (RxBuildings_PurchaseUpgradeMaterialsRequest)
+// pays in gems what resource_costs.csv's offer asks for the deficit (and with speedUp for the whole upgrade time), then starts the
+// upgrade; a player short of gems is refused and nothing changes. A building produces nothing while it upgrades.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using game.messages.buildings;
 using game.messages.simulation;
 
@@ -63,7 +70,8 @@ namespace Server.Game
 						continue;
 					var stats = Stats(id, record.level);
 					int currency = Array.IndexOf(s_buildingCurrencies, stats["itemGenerated"]);
-					double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+					// A building upgrading produced until its upgrade started.
+					double now = double.IsNaN(record.upgradeStartTime) ? DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() : record.upgradeStartTime;
 					int amount = (int)Math.Min(Math.Round((now - record.lastCollectionTime) / 1000 * Number(stats["rateInSeconds"])), Number(stats["capacity"]));
 					if (currency >= 0)
 					{
@@ -81,6 +89,151 @@ namespace Server.Game
 				session.SendBalances();
 				return "instanceIds=" + string.Join(",", request.instanceIds);
 			});
+
+			On<RxBuildings_StartBuildingUpgradeMessage>((session, request) =>
+			{
+				string result = session.StartUpgrade(request.instanceId);
+				session.Send(new RxBuildings_StartBuildingUpgradeResponse { instanceId = request.instanceId }, "instanceId=" + request.instanceId);
+				return "instanceId=" + request.instanceId + " " + result;
+			});
+
+			On<RxBuildings_PurchaseUpgradeMaterialsRequest>((session, request) =>
+			{
+				RxBuildings_BuildingRecord record;
+				string result = "refused: no upgrade to start";
+				if (session.Player.Buildings.TryGetValue(request.instanceId, out record) && session.CanStartUpgrade(record, request.instanceId))
+				{
+					var deficit = session.UpgradeCost(request.instanceId, record.level).Select(c => (c.Item, Math.Max(0, (int)c.Quantity - session.Balance(c.Item)))).Where(d => d.Item2 > 0).ToList();
+					int price = deficit.Aggregate(0, (sum, d) => sum + session.Price(d.Item, d.Item2, session.Limit(d.Item)));
+					price = deficit.Count > 0 ? Math.Max(1, price) : 0;
+					if (request.speedUp)
+						price += session.TimePrice(record, request.instanceId, false);
+					result = "refused: " + price + " platinum, balance " + session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM];
+					if (session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] >= price)
+					{
+						session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] -= price;
+						foreach (var d in deficit)
+							session.Player.Balances[Array.IndexOf(s_buildingCurrencies, d.Item1)] += d.Item2;
+						result = "paid " + price + " platinum for " + string.Join(",", deficit.Select(d => d.Item1 + " " + d.Item2)) + "; " + session.StartUpgrade(request.instanceId);
+						if (request.speedUp)
+							result += "; " + session.FinishUpgrade(request.instanceId);
+					}
+				}
+				session.Send(new RxBuildings_PurchaseUpgradeMaterialsResponse { instanceId = request.instanceId, failureFlags = result.StartsWith("refused") ? 1u : 0u },
+					"instanceId=" + request.instanceId + " " + result);
+				return "instanceId=" + request.instanceId + " speedUp=" + request.speedUp;
+			});
+
+			On<RxBuildings_RequestBuildingUpgradeSpeedUpMessage>((session, request) =>
+			{
+				RxBuildings_BuildingRecord record;
+				string result = "refused: not upgrading";
+				if (session.Player.Buildings.TryGetValue(request.instanceId, out record) && !double.IsNaN(record.upgradeStartTime))
+				{
+					int price = session.TimePrice(record, request.instanceId, true);
+					result = "refused: " + price + " platinum, balance " + session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM];
+					if (session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] >= price)
+					{
+						session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] -= price;
+						result = "paid " + price + " platinum; " + session.FinishUpgrade(request.instanceId);
+						session.SendBalances();
+					}
+				}
+				session.Send(new RxBuildings_BuildingUpgradeSpeedUpResponse { result = result.StartsWith("refused") ? (uint)RxBuildings_BuildingUpgradeSpeedUpResult.FAILURE
+					: (uint)RxBuildings_BuildingUpgradeSpeedUpResult.SUCCESS }, "instanceId=" + request.instanceId + " " + result);
+				return "instanceId=" + request.instanceId;
+			});
+
+			On<RxBuildings_ClearUpgradeCompletedFlagMessage>((session, request) =>
+			{
+				RxBuildings_BuildingRecord record;
+				if (session.Player.Buildings.TryGetValue(request.instanceId, out record))
+					record.upgradeCompletedFlag = false;
+				return "instanceId=" + request.instanceId;
+			});
+		}
+
+		/// <summary>As the building state's maximumConcurrentUpgrades.</summary>
+		private const int MaximumConcurrentUpgrades = 1;
+
+		private bool CanStartUpgrade(RxBuildings_BuildingRecord record, string id)
+		{
+			return double.IsNaN(record.upgradeStartTime) && Stats(id, record.level + 1) != null
+				&& Player.Buildings.Values.Count(b => !double.IsNaN(b.upgradeStartTime)) < MaximumConcurrentUpgrades;
+		}
+
+		/// <summary>Starts a building's upgrade if the player has its price; it finishes after the level's upgradeTimeInSeconds.</summary>
+		private string StartUpgrade(string id)
+		{
+			RxBuildings_BuildingRecord record;
+			if (!Player.Buildings.TryGetValue(id, out record) || !CanStartUpgrade(record, id))
+				return "refused: no upgrade to start";
+			var cost = UpgradeCost(id, record.level);
+			if (cost.Any(c => Balance(c.Item) < c.Quantity))
+				return "refused: can't afford " + string.Join(",", cost.Select(c => c.Item + " " + c.Quantity));
+			foreach (var c in cost)
+				Player.Balances[Array.IndexOf(s_buildingCurrencies, c.Item)] -= (int)c.Quantity;
+			// The wire carries a date as whole seconds from now, and 0 as none: the upgrade starts at the whole second before the last.
+			double start = record.upgradeStartTime = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1) * 1000.0;
+			double seconds = Number(Stats(id, record.level)["upgradeTimeInSeconds"]);
+			Task.Delay(TimeSpan.FromMilliseconds(start + seconds * 1000 - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())).ContinueWith(_ =>
+			{
+				lock (m_stream)
+					if (record.upgradeStartTime == start)
+						FinishUpgrade(id);
+			});
+			Send(new RxBuildings_BuildingUpdatedMessage { buildingUpdated = Building(id) }, "instanceId=" + id + " upgrading to level " + (record.level + 1) + " for " + seconds + " s");
+			SendBalances();
+			return "paid " + string.Join(",", cost.Select(c => c.Item + " " + c.Quantity));
+		}
+
+		/// <summary>The building goes up a level; the time it upgraded does not count as production time.</summary>
+		private string FinishUpgrade(string id)
+		{
+			var record = Player.Buildings[id];
+			record.lastCollectionTime += DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - record.upgradeStartTime;
+			record.level++;
+			record.upgradeStartTime = double.NaN;
+			record.upgradeCompletedFlag = true;
+			Send(new RxBuildings_BuildingUpdatedMessage { buildingUpdated = Building(id) }, "instanceId=" + id + " upgraded to level " + record.level);
+			return "upgraded to level " + record.level;
+		}
+
+		/// <summary>The items of the building level's upgradeCost offer (Store's _special aisle): what the upgrade takes.</summary>
+		private List<(string Item, uint Quantity)> UpgradeCost(string id, uint level)
+		{
+			string offer = Stats(id, level)["upgradeCost"];
+			return Store.Offers.Where(o => o.Aisle == "_special" && o.Id == offer).SelectMany(o => o.Items).ToList();
+		}
+
+		private int Balance(string resource)
+		{
+			int currency = Array.IndexOf(s_buildingCurrencies, resource);
+			return currency < 0 ? 0 : Player.Balances[currency];
+		}
+
+		/// <summary>As RxBuildingManager's limits: the sum of every building's storage of a resource, 0 if none stores it.</summary>
+		private int Limit(string resource)
+		{
+			return Player.Buildings.Sum(b => Math.Max(0, Storage(Stats(b.Key, b.Value.level)["resourceStorage"], resource)));
+		}
+
+		/// <summary>The gems an amount of a resource costs: resource_costs.csv's row for the resource whose resourceMaxAmount first
+		/// holds limit (else its largest) names the _special offer whose price is shared out over its quantity.</summary>
+		private int Price(string resource, int amount, int limit)
+		{
+			var rows = Tables.Rows("resource_costs.csv").Where(r => r["resourceName"] == resource).OrderBy(r => Number(r["resourceMaxAmount"])).ToList();
+			var row = rows.FirstOrDefault(r => limit <= Number(r["resourceMaxAmount"])) ?? rows.LastOrDefault();
+			Store.Offer offer = row == null ? null : Store.Offers.FirstOrDefault(o => o.Aisle == "_special" && o.Id == row["resourceCostOffer"]);
+			return offer == null ? 0 : (int)((double)amount * offer.Price / offer.Items[0].Quantity);
+		}
+
+		/// <summary>The gems the rest of an upgrade's time (or, not started, all of it) costs, as timeSecond.</summary>
+		private int TimePrice(RxBuildings_BuildingRecord record, string id, bool started)
+		{
+			double seconds = Number(Stats(id, record.level)["upgradeTimeInSeconds"]);
+			double left = started ? Math.Max(0, record.upgradeStartTime + seconds * 1000 - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()) / 1000 : seconds;
+			return Price("timeSecond", (int)left, (int)seconds);
 		}
 
 		/// <summary>Building actor ids follow the pet hub entrance's.</summary>
@@ -105,11 +258,11 @@ namespace Server.Game
 			return new RxBuildings_Building { instanceId = id, buildingRecord = Player.Buildings[id] };
 		}
 
-		/// <summary>The battlepetbuildingstats.csv row of a building at a level ("type_level").</summary>
+		/// <summary>The battlepetbuildingstats.csv row of a building at a level ("type_level"), null past its last level.</summary>
 		private static Dictionary<string, string> Stats(string id, uint level)
 		{
 			string type = Tables.Rows("battlepetbuildings.csv").First(row => row["instanceId"] == id)["buildingType"];
-			return Tables.Rows("battlepetbuildingstats.csv").First(row => row["id"] == type + "_" + level);
+			return Tables.Rows("battlepetbuildingstats.csv").FirstOrDefault(row => row["id"] == type + "_" + level);
 		}
 
 		private static double Number(string value)

@@ -105,7 +105,9 @@ namespace Server.Game
 				byte[] payload;
 				while (Wire.ReadFrame(m_stream, out id, out payload))
 				{
-					if (!Handle(id, payload)) break;
+					// One message at a time, also with what a job sends later on its own (a building's upgrade finishing).
+					lock (m_stream)
+						if (!Handle(id, payload)) break;
 				}
 				m_log("connection from " + m_peer + " closed");
 			}

@@ -29,14 +29,7 @@ namespace Elrato.Tests.App
 			using (var run = HostRun.ToWelcomeScreen())
 			{
 				run.Input("tap 420 980");
-				run.WaitFor("building=dragonMine", 60);
-				run.WaitFor("GameState = rendering", 60);
-				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
-				{
-					run.Input("tap 550 1045"); // the pet hub's entrance
-					System.Threading.Thread.Sleep(5000);
-				}
-				System.Threading.Thread.Sleep(3000);
+				ToThePetHub(run);
 				run.Input("tap 15 1030"); // the dragon mine, left of the chat window the pet hub moves down
 				string collected = run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
 				Assert.Matches("collected=dragonResource [1-9][0-9]* balance=[1-9]", collected);
@@ -44,6 +37,57 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}
+		}
+
+		// The dragon mine's menu opens its upgrade panel (RxBuildingUpgradeDialog), whose upgrade button starts the upgrade: the
+		// stand-in takes the 5 dragon resource of the level's upgradeCost. Opened again, the panel's finish button offers the rest
+		// of the upgrade's time for gems (resource_costs.csv's timeSecond offer); bought, the mine is at level 2 at once. Its next
+		// upgrade costs more dragon resource than the hero has: the panel offers the deficit for more gems than the hero has, and
+		// buying it opens the get-gems prompt instead; nothing reaches the stand-in.
+		[Fact]
+		public void UpgradingTheDragonMine_TakesItsPrice_ASpeedUpFinishesIt_AndAnUnaffordableOneChangesNothing()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				ToThePetHub(run);
+				run.Input("tap 15 1030"); // the dragon mine
+				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 448 1237"); // the menu's upgrade button
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 202 723"); // the panel's upgrade button
+				run.WaitFor("instanceId=dragonMine paid dragonResource 5", 20);
+				run.Input("tap 15 1030"); // the mine again: the upgrade closed the menu
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 1237"); // the menu's upgrade button, now beside its speed-up button
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 202 807"); // the panel's finish button
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 815"); // the offer's confirm button
+				Assert.Matches("paid [1-9][0-9]* platinum; upgraded to level 2", run.WaitFor("platinum; upgraded to level 2", 20));
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 202 723"); // the panel's upgrade button, level 3
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 815"); // the materials offer's confirm button
+				run.WaitFor("panelId=buyPlatinum", 20);
+				Assert.Empty(run.Lines("speedUp="));
+				Assert.Empty(run.Lines("upgrading to level 3"));
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		/// <summary>From the welcome screen's Play tap into the pet hub, by a tap on its entrance.</summary>
+		private static void ToThePetHub(HostRun run)
+		{
+			run.WaitFor("building=dragonMine", 60);
+			run.WaitFor("GameState = rendering", 60);
+			for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+			{
+				run.Input("tap 550 1045"); // the pet hub's entrance
+				System.Threading.Thread.Sleep(5000);
+			}
+			System.Threading.Thread.Sleep(3000);
 		}
 	}
 }
