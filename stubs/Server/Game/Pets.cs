@@ -9,17 +9,26 @@
 // is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE). Pet raiding
 // (game.messages.petraiding) is on: the raid teams (RxPetRaiding_PetAssignmentsMessage) are sent on entering a map and
 // after a defender is set (RxPetRaiding_AssignDefenderMessage).
+// A pet's skills are battlepetsskills.csv's rows of its group, from level 1; a skill upgrade (RxBattlePets_PetUpgradeSkillRequestMessage)
+// takes the items of the _special offers battlepet_skill_upgrade_<level> (Store.cs) of each level it adds from the player's token
+// currencies (a fresh player has 10 battlepet_skill_upgrade_resource, sent on entering a map) and is refused, changing nothing,
+// past the skill's maxSkillLevel or when the player lacks them.
 using System.Collections.Generic;
 using System.Linq;
 using game.messages.battlepets;
 using game.messages.gamedata;
 using game.messages.petraiding;
+using game.messages.platform;
 using game.messages.simulation;
 
 namespace Server.Game
 {
 	public sealed partial class Player
 	{
+		/// <summary>The levels of the pets' skills, by battlepetsskills.csv id.</summary>
+		public readonly Dictionary<string, int> PetSkills = Tables.Rows("battlepetsskills.csv").ToDictionary(row => row["id"], row => 1);
+		/// <summary>The player's token currencies (RxSimulation_TokenCurrencyUpdateMessage), by name.</summary>
+		public readonly Dictionary<string, int> Tokens = new Dictionary<string, int> { { "battlepet_skill_upgrade_resource", 10 } };
 		/// <summary>The player's pets, by group: their battlepets.csv row (as the client counts rows).</summary>
 		/// <summary>The player's pet raid defenders, by slot: the pet group.</summary>
 		public readonly Dictionary<int, string> Defenders = new Dictionary<int, string>();
@@ -41,6 +50,7 @@ namespace Server.Game
 			{
 				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson() },
 					"battlePetsEnabled=1 enableAchievements=1 apprenticeXPToLevel=" + ApprenticeXPToLevel + " serverStatusMessage=" + StatusMessageJson());
+				session.SendTokens();
 				session.SendPets();
 				session.SendRaidingState();
 				var entrance = session.PetHubEntrance();
@@ -94,6 +104,29 @@ namespace Server.Game
 				session.SendPets();
 				return "petGroup=" + request.petGroup;
 			});
+			On<RxBattlePets_PetUpgradeSkillRequestMessage>((session, request) =>
+			{
+				var skill = Tables.Rows("battlepetsskills.csv").Find(row => row["id"] == request.abilityName && row["group"] == request.petGroup);
+				int level = skill == null ? 0 : session.Player.PetSkills[skill["id"]];
+				var cost = Enumerable.Range(level + 1, System.Math.Max(0, request.numUpgrades))
+					.SelectMany(next => Store.Offers.Where(o => o.Aisle == "_special" && o.Id == "battlepet_skill_upgrade_" + next).SelectMany(o => o.Items)).ToList();
+				int tokens;
+				string refused = skill == null || !session.Player.Pets.ContainsKey(request.petGroup) ? "no such skill"
+					: request.numUpgrades < 1 || level + request.numUpgrades > int.Parse(skill["maxSkillLevel"]) ? "past maxSkillLevel"
+					: cost.GroupBy(c => c.Item).Any(c => !session.Player.Tokens.TryGetValue(c.Key, out tokens) || tokens < c.Sum(i => i.Quantity)) ? "can't afford " + string.Join(",", cost.Select(c => c.Item + " " + c.Quantity))
+					: null;
+				if (refused == null)
+				{
+					foreach (var item in cost)
+						session.Player.Tokens[item.Item] -= (int)item.Quantity;
+					session.Player.PetSkills[skill["id"]] = level + request.numUpgrades;
+				}
+				session.Send(new RxBattlePets_PetUpgradeSkillResponseMessage { response = (uint)(refused == null ? RxBattlePets_PetUpgradeSkillResponse.SUCCESS : RxBattlePets_PetUpgradeSkillResponse.FAILURE) },
+					"petGroup=" + request.petGroup + " " + request.abilityName + (refused == null ? " SUCCESS, now level " + (level + request.numUpgrades) : " FAILURE (" + refused + ")"));
+				session.SendTokens();
+				session.SendPets();
+				return "petGroup=" + request.petGroup + " abilityName=" + request.abilityName + " numUpgrades=" + request.numUpgrades;
+			});
 			On<RxBattlePets_PetSummonRequestMessage>((session, request) =>
 			{
 				bool owned = session.Player.Pets.ContainsKey(request.petGroup);
@@ -123,11 +156,26 @@ namespace Server.Game
 			Send(state, "raid teams, defenders=" + string.Join(",", Player.Defenders.Select(defender => defender.Key + ":" + defender.Value)));
 		}
 
+		private void SendTokens()
+		{
+			var update = new RxSimulation_TokenCurrencyUpdateMessage();
+			foreach (var token in Player.Tokens)
+				update.balances.push(new RxPlatform_TokenCurrency { name = token.Key, quantity = token.Value });
+			Send(update, "tokens=" + string.Join(",", Player.Tokens.Select(token => token.Key + " " + token.Value)));
+		}
+
 		private void SendPets()
 		{
 			var state = new RxBattlePets_PetsStateMessage();
+			var skills = Tables.Rows("battlepetsskills.csv");
 			foreach (var pet in Player.Pets)
-				state.petsState.push(new RxBattlePets_PetState { id = Tables.Rows("battlepets.csv")[pet.Value - 1]["id"], csvRow = pet.Value, maxQuality = string.Empty });
+			{
+				var petState = new RxBattlePets_PetState { id = Tables.Rows("battlepets.csv")[pet.Value - 1]["id"], csvRow = pet.Value, maxQuality = string.Empty };
+				for (int i = 0; i < skills.Count; i++)
+					if (skills[i]["group"] == pet.Key)
+						petState.skills.push(new RxBattlePets_PetSkillData { id = skills[i]["id"], csvRow = i + 1, skillLevel = Player.PetSkills[skills[i]["id"]] });
+				state.petsState.push(petState);
+			}
 			Send(state, "pets=" + string.Join(",", Player.Pets.Values.Select(row => Tables.Rows("battlepets.csv")[row - 1]["id"])));
 		}
 	}

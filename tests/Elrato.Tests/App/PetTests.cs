@@ -79,5 +79,39 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// In the pet hub the wolf's info panel lists its skill (battlepetsskills.csv's wolf_bite, level 1); the skill row's upgrade
+		// button asks the stand-in for the next level, which takes the 5 battlepet_skill_upgrade_resource of the
+		// battlepet_skill_upgrade_2 offer from the hero's 10. The level after costs 10: the button is off, and a tap sends nothing.
+		[Fact]
+		public void UpgradingTheWolfsSkill_TakesItsResource_AndTheUnaffordableNextLevelIsRefused()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("tokens=battlepet_skill_upgrade_resource 10", 60);
+				run.WaitFor("GameState = rendering", 60);
+				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+				{
+					run.Input("tap 550 1045"); // the pet hub's entrance
+					System.Threading.Thread.Sleep(5000);
+				}
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 447 915"); // the HUD's pet list button
+				run.WaitFor("battlepet_list_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 390"); // the list's first row: the wolf
+				run.WaitFor("battlepet_pet_info_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 585 930"); // the skill row's upgrade button
+				run.WaitFor("petGroup=wolf wolf_bite SUCCESS, now level 2", 20);
+				run.WaitForAny("tokens=battlepet_skill_upgrade_resource 5", 10);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 585 930");
+				System.Threading.Thread.Sleep(5000);
+				Assert.Single(run.Lines("abilityName=wolf_bite numUpgrades="));
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
