@@ -12,7 +12,10 @@
 // A pet's skills are battlepetsskills.csv's rows of its group, from level 1; a skill upgrade (RxBattlePets_PetUpgradeSkillRequestMessage)
 // takes the items of the _special offers battlepet_skill_upgrade_<level> (Store.cs) of each level it adds from the player's token
 // currencies (a fresh player has 10 battlepet_skill_upgrade_resource, sent on entering a map) and is refused, changing nothing,
-// past the skill's maxSkillLevel or when the player lacks them.
+// past the skill's maxSkillLevel or when the player lacks them. XP bought with gems (RxBattlePets_PetFusionRequestMessage with
+// fusionWithGem, to the next level or, maxQuantity -1, the top one of the pet's quality) costs the XP's share of the
+// battlepet_convert_xp offer and moves the pet to the battlepets.csv row of its group and quality at the new level; short of gems,
+// or with no level above, it is refused and nothing changes (the player has no fusion items to feed).
 using System.Collections.Generic;
 using System.Linq;
 using game.messages.battlepets;
@@ -126,6 +129,41 @@ namespace Server.Game
 				session.SendTokens();
 				session.SendPets();
 				return "petGroup=" + request.petGroup + " abilityName=" + request.abilityName + " numUpgrades=" + request.numUpgrades;
+			});
+			On<RxBattlePets_PetFusionRequestMessage>((session, request) =>
+			{
+				var pets = Tables.Rows("battlepets.csv");
+				int row, xp = 0;
+				string result = "FAILURE (no level above)";
+				if (request.fusionWithGem != 0 && session.Player.Pets.TryGetValue(request.petGroup, out row))
+				{
+					var pet = pets[row - 1];
+					int next = row;
+					// Up one level, or (maxQuantity -1) while the quality has a level above.
+					for (int step = 0; step < (request.fusionItemMaxQuantity < 0 ? pets.Count : 1); step++)
+					{
+						int above = pets.FindIndex(r => r["group"] == pet["group"] && r["quality"] == pet["quality"] && r["level"] == (int.Parse(pets[next - 1]["level"]) + 1).ToString()) + 1;
+						if (above == 0)
+							break;
+						xp += int.Parse(pets[next - 1]["xpToNextLevel"]);
+						next = above;
+					}
+					Store.Offer offer = Store.Offers.First(o => o.Aisle == "_special" && o.Id == "battlepet_convert_xp");
+					int price = (int)System.Math.Ceiling((double)xp * offer.Price / offer.Items[0].Quantity);
+					if (next != row && session.Player.Balances[offer.Currency] >= price)
+					{
+						session.Player.Balances[offer.Currency] -= price;
+						session.Player.Pets[request.petGroup] = next;
+						result = "SUCCESS, " + xp + " XP for " + price + " platinum, now " + pets[next - 1]["id"];
+						session.SendBalances();
+					}
+					else if (next != row)
+						result = "FAILURE (" + price + " platinum, balance " + session.Player.Balances[offer.Currency] + ")";
+				}
+				session.Send(new RxBattlePets_PetFusionResponseMessage { response = (uint)(result.StartsWith("SUCCESS") ? RxBattlePets_PetFusionResponse.SUCCESS : RxBattlePets_PetFusionResponse.FAILURE) },
+					"petGroup=" + request.petGroup + " " + result);
+				session.SendPets();
+				return "petGroup=" + request.petGroup + " fusionItemName=" + request.fusionItemName + " maxQuantity=" + request.fusionItemMaxQuantity;
 			});
 			On<RxBattlePets_PetSummonRequestMessage>((session, request) =>
 			{

@@ -113,5 +113,45 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// The egg hatched (drake_1), the hatch result's done button brings back the list, over the drake's info panel; back closes
+		// the list, and the info panel's level-up button (the fusion view's, on by the launch parameter) offers the XP to the next
+		// level for gems (battlepet_convert_xp: 10 gems for 100 XP); bought, the stand-in moves the drake to level 2 (drake_2).
+		[Fact]
+		public void BuyingXPForTheHatchedDrake_LevelsItUp()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("pets=wolf_1,drake_0", 60);
+				run.WaitFor("GameState = rendering", 60);
+				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+				{
+					run.Input("tap 550 1045"); // the pet hub's entrance
+					System.Threading.Thread.Sleep(5000);
+				}
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 447 915"); // the HUD's pet list button
+				run.WaitFor("battlepet_list_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 523"); // the egg
+				run.WaitFor("battlepet_pet_info_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 227 757"); // the hatch button
+				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 360 807"); // the hatch result's done button
+				System.Threading.Thread.Sleep(4000);
+				run.Input("back"); // the list closes over the drake's info panel
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 227 590"); // the fusion view's level-up button
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 360 815"); // the offer's confirm button
+				run.WaitFor("petGroup=drake SUCCESS, 100 XP for 10 platinum, now drake_2", 20);
+				run.WaitForAny("pets=wolf_1,drake_2", 10);
+				System.Threading.Thread.Sleep(2000);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
