@@ -114,7 +114,7 @@ namespace Server.Game
 						session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] -= price;
 						foreach (var d in deficit)
 							session.Player.Balances[Array.IndexOf(s_buildingCurrencies, d.Item1)] += d.Item2;
-						result = "paid " + price + " platinum for " + string.Join(",", deficit.Select(d => d.Item1 + " " + d.Item2)) + "; " + session.StartUpgrade(request.instanceId);
+						result = "paid " + price + " platinum" + (deficit.Count > 0 ? " for " + string.Join(",", deficit.Select(d => d.Item1 + " " + d.Item2)) : "") + "; " + session.StartUpgrade(request.instanceId);
 						if (request.speedUp)
 							result += "; " + session.FinishUpgrade(request.instanceId);
 					}
