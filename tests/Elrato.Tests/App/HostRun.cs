@@ -66,6 +66,12 @@ namespace Elrato.Tests.App
 		{
 			Input("tap 420 980");
 			WaitFor("firstLoad=true", 90);
+			ToTheDungeon();
+		}
+
+		/// <summary>From the town, the map travel to the dungeon of PlayToTheDungeon.</summary>
+		public void ToTheDungeon()
+		{
 			Input("tap 623 350");
 			WaitFor("panelId=achievements");
 			// The go-to button takes taps once the panel's cells are laid out: tapped until the map panel opens.

@@ -83,5 +83,40 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// The main mission accepted in the town, its quest done in the dungeon: the slot waits for its claim. The level's end
+		// (the grunt killed, through the hero's death and revive) brings the hero back to the town, where the client opens
+		// the mission info dialog by itself; its Complete button claims the mission: its reward arrives, the slot empties.
+		[Fact]
+		public void TheMainMission_DoneInTheDungeon_IsClaimedBackInTheTown()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				run.WaitForAny("RxTextInputProxy", 60);
+				run.Input("tap 85 720"); // the mission's intro conversation, then its info dialog
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 1163");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 1163");
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 360 857", "missionId=unlock_shop slot=0 result=0");
+				run.ToTheDungeon();
+				run.WaitForAny("slot=0 missionId=unlock_shop state=3", 10);
+				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
+				run.WaitForAny("revive screen on show buttons anim complete", 60);
+				run.Input("tap 360 640");
+				run.WaitForAny("actorId=1 health=100/100", 20);
+				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				run.WaitForAny("map=b01m001 complete", 10);
+				AccountTests.TapUntil(run, "tap 360 1220", "<- 20030 message (9 bytes) mapName=b01mhub");
+				run.WaitFor("GameState = rendering", 90);
+				AccountTests.TapUntil(run, "tap 360 857", "operation=1 missionId=unlock_shop slot=0");
+				run.WaitForAny("server: [game] -> 43136 message (18 bytes) missionId=unlock_shop slot=0 result=0");
+				run.WaitForAny("slot=0 missionId= state=0");
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
