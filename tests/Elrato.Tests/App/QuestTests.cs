@@ -118,5 +118,20 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// The bounty panel (RxBountyBoard: the console's "dialog bounty") opens on its layout and asks for the missions
+		// (operation 12), which the stand-in answers; the board lists the scheduled bounty missions: the stand-in schedules none.
+		[Fact]
+		public void TheBountyPanel_Opens_AndAsksForTheMissions()
+		{
+			string gukey;
+			using (var run = HostRun.ToTheConsole(out gukey))
+			{
+				run.Input("text dialog bounty");
+				run.WaitFor("binary/ui/json/tablet/bounty_board_3d.bjson", 30);
+				run.WaitForAny("operation=12", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
