@@ -102,7 +102,11 @@ namespace Elrato.Tests.App
 				run.Input("tap 360 1163");
 				System.Threading.Thread.Sleep(3000);
 				AccountTests.TapUntil(run, "tap 360 857", "missionId=unlock_shop slot=0 result=0");
+				// The mission's tutorial (its tutorial column: newgame) waits for the achievements panel, the way to the dungeon.
+				run.WaitForAny("tutorialId=newgame event=0");
+				Assert.Empty(run.Lines("tutorialId=newgame event=1"));
 				run.ToTheDungeon();
+				run.WaitForAny("tutorialId=newgame event=1");
 				run.WaitForAny("slot=0 missionId=unlock_shop state=3", 10);
 				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
 				run.WaitForAny("revive screen on show buttons anim complete", 60);
