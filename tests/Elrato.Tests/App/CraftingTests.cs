@@ -7,9 +7,11 @@ namespace Elrato.Tests.App
 		// The forge event of the server's schedule: entering the town, the client's timed dialogs show its announcement
 		// (showpaneltimes.csv row forge_event, the special event dialog, web/special_event_dialog_3d.json: its accept button
 		// at 116,300 of the 432x768 stage) and tell the server it was shown; its accept button opens the forge, a view of
-		// the inventory panel, whose Forge and Fine buttons lead to the recipe's item select with no error.
+		// the inventory panel (3d_forge_3d.json: its views below the inventory pod). Forge and Fine lead to the recipe's item
+		// select; the sword in the bag's first cell goes to the forge slot and Craft turns it and the recipe's gold into
+		// the Fine Sword.
 		[Fact]
-		public void ForgeEvent_OpensTheForge()
+		public void ForgeEvent_CraftsTheRecipe()
 		{
 			using (var run = HostRun.ToWelcomeScreen(specialEvent: "forge_event"))
 			{
@@ -20,10 +22,19 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(2000); // its show animation
 				run.Input("tap 360 550"); // the special event dialog's accept button
 				run.WaitFor("\"mapping\":\"uiForgePanelOpen\"");
-				run.Input("tap 200 400"); // the forge view's Forge mode
-				run.Input("tap 200 433"); // Fine: the recipe of forgeCraftingRowGood
-				run.WaitFor("Host: input tap 200 433");
-				System.Threading.Thread.Sleep(3000);
+				System.Threading.Thread.Sleep(2000); // the dialog's close animation
+				run.Input("tap 200 1017"); // the forge view's Forge mode
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 200 1067"); // Fine: the recipe of forgeCraftingRowGood
+				run.WaitFor("Host: input tap 200 1067");
+				System.Threading.Thread.Sleep(3000); // the bag filtered by the recipe's input
+				run.Input("tap 92 408"); // the sword, into the forge slot
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1090"); // Craft
+				run.WaitForAny("server: [game] <- 60634 message (63 bytes) recipeId=1 operation=0 input1=1000"); // logged after its answer
+				Assert.Single(run.Lines("-> 30449 message (137 bytes) recipeId=1 failureFlags=0 item=sword_good"));
+				Assert.Single(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
+				Assert.Single(run.Lines("gold=900 platinum=50"));
 				Assert.Empty(run.Errors);
 			}
 		}
