@@ -13,7 +13,39 @@ namespace Elrato.Tests.App
 		[Fact]
 		public void ForgeEvent_CraftsTheRecipe()
 		{
-			using (var run = HostRun.ToWelcomeScreen(specialEvent: "forge_event"))
+			using (var run = ToTheForgeSlot("tap 200 1067")) // Fine: the recipe of forgeCraftingRowGood
+			{
+				run.Input("tap 533 1090"); // Craft
+				run.WaitForAny("server: [game] <- 60634 message (63 bytes) recipeId=1 operation=0 input1=1000"); // logged after its answer
+				Assert.Single(run.Lines("-> 30449 message (137 bytes) recipeId=1 failureFlags=0 item=sword_good"));
+				Assert.Single(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
+				Assert.Single(run.Lines("gold=900 platinum=50"));
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The Superior recipe (forgeCraftingRowSuperior) costs 5000 gold, more than the hero has: Craft opens the buy-gold
+		// dialog (purchase_dialogs) and sends nothing; the sword stays in the bag.
+		[Fact]
+		public void Forge_TooLittleGold_ShowsTheBuyGoldDialog()
+		{
+			using (var run = ToTheForgeSlot("tap 533 1067")) // Superior
+			{
+				run.Input("tap 533 1090"); // Craft
+				run.WaitForAny("purchase_dialogs_3d.bjson");
+				System.Threading.Thread.Sleep(2000);
+				Assert.Empty(run.Lines("<- 60634"));
+				Assert.Empty(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		/// <summary>From the welcome screen to the forge's item select of a quality (the tap on its button), with the sword in
+		/// the forge slot.</summary>
+		private static HostRun ToTheForgeSlot(string quality)
+		{
+			var run = HostRun.ToWelcomeScreen(specialEvent: "forge_event");
+			try
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("GameState = rendering", 60);
@@ -25,18 +57,18 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(2000); // the dialog's close animation
 				run.Input("tap 200 1017"); // the forge view's Forge mode
 				System.Threading.Thread.Sleep(1000);
-				run.Input("tap 200 1067"); // Fine: the recipe of forgeCraftingRowGood
-				run.WaitFor("Host: input tap 200 1067");
+				run.Input(quality);
+				run.WaitFor("Host: input " + quality);
 				System.Threading.Thread.Sleep(3000); // the bag filtered by the recipe's input
 				run.Input("tap 92 408"); // the sword, into the forge slot
 				System.Threading.Thread.Sleep(1000);
-				run.Input("tap 533 1090"); // Craft
-				run.WaitForAny("server: [game] <- 60634 message (63 bytes) recipeId=1 operation=0 input1=1000"); // logged after its answer
-				Assert.Single(run.Lines("-> 30449 message (137 bytes) recipeId=1 failureFlags=0 item=sword_good"));
-				Assert.Single(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
-				Assert.Single(run.Lines("gold=900 platinum=50"));
-				Assert.Empty(run.Errors);
 			}
+			catch
+			{
+				run.Dispose();
+				throw;
+			}
+			return run;
 		}
 	}
 }
