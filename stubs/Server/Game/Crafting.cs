@@ -3,7 +3,8 @@
 // (the item of inputItemGukeys1 that meets inputItem1: that item, or equipment of the quality it names) from the player's bag and the recipe's price (the _special_forge offer
 // named by inputOfferName) from the balance, and gives outputItem1 to the bag; the RxCrafting_CraftRecipeResponse
 // carries the new item. A wrong recipe, a missing material or too little currency sets the response's failure flags
-// and changes nothing. When the hero enters a map the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type) is sent
+// and changes nothing. An item's evolution (enhancementproperties.csv) buys its missing materials
+// (RxCrafting_PurchaseEvoMaterialRequest) and turns the item into its evolved item (RxCrafting_ItemEvolutionRequest). When the hero enters a map the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type) is sent
 // idle, the state in which the forge view offers its modes.
 using System.Linq;
 using game.messages.crafting;
@@ -47,6 +48,59 @@ namespace Server.Game
 				return "recipeId=" + request.recipeId + " operation=" + request.operation + " input1=" + materialId;
 			});
 
+			// An item's evolution (enhancementproperties.csv, the row of the base item): the materials the client found short
+			// (ingredientToBuy, comma separated) are bought at their _special_itemfusion price (evolveingredientprice<n>) each
+			// for what the bag lacks of evolveingredientquantity<n>; the evolution takes the materials and the evolutioncost
+			// offer's price and turns the base item into evolveditem.
+			On<RxCrafting_PurchaseEvoMaterialRequest>((session, request) =>
+			{
+				var row = Tables.Rows("enhancementproperties.csv").FirstOrDefault(r => r["item"] == request.baseItemName);
+				var buys = row == null ? null : request.ingredientToBuy.Split(',').Select(name => Enumerable.Range(1, 4).FirstOrDefault(n => row["evolveingredient" + n] == name))
+					.Select(n => n == 0 ? default : (Item: row["evolveingredient" + n], Count: int.Parse(row["evolveingredientquantity" + n]) - session.Count(row["evolveingredient" + n]), Price: EvolutionPrice(row["evolveingredientprice" + n]))).ToList();
+				uint flags = buys == null || buys.Any(b => b.Item == null || b.Price == null || b.Count <= 0) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
+					: buys.GroupBy(b => b.Price.Currency).Any(g => session.Player.Balances[g.Key] < g.Sum(b => b.Count * b.Price.Price)) ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
+				if (flags == 0u)
+				{
+					foreach (var buy in buys)
+					{
+						session.Player.Balances[buy.Price.Currency] -= buy.Count * (int)buy.Price.Price;
+						session.Give(buy.Item, (uint)buy.Count);
+					}
+					session.SendBalances();
+				}
+				session.Send(new RxCrafting_PurchaseEvoMaterialResponse { baseType = request.baseType, failureFlags = flags }, "failureFlags=" + flags);
+				return "baseItemName=" + request.baseItemName + " ingredientToBuy=" + request.ingredientToBuy;
+			});
+
+			On<RxCrafting_ItemEvolutionRequest>((session, request) =>
+			{
+				uint id = request.baseItemGukeys.length > 0 ? request.baseItemGukeys[0] : 0u;
+				var row = session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription item) ? Tables.Rows("enhancementproperties.csv").FirstOrDefault(r => r["item"] == item.summaryInfo.originalName) : null;
+				var materials = row == null ? null : Enumerable.Range(1, 4).Where(n => row["evolveingredient" + n] != string.Empty)
+					.Select(n => (Item: row["evolveingredient" + n], Count: int.Parse(row["evolveingredientquantity" + n]))).ToList();
+				Store.Offer cost = row == null ? null : EvolutionPrice(row["evolutioncost"]);
+				uint flags = row == null || row["evolveditem"] == string.Empty ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
+					: materials.Any(m => session.Count(m.Item) < m.Count) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
+					: cost != null && session.Player.Balances[cost.Currency] < cost.Price ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
+				var response = new RxCrafting_CraftRecipeResponse { failureFlags = flags, requestedOperation = request.operation, craftType = RxCrafting_CraftRecipeResponse.TYPE_EVOLUTION };
+				if (flags == 0u)
+				{
+					foreach (var material in materials)
+						for (int i = 0; i < material.Count; i++)
+							session.Take(session.Player.Items.Values.First(m => m.summaryInfo.originalName == material.Item).gukey);
+					if (cost != null)
+						session.Player.Balances[cost.Currency] -= (int)cost.Price;
+					session.Take(id);
+					int slot = System.Array.IndexOf(session.Player.Bag, 0u);
+					session.Give(row["evolveditem"], 1);
+					response.updatedItemDesc = session.Player.Items[session.Player.Bag[slot]];
+					response.updatedItemSlotIndex = (uint)slot;
+					session.SendBalances();
+				}
+				session.Send(response, "failureFlags=" + flags + (flags == 0u ? " item=" + row["evolveditem"] : ""));
+				return "baseItem=" + id;
+			});
+
 			HeroEntered += session =>
 			{
 				var forge = new RxInventoryEscrow_SlotStatus { escrowType = (uint)game.inventory.RxInventoryEscrow.Type.forge, slotIndex = 0u };
@@ -61,6 +115,18 @@ namespace Server.Game
 		{
 			var row = Tables.Rows("item.csv").FirstOrDefault(r => r["name"] == item);
 			return required == item || row != null && row["equipLevel"] != string.Empty && required == "special_randomItem_" + row["quality"] + "Equipment";
+		}
+
+		/// <summary>The _special_itemfusion offer that prices an evolution or one of its materials (its item named by the row).</summary>
+		private static Store.Offer EvolutionPrice(string item)
+		{
+			return Store.Offers.FirstOrDefault(o => o.Aisle == "_special_itemfusion" && o.Items[0].Item == item);
+		}
+
+		/// <summary>How many of the item the player's bag holds.</summary>
+		private int Count(string item)
+		{
+			return Player.Items.Values.Where(i => i.summaryInfo.originalName == item && System.Array.IndexOf(Player.Bag, i.gukey) >= 0).Sum(i => (int)i.dynamicInfo.quantity);
 		}
 
 		/// <summary>Takes one of the item of this net id from the player: a stack loses one, a last one leaves the bag.</summary>

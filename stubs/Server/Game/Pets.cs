@@ -39,8 +39,8 @@ namespace Server.Game
 		{
 			HeroEntered += session =>
 			{
-				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson() },
-					"battlePetsEnabled=1 enableAchievements=1 apprenticeXPToLevel=" + ApprenticeXPToLevel + " serverStatusMessage=" + StatusMessageJson());
+				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1 },
+					"battlePetsEnabled=1 enableAchievements=1 apprenticeXPToLevel=" + ApprenticeXPToLevel + " serverStatusMessage=" + StatusMessageJson() + " itemFusionEnabledMobile=1");
 				session.SendPets();
 				session.SendRaidingState();
 				var entrance = session.PetHubEntrance();

@@ -2,7 +2,8 @@
 // The client opens the shop (the daily log-in bonus, the apprentice) from the HUD only once the mission its client variable
 // shopButtonUnlockMission (dailyLoginButtonUnlockMission, apprenticeButtonUnlockMission) names (clientvars.xml, the same
 // file the client reads) is in the player's completed missions (RxMissionManager.IsShopUnlocked, IsDailyLoginBonusUnlocked,
-// IsApprenticeUnlocked); the player of this stand-in has completed them, and the server says so when the hero enters a map
+// IsApprenticeUnlocked), the forge's fusion and evolution once tut_item_enchanting is (RxForgeModeSelectView); the player of
+// this stand-in has completed them, and the server says so when the hero enters a map
 // (RxMission_CompletedMissionsUpdate, one page, with the player's other completed missions).
 using System.Linq;
 using System.Xml.Linq;
@@ -19,7 +20,7 @@ namespace Server.Game
 			{
 				string[] missions = XDocument.Load(System.IO.Path.Combine(Tables.Folder, "clientvars.xml")).Root.Elements("var")
 					.Select(v => (string)(v.Attribute("shopButtonUnlockMission") ?? v.Attribute("dailyLoginButtonUnlockMission") ?? v.Attribute("apprenticeButtonUnlockMission")))
-					.Where(a => a != null).ToArray();
+					.Where(a => a != null).Append("tut_item_enchanting").ToArray();
 				if (missions.Length == 0)
 					return;
 				// One list carries them with the missions the player completed (Quests.cs sends the same list): a page 0 replaces

@@ -40,9 +40,34 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		/// <summary>From the welcome screen to the forge's item select of a quality (the tap on its button), with the sword in
-		/// the forge slot.</summary>
-		private static HostRun ToTheForgeSlot(string quality)
+		// The forge's evolution (its Evolve mode): the sword (enhancementproperties.csv: it evolves into the Superior Sword with
+		// two ores and 100 gold) goes to the template slot; the bag has no ore, so Fill buys the two at the _special_itemfusion
+		// price (5 gems each), and Evolve turns the sword and the ores into the Superior Sword.
+		[Fact]
+		public void Forge_Evolution_BuysTheMaterialsAndEvolves()
+		{
+			using (var run = ToTheForge())
+			{
+				run.Input("tap 200 1230"); // Evolve
+				System.Threading.Thread.Sleep(3000); // the bag filtered to the items that evolve
+				run.Input("tap 92 408"); // the sword, into the template slot
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1057"); // Fill: the missing materials
+				run.WaitForAny("server: [game] <- 7516 message (42 bytes) baseItemName=sword ingredientToBuy=ore");
+				Assert.Single(run.Lines("item=ore quantity=2"));
+				Assert.Single(run.Lines("gold=1000 platinum=40"));
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1167"); // Evolve
+				run.WaitForAny("server: [game] -> 30449 message (145 bytes) failureFlags=0 item=sword_superior");
+				Assert.Single(run.Lines("inventoryType=general inventory=1003,1001 (30 slots)"));
+				Assert.Single(run.Lines("gold=900 platinum=40"));
+				System.Threading.Thread.Sleep(2000); // the collect view
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		/// <summary>From the welcome screen to the forge's mode select.</summary>
+		private static HostRun ToTheForge()
 		{
 			var run = HostRun.ToWelcomeScreen(specialEvent: "forge_event");
 			try
@@ -55,19 +80,27 @@ namespace Elrato.Tests.App
 				run.Input("tap 360 550"); // the special event dialog's accept button
 				run.WaitFor("\"mapping\":\"uiForgePanelOpen\"");
 				System.Threading.Thread.Sleep(2000); // the dialog's close animation
-				run.Input("tap 200 1017"); // the forge view's Forge mode
-				System.Threading.Thread.Sleep(1000);
-				run.Input(quality);
-				run.WaitFor("Host: input " + quality);
-				System.Threading.Thread.Sleep(3000); // the bag filtered by the recipe's input
-				run.Input("tap 92 408"); // the sword, into the forge slot
-				System.Threading.Thread.Sleep(1000);
 			}
 			catch
 			{
 				run.Dispose();
 				throw;
 			}
+			return run;
+		}
+
+		/// <summary>From the welcome screen to the forge's item select of a quality (the tap on its button), with the sword in
+		/// the forge slot.</summary>
+		private static HostRun ToTheForgeSlot(string quality)
+		{
+			var run = ToTheForge();
+			run.Input("tap 200 1017"); // the forge view's Forge mode
+			System.Threading.Thread.Sleep(1000);
+			run.Input(quality);
+			run.WaitFor("Host: input " + quality);
+			System.Threading.Thread.Sleep(3000); // the bag filtered by the recipe's input
+			run.Input("tap 92 408"); // the sword, into the forge slot
+			System.Threading.Thread.Sleep(1000);
 			return run;
 		}
 	}
