@@ -4,7 +4,8 @@
 // named by inputOfferName) from the balance, and gives outputItem1 to the bag; the RxCrafting_CraftRecipeResponse
 // carries the new item. A wrong recipe, a missing material or too little currency sets the response's failure flags
 // and changes nothing. An item's evolution (enhancementproperties.csv) buys its missing materials
-// (RxCrafting_PurchaseEvoMaterialRequest) and turns the item into its evolved item (RxCrafting_ItemEvolutionRequest). When the hero enters a map the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type) is sent
+// (RxCrafting_PurchaseEvoMaterialRequest) and turns the item into its evolved item (RxCrafting_ItemEvolutionRequest); a
+// jewel set in an item's socket (RxCrafting_SocketRequest) gives it the jewel's stats. When the hero enters a map the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type) is sent
 // idle, the state in which the forge view offers its modes.
 using System.Linq;
 using game.messages.crafting;
@@ -99,6 +100,53 @@ namespace Server.Game
 				}
 				session.Send(response, "failureFlags=" + flags + (flags == 0u ? " item=" + row["evolveditem"] : ""));
 				return "baseItem=" + id;
+			});
+
+			// Socketing (the enchanting table): each jewel of inputItemGukeys<n> (a socketproperties.csv row of the shape of the
+			// base item's socket n) goes into that socket, its stats into the item's socket attributes, for the
+			// _special_enchanting price of a jewel of its quality; the item comes back in the response.
+			On<RxCrafting_SocketRequest>((session, request) =>
+			{
+				uint id = request.baseItemGukeys.length > 0 ? request.baseItemGukeys[0] : 0u;
+				session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription item);
+				var inputs = new[] { request.inputItemGukeys1, request.inputItemGukeys2, request.inputItemGukeys3, request.inputItemGukeys4 };
+				var jewels = Enumerable.Range(0, 4).Where(n => inputs[n].length > 0).Select(n => (Socket: n, Id: inputs[n][0],
+					Row: session.Player.Items.TryGetValue(inputs[n][0], out var jewel) ? Tables.Rows("socketproperties.csv").FirstOrDefault(r => r["item"] == jewel.summaryInfo.originalName) : null)).ToList();
+				var prices = jewels.Select(j => Store.Offers.FirstOrDefault(o => o.Aisle == "_special_enchanting" && o.Items[0].Item == "special_socket_jewel_" + Tables.Rows("item.csv").First(r => r["name"] == j.Row?["item"])["quality"])).ToList();
+				uint flags = item == null || jewels.Count == 0 ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
+					: jewels.Any(j => j.Row == null || j.Socket >= item.dynamicInfo.socketShapes.length || item.dynamicInfo.socketShapes[j.Socket] != j.Row["shape"]) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
+					: prices.Where(p => p != null).GroupBy(p => p.Currency).Any(g => session.Player.Balances[g.Key] < g.Sum(p => p.Price)) ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
+				var response = new RxCrafting_CraftRecipeResponse { failureFlags = flags, requestedOperation = request.operation, craftType = RxCrafting_CraftRecipeResponse.TYPE_RESOCKET };
+				if (flags == 0u)
+				{
+					var info = item.staticInfo;
+					foreach (var jewel in jewels)
+					{
+						while (info.socketShardNames.length <= jewel.Socket)
+						{
+							info.socketShardNames.push(string.Empty);
+							info.socketAttributeNames.push("none");
+							info.socketAttributeMagnitudes.push(0);
+							info.socketAttributeNames2.push("none");
+							info.socketAttributeMagnitudes2.push(0);
+							info.socketShardExperience.push(0);
+						}
+						info.socketShardNames[jewel.Socket] = jewel.Row["item"];
+						info.socketAttributeNames[jewel.Socket] = jewel.Row["stat1"];
+						info.socketAttributeMagnitudes[jewel.Socket] = double.Parse(jewel.Row["stat1percent"]);
+						info.socketAttributeNames2[jewel.Socket] = jewel.Row["stat2"];
+						info.socketAttributeMagnitudes2[jewel.Socket] = double.Parse(jewel.Row["stat2percent"]);
+						session.Take(jewel.Id);
+					}
+					foreach (var price in prices.Where(p => p != null))
+						session.Player.Balances[price.Currency] -= (int)price.Price;
+					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = item }, "gukey=" + id + " sockets=" + string.Join(",", jewels.Select(j => j.Row["item"])));
+					response.updatedItemDesc = item;
+					response.updatedItemSlotIndex = (uint)System.Array.IndexOf(session.Player.Bag, id);
+					session.SendBalances();
+				}
+				session.Send(response, "failureFlags=" + flags);
+				return "baseItem=" + id + " jewels=" + string.Join(",", jewels.Select(j => j.Id));
 			});
 
 			HeroEntered += session =>

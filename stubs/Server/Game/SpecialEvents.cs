@@ -1,7 +1,8 @@
 // Stands in for the game server's special events (game.messages.specialevents) and the panel times it keeps
-// (game.messages.persist). The server's schedule holds, when --special-event forge_event names it, the forge event, running from an hour ago for a day; its
-// announcement (announcement_id forge_event, the showpaneltimes.csv row the client's timed dialogs show in the town) sends
-// the player to the forge (announcedialog_id inventory, context forge). When the hero enters a map the player's panel
+// (game.messages.persist). The server's schedule holds, when --special-event forge_event (enchanting_event) names it, the forge
+// (enchanting) event, running from an hour ago for a day; its announcement (announcement_id the event's, the showpaneltimes.csv
+// row the client's timed dialogs show in the town) sends the player to the forge (announcedialog_id inventory, context forge;
+// the enchanting table: context enchanting). When the hero enters a map the player's panel
 // times (RxPersist_ShowPanelTimes: when each timed dialog was last shown, kept from RxPersist_PanelShown) and the schedule
 // (RxSpecialEvents_EventScheduleUpdate) are sent.
 using System;
@@ -18,7 +19,7 @@ namespace Server.Game
 
 	internal sealed partial class GameSession
 	{
-		/// <summary>The special event the schedule runs (Settings.SpecialEvent): the forge event, or none.</summary>
+		/// <summary>The special event the schedule runs (Settings.SpecialEvent): the forge or the enchanting event, or none.</summary>
 		public static string SpecialEvent;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
@@ -41,20 +42,21 @@ namespace Server.Game
 			HeroEntered += session =>
 			{
 				session.Send(session.Player.PanelTimes, "panelTimes=" + session.Player.PanelTimes.panelTimes.length);
-				if (SpecialEvent != "forge_event")
+				string context = SpecialEvent == "forge_event" ? "forge" : SpecialEvent == "enchanting_event" ? "enchanting" : null;
+				if (context == null)
 					return;
 				double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 				var update = new RxSpecialEvents_EventScheduleUpdate();
 				update.events.push(new RxSpecialEvent_EventScheduleData
 				{
-					eventId = "forge_event", startDate = now - 3600000, endDate = now + 86400000, announcement_id = "forge_event",
-					announceheader_id = "special_event_forge_title", announcedetail_id = "special_event_forge_description", announceimage = "",
-					announceaccept_id = "special_event_forge_accept", announceclose_id = "special_event_close",
-					announcedialog_id = "inventory", announcedialog_context = "forge", eventTags = "", notificationGroup = "",
+					eventId = SpecialEvent, startDate = now - 3600000, endDate = now + 86400000, announcement_id = SpecialEvent,
+					announceheader_id = "special_event_" + context + "_title", announcedetail_id = "special_event_" + context + "_description", announceimage = "",
+					announceaccept_id = "special_event_" + context + "_accept", announceclose_id = "special_event_close",
+					announcedialog_id = "inventory", announcedialog_context = context, eventTags = "", notificationGroup = "",
 					feature_dialog_bonusid = "", statusMessageId = "", gate_mission = "", eventCurrency = "", faqtitle = "", faqdescription = "",
 					toasterIcon = "", toasterType = ""
 				});
-				session.Send(update, "events=forge_event (inventory/forge)");
+				session.Send(update, "events=" + SpecialEvent + " (inventory/" + context + ")");
 			};
 		}
 	}

@@ -15,7 +15,7 @@ namespace Elrato.Tests.App
 		{
 			using (var run = ToTheForgeSlot("tap 200 1067")) // Fine: the recipe of forgeCraftingRowGood
 			{
-				run.Input("tap 533 1090"); // Craft
+				run.Input("tap 533 1123"); // Craft
 				run.WaitForAny("server: [game] <- 60634 message (63 bytes) recipeId=1 operation=0 input1=1000"); // logged after its answer
 				Assert.Single(run.Lines("-> 30449 message (137 bytes) recipeId=1 failureFlags=0 item=sword_good"));
 				Assert.Single(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
@@ -29,9 +29,9 @@ namespace Elrato.Tests.App
 		[Fact]
 		public void Forge_TooLittleGold_ShowsTheBuyGoldDialog()
 		{
-			using (var run = ToTheForgeSlot("tap 533 1067")) // Superior
+			using (var run = ToTheForgeSlot("tap 533 1123")) // Superior
 			{
-				run.Input("tap 533 1090"); // Craft
+				run.Input("tap 533 1123"); // Craft
 				run.WaitForAny("purchase_dialogs_3d.bjson");
 				System.Threading.Thread.Sleep(2000);
 				Assert.Empty(run.Lines("<- 60634"));
@@ -52,12 +52,12 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(3000); // the bag filtered to the items that evolve
 				run.Input("tap 92 408"); // the sword, into the template slot
 				System.Threading.Thread.Sleep(1000);
-				run.Input("tap 533 1057"); // Fill: the missing materials
+				run.Input("tap 533 1123"); // Fill: the missing materials
 				run.WaitForAny("server: [game] <- 7516 message (42 bytes) baseItemName=sword ingredientToBuy=ore");
 				Assert.Single(run.Lines("item=ore quantity=2"));
 				Assert.Single(run.Lines("gold=1000 platinum=40"));
 				System.Threading.Thread.Sleep(1000);
-				run.Input("tap 533 1167"); // Evolve
+				run.Input("tap 533 1227"); // Evolve
 				run.WaitForAny("server: [game] -> 30449 message (145 bytes) failureFlags=0 item=sword_superior");
 				Assert.Single(run.Lines("inventoryType=general inventory=1003,1001 (30 slots)"));
 				Assert.Single(run.Lines("gold=900 platinum=40"));
@@ -66,20 +66,45 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		/// <summary>From the welcome screen to the forge's mode select.</summary>
-		private static HostRun ToTheForge()
+		// The enchanting event's announcement opens the enchanting table (RxEnchantingView, 3d_enchanting_3d.json); Socket
+		// filters the bag to the items with sockets (the sword: item.csv numSockets 1) and takes the sword as the base; the
+		// bag's Store button (the inventory pod's goToStoreButton, in the store mode the table sets) opens the shop on its
+		// enchanting aisle, where the ruby is bought with gold.
+		[Fact]
+		public void EnchantingEvent_SocketView_BuysAJewelAtTheStore()
 		{
-			var run = HostRun.ToWelcomeScreen(specialEvent: "forge_event");
+			using (var run = ToTheForge("enchanting_event"))
+			{
+				run.Input("tap 200 1017"); // Socket
+				System.Threading.Thread.Sleep(3000); // the bag filtered to the items with sockets
+				run.Input("tap 92 408"); // the sword, the base item
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 183 900"); // Store
+				run.WaitForAny("combined_shop_3d.bjson");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 188 567"); // the enchanting aisle's ruby
+				run.WaitForAny("server: [game] <- 45377 message (44 bytes) offerId=enchanting_jewel_ruby"); // logged after its answer
+				Assert.Single(run.Lines("gukey=1002 item=jewel_ruby quantity=1"));
+				Assert.Single(run.Lines("gold=900 platinum=50"));
+				Assert.Single(run.Lines("offerId=enchanting_jewel_ruby response=RESPONSE_SUCCESS"));
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		/// <summary>From the welcome screen to the mode select of the forge (of the enchanting table: enchanting_event).</summary>
+		private static HostRun ToTheForge(string specialEvent = "forge_event")
+		{
+			var run = HostRun.ToWelcomeScreen(specialEvent: specialEvent);
 			try
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("GameState = rendering", 60);
-				run.WaitFor("server: [game] <- 32535 message (16 bytes) id=forge_event isHudToaster=False count=1");
+				run.WaitFor("server: [game] <- 32535 message (" + (specialEvent.Length + 5) + " bytes) id=" + specialEvent + " isHudToaster=False count=1");
 				run.WaitForAny("special_event_dialog_3d.bjson");
 				System.Threading.Thread.Sleep(2000); // its show animation
 				run.Input("tap 360 550"); // the special event dialog's accept button
-				run.WaitFor("\"mapping\":\"uiForgePanelOpen\"");
-				System.Threading.Thread.Sleep(2000); // the dialog's close animation
+				run.WaitForAny("3d_" + (specialEvent == "forge_event" ? "forge" : "enchanting") + "_3d.bjson");
+				System.Threading.Thread.Sleep(3000); // the dialog's close animation
 			}
 			catch
 			{
