@@ -66,27 +66,35 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// The enchanting event's announcement opens the enchanting table (RxEnchantingView, 3d_enchanting_3d.json); Socket
-		// filters the bag to the items with sockets (the sword: item.csv numSockets 1) and takes the sword as the base; the
-		// bag's Store button (the inventory pod's goToStoreButton, in the store mode the table sets) opens the shop on its
-		// enchanting aisle, where the ruby is bought with gold.
+		// The enchanting event's announcement opens the enchanting table (RxEnchantingView, 3d_enchanting_3d.json). The bag's
+		// Store button (the inventory pod's goToStoreButton, in the store mode the table sets) opens the shop on its enchanting
+		// aisle, where a ruby is bought; back at the table, Socket filters the bag to the items with sockets (the sword: item.csv
+		// numSockets 1, a triangle), the sword is the base, the ruby (a triangle jewel) goes to its socket and Socket sets it.
 		[Fact]
-		public void EnchantingEvent_SocketView_BuysAJewelAtTheStore()
+		public void EnchantingEvent_SocketsAJewelBoughtAtTheStore()
 		{
 			using (var run = ToTheForge("enchanting_event"))
 			{
-				run.Input("tap 200 1017"); // Socket
-				System.Threading.Thread.Sleep(3000); // the bag filtered to the items with sockets
-				run.Input("tap 92 408"); // the sword, the base item
-				System.Threading.Thread.Sleep(1000);
 				run.Input("tap 183 900"); // Store
 				run.WaitForAny("combined_shop_3d.bjson");
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 188 567"); // the enchanting aisle's ruby
 				run.WaitForAny("server: [game] <- 45377 message (44 bytes) offerId=enchanting_jewel_ruby"); // logged after its answer
 				Assert.Single(run.Lines("gukey=1002 item=jewel_ruby quantity=1"));
-				Assert.Single(run.Lines("gold=900 platinum=50"));
-				Assert.Single(run.Lines("offerId=enchanting_jewel_ruby response=RESPONSE_SUCCESS"));
+				run.Input("back"); // the shop closes to the enchanting table
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 200 1017"); // Socket
+				System.Threading.Thread.Sleep(3000); // the bag filtered to the items with sockets
+				run.Input("tap 92 408"); // the sword, the base item
+				System.Threading.Thread.Sleep(2000); // the bag filtered to its jewels
+				run.Input("tap 92 408"); // the ruby, into the socket
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1123"); // Socket
+				run.WaitForAny("server: [game] <- 65363 message (71 bytes) baseItem=1000 jewels=1002"); // logged after its answer
+				Assert.Single(run.Lines("gukey=1000 sockets=jewel_ruby"));
+				Assert.Single(run.Lines("gold=850 platinum=50")); // 100 for the ruby, 50 to set it
+				Assert.Single(run.Lines("-> 30449 message (170 bytes) failureFlags=0"));
+				System.Threading.Thread.Sleep(2000); // the collect view
 				Assert.Empty(run.Errors);
 			}
 		}
