@@ -7,25 +7,134 @@ namespace Elrato.Tests.App
 		// The forge event of the server's schedule: entering the town, the client's timed dialogs show its announcement
 		// (showpaneltimes.csv row forge_event, the special event dialog, web/special_event_dialog_3d.json: its accept button
 		// at 116,300 of the 432x768 stage) and tell the server it was shown; its accept button opens the forge, a view of
-		// the inventory panel, whose Forge and Fine buttons lead to the recipe's item select with no error.
+		// the inventory panel (3d_forge_3d.json: its views below the inventory pod). Forge and Fine lead to the recipe's item
+		// select; the sword in the bag's first cell goes to the forge slot and Craft turns it and the recipe's gold into
+		// the Fine Sword.
 		[Fact]
-		public void ForgeEvent_OpensTheForge()
+		public void ForgeEvent_CraftsTheRecipe()
 		{
-			using (var run = HostRun.ToWelcomeScreen(specialEvent: "forge_event"))
+			using (var run = ToTheForgeSlot("tap 200 1067")) // Fine: the recipe of forgeCraftingRowGood
+			{
+				run.Input("tap 533 1123"); // Craft
+				run.WaitForAny("server: [game] <- 60634 message (63 bytes) recipeId=1 operation=0 input1=1000"); // logged after its answer
+				Assert.Single(run.Lines("-> 30449 message (137 bytes) recipeId=1 failureFlags=0 item=sword_good"));
+				Assert.Single(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
+				Assert.Single(run.Lines("gold=900 platinum=50"));
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The Superior recipe (forgeCraftingRowSuperior) costs 5000 gold, more than the hero has: Craft opens the buy-gold
+		// dialog (purchase_dialogs) and sends nothing; the sword stays in the bag.
+		[Fact]
+		public void Forge_TooLittleGold_ShowsTheBuyGoldDialog()
+		{
+			using (var run = ToTheForgeSlot("tap 533 1123")) // Superior
+			{
+				run.Input("tap 533 1123"); // Craft
+				run.WaitForAny("purchase_dialogs_3d.bjson");
+				System.Threading.Thread.Sleep(2000);
+				Assert.Empty(run.Lines("<- 60634"));
+				Assert.Empty(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The forge's evolution (its Evolve mode): the sword (enhancementproperties.csv: it evolves into the Superior Sword with
+		// two ores and 100 gold) goes to the template slot; the bag has no ore, so Fill buys the two at the _special_itemfusion
+		// price (5 gems each), and Evolve turns the sword and the ores into the Superior Sword.
+		[Fact]
+		public void Forge_Evolution_BuysTheMaterialsAndEvolves()
+		{
+			using (var run = ToTheForge())
+			{
+				run.Input("tap 200 1230"); // Evolve
+				System.Threading.Thread.Sleep(3000); // the bag filtered to the items that evolve
+				run.Input("tap 92 408"); // the sword, into the template slot
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1123"); // Fill: the missing materials
+				run.WaitForAny("server: [game] <- 7516 message (42 bytes) baseItemName=sword ingredientToBuy=ore");
+				Assert.Single(run.Lines("item=ore quantity=2"));
+				Assert.Single(run.Lines("gold=1000 platinum=40"));
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1227"); // Evolve
+				run.WaitForAny("server: [game] -> 30449 message (145 bytes) failureFlags=0 item=sword_superior");
+				Assert.Single(run.Lines("inventoryType=general inventory=1003,1001 (30 slots)"));
+				Assert.Single(run.Lines("gold=900 platinum=40"));
+				System.Threading.Thread.Sleep(2000); // the collect view
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The enchanting event's announcement opens the enchanting table (RxEnchantingView, 3d_enchanting_3d.json). The bag's
+		// Store button (the inventory pod's goToStoreButton, in the store mode the table sets) opens the shop on its enchanting
+		// aisle, where a ruby is bought; back at the table, Socket filters the bag to the items with sockets (the sword: item.csv
+		// numSockets 1, a triangle), the sword is the base, the ruby (a triangle jewel) goes to its socket and Socket sets it.
+		[Fact]
+		public void EnchantingEvent_SocketsAJewelBoughtAtTheStore()
+		{
+			using (var run = ToTheForge("enchanting_event"))
+			{
+				run.Input("tap 183 900"); // Store
+				run.WaitForAny("combined_shop_3d.bjson");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 188 567"); // the enchanting aisle's ruby
+				run.WaitForAny("server: [game] <- 45377 message (44 bytes) offerId=enchanting_jewel_ruby"); // logged after its answer
+				Assert.Single(run.Lines("gukey=1002 item=jewel_ruby quantity=1"));
+				run.Input("back"); // the shop closes to the enchanting table
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 200 1017"); // Socket
+				System.Threading.Thread.Sleep(3000); // the bag filtered to the items with sockets
+				run.Input("tap 92 408"); // the sword, the base item
+				System.Threading.Thread.Sleep(2000); // the bag filtered to its jewels
+				run.Input("tap 92 408"); // the ruby, into the socket
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1123"); // Socket
+				run.WaitForAny("server: [game] <- 65363 message (71 bytes) baseItem=1000 jewels=1002"); // logged after its answer
+				Assert.Single(run.Lines("gukey=1000 sockets=jewel_ruby"));
+				Assert.Single(run.Lines("gold=850 platinum=50")); // 100 for the ruby, 50 to set it
+				Assert.Single(run.Lines("-> 30449 message (170 bytes) failureFlags=0"));
+				System.Threading.Thread.Sleep(2000); // the collect view
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		/// <summary>From the welcome screen to the mode select of the forge (of the enchanting table: enchanting_event).</summary>
+		private static HostRun ToTheForge(string specialEvent = "forge_event")
+		{
+			var run = HostRun.ToWelcomeScreen(specialEvent: specialEvent);
+			try
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("GameState = rendering", 60);
-				run.WaitFor("server: [game] <- 32535 message (16 bytes) id=forge_event isHudToaster=False count=1");
+				run.WaitFor("server: [game] <- 32535 message (" + (specialEvent.Length + 5) + " bytes) id=" + specialEvent + " isHudToaster=False count=1");
 				run.WaitForAny("special_event_dialog_3d.bjson");
 				System.Threading.Thread.Sleep(2000); // its show animation
 				run.Input("tap 360 550"); // the special event dialog's accept button
-				run.WaitFor("\"mapping\":\"uiForgePanelOpen\"");
-				run.Input("tap 200 400"); // the forge view's Forge mode
-				run.Input("tap 200 433"); // Fine: the recipe of forgeCraftingRowGood
-				run.WaitFor("Host: input tap 200 433");
-				System.Threading.Thread.Sleep(3000);
-				Assert.Empty(run.Errors);
+				run.WaitForAny("3d_" + (specialEvent == "forge_event" ? "forge" : "enchanting") + "_3d.bjson");
+				System.Threading.Thread.Sleep(3000); // the dialog's close animation
 			}
+			catch
+			{
+				run.Dispose();
+				throw;
+			}
+			return run;
+		}
+
+		/// <summary>From the welcome screen to the forge's item select of a quality (the tap on its button), with the sword in
+		/// the forge slot.</summary>
+		private static HostRun ToTheForgeSlot(string quality)
+		{
+			var run = ToTheForge();
+			run.Input("tap 200 1017"); // the forge view's Forge mode
+			System.Threading.Thread.Sleep(1000);
+			run.Input(quality);
+			run.WaitFor("Host: input " + quality);
+			System.Threading.Thread.Sleep(3000); // the bag filtered by the recipe's input
+			run.Input("tap 92 408"); // the sword, into the forge slot
+			System.Threading.Thread.Sleep(1000);
+			return run;
 		}
 	}
 }
