@@ -140,11 +140,19 @@ namespace Host
 			}
 		}
 
+		/// <summary>Hands the touch to the activity; after a finger's lift waits (at most a second) until the app has run a frame
+		/// with it, so that the next line's touch does not come in the same frame (on a device the finger is up in between).</summary>
 		static void Touch(MotionEventActions action, float x, float y)
 		{
 			long now = Environment.TickCount64;
 			MotionEvent touch = MotionEvent.Obtain(now, now, action, x, y, MetaKeyStates.None);
 			OnMainThread(() => s_activity.DispatchTouchEvent(touch));
+			if (action == MotionEventActions.Up)
+			{
+				var framed = new ManualResetEventSlim();
+				OnMainThread(() => OnMainThread(framed.Set));
+				framed.Wait(1000);
+			}
 		}
 
 		/// <summary>Types the text into the focused text field a key at a time, each over the selection, then presses done.</summary>

@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using game.messages.abilities;
 using game.messages.quest;
 using game.messages.simulation;
 
@@ -64,6 +65,8 @@ namespace Server.Game
 			{
 				session.Player.HeroHealth = HeroHealthMax;
 				session.CreateMonsters();
+				if (session.Player.Monsters.Count > 0)
+					session.SendAbilities();
 			};
 			On<RxSimulation_PlayerInputMessage>((session, input) =>
 			{
@@ -176,6 +179,33 @@ namespace Server.Game
 			if (Player.Monsters.Count == 0)
 				Send(new RxQuest_LevelComplete { status = RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
 					"map=" + Player.Map + " complete (its last monster dead)");
+		}
+
+		/// <summary>The hero's abilities where it fights (a level map; in the town the action bar stays empty): rank 1 of each
+		/// knight skill of skills.csv (skill ids count its rows from 1), on the action bar's skill slots (from 4) as the ability of
+		/// that rank (abilities.csv `name*01`); the consumable slots (0-3) and the rest empty.</summary>
+		private void SendAbilities()
+		{
+			var skills = Tables.Rows("skills.csv");
+			var message = new RxAbilities_StateMessage { playerIndex = PlayerIndex };
+			message.rankFromPoints.push(0);
+			message.rankFromItems.push(0);
+			foreach (var skill in skills)
+			{
+				message.rankFromPoints.push(skill["className"] == "knight" ? 1 : 0);
+				message.rankFromItems.push(0);
+			}
+			var abilities = skills.Where(skill => skill["className"] == "knight").Select(skill => skill["name"] + "*01").ToList();
+			for (int slot = 0; slot < RxAbilities_StateMessage.NUM_ABILITY_SLOTS; slot++)
+			{
+				string ability = slot >= 4 && slot - 4 < abilities.Count ? abilities[slot - 4] : null;
+				message.actionBar.push(new RxAbilities_ActionBarEntry
+				{
+					type = ability == null ? RxAbilities_ActionBarEntry.TYPE_INVALID : RxAbilities_ActionBarEntry.TYPE_ABILITY,
+					flags = ability == null ? 0 : RxAbilities_ActionBarEntry.FLAG_EQUIPMENT_PREREQUISITES_MET, actionName = ability ?? string.Empty,
+				});
+			}
+			Send(message, "playerIndex=" + PlayerIndex + " actionBar=" + string.Join(",", abilities));
 		}
 
 		/// <summary>Drops the stand-in's loot at the hero's feet: an item actor on the hero's node (its amount in level).</summary>

@@ -40,7 +40,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("map=b01m001 complete", 10);
 				// The level complete dialog shows its close button after 2.5 s; the town then loads.
 				int rendered = run.Lines("GameState = rendering").Count;
-				TapUntil(run, "tap 360 1220", "<- 20030 message (9 bytes) mapName=b01mhub");
+				TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
 				for (int i = 0; i < 60 && run.Lines("GameState = rendering").Count == rendered; i++)
 					System.Threading.Thread.Sleep(1000);
 				Assert.NotEqual(rendered, run.Lines("GameState = rendering").Count);
@@ -65,6 +65,26 @@ namespace Elrato.Tests.App
 				run.WaitForAny("actorId=1000 item=potion dropped at node 2", 10);
 				TapUntil(run, "tap 128 1010", "-> 54776 message (5 bytes) actorId=1000 response=0");
 				run.WaitForAny("inventoryType=general inventory=1000,1001,1002 ", 5);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// In the dungeon the hero's action bar holds its class's skill (skills.csv knightSlam, on the bar as abilities.csv
+		// knightSlam*01): a tap on its slot (the bar's first skill slot) selects it, and the next attack on the grunt uses it
+		// with its damage (100: the grunt dies at the first hit).
+		[Fact]
+		public void TheActionBarsSkill_Selected_StrikesTheGruntWithItsDamage()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.PlayToTheDungeon();
+				run.WaitForAny("spawner=Grunt character=grunt health=100");
+				run.WaitForAny("-> 58974 message (66 bytes) playerIndex=0 actionBar=knightSlam*01");
+				System.Threading.Thread.Sleep(6000); // the slot lays out its skill (no log line tells)
+				run.Input("tap 610 1230");
+				TapUntil(run, "tap 384 1055", "buttonName=2 actorId=100 abilityId=5");
+				run.WaitForAny("actorId=1 strikes actorId=100 damage=100", 10);
+				run.WaitForAny("actorId=100 health=0/100", 10);
 				Assert.Empty(run.Errors);
 			}
 		}

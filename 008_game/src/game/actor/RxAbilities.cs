@@ -674,6 +674,7 @@ namespace game.actor
 				
 				flash.utils.Dictionary runesForSkill = RxAbilitiesForPlayer.GetSkillTreeForClass(player.GetPlayerClass()).GetRuneItemsForSkill(skillName);
 				
+				if (runesForSkill != null)
 				foreach (object runeKey in runesForSkill.Keys)
 				{
 					string runeItemName = PSConverter.ToString(runeKey);

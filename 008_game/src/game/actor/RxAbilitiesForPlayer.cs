@@ -56,7 +56,7 @@ namespace game.actor{
                 playerSubclassIdentifierString = row["subclassName"];
                 if (playerClassIdentifierString == null || row.reqStats == null || row.reqLevel == null)
                     continue;
-                else if ((row.reqLevel > maxSkillLvlAllowed) || (row.reqLevel > 29 && !isEliteSkillsActive)) {
+                else if ((PSConverter.ToInt(row.reqLevel) > maxSkillLvlAllowed) || (PSConverter.ToInt(row.reqLevel) > 29 && !isEliteSkillsActive)) {
                     continue;
                 }
                 uint   playerClass = RxPlayerClassUtils.GetPlayerClassForItemCSVIdentifier(playerClassIdentifierString);
@@ -80,7 +80,7 @@ namespace game.actor{
                     else
                         data = ((dynamic)s_skillTrees)[playerSubclassIdentifierString] as RxSkillTreeData;
                 }
-                data.AddAbility((string)row.name, (int)row.reqStats, (int)row.reqLevel, (string)row.type);
+                data.AddAbility((string)row.name, PSConverter.ToInt(row.reqStats), PSConverter.ToInt(row.reqLevel), (string)row.type);
             }
 		}
 		

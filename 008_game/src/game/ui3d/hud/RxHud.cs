@@ -670,6 +670,8 @@ namespace game.ui3d.hud
 					{
 						m_actionBar.parent.removeChild(m_actionBar);
 						RxUI3DStage.instance.AddElementToLayer(m_actionBar, 5);
+						// Out of the HUD its resize no longer reaches the HUD's bounds: the HUD lays out again on it, as on the buff panel's.
+						m_actionBar.addEventListener("resize", OnBuffPanelResized, false, 0, true);
 					}
 					if (m_hudToasterContainer != null)
 					{
