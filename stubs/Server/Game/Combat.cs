@@ -3,7 +3,8 @@
 // (RxSimulation_CreateActorMessage), at full health, where the map's layout.xml places their spawner (the client takes
 // the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage, BUTTON_ATTACK) takes the damage of the
 // ability it used (its abilities.csv row's damage) off its health: the attack (RxSimulation_QueueAttackMessage, whose
-// damage the client shows as combat text over the monster), then the health (RxSimulation_ActorHealthUpdateMessage,
+// damage the client shows as combat text over the monster; a skill's ability also puts its buff on the hero,
+// RxSimulation_ActorBuffUpdate), then the health (RxSimulation_ActorHealthUpdateMessage,
 // which alone carries a health state); at no health it dies (the client reads its death from that update) and the hero is
 // awarded its experience (RxSimulation_HeroAwardedXP), then the hero's experience and level (RxSimulation_ActorStateMessage
 // xpEvent; a new level of experience.csv first gets RxSimulation_PlayerLevelUpMessage). A monster that lives on strikes back at the hero
@@ -55,6 +56,8 @@ namespace Server.Game
 		private const string LootItem = "potion";
 		private const int FirstLootId = 1000;
 		private const double LootHeight = 40, LootSpeed = 300;
+		/// <summary>How long a skill's buff lasts on the hero (no table holds it).</summary>
+		private const double BuffSeconds = 30;
 		private uint m_healthStateId;
 		private int m_lootDropped;
 
@@ -142,7 +145,8 @@ namespace Server.Game
 			if (!Player.Monsters.TryGetValue(actorId, out health))
 				return;
 			// Ability ids count abilities.csv's rows from 1.
-			double damage = double.Parse(Tables.Rows("abilities.csv")[(int)abilityId - 1]["damage"]);
+			var ability = Tables.Rows("abilities.csv")[(int)abilityId - 1];
+			double damage = double.Parse(ability["damage"]);
 			health = System.Math.Max(0, health - damage);
 			Send(new RxSimulation_QueueAttackMessage
 			{
@@ -150,6 +154,14 @@ namespace Server.Game
 				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, pathHitTime = 0, baseDamageToTarget = damage,
 				actualDamageToTarget = damage, actualThornsDamageToAttacker = 0, attackAbilityId = abilityId,
 			}, "actorId=" + HeroId + " strikes actorId=" + actorId + " damage=" + damage);
+			// A skill's ability (a rank of skills.csv's skill: `name*01`) puts its buff on the hero.
+			if (ability["name"].Contains('*'))
+				Send(new RxSimulation_ActorBuffUpdate
+				{
+					operation = RxSimulation_ActorBuffUpdate.OP_APPLY, actorId = HeroId, buffGroupId = "Ability*" + ability["name"], sourceName = ability["name"],
+					stat = RxAbilities_StatType.damageDealt, basicAttackOverride = string.Empty, duplicateGroupId = string.Empty,
+					remainingDuration = BuffSeconds, statBonus = 0, showIcon = 1,
+				}, "actorId=" + HeroId + " buff Ability*" + ability["name"] + " for " + BuffSeconds + " s");
 			SendHealth(actorId, health, MonsterHealth);
 			Player.Monsters[actorId] = health;
 			if (health > 0)
