@@ -114,7 +114,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("actorId=1 health=100/100", 20);
 				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
 				run.WaitForAny("map=b01m001 complete", 10);
-				AccountTests.TapUntil(run, "tap 360 1220", "<- 20030 message (9 bytes) mapName=b01mhub");
+				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
 				run.WaitFor("GameState = rendering", 90);
 				AccountTests.TapUntil(run, "tap 360 857", "operation=1 missionId=unlock_shop slot=0");
 				run.WaitForAny("server: [game] -> 43136 message (18 bytes) missionId=unlock_shop slot=0 result=0");
