@@ -98,6 +98,62 @@ namespace Server.Game
 				session.Send(new RxGuild_MembershipChange { isJoin = 1 }, "isJoin=1");
 				return "name=\"" + request.name + "\" icon=" + request.icon;
 			});
+
+			On<RxGuild_Action>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				if (request.action != RxGuild_ActionType.LEAVE || guild == null)
+					return "action=" + request.action;
+				lock (Guild.All)
+				{
+					guild.Grades.Remove(session.Player.Gukey);
+					if (guild.Grades.Count == 0)
+						Guild.All.Remove(guild);
+					else if (!guild.Grades.ContainsValue(RxGuild_Grade.OWNER))
+						guild.Grades[guild.Grades.OrderByDescending(m => m.Value).First().Key] = RxGuild_Grade.OWNER;
+					session.Player.Guild = null;
+				}
+				session.SendGuildInfo();
+				session.Send(new RxGuild_MembershipChange { isJoin = 0 }, "isJoin=0");
+				return "leave guild=" + guild.Id;
+			});
+
+			// A member's grade changed or the member kicked, as the client's grade allows (RxGuildManager.ChangeGrade):
+			// the owner does all, an officer makes members officers; a new owner makes the old one an officer.
+			On<RxGuild_MemberAction>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				string text = "player=" + request.player + " action=" + request.action;
+				uint target;
+				if (guild == null || request.player == session.Player.Gukey || !guild.Grades.TryGetValue(request.player ?? "", out target))
+					return text + " refused";
+				uint grade = guild.Grades[session.Player.Gukey];
+				bool allowed = grade == RxGuild_Grade.OWNER || (grade == RxGuild_Grade.OFFICER && request.action == RxGuild_ClientMemberAction.MAKE_OFFICER && target == RxGuild_Grade.MEMBER);
+				if (!allowed)
+					return text + " refused";
+				lock (Guild.All)
+				{
+					switch ((int)request.action)
+					{
+						case RxGuild_ClientMemberAction.KICK:
+							guild.Grades.Remove(request.player);
+							Player.Get(request.player).Guild = null;
+							break;
+						case RxGuild_ClientMemberAction.MAKE_MEMBER:
+							guild.Grades[request.player] = RxGuild_Grade.MEMBER;
+							break;
+						case RxGuild_ClientMemberAction.MAKE_OFFICER:
+							guild.Grades[request.player] = RxGuild_Grade.OFFICER;
+							break;
+						case RxGuild_ClientMemberAction.MAKE_OWNER:
+							guild.Grades[request.player] = RxGuild_Grade.OWNER;
+							guild.Grades[session.Player.Gukey] = RxGuild_Grade.OFFICER;
+							break;
+					}
+				}
+				session.SendGuildInfo();
+				return text;
+			});
 		}
 	}
 }

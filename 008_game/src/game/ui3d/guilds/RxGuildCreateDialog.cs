@@ -640,7 +640,7 @@ namespace _AS3_RxGuildDialog_1345
 		{
 			if (m_onSelect != null)
 			{
-				m_onSelect.DynamicInvoke();
+				PlayScript.Dynamic.InvokeDelegate(m_onSelect, null);
 			}
 			Transition(true);
 		}
@@ -649,7 +649,7 @@ namespace _AS3_RxGuildDialog_1345
 		{
 			if (m_onUnselect != null)
 			{
-				m_onUnselect.DynamicInvoke();
+				PlayScript.Dynamic.InvokeDelegate(m_onUnselect, null);
 			}
 			Transition(false);
 		}

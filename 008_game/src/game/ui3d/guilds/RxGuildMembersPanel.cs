@@ -7,6 +7,7 @@ using game.ui3d.guilds.controls;
 using playscript;
 using PlayScript.Expando;
 using game.core;
+using game.ui.data;
 
 namespace game.ui3d.guilds
 {
@@ -17,14 +18,15 @@ namespace game.ui3d.guilds
     {
 		public RxGuildMembersPanel(string symbol) : base(symbol)
 		{
+			m_content = new RxArrayCollection(m_memberData);
 		}
 
 
-		private Vector<game.messages.guild.RxGuild_Member> m_memberData;
+		private Vector<game.messages.guild.RxGuild_Member> m_memberData = new Vector<game.messages.guild.RxGuild_Member>();
 
 		private RxGridHeaderButton m_timerLabel;
 
-		private Vector<RxGridHeaderButton> m_headerButtons;
+		private Vector<RxGridHeaderButton> m_headerButtons = new Vector<RxGridHeaderButton>();
 
 		private RxGridHeaderButton m_selectedHeader;
 
@@ -36,6 +38,12 @@ namespace game.ui3d.guilds
 		private bool m_isSortDescending = false;
 
 		#endregion
+
+		protected override void OnAddedToStage()
+		{
+			base.OnAddedToStage();
+			RxGuildManager.instance.addEventListener("member_list_update", new Action<object>(this.Refresh), false, 0, false);
+		}
 
 		protected override void OnRemovedFromStage()
 		{
