@@ -118,6 +118,29 @@ namespace Server.Game
 				return "leave guild=" + guild.Id;
 			});
 
+			// The players invited stand in for themselves: each one in no guild accepts at once while the guild has room.
+			On<RxGuild_InviteToGuild>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				var joined = new List<string>();
+				lock (Guild.All)
+				{
+					foreach (string gukey in request.players)
+					{
+						Player invited = Player.Get(gukey);
+						if (guild == null || invited.Guild != null || guild.Grades.Count >= guild.MaxMembers)
+							continue;
+						guild.Grades[gukey] = RxGuild_Grade.MEMBER;
+						invited.Guild = guild;
+						invited.GuildsJoined++;
+						joined.Add(gukey);
+					}
+				}
+				if (joined.Count > 0)
+					session.SendGuildInfo();
+				return "players=" + string.Join(",", request.players) + " joined=" + string.Join(",", joined);
+			});
+
 			// A member's grade changed or the member kicked, as the client's grade allows (RxGuildManager.ChangeGrade):
 			// the owner does all, an officer makes members officers; a new owner makes the old one an officer.
 			On<RxGuild_MemberAction>((session, request) =>
