@@ -118,6 +118,46 @@ namespace Server.Game
 				return "leave guild=" + guild.Id;
 			});
 
+			// Recommendations: the guilds of the run the player is not in that have room and take requests.
+			On<RxGuild_Search>((session, request) =>
+			{
+				var response = new RxGuild_RecommendationResponse();
+				if (request.type == RxGuild_SearchType.SEARCH_RECOMMENDATION)
+					lock (Guild.All)
+						foreach (Guild g in Guild.All.Where(g => g != session.Player.Guild && g.Grades.Count < g.MaxMembers && g.InvitePermissions != RxGuild_InvitePermissions.PRIVATE))
+							response.results.push(g.Id);
+				session.Send(response, "results=" + string.Join(",", response.results));
+				return "type=" + request.type;
+			});
+			On<RxGuild_GuildInfoRequest>((session, request) =>
+			{
+				Guild guild;
+				lock (Guild.All)
+					guild = Guild.All.FirstOrDefault(g => g.Id == request.guildGukey);
+				var response = new RxGuild_GuildInfoResponse { guild = guild?.Summary() ?? new RxGuild_Summary() };
+				session.Send(response, "guild=" + request.guildGukey + (guild == null ? " none" : " name=\"" + guild.Name + "\" members=" + guild.Grades.Count));
+				return "guildGukey=" + request.guildGukey;
+			});
+			// A request to join: the guild's officers stand in for themselves and let a player in no guild in at once while
+			// the guild has room and is not private.
+			On<RxGuild_RequestInvite>((session, request) =>
+			{
+				Guild guild;
+				lock (Guild.All)
+				{
+					guild = Guild.All.FirstOrDefault(g => g.Id == request.guild);
+					if (guild == null || session.Player.Guild != null || guild.Grades.Count >= guild.MaxMembers || guild.InvitePermissions == RxGuild_InvitePermissions.PRIVATE)
+						return "guild=" + request.guild + " refused";
+					guild.Grades[session.Player.Gukey] = RxGuild_Grade.MEMBER;
+					session.Player.Guild = guild;
+					session.Player.GuildsJoined++;
+				}
+				session.SendGuildInfo();
+				session.Send(new RxGuild_NumGuildsJoined { nGuildsJoined = session.Player.GuildsJoined }, "nGuildsJoined=" + session.Player.GuildsJoined);
+				session.Send(new RxGuild_MembershipChange { isJoin = 1 }, "isJoin=1");
+				return "guild=" + request.guild + " joined";
+			});
+
 			// The players invited stand in for themselves: each one in no guild accepts at once while the guild has room.
 			On<RxGuild_InviteToGuild>((session, request) =>
 			{

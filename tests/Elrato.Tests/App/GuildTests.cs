@@ -1,3 +1,4 @@
+using System.Net.Http;
 using System.Threading;
 using Xunit;
 
@@ -48,6 +49,80 @@ namespace Elrato.Tests.App
 				Assert.Single(run.Lines("<- 40862"));
 				Assert.Contains("gold=500", run.Lines("-> 19469")[^1]);
 				run.WaitForAny("I/Adjust: trackEvent 4zziw7");
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// Invites, ranks, promote, kick and leave: Bob, a player the platform holds, becomes the hero's friend (as in
+		// FriendsTests); the guild panel's invite dialog lists him and the game server lets him in at once (member, grade 0);
+		// his row's menu in the members tab makes him an officer (grade 1), then removes him; the leave button and its
+		// caution dialog take the hero out of the guild.
+		[Fact]
+		public void AnInvitedFriend_IsPromotedAndKicked_AndTheHeroLeaves()
+		{
+			const string Bob = "b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0";
+			using (var run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				FriendsTests.Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("RxTextInputProxy", 60);
+				AccountTests.TapUntil(run, "tap 447 423", "friends_3d.bjson");
+				AccountTests.TapUntil(run, "tap 262 953", "add_friend_dialog_3d.bjson");
+				AccountTests.TapUntil(run, "tap 310 607", "GotFocus");
+				run.Input("text Bob");
+				run.WaitFor("OnEditorAction");
+				run.Input("tap 310 810");
+				string invite = run.WaitForAny("[platform] friends invite ", 30);
+				string hero = invite.Substring(invite.IndexOf("friends invite ") + 15, 32);
+				run.WaitForAny("friends of " + hero + " changed");
+				FriendsTests.Post(platform, "v2/player/" + Bob + "/friends/invite/accept", "fromPlayer", hero);
+				run.WaitForAny("numFriends=1", 30);
+				Thread.Sleep(4000);
+				run.Input("back"); // the add-friend dialog, then the friends panel
+				Thread.Sleep(2000);
+				run.Input("back");
+				Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 93 423", "guildpanel_3d.bjson");
+				Thread.Sleep(3000);
+				run.Input("tap 93 998");
+				Thread.Sleep(3000);
+				run.Input("tap 260 548");
+				run.WaitFor("GotFocus");
+				run.Input("text Stone Bears");
+				run.WaitFor("Lost Focus");
+				run.Input("tap 177 873");
+				Thread.Sleep(1500);
+				run.Input("tap 177 873");
+				run.WaitForAny("isJoin=1");
+				Thread.Sleep(4000);
+				run.Input("tap 460 1098"); // invite friends
+				Thread.Sleep(3000);
+				run.Input("tap 360 430"); // Bob's row
+				Thread.Sleep(1500);
+				run.Input("tap 177 873"); // send
+				run.WaitForAny("joined=" + Bob);
+				Assert.Contains(Bob + ":0", run.Lines("-> 62791")[^1]);
+				Thread.Sleep(5000);
+				run.Input("tap 272 240"); // the members tab
+				Thread.Sleep(4000);
+				run.Input("tap 360 480"); // Bob's row: its menu
+				Thread.Sleep(3000);
+				run.Input("tap 650 563"); // make officer
+				run.WaitForAny(Bob + ":1");
+				Thread.Sleep(2000);
+				run.Input("tap 360 480");
+				Thread.Sleep(3000);
+				run.Input("tap 650 397"); // remove
+				run.WaitForAny("action=0");
+				Thread.Sleep(2000);
+				Assert.DoesNotContain(Bob, run.Lines("-> 62791")[^1]);
+				run.Input("tap 93 1090"); // leave
+				Thread.Sleep(2000);
+				run.Input("tap 235 969"); // the caution dialog's accept
+				Assert.Contains("guild=none", run.WaitForAny("player=" + hero + " guild=none"));
+				run.WaitForAny("isJoin=0");
 				Assert.Empty(run.Errors);
 			}
 		}

@@ -8,6 +8,7 @@ using game.actor;
 using game.network;
 using game.messages.guild;
 using game.ui.core;
+using game.ui.data;
 using game.ui3d;
 using game.ui3d.controls;
 using game.ui3d.core;
@@ -29,6 +30,7 @@ namespace game.ui3d.guilds
 		{
 			// m_backFunction is declared in the base class; the back button calls it.
 			m_backFunction = backCallback;
+			m_content = new RxArrayCollection(m_entriesVisible);
 		}
 
 		public const int PAGE_SIZE = 3;
@@ -37,8 +39,8 @@ namespace game.ui3d.guilds
 		RxButton m_prev;
 		RxButton m_next;
 		
-		Vector<RxGuildData> m_entriesVisible;
-		Vector<RxGuildData> m_entries;
+		Vector<RxGuildData> m_entriesVisible = new Vector<RxGuildData>();
+		Vector<RxGuildData> m_entries = new Vector<RxGuildData>();
 
 		bool m_initialRequestSent = false;
 		int m_toLoad = 0;
@@ -51,7 +53,7 @@ namespace game.ui3d.guilds
 			dynamic duplicateFilter = new _Object();
 			foreach(string recGuildId in message.results)
 			{
-				if(!duplicateFilter[recGuildId])
+				if(duplicateFilter[recGuildId] != true)
 				{
 					recGuilds.push(RxGuildData.Request(recGuildId));
 					duplicateFilter[recGuildId] = true;
