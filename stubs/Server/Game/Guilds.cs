@@ -98,6 +98,125 @@ namespace Server.Game
 				session.Send(new RxGuild_MembershipChange { isJoin = 1 }, "isJoin=1");
 				return "name=\"" + request.name + "\" icon=" + request.icon;
 			});
+
+			On<RxGuild_Action>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				if (request.action != RxGuild_ActionType.LEAVE || guild == null)
+					return "action=" + request.action;
+				lock (Guild.All)
+				{
+					guild.Grades.Remove(session.Player.Gukey);
+					if (guild.Grades.Count == 0)
+						Guild.All.Remove(guild);
+					else if (!guild.Grades.ContainsValue(RxGuild_Grade.OWNER))
+						guild.Grades[guild.Grades.OrderByDescending(m => m.Value).First().Key] = RxGuild_Grade.OWNER;
+					session.Player.Guild = null;
+				}
+				session.SendGuildInfo();
+				session.Send(new RxGuild_MembershipChange { isJoin = 0 }, "isJoin=0");
+				return "leave guild=" + guild.Id;
+			});
+
+			// Recommendations: the guilds of the run the player is not in that have room and take requests.
+			On<RxGuild_Search>((session, request) =>
+			{
+				var response = new RxGuild_RecommendationResponse();
+				if (request.type == RxGuild_SearchType.SEARCH_RECOMMENDATION)
+					lock (Guild.All)
+						foreach (Guild g in Guild.All.Where(g => g != session.Player.Guild && g.Grades.Count < g.MaxMembers && g.InvitePermissions != RxGuild_InvitePermissions.PRIVATE))
+							response.results.push(g.Id);
+				session.Send(response, "results=" + string.Join(",", response.results));
+				return "type=" + request.type;
+			});
+			On<RxGuild_GuildInfoRequest>((session, request) =>
+			{
+				Guild guild;
+				lock (Guild.All)
+					guild = Guild.All.FirstOrDefault(g => g.Id == request.guildGukey);
+				var response = new RxGuild_GuildInfoResponse { guild = guild?.Summary() ?? new RxGuild_Summary() };
+				session.Send(response, "guild=" + request.guildGukey + (guild == null ? " none" : " name=\"" + guild.Name + "\" members=" + guild.Grades.Count));
+				return "guildGukey=" + request.guildGukey;
+			});
+			// A request to join: the guild's officers stand in for themselves and let a player in no guild in at once while
+			// the guild has room and is not private.
+			On<RxGuild_RequestInvite>((session, request) =>
+			{
+				Guild guild;
+				lock (Guild.All)
+				{
+					guild = Guild.All.FirstOrDefault(g => g.Id == request.guild);
+					if (guild == null || session.Player.Guild != null || guild.Grades.Count >= guild.MaxMembers || guild.InvitePermissions == RxGuild_InvitePermissions.PRIVATE)
+						return "guild=" + request.guild + " refused";
+					guild.Grades[session.Player.Gukey] = RxGuild_Grade.MEMBER;
+					session.Player.Guild = guild;
+					session.Player.GuildsJoined++;
+				}
+				session.SendGuildInfo();
+				session.Send(new RxGuild_NumGuildsJoined { nGuildsJoined = session.Player.GuildsJoined }, "nGuildsJoined=" + session.Player.GuildsJoined);
+				session.Send(new RxGuild_MembershipChange { isJoin = 1 }, "isJoin=1");
+				return "guild=" + request.guild + " joined";
+			});
+
+			// The players invited stand in for themselves: each one in no guild accepts at once while the guild has room.
+			On<RxGuild_InviteToGuild>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				var joined = new List<string>();
+				lock (Guild.All)
+				{
+					foreach (string gukey in request.players)
+					{
+						Player invited = Player.Get(gukey);
+						if (guild == null || invited.Guild != null || guild.Grades.Count >= guild.MaxMembers)
+							continue;
+						guild.Grades[gukey] = RxGuild_Grade.MEMBER;
+						invited.Guild = guild;
+						invited.GuildsJoined++;
+						joined.Add(gukey);
+					}
+				}
+				if (joined.Count > 0)
+					session.SendGuildInfo();
+				return "players=" + string.Join(",", request.players) + " joined=" + string.Join(",", joined);
+			});
+
+			// A member's grade changed or the member kicked, as the client's grade allows (RxGuildManager.ChangeGrade):
+			// the owner does all, an officer makes members officers; a new owner makes the old one an officer.
+			On<RxGuild_MemberAction>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				string text = "player=" + request.player + " action=" + request.action;
+				uint target;
+				if (guild == null || request.player == session.Player.Gukey || !guild.Grades.TryGetValue(request.player ?? "", out target))
+					return text + " refused";
+				uint grade = guild.Grades[session.Player.Gukey];
+				bool allowed = grade == RxGuild_Grade.OWNER || (grade == RxGuild_Grade.OFFICER && request.action == RxGuild_ClientMemberAction.MAKE_OFFICER && target == RxGuild_Grade.MEMBER);
+				if (!allowed)
+					return text + " refused";
+				lock (Guild.All)
+				{
+					switch ((int)request.action)
+					{
+						case RxGuild_ClientMemberAction.KICK:
+							guild.Grades.Remove(request.player);
+							Player.Get(request.player).Guild = null;
+							break;
+						case RxGuild_ClientMemberAction.MAKE_MEMBER:
+							guild.Grades[request.player] = RxGuild_Grade.MEMBER;
+							break;
+						case RxGuild_ClientMemberAction.MAKE_OFFICER:
+							guild.Grades[request.player] = RxGuild_Grade.OFFICER;
+							break;
+						case RxGuild_ClientMemberAction.MAKE_OWNER:
+							guild.Grades[request.player] = RxGuild_Grade.OWNER;
+							guild.Grades[session.Player.Gukey] = RxGuild_Grade.OFFICER;
+							break;
+					}
+				}
+				session.SendGuildInfo();
+				return text;
+			});
 		}
 	}
 }
