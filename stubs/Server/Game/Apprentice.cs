@@ -5,7 +5,8 @@
 // its reward item (rewardItem, "count name" or "name") and adds its xpValue to the apprentice's experience, a level up
 // (RxOfflineProgression_ApprenticeLevelUp) at every ApprenticeXPToLevel; a quest made available (the client asks once none
 // is available or in progress) is so. Each answer is the whole state again; a request the state doesn't allow changes
-// nothing.
+// nothing. Its clock is moved by the console's time offset (Console.cs's Now). The console's awardApprenticeXP adds
+// experience, apprenticeQuestReset makes the quests again from the start.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,13 +33,8 @@ namespace Server.Game
 		{
 			HeroEntered += session =>
 			{
-				Player player = session.Player;
-				if (player.ApprenticeQuests.Count == 0)
-				{
-					foreach (var row in Tables.Rows("offlineprogression.csv"))
-						player.ApprenticeQuests.Add((row["id"], player.ApprenticeQuests.Count == 0 ? "available" : "unavailable", double.NaN));
-					player.ApprenticeQuestsMade = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-				}
+				if (session.Player.ApprenticeQuests.Count == 0)
+					session.MakeApprenticeQuests();
 				session.SendApprenticeQuests();
 			};
 			On<RxOfflineProgression_StartQuest>((session, request) =>
@@ -56,18 +52,32 @@ namespace Server.Game
 				Player player = session.Player;
 				var row = Tables.Rows("offlineprogression.csv").Find(r => r["id"] == request.questId);
 				var quest = player.ApprenticeQuests.FirstOrDefault(q => q.Id == request.questId);
-				bool done = row != null && quest.State == "inprogress" && DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() >= quest.Started + int.Parse(row["durationMinutes"]) * 60000.0;
+				bool done = row != null && quest.State == "inprogress" && session.Now() >= quest.Started + int.Parse(row["durationMinutes"]) * 60000.0;
 				if (done)
 				{
 					string[] reward = row["rewardItem"].Split(' ');
 					session.Give(reward[reward.Length - 1], reward.Length > 1 ? uint.Parse(reward[0]) : 1);
-					player.ApprenticeXP += int.Parse(row["xpValue"]);
-					for (; player.ApprenticeXP >= ApprenticeXPToLevel; player.ApprenticeXP -= ApprenticeXPToLevel)
-						session.Send(new RxOfflineProgression_ApprenticeLevelUp { newLevel = ++player.ApprenticeLevel }, "newLevel=" + player.ApprenticeLevel);
+					session.AddApprenticeXP(int.Parse(row["xpValue"]));
 				}
 				session.SetApprenticeQuest(request.questId, "inprogress", "complete", done);
 				return "questId=" + request.questId;
 			});
+		}
+
+		/// <summary>The quests of offlineprogression.csv from the start: the first available, the others not yet.</summary>
+		private void MakeApprenticeQuests()
+		{
+			Player.ApprenticeQuests.Clear();
+			foreach (var row in Tables.Rows("offlineprogression.csv"))
+				Player.ApprenticeQuests.Add((row["id"], Player.ApprenticeQuests.Count == 0 ? "available" : "unavailable", double.NaN));
+			Player.ApprenticeQuestsMade = Now();
+		}
+
+		/// <summary>Adds to the apprentice's experience, with a level up at every ApprenticeXPToLevel.</summary>
+		private void AddApprenticeXP(int xp)
+		{
+			for (Player.ApprenticeXP += xp; Player.ApprenticeXP >= ApprenticeXPToLevel; Player.ApprenticeXP -= ApprenticeXPToLevel)
+				Send(new RxOfflineProgression_ApprenticeLevelUp { newLevel = ++Player.ApprenticeLevel }, "newLevel=" + Player.ApprenticeLevel);
 		}
 
 		/// <summary>Moves the quest from one state to the next (only from that state) and sends the whole state.</summary>
@@ -76,7 +86,7 @@ namespace Server.Game
 			int index = Player.ApprenticeQuests.FindIndex(q => q.Id == id && q.State == from);
 			if (index >= 0 && allowed)
 				// A quest starts a second before its answer: a date goes as whole seconds from the time of sending, and 0 reads as none.
-				Player.ApprenticeQuests[index] = (id, to, to == "inprogress" ? DateTimeOffset.UtcNow.ToUnixTimeSeconds() * 1000.0 - 1000 : Player.ApprenticeQuests[index].Started);
+				Player.ApprenticeQuests[index] = (id, to, to == "inprogress" ? Math.Floor(Now() / 1000) * 1000 - 1000 : Player.ApprenticeQuests[index].Started);
 			SendApprenticeQuests();
 		}
 

@@ -6,7 +6,9 @@
 // toggle the player's flags; "debugGrantPet" gives the battlepets.csv row of that id, "inv debuggrant" and "inv fill"
 // the item (as the store gives; refused when the bag is full), "store grantmoney" the currency to the balance;
 // "resetDailyLogin" starts the calendar again, "resetannounce" forgets the panels shown; "resetcharacter" gives the
-// player a fresh state at the next login; "debugtimeoffset" keeps the offset for the run. The debug permissions go at login to the account
+// player a fresh state at the next login; "debugtimeoffset" moves the player's clock (Now: the daily log-in calendar's
+// day, the apprentice's quest times) for the run; "awardApprenticeXP" adds to the apprentice's experience and
+// "apprenticeQuestReset" makes its quests again (Apprentice.cs), each answered with the apprentice's state. The debug permissions go at login to the account
 // Settings.DebugAccount names (GameServer.cs).
 using game.messages.dailyloginbonus;
 using game.messages.inventory;
@@ -129,11 +131,29 @@ namespace Server.Game
 				session.Player.ResetAtLogin = true;
 				return "the player starts fresh at the next login";
 			});
+			On<RxSimulation_DebugAddApprenticeXP>((session, request) =>
+			{
+				session.AddApprenticeXP(request.xpToAdd);
+				session.SendApprenticeQuests();
+				return "xpToAdd=" + request.xpToAdd;
+			});
+			On<RxSimulation_DebugResetApprenticeQuests>((session, request) =>
+			{
+				session.MakeApprenticeQuests();
+				session.SendApprenticeQuests();
+				return "";
+			});
 			On<RxSimulation_DebugTimeOffset>((session, request) =>
 			{
 				session.Player.TimeOffsetMinutes = request.timeOffsetInMinutes;
 				return "timeOffsetInMinutes=" + request.timeOffsetInMinutes;
 			});
+		}
+
+		/// <summary>The player's clock, milliseconds since 1970, moved by the console's time offset.</summary>
+		private double Now()
+		{
+			return System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + Player.TimeOffsetMinutes * 60000.0;
 		}
 
 		/// <summary>The hero's health at creation (GameServer.cs's hero).</summary>

@@ -1,6 +1,6 @@
 // Stands in for the game server's daily log-in bonus (game.messages.dailyloginbonus): the player's calendar of
 // dailyloginbonus.csv's first reward set (RxDailyLoginBonusManager.BONUS_DAY_COUNT days from the player's first request
-// of the run, day 1 being that UTC day). A request is answered with the calendar's state; a collection of the next reward
+// of the run, day 1 being that UTC day, on the player's clock: Console.cs's Now). A request is answered with the calendar's state; a collection of the next reward
 // gives that day's items (column day<N>Items) and answers with the new state, and one the calendar doesn't allow (today's
 // reward already collected, a stale count, the calendar over) with RxDailyLoginBonus_CollectFailure and its error code.
 using System;
@@ -62,7 +62,7 @@ namespace Server.Game
 		/// <summary>Today's day of the player's calendar (1 its first), starting the calendar today if it has not started.</summary>
 		private int DailyLoginToday()
 		{
-			long day = (long)Math.Floor(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / DayMilliseconds);
+			long day = (long)Math.Floor(Now() / DayMilliseconds);
 			if (Player.DailyLoginStartDay < 0)
 				Player.DailyLoginStartDay = day;
 			return (int)(day - Player.DailyLoginStartDay) + 1;
