@@ -28,7 +28,7 @@ namespace Server.Game
 					return;
 				lock (s_inMap)
 					s_inMap[session.Player.Gukey] = session;
-				var joined = new RxParty_PlayerJoined { name = session.Player.Gukey, playerIndex = 0, map = session.Player.Map, partyKey = "", leader = "", townKey = "town-" + session.Player.Map };
+				var joined = new RxParty_PlayerJoined { name = session.Player.Gukey, playerIndex = 0, map = session.Player.Map, partyKey = session.Player.PartyKey, leader = session.Player.Party.Count > 0 ? session.Player.Party[0] : "", townKey = "town-" + session.Player.Map };
 				session.Send(joined, "name=" + joined.name + " playerIndex=0 townKey=" + joined.townKey);
 			};
 			Http.Accounts.FriendsChanged += (a, b) =>

@@ -37,7 +37,7 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		static void Post(HttpClient platform, string resource, string name, string value)
+		internal static void Post(HttpClient platform, string resource, string name, string value)
 		{
 			var form = new FormUrlEncodedContent(new Dictionary<string, string> { { name, value } });
 			Assert.True(platform.PostAsync("http://127.0.0.1/platform/" + resource, form).Result.IsSuccessStatusCode);
