@@ -8,39 +8,77 @@ namespace Elrato.Tests.App
 	{
 		// With Bob a friend (as in FriendsTests) and played by the game server in the hero's town, the friends panel's row
 		// menu invites him to a party: he accepts, both are sent the party's key, and the client joins the party's chat room.
+		const string Bob = "b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0";
+
+		// With Bob a friend (as in FriendsTests) and played by the game server in the hero's town, the friends panel's row
+		// menu invites him to a party: he accepts, both are sent the party's key, and the client joins the party's chat room.
 		[Fact]
 		public void InvitingAFriendFromTheFriendsPanel_MakesAPartyOfTwo()
 		{
-			const string Bob = "b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0";
 			using (HostRun run = HostRun.ToWelcomeScreen())
 			using (var platform = new HttpClient())
 			{
-				FriendsTests.Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
-				run.Input("tap 420 980");
-				run.WaitFor("GameState = rendering", 60);
-				run.WaitFor("RxTextInputProxy", 60);
-				AccountTests.TapUntil(run, "tap 447 423", "friends_3d.bjson");
-				AccountTests.TapUntil(run, "tap 262 953", "add_friend_dialog_3d.bjson");
-				AccountTests.TapUntil(run, "tap 310 607", "GotFocus");
-				run.Input("text Bob");
-				run.WaitFor("OnEditorAction");
-				run.Input("tap 310 810"); // confirm
-				string invite = run.WaitForAny("[platform] friends invite ", 30);
-				string hero = invite.Substring(invite.IndexOf("friends invite ") + 15, 32);
-				FriendsTests.Post(platform, "v2/player/" + Bob + "/friends/invite/accept", "fromPlayer", hero);
-				run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1", 30);
-				run.WaitForAny("numFriends=1", 30);
-				Thread.Sleep(6000); // the add-friend dialog's success text fades, unlocking its controls
-				run.Input("tap 618 407"); // the add-friend dialog's close
-				Thread.Sleep(3000);
-				run.Input("tap 445 500"); // Bob's row: its menu
-				Thread.Sleep(3000);
-				run.Input("tap 633 290"); // invite to party
-				run.WaitForAny("kind=normal", 30);
+				ToAPartyWithBob(run, platform);
 				string joined = run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1, townKey: , partyKey: party-", 30);
 				run.WaitForAny("Successfully joined chat room " + joined.Substring(joined.IndexOf("party-")) + ", roomId: party", 30);
 				Assert.Empty(run.Errors);
 			}
+		}
+
+		// In a party the map panel's travel to the dungeon is put to the party's vote: the vote dialog opens, Bob (played)
+		// accepts, and the hero travels.
+		[Fact]
+		public void TravelInAParty_IsVotedOn_AndTheAcceptedVoteTravels()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				ToAPartyWithBob(run, platform);
+				run.WaitForAny("roomId: party", 30);
+				run.Input("back"); // the friends panel
+				Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 623 350", "panelId=achievements");
+				for (int i = 0; i < 10 && run.Lines("panelId=mappanel").Count == 0; i++)
+				{
+					run.Input("tap 667 650");
+					Thread.Sleep(2000);
+				}
+				Thread.Sleep(3000);
+				run.Input("tap 360 533");
+				Thread.Sleep(2000);
+				run.Input("tap 567 1167");
+				run.WaitForAny("voteParams=b01m001", 30);
+				run.WaitForAny("party_vote_dialog_3d.bjson", 30);
+				run.WaitForAny("allAccepted=1", 30);
+				run.WaitForAny("loading map: b01m001", 60);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		static void ToAPartyWithBob(HostRun run, HttpClient platform)
+		{
+			FriendsTests.Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
+			run.Input("tap 420 980");
+			run.WaitFor("GameState = rendering", 60);
+			run.WaitFor("RxTextInputProxy", 60);
+			AccountTests.TapUntil(run, "tap 447 423", "friends_3d.bjson");
+			AccountTests.TapUntil(run, "tap 262 953", "add_friend_dialog_3d.bjson");
+			AccountTests.TapUntil(run, "tap 310 607", "GotFocus");
+			run.Input("text Bob");
+			run.WaitFor("OnEditorAction");
+			run.Input("tap 310 810"); // confirm
+			string invite = run.WaitForAny("[platform] friends invite ", 30);
+			string hero = invite.Substring(invite.IndexOf("friends invite ") + 15, 32);
+			FriendsTests.Post(platform, "v2/player/" + Bob + "/friends/invite/accept", "fromPlayer", hero);
+			run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1", 30);
+			run.WaitForAny("numFriends=1", 30);
+			Thread.Sleep(6000); // the add-friend dialog's success text fades, unlocking its controls
+			run.Input("tap 618 407"); // the add-friend dialog's close
+			Thread.Sleep(3000);
+			run.Input("tap 445 500"); // Bob's row: its menu
+			Thread.Sleep(3000);
+			run.Input("tap 633 290"); // invite to party
+			run.WaitForAny("kind=normal", 30);
 		}
 	}
 }
