@@ -1,7 +1,8 @@
 // Stands in for the game server's parties (game.messages.party). A platform friend of a player in a map who is not in a
 // map of its own is played by the stand-in: a second player it holds in memory, present in the player's zone (a
 // RxParty_PlayerJoined with a player index of its own, so the client counts it online), who accepts a party invite or
-// join request (both are then sent the party's key: the client's party and its HUD portraits), and who accepts the
+// join request (both are then sent the party's key: the client's party and its HUD portraits), who is matched by the
+// find-party pod's matchmaking (any named platform player the stand-in plays), and who accepts the
 // party's map votes (the vote's result a moment after its request; a passed vote sends the player to the voted map).
 using System.Collections.Generic;
 using game.messages.party;
@@ -44,6 +45,20 @@ namespace Server.Game
 			Send(joined, "name=" + key + " playerIndex=" + index + " partyKey=" + joined.partyKey);
 		}
 
+		/// <summary>Puts a player the stand-in plays into the player's party (made on the first one), and sends both joins.</summary>
+		private void JoinParty(string key)
+		{
+			if (Player.Party.Count == 0)
+			{
+				Player.PartyKey = "party-" + System.Guid.NewGuid().ToString("N");
+				Player.Party.Add(Player.Gukey);
+			}
+			Player.Party.Add(key);
+			var joined = new RxParty_PlayerJoined { name = Player.Gukey, playerIndex = PlayerIndex, map = Player.Map, partyKey = Player.PartyKey, leader = Player.Party[0], townKey = "" };
+			Send(joined, "name=" + joined.name + " playerIndex=" + PlayerIndex + " partyKey=" + joined.partyKey);
+			SendPlayed(key);
+		}
+
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterParty()
 		{
@@ -75,18 +90,19 @@ namespace Server.Game
 			{
 				Player player = session.Player;
 				if (invite.kind != RxParty_InviteKind.DECLINE_OLD && session.PlayedFriends().Contains(invite.name) && !player.Party.Contains(invite.name))
-				{
-					if (player.Party.Count == 0)
-					{
-						player.PartyKey = "party-" + System.Guid.NewGuid().ToString("N");
-						player.Party.Add(player.Gukey);
-					}
-					player.Party.Add(invite.name);
-					var joined = new RxParty_PlayerJoined { name = player.Gukey, playerIndex = PlayerIndex, map = player.Map, partyKey = player.PartyKey, leader = player.Party[0], townKey = "" };
-					session.Send(joined, "name=" + joined.name + " playerIndex=" + PlayerIndex + " partyKey=" + joined.partyKey);
-					session.SendPlayed(invite.name);
-				}
+					session.JoinParty(invite.name);
 				return "name=" + invite.name + " kind=" + invite.kind;
+			});
+			// Matchmaking matches the player with a platform player the stand-in plays (named, in no map, not in the party).
+			On<RxParty_FindMatch>((session, find) =>
+			{
+				string match;
+				List<string> named = Accounts.WithScreenName("");
+				lock (s_inMap)
+					match = named.Find(key => key != session.Player.Gukey && !s_inMap.ContainsKey(key) && !session.Player.Party.Contains(key));
+				if (match != null)
+					session.JoinParty(match);
+				return "mode=" + find.mode + " match=" + (match ?? "none");
 			});
 			On<RxParty_CancelMatch>((session, cancel) => "");
 			On<RxParty_ClientVoteRequest>((session, request) =>

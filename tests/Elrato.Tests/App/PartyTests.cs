@@ -55,6 +55,24 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The HUD's find-party pod starts matchmaking in the town: the game server matches the hero with a player it plays
+		// (Bob, named on the platform, no friend), and both are sent the party's key.
+		[Fact]
+		public void FindParty_MatchesIntoAParty()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				FriendsTests.Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("RxTextInputProxy", 60);
+				AccountTests.TapUntil(run, "tap 93 643", "mode=1 match=" + Bob);
+				run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1, townKey: , partyKey: party-", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		static void ToAPartyWithBob(HostRun run, HttpClient platform)
 		{
 			FriendsTests.Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
