@@ -20,7 +20,8 @@ namespace Elrato.Tests.App
 				for (int i = 0; i < 10 && run.Lines("combined_leaderboards_3d.bjson").Count == 0; i++)
 				{
 					run.Input("tap 270 423"); // the HUD's leaderboard button, enabled once the event's leaderboard is active
-					Thread.Sleep(2000);
+					for (int wait = 0; wait < 16 && run.Lines("combined_leaderboards_3d.bjson").Count == 0; wait++)
+						Thread.Sleep(500); // a second tap would close the panel that is loading
 				}
 				string login = run.WaitForAny("userName=");
 				string gukey = login.Substring(login.IndexOf("userName=") + 9).Split(' ')[0];

@@ -14,26 +14,10 @@ namespace Elrato.Tests.App
 		[Fact]
 		public void AddingAFriendByScreenName_SendsTheRequest_AndTheAcceptedFriendIsListed_ThenRemoved()
 		{
-			const string Bob = "b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0";
 			using (HostRun run = HostRun.ToWelcomeScreen())
 			using (var platform = new HttpClient())
 			{
-				Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
-				run.Input("tap 420 980");
-				run.WaitFor("GameState = rendering", 60);
-				run.WaitFor("RxTextInputProxy", 60);
-				AccountTests.TapUntil(run, "tap 447 423", "friends_3d.bjson");
-				AccountTests.TapUntil(run, "tap 262 953", "add_friend_dialog_3d.bjson");
-				AccountTests.TapUntil(run, "tap 310 607", "GotFocus");
-				run.Input("text Bob");
-				run.WaitFor("OnEditorAction");
-				run.Input("tap 310 810"); // confirm
-				string invite = run.WaitForAny("[platform] friends invite ", 30);
-				string hero = invite.Substring(invite.IndexOf("friends invite ") + 15, 32);
-				Assert.Contains(" / " + Bob + ": done", invite);
-				run.WaitForAny("friends of " + hero + " changed");
-				Post(platform, "v2/player/" + Bob + "/friends/invite/accept", "fromPlayer", hero);
-				run.WaitForAny("numFriends=1", 30);
+				BefriendBob(run, platform);
 				Thread.Sleep(3000); // the dialog's controls unlock once its success text has faded (1.7 s)
 				run.Input("tap 618 407"); // the add-friend dialog's close
 				for (int i = 0; run.Lines("friends/friendship").Count == 0; i++)
@@ -47,6 +31,31 @@ namespace Elrato.Tests.App
 				run.WaitForAny("numFriends=0", 30);
 				Assert.Empty(run.Errors);
 			}
+		}
+
+		internal const string Bob = "b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0";
+
+		/// <summary>From the welcome screen, Play, then the friends panel's add-friend dialog sends Bob (a player the platform
+		/// holds) a friend request, which he accepts: the hero's friend list holds him. Returns the hero's key.</summary>
+		internal static string BefriendBob(HostRun run, HttpClient platform)
+		{
+			Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
+			run.Input("tap 420 980");
+			run.WaitFor("GameState = rendering", 60);
+			run.WaitFor("RxTextInputProxy", 60);
+			AccountTests.TapUntil(run, "tap 447 423", "friends_3d.bjson");
+			AccountTests.TapUntil(run, "tap 262 953", "add_friend_dialog_3d.bjson");
+			AccountTests.TapUntil(run, "tap 310 607", "GotFocus");
+			run.Input("text Bob");
+			run.WaitFor("OnEditorAction");
+			run.Input("tap 310 810"); // confirm
+			string invite = run.WaitForAny("[platform] friends invite ", 30);
+			string hero = invite.Substring(invite.IndexOf("friends invite ") + 15, 32);
+			Assert.Contains(" / " + Bob + ": done", invite);
+			run.WaitForAny("friends of " + hero + " changed");
+			Post(platform, "v2/player/" + Bob + "/friends/invite/accept", "fromPlayer", hero);
+			run.WaitForAny("numFriends=1", 30);
+			return hero;
 		}
 
 		internal static void Post(HttpClient platform, string resource, string name, string value)

@@ -60,25 +60,11 @@ namespace Elrato.Tests.App
 		[Fact]
 		public void AnInvitedFriend_IsPromotedAndKicked_AndTheHeroLeaves()
 		{
-			const string Bob = "b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0";
+			const string Bob = FriendsTests.Bob;
 			using (var run = HostRun.ToWelcomeScreen())
 			using (var platform = new HttpClient())
 			{
-				FriendsTests.Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
-				run.Input("tap 420 980");
-				run.WaitFor("GameState = rendering", 60);
-				run.WaitFor("RxTextInputProxy", 60);
-				AccountTests.TapUntil(run, "tap 447 423", "friends_3d.bjson");
-				AccountTests.TapUntil(run, "tap 262 953", "add_friend_dialog_3d.bjson");
-				AccountTests.TapUntil(run, "tap 310 607", "GotFocus");
-				run.Input("text Bob");
-				run.WaitFor("OnEditorAction");
-				run.Input("tap 310 810");
-				string invite = run.WaitForAny("[platform] friends invite ", 30);
-				string hero = invite.Substring(invite.IndexOf("friends invite ") + 15, 32);
-				run.WaitForAny("friends of " + hero + " changed");
-				FriendsTests.Post(platform, "v2/player/" + Bob + "/friends/invite/accept", "fromPlayer", hero);
-				run.WaitForAny("numFriends=1", 30);
+				string hero = FriendsTests.BefriendBob(run, platform);
 				Thread.Sleep(4000);
 				run.Input("back"); // the add-friend dialog, then the friends panel
 				Thread.Sleep(2000);

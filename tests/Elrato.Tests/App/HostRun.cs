@@ -72,8 +72,7 @@ namespace Elrato.Tests.App
 		/// <summary>From the town, the map travel to the dungeon of PlayToTheDungeon.</summary>
 		public void ToTheDungeon()
 		{
-			Input("tap 623 350");
-			WaitFor("panelId=achievements");
+			AccountTests.TapUntil(this, "tap 623 350", "panelId=achievements");
 			// The go-to button takes taps once the panel's cells are laid out: tapped until the map panel opens.
 			for (int i = 0; i < 10 && Lines("panelId=mappanel").Count == 0; i++)
 			{

@@ -25,7 +25,7 @@ namespace Elrato.Tests.App
 				// The HUD's items button opens the inventory panel, which lists the bag.
 				System.Threading.Thread.Sleep(10000);
 				run.Input("tap 93 350");
-				run.WaitFor("Host: input tap 93 350");
+				run.WaitForAny("Host: input tap 93 350");
 				System.Threading.Thread.Sleep(8000);
 				// The sword in the grid's first cell is equipped: the stand-in moves it to the knight's equipment.
 				run.Input("tap 92 408");

@@ -74,7 +74,7 @@ namespace Elrato.Tests.App
 				{
 					Assert.Contains("[\"OK\" at 210 740, \"Don't Show Again\" at 510 740]", run.WaitForAny("Host: dialog \"Android Version Not Recommended\""));
 					run.Input("tap 510 740");
-					run.WaitFor("Host: input tap 510 740");
+					run.WaitForAny("Host: input tap 510 740");
 					Thread.Sleep(2000);
 					Assert.Empty(run.Errors);
 				}
