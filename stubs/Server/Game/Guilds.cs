@@ -121,11 +121,12 @@ namespace Server.Game
 			// Recommendations: the guilds of the run the player is not in that have room and take requests.
 			On<RxGuild_Search>((session, request) =>
 			{
+				if (request.type != RxGuild_SearchType.SEARCH_RECOMMENDATION)
+					return "";
 				var response = new RxGuild_RecommendationResponse();
-				if (request.type == RxGuild_SearchType.SEARCH_RECOMMENDATION)
-					lock (Guild.All)
-						foreach (Guild g in Guild.All.Where(g => g != session.Player.Guild && g.Grades.Count < g.MaxMembers && g.InvitePermissions != RxGuild_InvitePermissions.PRIVATE))
-							response.results.push(g.Id);
+				lock (Guild.All)
+					foreach (Guild g in Guild.All.Where(g => g != session.Player.Guild && g.Grades.Count < g.MaxMembers && g.InvitePermissions != RxGuild_InvitePermissions.PRIVATE))
+						response.results.push(g.Id);
 				session.Send(response, "results=" + string.Join(",", response.results));
 				return "type=" + request.type;
 			});
