@@ -9,7 +9,7 @@ namespace Elrato.Tests.App
 		// HUD's leaderboard button opens the combined leaderboard panel on that board; the client asks the server for the
 		// top page and the player's place, answered from the stand-in's players (the hero, with no arena score yet), and
 		// the panel's rewards button opens the board's rewards (leaderboardrewards.csv's row of the event).
-		[Fact(Skip = "On main after the wave-7 merges the panel asks for no player's place (type 2); passes on its branch: README Not reached yet, arena")]
+		[Fact]
 		public void TheArenaLeaderboard_ListsThePlayersAndItsRewards()
 		{
 			using (var run = HostRun.ToWelcomeScreen(specialEvent: "arena_event"))
@@ -27,7 +27,8 @@ namespace Elrato.Tests.App
 				string gukey = login.Substring(login.IndexOf("userName=") + 9).Split(' ')[0];
 				string top = run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=");
 				Assert.Contains(gukey + ":0", top); // the hero, with no arena score yet, among the server's players
-				run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=2 offset=1 entries=");
+				// The hero's place among the server's players (the players of earlier runs on this server stand there too).
+				Assert.Contains(gukey + ":0", run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=2 offset="));
 				for (int i = 0; i < 10 && run.Lines("leaderboard_rewards_3d.bjson").Count == 0; i++)
 				{
 					run.Input("tap 593 1125"); // the panel's rewards button
