@@ -47,8 +47,7 @@ namespace Server.Game
 		private const int MonsterXp = 10;
 		/// <summary>The damage of a monster's strike back (the hero's comes from abilities.csv).</summary>
 		private const double MonsterDamage = 50;
-		/// <summary>The hero (actor 1, created with 100 health) and the gold its revive costs.</summary>
-		private const int HeroId = 1;
+		/// <summary>The hero's health at creation (its actor: Maps.cs's HeroActorId) and the gold its revive costs.</summary>
 		private const double HeroHealthMax = 100;
 		private const int ReviveGold = 50;
 		/// <summary>What a monster's death drops (no client table holds loot), where the dropped items' actor ids start, and
@@ -102,7 +101,7 @@ namespace Server.Game
 				session.SendBalances();
 				session.Send(new RxSimulation_PlayerPaidReviveSuccessResponse(), "");
 				session.Player.HeroHealth = HeroHealthMax;
-				session.SendHealth(HeroId, HeroHealthMax, HeroHealthMax);
+				session.SendHealth(HeroActorId, HeroHealthMax, HeroHealthMax);
 				return "expectedPrice=" + request.expectedPrice;
 			});
 		}
@@ -150,18 +149,14 @@ namespace Server.Game
 			health = System.Math.Max(0, health - damage);
 			Send(new RxSimulation_QueueAttackMessage
 			{
-				attackingActorId = HeroId, targetActorId = actorId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
+				attackingActorId = HeroActorId, targetActorId = actorId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
 				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, pathHitTime = 0, baseDamageToTarget = damage,
 				actualDamageToTarget = damage, actualThornsDamageToAttacker = 0, attackAbilityId = abilityId,
-			}, "actorId=" + HeroId + " strikes actorId=" + actorId + " damage=" + damage);
+			}, "actorId=" + HeroActorId + " strikes actorId=" + actorId + " damage=" + damage);
 			// A skill's ability (a rank of skills.csv's skill: `name*01`) puts its buff on the hero.
 			if (ability["name"].Contains('*'))
-				Send(new RxSimulation_ActorBuffUpdate
-				{
-					operation = RxSimulation_ActorBuffUpdate.OP_APPLY, actorId = HeroId, buffGroupId = "Ability*" + ability["name"], sourceName = ability["name"],
-					stat = RxAbilities_StatType.damageDealt, basicAttackOverride = string.Empty, duplicateGroupId = string.Empty,
-					remainingDuration = BuffSeconds, statBonus = 0, showIcon = 1,
-				}, "actorId=" + HeroId + " buff Ability*" + ability["name"] + " for " + BuffSeconds + " s");
+				SendHeroBuff("Ability*" + ability["name"], ability["name"], RxAbilities_StatType.damageDealt, BuffSeconds, 0,
+					"actorId=" + HeroActorId + " buff Ability*" + ability["name"] + " for " + BuffSeconds + " s");
 			SendHealth(actorId, health, MonsterHealth);
 			Player.Monsters[actorId] = health;
 			if (health > 0)
@@ -184,9 +179,9 @@ namespace Server.Game
 			}
 			Send(new RxSimulation_ActorStateMessage
 			{
-				actorId = HeroId, action = RxSimulation_ActorStateAction.xpEvent, node0 = RxSimulation_ActorStateMessage.INVALID_NODE,
+				actorId = HeroActorId, action = RxSimulation_ActorStateAction.xpEvent, node0 = RxSimulation_ActorStateMessage.INVALID_NODE,
 				node1 = RxSimulation_ActorStateMessage.INVALID_NODE, xp = (uint)Player.Experience, level = (uint)Player.HeroLevel,
-			}, "actorId=" + HeroId + " xpEvent xp=" + Player.Experience + " level=" + Player.HeroLevel);
+			}, "actorId=" + HeroActorId + " xpEvent xp=" + Player.Experience + " level=" + Player.HeroLevel);
 			DropLoot(heroNode);
 			if (Player.Monsters.Count == 0)
 				Send(new RxQuest_LevelComplete { status = RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
@@ -220,6 +215,16 @@ namespace Server.Game
 			Send(message, "playerIndex=" + PlayerIndex + " actionBar=" + string.Join(",", abilities));
 		}
 
+		/// <summary>Puts a buff on the hero, its icon shown (a skill's, a timed bonus's).</summary>
+		private void SendHeroBuff(string group, string source, uint stat, double seconds, double bonus, string fields)
+		{
+			Send(new RxSimulation_ActorBuffUpdate
+			{
+				operation = RxSimulation_ActorBuffUpdate.OP_APPLY, actorId = HeroActorId, buffGroupId = group, sourceName = source, stat = stat,
+				basicAttackOverride = string.Empty, duplicateGroupId = string.Empty, remainingDuration = seconds, statBonus = bonus, showIcon = 1,
+			}, fields);
+		}
+
 		/// <summary>Drops the stand-in's loot at the hero's feet: an item actor on the hero's node (its amount in level).</summary>
 		private void DropLoot(int node)
 		{
@@ -250,7 +255,7 @@ namespace Server.Game
 			Player.HeroHealth = System.Math.Max(0, Player.HeroHealth - MonsterDamage);
 			var attack = new RxSimulation_QueueAttackMessage
 			{
-				attackingActorId = monsterId, targetActorId = HeroId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
+				attackingActorId = monsterId, targetActorId = HeroActorId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
 				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, pathHitTime = 0, baseDamageToTarget = MonsterDamage,
 				actualDamageToTarget = MonsterDamage, actualThornsDamageToAttacker = 0,
 				// The stand-in's monster strikes with the basic ability: its abilities.csv row (ids count rows from 1).
@@ -261,14 +266,14 @@ namespace Server.Game
 			attack.targetHealthStateAfterAttack.healthMax = HeroHealthMax;
 			attack.attackerHealthStateAfterAttack.health = Player.Monsters[monsterId];
 			attack.attackerHealthStateAfterAttack.healthMax = MonsterHealth;
-			Send(attack, "actorId=" + monsterId + " strikes actorId=" + HeroId + " health=" + Player.HeroHealth + "/" + HeroHealthMax);
+			Send(attack, "actorId=" + monsterId + " strikes actorId=" + HeroActorId + " health=" + Player.HeroHealth + "/" + HeroHealthMax);
 			if (Player.HeroHealth > 0)
 				return;
 			Send(new RxSimulation_PlayerReviveDataMessage
 			{
 				reviveDate = 0, isReviveDateValid = 0, reviveDelayStartType = "click",
 				paidReviveCurrency = RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD, paidRevivePrice = ReviveGold,
-			}, "actorId=" + HeroId + " dead, revive for " + ReviveGold + " gold");
+			}, "actorId=" + HeroActorId + " dead, revive for " + ReviveGold + " gold");
 		}
 	}
 }

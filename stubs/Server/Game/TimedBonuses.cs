@@ -37,9 +37,8 @@ namespace Server.Game
 				session.Player.TimedBonusExpiry[request.id] = session.Now() + TimedBonusDuration * 1000.0;
 				session.SendTimedBonuses();
 				string source = "TimedBonus*" + request.id + "*damage";
-				session.Send(new RxSimulation_ActorBuffUpdate { operation = RxSimulation_ActorBuffUpdate.OP_APPLY, actorId = HeroActorId,
-					buffGroupId = source, sourceName = source, stat = RxAbilities_StatType.damage, remainingDuration = TimedBonusDuration,
-					statBonus = 10, showIcon = 1 }, "actorId=" + HeroActorId + " buff=" + source + " for " + TimedBonusDuration + " s");
+				session.SendHeroBuff(source, source, RxAbilities_StatType.damage, TimedBonusDuration, 10,
+					"actorId=" + HeroActorId + " buff=" + source + " for " + TimedBonusDuration + " s");
 				return "id=" + request.id;
 			});
 		}
