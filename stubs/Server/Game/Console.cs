@@ -1,7 +1,7 @@
 // Stands in for the game server's answers to the command console's debug messages (RxGameCommandConsole): the
 // experience added by "addplayerexperience" goes to the player's state and back to the client in an
 // RxPlayerStateMessage, as the player-state request is answered; the level ("setplayerlevel") and promotions
-// ("promote") go back in the class status and a level-up message, the wings' levels ("setwinglevel", "resetwing") in
+// ("promote") go back in the class status and a level-up message (the level also in the hero's xpEvent), the wings' levels ("setwinglevel", "resetwing") in
 // the wings' state; "killcharacter" sends the hero's health update at none, "invinciblecharacter" and "infinitemana"
 // toggle the player's flags; "debugGrantPet" gives the battlepets.csv row of that id, "inv debuggrant" and "inv fill"
 // the item (as the store gives; refused when the bag is full), "store grantmoney" the currency to the balance;
@@ -20,8 +20,8 @@ namespace Server.Game
 {
 	public sealed partial class Player
 	{
-		/// <summary>The hero's level and the knight's promotions, as the console sets them.</summary>
-		public uint Level = 1, Promotions;
+		/// <summary>The knight's promotions, as the console sets them (its level is the hero's, Combat.cs's HeroLevel).</summary>
+		public uint Promotions;
 		/// <summary>The wings' levels: milestone, power (stat) and appearance (skin).</summary>
 		public int WingMilestoneLevel, WingPowerLevel, WingAppearanceLevel;
 		public bool Invincible, InfiniteMana;
@@ -48,10 +48,15 @@ namespace Server.Game
 			});
 			On<RxSimulation_DebugSetPlayerLevel>((session, request) =>
 			{
-				session.Player.Level = request.level;
+				session.Player.HeroLevel = (int)request.level;
 				session.SendClassStatus();
 				session.Send(new RxSimulation_PlayerLevelUpMessage { playerIndex = PlayerIndex, newLevel = request.level },
 					"playerIndex=" + PlayerIndex + " newLevel=" + request.level);
+				session.Send(new RxSimulation_ActorStateMessage
+				{
+					actorId = HeroActorId, action = RxSimulation_ActorStateAction.xpEvent, node0 = RxSimulation_ActorStateMessage.INVALID_NODE,
+					node1 = RxSimulation_ActorStateMessage.INVALID_NODE, xp = (uint)session.Player.Experience, level = request.level,
+				}, "actorId=" + HeroActorId + " xpEvent xp=" + session.Player.Experience + " level=" + request.level);
 				return "level=" + request.level;
 			});
 			On<RxSimulation_DebugSetPromotions>((session, request) =>
@@ -166,12 +171,12 @@ namespace Server.Game
 				unlockedClassFlags = 1u << (int)GameMessages.ClassKnight };
 			for (uint playerClass = 0; playerClass < 3; playerClass++)
 			{
-				status.classLevels.push(playerClass == GameMessages.ClassKnight ? Player.Level : 1);
+				status.classLevels.push(playerClass == GameMessages.ClassKnight ? (uint)Player.HeroLevel : 1);
 				status.characterTypes.push(0);
 				status.promotionLevels.push(playerClass == GameMessages.ClassKnight ? Player.Promotions : 0);
 				status.promotionMaxLevels.push(0);
 			}
-			Send(status, "playerIndex=" + PlayerIndex + " currentClass=knight level=" + Player.Level + " promotions=" + Player.Promotions);
+			Send(status, "playerIndex=" + PlayerIndex + " currentClass=knight level=" + Player.HeroLevel + " promotions=" + Player.Promotions);
 		}
 
 		private void SendWings(int milestone, int power, int appearance)
