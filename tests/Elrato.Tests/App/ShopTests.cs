@@ -52,5 +52,39 @@ namespace Elrato.Tests.App
 				Assert.All(run.Errors, error => Assert.Contains("strikethrough0", error));
 			}
 		}
+
+		// Vendor unlock: the main mission unlock_shop unlocks the shop vendor (vendors.csv unlockMissionComplete), whose
+		// row has a backgroundSymbol: done in the dungeon, back in the town its pending completion shows the vendor unlock
+		// dialog (vendor_unlock) instead of the mission info dialog, and its accept button claims the mission.
+		[Fact]
+		public void TheShopsUnlockingMission_DoneInTheDungeon_ShowsTheVendorUnlockDialog()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				run.WaitForAny("RxTextInputProxy", 60);
+				run.Input("tap 85 720"); // the mission's intro conversation, then its info dialog
+				Thread.Sleep(3000);
+				run.Input("tap 360 1163");
+				Thread.Sleep(2000);
+				run.Input("tap 360 1163");
+				Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 360 857", "missionId=unlock_shop slot=0 result=0");
+				run.ToTheDungeon();
+				run.WaitForAny("slot=0 missionId=unlock_shop state=3", 10);
+				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
+				run.WaitForAny("revive screen on show buttons anim complete", 60);
+				run.Input("tap 360 640");
+				run.WaitForAny("actorId=1 health=100/100", 20);
+				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				run.WaitForAny("map=b01m001 complete", 10);
+				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
+				run.WaitFor("vendor_unlock_3d.bjson", 120);
+				AccountTests.TapUntil(run, "tap 360 857", "operation=1 missionId=unlock_shop slot=0"); // its accept button
+				run.WaitForAny("slot=0 missionId= state=0");
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
