@@ -3,7 +3,8 @@
 // (RxPlatform_TimedBonusStateMessage, which RxTimedBonusManager reads) is sent when the hero enters a map; activating it
 // (RxPlatform_TimedBonusActivateMessage) puts it on for its duration from the player's clock (Console.cs's Now), sends
 // the state with its expiry and gives the hero its buff (RxSimulation_ActorBuffUpdate, source "TimedBonus*<id>*<stat>",
-// which the buff icons and the buff panel read). An unknown bonus, or one still on or cooling down, changes nothing.
+// which the buff icons and the buff panel read, with the state's icon, title and description strings). An unknown bonus,
+// or one still on or cooling down, changes nothing.
 using System.Collections.Generic;
 using game.messages.abilities;
 using game.messages.platform;
@@ -50,7 +51,8 @@ namespace Server.Game
 				expiry = double.NaN;
 			var state = new RxPlatform_TimedBonusStateMessage();
 			state.bonuses.push(new RxPlatform_TimedBonusState { id = TimedBonusId, duration = TimedBonusDuration, cooldown = TimedBonusCooldown,
-				buffs = TimedBonusBuffs, nextBuffs = string.Empty, requirement = string.Empty, requirementParam = string.Empty, expiresAt = expiry });
+				buffs = TimedBonusBuffs, nextBuffs = string.Empty, requirement = string.Empty, requirementParam = string.Empty, expiresAt = expiry,
+				icon = "icons/icon_timedbonus_" + TimedBonusId + ".jxr", titleStringId = "timedbonus_" + TimedBonusId + "_title", descriptionStringId = "timedbonus_" + TimedBonusId + "_description" });
 			Send(state, "bonuses=" + TimedBonusId + " expiresAt=" + (double.IsNaN(expiry) ? "none" : System.DateTimeOffset.FromUnixTimeMilliseconds((long)expiry).ToString("u")));
 		}
 	}

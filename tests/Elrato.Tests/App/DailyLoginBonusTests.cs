@@ -74,5 +74,20 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// A timed bonus shows in the town as the code schedules it: once activated (the console's "timedbonus"), the hero's
+		// buff from it is listed by the HUD's buff bar, whose icon takes the bonus's icon from its state (RxBuffIcon's timed
+		// bonus type: the content host serves it).
+		[Fact]
+		public void AnActivatedTimedBonus_ShowsInTheBuffBar()
+		{
+			using (var run = HostRun.ToTheConsole(out string gukey))
+			{
+				run.Input("text timedbonus");
+				run.WaitFor("actorId=1 buff=TimedBonus*dragon_roar*damage for 3600 s", 10);
+				run.WaitFor("icon_timedbonus_dragon_roar", 20);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
