@@ -36,5 +36,47 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// Time away: the quest is started and the app left (paused, stopped, destroyed after its frames); a minute later the
+		// app is started again on the same storage (the same player on the same game server), and the quest, done while the
+		// app was away, is collected.
+		[Fact]
+		public void AnApprenticeQuest_StartedBeforeTimeAway_IsCollectedOnReturning()
+		{
+			string storage = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "elrato-away-" + System.Guid.NewGuid().ToString("N"));
+			try
+			{
+				using (var run = HostRun.ToWelcomeScreen(storage, 6000)) // the app is left after its frames
+				{
+					run.Input("tap 420 980");
+					run.WaitFor("firstLoad=true", 90);
+					AccountTests.TapUntil(run, "tap 623 497", "offline_quests_3d.bjson");
+					AccountTests.TapUntil(run, "tap 527 450", "quests=apprentice_patrol:inprogress");
+					run.WaitFor("MainActivity OnDestroy", 150);
+				}
+				Thread.Sleep(61000); // the quest's durationMinutes, with the app left
+				using (var run = HostRun.ToWelcomeScreen(storage))
+				{
+					run.Input("tap 420 980");
+					run.WaitFor("loadTime=", 90); // the client's load report (not its first load on this storage)
+					// The panel's layout is in the storage's cache now: no line tells that it is open.
+					for (int i = 0; i < 10 && run.Lines("item=potion quantity=1").Count == 0; i++)
+					{
+						run.Input("tap 623 497");
+						Thread.Sleep(3000);
+						run.Input("tap 527 450"); // its collect
+						Thread.Sleep(2000);
+					}
+					run.WaitForAny("item=potion quantity=1");
+					run.WaitForAny("newLevel=2");
+					Assert.Empty(run.Errors);
+				}
+			}
+			finally
+			{
+				try { System.IO.Directory.Delete(storage, true); }
+				catch (System.IO.IOException) { }
+			}
+		}
 	}
 }
