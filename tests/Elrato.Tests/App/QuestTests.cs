@@ -86,7 +86,8 @@ namespace Elrato.Tests.App
 
 		// The main mission accepted in the town, its quest done in the dungeon: the slot waits for its claim. The level's end
 		// (the grunt killed, through the hero's death and revive) brings the hero back to the town, where the client opens
-		// the mission info dialog by itself; its Complete button claims the mission: its reward arrives, the slot empties.
+		// by itself the vendor unlock dialog (the mission unlocks the shop vendor, vendors.csv, whose row has a
+		// backgroundSymbol) instead of the mission info dialog; its OK claims the mission: its reward arrives, the slot empties.
 		[Fact]
 		public void TheMainMission_DoneInTheDungeon_IsClaimedBackInTheTown()
 		{
@@ -115,7 +116,7 @@ namespace Elrato.Tests.App
 				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
 				run.WaitForAny("map=b01m001 complete", 10);
 				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
-				run.WaitFor("GameState = rendering", 90);
+				run.WaitFor("vendor_unlock_3d.bjson", 120);
 				AccountTests.TapUntil(run, "tap 360 857", "operation=1 missionId=unlock_shop slot=0");
 				run.WaitForAny("server: [game] -> 43136 message (18 bytes) missionId=unlock_shop slot=0 result=0");
 				run.WaitForAny("slot=0 missionId= state=0");
