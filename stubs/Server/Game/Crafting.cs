@@ -1,12 +1,13 @@
 // Stands in for the game server's crafting (game.messages.crafting): a recipe crafted at the forge
 // (RxCrafting_CraftRecipeRequest, its recipeId the client's row of craftingrecipes.csv) takes the marked material
 // (the item of inputItemGukeys1 that meets inputItem1: that item, or equipment of the quality it names) from the player's bag and the recipe's price (the _special_forge offer
-// named by inputOfferName) from the balance, and gives outputItem1 to the bag; the RxCrafting_CraftRecipeResponse
-// carries the new item. A wrong recipe, a missing material or too little currency sets the response's failure flags
-// and changes nothing. An item's evolution (enhancementproperties.csv) buys its missing materials
+// named by inputOfferName) from the balance, and puts outputItem1 in the forge's escrow slot, delivered a few seconds
+// later; the RxCrafting_CraftRecipeResponse carries the new item, and the collect (RxInventoryEscrow_OperationRequest)
+// moves it to the bag. A wrong recipe, a busy forge, a missing material or too little currency sets the response's
+// failure flags and changes nothing. An item's evolution (enhancementproperties.csv) buys its missing materials
 // (RxCrafting_PurchaseEvoMaterialRequest) and turns the item into its evolved item (RxCrafting_ItemEvolutionRequest); a
 // jewel set in an item's socket (RxCrafting_SocketRequest) gives it the jewel's stats. When the hero enters a map the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type) is sent
-// idle, the state in which the forge view offers its modes.
+// as the player left it.
 using System.Linq;
 using game.messages.crafting;
 using game.messages.inventory;
@@ -14,6 +15,12 @@ using game.messages.inventoryEscrow;
 
 namespace Server.Game
 {
+	public sealed partial class Player
+	{
+		/// <summary>The forge's escrow slot: the net id of the crafted item it holds (0: idle) and its delivery date.</summary>
+		public (uint Item, double Delivery) ForgeEscrow;
+	}
+
 	internal sealed partial class GameSession
 	{
 		[System.Runtime.CompilerServices.ModuleInitializer]
@@ -23,7 +30,7 @@ namespace Server.Game
 			{
 				var recipes = Tables.Rows("craftingrecipes.csv");
 				var recipe = request.recipeId >= 1 && request.recipeId <= recipes.Count ? recipes[(int)request.recipeId - 1] : null;
-				uint flags = recipe == null ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE : 0u;
+				uint flags = recipe == null ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE : session.Player.ForgeEscrow.Item != 0u ? RxCrafting_CraftRecipeResponse.FLAG_NO_AVAILABLE_ESCROW_SLOT : 0u;
 				Store.Offer cost = recipe == null ? null : Store.Offers.FirstOrDefault(o => o.Aisle == "_special_forge" && o.Items[0].Item == recipe["inputOfferName"]);
 				uint materialId = request.inputItemGukeys1.length > 0 ? request.inputItemGukeys1[0] : 0u;
 				RxInventory_ItemDescription material;
@@ -39,10 +46,13 @@ namespace Server.Game
 						session.Take(materialId);
 					if (cost != null)
 						session.Player.Balances[cost.Currency] -= (int)cost.Price;
-					int slot = System.Array.IndexOf(session.Player.Bag, 0u);
-					session.Give(recipe["outputItem1"], 1);
-					response.updatedItemDesc = session.Player.Items[session.Player.Bag[slot]];
-					response.updatedItemSlotIndex = (uint)slot;
+					RxInventory_ItemDescription crafted = Description(recipe["outputItem1"], 1);
+					crafted.gukey = session.Player.NewItemId();
+					session.Player.Items[crafted.gukey] = crafted;
+					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = crafted }, "gukey=" + crafted.gukey + " item=" + recipe["outputItem1"] + " quantity=1");
+					session.Player.ForgeEscrow = (crafted.gukey, session.Now() + ForgeMilliseconds);
+					session.SendForgeSlot();
+					response.updatedItemDesc = crafted;
 					session.SendBalances();
 				}
 				session.Send(response, "recipeId=" + request.recipeId + " failureFlags=" + flags + (flags == 0u ? " item=" + recipe["outputItem1"] : ""));
@@ -149,12 +159,51 @@ namespace Server.Game
 				return "baseItem=" + id + " jewels=" + string.Join(",", jewels.Select(j => j.Id));
 			});
 
-			HeroEntered += session =>
+			// The forge's collect (RxForgeCollectView): the crafted item goes from the forge's escrow slot to the bag once it is
+			// delivered; the slot is idle again.
+			On<RxInventoryEscrow_OperationRequest>((session, request) =>
 			{
-				var forge = new RxInventoryEscrow_SlotStatus { escrowType = (uint)game.inventory.RxInventoryEscrow.Type.forge, slotIndex = 0u };
+				var result = new RxInventoryEscrow_OperationResult { originalRequest = request };
+				var escrow = session.Player.ForgeEscrow;
+				int slot = System.Array.IndexOf(session.Player.Bag, 0u);
+				if (request.operation == RxInventoryEscrow_OperationRequest.OP_COLLECT && request.escrowType == game.inventory.RxInventoryEscrow.Type.forge && request.slotIndex == 0u && escrow.Item != 0u)
+					result.result = session.Now() < escrow.Delivery ? RxInventoryEscrow_OperationResult.RESULT_FAILURE_NOT_READY_YET
+						: slot < 0 ? RxInventoryEscrow_OperationResult.RESULT_FAILURE_INVENTORY_FULL : RxInventoryEscrow_OperationResult.RESULT_SUCCESS;
+				if (result.result == RxInventoryEscrow_OperationResult.RESULT_SUCCESS)
+				{
+					session.Player.Bag[slot] = escrow.Item;
+					session.Player.ForgeEscrow = default;
+					session.SendBag();
+					session.SendForgeSlot();
+				}
+				session.Send(result, "result=" + result.result);
+				return "operation=" + request.operation + " escrowType=" + request.escrowType + " slotIndex=" + request.slotIndex;
+			});
+
+			HeroEntered += session => session.SendForgeSlot();
+		}
+
+		/// <summary>How long a forge craft takes (the client counts a forge slot delivered more than 5 s from now as ready: its
+		/// timer view shows the forging for a few seconds).</summary>
+		private const double ForgeMilliseconds = 3000;
+
+		/// <summary>Sends the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type, slot 0): idle, the state in which the forge
+		/// view offers its modes, or active with the crafted item until its delivery.</summary>
+		private void SendForgeSlot()
+		{
+			var forge = new RxInventoryEscrow_SlotStatus { escrowType = (uint)game.inventory.RxInventoryEscrow.Type.forge, slotIndex = 0u };
+			var escrow = Player.ForgeEscrow;
+			if (escrow.Item == 0u)
+			{
 				forge.slotData.state = RxInventoryEscrow_SlotData.STATE_IDLE;
-				session.Send(forge, "escrowType=forge slotIndex=0 state=idle");
-			};
+				Send(forge, "escrowType=forge slotIndex=0 state=idle");
+				return;
+			}
+			forge.slotData.state = RxInventoryEscrow_SlotData.STATE_ACTIVE;
+			forge.slotData.items.push(escrow.Item);
+			forge.slotData.creationDate = escrow.Delivery - ForgeMilliseconds;
+			forge.slotData.deliveryDate = escrow.Delivery;
+			Send(forge, "escrowType=forge slotIndex=0 state=active items=" + escrow.Item);
 		}
 
 		/// <summary>Whether an item meets a recipe's input: the item itself, or for special_randomItem_&lt;quality&gt;Equipment an

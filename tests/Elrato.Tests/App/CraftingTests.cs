@@ -9,7 +9,7 @@ namespace Elrato.Tests.App
 		// at 116,300 of the 432x768 stage) and tell the server it was shown; its accept button opens the forge, a view of
 		// the inventory panel (3d_forge_3d.json: its views below the inventory pod). Forge and Fine lead to the recipe's item
 		// select; the sword in the bag's first cell goes to the forge slot and Craft turns it and the recipe's gold into
-		// the Fine Sword.
+		// the Fine Sword, held in the forge's escrow slot; once delivered the collect view's button moves it to the bag.
 		[Fact]
 		public void ForgeEvent_CraftsTheRecipe()
 		{
@@ -19,7 +19,13 @@ namespace Elrato.Tests.App
 				run.WaitForAny("server: [game] <- 60634 message (63 bytes) recipeId=1 operation=0 input1=1000"); // logged after its answer
 				Assert.Single(run.Lines("-> 30449 message (137 bytes) recipeId=1 failureFlags=0 item=sword_good"));
 				Assert.Single(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
+				Assert.Single(run.Lines("escrowType=forge slotIndex=0 state=active items=1002"));
 				Assert.Single(run.Lines("gold=900 platinum=50"));
+				System.Threading.Thread.Sleep(8000); // the timer view until the delivery, then the collect view
+				run.Input("tap 200 1067"); // Collect
+				run.WaitForAny("server: [game] <- 54991 message (69 bytes) operation=0 escrowType=1 slotIndex=0"); // logged after its answer
+				Assert.Single(run.Lines("-> 45411 message (70 bytes) result=0"));
+				Assert.Single(run.Lines("inventoryType=general inventory=1002,1001 (30 slots)"));
 				Assert.Empty(run.Errors);
 			}
 		}
