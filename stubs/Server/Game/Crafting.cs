@@ -5,7 +5,8 @@
 // later; the RxCrafting_CraftRecipeResponse carries the new item, and the collect (RxInventoryEscrow_OperationRequest)
 // moves it to the bag. A wrong recipe, a busy forge, a missing material or too little currency sets the response's
 // failure flags and changes nothing. An item's evolution (enhancementproperties.csv) buys its missing materials
-// (RxCrafting_PurchaseEvoMaterialRequest) and turns the item into its evolved item (RxCrafting_ItemEvolutionRequest); a
+// (RxCrafting_PurchaseEvoMaterialRequest) and turns the item into its evolved item (RxCrafting_ItemEvolutionRequest); items
+// fused into another (RxCrafting_ItemFusionRequest) add their fusion experience to it, which levels it up; a
 // jewel set in an item's socket (RxCrafting_SocketRequest) gives it the jewel's stats. When the hero enters a map the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type) is sent
 // as the player left it.
 using System.Linq;
@@ -112,6 +113,47 @@ namespace Server.Game
 				return "baseItem=" + id;
 			});
 
+			// An item's fusion (the forge's Fuse): each input item is taken and adds its fusion experience (enhancementproperties.csv
+			// experiencetogrant, else item.csv fusionXP) to the base item, for the price of the base's fusioncost offer
+			// (_special_itemfusion) an input; each experiencetolevel the base reaches makes it its levelupitem. The base comes back
+			// in the response.
+			On<RxCrafting_ItemFusionRequest>((session, request) =>
+			{
+				uint id = request.baseItemGukeys.length > 0 ? request.baseItemGukeys[0] : 0u;
+				var row = session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription item) ? EnhancementRow(item.summaryInfo.originalName) : null;
+				var inputs = request.inputItemGukeys.Where(i => i != id && session.Player.Items.ContainsKey(i)).Distinct().ToList();
+				Store.Offer cost = row == null ? null : EvolutionPrice(row["fusioncost"]);
+				uint flags = row == null || row["levelupitem"] == string.Empty ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
+					: inputs.Count == 0 || inputs.Count != request.inputItemGukeys.length ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
+					: cost != null && session.Player.Balances[cost.Currency] < cost.Price * inputs.Count ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
+				var response = new RxCrafting_CraftRecipeResponse { failureFlags = flags, requestedOperation = request.operation, craftType = RxCrafting_CraftRecipeResponse.TYPE_FUSION_NORMAL };
+				if (flags == 0u)
+				{
+					foreach (uint input in inputs)
+					{
+						string name = session.Player.Items[input].summaryInfo.originalName;
+						int.TryParse(EnhancementRow(name)?["experiencetogrant"], out int experience);
+						if (experience == 0)
+							int.TryParse(Tables.Rows("item.csv").FirstOrDefault(r => r["name"] == name)?["fusionXP"], out experience);
+						item.dynamicInfo.experience += experience;
+						session.Take(input);
+					}
+					for (int toLevel; row != null && row["levelupitem"] != string.Empty && int.TryParse(row["experiencetolevel"], out toLevel) && item.dynamicInfo.experience >= toLevel; row = EnhancementRow(item.summaryInfo.originalName))
+					{
+						item.dynamicInfo.experience -= toLevel;
+						item.summaryInfo.fullName = item.summaryInfo.originalName = row["levelupitem"];
+					}
+					if (cost != null)
+						session.Player.Balances[cost.Currency] -= (int)cost.Price * inputs.Count;
+					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = item }, "gukey=" + id + " item=" + item.summaryInfo.fullName + " experience=" + item.dynamicInfo.experience);
+					response.updatedItemDesc = item;
+					response.updatedItemSlotIndex = (uint)System.Array.IndexOf(session.Player.Bag, id);
+					session.SendBalances();
+				}
+				session.Send(response, "failureFlags=" + flags);
+				return "baseItem=" + id + " inputs=" + string.Join(",", request.inputItemGukeys);
+			});
+
 			// Socketing (the enchanting table): each jewel of inputItemGukeys<n> (a socketproperties.csv row of the shape of the
 			// base item's socket n) goes into that socket, its stats into the item's socket attributes, for the
 			// _special_enchanting price of a jewel of its quality; the item comes back in the response.
@@ -212,6 +254,12 @@ namespace Server.Game
 		{
 			var row = Tables.Rows("item.csv").FirstOrDefault(r => r["name"] == item);
 			return required == item || row != null && row["equipLevel"] != string.Empty && required == "special_randomItem_" + row["quality"] + "Equipment";
+		}
+
+		/// <summary>The item's row of enhancementproperties.csv (null for none).</summary>
+		private static System.Collections.Generic.Dictionary<string, string> EnhancementRow(string item)
+		{
+			return Tables.Rows("enhancementproperties.csv").FirstOrDefault(r => r["item"] == item);
 		}
 
 		/// <summary>The _special_itemfusion offer that prices an evolution or one of its materials (its item named by the row).</summary>

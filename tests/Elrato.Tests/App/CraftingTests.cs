@@ -72,6 +72,34 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The forge's fusion (its Fuse mode): the bag is filtered to the items that level by fusion (the plate armour:
+		// enhancementproperties.csv levelupitem plate_armor_2 at 100 experience), which becomes the base; the sword (its
+		// experiencetogrant 100) is fused into it for the fusioncost offer's 10 gold, and the armour levels up.
+		[Fact]
+		public void Forge_Fusion_AddsTheExperienceAndLevelsUp()
+		{
+			using (var run = ToTheForge())
+			{
+				run.Input("tap 200 1124"); // Fuse
+				System.Threading.Thread.Sleep(3000); // the bag filtered to the items that can be fused into
+				run.Input("tap 92 408"); // the plate armour, the base
+				System.Threading.Thread.Sleep(2000); // the bag filtered to the equipment to fuse into it
+				run.Input("tap 92 408"); // the sword
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1227"); // Fuse
+				run.WaitForAny("server: [game] <- 6599 message (35 bytes) baseItem=1001 inputs=1000"); // logged after its answer
+				Assert.Single(run.Lines("gukey=1001 item=plate_armor_2 experience=0"));
+				Assert.Single(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
+				Assert.Single(run.Lines("gold=990 platinum=50"));
+				Assert.Single(run.Lines("-> 30449 message (143 bytes) failureFlags=0"));
+				System.Threading.Thread.Sleep(2000); // the collect view
+				run.Input("tap 200 1067"); // Continue
+				run.WaitFor("Host: input tap 200 1067");
+				System.Threading.Thread.Sleep(2000);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// The enchanting event's announcement opens the enchanting table (RxEnchantingView, 3d_enchanting_3d.json). The bag's
 		// Store button (the inventory pod's goToStoreButton, in the store mode the table sets) opens the shop on its enchanting
 		// aisle, where a ruby is bought; back at the table, Socket filters the bag to the items with sockets (the sword: item.csv
