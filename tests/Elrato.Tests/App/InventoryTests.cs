@@ -134,7 +134,8 @@ namespace Elrato.Tests.App
 
 		// The debug account's console fills the bag ("inv fill": one item granted per open slot, the stand-in puts each
 		// in the bag); with the bag at its 30 slots a potion bought in the shop does not fit, so the add-capacity offer
-		// dialog (the store's inventory slot offer) shows instead of the purchase.
+		// dialog (the store's inventory slot offer) shows instead of the purchase; its confirm buys five bag slots, and the potion
+		// then fits.
 		[Fact]
 		public void AtTheCap_ThePurchaseShowsTheAddCapacityDialog()
 		{
@@ -149,6 +150,14 @@ namespace Elrato.Tests.App
 				run.Input("tap 188 567");
 				run.WaitFor("panelId=addInventory elementId= vendorId=hud_shop offerId=special_inventorySlot_5");
 				Assert.Empty(run.Lines("response=RESPONSE_"));
+				Thread.Sleep(2000); // the dialog's show animation
+				run.Input("tap 360 815"); // its confirm
+				run.WaitFor("offerId=special_inventorySlot_5 response=RESPONSE_SUCCESS");
+				Assert.Single(run.Lines("inventoryType=general inventory=" + string.Join(",", Enumerable.Range(1000, 30)) + " (35 slots)"));
+				Assert.Single(run.Lines("gold=1000 platinum=40"));
+				Thread.Sleep(2000);
+				run.Input("tap 188 567"); // the potion again
+				run.WaitFor("offerId=bestsellers_potion_1 response=RESPONSE_SUCCESS");
 				Assert.Empty(run.Errors);
 			}
 		}
