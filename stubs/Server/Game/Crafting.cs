@@ -6,7 +6,8 @@
 // moves it to the bag. A wrong recipe, a busy forge, a missing material or too little currency sets the response's
 // failure flags and changes nothing. An item's evolution (enhancementproperties.csv) buys its missing materials
 // (RxCrafting_PurchaseEvoMaterialRequest) and turns the item into its evolved item (RxCrafting_ItemEvolutionRequest); items
-// fused into another (RxCrafting_ItemFusionRequest) add their fusion experience to it, which levels it up; a
+// fused into another (RxCrafting_ItemFusionRequest), and jewels into another jewel (RxCrafting_FusionRequest), add their
+// fusion experience to it, which levels it up; a
 // jewel set in an item's socket (RxCrafting_SocketRequest) gives it the jewel's stats. When the hero enters a map the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type) is sent
 // as the player left it.
 using System.Linq;
@@ -154,6 +155,46 @@ namespace Server.Game
 				return "baseItem=" + id + " inputs=" + string.Join(",", request.inputItemGukeys);
 			});
 
+			// A jewel's fusion (the enchanting table's Fuse): each input jewel is taken and adds its experiencetogrant
+			// (socketproperties.csv; more by the server variable sameShapeFusionBonus when its shape is the base's) to the base
+			// jewel, for the price of the base's fusioncost offer (_special_enchanting) an input; each experiencetolevel the base
+			// reaches makes it its levelupshard. The base and the experience gained come back in the response.
+			On<RxCrafting_FusionRequest>((session, request) =>
+			{
+				uint id = request.baseItemGukeys.length > 0 ? request.baseItemGukeys[0] : 0u;
+				var row = session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription jewel) ? JewelRow(jewel.summaryInfo.originalName) : null;
+				var inputs = request.inputItemGukeys.Where(i => i != id && session.Player.Items.ContainsKey(i)).Distinct().ToList();
+				Store.Offer cost = row == null ? null : Store.Offers.FirstOrDefault(o => o.Aisle == "_special_enchanting" && o.Items[0].Item == row["fusioncost"]);
+				uint flags = row == null || row["levelupshard"] == string.Empty ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
+					: inputs.Count == 0 || inputs.Count != request.inputItemGukeys.length || inputs.Any(i => JewelRow(session.Player.Items[i].summaryInfo.originalName) == null) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
+					: cost != null && session.Player.Balances[cost.Currency] < cost.Price * inputs.Count ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
+				var response = new RxCrafting_CraftRecipeResponse { failureFlags = flags, requestedOperation = request.operation, craftType = RxCrafting_CraftRecipeResponse.TYPE_FUSION_NORMAL };
+				if (flags == 0u)
+				{
+					foreach (uint input in inputs)
+					{
+						var inputRow = JewelRow(session.Player.Items[input].summaryInfo.originalName);
+						int.TryParse(inputRow["experiencetogrant"], out int experience);
+						response.craftTypeParam += inputRow["shape"] == row["shape"] ? (int)(experience + experience * SameShapeFusionBonus) : experience;
+						session.Take(input);
+					}
+					jewel.dynamicInfo.experience += response.craftTypeParam;
+					for (int toLevel; row != null && row["levelupshard"] != string.Empty && int.TryParse(row["experiencetolevel"], out toLevel) && jewel.dynamicInfo.experience >= toLevel; row = JewelRow(jewel.summaryInfo.originalName))
+					{
+						jewel.dynamicInfo.experience -= toLevel;
+						jewel.summaryInfo.fullName = jewel.summaryInfo.originalName = row["levelupshard"];
+					}
+					if (cost != null)
+						session.Player.Balances[cost.Currency] -= (int)cost.Price * inputs.Count;
+					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = jewel }, "gukey=" + id + " item=" + jewel.summaryInfo.fullName + " experience=" + jewel.dynamicInfo.experience);
+					response.updatedItemDesc = jewel;
+					response.updatedItemSlotIndex = (uint)System.Array.IndexOf(session.Player.Bag, id);
+					session.SendBalances();
+				}
+				session.Send(response, "failureFlags=" + flags + " experience=" + response.craftTypeParam);
+				return "baseItem=" + id + " inputs=" + string.Join(",", request.inputItemGukeys);
+			});
+
 			// Socketing (the enchanting table): each jewel of inputItemGukeys<n> (a socketproperties.csv row of the shape of the
 			// base item's socket n) goes into that socket, its stats into the item's socket attributes, for the
 			// _special_enchanting price of a jewel of its quality; the item comes back in the response.
@@ -254,6 +295,16 @@ namespace Server.Game
 		{
 			var row = Tables.Rows("item.csv").FirstOrDefault(r => r["name"] == item);
 			return required == item || row != null && row["equipLevel"] != string.Empty && required == "special_randomItem_" + row["quality"] + "Equipment";
+		}
+
+		/// <summary>The share of a jewel's fusion experience added when its shape is the base jewel's (the server variable
+		/// sameShapeFusionBonus, sent with the tuning variables).</summary>
+		internal const double SameShapeFusionBonus = 1.5;
+
+		/// <summary>The jewel's row of socketproperties.csv (null for none).</summary>
+		private static System.Collections.Generic.Dictionary<string, string> JewelRow(string item)
+		{
+			return Tables.Rows("socketproperties.csv").FirstOrDefault(r => r["item"] == item);
 		}
 
 		/// <summary>The item's row of enhancementproperties.csv (null for none).</summary>

@@ -133,6 +133,42 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The enchanting table's Fuse: two rubies bought at the store (each its own stack); the bag filtered to the jewels, the
+		// first becomes the base and the second is fused into it: its 40 experience, with the same-shape bonus (the server
+		// variable sameShapeFusionBonus, 1.5) 100, the ruby's experiencetolevel, so the base levels up to jewel_ruby_2.
+		[Fact]
+		public void EnchantingEvent_FusesAJewelIntoAnother()
+		{
+			using (var run = ToTheForge("enchanting_event"))
+			{
+				run.Input("tap 183 900"); // Store
+				run.WaitForAny("combined_shop_3d.bjson");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 188 567"); // the enchanting aisle's ruby
+				run.WaitForAny("gold=900 platinum=50");
+				run.Input("tap 188 567"); // and a second
+				run.WaitForAny("gold=800 platinum=50");
+				run.Input("back"); // the shop closes to the enchanting table
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 200 1124"); // Fuse
+				System.Threading.Thread.Sleep(3000); // the bag filtered to the jewels
+				run.Input("tap 92 408"); // a ruby, the base
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 259 408"); // the other, into an input slot
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1123"); // Fuse
+				run.WaitForAny("server: [game] <- 58832 message (44 bytes) baseItem="); // logged after its answer
+				Assert.Single(run.Lines("item=jewel_ruby_2 experience=0"));
+				Assert.Single(run.Lines("gold=790 platinum=50")); // the fusioncost offer's 10 gold an input
+				Assert.Single(run.Lines("-> 30449 message (141 bytes) failureFlags=0 experience=100"));
+				System.Threading.Thread.Sleep(3000); // the collect view
+				run.Input("tap 533 1123"); // Next
+				run.WaitFor("Host: input tap 533 1123");
+				System.Threading.Thread.Sleep(2000);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		/// <summary>From the welcome screen to the mode select of the forge (of the enchanting table: enchanting_event).</summary>
 		private static HostRun ToTheForge(string specialEvent = "forge_event")
 		{
