@@ -1,12 +1,15 @@
 // Stands in for the game server's crafting (game.messages.crafting): a recipe crafted at the forge
 // (RxCrafting_CraftRecipeRequest, its recipeId the client's row of craftingrecipes.csv) takes the marked material
 // (the item of inputItemGukeys1 that meets inputItem1: that item, or equipment of the quality it names) from the player's bag and the recipe's price (the _special_forge offer
-// named by inputOfferName) from the balance, and gives outputItem1 to the bag; the RxCrafting_CraftRecipeResponse
-// carries the new item. A wrong recipe, a missing material or too little currency sets the response's failure flags
-// and changes nothing. An item's evolution (enhancementproperties.csv) buys its missing materials
-// (RxCrafting_PurchaseEvoMaterialRequest) and turns the item into its evolved item (RxCrafting_ItemEvolutionRequest); a
+// named by inputOfferName) from the balance, and puts outputItem1 in the forge's escrow slot, delivered a few seconds
+// later; the RxCrafting_CraftRecipeResponse carries the new item, and the collect (RxInventoryEscrow_OperationRequest)
+// moves it to the bag. A wrong recipe, a busy forge, a missing material or too little currency sets the response's
+// failure flags and changes nothing. An item's evolution (enhancementproperties.csv) buys its missing materials
+// (RxCrafting_PurchaseEvoMaterialRequest) and turns the item into its evolved item (RxCrafting_ItemEvolutionRequest); items
+// fused into another (RxCrafting_ItemFusionRequest), and jewels into another jewel (RxCrafting_FusionRequest), add their
+// fusion experience to it, which levels it up; a
 // jewel set in an item's socket (RxCrafting_SocketRequest) gives it the jewel's stats. When the hero enters a map the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type) is sent
-// idle, the state in which the forge view offers its modes.
+// as the player left it.
 using System.Linq;
 using game.messages.crafting;
 using game.messages.inventory;
@@ -14,6 +17,12 @@ using game.messages.inventoryEscrow;
 
 namespace Server.Game
 {
+	public sealed partial class Player
+	{
+		/// <summary>The forge's escrow slot: the net id of the crafted item it holds (0: idle) and its delivery date.</summary>
+		public (uint Item, double Delivery) ForgeEscrow;
+	}
+
 	internal sealed partial class GameSession
 	{
 		[System.Runtime.CompilerServices.ModuleInitializer]
@@ -23,7 +32,7 @@ namespace Server.Game
 			{
 				var recipes = Tables.Rows("craftingrecipes.csv");
 				var recipe = request.recipeId >= 1 && request.recipeId <= recipes.Count ? recipes[(int)request.recipeId - 1] : null;
-				uint flags = recipe == null ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE : 0u;
+				uint flags = recipe == null ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE : session.Player.ForgeEscrow.Item != 0u ? RxCrafting_CraftRecipeResponse.FLAG_NO_AVAILABLE_ESCROW_SLOT : 0u;
 				Store.Offer cost = recipe == null ? null : Store.Offers.FirstOrDefault(o => o.Aisle == "_special_forge" && o.Items[0].Item == recipe["inputOfferName"]);
 				uint materialId = request.inputItemGukeys1.length > 0 ? request.inputItemGukeys1[0] : 0u;
 				RxInventory_ItemDescription material;
@@ -39,10 +48,13 @@ namespace Server.Game
 						session.Take(materialId);
 					if (cost != null)
 						session.Player.Balances[cost.Currency] -= (int)cost.Price;
-					int slot = System.Array.IndexOf(session.Player.Bag, 0u);
-					session.Give(recipe["outputItem1"], 1);
-					response.updatedItemDesc = session.Player.Items[session.Player.Bag[slot]];
-					response.updatedItemSlotIndex = (uint)slot;
+					RxInventory_ItemDescription crafted = Description(recipe["outputItem1"], 1);
+					crafted.gukey = session.Player.NewItemId();
+					session.Player.Items[crafted.gukey] = crafted;
+					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = crafted }, "gukey=" + crafted.gukey + " item=" + recipe["outputItem1"] + " quantity=1");
+					session.Player.ForgeEscrow = (crafted.gukey, session.Now() + ForgeMilliseconds);
+					session.SendForgeSlot();
+					response.updatedItemDesc = crafted;
 					session.SendBalances();
 				}
 				session.Send(response, "recipeId=" + request.recipeId + " failureFlags=" + flags + (flags == 0u ? " item=" + recipe["outputItem1"] : ""));
@@ -102,6 +114,87 @@ namespace Server.Game
 				return "baseItem=" + id;
 			});
 
+			// An item's fusion (the forge's Fuse): each input item is taken and adds its fusion experience (enhancementproperties.csv
+			// experiencetogrant, else item.csv fusionXP) to the base item, for the price of the base's fusioncost offer
+			// (_special_itemfusion) an input; each experiencetolevel the base reaches makes it its levelupitem. The base comes back
+			// in the response.
+			On<RxCrafting_ItemFusionRequest>((session, request) =>
+			{
+				uint id = request.baseItemGukeys.length > 0 ? request.baseItemGukeys[0] : 0u;
+				var row = session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription item) ? EnhancementRow(item.summaryInfo.originalName) : null;
+				var inputs = request.inputItemGukeys.Where(i => i != id && session.Player.Items.ContainsKey(i)).Distinct().ToList();
+				Store.Offer cost = row == null ? null : EvolutionPrice(row["fusioncost"]);
+				uint flags = row == null || row["levelupitem"] == string.Empty ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
+					: inputs.Count == 0 || inputs.Count != request.inputItemGukeys.length ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
+					: cost != null && session.Player.Balances[cost.Currency] < cost.Price * inputs.Count ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
+				var response = new RxCrafting_CraftRecipeResponse { failureFlags = flags, requestedOperation = request.operation, craftType = RxCrafting_CraftRecipeResponse.TYPE_FUSION_NORMAL };
+				if (flags == 0u)
+				{
+					foreach (uint input in inputs)
+					{
+						string name = session.Player.Items[input].summaryInfo.originalName;
+						int.TryParse(EnhancementRow(name)?["experiencetogrant"], out int experience);
+						if (experience == 0)
+							int.TryParse(Tables.Rows("item.csv").FirstOrDefault(r => r["name"] == name)?["fusionXP"], out experience);
+						item.dynamicInfo.experience += experience;
+						session.Take(input);
+					}
+					for (int toLevel; row != null && row["levelupitem"] != string.Empty && int.TryParse(row["experiencetolevel"], out toLevel) && item.dynamicInfo.experience >= toLevel; row = EnhancementRow(item.summaryInfo.originalName))
+					{
+						item.dynamicInfo.experience -= toLevel;
+						item.summaryInfo.fullName = item.summaryInfo.originalName = row["levelupitem"];
+					}
+					if (cost != null)
+						session.Player.Balances[cost.Currency] -= (int)cost.Price * inputs.Count;
+					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = item }, "gukey=" + id + " item=" + item.summaryInfo.fullName + " experience=" + item.dynamicInfo.experience);
+					response.updatedItemDesc = item;
+					response.updatedItemSlotIndex = (uint)System.Array.IndexOf(session.Player.Bag, id);
+					session.SendBalances();
+				}
+				session.Send(response, "failureFlags=" + flags);
+				return "baseItem=" + id + " inputs=" + string.Join(",", request.inputItemGukeys);
+			});
+
+			// A jewel's fusion (the enchanting table's Fuse): each input jewel is taken and adds its experiencetogrant
+			// (socketproperties.csv; more by the server variable sameShapeFusionBonus when its shape is the base's) to the base
+			// jewel, for the price of the base's fusioncost offer (_special_enchanting) an input; each experiencetolevel the base
+			// reaches makes it its levelupshard. The base and the experience gained come back in the response.
+			On<RxCrafting_FusionRequest>((session, request) =>
+			{
+				uint id = request.baseItemGukeys.length > 0 ? request.baseItemGukeys[0] : 0u;
+				var row = session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription jewel) ? JewelRow(jewel.summaryInfo.originalName) : null;
+				var inputs = request.inputItemGukeys.Where(i => i != id && session.Player.Items.ContainsKey(i)).Distinct().ToList();
+				Store.Offer cost = row == null ? null : Store.Offers.FirstOrDefault(o => o.Aisle == "_special_enchanting" && o.Items[0].Item == row["fusioncost"]);
+				uint flags = row == null || row["levelupshard"] == string.Empty ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
+					: inputs.Count == 0 || inputs.Count != request.inputItemGukeys.length || inputs.Any(i => JewelRow(session.Player.Items[i].summaryInfo.originalName) == null) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
+					: cost != null && session.Player.Balances[cost.Currency] < cost.Price * inputs.Count ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
+				var response = new RxCrafting_CraftRecipeResponse { failureFlags = flags, requestedOperation = request.operation, craftType = RxCrafting_CraftRecipeResponse.TYPE_FUSION_NORMAL };
+				if (flags == 0u)
+				{
+					foreach (uint input in inputs)
+					{
+						var inputRow = JewelRow(session.Player.Items[input].summaryInfo.originalName);
+						int.TryParse(inputRow["experiencetogrant"], out int experience);
+						response.craftTypeParam += inputRow["shape"] == row["shape"] ? (int)(experience + experience * SameShapeFusionBonus) : experience;
+						session.Take(input);
+					}
+					jewel.dynamicInfo.experience += response.craftTypeParam;
+					for (int toLevel; row != null && row["levelupshard"] != string.Empty && int.TryParse(row["experiencetolevel"], out toLevel) && jewel.dynamicInfo.experience >= toLevel; row = JewelRow(jewel.summaryInfo.originalName))
+					{
+						jewel.dynamicInfo.experience -= toLevel;
+						jewel.summaryInfo.fullName = jewel.summaryInfo.originalName = row["levelupshard"];
+					}
+					if (cost != null)
+						session.Player.Balances[cost.Currency] -= (int)cost.Price * inputs.Count;
+					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = jewel }, "gukey=" + id + " item=" + jewel.summaryInfo.fullName + " experience=" + jewel.dynamicInfo.experience);
+					response.updatedItemDesc = jewel;
+					response.updatedItemSlotIndex = (uint)System.Array.IndexOf(session.Player.Bag, id);
+					session.SendBalances();
+				}
+				session.Send(response, "failureFlags=" + flags + " experience=" + response.craftTypeParam);
+				return "baseItem=" + id + " inputs=" + string.Join(",", request.inputItemGukeys);
+			});
+
 			// Socketing (the enchanting table): each jewel of inputItemGukeys<n> (a socketproperties.csv row of the shape of the
 			// base item's socket n) goes into that socket, its stats into the item's socket attributes, for the
 			// _special_enchanting price of a jewel of its quality; the item comes back in the response.
@@ -149,12 +242,51 @@ namespace Server.Game
 				return "baseItem=" + id + " jewels=" + string.Join(",", jewels.Select(j => j.Id));
 			});
 
-			HeroEntered += session =>
+			// The forge's collect (RxForgeCollectView): the crafted item goes from the forge's escrow slot to the bag once it is
+			// delivered; the slot is idle again.
+			On<RxInventoryEscrow_OperationRequest>((session, request) =>
 			{
-				var forge = new RxInventoryEscrow_SlotStatus { escrowType = (uint)game.inventory.RxInventoryEscrow.Type.forge, slotIndex = 0u };
+				var result = new RxInventoryEscrow_OperationResult { originalRequest = request };
+				var escrow = session.Player.ForgeEscrow;
+				int slot = System.Array.IndexOf(session.Player.Bag, 0u);
+				if (request.operation == RxInventoryEscrow_OperationRequest.OP_COLLECT && request.escrowType == game.inventory.RxInventoryEscrow.Type.forge && request.slotIndex == 0u && escrow.Item != 0u)
+					result.result = session.Now() < escrow.Delivery ? RxInventoryEscrow_OperationResult.RESULT_FAILURE_NOT_READY_YET
+						: slot < 0 ? RxInventoryEscrow_OperationResult.RESULT_FAILURE_INVENTORY_FULL : RxInventoryEscrow_OperationResult.RESULT_SUCCESS;
+				if (result.result == RxInventoryEscrow_OperationResult.RESULT_SUCCESS)
+				{
+					session.Player.Bag[slot] = escrow.Item;
+					session.Player.ForgeEscrow = default;
+					session.SendBag();
+					session.SendForgeSlot();
+				}
+				session.Send(result, "result=" + result.result);
+				return "operation=" + request.operation + " escrowType=" + request.escrowType + " slotIndex=" + request.slotIndex;
+			});
+
+			HeroEntered += session => session.SendForgeSlot();
+		}
+
+		/// <summary>How long a forge craft takes (the client counts a forge slot delivered more than 5 s from now as ready: its
+		/// timer view shows the forging for a few seconds).</summary>
+		private const double ForgeMilliseconds = 3000;
+
+		/// <summary>Sends the forge's escrow slot (RxInventoryEscrow_SlotStatus, forge type, slot 0): idle, the state in which the forge
+		/// view offers its modes, or active with the crafted item until its delivery.</summary>
+		private void SendForgeSlot()
+		{
+			var forge = new RxInventoryEscrow_SlotStatus { escrowType = (uint)game.inventory.RxInventoryEscrow.Type.forge, slotIndex = 0u };
+			var escrow = Player.ForgeEscrow;
+			if (escrow.Item == 0u)
+			{
 				forge.slotData.state = RxInventoryEscrow_SlotData.STATE_IDLE;
-				session.Send(forge, "escrowType=forge slotIndex=0 state=idle");
-			};
+				Send(forge, "escrowType=forge slotIndex=0 state=idle");
+				return;
+			}
+			forge.slotData.state = RxInventoryEscrow_SlotData.STATE_ACTIVE;
+			forge.slotData.items.push(escrow.Item);
+			forge.slotData.creationDate = escrow.Delivery - ForgeMilliseconds;
+			forge.slotData.deliveryDate = escrow.Delivery;
+			Send(forge, "escrowType=forge slotIndex=0 state=active items=" + escrow.Item);
 		}
 
 		/// <summary>Whether an item meets a recipe's input: the item itself, or for special_randomItem_&lt;quality&gt;Equipment an
@@ -163,6 +295,22 @@ namespace Server.Game
 		{
 			var row = Tables.Rows("item.csv").FirstOrDefault(r => r["name"] == item);
 			return required == item || row != null && row["equipLevel"] != string.Empty && required == "special_randomItem_" + row["quality"] + "Equipment";
+		}
+
+		/// <summary>The share of a jewel's fusion experience added when its shape is the base jewel's (the server variable
+		/// sameShapeFusionBonus, sent with the tuning variables).</summary>
+		internal const double SameShapeFusionBonus = 1.5;
+
+		/// <summary>The jewel's row of socketproperties.csv (null for none).</summary>
+		private static System.Collections.Generic.Dictionary<string, string> JewelRow(string item)
+		{
+			return Tables.Rows("socketproperties.csv").FirstOrDefault(r => r["item"] == item);
+		}
+
+		/// <summary>The item's row of enhancementproperties.csv (null for none).</summary>
+		private static System.Collections.Generic.Dictionary<string, string> EnhancementRow(string item)
+		{
+			return Tables.Rows("enhancementproperties.csv").FirstOrDefault(r => r["item"] == item);
 		}
 
 		/// <summary>The _special_itemfusion offer that prices an evolution or one of its materials (its item named by the row).</summary>

@@ -9,7 +9,7 @@ namespace Elrato.Tests.App
 		// at 116,300 of the 432x768 stage) and tell the server it was shown; its accept button opens the forge, a view of
 		// the inventory panel (3d_forge_3d.json: its views below the inventory pod). Forge and Fine lead to the recipe's item
 		// select; the sword in the bag's first cell goes to the forge slot and Craft turns it and the recipe's gold into
-		// the Fine Sword.
+		// the Fine Sword, held in the forge's escrow slot; once delivered the collect view's button moves it to the bag.
 		[Fact]
 		public void ForgeEvent_CraftsTheRecipe()
 		{
@@ -19,7 +19,13 @@ namespace Elrato.Tests.App
 				run.WaitForAny("server: [game] <- 60634 message (63 bytes) recipeId=1 operation=0 input1=1000"); // logged after its answer
 				Assert.Single(run.Lines("-> 30449 message (137 bytes) recipeId=1 failureFlags=0 item=sword_good"));
 				Assert.Single(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
+				Assert.Single(run.Lines("escrowType=forge slotIndex=0 state=active items=1002"));
 				Assert.Single(run.Lines("gold=900 platinum=50"));
+				System.Threading.Thread.Sleep(8000); // the timer view until the delivery, then the collect view
+				run.Input("tap 200 1067"); // Collect
+				run.WaitForAny("server: [game] <- 54991 message (69 bytes) operation=0 escrowType=1 slotIndex=0"); // logged after its answer
+				Assert.Single(run.Lines("-> 45411 message (70 bytes) result=0"));
+				Assert.Single(run.Lines("inventoryType=general inventory=1002,1001 (30 slots)"));
 				Assert.Empty(run.Errors);
 			}
 		}
@@ -66,6 +72,34 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The forge's fusion (its Fuse mode): the bag is filtered to the items that level by fusion (the plate armour:
+		// enhancementproperties.csv levelupitem plate_armor_2 at 100 experience), which becomes the base; the sword (its
+		// experiencetogrant 100) is fused into it for the fusioncost offer's 10 gold, and the armour levels up.
+		[Fact]
+		public void Forge_Fusion_AddsTheExperienceAndLevelsUp()
+		{
+			using (var run = ToTheForge())
+			{
+				run.Input("tap 200 1124"); // Fuse
+				System.Threading.Thread.Sleep(3000); // the bag filtered to the items that can be fused into
+				run.Input("tap 92 408"); // the plate armour, the base
+				System.Threading.Thread.Sleep(2000); // the bag filtered to the equipment to fuse into it
+				run.Input("tap 92 408"); // the sword
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1227"); // Fuse
+				run.WaitForAny("server: [game] <- 6599 message (35 bytes) baseItem=1001 inputs=1000"); // logged after its answer
+				Assert.Single(run.Lines("gukey=1001 item=plate_armor_2 experience=0"));
+				Assert.Single(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
+				Assert.Single(run.Lines("gold=990 platinum=50"));
+				Assert.Single(run.Lines("-> 30449 message (143 bytes) failureFlags=0"));
+				System.Threading.Thread.Sleep(2000); // the collect view
+				run.Input("tap 200 1067"); // Continue
+				run.WaitFor("Host: input tap 200 1067");
+				System.Threading.Thread.Sleep(2000);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// The enchanting event's announcement opens the enchanting table (RxEnchantingView, 3d_enchanting_3d.json). The bag's
 		// Store button (the inventory pod's goToStoreButton, in the store mode the table sets) opens the shop on its enchanting
 		// aisle, where a ruby is bought; back at the table, Socket filters the bag to the items with sockets (the sword: item.csv
@@ -95,6 +129,42 @@ namespace Elrato.Tests.App
 				Assert.Single(run.Lines("gold=850 platinum=50")); // 100 for the ruby, 50 to set it
 				Assert.Single(run.Lines("-> 30449 message (170 bytes) failureFlags=0"));
 				System.Threading.Thread.Sleep(2000); // the collect view
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The enchanting table's Fuse: two rubies bought at the store (each its own stack); the bag filtered to the jewels, the
+		// first becomes the base and the second is fused into it: its 40 experience, with the same-shape bonus (the server
+		// variable sameShapeFusionBonus, 1.5) 100, the ruby's experiencetolevel, so the base levels up to jewel_ruby_2.
+		[Fact]
+		public void EnchantingEvent_FusesAJewelIntoAnother()
+		{
+			using (var run = ToTheForge("enchanting_event"))
+			{
+				run.Input("tap 183 900"); // Store
+				run.WaitForAny("combined_shop_3d.bjson");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 188 567"); // the enchanting aisle's ruby
+				run.WaitForAny("gold=900 platinum=50");
+				run.Input("tap 188 567"); // and a second
+				run.WaitForAny("gold=800 platinum=50");
+				run.Input("back"); // the shop closes to the enchanting table
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 200 1124"); // Fuse
+				System.Threading.Thread.Sleep(3000); // the bag filtered to the jewels
+				run.Input("tap 92 408"); // a ruby, the base
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 259 408"); // the other, into an input slot
+				System.Threading.Thread.Sleep(1000);
+				run.Input("tap 533 1123"); // Fuse
+				run.WaitForAny("server: [game] <- 58832 message (44 bytes) baseItem="); // logged after its answer
+				Assert.Single(run.Lines("item=jewel_ruby_2 experience=0"));
+				Assert.Single(run.Lines("gold=790 platinum=50")); // the fusioncost offer's 10 gold an input
+				Assert.Single(run.Lines("-> 30449 message (141 bytes) failureFlags=0 experience=100"));
+				System.Threading.Thread.Sleep(3000); // the collect view
+				run.Input("tap 533 1123"); // Next
+				run.WaitFor("Host: input tap 533 1123");
+				System.Threading.Thread.Sleep(2000);
 				Assert.Empty(run.Errors);
 			}
 		}
