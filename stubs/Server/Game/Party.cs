@@ -3,7 +3,8 @@
 // RxParty_PlayerJoined with a player index of its own, so the client counts it online), who accepts a party invite or
 // join request (both are then sent the party's key: the client's party and its HUD portraits), who is matched by the
 // find-party pod's matchmaking (any named platform player the stand-in plays), and who accepts the
-// party's map votes (the vote's result a moment after its request; a passed vote sends the player to the voted map).
+// party's map votes (the vote's result a moment after its request; a passed vote sends the player to the voted map). When
+// the player leaves the party, the party ends and its played members stay in the zone in no party.
 using System.Collections.Generic;
 using game.messages.party;
 
@@ -105,6 +106,18 @@ namespace Server.Game
 				return "mode=" + find.mode + " match=" + (match ?? "none");
 			});
 			On<RxParty_CancelMatch>((session, cancel) => "");
+			// The player leaves: the party, holding no other real player, ends; its played members stay in the zone, in no party.
+			On<RxParty_LeaveParty>((session, leave) =>
+			{
+				Player player = session.Player;
+				var members = player.Party.FindAll(key => key != player.Gukey);
+				player.Party.Clear();
+				player.PartyKey = "";
+				player.Vote = null;
+				foreach (string key in members)
+					session.SendPlayed(key);
+				return "left=" + string.Join(",", members);
+			});
 			On<RxParty_ClientVoteRequest>((session, request) =>
 			{
 				Player player = session.Player;

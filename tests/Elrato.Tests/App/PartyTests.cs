@@ -23,6 +23,28 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The hero's portrait menu leaves the party: the game server ends it and sends Bob's join in no party, so his
+		// portrait goes.
+		[Fact]
+		public void LeavingFromTheHerosPortraitMenu_EndsTheParty()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				ToAPartyWithBob(run, platform);
+				run.WaitForAny("roomId: party", 30);
+				run.Input("back"); // the friends panel
+				Thread.Sleep(3000);
+				run.Input("tap 713 333"); // the hero's portrait: its menu
+				Thread.Sleep(3000);
+				run.Input("tap 550 396"); // leave party
+				Assert.EndsWith("partyKey: ", run.WaitFor("Player Join - rumPlayerKey: " + Bob, 30));
+				run.WaitForAny("Local player left party");
+				run.WaitForAny("left=" + Bob);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// In a party the map panel's travel to the dungeon is put to the party's vote: the vote dialog opens, Bob (played)
 		// accepts, and the hero travels.
 		[Fact]
