@@ -3,7 +3,8 @@
 // RxParty_PlayerJoined with a player index of its own, so the client counts it online), who accepts a party invite or
 // join request (both are then sent the party's key: the client's party and its HUD portraits), who is matched by the
 // find-party pod's matchmaking (any named platform player the stand-in plays), and who accepts the
-// party's map votes (the vote's result a moment after its request; a passed vote sends the player to the voted map). When
+// party's map votes (the vote's result a moment after its request; a passed vote sends the player to the voted map), and
+// who proposes the return to the town when the level is complete (the player's answer is the vote's result). When
 // the player leaves the party, the party ends and its played members stay in the zone in no party.
 using System.Collections.Generic;
 using game.messages.party;
@@ -58,6 +59,31 @@ namespace Server.Game
 			var joined = new RxParty_PlayerJoined { name = Player.Gukey, playerIndex = PlayerIndex, map = Player.Map, partyKey = Player.PartyKey, leader = Player.Party[0], townKey = "" };
 			Send(joined, "name=" + joined.name + " playerIndex=" + PlayerIndex + " partyKey=" + joined.partyKey);
 			SendPlayed(key);
+		}
+
+		/// <summary>Sends the party's map vote proposed by a member; the played members accept, a moment later when the
+		/// player proposed it; else the player's answer ends it.</summary>
+		private void ProposeVote(string proposer, uint voteType, string voteParams, int timeLimitMillisecs)
+		{
+			var vote = Player.Vote = new RxParty_ServerVoteRequest { playerId = proposer, voteId = System.Guid.NewGuid().ToString("N"), voteParams = voteParams,
+				voteType = voteType, endTime = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + timeLimitMillisecs };
+			Send(vote, "playerId=" + vote.playerId + " voteId=" + vote.voteId + " voteParams=" + vote.voteParams);
+			if (proposer == Player.Gukey)
+				System.Threading.Tasks.Task.Delay(3000).ContinueWith(t => EndVote(vote, true));
+		}
+
+		/// <summary>Sends the vote's result, if it still runs; a passed vote sends the player to the voted map.</summary>
+		private void EndVote(RxParty_ServerVoteRequest vote, bool accepted)
+		{
+			if (Player.Vote != vote)
+				return;
+			Player.Vote = null;
+			Send(new RxParty_ServerVoteResult { voteId = vote.voteId, voteType = vote.voteType, allAccepted = accepted ? 1u : 0u }, "voteId=" + vote.voteId + " allAccepted=" + (accepted ? 1 : 0));
+			if (!accepted)
+				return;
+			Player.Map = vote.voteParams;
+			Send(new game.messages.progression.RxProgression_NextServer { server = "default", port = (uint)((System.Net.IPEndPoint)m_client.Client.LocalEndPoint).Port },
+				"server=default (this one), next map " + Player.Map);
 		}
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
@@ -120,25 +146,27 @@ namespace Server.Game
 			});
 			On<RxParty_ClientVoteRequest>((session, request) =>
 			{
+				if (session.Player.Party.Count > 1 && session.Player.Vote == null)
+					session.ProposeVote(session.Player.Gukey, request.voteType, request.voteParams, request.timeLimitMillisecs);
+				return "voteType=" + request.voteType + " voteParams=" + request.voteParams;
+			});
+			// When the map's last monster dies, a played member proposes the party's return to the town, as the level
+			// complete dialog's close does (after it, so that the level complete arrives first); the player answers.
+			MonsterKilled += (session, actorId) =>
+			{
 				Player player = session.Player;
-				if (player.Party.Count > 1 && player.Vote == null)
-				{
-					var vote = player.Vote = new RxParty_ServerVoteRequest { playerId = player.Gukey, voteId = System.Guid.NewGuid().ToString("N"), voteParams = request.voteParams,
-						voteType = request.voteType, endTime = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + request.timeLimitMillisecs };
-					session.Send(vote, "playerId=" + vote.playerId + " voteId=" + vote.voteId + " voteParams=" + vote.voteParams);
-					// The other members (played by the stand-in) accept after a moment.
+				if (player.Monsters.Count == 0 && player.Party.Count > 1)
 					System.Threading.Tasks.Task.Delay(3000).ContinueWith(t =>
 					{
-						if (player.Vote != vote)
-							return;
-						player.Vote = null;
-						session.Send(new RxParty_ServerVoteResult { voteId = vote.voteId, voteType = vote.voteType, allAccepted = 1 }, "voteId=" + vote.voteId + " allAccepted=1");
-						player.Map = vote.voteParams;
-						session.Send(new game.messages.progression.RxProgression_NextServer { server = "default", port = (uint)((System.Net.IPEndPoint)session.m_client.Client.LocalEndPoint).Port },
-							"server=default (this one), next map " + player.Map);
+						if (player.Vote == null && player.Party.Count > 1)
+							session.ProposeVote(player.Party[1], 1, "b01mhub", 20000);
 					});
-				}
-				return "voteType=" + request.voteType + " voteParams=" + request.voteParams;
+			};
+			On<RxParty_ClientVoteRespond>((session, respond) =>
+			{
+				if (session.Player.Vote != null && session.Player.Vote.voteId == respond.voteId)
+					session.EndVote(session.Player.Vote, respond.accept == 1);
+				return "voteId=" + respond.voteId + " accept=" + respond.accept;
 			});
 			On<RxParty_ClientVoteCancel>((session, cancel) =>
 			{

@@ -75,6 +75,38 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// In the dungeon with Bob, the grunt's death completes the level and Bob (played) proposes the party's return to
+		// the town: the hero's vote dialog asks, its accept answers, and the passed vote takes the party to the town.
+		[Fact]
+		public void AtTheLevelsEnd_BobsVoteToReturn_IsAcceptedFromTheVoteDialog()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				ToAPartyWithBob(run, platform);
+				run.WaitForAny("roomId: party", 30);
+				run.Input("back"); // the friends panel
+				Thread.Sleep(3000);
+				run.ToTheDungeon();
+				run.WaitForAny("spawner=Grunt character=grunt health=100");
+				for (int i = 0; i < 12 && run.Lines("actorId=100 health=0/100").Count == 0; i++)
+				{
+					run.Input("tap 384 1055"); // the grunt
+					Thread.Sleep(5000);
+					if (run.Lines("revive screen on show buttons anim complete").Count > run.Lines("Host: input tap 360 640").Count)
+						run.Input("tap 360 640"); // the revive button
+				}
+				run.WaitForAny("map=b01m001 complete", 10);
+				string vote = run.WaitForAny("playerId=" + Bob + " voteId=", 30);
+				string voteId = vote.Substring(vote.IndexOf("voteId=") + 7, 32);
+				Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 160 425", "voteId=" + voteId + " accept=1"); // the vote dialog's accept
+				run.WaitForAny("voteId=" + voteId + " allAccepted=1", 10);
+				run.WaitForAny("loading map: b01mhub", 60);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// The HUD's find-party pod starts matchmaking in the town: the game server matches the hero with a player it plays
 		// (Bob, named on the platform, no friend), and both are sent the party's key.
 		[Fact]
