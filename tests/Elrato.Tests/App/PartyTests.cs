@@ -125,6 +125,35 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The map b01m002 (levels.csv) recommends a party of 2: alone, its banner in the map info panel shows the
+		// party-size warning, whose find-party button starts matchmaking (Bob, named on the platform, is matched).
+		[Fact]
+		public void AMapForAParty_WarnsTheHeroAlone_AndItsFindPartyMatches()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				FriendsTests.Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("RxTextInputProxy", 60);
+				AccountTests.TapUntil(run, "tap 623 350", "panelId=achievements");
+				for (int i = 0; i < 10 && run.Lines("panelId=mappanel").Count == 0; i++)
+				{
+					run.Input("tap 667 650");
+					Thread.Sleep(2000);
+				}
+				Thread.Sleep(3000);
+				run.Input("tap 360 700"); // the flag of b01m002
+				Thread.Sleep(2000);
+				run.Input("tap 567 1167"); // the map info panel's normal banner
+				Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 160 969", "mode=1 match=" + Bob); // the warning's find party
+				run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1, townKey: , partyKey: party-", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		static void ToAPartyWithBob(HostRun run, HttpClient platform)
 		{
 			FriendsTests.BefriendBob(run, platform);
