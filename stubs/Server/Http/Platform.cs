@@ -6,7 +6,8 @@
 // v2/player/<id>/friends/list (the player's friends), v2/player/<id>/friends/invite (get: the requests received and sent; post:
 // a friend request to toPlayer, which makes the two friends when toPlayer had asked first), friends/invite/accept and decline
 // (fromPlayer's request), friends/friendship (delete: the friendship with toPlayer ends), v2/player/<id>/pushNotifications,
-// cashin (the paywall: Game/Store.cs), and the social graph (no player here has a social-network profile). Players, their
+// rapiGame/rumPlayer/referralList (no referrals), invite/email (a game invite by email, logged), cashin (the paywall:
+// Game/Store.cs), and the social graph (no player here has a social-network profile). Players, their
 // friends and requests live in memory for the life of the server.
 using System;
 using System.Collections.Generic;
@@ -259,6 +260,17 @@ namespace Server.Http
 				{
 					return Reply.Json("{\"success\":true}");
 				}
+			}
+			if (s.Length == 4 && s[1] == "rapiGame" && s[2] == "rumPlayer" && s[3] == "referralList")
+			{
+				// Nobody here came through a referral.
+				return Reply.Json("{\"success\":true,\"referrals\":[],\"referredBy\":\"\"}");
+			}
+			if (s.Length == 3 && s[1] == "invite" && s[2] == "email")
+			{
+				// A game invite by email: no mail leaves this machine, the invite is logged.
+				m_log("[platform] invite to the game by email for " + request.Variables["email"]);
+				return Reply.Json("{\"success\":true}");
 			}
 			return Reply.NotFound(request.Path);
 		}

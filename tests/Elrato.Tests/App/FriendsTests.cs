@@ -33,6 +33,31 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The friends panel's invite button (on by the launch parameter invite_friends_enabled) opens the refer-a-friend
+		// panel, whose invite button opens the invite-friends dialog (ShowInviteFriendsPanel: by email, the device holding
+		// no Facebook account): the address typed there goes to the platform as a game invite.
+		[Fact]
+		public void InvitingAFriend_ByEmail_FromTheFriendsPanel()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("RxTextInputProxy", 60);
+				AccountTests.TapUntil(run, "tap 447 423", "friends_3d.bjson");
+				AccountTests.TapUntil(run, "tap 560 953", "referralList");
+				Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 360 873", "invite_friend_email_3d.bjson");
+				AccountTests.TapUntil(run, "tap 310 607", "GotFocus");
+				run.Input("text bob@example.com");
+				run.WaitFor("OnEditorAction");
+				run.Input("tap 310 810"); // confirm
+				run.WaitForAny("[platform] invite to the game by email for bob@example.com", 30);
+				run.WaitForAny("OnEmailGameInviteResponse success: True status: 200", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		internal const string Bob = "b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0";
 
 		/// <summary>From the welcome screen, Play, then the friends panel's add-friend dialog sends Bob (a player the platform

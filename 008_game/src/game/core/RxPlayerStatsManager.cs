@@ -86,7 +86,7 @@ namespace game.core {
 		public virtual void RequestStats (global::_root.Vector<string> requestedIds, bool isUpdateIfLoaded = false, bool isForce = false) {
 			global::_root.Vector<string> idsToSend = (global::_root.Vector<string>) new global::_root.Vector<string>(0, false);
 		
-			foreach (string id in requestedIds) {
+			foreach (string id in requestedIds ?? idsToSend) {
 				global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry entry = (PlayScript.DynamicRuntime.Operators.GetIndex(m_dictionary, id) as global::_AS3_RxPlayerStatsManager_372.PlayerStatsEntry);
 
 				if (entry == null) {

@@ -770,7 +770,7 @@ namespace game.ui3d.core{
 		public virtual game.ui3d.social.RxReferAFriendPanel ShowReferAFriendPanel(bool animate = true){
 			var panel = GetDialogByName("refer_a_friend") as game.ui3d.social.RxReferAFriendPanel;
 			if(panel == null){
-				panel = new game.ui3d.social.RxReferAFriendPanel(null, null, false);
+				panel = new game.ui3d.social.RxReferAFriendPanel("refer_a_friend", null, false);
 				panel.name = "refer_a_friend";
 			}
 			panel.ShowModal(animate, false, -1, false);
