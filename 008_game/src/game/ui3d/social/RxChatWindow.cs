@@ -106,11 +106,21 @@ namespace game.ui3d.social
 		protected override void OnAddedToStage()
 		{
 			base.OnAddedToStage();
+			RxChatManager.instance.addEventListener(RxChatManagerEvent.JOIN_ROOM, new Action<RxChatManagerEvent>(OnRoomJoined));
+			UpdateTabs();
+		}
+
+		/// <summary>
+		/// A room joined while the window is shown gets its tab.
+		/// </summary>
+		private void OnRoomJoined(RxChatManagerEvent @event)
+		{
 			UpdateTabs();
 		}
 
 		protected override void OnRemovedFromStage()
 		{
+			RxChatManager.instance.removeEventListener(RxChatManagerEvent.JOIN_ROOM, new Action<RxChatManagerEvent>(OnRoomJoined));
 			if (m_saveStateOnNextRemove)
 			{
 				m_saveStateOnNextRemove = false;
