@@ -23,6 +23,28 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The hero's portrait menu leaves the party: the game server ends it and sends Bob's join in no party, so his
+		// portrait goes.
+		[Fact]
+		public void LeavingFromTheHerosPortraitMenu_EndsTheParty()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				ToAPartyWithBob(run, platform);
+				run.WaitForAny("roomId: party", 30);
+				run.Input("back"); // the friends panel
+				Thread.Sleep(3000);
+				run.Input("tap 713 333"); // the hero's portrait: its menu
+				Thread.Sleep(3000);
+				run.Input("tap 550 396"); // leave party
+				Assert.EndsWith("partyKey: ", run.WaitFor("Player Join - rumPlayerKey: " + Bob, 30));
+				run.WaitForAny("Local player left party");
+				run.WaitForAny("left=" + Bob);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// In a party the map panel's travel to the dungeon is put to the party's vote: the vote dialog opens, Bob (played)
 		// accepts, and the hero travels.
 		[Fact]
@@ -53,6 +75,38 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// In the dungeon with Bob, the grunt's death completes the level and Bob (played) proposes the party's return to
+		// the town: the hero's vote dialog asks, its accept answers, and the passed vote takes the party to the town.
+		[Fact]
+		public void AtTheLevelsEnd_BobsVoteToReturn_IsAcceptedFromTheVoteDialog()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				ToAPartyWithBob(run, platform);
+				run.WaitForAny("roomId: party", 30);
+				run.Input("back"); // the friends panel
+				Thread.Sleep(3000);
+				run.ToTheDungeon();
+				run.WaitForAny("spawner=Grunt character=grunt health=100");
+				for (int i = 0; i < 12 && run.Lines("actorId=100 health=0/100").Count == 0; i++)
+				{
+					run.Input("tap 384 1055"); // the grunt
+					Thread.Sleep(5000);
+					if (run.Lines("revive screen on show buttons anim complete").Count > run.Lines("Host: input tap 360 640").Count)
+						run.Input("tap 360 640"); // the revive button
+				}
+				run.WaitForAny("map=b01m001 complete", 10);
+				string vote = run.WaitForAny("playerId=" + Bob + " voteId=", 30);
+				string voteId = vote.Substring(vote.IndexOf("voteId=") + 7, 32);
+				Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 160 425", "voteId=" + voteId + " accept=1"); // the vote dialog's accept
+				run.WaitForAny("voteId=" + voteId + " allAccepted=1", 10);
+				run.WaitForAny("loading map: b01mhub", 60);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// The HUD's find-party pod starts matchmaking in the town: the game server matches the hero with a player it plays
 		// (Bob, named on the platform, no friend), and both are sent the party's key.
 		[Fact]
@@ -66,6 +120,35 @@ namespace Elrato.Tests.App
 				run.WaitFor("GameState = rendering", 60);
 				run.WaitFor("RxTextInputProxy", 60);
 				AccountTests.TapUntil(run, "tap 93 643", "mode=1 match=" + Bob);
+				run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1, townKey: , partyKey: party-", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The map b01m002 (levels.csv) recommends a party of 2: alone, its banner in the map info panel shows the
+		// party-size warning, whose find-party button starts matchmaking (Bob, named on the platform, is matched).
+		[Fact]
+		public void AMapForAParty_WarnsTheHeroAlone_AndItsFindPartyMatches()
+		{
+			using (HostRun run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				FriendsTests.Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("RxTextInputProxy", 60);
+				AccountTests.TapUntil(run, "tap 623 350", "panelId=achievements");
+				for (int i = 0; i < 10 && run.Lines("panelId=mappanel").Count == 0; i++)
+				{
+					run.Input("tap 667 650");
+					Thread.Sleep(2000);
+				}
+				Thread.Sleep(3000);
+				run.Input("tap 360 700"); // the flag of b01m002
+				Thread.Sleep(2000);
+				run.Input("tap 567 1167"); // the map info panel's normal banner
+				Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 160 969", "mode=1 match=" + Bob); // the warning's find party
 				run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1, townKey: , partyKey: party-", 30);
 				Assert.Empty(run.Errors);
 			}
