@@ -54,6 +54,7 @@ namespace Elrato.Tests.App
 				run.Input("tap 310 810"); // confirm
 				run.WaitForAny("[platform] invite to the game by email for bob@example.com", 30);
 				run.WaitForAny("OnEmailGameInviteResponse success: True status: 200", 30);
+				run.WaitForAny("I/Adjust: trackEvent xxt8pb"); // the invite goes to the ad trackers (friendinvite)
 				Assert.Empty(run.Errors);
 			}
 		}
