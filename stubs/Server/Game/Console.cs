@@ -169,7 +169,7 @@ namespace Server.Game
 				status.classLevels.push(playerClass == GameMessages.ClassKnight ? Player.Level : 1);
 				status.characterTypes.push(0);
 				status.promotionLevels.push(playerClass == GameMessages.ClassKnight ? Player.Promotions : 0);
-				status.promotionMaxLevels.push(0);
+				status.promotionMaxLevels.push(playerClass == GameMessages.ClassKnight ? MaxPromotion : 0);
 			}
 			Send(status, "playerIndex=" + PlayerIndex + " currentClass=knight level=" + Player.Level + " promotions=" + Player.Promotions);
 		}

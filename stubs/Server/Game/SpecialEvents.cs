@@ -2,7 +2,8 @@
 // (game.messages.persist). The server's schedule holds, when --special-event forge_event (enchanting_event) names it, the forge
 // (enchanting) event, running from an hour ago for a day; its announcement (announcement_id the event's, the showpaneltimes.csv
 // row the client's timed dialogs show in the town) sends the player to the forge (announcedialog_id inventory, context forge;
-// the enchanting table: context enchanting). When the hero enters a map the player's panel
+// the enchanting table: context enchanting; the promotion event, --special-event promotion_event, to the class
+// promotion panel: announcedialog_id classPromo). When the hero enters a map the player's panel
 // times (RxPersist_ShowPanelTimes: when each timed dialog was last shown, kept from RxPersist_PanelShown) and the schedule
 // (RxSpecialEvents_EventScheduleUpdate) are sent.
 using System;
@@ -42,7 +43,8 @@ namespace Server.Game
 			HeroEntered += session =>
 			{
 				session.Send(session.Player.PanelTimes, "panelTimes=" + session.Player.PanelTimes.panelTimes.length);
-				string context = SpecialEvent == "forge_event" ? "forge" : SpecialEvent == "enchanting_event" ? "enchanting" : null;
+				string context = SpecialEvent == "forge_event" ? "forge" : SpecialEvent == "enchanting_event" ? "enchanting" : SpecialEvent == "promotion_event" ? "promotion" : null;
+				string dialog = context == "promotion" ? "classPromo" : "inventory";
 				if (context == null)
 					return;
 				double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
@@ -52,11 +54,11 @@ namespace Server.Game
 					eventId = SpecialEvent, startDate = now - 3600000, endDate = now + 86400000, announcement_id = SpecialEvent,
 					announceheader_id = "special_event_" + context + "_title", announcedetail_id = "special_event_" + context + "_description", announceimage = "",
 					announceaccept_id = "special_event_" + context + "_accept", announceclose_id = "special_event_close",
-					announcedialog_id = "inventory", announcedialog_context = context, eventTags = "", notificationGroup = "",
+					announcedialog_id = dialog, announcedialog_context = dialog == "inventory" ? context : "", eventTags = "", notificationGroup = "",
 					feature_dialog_bonusid = "", statusMessageId = "", gate_mission = "", eventCurrency = "", faqtitle = "", faqdescription = "",
 					toasterIcon = "", toasterType = ""
 				});
-				session.Send(update, "events=" + SpecialEvent + " (inventory/" + context + ")");
+				session.Send(update, "events=" + SpecialEvent + " (" + dialog + "/" + context + ")");
 			};
 		}
 	}

@@ -46,6 +46,11 @@ namespace game.ui3d.classpromotion
 		
 		protected RxCurrencyDisplay m_requirement3;
 		
+		public RxPromotionFailurePanel() : base("class_promotion", "failureView", true, 0u)
+		{
+			transformCenter = "center";
+		}
+
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element)
 		{
 			

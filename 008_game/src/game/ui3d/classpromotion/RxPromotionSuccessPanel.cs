@@ -53,6 +53,11 @@ namespace game.ui3d.classpromotion
 		
 		private RxUI3DElement m_flare03;
 		
+		public RxPromotionSuccessPanel() : base("class_promotion", "successView", true, 0u)
+		{
+			transformCenter = "center";
+		}
+
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element)
 		{
 			

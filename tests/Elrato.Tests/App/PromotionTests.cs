@@ -1,0 +1,42 @@
+using Xunit;
+
+namespace Elrato.Tests.App
+{
+	public class PromotionTests
+	{
+		// The promotion event of the server's schedule: its announcement's accept button opens the class promotion panel
+		// (tablet/class_promotion_3d.json: Promote at 156,600 of the 432x768 stage). Promote buys the first promotion
+		// (promotioncosts.csv: 100 gold), which the server confirms in the knight's class status; the success view's
+		// button leads back to the panel, where the second promotion (5000 gold) is refused for too little gold and the
+		// failure view shows.
+		[Fact]
+		public void PromotionEvent_BuysTheNextPromotion_ThenTooLittleGold()
+		{
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "promotion_event"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("server: [game] <- 32535 message (20 bytes) id=promotion_event isHudToaster=False count=1");
+				run.WaitForAny("special_event_dialog_3d.bjson");
+				System.Threading.Thread.Sleep(2000); // its show animation
+				run.Input("tap 360 550"); // the special event dialog's accept button
+				run.WaitForAny("class_promotion_3d.bjson");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 1040"); // Promote
+				run.WaitForAny("server: [game] <- 17290 message (0 bytes) level=1 gold=100 platinum=0"); // logged after its answer
+				Assert.Single(run.Lines("currentClass=knight level=1 promotions=1"));
+				Assert.Single(run.Lines("failureFlags=0 newPromotionLevel=1 titleEarned=title_knight_squire"));
+				Assert.Single(run.Lines("gold=900 platinum=50"));
+				run.WaitForAny("promotion succeeded! new promotion level is 1");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 840"); // the success view's button: back to the panel
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 1040"); // Promote
+				run.WaitForAny("server: [game] <- 17290 message (0 bytes) level=2 gold=5000 platinum=0");
+				Assert.Single(run.Lines("failureFlags=4 newPromotionLevel=1 titleEarned="));
+				run.WaitForAny("Promotion failed with code: 4");
+				Assert.Empty(run.Errors);
+			}
+		}
+	}
+}
