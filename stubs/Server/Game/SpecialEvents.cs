@@ -5,7 +5,8 @@
 // the enchanting table: context enchanting; the promotion event, --special-event promotion_event, to the class
 // promotion panel: announcedialog_id classPromo). When the hero enters a map the player's panel
 // times (RxPersist_ShowPanelTimes: when each timed dialog was last shown, kept from RxPersist_PanelShown) and the schedule
-// (RxSpecialEvents_EventScheduleUpdate) are sent.
+// (RxSpecialEvents_EventScheduleUpdate) are sent; while the event runs, each kill is scored for it
+// (RxSimulation_HeroAwardedEventScore: the kill's experience).
 using System;
 using game.messages.persist;
 using game.messages.specialevents;
@@ -39,6 +40,14 @@ namespace Server.Game
 				time.lastShownDate = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 				return "id=" + request.id + " isHudToaster=" + request.isHudToaster + " count=" + time.count;
 			});
+
+			// While an event runs, a kill scores for it: the kill's experience, shown at the monster (RxSimulation_HeroAwardedEventScore).
+			MonsterKilled += (session, actorId) =>
+			{
+				if (SpecialEvent != null)
+					session.Send(new game.messages.simulation.RxSimulation_HeroAwardedEventScore { actorId = actorId, score = MonsterXp },
+						"actorId=" + actorId + " score=" + MonsterXp + " (" + SpecialEvent + ")");
+			};
 
 			HeroEntered += session =>
 			{

@@ -38,5 +38,34 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// While an event runs (the promotion event: its announcement closed), killing the dungeon's grunt scores for it: the
+		// server's RxSimulation_HeroAwardedEventScore, shown as the event score's combat text at the grunt. The grunt kills
+		// the hero at its second strike: the revive dialog's button gives the hero its health back (as CombatTests).
+		[Fact]
+		public void EventRunning_AKillScoresForTheEvent()
+		{
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "promotion_event"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("server: [game] <- 32535 message (20 bytes) id=promotion_event isHudToaster=False count=1");
+				run.WaitForAny("special_event_dialog_3d.bjson");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 883"); // the special event dialog's close button
+				System.Threading.Thread.Sleep(3000);
+				run.ToTheDungeon();
+				run.WaitForAny("spawner=Grunt character=grunt health=100");
+				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
+				run.WaitForAny("actorId=100 strikes actorId=1 health=0/100", 30);
+				run.WaitForAny("revive screen on show buttons anim complete", 20);
+				run.Input("tap 360 640"); // the revive button
+				run.WaitForAny("actorId=1 health=100/100", 20);
+				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				run.WaitForAny("server: [game] -> 24939 message (8 bytes) actorId=100 score=10 (promotion_event)", 10);
+				System.Threading.Thread.Sleep(2000); // the combat text
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
