@@ -3,7 +3,7 @@
 // (enchanting) event, running from an hour ago for a day; its announcement (announcement_id the event's, the showpaneltimes.csv
 // row the client's timed dialogs show in the town) sends the player to the forge (announcedialog_id inventory, context forge;
 // the enchanting table: context enchanting; the promotion event, --special-event promotion_event, to the class
-// promotion panel: announcedialog_id classPromo). When the hero enters a map the player's panel
+// promotion panel: announcedialog_id classPromo; champions_event to the event champions panel, event_champions). When the hero enters a map the player's panel
 // times (RxPersist_ShowPanelTimes: when each timed dialog was last shown, kept from RxPersist_PanelShown) and the schedule
 // (RxSpecialEvents_EventScheduleUpdate) are sent; while the event runs, each kill is scored for it
 // (RxSimulation_HeroAwardedEventScore: the kill's experience).
@@ -52,8 +52,9 @@ namespace Server.Game
 			HeroEntered += session =>
 			{
 				session.Send(session.Player.PanelTimes, "panelTimes=" + session.Player.PanelTimes.panelTimes.length);
-				string context = SpecialEvent == "forge_event" ? "forge" : SpecialEvent == "enchanting_event" ? "enchanting" : SpecialEvent == "promotion_event" ? "promotion" : null;
-				string dialog = context == "promotion" ? "classPromo" : "inventory";
+				string context = SpecialEvent == "forge_event" ? "forge" : SpecialEvent == "enchanting_event" ? "enchanting" : SpecialEvent == "promotion_event" ? "promotion"
+					: SpecialEvent == "champions_event" ? "champions" : null;
+				string dialog = context == "promotion" ? "classPromo" : context == "champions" ? "event_champions" : "inventory";
 				if (context == null)
 					return;
 				double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();

@@ -67,5 +67,24 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// The champions event: its announcement's accept button opens the event champions panel (web/event_champions_3d.json),
+		// which reads the three champions and their scores from tournamentconfig.csv's statueChampions.
+		[Fact]
+		public void ChampionsEvent_ShowsTheEventChampions()
+		{
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "champions_event"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("server: [game] <- 32535 message (20 bytes) id=champions_event isHudToaster=False count=1");
+				run.WaitForAny("special_event_dialog_3d.bjson");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 550"); // the special event dialog's accept button
+				run.WaitForAny("event_champions_3d.bjson");
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
