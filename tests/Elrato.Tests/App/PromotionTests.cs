@@ -1,0 +1,90 @@
+using Xunit;
+
+namespace Elrato.Tests.App
+{
+	public class PromotionTests
+	{
+		// The promotion event of the server's schedule: its announcement's accept button opens the class promotion panel
+		// (tablet/class_promotion_3d.json: Promote at 156,600 of the 432x768 stage). Promote buys the first promotion
+		// (promotioncosts.csv: 100 gold), which the server confirms in the knight's class status; the success view's
+		// button leads back to the panel, where the second promotion (5000 gold) is refused for too little gold and the
+		// failure view shows.
+		[Fact]
+		public void PromotionEvent_BuysTheNextPromotion_ThenTooLittleGold()
+		{
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "promotion_event"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("server: [game] <- 32535 message (20 bytes) id=promotion_event isHudToaster=False count=1");
+				run.WaitForAny("special_event_dialog_3d.bjson");
+				System.Threading.Thread.Sleep(2000); // its show animation
+				run.Input("tap 360 550"); // the special event dialog's accept button
+				run.WaitForAny("class_promotion_3d.bjson");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 1040"); // Promote
+				run.WaitForAny("server: [game] <- 17290 message (0 bytes) level=1 gold=100 platinum=0"); // logged after its answer
+				Assert.Single(run.Lines("currentClass=knight level=1 promotions=1"));
+				Assert.Single(run.Lines("failureFlags=0 newPromotionLevel=1 titleEarned=title_knight_squire"));
+				Assert.Single(run.Lines("gold=900 platinum=50"));
+				run.WaitForAny("promotion succeeded! new promotion level is 1");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 840"); // the success view's button: back to the panel
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 1040"); // Promote
+				run.WaitForAny("server: [game] <- 17290 message (0 bytes) level=2 gold=5000 platinum=0");
+				Assert.Single(run.Lines("failureFlags=4 newPromotionLevel=1 titleEarned="));
+				run.WaitForAny("Promotion failed with code: 4");
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// While an event runs (the promotion event: its announcement closed), killing the dungeon's grunt scores for it: the
+		// server's RxSimulation_HeroAwardedEventScore, shown as the event score's combat text at the grunt. The grunt kills
+		// the hero at its second strike: the revive dialog's button gives the hero its health back (as CombatTests).
+		[Fact]
+		public void EventRunning_AKillScoresForTheEvent()
+		{
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "promotion_event"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("server: [game] <- 32535 message (20 bytes) id=promotion_event isHudToaster=False count=1");
+				run.WaitForAny("special_event_dialog_3d.bjson");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 883"); // the special event dialog's close button
+				System.Threading.Thread.Sleep(3000);
+				run.ToTheDungeon();
+				run.WaitForAny("spawner=Grunt character=grunt health=100");
+				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
+				run.WaitForAny("actorId=100 strikes actorId=1 health=0/100", 30);
+				run.WaitForAny("revive screen on show buttons anim complete", 20);
+				run.Input("tap 360 640"); // the revive button
+				run.WaitForAny("actorId=1 health=100/100", 20);
+				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				run.WaitForAny("server: [game] -> 24939 message (8 bytes) actorId=100 score=10 (promotion_event)", 10);
+				System.Threading.Thread.Sleep(2000); // the combat text
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The champions event: its announcement's accept button opens the event champions panel (web/event_champions_3d.json),
+		// which reads the three champions and their scores from tournamentconfig.csv's statueChampions.
+		[Fact]
+		public void ChampionsEvent_ShowsTheEventChampions()
+		{
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "champions_event"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("server: [game] <- 32535 message (20 bytes) id=champions_event isHudToaster=False count=1");
+				run.WaitForAny("special_event_dialog_3d.bjson");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 550"); // the special event dialog's accept button
+				run.WaitForAny("event_champions_3d.bjson");
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Errors);
+			}
+		}
+	}
+}
