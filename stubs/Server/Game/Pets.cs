@@ -6,7 +6,9 @@
 // first row of each group of battlepets.csv (csvRow as the client counts rows: the header is row 0); the pets' state is
 // sent on entering a map, when the client asks (RxBattlePets_PetsStateRequestMessage) and after a summon or an evolution.
 // An evolution (RxBattlePets_PetEvolutionRequestMessage; an egg's is its hatching) moves the pet to its row's evoResult. A summon of a pet the player has
-// is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE). Pet raiding
+// is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE); the summoned pet is the
+// player's active pet, which stands beside the hero as its own actor (its battlepets.csv id is its spawner, a row of the
+// map's spawner.csv of type petMoveable with a classBattlePet class) from the summon on and on entering a map other than the town. Pet raiding
 // (game.messages.petraiding) is on: the raid teams (RxPetRaiding_PetAssignmentsMessage) are sent on entering a map and
 // after a defender is set (RxPetRaiding_AssignDefenderMessage).
 // A pet's skills are battlepetsskills.csv's rows of its group, from level 1; a skill upgrade (RxBattlePets_PetUpgradeSkillRequestMessage)
@@ -32,9 +34,11 @@ namespace Server.Game
 		public readonly Dictionary<string, int> PetSkills = Tables.Rows("battlepetsskills.csv").ToDictionary(row => row["id"], row => 1);
 		/// <summary>The player's token currencies (RxSimulation_TokenCurrencyUpdateMessage), by name.</summary>
 		public readonly Dictionary<string, int> Tokens = new Dictionary<string, int> { { "battlepet_skill_upgrade_resource", 10 } };
-		/// <summary>The player's pets, by group: their battlepets.csv row (as the client counts rows).</summary>
 		/// <summary>The player's pet raid defenders, by slot: the pet group.</summary>
 		public readonly Dictionary<int, string> Defenders = new Dictionary<int, string>();
+		/// <summary>The group of the pet the player summoned last, if any.</summary>
+		public string ActivePet;
+		/// <summary>The player's pets, by group: their battlepets.csv row (as the client counts rows).</summary>
 		public readonly Dictionary<string, int> Pets = Tables.Rows("battlepets.csv").Select((row, i) => new { group = row["group"], csvRow = i + 1 })
 			.GroupBy(pet => pet.group).ToDictionary(group => group.Key, group => group.First().csvRow);
 	}
@@ -45,6 +49,9 @@ namespace Server.Game
 		private const int PetHubActorId = 90;
 		/// <summary>Where it stands: before the hero, who starts at the town's origin, on the screen below the HUD's buttons.</summary>
 		private const double PetHubX = -70, PetHubY = -530;
+		/// <summary>The active pet's actor, owned by the hero, and where it stands: beside the hero's start.</summary>
+		private const int PetActorId = 89;
+		private const double PetX = 80, PetY = 0;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterPets()
@@ -57,6 +64,8 @@ namespace Server.Game
 				session.SendPets();
 				session.SendRaidingState();
 				var entrance = session.PetHubEntrance();
+				if (entrance == null && session.Player.ActivePet != null)
+					session.SendPetActor();
 				if (entrance != null)
 					session.Send(new RxSimulation_CreateActorMessage
 					{
@@ -172,7 +181,11 @@ namespace Server.Game
 					response = (uint)(owned ? RxBattlePets_PetSummonResponse.SUCCESS : RxBattlePets_PetSummonResponse.FAILURE) },
 					"petGroup=" + request.petGroup + (owned ? " SUCCESS" : " FAILURE (not the player's)"));
 				if (owned)
+				{
+					session.Player.ActivePet = request.petGroup;
 					session.SendPets();
+					session.SendPetActor();
+				}
 				return "petGroup=" + request.petGroup;
 			});
 		}
@@ -192,6 +205,19 @@ namespace Server.Game
 			foreach (var defender in Player.Defenders)
 				state.defenders.push(new RxPetRaiding_PetAssignment { slot = defender.Key, petGroup = defender.Value });
 			Send(state, "raid teams, defenders=" + string.Join(",", Player.Defenders.Select(defender => defender.Key + ":" + defender.Value)));
+		}
+
+		/// <summary>The active pet's actor beside the hero: its spawner is the pet's battlepets.csv id.</summary>
+		private void SendPetActor()
+		{
+			string id = Tables.Rows("battlepets.csv")[Player.Pets[Player.ActivePet] - 1]["id"];
+			Send(new RxSimulation_CreateActorMessage
+			{
+				actorId = PetActorId, actorType = (uint)RxSimulation_ActorType.petMoveable, entitySpawner = id, entityId = id, entityItem = string.Empty,
+				abilityName = string.Empty, className = string.Empty, playerIndex = -1, targetId = -1, ownerId = HeroActorId, level = 1, health = 1, healthMax = 1,
+				entityX = PetX, entityY = PetY, spawnNode = -1, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0, maxLifetime = 0, clickable = 0,
+				team = (uint)RxSimulation_ActorTeam.friendly,
+			}, "actorId=" + PetActorId + " active pet " + id + " owner=" + HeroActorId);
 		}
 
 		private void SendTokens()

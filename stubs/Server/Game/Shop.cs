@@ -2,9 +2,9 @@
 // The client opens the shop (the daily log-in bonus, the apprentice) from the HUD only once the mission its client variable
 // shopButtonUnlockMission (dailyLoginButtonUnlockMission, apprenticeButtonUnlockMission) names (clientvars.xml, the same
 // file the client reads) is in the player's completed missions (RxMissionManager.IsShopUnlocked, IsDailyLoginBonusUnlocked,
-// IsApprenticeUnlocked), the forge's fusion and evolution once tut_item_enchanting is (RxForgeModeSelectView); the player of
-// this stand-in has completed them, and the server says so when the hero enters a map
-// (RxMission_CompletedMissionsUpdate, one page, with the player's other completed missions).
+// IsApprenticeUnlocked; the pet summon button's petSummonButtonUnlockMission_new, IsPetSummonButtonUnlocked), the forge's
+// fusion and evolution once tut_item_enchanting is (RxForgeModeSelectView); the player of this stand-in has completed them,
+// and the server says so when the hero enters a map (RxMission_CompletedMissionsUpdate, one page, with the player's other completed missions).
 using System.Linq;
 using System.Xml.Linq;
 using game.messages.mission;
@@ -19,7 +19,7 @@ namespace Server.Game
 			HeroEntered += session =>
 			{
 				string[] missions = XDocument.Load(System.IO.Path.Combine(Tables.Folder, "clientvars.xml")).Root.Elements("var")
-					.Select(v => (string)(v.Attribute("shopButtonUnlockMission") ?? v.Attribute("dailyLoginButtonUnlockMission") ?? v.Attribute("apprenticeButtonUnlockMission")))
+					.Select(v => (string)(v.Attribute("shopButtonUnlockMission") ?? v.Attribute("dailyLoginButtonUnlockMission") ?? v.Attribute("apprenticeButtonUnlockMission") ?? v.Attribute("petSummonButtonUnlockMission_new")))
 					.Where(a => a != null).Append("tut_item_enchanting").ToArray();
 				if (missions.Length == 0)
 					return;

@@ -21,6 +21,27 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// In the dungeon the action bar shows the summon button (pets on, not the town, the unlock mission petSummonButtonUnlockMission_new
+		// completed); it opens the summon panel over it, whose row of the wolf (eggs are left out) asks the stand-in to summon it:
+		// the stand-in confirms, and the wolf, the active pet, stands beside the hero as its own actor, with no error.
+		[Fact]
+		public void SummoningTheWolfInTheDungeon_MakesItTheActivePet()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.PlayToTheDungeon();
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 460 1230"); // the action bar's summon button, left of its skill slot
+				run.WaitFor("battlepet_summon_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 460 913"); // the panel's first row: the wolf
+				run.WaitFor("petGroup=wolf SUCCESS", 20);
+				run.WaitForAny("actorId=89 active pet wolf_1 owner=1", 10);
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// A tap on the pet hub's entrance takes the hero into the pet hub; there the HUD's pet list button opens the
 		// list, the egg's row its info panel, and its hatch button asks the stand-in to hatch it: the pet takes its
 		// row's evoResult (drake_0 -> drake_1), the list gets the hatched pet and the hatch result shows, with no error.
