@@ -10,7 +10,10 @@
 // player's active pet, which stands beside the hero as its own actor (its battlepets.csv id is its spawner, a row of the
 // map's spawner.csv of type petMoveable with a classBattlePet class) from the summon on and on entering a map other than the town. Pet raiding
 // (game.messages.petraiding) is on: the raid teams (RxPetRaiding_PetAssignmentsMessage) are sent on entering a map and
-// after a defender is set (RxPetRaiding_AssignDefenderMessage).
+// after a defender is set (RxPetRaiding_AssignDefenderMessage). The raid match (RxPetRaiding_MatchMessage): none until the player
+// asks for a new one (RxPetRaiding_RequestNewMatch), which costs petraidcost.csv's newMatch price from the balances (the
+// building currencies) and proposes an NPC opponent defended by a wolf; short of it, nothing changes. Both it and
+// RxPetRaiding_RequestExistingMatch are answered with the match and that price.
 // A pet's skills are battlepetsskills.csv's rows of its group, from level 1; a skill upgrade (RxBattlePets_PetUpgradeSkillRequestMessage)
 // takes the items of the _special offers battlepet_skill_upgrade_<level> (Store.cs) of each level it adds from the player's token
 // currencies (a fresh player has 10 battlepet_skill_upgrade_resource, sent on entering a map) and is refused, changing nothing,
@@ -25,6 +28,7 @@ using game.messages.gamedata;
 using game.messages.petraiding;
 using game.messages.platform;
 using game.messages.simulation;
+using game.messages.store;
 
 namespace Server.Game
 {
@@ -36,6 +40,8 @@ namespace Server.Game
 		public readonly Dictionary<string, int> Tokens = new Dictionary<string, int> { { "battlepet_skill_upgrade_resource", 10 } };
 		/// <summary>The player's pet raid defenders, by slot: the pet group.</summary>
 		public readonly Dictionary<int, string> Defenders = new Dictionary<int, string>();
+		/// <summary>The player's pet raid match, once one was found.</summary>
+		public RxPetRaiding_MatchData RaidMatch;
 		/// <summary>The group of the pet the player summoned last, if any.</summary>
 		public string ActivePet;
 		/// <summary>The player's pets, by group: their battlepets.csv row (as the client counts rows).</summary>
@@ -96,6 +102,29 @@ namespace Server.Game
 					session.Player.Defenders[request.slot] = request.petGroup;
 				session.SendRaidingState();
 				return "slot=" + request.slot + " petGroup=" + request.petGroup;
+			});
+			On<RxPetRaiding_RequestExistingMatch>((session, request) =>
+			{
+				session.SendRaidMatch("existing");
+				return "";
+			});
+			On<RxPetRaiding_RequestNewMatch>((session, request) =>
+			{
+				var cost = Tables.Rows("petraidcost.csv").Find(row => row["id"] == "newMatch");
+				int currency = System.Array.IndexOf(s_buildingCurrencies, cost["currencyItem"]), price = int.Parse(cost["price"]);
+				if (session.Player.Balances[currency] < price)
+				{
+					session.SendRaidMatch("FAILURE (" + price + " " + cost["currencyItem"] + ", balance " + session.Player.Balances[currency] + ")");
+					return "";
+				}
+				session.Player.Balances[currency] -= price;
+				session.Player.RaidMatch = new RxPetRaiding_MatchData { playerIsAttacker = true, matchState = RxPetRaiding_MatchData.MATCH_PROPOSAL, opponentIsNPC = true,
+					npcId = "raid_npc", opponentName = "Raider", opponentNameId = string.Empty, opponentIcon = string.Empty, opponentLevel = 1,
+					numRerolls = session.Player.RaidMatch == null ? 0 : session.Player.RaidMatch.numRerolls + 1, version = RxPetRaiding_MatchData.MATCH_DATA_VERSION };
+				session.Player.RaidMatch.opponentPets.push(new RxPetRaiding_OpponentPetInfo { slot = 0, id = "wolf_1" });
+				session.SendBalances();
+				session.SendRaidMatch("new, paid " + cost["currencyItem"] + " " + price);
+				return "";
 			});
 			On<RxBattlePets_PetsStateRequestMessage>((session, request) =>
 			{
@@ -218,6 +247,17 @@ namespace Server.Game
 				entityX = PetX, entityY = PetY, spawnNode = -1, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0, maxLifetime = 0, clickable = 0,
 				team = (uint)RxSimulation_ActorTeam.friendly,
 			}, "actorId=" + PetActorId + " active pet " + id + " owner=" + HeroActorId);
+		}
+
+		/// <summary>The player's raid match (MATCH_INVALID when none) and the price of a new one (petraidcost.csv).</summary>
+		private void SendRaidMatch(string fields)
+		{
+			var cost = Tables.Rows("petraidcost.csv").Find(row => row["id"] == "newMatch");
+			var match = Player.RaidMatch ?? new RxPetRaiding_MatchData { matchState = RxPetRaiding_MatchData.MATCH_INVALID, npcId = string.Empty, opponentName = string.Empty,
+				opponentNameId = string.Empty, opponentIcon = string.Empty };
+			Send(new RxPetRaiding_MatchMessage { matchData = match, matchRerollCost = new RxStore_CurrencyInfo { currencyItem = cost["currencyItem"], price = uint.Parse(cost["price"]) } },
+				"raid match " + fields + ": state=" + match.matchState + (match.opponentIsNPC ? " opponent=" + match.npcId + " pets=" + string.Join(",", match.opponentPets.Select(pet => pet.id)) : "")
+				+ " newMatch=" + cost["currencyItem"] + " " + cost["price"]);
 		}
 
 		private void SendTokens()

@@ -42,6 +42,61 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// In the pet hub the HUD's raid button opens the raid panel, which asks for the player's match (none yet) and gets the
+		// price of a new one (petraidcost.csv: 50 dragon resource). With the dragon mine collected (80) the find-match button asks
+		// for a new match: the stand-in takes the price and proposes an NPC opponent defended by a wolf, with no error.
+		[Fact]
+		public void FindingARaidMatch_TakesItsPriceAndProposesAnOpponent()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 90);
+				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+				{
+					run.Input("tap 550 1045"); // the pet hub's entrance
+					System.Threading.Thread.Sleep(5000);
+				}
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 15 1030"); // the dragon mine: collected
+				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 93 915"); // the HUD's raid button
+				run.WaitFor("raid match existing: state=0 newMatch=dragonResource 50", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 227 840"); // the panel's find-match button
+				run.WaitFor("raid match new, paid dragonResource 50: state=1 opponent=raid_npc pets=wolf_1", 20);
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// Short of the new match's price (a fresh player has no dragon resource), the find-match button offers the resource for
+		// gems (the purchase dialog) and asks the stand-in for nothing.
+		[Fact]
+		public void FindingARaidMatchShortOfItsPrice_OffersTheResourceAndAsksNothing()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 90);
+				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+				{
+					run.Input("tap 550 1045"); // the pet hub's entrance
+					System.Threading.Thread.Sleep(5000);
+				}
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 93 915"); // the HUD's raid button
+				run.WaitFor("raid match existing: state=0", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 227 840"); // the panel's find-match button
+				run.WaitFor("purchase_dialogs_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Lines("raid match new"));
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// A tap on the pet hub's entrance takes the hero into the pet hub; there the HUD's pet list button opens the
 		// list, the egg's row its info panel, and its hatch button asks the stand-in to hatch it: the pet takes its
 		// row's evoResult (drake_0 -> drake_1), the list gets the hatched pet and the hatch result shows, with no error.
