@@ -43,7 +43,7 @@ namespace Elrato.Tests.App
 		}
 
 		// In the pet hub the HUD's raid button opens the raid panel, which asks for the player's match (none yet) and gets the
-		// price of a new one (petraidcost.csv: 50 dragon resource). With the dragon mine collected (80) the find-match button asks
+		// price of a new one (petraidcost.csv: 50 dragon resource). With the dragon mine collected (over 50) the find-match button asks
 		// for a new match: the stand-in takes the price and proposes an NPC opponent defended by a wolf, with no error.
 		[Fact]
 		public void FindingARaidMatch_TakesItsPriceAndProposesAnOpponent()
@@ -57,7 +57,7 @@ namespace Elrato.Tests.App
 					run.Input("tap 550 1045"); // the pet hub's entrance
 					System.Threading.Thread.Sleep(5000);
 				}
-				System.Threading.Thread.Sleep(3000);
+				System.Threading.Thread.Sleep(45000); // the dragon mine makes about one a second: 50 in the time
 				run.Input("tap 15 1030"); // the dragon mine: collected
 				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
 				System.Threading.Thread.Sleep(3000);
