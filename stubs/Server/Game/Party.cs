@@ -93,13 +93,15 @@ namespace Server.Game
 					session.JoinParty(invite.name);
 				return "name=" + invite.name + " kind=" + invite.kind;
 			});
-			// Matchmaking matches the player with a platform player the stand-in plays (named, in no map, not in the party).
+			// The find-party pod's matchmaking matches the player with a platform player the stand-in plays (named, in no map, not in
+			// the party); an arena's is Arena.cs's.
 			On<RxParty_FindMatch>((session, find) =>
 			{
-				string match;
+				string match = null;
 				List<string> named = Accounts.WithScreenName("");
 				lock (s_inMap)
-					match = named.Find(key => key != session.Player.Gukey && !s_inMap.ContainsKey(key) && !session.Player.Party.Contains(key));
+					if (find.mode == RxParty_MatchMode.GENERAL)
+						match = named.Find(key => key != session.Player.Gukey && !s_inMap.ContainsKey(key) && !session.Player.Party.Contains(key));
 				if (match != null)
 					session.JoinParty(match);
 				return "mode=" + find.mode + " match=" + (match ?? "none");

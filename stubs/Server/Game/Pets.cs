@@ -51,7 +51,7 @@ namespace Server.Game
 		{
 			HeroEntered += session =>
 			{
-				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1 },
+				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1, arenaMatchReadyTimer = ArenaMatchReadySeconds },
 					"battlePetsEnabled=1 enableAchievements=1 apprenticeXPToLevel=" + ApprenticeXPToLevel + " serverStatusMessage=" + StatusMessageJson() + " itemFusionEnabledMobile=1");
 				session.SendTokens();
 				session.SendPets();

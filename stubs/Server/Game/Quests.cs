@@ -7,7 +7,8 @@
 // balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission is available
 // until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
 // accepts a mission in a slot or completes it (its reward to the balance, the completed list sent again); one the player
-// can't do is answered with its failing result and nothing changes.
+// can't do is answered with its failing result and nothing changes. While the arena event runs, its mission (type arena)
+// stands in slot 3; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena.
 // A town NPC (a spawner.csv row with an npcScript) stands where the map's layout.xml puts it; the hero's interaction with
 // it (the hero's attack with the interact ability) has it play its script's interaction response (npcscripts.xml) and
 // gives the talk quest that targets it, whose start conversation the client plays; the conversation's end
@@ -29,8 +30,8 @@ namespace Server.Game
 		public readonly Dictionary<string, uint> Quests = new Dictionary<string, uint>();
 		/// <summary>The missions the player has completed (claimed).</summary>
 		public readonly List<string> CompletedMissions = new List<string>();
-		/// <summary>The mission accepted in each slot (null: not accepted).</summary>
-		public readonly string[] MissionSlots = new string[RxMission_Constants.NUM_MISSION_SLOTS];
+		/// <summary>The mission accepted in each slot (null: not accepted): the client's mission slots, and the arena event's.</summary>
+		public readonly string[] MissionSlots = new string[Game.Quests.Missions.Max(m => m.Slot) + 1];
 
 		/// <summary>Whether the mission is under way in its slot: accepted there, or an achievement (needs no accept).</summary>
 		public bool Accepted(string id, int slot)
@@ -58,6 +59,9 @@ namespace Server.Game
 			("talk_knight", "b01mhub", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_TALK }, { "quantity", "1" },
 				{ "descriptionTextId", "quest_talk_knight_description" }, { "rewardItems", "10 gold" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "" }, { "entityTargets", "Knight" },
 				{ "startDialogSequence", "talk_knight_1" }, { "associatedMap", "b01mhub" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
+			("win_arena", "arena001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_KILL }, { "quantity", "1" },
+				{ "descriptionTextId", "quest_win_arena_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "Grunt" }, { "entityTargets", "" },
+				{ "startDialogSequence", "win_arena_1" }, { "associatedMap", "arena001" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
 		};
 
 		/// <summary>The missions: each one's slot, the quests it holds, its row of the "mission" table. unlock_shop is the
@@ -83,6 +87,12 @@ namespace Server.Game
 				{ "uiDescription", "mission_enter_dungeon_description" }, { "uiIcon", "" }, { "rewardItems", "20 gold" }, { "knightRewardItems", "" },
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "map" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
+				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
+			("arena_event", 3, new[] { "win_arena" }, new Dictionary<string, string> { { "type", "arena" }, { "taskType", "quest" },
+				{ "taskArgument", "win_arena" }, { "taskCountTarget", "1" }, { "uiTitle", "arena_event_title" },
+				{ "uiDescription", "arena_event_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
+				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "arena001" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 		};
 
@@ -115,8 +125,8 @@ namespace Server.Game
 					uint state;
 					if (!player.Quests.TryGetValue(quest.Id, out state))
 					{
-						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK)
-							continue; // given by its NPC
+						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK || quest.Map != player.Map && Arena(quest.Map))
+							continue; // given by its NPC, or on entering its arena (the match's)
 						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
 					}
 					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map && quest.Row["type"] != RxQuest_StateRecord.TASK_TYPE_STRING_KILL)
@@ -180,6 +190,7 @@ namespace Server.Game
 				uint result = mission.Id == null ? RxMission_MissionOperationResult.INVALID_MISSION
 					: player.CompletedMissions.Contains(mission.Id) ? RxMission_MissionOperationResult.ALREADY_COMPLETED
 					: request.operation == RxMission_OperationRequest.OP_ACCEPT ? (player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
+					: request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY ? (player.Accepted(mission.Id, mission.Slot) ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.Accepted(mission.Id, mission.Slot) && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACCEPT)
@@ -252,7 +263,7 @@ namespace Server.Game
 			foreach (string id in Player.CompletedMissions)
 				completed.completedMissions.push(id);
 			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
-			foreach (var mission in Quests.Missions)
+			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" || SpecialEvent == "arena_event"))
 			{
 				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
 				if (!Player.CompletedMissions.Contains(mission.Id))

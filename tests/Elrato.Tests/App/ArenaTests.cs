@@ -57,5 +57,54 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// An arena match through the arena panel (the console's way to it, as above) with the energy for a match: the play
+		// button activates the arena event's mission and finds a match on the arena map, where the match-ready dialog waits
+		// for the server's start; the opponent the server makes comes in, the hero kills the arena's monster with its skill (the
+		// kill scored for the hero), which ends the match the hero wins, and back in the town the arena reward dialog shows the
+		// winner's reward and claims the mission.
+		[Fact]
+		public void AnArenaMatchThatTheHeroWins_IsScoredAndRewarded()
+		{
+			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
+			{
+				run.Input("text store grantmoney arenaEnergy 10");
+				run.WaitFor("currency=2 amount=10");
+				AccountTests.TapUntil(run, "tap 270 863", "GotFocus");
+				run.Input("text dialog arena");
+				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
+				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
+				run.Input("tap 127 1042"); // play
+				run.WaitForAny("operation=4 missionId=arena_event slot=3", 60);
+				run.WaitForAny("arena match found on arena001");
+				run.WaitForAny("arena_match_ready_3d.bjson", 90);
+				run.WaitForAny("the match starts", 60);
+				run.WaitForAny("the opponent: playerGukey=");
+				Thread.Sleep(3000); // the match-ready dialog's hide
+				for (int i = 0; i < 10 && run.Lines("scoreValue=100").Count == 0; i++)
+				{
+					run.Input("tap 610 1230"); // the action bar's skill
+					Thread.Sleep(500);
+					run.Input("tap 384 1055"); // the arena's monster
+					Thread.Sleep(4000);
+				}
+				run.WaitForAny("actorId=1 targetActorId=100 scoreValue=100"); // the kill scored for the hero
+				run.WaitForAny("numberOfCrowns=1 (the match won)");
+				run.WaitForAny("slot=3 missionId=arena_event state=3");
+				Thread.Sleep(5000); // the level complete dialog's show animation
+				int towns = run.Lines("next map b01mhub").Count;
+				for (int i = 0; i < 10 && run.Lines("next map b01mhub").Count == towns; i++)
+				{
+					run.Input("tap 360 1120"); // the level complete dialog's close: back to the town
+					Thread.Sleep(3000);
+				}
+				run.WaitForAny("arena_complete_panel_3d.bjson", 90); // the arena reward dialog of the mission waiting for its claim
+				run.WaitForAny("item=lockbox_arena_winner");
+				Thread.Sleep(5000); // its show animation
+				run.Input("tap 360 1050"); // its collect button claims the mission
+				run.WaitForAny("operation=1 missionId=arena_event slot=3", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }

@@ -666,7 +666,7 @@ namespace game.ui3d.core
 					{
 						String schedulesId = RxMissionManager.instance.GetSlotScheduleId(slotIndex);
 						_root.Vector<RxItemRecord> rewards = RxMissionManager.GetRewardsForMission(missionId, schedulesId);
-						foreach (RxItemRecord record in rewards)
+						foreach (RxItemRecord record in rewards ?? new _root.Vector<RxItemRecord>())
 						{
 							if (record.GetBaseDefinition() == "special_experience" || record.GetBaseDefinition() == "special_scalingExperience")
 							{
