@@ -6,14 +6,14 @@
 // with its score on that board (0 until it scores), highest first: a page of them (RxGuild_Search types 0, 1 and 6,
 // from its offset) or one player's place (type 2, the query's offset is the rank from 1), answered with RxGuild_SearchResponse.
 // An arena match (the arena event's mission, Quests.cs): the arena panel's matchmaking (RxParty_FindMatch of mode arena)
-// finds the match on the map it asks for (a levels.csv row of type arena, whose monsters Combat.cs makes and fights) and
-// sends the player there; on entering it, the time the match's players entered (RxArena_ReadyTimeSync), and once the
-// match-ready timer has run, the start (RxArena_StartMatch); the client's ready (RxArena_ReadyForMatch) brings in the
-// opponent, a hero the stand-in makes from the player data it holds (its other player nearest the hero on the arena
-// board, else the hero's own data under a new key) on the map's Opponent spawner. Each kill scores for the hero
-// (RxSimulation_ArenaScoreMessage, its score on the arena board); the last one ends the match, won by the hero (a crown,
-// arena rank 1, the winner's reward: the tuning variables' winner gold and the winner's lockbox); the arena quest is done
-// (Quests.cs) and the mission waits for its claim.
+// finds the match on the map it asks for (a levels.csv row of type arena, whose monsters Combat.cs makes and fights): the
+// player joins the match's party and is sent there; on entering it, the time the match's players entered
+// (RxArena_ReadyTimeSync), and once the match-ready timer has run, the start (RxArena_StartMatch); the client's ready
+// (RxArena_ReadyForMatch) brings in the opponent, a hero the stand-in makes from the player data it holds (its other
+// player nearest the hero on the arena board, else the hero's own data under a new key) on the map's Opponent spawner.
+// Each kill scores for the hero (RxSimulation_ArenaScoreMessage, its score on the arena board); the last one ends the
+// match, won by the hero (a crown, arena rank 1, the match's party left, the winner's reward: the tuning variables'
+// winner gold and the winner's lockbox); the arena quest is done (Quests.cs) and the mission waits for its claim.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -80,6 +80,8 @@ namespace Server.Game
 				string map = find.mode == RxParty_MatchMode.ARENA && find.desiredMaps.length > 0 ? Tables.Rows("levels.csv")[(int)find.desiredMaps[0] - 1]["identifier"] : null;
 				if (map == null || !Arena(map))
 					return "";
+				// The match's party (the client's matchmaking ends as the player joins one), left when the match ends.
+				session.SendMatchParty("arena-" + Guid.NewGuid().ToString("N"));
 				session.Player.Map = map;
 				session.Send(new RxProgression_NextServer { server = "default", port = (uint)((System.Net.IPEndPoint)session.m_client.Client.LocalEndPoint).Port },
 					"server=default (this one), the arena match on " + map);
@@ -114,6 +116,7 @@ namespace Server.Game
 				player.LeaderboardScores[ArenaLeaderboardId] = player.LeaderboardScores.GetValueOrDefault(ArenaLeaderboardId) + KillScore;
 				if (player.Monsters.Count > 0)
 					return;
+				session.SendMatchParty("");
 				session.Send(new RxArena_CrownUpdate { numberOfCrowns = ++player.Crowns }, "numberOfCrowns=" + player.Crowns + " (the match won)");
 				session.Send(new RxArena_LastArenaRankUpdate { arenaRank = 1 }, "arenaRank=1");
 				int gold = new RxGameData_ServerTuningVariables().arenaWinnerGoldAmount;
@@ -146,6 +149,13 @@ namespace Server.Game
 					string.Join(",", entries) + " of " + players.Count);
 				return asked;
 			});
+		}
+
+		/// <summary>The player joins a match's party (its key), or leaves it ("").</summary>
+		private void SendMatchParty(string partyKey)
+		{
+			Send(new RxParty_PlayerJoined { name = Player.Gukey, playerIndex = PlayerIndex, map = Player.Map, partyKey = partyKey, leader = partyKey == "" ? "" : Player.Gukey, townKey = "" },
+				"name=" + Player.Gukey + " partyKey=" + partyKey + (partyKey == "" ? " (the match's party left)" : " (the match's party)"));
 		}
 
 		/// <summary>An event of the schedule, from an hour ago for a week, with its player leaderboard of a type (its target action the same);

@@ -93,7 +93,7 @@ namespace Server.Game
 				{ "uiDescription", "arena_event_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "arena001" },
-				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
+				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 		};
 
 		/// <summary>The JSON of the row a game-data request asks for (an empty cell as null, as the client's CSV reads one), or ""

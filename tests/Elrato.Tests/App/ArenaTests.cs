@@ -58,11 +58,11 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// An arena match through the arena panel (the console's way to it, as above) with the energy for a match: the play
-		// button activates the arena event's mission and finds a match on the arena map, where the match-ready dialog waits
-		// for the server's start; the opponent the server makes comes in, the hero kills the arena's monster with its skill (the
-		// kill scored for the hero), which ends the match the hero wins, and back in the town the arena reward dialog shows the
-		// winner's reward and claims the mission.
+		// An arena match through the arena panel (the console's way to it, as above; the console's arena chest first shows the
+		// active arena mission's chest) with the energy for a match: the play button activates the arena event's mission and
+		// finds a match on the arena map, where the match-ready dialog waits for the server's start; the opponent the server
+		// makes comes in, the hero kills the arena's monster with its skill (the kill scored for the hero), which ends the
+		// match the hero wins, and back in the town the arena reward dialog shows the winner's reward and claims the mission.
 		[Fact]
 		public void AnArenaMatchThatTheHeroWins_IsScoredAndRewarded()
 		{
@@ -70,7 +70,17 @@ namespace Elrato.Tests.App
 			{
 				run.Input("text store grantmoney arenaEnergy 10");
 				run.WaitFor("currency=2 amount=10");
-				AccountTests.TapUntil(run, "tap 270 863", "GotFocus");
+				int focus = run.Lines("GotFocus").Count;
+				for (int i = 0; i < 10 && run.Lines("GotFocus").Count == focus; i++, Thread.Sleep(3000))
+					run.Input("tap 270 863"); // the console, closed by the command, opened again
+				run.Input("text dialog arenachest"); // the active arena mission's chest, in preview
+				run.WaitFor("arena_chest_open_3d.bjson", 60);
+				Thread.Sleep(3000);
+				run.Input("tap 360 1050"); // its close
+				Thread.Sleep(2000);
+				focus = run.Lines("GotFocus").Count;
+				for (int i = 0; i < 10 && run.Lines("GotFocus").Count == focus; i++, Thread.Sleep(3000))
+					run.Input("tap 270 863");
 				run.Input("text dialog arena");
 				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
 				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
