@@ -57,7 +57,7 @@ namespace Elrato.Tests.App
 		// FriendsTests); the guild panel's invite dialog lists him and the game server lets him in at once (member, grade 0);
 		// his row's menu in the members tab makes him an officer (grade 1), then removes him; the leave button and its
 		// caution dialog take the hero out of the guild.
-		[Fact(Skip = "On main after the wave-7 merges the member row's promote item takes no tap (no Bob:1); passes on its branch: README Not reached yet, guilds")]
+		[Fact]
 		public void AnInvitedFriend_IsPromotedAndKicked_AndTheHeroLeaves()
 		{
 			const string Bob = FriendsTests.Bob;
@@ -95,12 +95,12 @@ namespace Elrato.Tests.App
 				Thread.Sleep(4000);
 				run.Input("tap 360 480"); // Bob's row: its menu
 				Thread.Sleep(3000);
-				run.Input("tap 650 563"); // make officer
+				run.Input("tap 650 480"); // make officer
 				run.WaitForAny(Bob + ":1");
 				Thread.Sleep(2000);
 				run.Input("tap 360 480");
 				Thread.Sleep(3000);
-				run.Input("tap 650 397"); // remove
+				run.Input("tap 650 314"); // remove
 				run.WaitForAny("action=0");
 				Thread.Sleep(2000);
 				Assert.DoesNotContain(Bob, run.Lines("-> 62791")[^1]);
