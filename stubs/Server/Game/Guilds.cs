@@ -159,11 +159,13 @@ namespace Server.Game
 				return "guild=" + request.guild + " joined";
 			});
 
-			// The players invited stand in for themselves: each one in no guild accepts at once while the guild has room.
+			// The players invited stand in for themselves: each one in no guild accepts at once while the guild has room. The
+			// inviter is told of each invite made (a change list of invites sent, type 1), then of its removal once accepted.
 			On<RxGuild_InviteToGuild>((session, request) =>
 			{
 				Guild guild = session.Player.Guild;
 				var joined = new List<string>();
+				var made = new RxGuild_InviteInfoResponse { type = 1 };
 				lock (Guild.All)
 				{
 					foreach (string gukey in request.players)
@@ -175,10 +177,19 @@ namespace Server.Game
 						invited.Guild = guild;
 						invited.GuildsJoined++;
 						joined.Add(gukey);
+						made.invites.push(new RxGuild_Invite { id = System.Guid.NewGuid().ToString("N"), guild = guild.Id, player = gukey, type = 1 });
 					}
 				}
 				if (joined.Count > 0)
+				{
+					made.guilds.push(guild.Summary());
+					session.Send(made, "invites=" + string.Join(",", made.invites.Select(i => i.player)));
 					session.SendGuildInfo();
+					var accepted = new RxGuild_InviteInfoResponse { type = 1 };
+					foreach (RxGuild_Invite invite in made.invites)
+						accepted.removed.push(invite.id);
+					session.Send(accepted, "removed=" + string.Join(",", accepted.removed));
+				}
 				return "players=" + string.Join(",", request.players) + " joined=" + string.Join(",", joined);
 			});
 

@@ -55,10 +55,11 @@ namespace Elrato.Tests.App
 
 		// Invites, ranks, promote, kick and leave: Bob, a player the platform holds, becomes the hero's friend (as in
 		// FriendsTests); the guild panel's invite dialog lists him and the game server lets him in at once (member, grade 0);
-		// his row's menu in the members tab makes him an officer (grade 1), then removes him; the leave button and its
-		// caution dialog take the hero out of the guild.
+		// his row's menu in the members tab makes him an officer (grade 1), then removes him; invited again, he is made the
+		// owner through the menu's caution dialog (the hero an officer); the leave button and its caution dialog take the
+		// hero out of the guild.
 		[Fact]
-		public void AnInvitedFriend_IsPromotedAndKicked_AndTheHeroLeaves()
+		public void AnInvitedFriend_IsPromotedKickedAndMadeOwner_AndTheHeroLeaves()
 		{
 			const string Bob = FriendsTests.Bob;
 			using (var run = HostRun.ToWelcomeScreen())
@@ -104,6 +105,21 @@ namespace Elrato.Tests.App
 				run.WaitForAny("action=0");
 				Thread.Sleep(2000);
 				Assert.DoesNotContain(Bob, run.Lines("-> 62791")[^1]);
+				run.Input("tap 460 1098"); // Bob invited again
+				Thread.Sleep(3000);
+				run.Input("tap 360 430");
+				Thread.Sleep(1500);
+				run.Input("tap 177 873");
+				run.WaitFor("joined=" + Bob);
+				Thread.Sleep(4000);
+				run.Input("tap 360 480");
+				Thread.Sleep(3000);
+				run.Input("tap 650 397"); // make owner: its caution dialog
+				Thread.Sleep(2000);
+				run.Input("tap 235 969");
+				run.WaitForAny("action=3");
+				Assert.Contains(hero + ":1," + Bob + ":2", run.Lines("-> 62791")[^1]);
+				Thread.Sleep(2000);
 				run.Input("tap 93 1090"); // leave
 				Thread.Sleep(2000);
 				run.Input("tap 235 969"); // the caution dialog's accept

@@ -21,6 +21,7 @@ namespace game.ui3d.guilds
 		public RxGuildInvitesPanel(int grade) : base("panels/InvitesPanel")
 		{
 			m_grade = grade;
+			m_content = new game.ui.data.RxArrayCollection(m_invites);
 		}
 
 
@@ -34,7 +35,7 @@ namespace game.ui3d.guilds
 
         #endregion
 
-        private Vector<engine.social.RxGuildInvite> m_invites;
+        private Vector<engine.social.RxGuildInvite> m_invites = new Vector<engine.social.RxGuildInvite>();
 
         protected RxToggleButton m_privateButton;
 
