@@ -4,7 +4,7 @@
 // the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage, BUTTON_ATTACK) takes the damage of the
 // ability it used (its abilities.csv row's damage) off its health: the attack (RxSimulation_QueueAttackMessage, whose
 // damage the client shows as combat text over the monster; a skill's ability also puts its buff on the hero,
-// RxSimulation_ActorBuffUpdate), then the health (RxSimulation_ActorHealthUpdateMessage,
+// RxSimulation_ActorBuffUpdate, removed when it runs out), then the health (RxSimulation_ActorHealthUpdateMessage,
 // which alone carries a health state); at no health it dies (the client reads its death from that update) and the hero is
 // awarded its experience (RxSimulation_HeroAwardedXP), then the hero's experience and level (RxSimulation_ActorStateMessage
 // xpEvent; a new level of experience.csv first gets RxSimulation_PlayerLevelUpMessage). A monster that lives on strikes back at the hero
@@ -58,6 +58,8 @@ namespace Server.Game
 		/// <summary>How long a skill's buff lasts on the hero (no table holds it).</summary>
 		private const double BuffSeconds = 30;
 		private uint m_healthStateId;
+		/// <summary>How many times each buff group has been put on the hero on this connection.</summary>
+		private readonly Dictionary<string, int> m_buffsApplied = new Dictionary<string, int>();
 		private int m_lootDropped;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
@@ -215,14 +217,28 @@ namespace Server.Game
 			Send(message, "playerIndex=" + PlayerIndex + " actionBar=" + string.Join(",", abilities));
 		}
 
-		/// <summary>Puts a buff on the hero, its icon shown (a skill's, a timed bonus's).</summary>
+		/// <summary>Puts a buff on the hero, its icon shown (a skill's, a timed bonus's); when it runs out (unless applied again
+		/// since), it is removed on the connection it was sent on.</summary>
 		private void SendHeroBuff(string group, string source, uint stat, double seconds, double bonus, string fields)
 		{
+			int applied;
+			m_buffsApplied.TryGetValue(group, out applied);
+			m_buffsApplied[group] = ++applied;
 			Send(new RxSimulation_ActorBuffUpdate
 			{
 				operation = RxSimulation_ActorBuffUpdate.OP_APPLY, actorId = HeroActorId, buffGroupId = group, sourceName = source, stat = stat,
 				basicAttackOverride = string.Empty, duplicateGroupId = string.Empty, remainingDuration = seconds, statBonus = bonus, showIcon = 1,
 			}, fields);
+			System.Threading.Tasks.Task.Delay(System.TimeSpan.FromSeconds(seconds)).ContinueWith(_ =>
+			{
+				lock (m_stream)
+					if (m_buffsApplied[group] == applied && m_client.Connected)
+						Send(new RxSimulation_ActorBuffUpdate
+						{
+							operation = RxSimulation_ActorBuffUpdate.OP_REMOVE, actorId = HeroActorId, buffGroupId = group, sourceName = source, stat = stat,
+							basicAttackOverride = string.Empty, duplicateGroupId = string.Empty, showIcon = 1,
+						}, "actorId=" + HeroActorId + " buff " + group + " ran out");
+			});
 		}
 
 		/// <summary>Drops the stand-in's loot at the hero's feet: an item actor on the hero's node (its amount in level).</summary>

@@ -72,7 +72,7 @@ namespace Elrato.Tests.App
 		// In the dungeon the hero's action bar holds its class's skill (skills.csv knightSlam, on the bar as abilities.csv
 		// knightSlam*01): a tap on its slot (the bar's first skill slot) selects it, and the next attack on the grunt uses it
 		// with its damage (100: the grunt dies at the first hit). The skill's buff goes on the hero: its icon in the HUD's
-		// buff bar (RxBuffIcon, whose tooltip reads the ability's description) logs no error.
+		// buff bar (RxBuffIcon, whose tooltip reads the ability's description) logs no error, and goes when the buff runs out.
 		[Fact]
 		public void TheActionBarsSkill_Selected_StrikesTheGruntWithItsDamage()
 		{
@@ -87,7 +87,9 @@ namespace Elrato.Tests.App
 				run.WaitForAny("actorId=1 strikes actorId=100 damage=100", 10);
 				run.WaitForAny("actorId=1 buff Ability*knightSlam*01 for 30 s", 10);
 				run.WaitForAny("actorId=100 health=0/100", 10);
-				System.Threading.Thread.Sleep(3000); // the buff bar shows its icon (no log line tells)
+				// The buff runs out after its 30 s: the server removes it, and the buff bar its icon.
+				run.WaitForAny("actorId=1 buff Ability*knightSlam*01 ran out", 40);
+				System.Threading.Thread.Sleep(3000); // the buff bar takes its icon away (no log line tells)
 				Assert.Empty(run.Errors);
 			}
 		}

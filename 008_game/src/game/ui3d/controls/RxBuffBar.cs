@@ -288,7 +288,7 @@ namespace game.ui3d.controls
                 // Stored entries may carry a "||icon" suffix added on a previous add. Ability
                 // entries are normalised the same way as the incoming name so that both sides
                 // compare as the bare skill or ability name.
-                var dbname = PSConverter.ToString(m_dataArray.GetItemAt(count));
+                string dbname = PSConverter.ToString(m_dataArray.GetItemAt(count));
                 if (dbname.BeginsWith("Ability*"))
                 {
                     dbname = dbname.substring("Ability*".length, dbname.length);
