@@ -14,14 +14,18 @@
 // stand-in's loot at the hero's feet (an item actor, RxSimulation_CreateActorMessage of type item, on the node the killing
 // input names); its pickup request (RxSimulation_ItemPickupRequestMessage) puts it in the bag (Store.cs's Give) and is
 // answered with RxSimulation_ItemPickupResponseMessage. The death of the map's last monster completes the level
-// (RxQuest_LevelComplete).
+// (RxQuest_LevelComplete), after its score (RxStatistics_LevelScoringResults: the experience the map awarded, kept as the
+// map's mastery when higher; the mastery scores are sent on entering a map, RxProgression_InitialLevelMasteryStatus). A
+// map's waypoint rows of spawner.csv (its nemesis) are created too, as actors of the neutral team.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using game.messages.abilities;
+using game.messages.progression;
 using game.messages.quest;
 using game.messages.simulation;
+using game.messages.statistics;
 
 namespace Server.Game
 {
@@ -36,6 +40,9 @@ namespace Server.Game
 		public int HeroLevel = 1;
 		/// <summary>The items dropped on the player's map and not picked up yet, by actor id.</summary>
 		public readonly Dictionary<int, string> Loot = new Dictionary<int, string>();
+		/// <summary>The experience awarded on the player's map so far, and the best score of each level map (its mastery).</summary>
+		public int LevelScore;
+		public readonly Dictionary<string, uint> Mastery = new Dictionary<string, uint>();
 	}
 
 	internal sealed partial class GameSession
@@ -68,6 +75,10 @@ namespace Server.Game
 			HeroEntered += session =>
 			{
 				session.Player.HeroHealth = HeroHealthMax;
+				var mastery = new RxProgression_InitialLevelMasteryStatus();
+				foreach (var map in session.Player.Mastery)
+					mastery.levelMasteryData.push(new RxProgression_LevelMasteryData { baseMapName = map.Key, masteryScore = map.Value });
+				session.Send(mastery, "mastery=" + string.Join(",", session.Player.Mastery.Select(map => map.Key + ":" + map.Value)));
 				session.CreateMonsters();
 				if (session.Player.Monsters.Count > 0)
 					session.SendAbilities();
@@ -112,6 +123,7 @@ namespace Server.Game
 		{
 			Player.Monsters.Clear();
 			Player.Loot.Clear();
+			Player.LevelScore = 0;
 			var level = Tables.Rows("levels.csv").Find(row => row["identifier"] == Player.Map);
 			if (level == null || level["type"] != "level")
 				return;
@@ -124,6 +136,9 @@ namespace Server.Game
 					"spawner=" + spawner["name"] + " character=" + spawner["character"] + " health=" + MonsterHealth, 1);
 				Player.Monsters[actorId++] = MonsterHealth;
 			}
+			foreach (var spawner in Tables.Rows("maps/" + Player.Map + "/spawner.csv").Where(row => row["type"] == "waypoint"))
+				SendSpawnerActor(actorId++, (uint)RxSimulation_ActorType.waypoint, spawner["name"], MonsterHealth, (uint)RxSimulation_ActorTeam.neutral,
+					"spawner=" + spawner["name"] + " character=" + spawner["character"] + " (waypoint)", 1);
 		}
 
 		/// <summary>Creates the actor of the player's map's spawner (its spawner.csv row's name) where the map's layout.xml puts
@@ -170,6 +185,7 @@ namespace Server.Game
 			MonsterKilled?.Invoke(this, actorId);
 			int xp = MonsterXp;
 			Player.Experience += xp;
+			Player.LevelScore += xp;
 			Send(new RxSimulation_HeroAwardedXP { actorId = actorId, xp = xp, type = RxSimulation_HeroAwardedXP.XP_TYPE_ACTOR_KILLED },
 				"actorId=" + actorId + " xp=" + xp + " (hero experience " + Player.Experience + ")");
 			int level = Tables.Rows("experience.csv").Count(row => int.Parse(row["experience"]) <= Player.Experience);
@@ -186,8 +202,26 @@ namespace Server.Game
 			}, "actorId=" + HeroActorId + " xpEvent xp=" + Player.Experience + " level=" + Player.HeroLevel);
 			DropLoot(heroNode);
 			if (Player.Monsters.Count == 0)
+			{
+				SendLevelScore();
 				Send(new RxQuest_LevelComplete { status = RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
 					"map=" + Player.Map + " complete (its last monster dead)");
+			}
+		}
+
+		/// <summary>The level's score (the player's alone: first place), and the map's mastery, its best score.</summary>
+		private void SendLevelScore()
+		{
+			string map = Tables.Rows("levels.csv").Find(row => row["identifier"] == Player.Map)["groupIdentifier"];
+			uint mastery;
+			Player.Mastery.TryGetValue(map, out mastery);
+			Player.Mastery[map] = mastery = System.Math.Max(mastery, (uint)Player.LevelScore);
+			var results = new RxStatistics_LevelScoringResults();
+			var score = new RxStatistics_PlayerLevelScore { playerIndex = PlayerIndex, place = 1, awardedXP = (uint)Player.LevelScore, timePlayedMultiplier = 1 };
+			score.scores.push((uint)Player.LevelScore);
+			results.playerScores.push(score);
+			results.updatedLevelMastery = new RxProgression_LevelMasteryData { baseMapName = map, masteryScore = mastery };
+			Send(results, "map=" + map + " score=" + Player.LevelScore + " mastery=" + mastery);
 		}
 
 		/// <summary>The hero's abilities where it fights (a level map; in the town the action bar stays empty): rank 1 of each

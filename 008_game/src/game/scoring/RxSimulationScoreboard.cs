@@ -100,7 +100,7 @@ namespace game.scoring {
 				// The stored mastery is read before it is overwritten so the old value can be kept
 				// for GetPreviousMasteryScore; an unseen map yields whatever the untyped lookup
 				// gives for a missing key.
-				uint prevMasteryScore = s_levelMasteryScores[msg.updatedLevelMastery.baseMapName];
+				uint prevMasteryScore = PlayScript.DynamicRuntime.PSConverter.ToUInt((object)s_levelMasteryScores[msg.updatedLevelMastery.baseMapName]);
 				debugMsg += "My map mastery score for " + msg.updatedLevelMastery.baseMapName + " " + prevMasteryScore + " => " + msg.updatedLevelMastery.masteryScore + "\n";
 				s_levelMasteryScores[msg.updatedLevelMastery.baseMapName] = msg.updatedLevelMastery.masteryScore;
 				
