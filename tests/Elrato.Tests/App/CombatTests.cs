@@ -94,6 +94,64 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The second level map, b01m002 (the map panel's third flag): the grunt killed with the skill, the server sends the
+		// level's score (its experience, kept as the map's mastery), and the level complete dialog's close opens the end-of-level
+		// score panel (on b01m001 the code skips it), whose continue button leads to the town; back on the map, autoplay.
+		[Fact]
+		public void TheSecondMap_Cleared_ShowsTheScorePanel_ThenPlaysOnAutoplay()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				run.ToTheDungeon("b01m002", "tap 360 700");
+				run.WaitForAny("spawner=Nemesis character=grunt (waypoint)");
+				run.WaitForAny("-> 58974 message (66 bytes) playerIndex=0 actionBar=knightSlam*01");
+				System.Threading.Thread.Sleep(6000); // the slot lays out its skill (no log line tells)
+				run.Input("tap 610 1230");
+				TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				run.WaitForAny("-> 34379 message (21 bytes) map=b01m002 score=10 mastery=10", 10);
+				TapUntil(run, "tap 360 1120", "ui/json/web/scorepanel_3d.bjson");
+				int rendered = run.Lines("GameState = rendering").Count;
+				TapUntil(run, "tap 360 890", "<- 20030 message (9 bytes) mapName=b01mhub");
+				WaitForMore(run, "GameState = rendering", rendered);
+				// Its mastery met (levelscoring.csv masteryScore1) and its nemesis there, the map is autoplayable on the next
+				// visit: the HUD's autoplay button (placed above the action bar on a level map) starts the autobot, which fights.
+				TapUntilMore(run, "tap 623 350", "panelId=achievements");
+				TapUntilMore(run, "tap 667 650", "panelId=mappanel");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 700");
+				System.Threading.Thread.Sleep(2000);
+				rendered = run.Lines("GameState = rendering").Count;
+				run.Input("tap 567 1167");
+				run.WaitFor("loading map: b01m002", 30);
+				WaitForMore(run, "GameState = rendering", rendered);
+				int attacks = run.Lines("buttonName=2 actorId=100").Count;
+				TapUntil(run, "tap 628 1113", "<- 46402 message (8 bytes) mapId=b01m002"); // RxTelemetry_AutoplayStartedEvent
+				WaitForMore(run, "buttonName=2 actorId=100", attacks);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		/// <summary>Taps until one more line holds text (the way taken a second time).</summary>
+		static void TapUntilMore(HostRun run, string tap, string line)
+		{
+			int count = run.Lines(line).Count;
+			for (int i = 0; i < 12 && run.Lines(line).Count == count; i++)
+			{
+				run.Input(tap);
+				System.Threading.Thread.Sleep(3000);
+			}
+			Assert.NotEqual(count, run.Lines(line).Count);
+		}
+
+		static void WaitForMore(HostRun run, string line, int count)
+		{
+			for (int i = 0; i < 60 && run.Lines(line).Count == count; i++)
+				System.Threading.Thread.Sleep(1000);
+			Assert.NotEqual(count, run.Lines(line).Count);
+		}
+
 		static void TapUntil(HostRun run, string tap, string line)
 		{
 			for (int i = 0; i < 12 && run.Lines(line).Count == 0; i++)

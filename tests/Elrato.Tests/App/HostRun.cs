@@ -69,8 +69,8 @@ namespace Elrato.Tests.App
 			ToTheDungeon();
 		}
 
-		/// <summary>From the town, the map travel to the dungeon of PlayToTheDungeon.</summary>
-		public void ToTheDungeon()
+		/// <summary>From the town, the map travel to the dungeon of PlayToTheDungeon (or to the map of another flag of the map panel).</summary>
+		public void ToTheDungeon(string map = "b01m001", string flagTap = "tap 360 533")
 		{
 			AccountTests.TapUntil(this, "tap 623 350", "panelId=achievements");
 			// The go-to button takes taps once the panel's cells are laid out: tapped until the map panel opens.
@@ -81,10 +81,10 @@ namespace Elrato.Tests.App
 			}
 			WaitForAny("panelId=mappanel");
 			Thread.Sleep(3000);
-			Input("tap 360 533");
+			Input(flagTap);
 			Thread.Sleep(2000);
 			Input("tap 567 1167");
-			WaitFor("loading map: b01m001", 30);
+			WaitFor("loading map: " + map, 30);
 			WaitFor("GameState = rendering", 60);
 		}
 
