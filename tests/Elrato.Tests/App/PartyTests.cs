@@ -125,7 +125,7 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// The map b01m002 (levels.csv) recommends a party of 2: alone, its banner in the map info panel shows the
+		// The map b01m003 (levels.csv) recommends a party of 2: alone, its banner in the map info panel shows the
 		// party-size warning, whose find-party button starts matchmaking (Bob, named on the platform, is matched).
 		[Fact]
 		public void AMapForAParty_WarnsTheHeroAlone_AndItsFindPartyMatches()
@@ -144,7 +144,7 @@ namespace Elrato.Tests.App
 					Thread.Sleep(2000);
 				}
 				Thread.Sleep(3000);
-				run.Input("tap 360 700"); // the flag of b01m002
+				run.Input("tap 360 867"); // the flag of b01m003
 				Thread.Sleep(2000);
 				run.Input("tap 567 1167"); // the map info panel's normal banner
 				Thread.Sleep(2000);
