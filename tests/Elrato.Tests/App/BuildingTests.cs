@@ -77,6 +77,38 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// While the dragon mine upgrades, the upgrade panel's speed-up button opens the speed-up panel (RxBuildingSpeedupDialog: the
+		// time left, the speed-up items the hero holds: none), whose finish button offers the rest of the time for gems; bought, the
+		// stand-in finishes the upgrade.
+		[Fact]
+		public void TheSpeedUpPanel_FinishesAnUpgradeInProgress()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				ToThePetHub(run);
+				run.Input("tap 15 1030"); // the dragon mine
+				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 448 1237"); // the menu's upgrade button
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 202 723"); // the panel's upgrade button
+				run.WaitFor("instanceId=dragonMine paid dragonResource", 20);
+				run.Input("tap 15 1030"); // the mine again
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 1237"); // the menu's upgrade button
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 518 807"); // the upgrade panel's speed-up button
+				System.Threading.Thread.Sleep(6000);
+				run.Input("tap 543 790"); // the speed-up panel's finish button
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 815"); // the offer's confirm button
+				Assert.Matches("paid [1-9][0-9]* platinum; upgraded to level", run.WaitFor("platinum; upgraded to level", 20));
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		/// <summary>From the welcome screen's Play tap into the pet hub, by a tap on its entrance.</summary>
 		private static void ToThePetHub(HostRun run)
 		{
