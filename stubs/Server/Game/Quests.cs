@@ -6,7 +6,8 @@
 // RxSimulation_ActorTriggeredQuest names the actor): it is sent complete and its reward items (gold) go to the
 // balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission is available
 // until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
-// accepts a mission in a slot or completes it (its reward to the balance, the completed list sent again); one the player
+// accepts a mission in a slot, completes it (its reward to the balance, the completed list sent again) or plays a bounty
+// (scheduled: RxMission_MissionScheduleUpdate; played only on a map the stand-in has, maps/<map>/spawner.csv); one the player
 // can't do is answered with its failing result and nothing changes.
 // A town NPC (a spawner.csv row with an npcScript) stands where the map's layout.xml puts it; the hero's interaction with
 // it (the hero's attack with the interact ability) has it play its script's interaction response (npcscripts.xml) and
@@ -29,8 +30,8 @@ namespace Server.Game
 		public readonly Dictionary<string, uint> Quests = new Dictionary<string, uint>();
 		/// <summary>The missions the player has completed (claimed).</summary>
 		public readonly List<string> CompletedMissions = new List<string>();
-		/// <summary>The mission accepted in each slot (null: not accepted).</summary>
-		public readonly string[] MissionSlots = new string[RxMission_Constants.NUM_MISSION_SLOTS];
+		/// <summary>The mission accepted (a bounty: played) in each slot (null: not accepted), a slot a mission.</summary>
+		public readonly string[] MissionSlots = new string[Game.Quests.Missions.Length];
 
 		/// <summary>Whether the mission is under way in its slot: accepted there, or an achievement (needs no accept).</summary>
 		public bool Accepted(string id, int slot)
@@ -63,7 +64,7 @@ namespace Server.Game
 		/// <summary>The missions: each one's slot, the quests it holds, its row of the "mission" table. unlock_shop is the
 		/// clientvars' shopButtonUnlockMission (and the vendors' achievements unlockMissionNew); an achievement
 		/// (type achievement: the achievements panel's) is in progress from the start, needing no accept; enter_dungeon's go-to
-		/// button opens the map panel (gotoPanel), the town's way to the dungeon.</summary>
+		/// button opens the map panel (gotoPanel), the town's way to the dungeon; find_bounties' the bounty board.</summary>
 		public static readonly (string Id, int Slot, string[] QuestIds, Dictionary<string, string> Row)[] Missions =
 		{
 			("unlock_shop", 0, new[] { "visit_dungeon" }, new Dictionary<string, string> { { "type", "mission" }, { "taskType", "quest" },
@@ -84,14 +85,40 @@ namespace Server.Game
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "map" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
+			("find_bounties", 3, new[] { "kill_grunt" }, new Dictionary<string, string> { { "type", "achievement" }, { "taskType", "quest" },
+				{ "taskArgument", "kill_grunt" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_find_bounties_title" },
+				{ "uiDescription", "mission_find_bounties_description" }, { "uiIcon", "" }, { "rewardItems", "20 gold" }, { "knightRewardItems", "" },
+				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "bounty" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
+				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
+			Bounty("bounty_grunt", 4, "b01m001", 1),
+			Bounty("bounty_ruins", 5, "b01m002", 2),
 		};
+
+		/// <summary>The scheduled bounties (the bounty board's list, category event): each one's schedule row of the
+		/// "missionschedule" table.</summary>
+		public static readonly string[] Scheduled = { "bounty_grunt", "bounty_ruins" };
+
+		/// <summary>A bounty on a map: in its own slot, played from the bounty board (no accept), its quest the grunt's kill.</summary>
+		private static (string, int, string[], Dictionary<string, string>) Bounty(string id, int slot, string map, int sortOrder)
+		{
+			return (id, slot, new[] { "kill_grunt" }, new Dictionary<string, string> { { "type", "bounty" }, { "taskType", "quest" },
+				{ "taskArgument", "kill_grunt" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_" + id + "_title" },
+				{ "uiDescription", "mission_" + id + "_description" }, { "uiIcon", "" }, { "rewardItems", "30 gold" }, { "knightRewardItems", "" },
+				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "" }, { "group", "" }, { "subType", "bounty" }, { "bountyBoardCategory", "event" }, { "bountySortOrder", sortOrder.ToString() }, { "prereqMissions", "" }, { "followingMission", "" },
+				{ "mapsUnlockedAtStart", map }, { "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" },
+				{ "prereqMaxTimeSinceInstall", "-1" }, { "bountyTag", "" }, { "elementalTypeIcon", "" }, { "elementalWeaknessIcon", "" }, { "scalingGoldMultiplier", "1" }, { "scalingXpMultiplier", "1" },
+				{ "replayCost", "" }, { "taskCompleteCost", "" }, { "elementalTypeTextId", "" }, { "elementalWeaknessTextId", "" } });
+		}
 
 		/// <summary>The JSON of the row a game-data request asks for (an empty cell as null, as the client's CSV reads one), or ""
 		/// for one the server has not.</summary>
 		public static string Row(string nameSpace, string name)
 		{
 			Dictionary<string, string> row = nameSpace == "quest" ? Table.FirstOrDefault(q => q.Id == name).Row
-				: nameSpace == "mission" ? Missions.FirstOrDefault(m => m.Id == name).Row : null;
+				: nameSpace == "mission" ? Missions.FirstOrDefault(m => m.Id == name).Row
+				: nameSpace == "missionschedule" && Scheduled.Contains(name) ? new Dictionary<string, string> { { "missionId", name }, { "playCost", "" }, { "playCostOffer", "" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "endTime", "" } } : null;
 			return row == null ? string.Empty : JsonSerializer.Serialize(row.ToDictionary(cell => cell.Key, cell => cell.Value == "" ? null : cell.Value));
 		}
 
@@ -124,8 +151,14 @@ namespace Server.Game
 					else
 						session.SendQuest(quest.Id, state, quest.Row);
 				}
-				// The mission schedule (the timed bounty and event missions): the stand-in schedules none.
-				session.Send(new RxMission_MissionScheduleUpdate(), "missions=0");
+				// The mission schedule (the timed bounty and event missions): the bounties, each its own schedule (the schedule
+				// id is the mission's), from an hour ago for a day.
+				var schedule = new RxMission_MissionScheduleUpdate();
+				double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+				for (int i = 0; i < Quests.Scheduled.Length; i++)
+					schedule.missions.push(new RxMission_MissionScheduleData { missionId = Quests.Scheduled[i], missionRow = i + 1, scheduleId = Quests.Scheduled[i],
+						hasStartDate = 1, startDate = now - 3600000, hasEndDate = 1, endDate = now + 86400000, eventId = "" });
+				session.Send(schedule, "missions=" + string.Join(",", Quests.Scheduled));
 				session.SendMissions();
 				session.CreateNpcs();
 			};
@@ -181,8 +214,11 @@ namespace Server.Game
 					: player.CompletedMissions.Contains(mission.Id) ? RxMission_MissionOperationResult.ALREADY_COMPLETED
 					: request.operation == RxMission_OperationRequest.OP_ACCEPT ? (player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
 					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.Accepted(mission.Id, mission.Slot) && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
+					: request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY ? (mission.Row["type"] != "bounty" ? RxMission_MissionOperationResult.INVALID_MISSION
+						: !File.Exists(Path.Combine(Tables.Folder, "maps", mission.Row["mapsUnlockedAtStart"], "spawner.csv")) ? RxMission_MissionOperationResult.MISSION_UNAVAILABLE
+						: player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
-				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACCEPT)
+				if (result == RxMission_MissionOperationResult.SUCCESS && (request.operation == RxMission_OperationRequest.OP_ACCEPT || request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY))
 					player.MissionSlots[mission.Slot] = mission.Id;
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_COMPLETE)
 				{
@@ -254,7 +290,7 @@ namespace Server.Game
 			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
 			foreach (var mission in Quests.Missions)
 			{
-				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
+				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
 				if (!Player.CompletedMissions.Contains(mission.Id))
 				{
 					slot.missionId = mission.Id;

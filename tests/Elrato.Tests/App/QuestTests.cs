@@ -124,17 +124,23 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// The bounty panel (RxBountyBoard: the console's "dialog bounty") opens on its layout and asks for the missions
-		// (operation 12), which the stand-in answers; the board lists the scheduled bounty missions: the stand-in schedules none.
+		// The achievement find_bounties' go-to button opens the bounty panel (RxBountyBoard), which asks for the missions
+		// (operation 12); its list is the stand-in's scheduled bounties under their category's header, and the board selects
+		// the first one, with no error.
 		[Fact]
-		public void TheBountyPanel_Opens_AndAsksForTheMissions()
+		public void TheBountyPanel_FromTheAchievements_ListsTheScheduledBounties()
 		{
-			string gukey;
-			using (var run = HostRun.ToTheConsole(out gukey))
+			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.Input("text dialog bounty");
-				run.WaitFor("binary/ui/json/tablet/bounty_board_3d.bjson", 30);
+				run.Input("tap 420 980");
+				run.WaitFor("server: [game] -> 61151 message (56 bytes) missions=bounty_grunt,bounty_ruins", 60);
+				run.WaitForAny("GameState = rendering", 60);
+				run.WaitForAny("RxTextInputProxy", 60);
+				AccountTests.TapUntil(run, "tap 623 350", "panelId=achievements");
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 667 900", "panelId=bounty"); // find_bounties' go-to button
 				run.WaitForAny("operation=12", 30);
+				run.WaitForAny("\"mapping\":\"uiBountySelect\"", 30); // the board selects the list's first bounty
 				Assert.Empty(run.Errors);
 			}
 		}
