@@ -3,7 +3,7 @@
 // RxPlayerStateMessage, as the player-state request is answered; the level ("setplayerlevel") and promotions
 // ("promote") go back in the class status and a level-up message (the level also in the hero's xpEvent), the wings' levels ("setwinglevel", "resetwing") in
 // the wings' state; "killcharacter" sends the hero's health update at none, "invinciblecharacter" and "infinitemana"
-// toggle the player's flags; "debugGrantPet" gives the battlepets.csv row of that id, "inv debuggrant" and "inv fill"
+// toggle the player's flags; "debugGrantPet" gives the battlepets.csv row of that id (or of the debug panel's <packageName>_NN), "inv debuggrant" and "inv fill"
 // the item (as the store gives; refused when the bag is full), "store grantmoney" the currency to the balance;
 // "resetDailyLogin" starts the calendar again, "resetannounce" forgets the panels shown; "resetcharacter" gives the
 // player a fresh state at the next login; "debugtimeoffset" moves the player's clock (Now: the daily log-in calendar's
@@ -97,7 +97,9 @@ namespace Server.Game
 			On<RxSimulation_DebugGrantPet>((session, request) =>
 			{
 				var rows = Tables.Rows("battlepets.csv");
-				int index = rows.FindIndex(row => row["id"] == request.petId);
+				// The debug panel's Grant Pet names a row by its packageName, and past an egg its level: <packageName>_NN.
+				int index = rows.FindIndex(row => row["id"] == request.petId
+					|| row["packageName"] + (row["petQuality"] == "egg" ? "" : "_" + int.Parse(row["level"]).ToString("00")) == request.petId);
 				if (index < 0)
 					return "petId=" + request.petId + " (no such pet)";
 				session.Player.Pets[rows[index]["group"]] = index + 1;

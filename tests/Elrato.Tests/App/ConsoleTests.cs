@@ -50,5 +50,23 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// The debug panel's Grant Pet names a pet <packageName>_NN (drake_egg for an egg): granted from the console, the
+		// server gives the row of that package and level; the panel then opens, its pet group built, with no error.
+		[Fact]
+		public void DebugGrantPet_ThePanelsPetId_GivesItsRow()
+		{
+			using (var run = HostRun.ToTheConsole(out string gukey))
+			{
+				run.Input("text debugGrantPet drake_normal_lvl_02");
+				run.WaitFor("petId=drake_normal_lvl_02", 10);
+				run.WaitForAny("pets=wolf_1,drake_2");
+				run.Input("tap 270 863"); // the console closes
+				run.Input("tap 93 863"); // the HUD's debug button
+				run.WaitFor("debug_panel_3d", 20);
+				System.Threading.Thread.Sleep(3000); // the panel builds its groups once its layout is loaded
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
