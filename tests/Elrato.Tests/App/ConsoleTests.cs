@@ -68,5 +68,24 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// "sharelog" hands the console's text to the system as a mailto link; "iap buy" asks billing, which answers unpaid;
+		// "guild create" with its five words sends the guild's creation, which the server makes.
+		[Fact]
+		public void ShareLogIapBuyGuildCreate_TypedInTheConsole_RunAsTheirHandlers()
+		{
+			using (var run = HostRun.ToTheConsole(out string gukey))
+			{
+				run.Input("text sharelog dev@example.com");
+				run.WaitFor("Host: intent android.intent.action.VIEW mailto:dev@example.com?subject=ElraTo Debug Log&body=", 10);
+				run.Input("text iap buy gems_small");
+				run.WaitFor("buying \"gems_small\" failed: 1", 10);
+				string name = "Console" + gukey.Substring(0, 6);
+				run.Input("text guild create " + name + " hello brave 2 PUBLIC");
+				run.WaitFor("isJoin=1", 10);
+				Assert.Equal(name, Server.Game.Player.Get(gukey).Guild.Name);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }

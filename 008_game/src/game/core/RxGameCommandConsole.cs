@@ -1696,7 +1696,7 @@ namespace game.core
 			{
 				// The permission must match one of the listed names exactly; its position in that
 				// list is the value sent.
-				int perms = RxGuildManager.s_invitePermissionNames.indexOf(@params[6], 0);
+				int perms = RxGuildManager.s_invitePermissionNames.indexOf((string)@params[6], 0);
 				if (perms < 0)
 				{
 					Write("Invalid permission specified.  Options: " + RxGuildManager.s_invitePermissionNames.join(", ") + "\n");
