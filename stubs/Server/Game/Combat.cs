@@ -14,7 +14,7 @@
 // stand-in's loot at the hero's feet (an item actor, RxSimulation_CreateActorMessage of type item, on the node the killing
 // input names); its pickup request (RxSimulation_ItemPickupRequestMessage) puts it in the bag (Store.cs's Give) and is
 // answered with RxSimulation_ItemPickupResponseMessage. The death of the map's last monster completes the level
-// (RxQuest_LevelComplete), after its score (RxStatistics_LevelScoringResults: the experience the map awarded, kept as the
+// (RxQuest_LevelComplete), after its score on a level map (RxStatistics_LevelScoringResults: the experience the map awarded, kept as the
 // map's mastery when higher; the mastery scores are sent on entering a map, RxProgression_InitialLevelMasteryStatus). A
 // map's waypoint rows of spawner.csv (its nemesis) are created too, as actors of the neutral team.
 using System.Collections.Generic;
@@ -209,10 +209,14 @@ namespace Server.Game
 			}
 		}
 
-		/// <summary>The level's score (the player's alone: first place), and the map's mastery, its best score.</summary>
+		/// <summary>The level's score (the player's alone: first place), and the map's mastery, its best score; on a level map
+		/// only (an arena's score is its own, Arena.cs).</summary>
 		private void SendLevelScore()
 		{
-			string map = Tables.Rows("levels.csv").Find(row => row["identifier"] == Player.Map)["groupIdentifier"];
+			var level = Tables.Rows("levels.csv").Find(row => row["identifier"] == Player.Map);
+			if (level["type"] != "level")
+				return;
+			string map = level["groupIdentifier"];
 			uint mastery;
 			Player.Mastery.TryGetValue(map, out mastery);
 			Player.Mastery[map] = mastery = System.Math.Max(mastery, (uint)Player.LevelScore);
