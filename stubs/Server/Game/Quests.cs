@@ -292,17 +292,18 @@ namespace Server.Game
 		}
 
 		/// <summary>The completed missions, then each mission slot: its mission while not completed (available until accepted),
-		/// else empty.</summary>
+		/// else empty (the arena event's slot too while the event is off: the client fills a slot it was not sent with a mission
+		/// id null, which then matches an unset mission launch parameter such as forgeTutorialMission).</summary>
 		private void SendMissions()
 		{
 			var completed = new RxMission_CompletedMissionsUpdate { pageIndex = 0, numPages = 1 };
 			foreach (string id in Player.CompletedMissions)
 				completed.completedMissions.push(id);
 			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
-			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" || SpecialEvent == "arena_event"))
+			foreach (var mission in Quests.Missions)
 			{
 				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
-				if (!Player.CompletedMissions.Contains(mission.Id))
+				if (!Player.CompletedMissions.Contains(mission.Id) && (mission.Row["type"] != "arena" || SpecialEvent == "arena_event"))
 				{
 					slot.missionId = mission.Id;
 					slot.state = Player.Accepted(mission.Id, mission.Slot) ? MissionState(mission.QuestIds) : RxMission_SlotStateUpdateMessage.STATE_AVAILABLE;
