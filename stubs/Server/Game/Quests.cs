@@ -9,7 +9,7 @@
 // accepts a mission in a slot, completes it (its reward to the balance, the completed list sent again) or plays a bounty
 // (scheduled: RxMission_MissionScheduleUpdate; played only on a map the stand-in has, maps/<map>/spawner.csv); one the player
 // can't do is answered with its failing result and nothing changes. While the arena event runs, its mission (type arena)
-// stands in slot 3; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena.
+// stands in slot 6, the last; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena.
 // A town NPC (a spawner.csv row with an npcScript) stands where the map's layout.xml puts it; the hero's interaction with
 // it (the hero's attack with the interact ability) has it play its script's interaction response (npcscripts.xml) and
 // gives the talk quest that targets it, whose start conversation the client plays; the conversation's end
@@ -89,13 +89,13 @@ namespace Server.Game
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "map" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
-			("arena_event", 3, new[] { "win_arena" }, new Dictionary<string, string> { { "type", "arena" }, { "taskType", "quest" },
+			("arena_event", 6, new[] { "win_arena" }, new Dictionary<string, string> { { "type", "arena" }, { "taskType", "quest" },
 				{ "taskArgument", "win_arena" }, { "taskCountTarget", "1" }, { "uiTitle", "arena_event_title" },
 				{ "uiDescription", "arena_event_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "arena001" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
-			("find_bounties", 6, new[] { "kill_grunt" }, new Dictionary<string, string> { { "type", "achievement" }, { "taskType", "quest" },
+			("find_bounties", 3, new[] { "kill_grunt" }, new Dictionary<string, string> { { "type", "achievement" }, { "taskType", "quest" },
 				{ "taskArgument", "kill_grunt" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_find_bounties_title" },
 				{ "uiDescription", "mission_find_bounties_description" }, { "uiIcon", "" }, { "rewardItems", "20 gold" }, { "knightRewardItems", "" },
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
@@ -292,18 +292,18 @@ namespace Server.Game
 		}
 
 		/// <summary>The completed missions, then each mission slot: its mission while not completed (available until accepted),
-		/// else empty (the arena event's slot too while the event is off: the client fills a slot it was not sent with a mission
-		/// id null, which then matches an unset mission launch parameter such as forgeTutorialMission).</summary>
+		/// else empty. The arena event's mission has the last slot, sent only while the event runs: the client fills a slot
+		/// it was not sent with a mission id null, which matches an unset mission launch parameter such as forgeTutorialMission.</summary>
 		private void SendMissions()
 		{
 			var completed = new RxMission_CompletedMissionsUpdate { pageIndex = 0, numPages = 1 };
 			foreach (string id in Player.CompletedMissions)
 				completed.completedMissions.push(id);
 			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
-			foreach (var mission in Quests.Missions)
+			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" || SpecialEvent == "arena_event"))
 			{
 				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
-				if (!Player.CompletedMissions.Contains(mission.Id) && (mission.Row["type"] != "arena" || SpecialEvent == "arena_event"))
+				if (!Player.CompletedMissions.Contains(mission.Id))
 				{
 					slot.missionId = mission.Id;
 					slot.state = Player.Accepted(mission.Id, mission.Slot) ? MissionState(mission.QuestIds) : RxMission_SlotStateUpdateMessage.STATE_AVAILABLE;
