@@ -195,11 +195,7 @@ namespace Server.Game
 				Send(new RxSimulation_PlayerLevelUpMessage { playerIndex = PlayerIndex, newLevel = (uint)level },
 					"playerIndex=" + PlayerIndex + " newLevel=" + level);
 			}
-			Send(new RxSimulation_ActorStateMessage
-			{
-				actorId = HeroActorId, action = RxSimulation_ActorStateAction.xpEvent, node0 = RxSimulation_ActorStateMessage.INVALID_NODE,
-				node1 = RxSimulation_ActorStateMessage.INVALID_NODE, xp = (uint)Player.Experience, level = (uint)Player.HeroLevel,
-			}, "actorId=" + HeroActorId + " xpEvent xp=" + Player.Experience + " level=" + Player.HeroLevel);
+			SendHeroXp();
 			DropLoot(heroNode);
 			if (Player.Monsters.Count == 0)
 			{
@@ -207,6 +203,16 @@ namespace Server.Game
 				Send(new RxQuest_LevelComplete { status = RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
 					"map=" + Player.Map + " complete (its last monster dead)");
 			}
+		}
+
+		/// <summary>The hero's experience and level (the xpEvent, from which the client raises its level-up).</summary>
+		internal void SendHeroXp()
+		{
+			Send(new RxSimulation_ActorStateMessage
+			{
+				actorId = HeroActorId, action = RxSimulation_ActorStateAction.xpEvent, node0 = RxSimulation_ActorStateMessage.INVALID_NODE,
+				node1 = RxSimulation_ActorStateMessage.INVALID_NODE, xp = (uint)Player.Experience, level = (uint)Player.HeroLevel,
+			}, "actorId=" + HeroActorId + " xpEvent xp=" + Player.Experience + " level=" + Player.HeroLevel);
 		}
 
 		/// <summary>The level's score (the player's alone: first place), and the map's mastery, its best score; on a level map

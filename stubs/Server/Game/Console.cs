@@ -52,11 +52,7 @@ namespace Server.Game
 				session.SendClassStatus();
 				session.Send(new RxSimulation_PlayerLevelUpMessage { playerIndex = PlayerIndex, newLevel = request.level },
 					"playerIndex=" + PlayerIndex + " newLevel=" + request.level);
-				session.Send(new RxSimulation_ActorStateMessage
-				{
-					actorId = HeroActorId, action = RxSimulation_ActorStateAction.xpEvent, node0 = RxSimulation_ActorStateMessage.INVALID_NODE,
-					node1 = RxSimulation_ActorStateMessage.INVALID_NODE, xp = (uint)session.Player.Experience, level = request.level,
-				}, "actorId=" + HeroActorId + " xpEvent xp=" + session.Player.Experience + " level=" + request.level);
+				session.SendHeroXp();
 				return "level=" + request.level;
 			});
 			On<RxSimulation_DebugSetPromotions>((session, request) =>
