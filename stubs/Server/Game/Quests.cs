@@ -109,6 +109,13 @@ namespace Server.Game
 		/// "missionschedule" table.</summary>
 		public static readonly string[] Scheduled = { "bounty_grunt", "bounty_ruins" };
 
+		/// <summary>The scheduled missions now: the bounties, and while the arena event runs its mission (the arena's play
+		/// needs it scheduled: the client's IsArenaMissionActive).</summary>
+		public static string[] ScheduledNow()
+		{
+			return GameSession.SpecialEvent == "arena_event" ? Scheduled.Append("arena_event").ToArray() : Scheduled;
+		}
+
 		/// <summary>A bounty on a map: in its own slot, played from the bounty board (no accept), its quest the grunt's kill.</summary>
 		private static (string, int, string[], Dictionary<string, string>) Bounty(string id, int slot, string map, int sortOrder)
 		{
@@ -128,7 +135,7 @@ namespace Server.Game
 		{
 			Dictionary<string, string> row = nameSpace == "quest" ? Table.FirstOrDefault(q => q.Id == name).Row
 				: nameSpace == "mission" ? Missions.FirstOrDefault(m => m.Id == name).Row
-				: nameSpace == "missionschedule" && Scheduled.Contains(name) ? new Dictionary<string, string> { { "missionId", name }, { "playCost", "" }, { "playCostOffer", "" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "endTime", "" } } : null;
+				: nameSpace == "missionschedule" && ScheduledNow().Contains(name) ? new Dictionary<string, string> { { "missionId", name }, { "playCost", "" }, { "playCostOffer", "" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "endTime", "" } } : null;
 			return row == null ? string.Empty : JsonSerializer.Serialize(row.ToDictionary(cell => cell.Key, cell => cell.Value == "" ? null : cell.Value));
 		}
 
@@ -161,14 +168,15 @@ namespace Server.Game
 					else
 						session.SendQuest(quest.Id, state, quest.Row);
 				}
-				// The mission schedule (the timed bounty and event missions): the bounties, each its own schedule (the schedule
-				// id is the mission's), from an hour ago for a day.
+				// The mission schedule (the timed bounty and event missions): the bounties and the running event's missions, each its
+				// own schedule (the schedule id is the mission's), from an hour ago for a day.
 				var schedule = new RxMission_MissionScheduleUpdate();
 				double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-				for (int i = 0; i < Quests.Scheduled.Length; i++)
-					schedule.missions.push(new RxMission_MissionScheduleData { missionId = Quests.Scheduled[i], missionRow = i + 1, scheduleId = Quests.Scheduled[i],
-						hasStartDate = 1, startDate = now - 3600000, hasEndDate = 1, endDate = now + 86400000, eventId = "" });
-				session.Send(schedule, "missions=" + string.Join(",", Quests.Scheduled));
+				string[] scheduled = Quests.ScheduledNow();
+				for (int i = 0; i < scheduled.Length; i++)
+					schedule.missions.push(new RxMission_MissionScheduleData { missionId = scheduled[i], missionRow = i + 1, scheduleId = scheduled[i],
+						hasStartDate = 1, startDate = now - 3600000, hasEndDate = 1, endDate = now + 86400000, eventId = Quests.Scheduled.Contains(scheduled[i]) ? "" : scheduled[i] });
+				session.Send(schedule, "missions=" + string.Join(",", scheduled));
 				session.SendMissions();
 				session.CreateNpcs();
 			};

@@ -40,15 +40,24 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// The arena panel through the console's "dialog arena" (the code's way to it while no arena mission is active): with
-		// the arena event on, the panel opens (arenaconfiguration.csv's row of the event tagged arenaActive), asks for the
+		// The arena panel from the leaderboard panel's play button ("Go to Arena", enabled while the arena event's mission is
+		// scheduled and active): the panel opens (arenaconfiguration.csv's row of the event tagged arenaActive), asks for the
 		// arena board for its mini leaderboard, and its play button, with no arena energy for a match, offers energy.
 		[Fact]
-		public void TheArenaPanel_OffersEnergyWhenThereIsNoneForAMatch()
+		public void TheArenaPanel_FromTheLeaderboard_OffersEnergyWhenThereIsNoneForAMatch()
 		{
-			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "arena_event"))
 			{
-				run.Input("text dialog arena");
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				for (int i = 0; i < 10 && run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count == 0; i++)
+				{
+					run.Input("tap 270 423"); // the HUD's leaderboard button
+					for (int wait = 0; wait < 16 && run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count == 0; wait++)
+						Thread.Sleep(500);
+				}
+				Thread.Sleep(3000); // the panel's show animation
+				run.Input("tap 127 1125"); // its play button: Go to Arena
 				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
 				run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=");
 				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
