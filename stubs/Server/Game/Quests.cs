@@ -34,10 +34,12 @@ namespace Server.Game
 		/// <summary>The mission accepted in each slot (null: not accepted): the client's mission slots, and the arena event's.</summary>
 		public readonly string[] MissionSlots = new string[Game.Quests.Missions.Max(m => m.Slot) + 1];
 
-		/// <summary>Whether the mission is under way in its slot: accepted there, or an achievement (needs no accept).</summary>
+		/// <summary>Whether the mission is under way in its slot: accepted there, or an achievement or a deathmatch (need no accept;
+		/// a deathmatch's accept is its play).</summary>
 		public bool Accepted(string id, int slot)
 		{
-			return MissionSlots[slot] == id || Game.Quests.Missions.First(m => m.Id == id).Row["type"] == "achievement";
+			string type = Game.Quests.Missions.First(m => m.Id == id).Row["type"];
+			return MissionSlots[slot] == id || type == "achievement" || type == "deathmatch";
 		}
 	}
 
@@ -63,6 +65,9 @@ namespace Server.Game
 			("win_arena", "arena001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_KILL }, { "quantity", "1" },
 				{ "descriptionTextId", "quest_win_arena_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "Grunt" }, { "entityTargets", "" },
 				{ "startDialogSequence", "win_arena_1" }, { "associatedMap", "arena001" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
+			("deathmatch_timer", "pvp_deathmatch001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_TIMER }, { "quantity", "60" },
+				{ "descriptionTextId", "quest_deathmatch_timer_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "" }, { "entityTargets", "" },
+				{ "startDialogSequence", "deathmatch_timer_1" }, { "associatedMap", "pvp_deathmatch001" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
 		};
 
 		/// <summary>The missions: each one's slot, the quests it holds, its row of the "mission" table. unlock_shop is the
@@ -103,17 +108,29 @@ namespace Server.Game
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 			Bounty("bounty_grunt", 4, "b01m001", 1),
 			Bounty("bounty_ruins", 5, "b01m003", 2),
+			("pvp_deathmatch", 7, new[] { "deathmatch_timer" }, new Dictionary<string, string> { { "type", "deathmatch" }, { "taskType", "quest" },
+				{ "taskArgument", "deathmatch_timer" }, { "taskCountTarget", "1" }, { "uiTitle", "deathmatch_event_title" },
+				{ "uiDescription", "deathmatch_event_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
+				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "pvp_deathmatch001" },
+				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 		};
 
 		/// <summary>The scheduled bounties (the bounty board's list, category event): each one's schedule row of the
 		/// "missionschedule" table.</summary>
 		public static readonly string[] Scheduled = { "bounty_grunt", "bounty_ruins" };
 
-		/// <summary>The scheduled missions now: the bounties, and while the arena event runs its mission (the arena's play
-		/// needs it scheduled: the client's IsArenaMissionActive).</summary>
+		/// <summary>The events' missions, scheduled while the arena event runs (the schedule id is the event's): each one's event,
+		/// mission and play cost (the deathmatch's in PvP energy).</summary>
+		public static readonly (string EventId, string MissionId, string PlayCost)[] EventMissions =
+			{ ("arena_event", "arena_event", ""), ("deathmatch_event", "pvp_deathmatch", "10 pvpEnergy") };
+
+		/// <summary>The scheduled missions now (by schedule id): the bounties, and while the arena event runs the events' (the
+		/// arena's play needs its mission scheduled: the client's IsArenaMissionActive; the PvP panel finds its mission by the
+		/// deathmatch event's schedule).</summary>
 		public static string[] ScheduledNow()
 		{
-			return GameSession.SpecialEvent == "arena_event" ? Scheduled.Append("arena_event").ToArray() : Scheduled;
+			return GameSession.SpecialEvent == "arena_event" ? Scheduled.Concat(EventMissions.Select(e => e.EventId)).ToArray() : Scheduled;
 		}
 
 		/// <summary>A bounty on a map: in its own slot, played from the bounty board (no accept), its quest the grunt's kill.</summary>
@@ -135,7 +152,8 @@ namespace Server.Game
 		{
 			Dictionary<string, string> row = nameSpace == "quest" ? Table.FirstOrDefault(q => q.Id == name).Row
 				: nameSpace == "mission" ? Missions.FirstOrDefault(m => m.Id == name).Row
-				: nameSpace == "missionschedule" && ScheduledNow().Contains(name) ? new Dictionary<string, string> { { "missionId", name }, { "playCost", "" }, { "playCostOffer", "" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "endTime", "" } } : null;
+				: nameSpace == "missionschedule" && ScheduledNow().Contains(name) ? new Dictionary<string, string> { { "missionId", EventMissions.FirstOrDefault(e => e.EventId == name).MissionId ?? name },
+					{ "playCost", EventMissions.FirstOrDefault(e => e.EventId == name).PlayCost ?? "" }, { "playCostOffer", "" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "endTime", "" } } : null;
 			return row == null ? string.Empty : JsonSerializer.Serialize(row.ToDictionary(cell => cell.Key, cell => cell.Value == "" ? null : cell.Value));
 		}
 
@@ -159,11 +177,12 @@ namespace Server.Game
 					uint state;
 					if (!player.Quests.TryGetValue(quest.Id, out state))
 					{
-						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK || quest.Map != player.Map && Arena(quest.Map))
-							continue; // given by its NPC, or on entering its arena (the match's)
+						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK || quest.Map != player.Map && (Arena(quest.Map) || Deathmatch(quest.Map)))
+							continue; // given by its NPC, or on entering its arena or deathmatch (the match's)
 						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
 					}
-					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map && quest.Row["type"] != RxQuest_StateRecord.TASK_TYPE_STRING_KILL)
+					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map && quest.Row["type"] != RxQuest_StateRecord.TASK_TYPE_STRING_KILL
+						&& quest.Row["type"] != RxQuest_StateRecord.TASK_TYPE_STRING_TIMER)
 						session.CompleteQuest(quest.Id, quest.Row);
 					else
 						session.SendQuest(quest.Id, state, quest.Row);
@@ -174,8 +193,9 @@ namespace Server.Game
 				double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 				string[] scheduled = Quests.ScheduledNow();
 				for (int i = 0; i < scheduled.Length; i++)
-					schedule.missions.push(new RxMission_MissionScheduleData { missionId = scheduled[i], missionRow = i + 1, scheduleId = scheduled[i],
-						hasStartDate = 1, startDate = now - 3600000, hasEndDate = 1, endDate = now + 86400000, eventId = Quests.Scheduled.Contains(scheduled[i]) ? "" : scheduled[i] });
+					schedule.missions.push(new RxMission_MissionScheduleData { missionId = Quests.EventMissions.FirstOrDefault(e => e.EventId == scheduled[i]).MissionId ?? scheduled[i],
+						missionRow = i + 1, scheduleId = scheduled[i], hasStartDate = 1, startDate = now - 3600000, hasEndDate = 1, endDate = now + 86400000,
+						eventId = Quests.Scheduled.Contains(scheduled[i]) ? "" : scheduled[i] });
 				session.Send(schedule, "missions=" + string.Join(",", scheduled));
 				session.SendMissions();
 				session.CreateNpcs();
@@ -230,6 +250,7 @@ namespace Server.Game
 				var mission = Quests.Missions.FirstOrDefault(m => (m.Id == request.missionId || string.IsNullOrEmpty(request.missionId)) && m.Slot == request.slot);
 				uint result = mission.Id == null ? RxMission_MissionOperationResult.INVALID_MISSION
 					: player.CompletedMissions.Contains(mission.Id) ? RxMission_MissionOperationResult.ALREADY_COMPLETED
+					: request.operation == RxMission_OperationRequest.OP_ACCEPT && mission.Row["type"] == "deathmatch" ? (player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PVP_ENERGY] < PvPPlayCost ? RxMission_MissionOperationResult.INSUFFICIENT_FUNDS : RxMission_MissionOperationResult.SUCCESS)
 					: request.operation == RxMission_OperationRequest.OP_ACCEPT ? (player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
 					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.Accepted(mission.Id, mission.Slot) && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 					: request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY ? (mission.Row["type"] == "arena" ? (player.Accepted(mission.Id, mission.Slot) ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
@@ -239,9 +260,20 @@ namespace Server.Game
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
 				if (result == RxMission_MissionOperationResult.SUCCESS && (request.operation == RxMission_OperationRequest.OP_ACCEPT || request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY))
 					player.MissionSlots[mission.Slot] = mission.Id;
+				// The deathmatch's play (the PvP panel's accept) costs its PvP energy.
+				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACCEPT && mission.Row["type"] == "deathmatch")
+				{
+					player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PVP_ENERGY] -= PvPPlayCost;
+					session.SendBalances();
+				}
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_COMPLETE)
 				{
-					player.CompletedMissions.Add(mission.Id);
+					// The arena event's mission is offered again for the next match (its quest given again in the arena).
+					if (mission.Row["type"] == "arena")
+						foreach (string id in mission.QuestIds)
+							player.Quests.Remove(id);
+					else
+						player.CompletedMissions.Add(mission.Id);
 					player.MissionSlots[mission.Slot] = null;
 					player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += Quests.Gold(mission.Row["rewardItems"]);
 					session.SendBalances();
@@ -308,7 +340,7 @@ namespace Server.Game
 			foreach (string id in Player.CompletedMissions)
 				completed.completedMissions.push(id);
 			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
-			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" || SpecialEvent == "arena_event"))
+			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" && m.Row["type"] != "deathmatch" || SpecialEvent == "arena_event"))
 			{
 				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
 				if (!Player.CompletedMissions.Contains(mission.Id))

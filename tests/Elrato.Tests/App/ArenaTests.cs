@@ -61,69 +61,113 @@ namespace Elrato.Tests.App
 				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
 				run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=");
 				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
-				run.Input("tap 127 1042"); // play
+				run.Input("tap 127 942"); // play
 				run.WaitFor("panelId=buyArenaEnergy");
 				Assert.Empty(run.Errors);
 			}
 		}
 
-		// An arena match through the arena panel (the console's way to it, as above; the console's arena chest first shows the
-		// active arena mission's chest) with the energy for a match: the play button activates the arena event's mission and
-		// finds a match on the arena map, where the match-ready dialog waits for the server's start; the opponent the server
-		// makes comes in, the hero kills the arena's monster with its skill (the kill scored for the hero), which ends the
-		// match the hero wins, and back in the town the arena reward dialog shows the winner's reward and claims the mission.
+		// Arena matches through the arena panel (the console's way to it, as above; the console's arena chest first shows the
+		// active arena mission's chest) with the energy for two: the play button activates the arena event's mission and finds
+		// a match on the arena map, where the match-ready dialog waits for the server's start; the opponent the server makes
+		// comes in, the hero kills the arena's monster with its skill (the kill scored for the hero), which ends the match, and
+		// back in the town the arena reward dialog shows the match's reward and claims the mission, which is offered again.
+		// The first opponent (no other player has played the arena in this test process) stands in with the hero's own data,
+		// which has no match yet: the hero wins; the second scores the hero's best match: the match is tied.
 		[Fact]
-		public void AnArenaMatchThatTheHeroWins_IsScoredAndRewarded()
+		public void ArenaMatchesWonAndTied_AreScoredAndRewarded()
 		{
 			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
 			{
-				run.Input("text store grantmoney arenaEnergy 10");
-				run.WaitFor("currency=2 amount=10");
-				int focus = run.Lines("GotFocus").Count;
-				for (int i = 0; i < 10 && run.Lines("GotFocus").Count == focus; i++, Thread.Sleep(3000))
-					run.Input("tap 270 863"); // the console, closed by the command, opened again
+				run.Input("text store grantmoney arenaEnergy 20");
+				run.WaitFor("currency=2 amount=20");
+				OpenTheConsole(run);
 				run.Input("text dialog arenachest"); // the active arena mission's chest, in preview
 				run.WaitFor("arena_chest_open_3d.bjson", 60);
 				Thread.Sleep(3000);
 				run.Input("tap 360 1050"); // its close
 				Thread.Sleep(2000);
-				focus = run.Lines("GotFocus").Count;
-				for (int i = 0; i < 10 && run.Lines("GotFocus").Count == focus; i++, Thread.Sleep(3000))
-					run.Input("tap 270 863");
-				run.Input("text dialog arena");
-				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
-				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
-				run.Input("tap 127 1042"); // play
-				run.WaitForAny("operation=4 missionId=arena_event slot=6", 60);
-				run.WaitForAny("arena match found on arena001");
-				run.WaitForAny("arena_match_ready_3d.bjson", 90);
-				run.WaitForAny("the match starts", 60);
-				run.WaitForAny("the opponent: playerGukey=");
-				Thread.Sleep(3000); // the match-ready dialog's hide
-				for (int i = 0; i < 10 && run.Lines("scoreValue=100").Count == 0; i++)
-				{
-					run.Input("tap 610 1230"); // the action bar's skill
-					Thread.Sleep(500);
-					run.Input("tap 384 1055"); // the arena's monster
-					Thread.Sleep(4000);
-				}
-				run.WaitForAny("actorId=1 targetActorId=100 scoreValue=100"); // the kill scored for the hero
-				run.WaitForAny("numberOfCrowns=1 (the match won)");
-				run.WaitForAny("slot=6 missionId=arena_event state=3");
-				Thread.Sleep(5000); // the level complete dialog's show animation
-				int towns = run.Lines("next map b01mhub").Count;
-				for (int i = 0; i < 10 && run.Lines("next map b01mhub").Count == towns; i++)
-				{
-					run.Input("tap 360 1120"); // the level complete dialog's close: back to the town
-					Thread.Sleep(3000);
-				}
-				run.WaitForAny("arena_complete_panel_3d.bjson", 90); // the arena reward dialog of the mission waiting for its claim
-				run.WaitForAny("item=lockbox_arena_winner");
-				Thread.Sleep(5000); // its show animation
-				run.Input("tap 360 1050"); // its collect button claims the mission
-				run.WaitForAny("operation=1 missionId=arena_event slot=6", 30);
+				PlayAMatch(run, "numberOfCrowns=1 (the match won 100:0)", "itemName=lockbox_arena_winner");
+				PlayAMatch(run, "numberOfCrowns=1 (the match tied 100:100)", "itemName=lockbox_arena_consolation");
+				run.WaitForAny("actorId=2 scoreValue=100 (the opponent's best match)");
 				Assert.Empty(run.Errors);
 			}
+		}
+
+		// A PvP match (the PvP panel through the console's "dialog pvp_main", the code's way to it) with the energy for one: the
+		// deathmatch event (tagged deathmatchActive) has its scheduled mission, whose play costs PvP energy and finds a match on
+		// the deathmatch map; there the match-ready dialog shows both players' portraits, the start brings in the opponent, and
+		// the match's timer quest counts down on the HUD's PvP timer.
+		[Fact]
+		public void APvPMatch_IsFoundAndRunsItsTimer()
+		{
+			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
+			{
+				run.Input("text store grantmoney pvpEnergy 10");
+				run.WaitFor("currency=16 amount=10");
+				OpenTheConsole(run);
+				run.Input("text dialog pvp_main");
+				run.WaitFor("panelId=pvp elementId=", 60);
+				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
+				run.Input("tap 127 1042"); // play
+				run.WaitFor("deathmatch found on pvp_deathmatch001", 60);
+				string opponent = run.WaitForAny("(the opponent)"); // it joins the match's party: its portrait
+				run.WaitForAny("missionId=pvp_deathmatch slot=7 result=0"); // the play, its energy paid
+				run.WaitForAny("pvp_match_ready_3d.bjson", 90);
+				run.WaitFor("the deathmatch starts", 60);
+				string gukey = opponent.Substring(opponent.IndexOf("name=") + 5).Split(' ')[0];
+				run.WaitForAny("the opponent: playerGukey=" + gukey + " ");
+				run.WaitFor("taskProgess=3 (the deathmatch's timer)", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		static void OpenTheConsole(HostRun run)
+		{
+			int focus = run.Lines("GotFocus").Count;
+			for (int i = 0; i < 10 && run.Lines("GotFocus").Count == focus; i++, Thread.Sleep(3000))
+				run.Input("tap 270 863"); // the console, closed by the command, opened again
+		}
+
+		static void PlayAMatch(HostRun run, string result, string reward)
+		{
+			OpenTheConsole(run);
+			int matches = run.Lines("the match starts").Count, claims = run.Lines("operation=1 missionId=arena_event slot=6").Count;
+			run.Input("text dialog arena");
+			run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
+			Thread.Sleep(5000); // the panel's show animation, before it takes a tap
+			run.Input("tap 127 942"); // play: the mission activated (operation=4), the match found on the arena map
+			WaitForMore(run, "the match starts", matches, 150);
+			Thread.Sleep(3000); // the match-ready dialog's hide
+			for (int i = 0; i < 10 && run.Lines("targetActorId=100 scoreValue=100").Count == matches; i++)
+			{
+				run.Input("tap 610 1230"); // the action bar's skill
+				Thread.Sleep(500);
+				run.Input("tap 384 1055"); // the arena's monster
+				Thread.Sleep(4000);
+			}
+			run.WaitForAny(result, 30); // the kill scored for the hero ends the match
+			Thread.Sleep(5000); // the level complete dialog's show animation
+			int towns = run.Lines("next map b01mhub").Count;
+			for (int i = 0; i < 10 && run.Lines("next map b01mhub").Count == towns; i++)
+			{
+				run.Input("tap 360 1120"); // the level complete dialog's close: back to the town
+				Thread.Sleep(3000);
+			}
+			// The arena reward dialog of the mission waiting for its claim (its layout loaded for the first), and its rewards.
+			run.WaitForAny("arena_complete_panel_3d.bjson", 90);
+			run.WaitForAny(reward, 30);
+			Thread.Sleep(5000); // its show animation
+			for (int i = 0; i < 8 && run.Lines("operation=1 missionId=arena_event slot=6").Count == claims; i++, Thread.Sleep(4000))
+				run.Input("tap 360 1050"); // its collect button claims the mission, which is offered again
+			WaitForMore(run, "operation=1 missionId=arena_event slot=6", claims, 30);
+		}
+
+		static void WaitForMore(HostRun run, string text, int count, int seconds)
+		{
+			for (int i = 0; i < seconds * 2 && run.Lines(text).Count <= count; i++)
+				Thread.Sleep(500);
+			Assert.True(run.Lines(text).Count > count, "no new \"" + text + "\" in the log");
 		}
 	}
 }
