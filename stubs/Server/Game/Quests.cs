@@ -9,7 +9,9 @@
 // accepts a mission in a slot, completes it (its reward to the balance, the completed list sent again) or plays a bounty
 // (scheduled: RxMission_MissionScheduleUpdate; played only on a map the stand-in has, maps/<map>/spawner.csv); one the player
 // can't do is answered with its failing result and nothing changes. While the arena event runs, its mission (type arena)
-// stands in slot 6, the last; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena.
+// stands in slot 6; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena; its
+// claim offers it again. With it the deathmatch's mission (type deathmatch, slot 7, the last) is under way from the start;
+// the PvP panel's play (OP_ACCEPT) pays its PvP energy; its timer quest is given on entering the deathmatch map.
 // A town NPC (a spawner.csv row with an npcScript) stands where the map's layout.xml puts it; the hero's interaction with
 // it (the hero's attack with the interact ability) has it play its script's interaction response (npcscripts.xml) and
 // gives the talk quest that targets it, whose start conversation the client plays; the conversation's end
@@ -188,7 +190,7 @@ namespace Server.Game
 						session.SendQuest(quest.Id, state, quest.Row);
 				}
 				// The mission schedule (the timed bounty and event missions): the bounties and the running event's missions, each its
-				// own schedule (the schedule id is the mission's), from an hour ago for a day.
+				// own schedule (the schedule id is a bounty's own id, an event mission's its event's), from an hour ago for a day.
 				var schedule = new RxMission_MissionScheduleUpdate();
 				double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 				string[] scheduled = Quests.ScheduledNow();
