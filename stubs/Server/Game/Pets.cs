@@ -13,7 +13,15 @@
 // after a defender is set (RxPetRaiding_AssignDefenderMessage). The raid match (RxPetRaiding_MatchMessage): none until the player
 // asks for a new one (RxPetRaiding_RequestNewMatch), which costs petraidcost.csv's newMatch price from the balances (the
 // building currencies) and proposes an NPC opponent defended by a wolf; short of it, nothing changes. Both it and
-// RxPetRaiding_RequestExistingMatch are answered with the match and that price.
+// RxPetRaiding_RequestExistingMatch are answered with the match and that price. The attackers are set as the defenders are
+// (RxPetRaiding_AssignAttackerMessage). Raid energy (the balance petRaidEnergy): a fresh player's is full (item.csv's
+// inventoryMax), it grows by one every RaidEnergyRegenMinutes (RxPetRaiding_RaidEnergyUpdate, on entering a map). The raid:
+// the raid panel's attack plays the mission pet_raid (Quests.cs), which with a proposed match, an attacker and the schedule
+// row's play cost of raid energy takes the energy; the client accepts the match (RxPetRaiding_AcceptMatch: in progress) and
+// travels to the mission's pet raid map (levels.csv type petraid), where the attackers and the opponent's defenders stand as
+// pets, the raid's end is sent (RxPetRaiding_RaidTimestampUpdate: the HUD's raid timer) and RaidSeconds later the attackers
+// have won against the NPC: its stake (medals, resources) goes to the balances, the match is sent won and the level complete,
+// whose dialog shows the raid complete panel. RxPetRaiding_ClearMatch (the panel closed) ends the match.
 // A pet's skills are battlepetsskills.csv's rows of its group, from level 1; a skill upgrade (RxBattlePets_PetUpgradeSkillRequestMessage)
 // takes the items of the _special offers battlepet_skill_upgrade_<level> (Store.cs) of each level it adds from the player's token
 // currencies (a fresh player has 10 battlepet_skill_upgrade_resource, sent on entering a map) and is refused, changing nothing,
@@ -25,6 +33,7 @@ using System.Collections.Generic;
 using System.Linq;
 using game.messages.battlepets;
 using game.messages.gamedata;
+using game.messages.mission;
 using game.messages.petraiding;
 using game.messages.platform;
 using game.messages.simulation;
@@ -40,6 +49,11 @@ namespace Server.Game
 		public readonly Dictionary<string, int> Tokens = new Dictionary<string, int> { { "battlepet_skill_upgrade_resource", 10 } };
 		/// <summary>The player's pet raid defenders, by slot: the pet group.</summary>
 		public readonly Dictionary<int, string> Defenders = new Dictionary<int, string>();
+		/// <summary>The player's pet raid attackers, by slot: the pet group.</summary>
+		public readonly Dictionary<int, string> Attackers = new Dictionary<int, string>();
+		/// <summary>When the raid energy last grew (ms since the epoch; NaN before the first map: a fresh player's is full), and when
+		/// the raid under way ends.</summary>
+		public double RaidEnergyRegenTime = double.NaN, RaidCompleteAt = double.NaN;
 		/// <summary>The player's pet raid match, once one was found.</summary>
 		public RxPetRaiding_MatchData RaidMatch;
 		/// <summary>The group of the pet the player summoned last, if any.</summary>
@@ -58,6 +72,12 @@ namespace Server.Game
 		/// <summary>The active pet's actor, owned by the hero, and where it stands: beside the hero's start.</summary>
 		private const int PetActorId = 89;
 		private const double PetX = 80, PetY = 0;
+		/// <summary>The raid's pets' actors (the attackers beside the hero, the defenders across from them: no map places them).</summary>
+		private const int FirstRaidPetId = 120;
+		/// <summary>A raid's length, the raid energy's growth, and the NPC opponent's stake, what a raid won takes from it (no table
+		/// holds them).</summary>
+		private const int RaidSeconds = 20, RaidEnergyRegenMinutes = 60, RaidMedals = 10;
+		private static readonly (string Item, int Quantity)[] s_raidStake = { ("buildingResourceA", 20), ("dragonResource", 30) };
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterPets()
@@ -69,8 +89,11 @@ namespace Server.Game
 				session.SendTokens();
 				session.SendPets();
 				session.SendRaidingState();
+				session.SendRaidEnergy();
 				var entrance = session.PetHubEntrance();
-				if (entrance == null && session.Player.ActivePet != null)
+				if (PetRaidMap(session.Player.Map) && session.Player.RaidMatch?.matchState == RxPetRaiding_MatchData.MATCH_IN_PROGRESS)
+					session.RunPetRaid();
+				else if (entrance == null && session.Player.ActivePet != null)
 					session.SendPetActor();
 				if (entrance != null)
 					session.Send(new RxSimulation_CreateActorMessage
@@ -103,6 +126,30 @@ namespace Server.Game
 				session.SendRaidingState();
 				return "slot=" + request.slot + " petGroup=" + request.petGroup;
 			});
+			On<RxPetRaiding_AssignAttackerMessage>((session, request) =>
+			{
+				if (request.petGroup == RxPetRaiding_Constants.EMPTY_SLOT_NAME || !session.Player.Pets.ContainsKey(request.petGroup))
+					session.Player.Attackers.Remove(request.slot);
+				else
+					session.Player.Attackers[request.slot] = request.petGroup;
+				session.SendRaidingState();
+				return "slot=" + request.slot + " petGroup=" + request.petGroup;
+			});
+			// The raid paid (StartPetRaid) is accepted: under way from here until its end on the raid map.
+			On<RxPetRaiding_AcceptMatch>((session, request) =>
+			{
+				var match = session.Player.RaidMatch;
+				if (match == null || match.matchState != RxPetRaiding_MatchData.MATCH_PENDING)
+					return "no raid paid";
+				match.matchState = RxPetRaiding_MatchData.MATCH_IN_PROGRESS;
+				session.SendRaidMatch("accepted");
+				return "";
+			});
+			On<RxPetRaiding_ClearMatch>((session, request) =>
+			{
+				session.Player.RaidMatch = null;
+				return "the match ended";
+			});
 			On<RxPetRaiding_RequestExistingMatch>((session, request) =>
 			{
 				session.SendRaidMatch("existing");
@@ -120,8 +167,11 @@ namespace Server.Game
 				session.Player.Balances[currency] -= price;
 				session.Player.RaidMatch = new RxPetRaiding_MatchData { playerIsAttacker = true, matchState = RxPetRaiding_MatchData.MATCH_PROPOSAL, opponentIsNPC = true,
 					npcId = "raid_npc", opponentName = "Raider", opponentNameId = string.Empty, opponentIcon = string.Empty, opponentLevel = 1,
-					numRerolls = session.Player.RaidMatch == null ? 0 : session.Player.RaidMatch.numRerolls + 1, version = RxPetRaiding_MatchData.MATCH_DATA_VERSION };
+					numRerolls = session.Player.RaidMatch == null ? 0 : session.Player.RaidMatch.numRerolls + 1, version = RxPetRaiding_MatchData.MATCH_DATA_VERSION,
+					medalExchangeIfAttackerWins = RaidMedals, medalExchangeIfDefenderWins = RaidMedals };
 				session.Player.RaidMatch.opponentPets.push(new RxPetRaiding_OpponentPetInfo { slot = 0, id = "wolf_1" });
+				foreach (var stake in s_raidStake)
+					session.Player.RaidMatch.rewardPackage.resourceRewards.push(new RxPetRaiding_Reward { resourceType = stake.Item, quantity = stake.Quantity });
 				session.SendBalances();
 				session.SendRaidMatch("new, paid " + cost["currencyItem"] + " " + price);
 				return "";
@@ -227,26 +277,104 @@ namespace Server.Game
 			return Tables.Rows("maps/" + Player.Map + "/spawner.csv").Find(row => !string.IsNullOrEmpty(row["onInteractionSequence"]) && !Player.Buildings.ContainsKey(row["name"]));
 		}
 
-		/// <summary>The raid teams (which also open raiding): the defenders as the player set them, no attackers.</summary>
+		/// <summary>The raid teams (which also open raiding): the attackers and defenders as the player set them.</summary>
 		private void SendRaidingState()
 		{
 			var state = new RxPetRaiding_PetAssignmentsMessage();
+			foreach (var attacker in Player.Attackers)
+				state.attackers.push(new RxPetRaiding_PetAssignment { slot = attacker.Key, petGroup = attacker.Value });
 			foreach (var defender in Player.Defenders)
 				state.defenders.push(new RxPetRaiding_PetAssignment { slot = defender.Key, petGroup = defender.Value });
-			Send(state, "raid teams, defenders=" + string.Join(",", Player.Defenders.Select(defender => defender.Key + ":" + defender.Value)));
+			Send(state, "raid teams, defenders=" + string.Join(",", Player.Defenders.Select(defender => defender.Key + ":" + defender.Value))
+				+ " attackers=" + string.Join(",", Player.Attackers.Select(attacker => attacker.Key + ":" + attacker.Value)));
+		}
+
+		/// <summary>Whether the map is a pet raid's (levels.csv type petraid).</summary>
+		private static bool PetRaidMap(string map)
+		{
+			return Tables.Rows("levels.csv").Find(row => row["identifier"] == map)?["type"] == "petraid";
+		}
+
+		/// <summary>The raid energy grown since it last grew (a fresh player's full), and when it grows next.</summary>
+		private void SendRaidEnergy()
+		{
+			int max = int.Parse(Tables.Rows("item.csv").Find(row => row["name"] == "petRaidEnergy")["inventoryMax"]), energy = Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY];
+			double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), interval = RaidEnergyRegenMinutes * 60000.0;
+			int grown = double.IsNaN(Player.RaidEnergyRegenTime) ? max : (int)((now - Player.RaidEnergyRegenTime) / interval);
+			Player.RaidEnergyRegenTime = double.IsNaN(Player.RaidEnergyRegenTime) || energy + grown >= max ? now : Player.RaidEnergyRegenTime + grown * interval;
+			Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY] = System.Math.Min(max, energy + grown);
+			Send(new RxPetRaiding_RaidEnergyUpdate { regenInterval = RaidEnergyRegenMinutes, lastRegenTime = Player.RaidEnergyRegenTime },
+				"raid energy " + Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY] + " of " + max + ", one more every " + RaidEnergyRegenMinutes + " min");
+			if (Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY] != energy)
+				SendBalances();
+		}
+
+		/// <summary>The raid panel's attack (the mission pet_raid played): with a proposed match and an attacker, the play cost's raid
+		/// energy (its schedule row: "1 petRaidEnergy") is paid and the match waits for the client's accept; else nothing changes.</summary>
+		internal uint StartPetRaid(string playCost)
+		{
+			int energy = int.Parse(playCost.Split(' ')[0]);
+			string refused = Player.RaidMatch?.matchState != RxPetRaiding_MatchData.MATCH_PROPOSAL ? "no match proposed" : Player.Attackers.Count == 0 ? "no attackers"
+				: Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY] < energy ? "raid energy " + Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY] + " of " + energy : null;
+			if (refused != null)
+			{
+				SendRaidMatch("raid refused (" + refused + ")");
+				return refused.StartsWith("raid energy") ? RxMission_MissionOperationResult.INSUFFICIENT_FUNDS : RxMission_MissionOperationResult.PREREQS_NOT_MET;
+			}
+			Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY] -= energy;
+			Player.RaidMatch.matchState = RxPetRaiding_MatchData.MATCH_PENDING;
+			SendBalances();
+			SendRaidMatch("raid paid, " + playCost);
+			return RxMission_MissionOperationResult.SUCCESS;
+		}
+
+		/// <summary>On the raid map: the attackers and the defenders as pets, the raid's end (the HUD's timer), and RaidSeconds later
+		/// the raid won: the NPC's stake to the balances, the match won, the level complete.</summary>
+		private void RunPetRaid()
+		{
+			var match = Player.RaidMatch;
+			double end = Player.RaidCompleteAt = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + RaidSeconds * 1000.0;
+			int actorId = FirstRaidPetId;
+			foreach (var attacker in Player.Attackers.OrderBy(attacker => attacker.Key))
+				SendPetActor(actorId, Tables.Rows("battlepets.csv")[Player.Pets[attacker.Value] - 1]["id"], (uint)RxSimulation_ActorTeam.friendly, -1, PetX * (actorId++ - FirstRaidPetId + 1), PetY, "attacker");
+			foreach (var defender in match.opponentPets)
+				SendPetActor(actorId++, defender.id, (uint)RxSimulation_ActorTeam.enemy, -1, PetX * (defender.slot + 1), PetY - 3 * PetX, "defender");
+			Send(new RxPetRaiding_RaidTimestampUpdate { raidCompleteAt = end }, "the raid on " + Player.Map + " ends in " + RaidSeconds + " s");
+			System.Threading.Tasks.Task.Delay(RaidSeconds * 1000).ContinueWith(_ =>
+			{
+				lock (m_stream)
+					if (Player.RaidCompleteAt == end && Player.RaidMatch == match)
+					{
+						match.matchState = RxPetRaiding_MatchData.ATTACKER_WON;
+						match.matchFinalized = true;
+						match.raidDate = end;
+						foreach (var reward in match.rewardPackage.resourceRewards)
+							Player.Balances[System.Array.IndexOf(s_buildingCurrencies, reward.resourceType)] += reward.quantity;
+						Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_MEDALS] += match.medalExchangeIfAttackerWins;
+						SendBalances();
+						SendRaidMatch("won, " + string.Join(",", match.rewardPackage.resourceRewards.Select(reward => reward.resourceType + " " + reward.quantity)) + ", petraidMedals " + match.medalExchangeIfAttackerWins);
+						Send(new game.messages.quest.RxQuest_LevelComplete { status = game.messages.quest.RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
+							"map=" + Player.Map + " complete (the raid won)");
+					}
+			});
 		}
 
 		/// <summary>The active pet's actor beside the hero: its spawner is the pet's battlepets.csv id.</summary>
 		private void SendPetActor()
 		{
-			string id = Tables.Rows("battlepets.csv")[Player.Pets[Player.ActivePet] - 1]["id"];
+			SendPetActor(PetActorId, Tables.Rows("battlepets.csv")[Player.Pets[Player.ActivePet] - 1]["id"], (uint)RxSimulation_ActorTeam.friendly, HeroActorId, PetX, PetY, "active pet");
+		}
+
+		/// <summary>A pet's actor (its spawner its battlepets.csv id, a row of the map's spawner.csv), owned by ownerId (-1: none).</summary>
+		private void SendPetActor(int actorId, string id, uint team, int ownerId, double x, double y, string fields)
+		{
 			Send(new RxSimulation_CreateActorMessage
 			{
-				actorId = PetActorId, actorType = (uint)RxSimulation_ActorType.petMoveable, entitySpawner = id, entityId = id, entityItem = string.Empty,
-				abilityName = string.Empty, className = string.Empty, playerIndex = -1, targetId = -1, ownerId = HeroActorId, level = 1, health = 1, healthMax = 1,
-				entityX = PetX, entityY = PetY, spawnNode = -1, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0, maxLifetime = 0, clickable = 0,
-				team = (uint)RxSimulation_ActorTeam.friendly,
-			}, "actorId=" + PetActorId + " active pet " + id + " owner=" + HeroActorId);
+				actorId = actorId, actorType = (uint)RxSimulation_ActorType.petMoveable, entitySpawner = id, entityId = id, entityItem = string.Empty,
+				abilityName = string.Empty, className = string.Empty, playerIndex = -1, targetId = -1, ownerId = ownerId, level = 1, health = 1, healthMax = 1,
+				entityX = x, entityY = y, spawnNode = -1, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0, maxLifetime = 0, clickable = 0,
+				team = team,
+			}, "actorId=" + actorId + " " + fields + " " + id + " owner=" + ownerId);
 		}
 
 		/// <summary>The player's raid match (MATCH_INVALID when none) and the price of a new one (petraidcost.csv).</summary>

@@ -8,8 +8,10 @@
 // until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
 // accepts a mission in a slot, completes it (its reward to the balance, the completed list sent again) or plays a bounty
 // (scheduled: RxMission_MissionScheduleUpdate; played only on a map the stand-in has, maps/<map>/spawner.csv); one the player
-// can't do is answered with its failing result and nothing changes. While the arena event runs, its mission (type arena)
-// stands in slot 6, the last; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena.
+// can't do is answered with its failing result and nothing changes. The pet raid's mission (pet_raid, a bounty on the pet raid
+// map, slot 6) is played from the raid panel's attack (OP_ACTIVATE_BOUNTY: Pets.cs starts the raid; it stays available); its
+// schedule row holds the raid's play cost (raid energy). While the arena event runs, its mission (type arena)
+// stands in slot 7, the last; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena.
 // A town NPC (a spawner.csv row with an npcScript) stands where the map's layout.xml puts it; the hero's interaction with
 // it (the hero's attack with the interact ability) has it play its script's interaction response (npcscripts.xml) and
 // gives the talk quest that targets it, whose start conversation the client plays; the conversation's end
@@ -89,7 +91,7 @@ namespace Server.Game
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "map" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
-			("arena_event", 6, new[] { "win_arena" }, new Dictionary<string, string> { { "type", "arena" }, { "taskType", "quest" },
+			("arena_event", 7, new[] { "win_arena" }, new Dictionary<string, string> { { "type", "arena" }, { "taskType", "quest" },
 				{ "taskArgument", "win_arena" }, { "taskCountTarget", "1" }, { "uiTitle", "arena_event_title" },
 				{ "uiDescription", "arena_event_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
@@ -103,11 +105,19 @@ namespace Server.Game
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 			Bounty("bounty_grunt", 4, "b01m001", 1),
 			Bounty("bounty_ruins", 5, "b01m003", 2),
+			("pet_raid", 6, new string[0], new Dictionary<string, string> { { "type", "bounty" }, { "taskType", "" },
+				{ "taskArgument", "" }, { "taskCountTarget", "0" }, { "uiTitle", "mission_pet_raid_title" },
+				{ "uiDescription", "mission_pet_raid_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
+				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "petraid001" },
+				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 		};
 
 		/// <summary>The scheduled bounties (the bounty board's list, category event): each one's schedule row of the
 		/// "missionschedule" table.</summary>
 		public static readonly string[] Scheduled = { "bounty_grunt", "bounty_ruins" };
+		/// <summary>The play cost of a mission's schedule row, by mission (the pet raid's raid energy: the raid panel's attack price).</summary>
+		public static readonly Dictionary<string, string> PlayCosts = new Dictionary<string, string> { { "pet_raid", "1 petRaidEnergy" } };
 
 		/// <summary>A bounty on a map: in its own slot, played from the bounty board (no accept), its quest the grunt's kill.</summary>
 		private static (string, int, string[], Dictionary<string, string>) Bounty(string id, int slot, string map, int sortOrder)
@@ -128,7 +138,7 @@ namespace Server.Game
 		{
 			Dictionary<string, string> row = nameSpace == "quest" ? Table.FirstOrDefault(q => q.Id == name).Row
 				: nameSpace == "mission" ? Missions.FirstOrDefault(m => m.Id == name).Row
-				: nameSpace == "missionschedule" && Scheduled.Contains(name) ? new Dictionary<string, string> { { "missionId", name }, { "playCost", "" }, { "playCostOffer", "" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "endTime", "" } } : null;
+				: nameSpace == "missionschedule" && (Scheduled.Contains(name) || PlayCosts.ContainsKey(name)) ? new Dictionary<string, string> { { "missionId", name }, { "playCost", PlayCosts.GetValueOrDefault(name, "") }, { "playCostOffer", "" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "endTime", "" } } : null;
 			return row == null ? string.Empty : JsonSerializer.Serialize(row.ToDictionary(cell => cell.Key, cell => cell.Value == "" ? null : cell.Value));
 		}
 
@@ -226,10 +236,11 @@ namespace Server.Game
 					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.Accepted(mission.Id, mission.Slot) && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 					: request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY ? (mission.Row["type"] == "arena" ? (player.Accepted(mission.Id, mission.Slot) ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 						: mission.Row["type"] != "bounty" ? RxMission_MissionOperationResult.INVALID_MISSION
+						: PetRaidMap(mission.Row["mapsUnlockedAtStart"]) ? session.StartPetRaid(Quests.PlayCosts[mission.Id])
 						: !File.Exists(Path.Combine(Tables.Folder, "maps", mission.Row["mapsUnlockedAtStart"], "spawner.csv")) ? RxMission_MissionOperationResult.MISSION_UNAVAILABLE
 						: player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
-				if (result == RxMission_MissionOperationResult.SUCCESS && (request.operation == RxMission_OperationRequest.OP_ACCEPT || request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY))
+				if (result == RxMission_MissionOperationResult.SUCCESS && (request.operation == RxMission_OperationRequest.OP_ACCEPT || request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY) && !PetRaidMap(mission.Row["mapsUnlockedAtStart"]))
 					player.MissionSlots[mission.Slot] = mission.Id;
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_COMPLETE)
 				{
@@ -302,7 +313,7 @@ namespace Server.Game
 			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
 			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" || SpecialEvent == "arena_event"))
 			{
-				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
+				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) || Quests.PlayCosts.ContainsKey(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
 				if (!Player.CompletedMissions.Contains(mission.Id))
 				{
 					slot.missionId = mission.Id;

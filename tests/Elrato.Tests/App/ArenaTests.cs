@@ -85,7 +85,7 @@ namespace Elrato.Tests.App
 				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
 				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
 				run.Input("tap 127 1042"); // play
-				run.WaitForAny("operation=4 missionId=arena_event slot=6", 60);
+				run.WaitForAny("operation=4 missionId=arena_event slot=7", 60);
 				run.WaitForAny("arena match found on arena001");
 				run.WaitForAny("arena_match_ready_3d.bjson", 90);
 				run.WaitForAny("the match starts", 60);
@@ -100,7 +100,7 @@ namespace Elrato.Tests.App
 				}
 				run.WaitForAny("actorId=1 targetActorId=100 scoreValue=100"); // the kill scored for the hero
 				run.WaitForAny("numberOfCrowns=1 (the match won)");
-				run.WaitForAny("slot=6 missionId=arena_event state=3");
+				run.WaitForAny("slot=7 missionId=arena_event state=3");
 				Thread.Sleep(5000); // the level complete dialog's show animation
 				int towns = run.Lines("next map b01mhub").Count;
 				for (int i = 0; i < 10 && run.Lines("next map b01mhub").Count == towns; i++)
@@ -112,7 +112,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("item=lockbox_arena_winner");
 				Thread.Sleep(5000); // its show animation
 				run.Input("tap 360 1050"); // its collect button claims the mission
-				run.WaitForAny("operation=1 missionId=arena_event slot=6", 30);
+				run.WaitForAny("operation=1 missionId=arena_event slot=7", 30);
 				Assert.Empty(run.Errors);
 			}
 		}
