@@ -44,9 +44,11 @@ namespace Elrato.Tests.App
 
 		// In the pet hub the HUD's raid button opens the raid panel, which asks for the player's match (none yet) and gets the
 		// price of a new one (petraidcost.csv: 50 dragon resource). With the dragon mine collected (over 50) the find-match button asks
-		// for a new match: the stand-in takes the price and proposes an NPC opponent defended by a wolf, with no error.
+		// for a new match: the stand-in takes the price and proposes an NPC opponent defended by a wolf. The wolf tapped in the panel's
+		// pet grid is the attacker; the attack plays the mission pet_raid (its raid energy paid) and the raid runs on its map until the
+		// raid timer ends: won, the NPC's stake paid, the raid complete panel, whose done button ends the match, back to the town.
 		[Fact]
-		public void FindingARaidMatch_TakesItsPriceAndProposesAnOpponent()
+		public void RaidingAProposedMatch_RunsTheRaidAndPaysTheStake()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
@@ -66,6 +68,20 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 227 840"); // the panel's find-match button
 				run.WaitFor("raid match new, paid dragonResource 50: state=1 opponent=raid_npc pets=wolf_1", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 160 1065"); // the pet grid's wolf: the first attacker
+				run.WaitFor("slot=0 petGroup=wolf", 20);
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 527 940"); // the attack button
+				run.WaitForAny("raid paid, 1 petRaidEnergy", 20);
+				run.WaitFor("next map petraid001", 20);
+				run.WaitFor("the raid on petraid001 ends in 20 s", 90);
+				run.WaitFor("raid match won, buildingResourceA 20,dragonResource 30, petraidMedals 10: state=4", 60);
+				run.WaitFor("raid_complete_panel_3d", 30);
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 1050"); // the raid complete panel's done button
+				run.WaitFor("the match ended", 20);
+				run.WaitFor("next map b01mhub", 20);
 				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}
