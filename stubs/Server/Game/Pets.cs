@@ -8,7 +8,8 @@
 // An evolution (RxBattlePets_PetEvolutionRequestMessage; an egg's is its hatching) moves the pet to its row's evoResult. A summon of a pet the player has
 // is confirmed (RxBattlePets_PetSummonResponseMessage SUCCESS), of one it has not refused (FAILURE); the summoned pet is the
 // player's active pet, which stands beside the hero as its own actor (its battlepets.csv id is its spawner, a row of the
-// map's spawner.csv of type petMoveable with a classBattlePet class) from the summon on and on entering a map other than the town. Pet raiding
+// map's spawner.csv of type petMoveable with a classBattlePet class) from the summon on and on entering a map other than the town;
+// a summon while another pet is out replaces it (the old actor deleted: RxSimulation_ActorStateMessage deleteEvent). Pet raiding
 // (game.messages.petraiding) is on: the raid teams (RxPetRaiding_PetAssignmentsMessage) are sent on entering a map and
 // after a defender is set (RxPetRaiding_AssignDefenderMessage). The raid match (RxPetRaiding_MatchMessage): none until the player
 // asks for a new one (RxPetRaiding_RequestNewMatch), which costs petraidcost.csv's newMatch price from the balances (the
@@ -21,7 +22,10 @@
 // travels to the mission's pet raid map (levels.csv type petraid), where the attackers and the opponent's defenders stand as
 // pets, the raid's end is sent (RxPetRaiding_RaidTimestampUpdate: the HUD's raid timer) and RaidSeconds later the attackers
 // have won against the NPC: its stake (medals, resources) goes to the balances, the match is sent won and the level complete,
-// whose dialog shows the raid complete panel. RxPetRaiding_ClearMatch (the panel closed) ends the match.
+// whose dialog shows the raid complete panel. RxPetRaiding_ClearMatch (the panel closed) ends the match. Offline raids: while the
+// player is away (from the last map entered to a new session's welcome screen) the NPC raider raids the player's defenders, if any,
+// and they hold (DEFENDER_WON: the medals at stake to the balance); the results are sent on entering a map
+// (RxPetRaiding_OfflineRaidResults) until the client has shown them (RxPetRaiding_OfflineRaidResultsShown).
 // A pet's skills are battlepetsskills.csv's rows of its group, from level 1; a skill upgrade (RxBattlePets_PetUpgradeSkillRequestMessage)
 // takes the items of the _special offers battlepet_skill_upgrade_<level> (Store.cs) of each level it adds from the player's token
 // currencies (a fresh player has 10 battlepet_skill_upgrade_resource, sent on entering a map) and is refused, changing nothing,
@@ -54,6 +58,9 @@ namespace Server.Game
 		/// <summary>When the raid energy last grew (ms since the epoch; NaN before the first map: a fresh player's is full), and when
 		/// the raid under way ends.</summary>
 		public double RaidEnergyRegenTime = double.NaN, RaidCompleteAt = double.NaN;
+		/// <summary>The raids on the player's defenders while it was away, not shown yet, and when it last entered a map.</summary>
+		public readonly List<RxPetRaiding_MatchData> OfflineRaids = new List<RxPetRaiding_MatchData>();
+		public double LastEnteredAt = double.NaN;
 		/// <summary>The player's pet raid match, once one was found.</summary>
 		public RxPetRaiding_MatchData RaidMatch;
 		/// <summary>The group of the pet the player summoned last, if any.</summary>
@@ -90,6 +97,7 @@ namespace Server.Game
 				session.SendPets();
 				session.SendRaidingState();
 				session.SendRaidEnergy();
+				session.SendOfflineRaids();
 				var entrance = session.PetHubEntrance();
 				if (PetRaidMap(session.Player.Map) && session.Player.RaidMatch?.matchState == RxPetRaiding_MatchData.MATCH_IN_PROGRESS)
 					session.RunPetRaid();
@@ -144,6 +152,11 @@ namespace Server.Game
 				match.matchState = RxPetRaiding_MatchData.MATCH_IN_PROGRESS;
 				session.SendRaidMatch("accepted");
 				return "";
+			});
+			On<RxPetRaiding_OfflineRaidResultsShown>((session, request) =>
+			{
+				session.Player.OfflineRaids.Clear();
+				return "the offline raid results shown";
 			});
 			On<RxPetRaiding_ClearMatch>((session, request) =>
 			{
@@ -309,6 +322,29 @@ namespace Server.Game
 				SendBalances();
 		}
 
+		/// <summary>A new session (the welcome screen's map "none") after an absence with defenders set: the NPC raider's raid on them,
+		/// held. The raids not shown yet, on every map entered.</summary>
+		private void SendOfflineRaids()
+		{
+			double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			if (Player.Map == "none" && Player.Defenders.Count > 0 && !double.IsNaN(Player.LastEnteredAt))
+			{
+				var raid = new RxPetRaiding_MatchData { playerIsAttacker = false, matchState = RxPetRaiding_MatchData.DEFENDER_WON, matchFinalized = true, opponentIsNPC = true,
+					npcId = "raid_npc", opponentName = "Raider", opponentNameId = string.Empty, opponentIcon = string.Empty, opponentLevel = 1, raidDate = Player.LastEnteredAt,
+					medalExchangeIfAttackerWins = RaidMedals, medalExchangeIfDefenderWins = RaidMedals, version = RxPetRaiding_MatchData.MATCH_DATA_VERSION };
+				Player.OfflineRaids.Add(raid);
+				Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_MEDALS] += raid.medalExchangeIfDefenderWins;
+				SendBalances();
+			}
+			Player.LastEnteredAt = now;
+			if (Player.OfflineRaids.Count == 0)
+				return;
+			var results = new RxPetRaiding_OfflineRaidResults();
+			foreach (var raid in Player.OfflineRaids)
+				results.resultMatchDatas.push(raid);
+			Send(results, "offline raids " + Player.OfflineRaids.Count + ": " + string.Join(",", Player.OfflineRaids.Select(raid => raid.npcId + " state=" + raid.matchState)) + " (defenders " + string.Join(",", Player.Defenders.Values) + ")");
+		}
+
 		/// <summary>The raid panel's attack (the mission pet_raid played): with a proposed match and an attacker, the play cost's raid
 		/// energy (its schedule row: "1 petRaidEnergy") is paid and the match waits for the client's accept; else nothing changes.</summary>
 		internal uint StartPetRaid(string playCost)
@@ -359,10 +395,18 @@ namespace Server.Game
 			});
 		}
 
-		/// <summary>The active pet's actor beside the hero: its spawner is the pet's battlepets.csv id.</summary>
+		/// <summary>The actor of the pet out on this connection (0: none).</summary>
+		private int m_petOut;
+
+		/// <summary>The active pet's actor beside the hero: its spawner is the pet's battlepets.csv id. A pet out before it is deleted,
+		/// and the new one takes the other of PetActorId and the id below it (free while the client removes the old one).</summary>
 		private void SendPetActor()
 		{
-			SendPetActor(PetActorId, Tables.Rows("battlepets.csv")[Player.Pets[Player.ActivePet] - 1]["id"], (uint)RxSimulation_ActorTeam.friendly, HeroActorId, PetX, PetY, "active pet");
+			if (m_petOut != 0)
+				Send(new RxSimulation_ActorStateMessage { actorId = m_petOut, action = RxSimulation_ActorStateAction.deleteEvent, targetId = m_petOut, abilityId = -1,
+					node0 = NoNode, node1 = NoNode, allowMovement = 1, level = 1, speed = 1, simTime = 0 }, "actorId=" + m_petOut + " deleteEvent (the pet out replaced)");
+			m_petOut = m_petOut == PetActorId ? PetActorId - 1 : PetActorId;
+			SendPetActor(m_petOut, Tables.Rows("battlepets.csv")[Player.Pets[Player.ActivePet] - 1]["id"], (uint)RxSimulation_ActorTeam.friendly, HeroActorId, PetX, PetY, "active pet");
 		}
 
 		/// <summary>A pet's actor (its spawner its battlepets.csv id, a row of the map's spawner.csv), owned by ownerId (-1: none).</summary>

@@ -146,11 +146,14 @@ namespace Elrato.Tests.App
 		}
 
 		// In the pet hub the HUD's defense button (raiding is on: the stand-in's raid teams) opens the defense panel, and a tap
-		// on a pet of its grid sets it as the first defender: the stand-in keeps it and sends the teams back, with no error.
+		// on a pet of its grid sets it as the first defender: the stand-in keeps it and sends the teams back. The player away (the app
+		// started again on its storage), the NPC raider raided the defender, which held: the result comes at the welcome screen and
+		// shows in the town as the offline raid results panel, whose done button closes it and tells the stand-in, with no error.
 		[Fact]
-		public void APetTappedInTheDefensePanel_BecomesADefender()
+		public void APetTappedInTheDefensePanel_BecomesADefender_AndItsOfflineRaidShowsOnReturn()
 		{
-			using (var run = HostRun.ToWelcomeScreen())
+			string storage = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "elrato-run-" + System.Guid.NewGuid().ToString("N"));
+			using (var run = HostRun.ToWelcomeScreen(storage))
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("raid teams, defenders=", 60);
@@ -170,6 +173,18 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(2000);
 				Assert.Empty(run.Errors);
 			}
+			using (var run = HostRun.ToWelcomeScreen(storage))
+			{
+				run.WaitForAny("offline raids 1: raid_npc state=5 (defenders wolf)", 10);
+				run.Input("tap 420 980");
+				run.WaitFor("raid_offline_results_3d", 90);
+				run.WaitForAny("the offline raid results shown", 20); // the panel tells the stand-in once it is up
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 1050"); // the results panel's done button: it closes (no log line of its own)
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Errors);
+			}
+			System.IO.Directory.Delete(storage, true);
 		}
 
 		// In the pet hub the wolf's info panel lists its skill (battlepetsskills.csv's wolf_bite, level 1); the skill row's upgrade

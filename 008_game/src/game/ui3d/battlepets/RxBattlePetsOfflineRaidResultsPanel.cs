@@ -122,12 +122,14 @@ public class RxBattlePetsOfflineRaidResultsPanel : RxPanel {
 	protected virtual void OnCloseButtonClicked()
 	{
 		RxLog.Debug("RxBattlePetsOfflineRaidResultsPanel.OnCloseButtonClicked");
+		Hide(true);
 	}
 	
 	// The done button in the bottom of the panel was clicked
 	protected virtual void OnDoneButtonClicked()
 	{
 		RxLog.Debug("RxBattlePetsOfflineRaidResultsPanel.OnDoneButtonClicked");
+		Hide(true);
 	}
 	
 	// Generates the initial results data for the results grid

@@ -621,7 +621,14 @@ namespace game.ui3d.core
 			// Only a current raid whose match state is outside 0 to 3 gets the raid complete
 			// dialog. That branch does not call OnAllQueuedHudDialogsShown, so notifications stay
 			// disabled until another call.
-			if ((currentMatch != null) && (currentMatch.matchState != 0) && (currentMatch.matchState != 1) && (currentMatch.matchState != 2) && (currentMatch.matchState != 3))
+			if ((raidResults != null) && (raidResults.length > 0) && RxBattlePetsManager.instance.HasNewOfflineRaidResults())
+			{
+				// The results panel goes on with the queue when it is removed.
+				var resultsPanel = new RxBattlePetsOfflineRaidResultsPanel();
+				resultsPanel.name = "battlepets_raid_offline_result";
+				resultsPanel.ShowModal(true, false, -1, false);
+			}
+			else if ((currentMatch != null) && (currentMatch.matchState != 0) && (currentMatch.matchState != 1) && (currentMatch.matchState != 2) && (currentMatch.matchState != 3))
 			{
 				this.ShowRaidCompleteDialog(RxBattlePetsManager.instance.GetCurrentRaidMatch());
 			}
