@@ -153,7 +153,8 @@ namespace Elrato.Tests.App
 		public void APetTappedInTheDefensePanel_BecomesADefender_AndItsOfflineRaidShowsOnReturn()
 		{
 			string storage = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "elrato-run-" + System.Guid.NewGuid().ToString("N"));
-			using (var run = HostRun.ToWelcomeScreen(storage))
+			// The first run is left as the user leaves it (at its frame count), so the next one starts clean.
+			using (var run = HostRun.ToWelcomeScreen(storage, 9000))
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("raid teams, defenders=", 60);
@@ -172,6 +173,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("raid teams, defenders=0:wolf", 10); // sent before the server logs the request it answers
 				System.Threading.Thread.Sleep(2000);
 				Assert.Empty(run.Errors);
+				run.WaitFor("MainActivity OnDestroy", 240);
 			}
 			using (var run = HostRun.ToWelcomeScreen(storage))
 			{
