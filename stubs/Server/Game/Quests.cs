@@ -8,9 +8,11 @@
 // until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
 // accepts a mission in a slot, completes it (its reward to the balance, the completed list sent again) or plays a bounty
 // (scheduled: RxMission_MissionScheduleUpdate; played only on a map the stand-in has, maps/<map>/spawner.csv); one the player
-// can't do is answered with its failing result and nothing changes. While the arena event runs, its mission (type arena)
-// stands in slot 6; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena; its
-// claim offers it again. With it the deathmatch's mission (type deathmatch, slot 7, the last) is under way from the start;
+// can't do is answered with its failing result and nothing changes. The pet raid's mission (pet_raid, a bounty on the pet raid
+// map, slot 6) is played from the raid panel's attack (OP_ACTIVATE_BOUNTY: Pets.cs starts the raid; it stays available); its
+// schedule row holds the raid's play cost (raid energy). While the arena event runs, its mission (type arena)
+// stands in slot 7; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena; its
+// claim offers it again. With it the deathmatch's mission (type deathmatch, slot 8, the last) is under way from the start;
 // the PvP panel's play (OP_ACCEPT) pays its PvP energy; its timer quest is given on entering the deathmatch map.
 // A town NPC (a spawner.csv row with an npcScript) stands where the map's layout.xml puts it; the hero's interaction with
 // it (the hero's attack with the interact ability) has it play its script's interaction response (npcscripts.xml) and
@@ -96,7 +98,7 @@ namespace Server.Game
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "map" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
-			("arena_event", 6, new[] { "win_arena" }, new Dictionary<string, string> { { "type", "arena" }, { "taskType", "quest" },
+			("arena_event", 7, new[] { "win_arena" }, new Dictionary<string, string> { { "type", "arena" }, { "taskType", "quest" },
 				{ "taskArgument", "win_arena" }, { "taskCountTarget", "1" }, { "uiTitle", "arena_event_title" },
 				{ "uiDescription", "arena_event_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
@@ -110,7 +112,13 @@ namespace Server.Game
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 			Bounty("bounty_grunt", 4, "b01m001", 1),
 			Bounty("bounty_ruins", 5, "b01m003", 2),
-			("pvp_deathmatch", 7, new[] { "deathmatch_timer" }, new Dictionary<string, string> { { "type", "deathmatch" }, { "taskType", "quest" },
+			("pet_raid", 6, new string[0], new Dictionary<string, string> { { "type", "bounty" }, { "taskType", "" },
+				{ "taskArgument", "" }, { "taskCountTarget", "0" }, { "uiTitle", "mission_pet_raid_title" },
+				{ "uiDescription", "mission_pet_raid_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
+				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "petraid001" },
+				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
+			("pvp_deathmatch", 8, new[] { "deathmatch_timer" }, new Dictionary<string, string> { { "type", "deathmatch" }, { "taskType", "quest" },
 				{ "taskArgument", "deathmatch_timer" }, { "taskCountTarget", "1" }, { "uiTitle", "deathmatch_event_title" },
 				{ "uiDescription", "deathmatch_event_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
@@ -121,6 +129,8 @@ namespace Server.Game
 		/// <summary>The scheduled bounties (the bounty board's list, category event): each one's schedule row of the
 		/// "missionschedule" table.</summary>
 		public static readonly string[] Scheduled = { "bounty_grunt", "bounty_ruins" };
+		/// <summary>The play cost of a mission's schedule row, by mission (the pet raid's raid energy: the raid panel's attack price).</summary>
+		public static readonly Dictionary<string, string> PlayCosts = new Dictionary<string, string> { { "pet_raid", "1 petRaidEnergy" } };
 
 		/// <summary>The events' missions, scheduled while the arena event runs (the schedule id is the event's): each one's event,
 		/// mission and play cost (the deathmatch's in PvP energy).</summary>
@@ -154,8 +164,8 @@ namespace Server.Game
 		{
 			Dictionary<string, string> row = nameSpace == "quest" ? Table.FirstOrDefault(q => q.Id == name).Row
 				: nameSpace == "mission" ? Missions.FirstOrDefault(m => m.Id == name).Row
-				: nameSpace == "missionschedule" && ScheduledNow().Contains(name) ? new Dictionary<string, string> { { "missionId", EventMissions.FirstOrDefault(e => e.EventId == name).MissionId ?? name },
-					{ "playCost", EventMissions.FirstOrDefault(e => e.EventId == name).PlayCost ?? "" }, { "playCostOffer", "" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "endTime", "" } } : null;
+				: nameSpace == "missionschedule" && (ScheduledNow().Contains(name) || PlayCosts.ContainsKey(name)) ? new Dictionary<string, string> { { "missionId", EventMissions.FirstOrDefault(e => e.EventId == name).MissionId ?? name },
+					{ "playCost", EventMissions.FirstOrDefault(e => e.EventId == name).PlayCost ?? PlayCosts.GetValueOrDefault(name, "") }, { "playCostOffer", "" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "endTime", "" } } : null;
 			return row == null ? string.Empty : JsonSerializer.Serialize(row.ToDictionary(cell => cell.Key, cell => cell.Value == "" ? null : cell.Value));
 		}
 
@@ -257,10 +267,11 @@ namespace Server.Game
 					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.Accepted(mission.Id, mission.Slot) && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 					: request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY ? (mission.Row["type"] == "arena" ? (player.Accepted(mission.Id, mission.Slot) ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 						: mission.Row["type"] != "bounty" ? RxMission_MissionOperationResult.INVALID_MISSION
+						: PetRaidMap(mission.Row["mapsUnlockedAtStart"]) ? session.StartPetRaid(Quests.PlayCosts[mission.Id])
 						: !File.Exists(Path.Combine(Tables.Folder, "maps", mission.Row["mapsUnlockedAtStart"], "spawner.csv")) ? RxMission_MissionOperationResult.MISSION_UNAVAILABLE
 						: player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
-				if (result == RxMission_MissionOperationResult.SUCCESS && (request.operation == RxMission_OperationRequest.OP_ACCEPT || request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY))
+				if (result == RxMission_MissionOperationResult.SUCCESS && (request.operation == RxMission_OperationRequest.OP_ACCEPT || request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY) && !PetRaidMap(mission.Row["mapsUnlockedAtStart"]))
 					player.MissionSlots[mission.Slot] = mission.Id;
 				// The deathmatch's play (the PvP panel's accept) costs its PvP energy.
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACCEPT && mission.Row["type"] == "deathmatch")
@@ -344,7 +355,7 @@ namespace Server.Game
 			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
 			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" && m.Row["type"] != "deathmatch" || SpecialEvent == "arena_event"))
 			{
-				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
+				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) || Quests.PlayCosts.ContainsKey(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
 				if (!Player.CompletedMissions.Contains(mission.Id))
 				{
 					slot.missionId = mission.Id;

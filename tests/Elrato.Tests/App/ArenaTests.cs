@@ -112,7 +112,7 @@ namespace Elrato.Tests.App
 				run.Input("tap 127 1042"); // play
 				run.WaitFor("deathmatch found on pvp_deathmatch001", 60);
 				string opponent = run.WaitForAny("(the opponent)"); // it joins the match's party: its portrait
-				run.WaitForAny("missionId=pvp_deathmatch slot=7 result=0"); // the play, its energy paid
+				run.WaitForAny("missionId=pvp_deathmatch slot=8 result=0"); // the play, its energy paid
 				run.WaitForAny("pvp_match_ready_3d.bjson", 90);
 				run.WaitFor("the deathmatch starts", 60);
 				string gukey = opponent.Substring(opponent.IndexOf("name=") + 5).Split(' ')[0];
@@ -132,7 +132,7 @@ namespace Elrato.Tests.App
 		static void PlayAMatch(HostRun run, string result, string reward)
 		{
 			OpenTheConsole(run);
-			int matches = run.Lines("the match starts").Count, claims = run.Lines("operation=1 missionId=arena_event slot=6").Count;
+			int matches = run.Lines("the match starts").Count, claims = run.Lines("operation=1 missionId=arena_event slot=7").Count;
 			run.Input("text dialog arena");
 			run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
 			Thread.Sleep(5000); // the panel's show animation, before it takes a tap
@@ -158,9 +158,9 @@ namespace Elrato.Tests.App
 			run.WaitForAny("arena_complete_panel_3d.bjson", 90);
 			run.WaitForAny(reward, 30);
 			Thread.Sleep(5000); // its show animation
-			for (int i = 0; i < 8 && run.Lines("operation=1 missionId=arena_event slot=6").Count == claims; i++, Thread.Sleep(4000))
+			for (int i = 0; i < 8 && run.Lines("operation=1 missionId=arena_event slot=7").Count == claims; i++, Thread.Sleep(4000))
 				run.Input("tap 360 1050"); // its collect button claims the mission, which is offered again
-			WaitForMore(run, "operation=1 missionId=arena_event slot=6", claims, 30);
+			WaitForMore(run, "operation=1 missionId=arena_event slot=7", claims, 30);
 		}
 
 		static void WaitForMore(HostRun run, string text, int count, int seconds)

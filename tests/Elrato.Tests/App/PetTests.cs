@@ -44,9 +44,11 @@ namespace Elrato.Tests.App
 
 		// In the pet hub the HUD's raid button opens the raid panel, which asks for the player's match (none yet) and gets the
 		// price of a new one (petraidcost.csv: 50 dragon resource). With the dragon mine collected (over 50) the find-match button asks
-		// for a new match: the stand-in takes the price and proposes an NPC opponent defended by a wolf, with no error.
+		// for a new match: the stand-in takes the price and proposes an NPC opponent defended by a wolf. The wolf tapped in the panel's
+		// pet grid is the attacker; the attack plays the mission pet_raid (its raid energy paid) and the raid runs on its map until the
+		// raid timer ends: won, the NPC's stake paid, the raid complete panel, whose done button ends the match, back to the town.
 		[Fact]
-		public void FindingARaidMatch_TakesItsPriceAndProposesAnOpponent()
+		public void RaidingAProposedMatch_RunsTheRaidAndPaysTheStake()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
@@ -66,6 +68,20 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 227 840"); // the panel's find-match button
 				run.WaitFor("raid match new, paid dragonResource 50: state=1 opponent=raid_npc pets=wolf_1", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 160 1065"); // the pet grid's wolf: the first attacker
+				run.WaitFor("slot=0 petGroup=wolf", 20);
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 527 940"); // the attack button
+				run.WaitForAny("raid paid, 1 petRaidEnergy", 20);
+				run.WaitFor("next map petraid001", 20);
+				run.WaitFor("the raid on petraid001 ends in 20 s", 90);
+				run.WaitFor("raid match won, buildingResourceA 20,dragonResource 30, petraidMedals 10: state=4", 60);
+				run.WaitFor("raid_complete_panel_3d", 30);
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 1050"); // the raid complete panel's done button
+				run.WaitFor("the match ended", 20);
+				run.WaitFor("next map b01mhub", 20);
 				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}
@@ -130,11 +146,15 @@ namespace Elrato.Tests.App
 		}
 
 		// In the pet hub the HUD's defense button (raiding is on: the stand-in's raid teams) opens the defense panel, and a tap
-		// on a pet of its grid sets it as the first defender: the stand-in keeps it and sends the teams back, with no error.
+		// on a pet of its grid sets it as the first defender: the stand-in keeps it and sends the teams back. The player away (the app
+		// started again on its storage), the NPC raider raided the defender, which held: the result comes at the welcome screen and
+		// shows in the town as the offline raid results panel, whose done button closes it and tells the stand-in, with no error.
 		[Fact]
-		public void APetTappedInTheDefensePanel_BecomesADefender()
+		public void APetTappedInTheDefensePanel_BecomesADefender_AndItsOfflineRaidShowsOnReturn()
 		{
-			using (var run = HostRun.ToWelcomeScreen())
+			string storage = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "elrato-run-" + System.Guid.NewGuid().ToString("N"));
+			// The first run is left as the user leaves it (at its frame count), so the next one starts clean.
+			using (var run = HostRun.ToWelcomeScreen(storage, 9000))
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("raid teams, defenders=", 60);
@@ -153,7 +173,20 @@ namespace Elrato.Tests.App
 				run.WaitForAny("raid teams, defenders=0:wolf", 10); // sent before the server logs the request it answers
 				System.Threading.Thread.Sleep(2000);
 				Assert.Empty(run.Errors);
+				run.WaitFor("MainActivity OnDestroy", 240);
 			}
+			using (var run = HostRun.ToWelcomeScreen(storage))
+			{
+				run.WaitForAny("offline raids 1: raid_npc state=5 (defenders wolf)", 10);
+				run.Input("tap 420 980");
+				run.WaitFor("raid_offline_results_3d", 90);
+				run.WaitForAny("the offline raid results shown", 20); // the panel tells the stand-in once it is up
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 1050"); // the results panel's done button: it closes (no log line of its own)
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Errors);
+			}
+			System.IO.Directory.Delete(storage, true);
 		}
 
 		// In the pet hub the wolf's info panel lists its skill (battlepetsskills.csv's wolf_bite, level 1); the skill row's upgrade
