@@ -178,6 +178,28 @@ namespace Server.Game
 			});
 		}
 
+		/// <summary>The heroes of the players the stand-in plays that this connection was sent (the client keeps each on its map).</summary>
+		private readonly HashSet<string> m_playedHeroes = new HashSet<string>();
+		/// <summary>The first actor id of those heroes (one a zone player index), and where they stand in the town (its Friend spawner: the hero's with a placeholder model and a bound, which a tap needs).</summary>
+		private const int FirstPlayedHeroId = 70;
+		private const double PlayedHeroX = -250, PlayedHeroY = -500;
+
+		/// <summary>Puts the hero of a player the stand-in plays in the town, once a connection: a remote hero, whose tap in the
+		/// town opens the hero inspector (RxHud). Only in the town: in an arena the opponent (Arena.cs) has player index 1.</summary>
+		private void SendPlayedHero(string key, int index)
+		{
+			lock (m_playedHeroes)
+				if (Player.Map != Town || !m_playedHeroes.Add(key))
+					return;
+			Send(new RxSimulation_CreateActorMessage
+			{
+				actorId = FirstPlayedHeroId + index, actorType = GameMessages.ActorTypeHero, playerGukey = key, playerIndex = index,
+				entitySpawner = "Friend", entityId = string.Empty, entityItem = string.Empty, abilityName = string.Empty, className = string.Empty,
+				targetId = -1, ownerId = -1, level = 1, health = HeroHealthMax, healthMax = HeroHealthMax, entityX = PlayedHeroX, entityY = PlayedHeroY,
+				spawnNode = -1, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0, maxLifetime = 0, clickable = 1,
+			}, "actorId=" + (FirstPlayedHeroId + index) + " hero of the played player " + key + " playerIndex=" + index);
+		}
+
 		/// <summary>The slots of the player's inventory of a type.</summary>
 		private uint[] Inventory(uint type)
 		{

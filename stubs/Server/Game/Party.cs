@@ -45,6 +45,7 @@ namespace Server.Game
 			var joined = new RxParty_PlayerJoined { name = key, playerIndex = index, map = Player.Map, partyKey = member ? Player.PartyKey : "",
 				leader = member ? Player.Party[0] : "", townKey = "" };
 			Send(joined, "name=" + key + " playerIndex=" + index + " partyKey=" + joined.partyKey);
+			SendPlayedHero(key, index);
 		}
 
 		/// <summary>Puts a player the stand-in plays into the player's party (made on the first one), and sends both joins.</summary>

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net.Http;
 using System.Threading;
 using Xunit;
 
@@ -158,6 +159,35 @@ namespace Elrato.Tests.App
 				Thread.Sleep(2000);
 				run.Input("tap 188 567"); // the potion again
 				run.WaitFor("offerId=bestsellers_potion_1 response=RESPONSE_SUCCESS");
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// With Bob a friend, the game server plays him in the town, his hero beside the player's: a tap on it opens the hero
+		// inspector (RxHud, remote heroes in the hub), whose invite button invites him to a party.
+		[Fact]
+		public void TappingAFriendsHeroInTheTown_OpensTheHeroInspector()
+		{
+			const string Bob = FriendsTests.Bob;
+			using (var run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				string login = run.WaitForAny("userName=");
+				string hero = login.Substring(login.IndexOf("userName=") + 9).Split(' ')[0];
+				FriendsTests.Post(platform, "rapiGame/rumPlayer/update/" + Bob, "screenName", "Bob");
+				FriendsTests.Post(platform, "v2/player/" + hero + "/friends/invite", "toPlayer", Bob);
+				FriendsTests.Post(platform, "v2/player/" + Bob + "/friends/invite/accept", "fromPlayer", hero);
+				run.WaitForAny("hero of the played player " + Bob + " playerIndex=1", 30);
+				run.WaitForAny("playerIndex=1 inventoryType=knightEquipment", 30);
+				Thread.Sleep(5000);
+				run.Input("tap 320 1060"); // Bob's hero, left of the player's
+				run.WaitFor("hero_inspector_3d", 30);
+				Thread.Sleep(4000);
+				run.Input("tap 127 848"); // the inspector's invite to party
+				run.WaitForAny("name=" + Bob + " kind=normal", 30);
+				run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1, townKey: , partyKey: party-", 30);
 				Assert.Empty(run.Errors);
 			}
 		}
