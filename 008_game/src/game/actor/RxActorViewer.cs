@@ -137,9 +137,21 @@ namespace game.actor
 			return m_actorViewport;
 		}
 
+		/// <summary>
+		/// A hero's equipment and stats are shown again whenever its inventory is updated (the
+		/// server's answer to an equip), as the inventory pod does for the bag.
+		/// </summary>
 		public virtual void SetActor(RxActor actor)
 		{
+			if (m_actor is RxHero)
+			{
+				m_actor.removeEventListener("RxInventoryUpdated", new Action<flash.events.Event>(OnHeroInventoryUpdated));
+			}
 			m_actor = actor;
+			if (m_actor is RxHero)
+			{
+				m_actor.addEventListener("RxInventoryUpdated", new Action<flash.events.Event>(OnHeroInventoryUpdated));
+			}
 			if (m_actorViewport != null)
 			{
 				if (actor != null)
@@ -153,6 +165,11 @@ namespace game.actor
 			}
 			InvalidateActorState();
 			RefreshStatsPanel();
+		}
+
+		private void OnHeroInventoryUpdated(flash.events.Event @event)
+		{
+			UpdateInventoryView(null);
 		}
 
 		private void ShowActor()
