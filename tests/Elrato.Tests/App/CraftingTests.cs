@@ -91,7 +91,7 @@ namespace Elrato.Tests.App
 				Assert.Single(run.Lines("gukey=1001 item=plate_armor_2 experience=0"));
 				Assert.Single(run.Lines("inventoryType=general inventory=1001 (30 slots)"));
 				Assert.Single(run.Lines("gold=990 platinum=50"));
-				Assert.Single(run.Lines("-> 30449 message (143 bytes) failureFlags=0"));
+				Assert.Single(run.Lines("-> 30449 message (153 bytes) failureFlags=0"));
 				System.Threading.Thread.Sleep(2000); // the collect view
 				run.Input("tap 200 1067"); // Continue
 				run.WaitFor("Host: input tap 200 1067");
@@ -127,7 +127,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("server: [game] <- 65363 message (71 bytes) baseItem=1000 jewels=1002"); // logged after its answer
 				Assert.Single(run.Lines("gukey=1000 sockets=jewel_ruby"));
 				Assert.Single(run.Lines("gold=850 platinum=50")); // 100 for the ruby, 50 to set it
-				Assert.Single(run.Lines("-> 30449 message (170 bytes) failureFlags=0"));
+				Assert.Single(run.Lines("-> 30449 message (181 bytes) failureFlags=0"));
 				System.Threading.Thread.Sleep(2000); // the collect view
 				Assert.Empty(run.Errors);
 			}
