@@ -43,11 +43,13 @@ namespace Server.Game
 				.FirstOrDefault(o => (string)o.Attribute("name") == option)?.Attribute(attribute);
 		}
 
-		/// <summary>The player's guild info (none when the player has left), then the guild's members.</summary>
+		/// <summary>The player's guild info (none when the player has left), then the guild's members. Its flags put the
+		/// client on the guild panel's new flow (a player without a guild is offered to create one or to find one).</summary>
 		private void SendGuildInfo()
 		{
 			Guild guild = Player.Guild;
-			var info = new RxGuild_InfoResponse { player = Player.Gukey, info = guild?.Summary() ?? new RxGuild_Summary(), grade = guild == null ? 0u : guild.Grades[Player.Gukey] };
+			var info = new RxGuild_InfoResponse { player = Player.Gukey, info = guild?.Summary() ?? new RxGuild_Summary(), grade = guild == null ? 0u : guild.Grades[Player.Gukey],
+				flags = 1u << RxGuild_PersistedFlags.USING_NEW_FLOW };
 			Send(info, "player=" + info.player + (guild == null ? " guild=none" : " guild=" + guild.Id + " name=\"" + guild.Name + "\" grade=" + info.grade));
 			if (guild == null)
 				return;
@@ -60,6 +62,8 @@ namespace Server.Game
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterGuilds()
 		{
+			HeroEntered += session => session.SendGuildInfo();
+
 			On<RxGuild_Create>((session, request) =>
 			{
 				string name = (request.name ?? "").Trim();

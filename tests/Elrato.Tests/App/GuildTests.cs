@@ -53,6 +53,36 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// Finding and joining a guild: on a server that holds Bob's guild, a fresh hero's guild panel offers to create or
+		// find one (the game server puts the client on the panel's new flow); find, then the recommended guilds, lists
+		// the guilds that have room (RxGuild_Search, each guild's info asked for), and a row's join button asks to join
+		// (RxGuild_RequestInvite): the game server lets the hero in as a member (grade 0).
+		[Fact]
+		public void AHeroWithoutAGuild_FindsOneAndJoinsIt()
+		{
+			var owls = new Server.Game.Guild { Id = System.Guid.NewGuid().ToString("N"), Name = "Oak Owls", Motto = "", Motd = "", MaxMembers = 20 };
+			owls.Grades[FriendsTests.Bob] = 2; // the owner
+			lock (Server.Game.Guild.All)
+				Server.Game.Guild.All.Add(owls);
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				AccountTests.TapUntil(run, "tap 93 423", "guildpanel_3d.bjson");
+				Thread.Sleep(3000);
+				run.Input("tap 527 357"); // the preview's find button
+				Thread.Sleep(2000);
+				run.Input("tap 160 357"); // the find panel's recommended guilds
+				run.WaitForAny("-> 50647");
+				Thread.Sleep(3000);
+				run.Input("tap 610 331"); // the first row's join button
+				Assert.Contains(" joined", run.WaitForAny("<- 34590"));
+				Assert.Contains("grade=0", run.Lines("-> 38497")[^1]);
+				run.WaitForAny("isJoin=1");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// Invites, ranks, promote, kick and leave: Bob, a player the platform holds, becomes the hero's friend (as in
 		// FriendsTests); the guild panel's invite dialog lists him and the game server lets him in at once (member, grade 0);
 		// his row's menu in the members tab makes him an officer (grade 1), then removes him; invited again, he is made the

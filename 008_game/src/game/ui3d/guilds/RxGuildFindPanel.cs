@@ -26,6 +26,10 @@ namespace game.ui3d.guilds
 			m_friendFunction = friendCallback;
 			// m_backFunction is declared in the base class; this panel only stores it.
 			m_backFunction = backCallback;
+			// The layout is built in the base constructor (from the loaded file), before the callbacks are kept.
+			if (m_recommendButton != null) m_recommendButton.SetCallback( m_recommendFunction );
+			if (m_friendButton != null) m_friendButton.SetCallback( m_friendFunction );
+			if (m_backButton != null) m_backButton.SetCallback( m_backFunction );
 		}
 
 		private RxButton m_recommendButton;

@@ -28,6 +28,9 @@ namespace game.ui3d.guilds
 		{
 			m_findFunction = findCallback;
 			m_createFunction = createCallback;
+			// The layout is built in the base constructor (from the loaded file), before the callbacks are kept.
+			if (m_findButton != null) m_findButton.SetCallback(m_findFunction, null);
+			if (m_createButton != null) m_createButton.SetCallback(m_createFunction, null);
 		}
 
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element )

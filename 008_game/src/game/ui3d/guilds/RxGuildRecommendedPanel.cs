@@ -30,6 +30,8 @@ namespace game.ui3d.guilds
 		{
 			// m_backFunction is declared in the base class; the back button calls it.
 			m_backFunction = backCallback;
+			// The layout is built in the base constructor (from the loaded file), before the callback is kept.
+			if (m_backButton != null) m_backButton.SetCallback(m_backFunction);
 			m_content = new RxArrayCollection(m_entriesVisible);
 		}
 
