@@ -16,6 +16,8 @@ namespace Server.Game
 		public Guild Guild;
 		/// <summary>How many guilds the player has joined (created ones included).</summary>
 		public uint GuildsJoined;
+		/// <summary>Guild contribution offer id to the times the player has made it (the day is the run) and when last.</summary>
+		public readonly Dictionary<string, (int Count, double At)> Contributions = new Dictionary<string, (int Count, double At)>();
 	}
 
 	public sealed class Guild
@@ -24,13 +26,16 @@ namespace Server.Game
 
 		public string Id, Name, Motto, Motd;
 		public uint Icon, InvitePermissions, MaxMembers;
+		/// <summary>The guild's skill level (guildcontributionlevels.csv's level_N) and its XP toward the next.</summary>
+		public uint SkillLevel = 1;
+		public int SkillXp;
 		/// <summary>Member gukey to grade (RxGuild_Grade).</summary>
 		public readonly Dictionary<string, uint> Grades = new Dictionary<string, uint>();
 
 		public RxGuild_Summary Summary()
 		{
 			return new RxGuild_Summary { id = Id, name = Name, motto = Motto, motd = Motd, icon = Icon, invitePermissions = InvitePermissions,
-				nMembers = (uint)Grades.Count, nMaxMembers = MaxMembers, level = 1, skillLevel = 1, raidId = "", raidLeaderboardId = "" };
+				nMembers = (uint)Grades.Count, nMaxMembers = MaxMembers, level = 1, skillLevel = SkillLevel, skillXp = SkillXp, raidId = "", raidLeaderboardId = "" };
 		}
 	}
 
@@ -57,6 +62,23 @@ namespace Server.Game
 			foreach (var m in guild.Grades)
 				members.members.push(new RxGuild_Member { player = m.Key, grade = m.Value });
 			Send(members, "members=" + string.Join(",", guild.Grades.Select(m => m.Key + ":" + m.Value)));
+		}
+
+		/// <summary>The guild contributions: offers of the store's _special aisle (their price, guild skill XP and contribution
+		/// points) and how many times a day a player may make each.</summary>
+		private static readonly (string Offer, int NumPerDay)[] GuildContributions = { ("guild_contribution_free", 1), ("guild_contribution_gold", 3) };
+
+		private void SendGuildContributions()
+		{
+			var list = new RxGuild_ContributionListMessage();
+			foreach (var c in GuildContributions)
+			{
+				(int Count, double At) made;
+				Player.Contributions.TryGetValue(c.Offer, out made);
+				list.contributions.push(new RxGuild_ContributionData { offerId = c.Offer, numPerDay = c.NumPerDay, count = made.Count, cooldownDelay = 0,
+					lastPurchaseAt = made.Count > 0 ? made.At : double.NaN });
+			}
+			Send(list, "contributions=" + string.Join(",", GuildContributions.Select(c => c.Offer)));
 		}
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
@@ -122,6 +144,44 @@ namespace Server.Game
 				return "leave guild=" + guild.Id;
 			});
 
+			On<RxGuild_ContributionListRequest>((session, request) =>
+			{
+				session.SendGuildContributions();
+				return "";
+			});
+			// A contribution: paid for at its offer's price, its guild skill XP to the guild (which levels up by
+			// guildcontributionlevels.csv's xpToNext) and its points to the player's contribution points.
+			On<RxGuild_ContributionRequest>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				Store.Offer offer = Store.Offers.FirstOrDefault(o => o.Id == request.offerId);
+				int perDay = GuildContributions.FirstOrDefault(c => c.Offer == request.offerId).NumPerDay;
+				(int Count, double At) made;
+				session.Player.Contributions.TryGetValue(request.offerId ?? "", out made);
+				bool refused = guild == null || offer == null || made.Count >= perDay || session.Player.Balances[offer.Currency] < offer.Price;
+				if (!refused)
+				{
+					session.Player.Balances[offer.Currency] -= (int)offer.Price;
+					session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GUILD_CONTRIBUTION_POINTS] += (int)offer.Items.FirstOrDefault(i => i.Item == "guildContributionPoints").Quantity;
+					made = (made.Count + 1, System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+					session.Player.Contributions[request.offerId] = made;
+					lock (Guild.All)
+					{
+						guild.SkillXp += (int)offer.Items.FirstOrDefault(i => i.Item == "special_guild_skill_xp").Quantity;
+						for (int next; (next = int.Parse(Tables.Rows("guildcontributionlevels.csv").FirstOrDefault(r => r["id"] == "level_" + guild.SkillLevel)?["xpToNext"] ?? "0")) > 0 && guild.SkillXp >= next; guild.SkillLevel++)
+							guild.SkillXp -= next;
+					}
+				}
+				session.Send(new RxGuild_ContributionResponse { result = refused ? 1u : 0u, offerId = request.offerId, purchaseCount = made.Count, lastPurchaseAt = made.Count > 0 ? made.At : double.NaN },
+					"offerId=" + request.offerId + " result=" + (refused ? "refused" : "0 count=" + made.Count + " skillLevel=" + guild.SkillLevel + " skillXp=" + guild.SkillXp));
+				if (!refused)
+				{
+					session.SendBalances();
+					session.SendGuildInfo();
+				}
+				return "offerId=" + request.offerId;
+			});
+
 			// Recommendations: the guilds of the run the player is not in that have room and take requests.
 			On<RxGuild_Search>((session, request) =>
 			{
@@ -141,6 +201,16 @@ namespace Server.Game
 					guild = Guild.All.FirstOrDefault(g => g.Id == request.guildGukey);
 				var response = new RxGuild_GuildInfoResponse { guild = guild?.Summary() ?? new RxGuild_Summary() };
 				session.Send(response, "guild=" + request.guildGukey + (guild == null ? " none" : " name=\"" + guild.Name + "\" members=" + guild.Grades.Count));
+				return "guildGukey=" + request.guildGukey;
+			});
+			// A guild's members, for the guild inspector.
+			On<RxGuild_GuildMembersRequest>((session, request) =>
+			{
+				var response = new RxGuild_GuildMembersResponse { guildGukey = request.guildGukey };
+				lock (Guild.All)
+					foreach (var m in Guild.All.FirstOrDefault(g => g.Id == request.guildGukey)?.Grades ?? new Dictionary<string, uint>())
+						response.members.push(new RxGuild_Member { player = m.Key, grade = m.Value });
+				session.Send(response, "guild=" + request.guildGukey + " members=" + string.Join(",", response.members.Select(m => m.player + ":" + m.grade)));
 				return "guildGukey=" + request.guildGukey;
 			});
 			// A request to join: the guild's officers stand in for themselves and let a player in no guild in at once while

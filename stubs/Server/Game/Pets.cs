@@ -64,7 +64,7 @@ namespace Server.Game
 		{
 			HeroEntered += session =>
 			{
-				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1, sameShapeFusionBonus = SameShapeFusionBonus, arenaMatchReadyTimer = ArenaMatchReadySeconds, autoplayFeatureEnabled = 1 },
+				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1, sameShapeFusionBonus = SameShapeFusionBonus, arenaMatchReadyTimer = ArenaMatchReadySeconds, autoplayFeatureEnabled = 1, guildContributionEnabled = 1 },
 					"battlePetsEnabled=1 enableAchievements=1 apprenticeXPToLevel=" + ApprenticeXPToLevel + " serverStatusMessage=" + StatusMessageJson() + " itemFusionEnabledMobile=1 sameShapeFusionBonus=" + SameShapeFusionBonus + " autoplayFeatureEnabled=1");
 				session.SendTokens();
 				session.SendPets();

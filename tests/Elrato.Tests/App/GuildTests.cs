@@ -53,6 +53,40 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// A contribution to the guild: with the server var guildContributionEnabled the guild panel has the contribute and
+		// skills tabs; the contribute tab lists the contributions the game server sends (RxGuild_ContributionListMessage) with
+		// the prices and rewards of their store offers; the free one's button (RxGuild_ContributionRequest) gives the guild its
+		// skill XP, 100, which is level_1's xpToNext in guildcontributionlevels.csv: the guild reaches skill level 2.
+		[Fact]
+		public void AFreeContribution_LevelsUpTheGuildsSkills()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				AccountTests.TapUntil(run, "tap 93 423", "guildpanel_3d.bjson");
+				Thread.Sleep(3000);
+				run.Input("tap 93 998");
+				Thread.Sleep(3000);
+				run.Input("tap 260 548");
+				run.WaitFor("GotFocus");
+				run.Input("text Elm Hawks");
+				run.WaitFor("Lost Focus");
+				run.Input("tap 177 873");
+				Thread.Sleep(1500);
+				run.Input("tap 177 873");
+				run.WaitForAny("isJoin=1");
+				Thread.Sleep(4000);
+				run.Input("tap 68 240"); // the contribute tab
+				run.WaitForAny("panelId=guildContribute");
+				Thread.Sleep(3000);
+				run.Input("tap 610 531"); // the free contribution's button
+				Assert.Contains("result=0 count=1 skillLevel=2 skillXp=0", run.WaitForAny("-> 38281"));
+				run.WaitForAny("<- 21497");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// Finding and joining a guild: on a server that holds Bob's guild, a fresh hero's guild panel offers to create or
 		// find one (the game server puts the client on the panel's new flow); find, then the recommended guilds, lists
 		// the guilds that have room (RxGuild_Search, each guild's info asked for), and a row's join button asks to join
@@ -122,7 +156,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("joined=" + Bob);
 				Assert.Contains(Bob + ":0", run.Lines("-> 62791")[^1]);
 				Thread.Sleep(5000);
-				run.Input("tap 272 240"); // the members tab
+				run.Input("tap 418 240"); // the members tab
 				Thread.Sleep(4000);
 				run.Input("tap 360 480"); // Bob's row: its menu
 				Thread.Sleep(3000);

@@ -177,7 +177,7 @@ namespace game.ui3d.guilds
 				m_guildPointsLabel.SetLocaleId("guild_reward_progress_label", new Array(displayxp, maxxp), false);
 				m_guildPointsLabel.visible = !isMaxLevel;
 				int displayLvl = (int) (noGuild ? 0 : Math.min(RxGuildManager.instance.GetMaxSkillLevel(), level));
-				m_guildLevelLabel.SetLocaleId("guild_label_guild_level", new Array(displayLvl) ,false);
+				m_guildLevelLabel.SetLocaleId("guild_label_guild_level", new Array(new object[] { displayLvl }) ,false);
 			}
 
 			// At max level there is no next level, so the progress bar is hidden.

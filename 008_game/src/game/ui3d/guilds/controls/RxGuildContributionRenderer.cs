@@ -198,7 +198,7 @@ namespace game.ui3d.guilds.controls
 					}
 					m_contributeButton.SetPriceValue((int)m_currencyPrice, (int)m_currencyType);
 			
-					m_xpRewardLabel.SetLocaleId("guild_contribution_xp_reward_label", new Array(xpCount), false);
+					m_xpRewardLabel.SetLocaleId("guild_contribution_xp_reward_label", new Array(new object[] { xpCount }), false);
 					if(m_skillPointRewardLabel != null)
 					{
 						m_skillPointRewardLabel.text = _root.@int.toString(contributionPointCount);
