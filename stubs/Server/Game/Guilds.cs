@@ -1,6 +1,7 @@
 // Stands in for the game server's guilds (game.messages.guild): the guilds of the run, in memory. A guild is created
 // at the price guildconfig.xml names (the file the client reads), with its creator as owner; the guild's info and
-// member list are sent to its members as they change (create, leave, member actions).
+// member list are sent to its members as they change (create, leave, member actions, contributions, the emblem), and to each
+// player as the hero enters a map.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -55,7 +56,7 @@ namespace Server.Game
 			Guild guild = Player.Guild;
 			var info = new RxGuild_InfoResponse { player = Player.Gukey, info = guild?.Summary() ?? new RxGuild_Summary(), grade = guild == null ? 0u : guild.Grades[Player.Gukey],
 				flags = 1u << RxGuild_PersistedFlags.USING_NEW_FLOW };
-			Send(info, "player=" + info.player + (guild == null ? " guild=none" : " guild=" + guild.Id + " name=\"" + guild.Name + "\" grade=" + info.grade));
+			Send(info, "player=" + info.player + (guild == null ? " guild=none" : " guild=" + guild.Id + " name=\"" + guild.Name + "\" grade=" + info.grade + " icon=" + guild.Icon));
 			if (guild == null)
 				return;
 			var members = new RxGuild_MembersResponse();
@@ -180,6 +181,18 @@ namespace Server.Game
 					session.SendGuildInfo();
 				}
 				return "offerId=" + request.offerId;
+			});
+
+			// The owner's change of the guild's emblem (its index in guildicons.csv, as text).
+			On<RxGuild_InfoUpdate>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				uint icon;
+				if (request.field != RxGuild_Info.ICON || guild == null || guild.Grades[session.Player.Gukey] != RxGuild_Grade.OWNER || !uint.TryParse(request.value, out icon))
+					return "field=" + request.field + " value=" + request.value + " refused";
+				guild.Icon = icon;
+				session.SendGuildInfo();
+				return "field=" + request.field + " icon=" + icon;
 			});
 
 			// Recommendations: the guilds of the run the player is not in that have room and take requests.

@@ -10,7 +10,8 @@ namespace Elrato.Tests.App
 		// (cdn/ui/json/web/guildpanel_3d.json), its create button the create dialog; a name of two letters leaves the
 		// create button disabled (its tooltip tells why) and sends nothing; a valid name, the second emblem and the
 		// create button send RxGuild_Create, and the game server makes the hero the owner (grade 2) of the new guild;
-		// the first guild joined goes to the ad trackers (RxAdTracking's joinedguild event, Adjust token 4zziw7).
+		// the first guild joined goes to the ad trackers (RxAdTracking's joinedguild event, Adjust token 4zziw7); the owner's
+		// change-emblem button opens the emblem dialog, whose first emblem becomes the guild's (RxGuild_InfoUpdate).
 		[Fact]
 		public void CreateGuild_MakesTheHeroItsLeader()
 		{
@@ -49,6 +50,14 @@ namespace Elrato.Tests.App
 				Assert.Single(run.Lines("<- 40862"));
 				Assert.Contains("gold=500", run.Lines("-> 19469")[^1]);
 				run.WaitForAny("I/Adjust: trackEvent 4zziw7");
+				Thread.Sleep(3000);
+				run.Input("tap 277 1098"); // the owner's change-emblem button: ShowGuildEmblemDialog
+				Thread.Sleep(3000);
+				run.Input("tap 68 515"); // the first emblem
+				Thread.Sleep(1500);
+				run.Input("tap 177 873"); // submit
+				Assert.Contains("field=3 icon=1", run.WaitForAny("<- 5960"));
+				Assert.Contains("icon=1", run.Lines("-> 38497")[^1]);
 				Assert.Empty(run.Errors);
 			}
 		}
