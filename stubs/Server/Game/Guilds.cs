@@ -1,6 +1,7 @@
 // Stands in for the game server's guilds (game.messages.guild): the guilds of the run, in memory. A guild is created
 // at the price guildconfig.xml names (the file the client reads), with its creator as owner; the guild's info and
-// member list are sent to its members as they change (create, leave, member actions).
+// member list are sent to its members as they change (create, leave, member actions, contributions, the emblem), and to each
+// player as the hero enters a map.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -16,6 +17,8 @@ namespace Server.Game
 		public Guild Guild;
 		/// <summary>How many guilds the player has joined (created ones included).</summary>
 		public uint GuildsJoined;
+		/// <summary>Guild contribution offer id to the times the player has made it (the day is the run) and when last.</summary>
+		public readonly Dictionary<string, (int Count, double At)> Contributions = new Dictionary<string, (int Count, double At)>();
 	}
 
 	public sealed class Guild
@@ -24,13 +27,16 @@ namespace Server.Game
 
 		public string Id, Name, Motto, Motd;
 		public uint Icon, InvitePermissions, MaxMembers;
+		/// <summary>The guild's skill level (guildcontributionlevels.csv's level_N) and its XP toward the next.</summary>
+		public uint SkillLevel = 1;
+		public int SkillXp;
 		/// <summary>Member gukey to grade (RxGuild_Grade).</summary>
 		public readonly Dictionary<string, uint> Grades = new Dictionary<string, uint>();
 
 		public RxGuild_Summary Summary()
 		{
 			return new RxGuild_Summary { id = Id, name = Name, motto = Motto, motd = Motd, icon = Icon, invitePermissions = InvitePermissions,
-				nMembers = (uint)Grades.Count, nMaxMembers = MaxMembers, level = 1, skillLevel = 1, raidId = "", raidLeaderboardId = "" };
+				nMembers = (uint)Grades.Count, nMaxMembers = MaxMembers, level = 1, skillLevel = SkillLevel, skillXp = SkillXp, raidId = "", raidLeaderboardId = "" };
 		}
 	}
 
@@ -43,12 +49,14 @@ namespace Server.Game
 				.FirstOrDefault(o => (string)o.Attribute("name") == option)?.Attribute(attribute);
 		}
 
-		/// <summary>The player's guild info (none when the player has left), then the guild's members.</summary>
+		/// <summary>The player's guild info (none when the player has left), then the guild's members. Its flags put the
+		/// client on the guild panel's new flow (a player without a guild is offered to create one or to find one).</summary>
 		private void SendGuildInfo()
 		{
 			Guild guild = Player.Guild;
-			var info = new RxGuild_InfoResponse { player = Player.Gukey, info = guild?.Summary() ?? new RxGuild_Summary(), grade = guild == null ? 0u : guild.Grades[Player.Gukey] };
-			Send(info, "player=" + info.player + (guild == null ? " guild=none" : " guild=" + guild.Id + " name=\"" + guild.Name + "\" grade=" + info.grade));
+			var info = new RxGuild_InfoResponse { player = Player.Gukey, info = guild?.Summary() ?? new RxGuild_Summary(), grade = guild == null ? 0u : guild.Grades[Player.Gukey],
+				flags = 1u << RxGuild_PersistedFlags.USING_NEW_FLOW };
+			Send(info, "player=" + info.player + (guild == null ? " guild=none" : " guild=" + guild.Id + " name=\"" + guild.Name + "\" grade=" + info.grade + " icon=" + guild.Icon));
 			if (guild == null)
 				return;
 			var members = new RxGuild_MembersResponse();
@@ -57,9 +65,28 @@ namespace Server.Game
 			Send(members, "members=" + string.Join(",", guild.Grades.Select(m => m.Key + ":" + m.Value)));
 		}
 
+		/// <summary>The guild contributions: offers of the store's _special aisle (their price, guild skill XP and contribution
+		/// points) and how many times a day a player may make each.</summary>
+		private static readonly (string Offer, int NumPerDay)[] GuildContributions = { ("guild_contribution_free", 1), ("guild_contribution_gold", 3) };
+
+		private void SendGuildContributions()
+		{
+			var list = new RxGuild_ContributionListMessage();
+			foreach (var c in GuildContributions)
+			{
+				(int Count, double At) made;
+				Player.Contributions.TryGetValue(c.Offer, out made);
+				list.contributions.push(new RxGuild_ContributionData { offerId = c.Offer, numPerDay = c.NumPerDay, count = made.Count, cooldownDelay = 0,
+					lastPurchaseAt = made.Count > 0 ? made.At : double.NaN });
+			}
+			Send(list, "contributions=" + string.Join(",", GuildContributions.Select(c => c.Offer)));
+		}
+
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterGuilds()
 		{
+			HeroEntered += session => session.SendGuildInfo();
+
 			On<RxGuild_Create>((session, request) =>
 			{
 				string name = (request.name ?? "").Trim();
@@ -118,6 +145,56 @@ namespace Server.Game
 				return "leave guild=" + guild.Id;
 			});
 
+			On<RxGuild_ContributionListRequest>((session, request) =>
+			{
+				session.SendGuildContributions();
+				return "";
+			});
+			// A contribution: paid for at its offer's price, its guild skill XP to the guild (which levels up by
+			// guildcontributionlevels.csv's xpToNext) and its points to the player's contribution points.
+			On<RxGuild_ContributionRequest>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				Store.Offer offer = Store.Offers.FirstOrDefault(o => o.Id == request.offerId);
+				int perDay = GuildContributions.FirstOrDefault(c => c.Offer == request.offerId).NumPerDay;
+				(int Count, double At) made;
+				session.Player.Contributions.TryGetValue(request.offerId ?? "", out made);
+				bool refused = guild == null || offer == null || made.Count >= perDay || session.Player.Balances[offer.Currency] < offer.Price;
+				if (!refused)
+				{
+					session.Player.Balances[offer.Currency] -= (int)offer.Price;
+					session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GUILD_CONTRIBUTION_POINTS] += (int)offer.Items.FirstOrDefault(i => i.Item == "guildContributionPoints").Quantity;
+					made = (made.Count + 1, System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+					session.Player.Contributions[request.offerId] = made;
+					lock (Guild.All)
+					{
+						guild.SkillXp += (int)offer.Items.FirstOrDefault(i => i.Item == "special_guild_skill_xp").Quantity;
+						for (int next; (next = int.Parse(Tables.Rows("guildcontributionlevels.csv").FirstOrDefault(r => r["id"] == "level_" + guild.SkillLevel)?["xpToNext"] ?? "0")) > 0 && guild.SkillXp >= next; guild.SkillLevel++)
+							guild.SkillXp -= next;
+					}
+				}
+				session.Send(new RxGuild_ContributionResponse { result = refused ? 1u : 0u, offerId = request.offerId, purchaseCount = made.Count, lastPurchaseAt = made.Count > 0 ? made.At : double.NaN },
+					"offerId=" + request.offerId + " result=" + (refused ? "refused" : "0 count=" + made.Count + " skillLevel=" + guild.SkillLevel + " skillXp=" + guild.SkillXp));
+				if (!refused)
+				{
+					session.SendBalances();
+					session.SendGuildInfo();
+				}
+				return "offerId=" + request.offerId;
+			});
+
+			// The owner's change of the guild's emblem (its index in guildicons.csv, as text).
+			On<RxGuild_InfoUpdate>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				uint icon;
+				if (request.field != RxGuild_Info.ICON || guild == null || guild.Grades[session.Player.Gukey] != RxGuild_Grade.OWNER || !uint.TryParse(request.value, out icon))
+					return "field=" + request.field + " value=" + request.value + " refused";
+				guild.Icon = icon;
+				session.SendGuildInfo();
+				return "field=" + request.field + " icon=" + icon;
+			});
+
 			// Recommendations: the guilds of the run the player is not in that have room and take requests.
 			On<RxGuild_Search>((session, request) =>
 			{
@@ -137,6 +214,16 @@ namespace Server.Game
 					guild = Guild.All.FirstOrDefault(g => g.Id == request.guildGukey);
 				var response = new RxGuild_GuildInfoResponse { guild = guild?.Summary() ?? new RxGuild_Summary() };
 				session.Send(response, "guild=" + request.guildGukey + (guild == null ? " none" : " name=\"" + guild.Name + "\" members=" + guild.Grades.Count));
+				return "guildGukey=" + request.guildGukey;
+			});
+			// A guild's members, for the guild inspector.
+			On<RxGuild_GuildMembersRequest>((session, request) =>
+			{
+				var response = new RxGuild_GuildMembersResponse { guildGukey = request.guildGukey };
+				lock (Guild.All)
+					foreach (var m in Guild.All.FirstOrDefault(g => g.Id == request.guildGukey)?.Grades ?? new Dictionary<string, uint>())
+						response.members.push(new RxGuild_Member { player = m.Key, grade = m.Value });
+				session.Send(response, "guild=" + request.guildGukey + " members=" + string.Join(",", response.members.Select(m => m.player + ":" + m.grade)));
 				return "guildGukey=" + request.guildGukey;
 			});
 			// A request to join: the guild's officers stand in for themselves and let a player in no guild in at once while

@@ -10,7 +10,8 @@ namespace Elrato.Tests.App
 		// (cdn/ui/json/web/guildpanel_3d.json), its create button the create dialog; a name of two letters leaves the
 		// create button disabled (its tooltip tells why) and sends nothing; a valid name, the second emblem and the
 		// create button send RxGuild_Create, and the game server makes the hero the owner (grade 2) of the new guild;
-		// the first guild joined goes to the ad trackers (RxAdTracking's joinedguild event, Adjust token 4zziw7).
+		// the first guild joined goes to the ad trackers (RxAdTracking's joinedguild event, Adjust token 4zziw7); the owner's
+		// change-emblem button opens the emblem dialog, whose first emblem becomes the guild's (RxGuild_InfoUpdate).
 		[Fact]
 		public void CreateGuild_MakesTheHeroItsLeader()
 		{
@@ -49,6 +50,78 @@ namespace Elrato.Tests.App
 				Assert.Single(run.Lines("<- 40862"));
 				Assert.Contains("gold=500", run.Lines("-> 19469")[^1]);
 				run.WaitForAny("I/Adjust: trackEvent 4zziw7");
+				Thread.Sleep(3000);
+				run.Input("tap 277 1098"); // the owner's change-emblem button: ShowGuildEmblemDialog
+				Thread.Sleep(3000);
+				run.Input("tap 68 515"); // the first emblem
+				Thread.Sleep(1500);
+				run.Input("tap 177 873"); // submit
+				Assert.Contains("field=3 icon=1", run.WaitForAny("<- 5960"));
+				Assert.Contains("icon=1", run.Lines("-> 38497")[^1]);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// A contribution to the guild: with the server var guildContributionEnabled the guild panel has the contribute and
+		// skills tabs; the contribute tab lists the contributions the game server sends (RxGuild_ContributionListMessage) with
+		// the prices and rewards of their store offers; the free one's button (RxGuild_ContributionRequest) gives the guild its
+		// skill XP, 100, which is level_1's xpToNext in guildcontributionlevels.csv: the guild reaches skill level 2.
+		[Fact]
+		public void AFreeContribution_LevelsUpTheGuildsSkills()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				AccountTests.TapUntil(run, "tap 93 423", "guildpanel_3d.bjson");
+				Thread.Sleep(3000);
+				run.Input("tap 93 998");
+				Thread.Sleep(3000);
+				run.Input("tap 260 548");
+				run.WaitFor("GotFocus");
+				run.Input("text Elm Hawks");
+				run.WaitFor("Lost Focus");
+				run.Input("tap 177 873");
+				Thread.Sleep(1500);
+				run.Input("tap 177 873");
+				run.WaitForAny("isJoin=1");
+				Thread.Sleep(4000);
+				run.Input("tap 68 240"); // the contribute tab
+				run.WaitForAny("panelId=guildContribute");
+				Thread.Sleep(3000);
+				run.Input("tap 610 531"); // the free contribution's button
+				Assert.Contains("result=0 count=1 skillLevel=2 skillXp=0", run.WaitForAny("-> 38281"));
+				run.WaitForAny("<- 21497");
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// Finding and joining a guild: on a server that holds Bob's guild, a fresh hero's guild panel offers to create or
+		// find one (the game server puts the client on the panel's new flow); find, then the recommended guilds, lists
+		// the guilds that have room (RxGuild_Search, each guild's info asked for), and a row's join button asks to join
+		// (RxGuild_RequestInvite): the game server lets the hero in as a member (grade 0).
+		[Fact]
+		public void AHeroWithoutAGuild_FindsOneAndJoinsIt()
+		{
+			var owls = new Server.Game.Guild { Id = System.Guid.NewGuid().ToString("N"), Name = "Oak Owls", Motto = "", Motd = "", MaxMembers = 20 };
+			owls.Grades[FriendsTests.Bob] = 2; // the owner
+			lock (Server.Game.Guild.All)
+				Server.Game.Guild.All.Add(owls);
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				AccountTests.TapUntil(run, "tap 93 423", "guildpanel_3d.bjson");
+				Thread.Sleep(3000);
+				run.Input("tap 527 357"); // the preview's find button
+				Thread.Sleep(2000);
+				run.Input("tap 160 357"); // the find panel's recommended guilds
+				run.WaitForAny("-> 50647");
+				Thread.Sleep(3000);
+				run.Input("tap 610 331"); // the first row's join button
+				Assert.Contains(" joined", run.WaitForAny("<- 34590"));
+				Assert.Contains("grade=0", run.Lines("-> 38497")[^1]);
+				run.WaitForAny("isJoin=1");
 				Assert.Empty(run.Errors);
 			}
 		}
@@ -92,7 +165,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("joined=" + Bob);
 				Assert.Contains(Bob + ":0", run.Lines("-> 62791")[^1]);
 				Thread.Sleep(5000);
-				run.Input("tap 272 240"); // the members tab
+				run.Input("tap 418 240"); // the members tab
 				Thread.Sleep(4000);
 				run.Input("tap 360 480"); // Bob's row: its menu
 				Thread.Sleep(3000);
