@@ -66,11 +66,11 @@ namespace engine
 					RxVector4 dir = RxVector4.PoolAlloc();
 					dir.x = 0; dir.y = 0; dir.z = -1; dir.w = 0;
 
-					double rotX = PlayScript.DynamicRuntime.PSConverter.ToNumber((string)data["rotX"]);
-					double rotY = PlayScript.DynamicRuntime.PSConverter.ToNumber((string)data["rotY"]);
-					double rotZ = PlayScript.DynamicRuntime.PSConverter.ToNumber((string)data["rotZ"]);
+					double rotX = PlayScript.DynamicRuntime.PSConverter.ToNumber((object)data["rotX"]);
+					double rotY = PlayScript.DynamicRuntime.PSConverter.ToNumber((object)data["rotY"]);
+					double rotZ = PlayScript.DynamicRuntime.PSConverter.ToNumber((object)data["rotZ"]);
 					// A missing or falsy "diffuse" attribute falls back to white (0xffffff).
-					uint diffuse = PlayScript.DynamicRuntime.PSConverter.ToBoolean((string)data["diffuse"]) ? PlayScript.DynamicRuntime.PSConverter.ToUInt(data["diffuse"]) : 0xffffff;
+					uint diffuse = PlayScript.DynamicRuntime.PSConverter.ToBoolean((object)data["diffuse"]) ? PlayScript.DynamicRuntime.PSConverter.ToUInt(data["diffuse"]) : 0xffffff;
 					uint ambient = PlayScript.DynamicRuntime.PSConverter.ToUInt(data["ambient"]);
 
 					var mtx = RxMatrix4x4.PoolAlloc();

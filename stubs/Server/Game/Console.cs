@@ -23,7 +23,7 @@ namespace Server.Game
 		/// <summary>The knight's promotions, as the console sets them (its level is the hero's, Combat.cs's HeroLevel).</summary>
 		public uint Promotions;
 		/// <summary>The wings' levels: milestone, power (stat) and appearance (skin).</summary>
-		public int WingMilestoneLevel, WingPowerLevel, WingAppearanceLevel;
+		public int WingMilestoneLevel = 1, WingPowerLevel, WingAppearanceLevel = 1;
 		public bool Invincible, InfiniteMana;
 		/// <summary>Set by "resetcharacter": the next login starts a fresh player.</summary>
 		public bool ResetAtLogin;
@@ -182,8 +182,8 @@ namespace Server.Game
 			Player.WingMilestoneLevel = milestone;
 			Player.WingPowerLevel = power;
 			Player.WingAppearanceLevel = appearance;
-			Send(new RxSimulation_PlayerWingsStateMessage { wingMilestoneLevel = milestone, statLevel = power, skinLevel = appearance },
-				"wingMilestoneLevel=" + milestone + " statLevel=" + power + " skinLevel=" + appearance);
+			Send(new RxSimulation_PlayerWingsStateMessage { wingMilestoneLevel = milestone, statLevel = power, skinLevel = appearance, statContributed = Player.WingStatContributed, skinContributed = Player.WingSkinContributed },
+				"wingMilestoneLevel=" + milestone + " statLevel=" + power + " skinLevel=" + appearance + " statContributed=" + Player.WingStatContributed + " skinContributed=" + Player.WingSkinContributed);
 		}
 	}
 }

@@ -37,7 +37,7 @@ namespace Server.Game
 		/// <summary>The levels of the pets' skills, by battlepetsskills.csv id.</summary>
 		public readonly Dictionary<string, int> PetSkills = Tables.Rows("battlepetsskills.csv").ToDictionary(row => row["id"], row => 1);
 		/// <summary>The player's token currencies (RxSimulation_TokenCurrencyUpdateMessage), by name.</summary>
-		public readonly Dictionary<string, int> Tokens = new Dictionary<string, int> { { "battlepet_skill_upgrade_resource", 10 } };
+		public readonly Dictionary<string, int> Tokens = new Dictionary<string, int> { { "battlepet_skill_upgrade_resource", 10 }, { "pvpWingStatToken", 30 }, { "pvpWingSkinToken", 30 } };
 		/// <summary>The player's pet raid defenders, by slot: the pet group.</summary>
 		public readonly Dictionary<int, string> Defenders = new Dictionary<int, string>();
 		/// <summary>The player's pet raid match, once one was found.</summary>
@@ -64,8 +64,8 @@ namespace Server.Game
 		{
 			HeroEntered += session =>
 			{
-				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1, sameShapeFusionBonus = SameShapeFusionBonus, arenaMatchReadyTimer = ArenaMatchReadySeconds, autoplayFeatureEnabled = 1 },
-					"battlePetsEnabled=1 enableAchievements=1 apprenticeXPToLevel=" + ApprenticeXPToLevel + " serverStatusMessage=" + StatusMessageJson() + " itemFusionEnabledMobile=1 sameShapeFusionBonus=" + SameShapeFusionBonus + " autoplayFeatureEnabled=1");
+				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1, sameShapeFusionBonus = SameShapeFusionBonus, arenaMatchReadyTimer = ArenaMatchReadySeconds, autoplayFeatureEnabled = 1, wingsFeatureEnabled = 1, wingStatContributionLevelCost = WingStatLevelCost },
+					"battlePetsEnabled=1 enableAchievements=1 apprenticeXPToLevel=" + ApprenticeXPToLevel + " serverStatusMessage=" + StatusMessageJson() + " itemFusionEnabledMobile=1 sameShapeFusionBonus=" + SameShapeFusionBonus + " autoplayFeatureEnabled=1 wingsFeatureEnabled=1");
 				session.SendTokens();
 				session.SendPets();
 				session.SendRaidingState();

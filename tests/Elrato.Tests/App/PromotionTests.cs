@@ -86,5 +86,44 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// The battle wings from the PvP panel (console "dialog pvp_main", its wings button): the wings panel
+		// (web/wings_panel_3d.json) puts 10 of the player's 30 evolution tokens into the wings' power (a stat level: the
+		// server variable wingStatContributionLevelCost) and twice 10 appearance tokens into their look (wingskins.csv: 20
+		// to appearance 2); the first wing of wings.csv is unlocked (its free _special_wing offer) and equipped.
+		[Fact]
+		public void BattleWings_LevelledAndAWingEquipped()
+		{
+			string gukey;
+			using (var run = HostRun.ToTheConsole(out gukey))
+			{
+				run.Input("text dialog pvp_main");
+				run.WaitForAny("panelId=pvp ", 30);
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 360 542", "wings_panel_3d.bjson"); // the PvP panel's wings button
+				run.WaitForAny("panelId=battlewings", 30);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 593 758"); // the evolution tokens' add button
+				run.WaitForAny("tokenType=pvpWingStatToken tokenAmount=10 milestone=1 statLevel=1 skinLevel=1", 30);
+				run.WaitForAny("statContributed=10 skinContributed=0");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 593 1042"); // the appearance tokens' add button
+				run.WaitForAny("tokenType=pvpWingSkinToken tokenAmount=10 milestone=1 statLevel=1 skinLevel=1", 30);
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 593 1042");
+				run.WaitForAny("tokenType=pvpWingSkinToken tokenAmount=10 milestone=1 statLevel=1 skinLevel=2", 30);
+				Assert.Single(run.Lines("tokens=battlepet_skill_upgrade_resource 10,pvpWingStatToken 20,pvpWingSkinToken 10"));
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 625"); // the selected wing's buy button (free)
+				run.WaitForAny("operation=0 wingId=wing_feather unlocked", 30);
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 625"); // its equip button
+				run.WaitForAny("operation=1 wingId=wing_feather equipped", 30);
+				run.WaitForAny("unlocked=wing_feather equipped=wing_feather");
+				run.WaitForAny("items/wing_feather/wing_feather.rum"); // the wing's model, on the hero
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }

@@ -93,22 +93,22 @@ namespace game.ui3d.wings
                 var camera = new RxXMLNode("camera");
                 // The preview camera sits 110 units up and 450 units back, with a 45 degree field
                 // of view.
-                var cameraSettings = new { posX = 0, posY = 110, posZ = 450, rotX = 0.0, rotY = 0.0, rotZ = 0.0, fov = 45.0, near = 10.0, far = 10000.0 };
+                var cameraSettings = _root.Object_fn.Object(new string[] { "posX", "posY", "posZ", "rotX", "rotY", "rotZ", "fov", "near", "far" }, new object[] { 0, 110, 450, 0.0, 0.0, 0.0, 45.0, 10.0, 10000.0 });
                 camera.SetAttributes(cameraSettings);
 
                 var viewport = new RxXMLNode("viewport");
                 // v1 = .77 maps only the top 77% of the background image onto the viewport.
-                var viewportSettings = new { color = "0x000000", backgroundUrl = "forge/oven_heat_01.png", u0 = 0, u1 = 1, v0 = 0, v1 = .77 };
+                var viewportSettings = _root.Object_fn.Object(new string[] { "color", "backgroundUrl", "u0", "u1", "v0", "v1" }, new object[] { "0x000000", "forge/oven_heat_01.png", 0, 1, 0, .77 });
                 viewport.SetAttributes(viewportSettings);
 
                 var light = new RxXMLNode("light");
-                var lightSettings = new { rotX = -20.0, rotY = 30.0, rotZ = 0.0, diffuse = "0xffffff", ambient = "0x808080" };
+                var lightSettings = _root.Object_fn.Object(new string[] { "rotX", "rotY", "rotZ", "diffuse", "ambient" }, new object[] { -20.0, 30.0, 0.0, "0xffffff", "0x808080" });
                 light.SetAttributes(lightSettings);
 
                 var modelRotation = new RxXMLNode("modelRotation");
                 // Turns the model 180 degrees so the hero's back, where wings sit, faces the
                 // camera.
-                var modelRotationSettings = new { rotX = 0, rotY = 180, rotZ = 0 };
+                var modelRotationSettings = _root.Object_fn.Object(new string[] { "rotX", "rotY", "rotZ" }, new object[] { 0, 180, 0 });
                 modelRotation.SetAttributes(modelRotationSettings);
 
                 RxXMLNode viewportDef = new RxXMLNode(null);

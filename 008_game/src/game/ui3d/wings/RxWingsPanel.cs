@@ -421,7 +421,7 @@ namespace game.ui3d.wings
 			// Evolution stars.
 			if (m_wingStatLevelLabel != null)
 			{
-				m_wingStatLevelLabel.SetLocaleId("wing_stat_level_label", new Array(RxWingManager.instance.GetMilestoneLevel()));
+				m_wingStatLevelLabel.SetLocaleId("wing_stat_level_label", new Array(new object[]{RxWingManager.instance.GetMilestoneLevel()}));
 			}
 			
 			if (m_wingStatProgressBar != null)
@@ -484,7 +484,7 @@ namespace game.ui3d.wings
 			
 			if (m_wingSkinLevelLabel != null)
 			{
-				m_wingSkinLevelLabel.SetLocaleId("wing_skin_level_label", new Array(RxWingManager.instance.GetSkinLevel()));
+				m_wingSkinLevelLabel.SetLocaleId("wing_skin_level_label", new Array(new object[]{RxWingManager.instance.GetSkinLevel()}));
 			}
 			
 			if (m_wingSkinProgressBar != null)
