@@ -114,13 +114,14 @@ namespace Elrato.Tests.App
 				run.WaitForAny("tokenType=pvpWingSkinToken tokenAmount=10 milestone=1 statLevel=1 skinLevel=2", 30);
 				Assert.Single(run.Lines("tokens=battlepet_skill_upgrade_resource 10,pvpWingStatToken 20,pvpWingSkinToken 10"));
 				System.Threading.Thread.Sleep(2000);
-				run.Input("tap 360 625"); // the selected wing's buy button (free)
+				run.Input("tap 360 458"); // the selected wing's buy button (free)
 				run.WaitForAny("operation=0 wingId=wing_feather unlocked", 30);
 				System.Threading.Thread.Sleep(2000);
-				run.Input("tap 360 625"); // its equip button
+				run.Input("tap 360 458"); // its equip button
 				run.WaitForAny("operation=1 wingId=wing_feather equipped", 30);
 				run.WaitForAny("unlocked=wing_feather equipped=wing_feather");
 				run.WaitForAny("items/wing_feather/wing_feather.rum"); // the wing's model, on the hero
+				run.Input("tap 633 42"); // the panel's close: back to the PvP panel, the hero in the town wearing the wings
 				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}
