@@ -202,6 +202,8 @@ namespace Server.Game
 				SendLevelScore();
 				Send(new RxQuest_LevelComplete { status = RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
 					"map=" + Player.Map + " complete (its last monster dead)");
+				Player.CompletedMaps.Add(Player.Map);
+				SendMapsUnlocked();
 			}
 		}
 

@@ -1,12 +1,20 @@
 // Stands in for the game server: the maps. Which maps the player has unlocked (every row of levels.csv), where Play
 // and the map panel send the hero (RxProgression_SetMapName: "default" is the town; the client is sent to this same
 // server again, RxProgression_NextServer "default", and there selects the map), and the map each selection answers.
+// A map whose level the hero has completed (Combat.cs: its last monster dead) is sent completed from then on.
+using System.Collections.Generic;
 using System.Net;
 using game.messages.progression;
 using game.messages.simulation;
 
 namespace Server.Game
 {
+	public sealed partial class Player
+	{
+		/// <summary>The maps whose level the hero has completed (RxQuest_LevelComplete).</summary>
+		public readonly HashSet<string> CompletedMaps = new HashSet<string>();
+	}
+
 	internal sealed partial class GameSession
 	{
 		/// <summary>The map the "default" map name stands for: the town.</summary>
@@ -47,14 +55,15 @@ namespace Server.Game
 			return Player.Map;
 		}
 
-		/// <summary>Every map of levels.csv, unlocked (the client's csv rows count from 1: row 0 is the header).</summary>
+		/// <summary>Every map of levels.csv, unlocked, and completed once its level is (the client's csv rows count from 1: row 0 is the header).</summary>
 		private void SendMapsUnlocked()
 		{
 			var message = new RxProgression_MapsUnlockedMessage();
 			var levels = Tables.Rows("levels.csv");
 			for (int row = 1; row <= levels.Count; row++)
-				message.mapState.push(new RxProgression_MapState { csvRow = (uint)row, flags = RxProgression_MapState.STATE_UNLOCKED });
-			Send(message, levels.Count + " maps unlocked");
+				message.mapState.push(new RxProgression_MapState { csvRow = (uint)row, flags = RxProgression_MapState.STATE_UNLOCKED
+					| (Player.CompletedMaps.Contains(levels[row - 1]["identifier"]) ? RxProgression_MapState.STATE_COMPLETED : 0) });
+			Send(message, levels.Count + " maps unlocked" + (Player.CompletedMaps.Count > 0 ? ", completed " + string.Join(",", Player.CompletedMaps) : ""));
 		}
 	}
 }

@@ -144,5 +144,52 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// The bounty board's play button stays off until the first dungeon is completed (RxUI.CanUIChangeMap: the map state
+		// the stand-in sends completed once its level is). After it, from the console's bounty panel: the ruins bounty,
+		// whose map the server has not, is refused (MISSION_UNAVAILABLE: the client's alert, and the error line it logs on
+		// every failed result); the grunt bounty is played: the server answers SUCCESS and the client travels to its map.
+		[Fact]
+		public void TheBountyPanel_AfterTheFirstDungeon_PlaysABounty_AndShowsAnUnavailableOnesError()
+		{
+			string gukey;
+			using (var run = HostRun.ToTheConsole(out gukey))
+			{
+				run.Input("tap 270 863"); // the console closes
+				run.ToTheDungeon();
+				run.WaitForAny("actionBar=knightSlam*01");
+				System.Threading.Thread.Sleep(6000); // the slot lays out its skill (no log line tells)
+				run.Input("tap 610 1230"); // the action bar's skill: the grunt dies at its first strike
+				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				run.WaitForAny("server: [game] -> 59005 message (16 bytes) 5 maps unlocked, completed b01m001");
+				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
+				run.WaitFor("GameState = rendering", 90);
+				int focused = run.Lines("GotFocus").Count;
+				for (int i = 0; i < 10 && run.Lines("GotFocus").Count == focused; i++)
+				{
+					run.Input("tap 270 863"); // the console, until its input has the focus
+					System.Threading.Thread.Sleep(3000);
+				}
+				run.Input("text dialog bounty");
+				run.WaitFor("panelId=bounty", 30);
+				run.WaitForAny("\"mapping\":\"uiBountySelect\"", 30);
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 83 389"); // the list's second bounty, Ruins Raid
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 383 950"); // play
+				run.WaitFor("server: [game] -> 43136 message (19 bytes) missionId=bounty_ruins slot=5 result=4", 20);
+				run.WaitForAny("[ERROR] Received mission error result {\"result\":4,\"operation\":4,\"missionId\":\"bounty_ruins\"}", 10);
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 969"); // the alert's OK
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 83 267"); // the first bounty, Grunt Hunt
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 383 950");
+				run.WaitFor("server: [game] -> 43136 message (19 bytes) missionId=bounty_grunt slot=4 result=0", 20);
+				run.WaitFor("loading map: b01m001", 30);
+				run.WaitFor("GameState = rendering", 90);
+				Assert.Equal(new[] { "D/elrato: [ERROR] Received mission error result {\"result\":4,\"operation\":4,\"missionId\":\"bounty_ruins\"}" }, run.Errors);
+			}
+		}
 	}
 }
