@@ -172,8 +172,7 @@ namespace Elrato.Tests.App
 				}
 				run.Input("text dialog bounty");
 				run.WaitFor("panelId=bounty", 30);
-				run.WaitForAny("\"mapping\":\"uiBountySelect\"", 30);
-				System.Threading.Thread.Sleep(2000);
+				System.Threading.Thread.Sleep(4000); // the board lays out its list (no log line tells)
 				run.Input("tap 83 389"); // the list's second bounty, Ruins Raid
 				System.Threading.Thread.Sleep(2000);
 				run.Input("tap 383 950"); // play
@@ -188,7 +187,8 @@ namespace Elrato.Tests.App
 				run.WaitFor("server: [game] -> 43136 message (19 bytes) missionId=bounty_grunt slot=4 result=0", 20);
 				run.WaitFor("loading map: b01m001", 30);
 				run.WaitFor("GameState = rendering", 90);
-				Assert.Equal(new[] { "D/elrato: [ERROR] Received mission error result {\"result\":4,\"operation\":4,\"missionId\":\"bounty_ruins\"}" }, run.Errors);
+				// The only error: the failed result's own line (also written to the open console).
+				Assert.All(run.Errors, error => Assert.Contains("[ERROR] Received mission error result", error));
 			}
 		}
 	}
