@@ -133,6 +133,23 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// A currency gained in the town shows its combat text over the hero with the currency's name (item.csv dispName):
+		// gold, then platinum, whose text had a null name (on entering the town after a fight, its whole balance shows as a gain).
+		[Fact]
+		public void ACurrencyGainedInTheTown_ShowsItsCombatTextWithItsName()
+		{
+			using (var run = HostRun.ToTheConsole(out _))
+			{
+				run.Input("text store grantmoney gold 10");
+				run.WaitForAny("currency=0 amount=10", 20);
+				System.Threading.Thread.Sleep(3000); // the combat text's style loads (no log line tells)
+				run.Input("text store grantmoney platinum 10");
+				run.WaitForAny("currency=1 amount=10", 20);
+				System.Threading.Thread.Sleep(3000); // the combat text shows (no log line tells)
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		/// <summary>Taps until one more line holds text (the way taken a second time).</summary>
 		static void TapUntilMore(HostRun run, string tap, string line)
 		{
