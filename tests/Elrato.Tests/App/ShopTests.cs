@@ -52,5 +52,23 @@ namespace Elrato.Tests.App
 				Assert.All(run.Errors, error => Assert.Contains("strikethrough0", error));
 			}
 		}
+
+		// The HUD's top strip, laid from the right as RxHud.LayoutCurrencyDisplays packs it (the settings bar, the buy-gems
+		// button, gems, gold): with the chat window that opens over its left closed (back), the buy-gems button opens the
+		// paywall, whose Google Play catalog billing answers unpaid: no gem pack is listed.
+		[Fact]
+		public void BuyGemsButton_OpensThePaywall_WithNoGemPack()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				run.WaitForAny("RxTextInputProxy", 60); // the chat window is up
+				run.Input("back");
+				AccountTests.TapUntil(run, "tap 460 58", "Paywall opened");
+				run.WaitForAny("GetSkuDetails no details list", 10);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
