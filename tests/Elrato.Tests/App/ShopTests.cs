@@ -31,7 +31,6 @@ namespace Elrato.Tests.App
 		// An item offer from the HUD: the offers toaster (slot 0, hud_toasters.csv item_offer) shows the timed dialog that
 		// showpaneltimes.csv's item_offer row names, the _itemoffer aisle's 10 potions for 300 gold (500 before); a tap on
 		// it opens the item offer dialog (the server records the panel as shown), and its buy button sends the purchase.
-		// The placeholder font leaves the original price's strikethrough a negative width, the one error on the path.
 		[Fact]
 		public void ItemOfferFromTheHudToaster_BuysTheOffer()
 		{
@@ -49,7 +48,7 @@ namespace Elrato.Tests.App
 				run.WaitFor("offerId=itemoffer_potion_10 response=RESPONSE_SUCCESS");
 				run.WaitForAny("item=potion quantity=10");
 				run.WaitForAny("gold=700 platinum=50");
-				Assert.All(run.Errors, error => Assert.Contains("strikethrough0", error));
+				Assert.Empty(run.Errors);
 			}
 		}
 
