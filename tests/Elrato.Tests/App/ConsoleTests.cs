@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 
 namespace Elrato.Tests.App
@@ -85,6 +87,38 @@ namespace Elrato.Tests.App
 				run.WaitFor("isJoin=1", 10);
 				Assert.Equal(name, Server.Game.Player.Get(gukey).Guild.Name);
 				Assert.Empty(run.Errors);
+			}
+		}
+
+		// With clientvars.xml's flashSaleTester and tester_bundle_ids="starter" (in a copy of the cdn), the HUD makes a debug
+		// button for the bundle on sale 120 above the debug pod (392,648 of the stage); its tap builds the cash bundle offer
+		// dialog, which asks billing for the bundle's product: unpaid, no offer comes and the dialog is not shown.
+		[Fact]
+		public void CashBundleDebugButton_AsksBillingForTheBundle()
+		{
+			string assets = Path.Combine(AppContext.BaseDirectory, "assets", "cdn");
+			string cdn = Path.Combine(Path.GetTempPath(), "elrato-cdn-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
+				{
+					string copy = Path.Combine(cdn, Path.GetRelativePath(assets, file));
+					Directory.CreateDirectory(Path.GetDirectoryName(copy));
+					File.Copy(file, copy);
+				}
+				string vars = Path.Combine(cdn, "clientvars.xml");
+				File.WriteAllText(vars, File.ReadAllText(vars).Replace("</clientvars>", "<var flashSaleTester=\"true\"/><var tester_bundle_ids=\"starter\"/></clientvars>"));
+				using (var run = HostRun.ToWelcomeScreen(cdn: cdn))
+				{
+					run.Input("tap 420 980");
+					run.WaitFor("firstLoad=true", 90);
+					AccountTests.TapUntil(run, "tap 660 1090", "Paywall LoadCashBundle returned invalid list of offers");
+					Assert.Empty(run.Errors);
+				}
+			}
+			finally
+			{
+				Directory.Delete(cdn, true);
 			}
 		}
 	}
