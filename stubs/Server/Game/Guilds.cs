@@ -1,6 +1,6 @@
 // Stands in for the game server's guilds (game.messages.guild): the guilds of the run, in memory. A guild is created
 // at the price guildconfig.xml names (the file the client reads), with its creator as owner; the guild's info and
-// member list are sent to its members as they change (create, leave, member actions).
+// member list are sent to its members as they change (create, leave, member actions, info updates) and when asked.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -102,6 +102,12 @@ namespace Server.Game
 			On<RxGuild_Action>((session, request) =>
 			{
 				Guild guild = session.Player.Guild;
+				// Info and members: what the stand-in holds of the player's guild. Invites: the stand-in's invites are
+				// accepted as they are made, so the full list (type 0) holds none.
+				if (request.action == RxGuild_ActionType.INFO || request.action == RxGuild_ActionType.MEMBER_REQUEST)
+					session.SendGuildInfo();
+				else if (request.action == RxGuild_ClientAction.INVITES)
+					session.Send(new RxGuild_InviteInfoResponse { type = 0 }, "invites=none");
 				if (request.action != RxGuild_ActionType.LEAVE || guild == null)
 					return "action=" + request.action;
 				lock (Guild.All)
@@ -116,6 +122,26 @@ namespace Server.Game
 				session.SendGuildInfo();
 				session.Send(new RxGuild_MembershipChange { isJoin = 0 }, "isJoin=0");
 				return "leave guild=" + guild.Id;
+			});
+
+			// A change of the guild's motto, message of the day, icon (its list index) or invite permissions (its
+			// name), sent back as the guild's info.
+			On<RxGuild_InfoUpdate>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				string text = "field=" + request.field + " value=\"" + request.value + "\"";
+				if (guild == null)
+					return text + " refused";
+				lock (Guild.All)
+					switch (request.field)
+					{
+						case RxGuild_Info.MOTTO: guild.Motto = request.value; break;
+						case RxGuild_Info.MOTD: guild.Motd = request.value; break;
+						case RxGuild_Info.ICON: guild.Icon = uint.Parse(request.value); break;
+						case RxGuild_Info.INVITE_PERMISSIONS: guild.InvitePermissions = (uint)RxGuild_InvitePermissions.valueOf(request.value); break;
+					}
+				session.SendGuildInfo();
+				return text;
 			});
 
 			// Recommendations: the guilds of the run the player is not in that have room and take requests.

@@ -72,7 +72,8 @@ namespace Elrato.Tests.App
 		}
 
 		// "sharelog" hands the console's text to the system as a mailto link; "iap buy" asks billing, which answers unpaid;
-		// "guild create" with its five words sends the guild's creation, which the server makes.
+		// "guild create" with its five words sends the guild's creation, which the server makes; "guild update" changes its
+		// motto, and "guild info" prints the guild the server sends back.
 		[Fact]
 		public void ShareLogIapBuyGuildCreate_TypedInTheConsole_RunAsTheirHandlers()
 		{
@@ -86,6 +87,11 @@ namespace Elrato.Tests.App
 				run.Input("text guild create " + name + " hello brave 2 PUBLIC");
 				run.WaitFor("isJoin=1", 10);
 				Assert.Equal(name, Server.Game.Player.Get(gukey).Guild.Name);
+				run.WaitForAny("Attempt to join chat room: guild", 10); // the client has the guild
+				run.Input("text guild update motto bold");
+				run.WaitFor("field=1 value=\"bold\"", 10);
+				run.Input("text guild info");
+				run.WaitFor("motto: 'bold'", 10);
 				Assert.Empty(run.Errors);
 			}
 		}
