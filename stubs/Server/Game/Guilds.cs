@@ -1,7 +1,7 @@
 // Stands in for the game server's guilds (game.messages.guild): the guilds of the run, in memory. A guild is created
 // at the price guildconfig.xml names (the file the client reads), with its creator as owner; the guild's info and
-// member list are sent to its members as they change (create, leave, member actions, contributions, the emblem), and to each
-// player as the hero enters a map.
+// member list are sent to its members as they change (create, leave, member actions, contributions, info updates such as
+// the emblem) and when asked, and to each player as the hero enters a map.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -129,6 +129,12 @@ namespace Server.Game
 			On<RxGuild_Action>((session, request) =>
 			{
 				Guild guild = session.Player.Guild;
+				// Info and members: what the stand-in holds of the player's guild. Invites: the stand-in's invites are
+				// accepted as they are made, so the full list (type 0) holds none.
+				if (request.action == RxGuild_ActionType.INFO || request.action == RxGuild_ActionType.MEMBER_REQUEST)
+					session.SendGuildInfo();
+				else if (request.action == RxGuild_ClientAction.INVITES)
+					session.Send(new RxGuild_InviteInfoResponse { type = 0 }, "invites=none");
 				if (request.action != RxGuild_ActionType.LEAVE || guild == null)
 					return "action=" + request.action;
 				lock (Guild.All)
@@ -183,16 +189,24 @@ namespace Server.Game
 				return "offerId=" + request.offerId;
 			});
 
-			// The owner's change of the guild's emblem (its index in guildicons.csv, as text).
+			// A change of the guild's motto, message of the day, icon (its list index) or invite permissions (its
+			// name), sent back as the guild's info.
 			On<RxGuild_InfoUpdate>((session, request) =>
 			{
 				Guild guild = session.Player.Guild;
-				uint icon;
-				if (request.field != RxGuild_Info.ICON || guild == null || guild.Grades[session.Player.Gukey] != RxGuild_Grade.OWNER || !uint.TryParse(request.value, out icon))
-					return "field=" + request.field + " value=" + request.value + " refused";
-				guild.Icon = icon;
+				string text = "field=" + request.field + " value=\"" + request.value + "\"";
+				if (guild == null)
+					return text + " refused";
+				lock (Guild.All)
+					switch (request.field)
+					{
+						case RxGuild_Info.MOTTO: guild.Motto = request.value; break;
+						case RxGuild_Info.MOTD: guild.Motd = request.value; break;
+						case RxGuild_Info.ICON: guild.Icon = uint.Parse(request.value); break;
+						case RxGuild_Info.INVITE_PERMISSIONS: guild.InvitePermissions = (uint)RxGuild_InvitePermissions.valueOf(request.value); break;
+					}
 				session.SendGuildInfo();
-				return "field=" + request.field + " icon=" + icon;
+				return text;
 			});
 
 			// Recommendations: the guilds of the run the player is not in that have room and take requests.

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 
 namespace Elrato.Tests.App
@@ -70,7 +72,8 @@ namespace Elrato.Tests.App
 		}
 
 		// "sharelog" hands the console's text to the system as a mailto link; "iap buy" asks billing, which answers unpaid;
-		// "guild create" with its five words sends the guild's creation, which the server makes.
+		// "guild create" with its five words sends the guild's creation, which the server makes; "guild update" changes its
+		// motto, and "guild info" prints the guild the server sends back.
 		[Fact]
 		public void ShareLogIapBuyGuildCreate_TypedInTheConsole_RunAsTheirHandlers()
 		{
@@ -84,7 +87,44 @@ namespace Elrato.Tests.App
 				run.Input("text guild create " + name + " hello brave 2 PUBLIC");
 				run.WaitFor("isJoin=1", 10);
 				Assert.Equal(name, Server.Game.Player.Get(gukey).Guild.Name);
+				run.WaitForAny("Attempt to join chat room: guild", 10); // the client has the guild
+				run.Input("text guild update motto bold");
+				run.WaitFor("field=1 value=\"bold\"", 10);
+				run.Input("text guild info");
+				run.WaitFor("motto: 'bold'", 10);
 				Assert.Empty(run.Errors);
+			}
+		}
+
+		// With clientvars.xml's flashSaleTester and tester_bundle_ids="starter" (in a copy of the cdn), the HUD makes a debug
+		// button for the bundle on sale 120 above the debug pod (392,648 of the stage); its tap builds the cash bundle offer
+		// dialog, which asks billing for the bundle's product: unpaid, no offer comes and the dialog is not shown.
+		[Fact]
+		public void CashBundleDebugButton_AsksBillingForTheBundle()
+		{
+			string assets = Path.Combine(AppContext.BaseDirectory, "assets", "cdn");
+			string cdn = Path.Combine(Path.GetTempPath(), "elrato-cdn-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
+				{
+					string copy = Path.Combine(cdn, Path.GetRelativePath(assets, file));
+					Directory.CreateDirectory(Path.GetDirectoryName(copy));
+					File.Copy(file, copy);
+				}
+				string vars = Path.Combine(cdn, "clientvars.xml");
+				File.WriteAllText(vars, File.ReadAllText(vars).Replace("</clientvars>", "<var flashSaleTester=\"true\"/><var tester_bundle_ids=\"starter\"/></clientvars>"));
+				using (var run = HostRun.ToWelcomeScreen(cdn: cdn))
+				{
+					run.Input("tap 420 980");
+					run.WaitFor("firstLoad=true", 90);
+					AccountTests.TapUntil(run, "tap 660 1090", "Paywall LoadCashBundle returned invalid list of offers");
+					Assert.Empty(run.Errors);
+				}
+			}
+			finally
+			{
+				Directory.Delete(cdn, true);
 			}
 		}
 	}

@@ -56,7 +56,7 @@ namespace Elrato.Tests.App
 				run.Input("tap 68 515"); // the first emblem
 				Thread.Sleep(1500);
 				run.Input("tap 177 873"); // submit
-				Assert.Contains("field=3 icon=1", run.WaitForAny("<- 5960"));
+				Assert.Contains("field=3 value=\"1\"", run.WaitForAny("<- 5960"));
 				Assert.Contains("icon=1", run.Lines("-> 38497")[^1]);
 				Assert.Empty(run.Errors);
 			}

@@ -31,7 +31,6 @@ namespace Elrato.Tests.App
 		// An item offer from the HUD: the offers toaster (slot 0, hud_toasters.csv item_offer) shows the timed dialog that
 		// showpaneltimes.csv's item_offer row names, the _itemoffer aisle's 10 potions for 300 gold (500 before); a tap on
 		// it opens the item offer dialog (the server records the panel as shown), and its buy button sends the purchase.
-		// The placeholder font leaves the original price's strikethrough a negative width, the one error on the path.
 		[Fact]
 		public void ItemOfferFromTheHudToaster_BuysTheOffer()
 		{
@@ -49,7 +48,25 @@ namespace Elrato.Tests.App
 				run.WaitFor("offerId=itemoffer_potion_10 response=RESPONSE_SUCCESS");
 				run.WaitForAny("item=potion quantity=10");
 				run.WaitForAny("gold=700 platinum=50");
-				Assert.All(run.Errors, error => Assert.Contains("strikethrough0", error));
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The HUD's top strip, laid from the right as RxHud.LayoutCurrencyDisplays packs it (the settings bar, the buy-gems
+		// button, gems, gold): with the chat window that opens over its left closed (back), the buy-gems button opens the
+		// paywall, whose Google Play catalog billing answers unpaid: no gem pack is listed.
+		[Fact]
+		public void BuyGemsButton_OpensThePaywall_WithNoGemPack()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				run.WaitForAny("RxTextInputProxy", 60); // the chat window is up
+				run.Input("back");
+				AccountTests.TapUntil(run, "tap 460 58", "Paywall opened");
+				run.WaitForAny("GetSkuDetails no details list", 10);
+				Assert.Empty(run.Errors);
 			}
 		}
 	}
