@@ -197,13 +197,21 @@ namespace Elrato.Tests.App
 		private static HostRun ToTheForgeSlot(string quality)
 		{
 			var run = ToTheForge();
-			run.Input("tap 200 1017"); // the forge view's Forge mode
-			System.Threading.Thread.Sleep(1000);
-			run.Input(quality);
-			run.WaitFor("Host: input " + quality);
-			System.Threading.Thread.Sleep(3000); // the bag filtered by the recipe's input
-			run.Input("tap 92 408"); // the sword, into the forge slot
-			System.Threading.Thread.Sleep(1000);
+			try
+			{
+				run.Input("tap 200 1017"); // the forge view's Forge mode
+				System.Threading.Thread.Sleep(1000);
+				run.Input(quality);
+				run.WaitFor("Host: input " + quality);
+				System.Threading.Thread.Sleep(3000); // the bag filtered by the recipe's input
+				run.Input("tap 92 408"); // the sword, into the forge slot
+				System.Threading.Thread.Sleep(1000);
+			}
+			catch
+			{
+				run.Dispose();
+				throw;
+			}
 			return run;
 		}
 	}

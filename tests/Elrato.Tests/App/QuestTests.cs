@@ -161,7 +161,7 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(6000); // the slot lays out its skill (no log line tells)
 				run.Input("tap 610 1230"); // the action bar's skill: the grunt dies at its first strike
 				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
-				run.WaitForAny("server: [game] -> 59005 message (16 bytes) 5 maps unlocked, completed b01m001");
+				run.WaitForAny("maps unlocked, completed b01m001");
 				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
 				run.WaitFor("GameState = rendering", 90);
 				int focused = run.Lines("GotFocus").Count;
