@@ -124,25 +124,9 @@ namespace Server.Game
 					"actorId=" + PetHubActorId + " playSeq " + entrance["onInteractionSequence"] + " interactor=" + HeroActorId);
 				return "pet hub entrance";
 			});
-			// A defender set in a slot (the defense panel): an owned pet, or the empty slot's name to clear it.
-			On<RxPetRaiding_AssignDefenderMessage>((session, request) =>
-			{
-				if (request.petGroup == RxPetRaiding_Constants.EMPTY_SLOT_NAME || !session.Player.Pets.ContainsKey(request.petGroup))
-					session.Player.Defenders.Remove(request.slot);
-				else
-					session.Player.Defenders[request.slot] = request.petGroup;
-				session.SendRaidingState();
-				return "slot=" + request.slot + " petGroup=" + request.petGroup;
-			});
-			On<RxPetRaiding_AssignAttackerMessage>((session, request) =>
-			{
-				if (request.petGroup == RxPetRaiding_Constants.EMPTY_SLOT_NAME || !session.Player.Pets.ContainsKey(request.petGroup))
-					session.Player.Attackers.Remove(request.slot);
-				else
-					session.Player.Attackers[request.slot] = request.petGroup;
-				session.SendRaidingState();
-				return "slot=" + request.slot + " petGroup=" + request.petGroup;
-			});
+			// A pet set in a raid team's slot: the defenders (the defense panel) and the attackers (the raid panel).
+			On<RxPetRaiding_AssignDefenderMessage>((session, request) => session.AssignRaidPet(session.Player.Defenders, request.slot, request.petGroup));
+			On<RxPetRaiding_AssignAttackerMessage>((session, request) => session.AssignRaidPet(session.Player.Attackers, request.slot, request.petGroup));
 			// The raid paid (StartPetRaid) is accepted: under way from here until its end on the raid map.
 			On<RxPetRaiding_AcceptMatch>((session, request) =>
 			{
@@ -300,6 +284,17 @@ namespace Server.Game
 				state.defenders.push(new RxPetRaiding_PetAssignment { slot = defender.Key, petGroup = defender.Value });
 			Send(state, "raid teams, defenders=" + string.Join(",", Player.Defenders.Select(defender => defender.Key + ":" + defender.Value))
 				+ " attackers=" + string.Join(",", Player.Attackers.Select(attacker => attacker.Key + ":" + attacker.Value)));
+		}
+
+		/// <summary>A pet set in a raid team's slot (the defense or raid panel): an owned pet, or the empty slot's name to clear it.</summary>
+		private string AssignRaidPet(Dictionary<int, string> team, int slot, string petGroup)
+		{
+			if (petGroup == RxPetRaiding_Constants.EMPTY_SLOT_NAME || !Player.Pets.ContainsKey(petGroup))
+				team.Remove(slot);
+			else
+				team[slot] = petGroup;
+			SendRaidingState();
+			return "slot=" + slot + " petGroup=" + petGroup;
 		}
 
 		/// <summary>Whether the map is a pet raid's (levels.csv type petraid).</summary>
