@@ -628,8 +628,10 @@ namespace PlayScript
 			if (entry == null) return false;
 			if (entry.Property != null)
 			{
-				if (!entry.Property.CanRead) return false;
-				value = entry.Property.GetValue(entry.Property.GetMethod.IsStatic ? null : target);
+				// An override that only sets (RxBitmap's width) reads through the getter it inherits.
+				var getter = entry.Property.GetMethod ?? target.GetType().GetMethod("get_" + name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
+				if (getter == null) return false;
+				value = getter.Invoke(getter.IsStatic ? null : target, null);
 				return true;
 			}
 			if (entry.Field != null)

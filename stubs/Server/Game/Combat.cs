@@ -43,6 +43,8 @@ namespace Server.Game
 		/// <summary>The experience awarded on the player's map so far, and the best score of each level map (its mastery).</summary>
 		public int LevelScore;
 		public readonly Dictionary<string, uint> Mastery = new Dictionary<string, uint>();
+		/// <summary>The hero's statistics on the player's map (the score panel's tabs), by the client's statistic names.</summary>
+		public readonly Dictionary<string, double> LevelStats = new Dictionary<string, double>();
 	}
 
 	internal sealed partial class GameSession
@@ -124,6 +126,7 @@ namespace Server.Game
 			Player.Monsters.Clear();
 			Player.Loot.Clear();
 			Player.LevelScore = 0;
+			Player.LevelStats.Clear();
 			var level = Tables.Rows("levels.csv").Find(row => row["identifier"] == Player.Map);
 			if (level == null || level["type"] != "level" && level["type"] != "arena")
 				return;
@@ -164,6 +167,8 @@ namespace Server.Game
 			var ability = Tables.Rows("abilities.csv")[(int)abilityId - 1];
 			double damage = double.Parse(ability["damage"]);
 			health = System.Math.Max(0, health - damage);
+			AddLevelStat("damageDealt", damage);
+			Player.LevelStats["damageSingleHitMax"] = System.Math.Max(damage, Player.LevelStats.GetValueOrDefault("damageSingleHitMax"));
 			Send(new RxSimulation_QueueAttackMessage
 			{
 				attackingActorId = HeroActorId, targetActorId = actorId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
@@ -183,6 +188,7 @@ namespace Server.Game
 			}
 			Player.Monsters.Remove(actorId);
 			MonsterKilled?.Invoke(this, actorId);
+			AddLevelStat("killsEnemyNPC", 1);
 			int xp = MonsterXp;
 			Player.Experience += xp;
 			Player.LevelScore += xp;
@@ -207,6 +213,11 @@ namespace Server.Game
 			}
 		}
 
+		private void AddLevelStat(string name, double value)
+		{
+			Player.LevelStats[name] = Player.LevelStats.GetValueOrDefault(name) + value;
+		}
+
 		/// <summary>The hero's experience and level (the xpEvent, from which the client raises its level-up).</summary>
 		internal void SendHeroXp()
 		{
@@ -225,15 +236,32 @@ namespace Server.Game
 			if (level["type"] != "level")
 				return;
 			string map = level["groupIdentifier"];
-			uint mastery;
-			Player.Mastery.TryGetValue(map, out mastery);
-			Player.Mastery[map] = mastery = System.Math.Max(mastery, (uint)Player.LevelScore);
-			var results = new RxStatistics_LevelScoringResults();
+			uint mastery, before;
+			Player.Mastery.TryGetValue(map, out before);
+			Player.Mastery[map] = mastery = System.Math.Max(before, (uint)Player.LevelScore);
+			var stats = new RxStatistics_PlayerDataResults { playerIndex = PlayerIndex };
+			foreach (var stat in Player.LevelStats)
+				stats.data.stats.push(new RxStatistics_Statistic { name = stat.Key, value = stat.Value });
+			var update = new RxStatistics_PlayerStatisticsUpdate();
+			update.results.push(stats);
+			Send(update, string.Join(" ", Player.LevelStats.Select(stat => stat.Key + "=" + stat.Value)));
+			// The mastery levels the score reached for the first time (levelscoring.csv masteryScore1-5) award their platinum.
+			var scoring = Tables.Rows("levelscoring.csv").Find(row => row["id"] == map);
+			uint platinum = 0;
+			for (int i = 1; scoring != null && i <= 5; i++)
+				if (uint.Parse(scoring["masteryScore" + i]) > before && uint.Parse(scoring["masteryScore" + i]) <= mastery)
+					platinum += uint.Parse(scoring["masteryPlatinumReward" + i]);
+			if (platinum > 0)
+			{
+				Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] += (int)platinum;
+				SendBalances();
+			}
+			var results = new RxStatistics_LevelScoringResults { platinumAwarded = platinum };
 			var score = new RxStatistics_PlayerLevelScore { playerIndex = PlayerIndex, place = 1, awardedXP = (uint)Player.LevelScore, timePlayedMultiplier = 1 };
 			score.scores.push((uint)Player.LevelScore);
 			results.playerScores.push(score);
 			results.updatedLevelMastery = new RxProgression_LevelMasteryData { baseMapName = map, masteryScore = mastery };
-			Send(results, "map=" + map + " score=" + Player.LevelScore + " mastery=" + mastery);
+			Send(results, "map=" + map + " score=" + Player.LevelScore + " mastery=" + mastery + " platinum=" + platinum);
 		}
 
 		/// <summary>The hero's abilities where it fights (a level map; in the town the action bar stays empty): rank 1 of each
@@ -315,6 +343,7 @@ namespace Server.Game
 			if (Player.HeroHealth <= 0)
 				return;
 			Player.HeroHealth = System.Math.Max(0, Player.HeroHealth - MonsterDamage);
+			AddLevelStat("damageReceived", MonsterDamage);
 			var attack = new RxSimulation_QueueAttackMessage
 			{
 				attackingActorId = monsterId, targetActorId = HeroActorId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
@@ -331,6 +360,7 @@ namespace Server.Game
 			Send(attack, "actorId=" + monsterId + " strikes actorId=" + HeroActorId + " health=" + Player.HeroHealth + "/" + HeroHealthMax);
 			if (Player.HeroHealth > 0)
 				return;
+			AddLevelStat("deaths", 1);
 			Send(new RxSimulation_PlayerReviveDataMessage
 			{
 				reviveDate = 0, isReviveDateValid = 0, reviveDelayStartType = "click",

@@ -95,8 +95,10 @@ namespace Elrato.Tests.App
 		}
 
 		// The second level map, b01m002 (the map panel's third flag): the grunt killed with the skill, the server sends the
-		// level's score (its experience, kept as the map's mastery), and the level complete dialog's close opens the end-of-level
-		// score panel (on b01m001 the code skips it), whose continue button leads to the town; back on the map, autoplay.
+		// level's statistics and score (its experience, kept as the map's mastery: its first mastery level awards 10 gems), and
+		// the level complete dialog's close opens the end-of-level score panel (on b01m001 the code skips it): its mastery bar fills
+		// to the new mastery and the gem reward dialog shows; its stat tabs switch views, and its continue button leads to the
+		// town. Back on the map, autoplay: with the options panel's consumables toggle on, the autobot picks up the potion.
 		[Fact]
 		public void TheSecondMap_Cleared_ShowsTheScorePanel_ThenPlaysOnAutoplay()
 		{
@@ -110,8 +112,13 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(6000); // the slot lays out its skill (no log line tells)
 				run.Input("tap 610 1230");
 				TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
-				run.WaitForAny("-> 34379 message (21 bytes) map=b01m002 score=10 mastery=10", 10);
+				run.WaitForAny("-> 34379 message (21 bytes) map=b01m002 score=10 mastery=10 platinum=10", 10);
+				run.WaitForAny(" platinum=60", 5);
 				TapUntil(run, "tap 360 1120", "ui/json/web/scorepanel_3d.bjson");
+				System.Threading.Thread.Sleep(8000); // the bar fills and the gem reward dialog shows and hides (no log line tells)
+				run.Input("tap 277 257"); // the kills tab
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 110 257"); // the results tab
 				int rendered = run.Lines("GameState = rendering").Count;
 				TapUntil(run, "tap 360 890", "<- 20030 message (9 bytes) mapName=b01mhub");
 				WaitForMore(run, "GameState = rendering", rendered);
@@ -128,7 +135,9 @@ namespace Elrato.Tests.App
 				WaitForMore(run, "GameState = rendering", rendered);
 				int attacks = run.Lines("buttonName=2 actorId=100").Count;
 				TapUntil(run, "tap 628 1113", "<- 46402 message (8 bytes) mapId=b01m002"); // RxTelemetry_AutoplayStartedEvent
+				run.Input("tap 437 1068"); // the options panel's consumables toggle
 				WaitForMore(run, "buttonName=2 actorId=100", attacks);
+				run.WaitForAny("-> 54776 message (5 bytes) actorId=1000 response=0", 60);
 				Assert.Empty(run.Errors);
 			}
 		}

@@ -196,7 +196,8 @@ namespace engine.tween
 				return;
 			}
 			double total = TotalDuration;
-			bool reachedEnd = time >= total;
+			// A child's time is its parent's less its start: 1.4 - 0.4 falls short of 1 by a rounding error, still its end.
+			bool reachedEnd = time >= total - 0.0000001;
 			if (reachedEnd)
 			{
 				time = total;

@@ -167,7 +167,7 @@ namespace game.scoring {
 		public static int GetMaxPlayerValueForStatistic(string statName) {
 			// Before any results are parsed the table is unset, so every statistic reads as 0.
 			if (s_maxPlayerStatistics != null && s_maxPlayerStatistics.hasOwnProperty(statName)) {
-				return s_maxPlayerStatistics[statName];
+				return (int)s_maxPlayerStatistics[statName];
 			}
 			return 0;
 		}

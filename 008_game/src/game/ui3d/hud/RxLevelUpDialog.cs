@@ -217,7 +217,7 @@ public class RxLevelUpDialog : RxDialog
 			// The additional skill message has no level number, so the headline keeps whatever
 			// text it already had.
 			if (m_messageField != null && lastLevelUpMessage != null)
-				m_messageField.SetLocaleId("label_level_up_level_number", new Array(lastLevelUpMessage.newLevel));
+				m_messageField.SetLocaleId("label_level_up_level_number", Array_fn.Array(new uint[] { lastLevelUpMessage.newLevel }));
 			
 			if (m_receivedField != null)
 			{

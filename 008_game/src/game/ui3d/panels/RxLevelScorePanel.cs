@@ -370,7 +370,7 @@ namespace game.ui3d.panels
 				if (mastery < m_masteryReqs[i])
 				{
 					int numRequired = (int)(m_masteryReqs[i] - mastery);
-					m_requiredMasteryLabel.SetLocaleId("label_score_mastery_needed", new Array(numRequired));
+					m_requiredMasteryLabel.SetLocaleId("label_score_mastery_needed", Array_fn.Array(new int[] { numRequired }));
 					break;
 				}
 			}
