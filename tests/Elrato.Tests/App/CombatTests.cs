@@ -33,7 +33,8 @@ namespace Elrato.Tests.App
 				run.WaitForAny("server: [game] -> 56148 message (9 bytes) actorId=100 xp=10 (hero experience 10)", 10);
 				run.WaitForAny("playerIndex=0 newLevel=2", 10);
 				run.WaitForAny("actorId=1 xpEvent xp=10 level=2", 10);
-				// The client's level-up (RxHeroLocal.SetXP: the store asked again, then RxUI.OnHeroLevelUp's dialog).
+				// The client's level-up (RxHeroLocal.SetXP: the store asked again, then RxUI.OnHeroLevelUp's dialog, whose
+				// headline "Level 2!" logs no error).
 				for (int i = 0; i < 20 && run.Lines("RxStore: Request store from server.").Count == storeRequests; i++)
 					System.Threading.Thread.Sleep(500);
 				Assert.NotEqual(storeRequests, run.Lines("RxStore: Request store from server.").Count);
