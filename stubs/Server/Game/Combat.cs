@@ -242,7 +242,7 @@ namespace Server.Game
 		private void SendAbilities()
 		{
 			var skills = Tables.Rows("skills.csv");
-			var message = new RxAbilities_StateMessage { playerIndex = PlayerIndex };
+			var message = new RxAbilities_StateMessage { playerIndex = PlayerIndex, guildSkillLevels = GuildSkillLevels() };
 			message.rankFromPoints.push(0);
 			message.rankFromItems.push(0);
 			foreach (var skill in skills)

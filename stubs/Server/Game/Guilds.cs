@@ -1,10 +1,12 @@
 // Stands in for the game server's guilds (game.messages.guild): the guilds of the run, in memory. A guild is created
 // at the price guildconfig.xml names (the file the client reads), with its creator as owner; the guild's info and
 // member list are sent to its members as they change (create, leave, member actions, contributions, info updates such as
-// the emblem) and when asked, and to each player as the hero enters a map.
+// the emblem) and when asked, and to each player as the hero enters a map. A contribution raises the guild's skill XP and
+// the contributor's share of it; the player's guild skill ranks (guildcontributionskills.csv) reach the hero's abilities.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using game.messages.abilities;
 using game.messages.guild;
 using game.messages.simulation;
 using PlayScript;
@@ -19,6 +21,8 @@ namespace Server.Game
 		public uint GuildsJoined;
 		/// <summary>Guild contribution offer id to the times the player has made it (the day is the run) and when last.</summary>
 		public readonly Dictionary<string, (int Count, double At)> Contributions = new Dictionary<string, (int Count, double At)>();
+		/// <summary>Guild skill (guildcontributionskills.csv's buff before its `*`) to the rank the player has of it.</summary>
+		public readonly Dictionary<string, uint> GuildSkills = new Dictionary<string, uint>();
 	}
 
 	public sealed class Guild
@@ -32,6 +36,8 @@ namespace Server.Game
 		public int SkillXp;
 		/// <summary>Member gukey to grade (RxGuild_Grade).</summary>
 		public readonly Dictionary<string, uint> Grades = new Dictionary<string, uint>();
+		/// <summary>Member gukey to the guild skill XP the member has contributed (RxGuild_Member.skillXp).</summary>
+		public readonly Dictionary<string, int> SkillXps = new Dictionary<string, int>();
 
 		public RxGuild_Summary Summary()
 		{
@@ -61,7 +67,7 @@ namespace Server.Game
 				return;
 			var members = new RxGuild_MembersResponse();
 			foreach (var m in guild.Grades)
-				members.members.push(new RxGuild_Member { player = m.Key, grade = m.Value });
+				members.members.push(new RxGuild_Member { player = m.Key, grade = m.Value, skillXp = guild.SkillXps.GetValueOrDefault(m.Key) });
 			Send(members, "members=" + string.Join(",", guild.Grades.Select(m => m.Key + ":" + m.Value)));
 		}
 
@@ -80,6 +86,16 @@ namespace Server.Game
 					lastPurchaseAt = made.Count > 0 ? made.At : double.NaN });
 			}
 			Send(list, "contributions=" + string.Join(",", GuildContributions.Select(c => c.Offer)));
+		}
+
+		/// <summary>The player's guild skill ranks, for the hero's abilities (each skill's stat from its buffType).</summary>
+		private _root.Vector<RxAbilities_GuildSkillLevel> GuildSkillLevels()
+		{
+			var levels = new _root.Vector<RxAbilities_GuildSkillLevel>();
+			foreach (var skill in Player.GuildSkills)
+				levels.push(new RxAbilities_GuildSkillLevel { buffId = skill.Key, level = skill.Value,
+					skillType = Tables.Rows("guildcontributionskills.csv").First(r => r["buff"].Split('*')[0] == skill.Key)["buffType"] });
+			return levels;
 		}
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
@@ -174,19 +190,38 @@ namespace Server.Game
 					session.Player.Contributions[request.offerId] = made;
 					lock (Guild.All)
 					{
-						guild.SkillXp += (int)offer.Items.FirstOrDefault(i => i.Item == "special_guild_skill_xp").Quantity;
+						int xp = (int)offer.Items.FirstOrDefault(i => i.Item == "special_guild_skill_xp").Quantity;
+						guild.SkillXps[session.Player.Gukey] = guild.SkillXps.GetValueOrDefault(session.Player.Gukey) + xp;
+						guild.SkillXp += xp;
 						for (int next; (next = int.Parse(Tables.Rows("guildcontributionlevels.csv").FirstOrDefault(r => r["id"] == "level_" + guild.SkillLevel)?["xpToNext"] ?? "0")) > 0 && guild.SkillXp >= next; guild.SkillLevel++)
 							guild.SkillXp -= next;
 					}
 				}
 				session.Send(new RxGuild_ContributionResponse { result = refused ? 1u : 0u, offerId = request.offerId, purchaseCount = made.Count, lastPurchaseAt = made.Count > 0 ? made.At : double.NaN },
-					"offerId=" + request.offerId + " result=" + (refused ? "refused" : "0 count=" + made.Count + " skillLevel=" + guild.SkillLevel + " skillXp=" + guild.SkillXp));
+					"offerId=" + request.offerId + " result=" + (refused ? "refused" : "0 count=" + made.Count + " skillLevel=" + guild.SkillLevel + " skillXp=" + guild.SkillXp + " memberSkillXp=" + guild.SkillXps[session.Player.Gukey]));
 				if (!refused)
 				{
 					session.SendBalances();
 					session.SendGuildInfo();
 				}
 				return "offerId=" + request.offerId;
+			});
+
+			// The next rank of a guild skill, while the guild's skill level reaches the rank's reqLevel in
+			// guildcontributionskills.csv (row `<skill>*<rank>`); `<skill> reset` takes the skill back to rank 0.
+			On<RxAbilities_BuyNextGuildSkillRankRequest>((session, request) =>
+			{
+				string[] words = (request.skill ?? "").Split(' ');
+				uint rank = session.Player.GuildSkills.GetValueOrDefault(words[0]);
+				uint next = words.Length > 1 && words[1] == "reset" ? 0 : rank + 1;
+				var row = Tables.Rows("guildcontributionskills.csv").FirstOrDefault(r => r["buff"] == words[0] + "*" + next);
+				if (session.Player.Guild == null || (next > 0 && (row == null || session.Player.Guild.SkillLevel < uint.Parse(row["reqLevel"]))))
+					return "skill=\"" + request.skill + "\" refused";
+				session.Player.GuildSkills[words[0]] = next;
+				session.Send(new RxAbilities_BuyNextGuildSkillRankResponse { skill = words[0], level = next }, "skill=" + words[0] + " level=" + next);
+				if (session.Player.Monsters.Count > 0)
+					session.SendAbilities();
+				return "skill=\"" + request.skill + "\"";
 			});
 
 			// A change of the guild's motto, message of the day, icon (its list index) or invite permissions (its

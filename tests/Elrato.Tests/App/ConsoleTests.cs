@@ -73,7 +73,9 @@ namespace Elrato.Tests.App
 
 		// "sharelog" hands the console's text to the system as a mailto link; "iap buy" asks billing, which answers unpaid;
 		// "guild create" with its five words sends the guild's creation, which the server makes; "guild update" changes its
-		// motto, and "guild info" prints the guild the server sends back.
+		// motto, and "guild info" prints the guild the server sends back; "guild contribute" makes a contribution of the
+		// store's offer (the guild's skill XP and the contributor's share), "guild skill <skill> reset" takes the hero's rank
+		// of a guild skill back to 0 (RxAbilities_BuyNextGuildSkillRankResponse).
 		[Fact]
 		public void ShareLogIapBuyGuildCreate_TypedInTheConsole_RunAsTheirHandlers()
 		{
@@ -92,6 +94,10 @@ namespace Elrato.Tests.App
 				run.WaitFor("field=1 value=\"bold\"", 10);
 				run.Input("text guild info");
 				run.WaitFor("motto: 'bold'", 10);
+				run.Input("text guild contribute guild_contribution_gold");
+				Assert.Contains("result=0 count=1 skillLevel=2 skillXp=150 memberSkillXp=250", run.WaitFor("-> 38281", 10));
+				run.Input("text guild skill guild_health reset");
+				Assert.Contains("skill=guild_health level=0", run.WaitFor("-> 7418", 10));
 				Assert.Empty(run.Errors);
 			}
 		}

@@ -65,9 +65,11 @@ namespace Elrato.Tests.App
 		// A contribution to the guild: with the server var guildContributionEnabled the guild panel has the contribute and
 		// skills tabs; the contribute tab lists the contributions the game server sends (RxGuild_ContributionListMessage) with
 		// the prices and rewards of their store offers; the free one's button (RxGuild_ContributionRequest) gives the guild its
-		// skill XP, 100, which is level_1's xpToNext in guildcontributionlevels.csv: the guild reaches skill level 2.
+		// skill XP, 100, which is level_1's xpToNext in guildcontributionlevels.csv: the guild reaches skill level 2; the gold
+		// one (its row under the "guild created" alert until its OK) costs 100 gold and gives 250 more: level 3, and the
+		// contributor's share of the guild's skill XP (the member's skillXp) is 350.
 		[Fact]
-		public void AFreeContribution_LevelsUpTheGuildsSkills()
+		public void Contributions_LevelUpTheGuildsSkills()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
@@ -86,12 +88,20 @@ namespace Elrato.Tests.App
 				run.Input("tap 177 873");
 				run.WaitForAny("isJoin=1");
 				Thread.Sleep(4000);
+				run.Input("tap 360 965"); // the "guild created" alert's OK: the invite dialog
+				Thread.Sleep(3000);
+				run.Input("back");
+				Thread.Sleep(2000);
 				run.Input("tap 68 240"); // the contribute tab
 				run.WaitForAny("panelId=guildContribute");
 				Thread.Sleep(3000);
 				run.Input("tap 610 531"); // the free contribution's button
 				Assert.Contains("result=0 count=1 skillLevel=2 skillXp=0", run.WaitForAny("-> 38281"));
 				run.WaitForAny("<- 21497");
+				Thread.Sleep(3000);
+				run.Input("tap 610 698"); // the gold contribution's button
+				Assert.Contains("offerId=guild_contribution_gold result=0 count=1 skillLevel=3 skillXp=0 memberSkillXp=350", run.WaitFor("-> 38281"));
+				run.WaitForAny("gold=400");
 				Assert.Empty(run.Errors);
 			}
 		}
