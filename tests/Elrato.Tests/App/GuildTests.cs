@@ -109,7 +109,8 @@ namespace Elrato.Tests.App
 		// Finding and joining a guild: on a server that holds Bob's guild, a fresh hero's guild panel offers to create or
 		// find one (the game server puts the client on the panel's new flow); find, then the recommended guilds, lists
 		// the guilds that have room (RxGuild_Search, each guild's info asked for), and a row's join button asks to join
-		// (RxGuild_RequestInvite): the game server lets the hero in as a member (grade 0).
+		// (RxGuild_RequestInvite): the game server lets the hero in as a member (grade 0). Before, the row's inspect button
+		// opens the guild inspector (its members asked for), whose members tab and close button take their taps.
 		[Fact]
 		public void AHeroWithoutAGuild_FindsOneAndJoinsIt()
 		{
@@ -128,6 +129,13 @@ namespace Elrato.Tests.App
 				run.Input("tap 160 357"); // the find panel's recommended guilds
 				run.WaitForAny("-> 50647");
 				Thread.Sleep(3000);
+				run.Input("tap 610 248"); // the first row's inspect button: ShowGuildInspector
+				run.WaitForAny("<- 16786");
+				Thread.Sleep(3000);
+				run.Input("tap 272 240"); // the inspector's members tab
+				Thread.Sleep(1500);
+				run.Input("tap 585 148"); // its close
+				Thread.Sleep(2000);
 				run.Input("tap 610 331"); // the first row's join button
 				Assert.Contains(" joined", run.WaitForAny("<- 34590"));
 				Assert.Contains("grade=0", run.Lines("-> 38497")[^1]);
