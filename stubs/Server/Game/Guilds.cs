@@ -217,7 +217,10 @@ namespace Server.Game
 				var row = Tables.Rows("guildcontributionskills.csv").FirstOrDefault(r => r["buff"] == words[0] + "*" + next);
 				if (session.Player.Guild == null || (next > 0 && (row == null || session.Player.Guild.SkillLevel < uint.Parse(row["reqLevel"]))))
 					return "skill=\"" + request.skill + "\" refused";
-				session.Player.GuildSkills[words[0]] = next;
+				if (next > 0)
+					session.Player.GuildSkills[words[0]] = next;
+				else
+					session.Player.GuildSkills.Remove(words[0]);
 				session.Send(new RxAbilities_BuyNextGuildSkillRankResponse { skill = words[0], level = next }, "skill=" + words[0] + " level=" + next);
 				if (session.Player.Monsters.Count > 0)
 					session.SendAbilities();
