@@ -145,7 +145,7 @@ namespace Server.Game
 		/// the spawner (the client takes the nearest node); Combat.cs's monsters, Quests.cs's NPCs, Buildings.cs's buildings.</summary>
 		private void SendSpawnerActor(int actorId, uint type, string spawner, double health, uint team, string fields, int faction = 0)
 		{
-			var entity = XElement.Load(Path.Combine(Tables.Folder, "maps", Player.Map, "layout.xml")).Elements("entity").FirstOrDefault(e => (string)e.Attribute("spawner") == spawner);
+			var entity = XElement.Load(Path.Combine(Tables.Folder, "maps", Tables.MapFolder(Player.Map), "layout.xml")).Elements("entity").FirstOrDefault(e => (string)e.Attribute("spawner") == spawner);
 			Send(new RxSimulation_CreateActorMessage
 			{
 				actorId = actorId, actorType = type, entitySpawner = spawner, entityId = spawner, entityItem = string.Empty,

@@ -7,7 +7,8 @@
 // balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission is available
 // until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
 // accepts a mission in a slot, completes it (its reward to the balance, the completed list sent again) or plays a bounty
-// (scheduled: RxMission_MissionScheduleUpdate; played only on a map the stand-in has, maps/<map>/spawner.csv); one the player
+// (scheduled: RxMission_MissionScheduleUpdate; played only on a map the stand-in has, the spawner.csv of the map's folder as
+// levels.csv names it; a bounty's quest is given once it is played, its reward at its claim); one the player
 // can't do is answered with its failing result and nothing changes. The pet raid's mission (pet_raid, a bounty on the pet raid
 // map, slot 6) is played from the raid panel's attack (OP_ACTIVATE_BOUNTY: Pets.cs starts the raid; it stays available); its
 // schedule row holds the raid's play cost (raid energy). While the arena event runs, its mission (type arena)
@@ -69,6 +70,8 @@ namespace Server.Game
 			("win_arena", "arena001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_KILL }, { "quantity", "1" },
 				{ "descriptionTextId", "quest_win_arena_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "Grunt" }, { "entityTargets", "" },
 				{ "startDialogSequence", "win_arena_1" }, { "associatedMap", "arena001" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
+			BountyQuest("hunt_grunt", "b01m001"),
+			BountyQuest("raid_ruins", "b01m003"),
 			("deathmatch_timer", "pvp_deathmatch001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_TIMER }, { "quantity", "60" },
 				{ "descriptionTextId", "quest_deathmatch_timer_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "" }, { "entityTargets", "" },
 				{ "startDialogSequence", "deathmatch_timer_1" }, { "associatedMap", "pvp_deathmatch001" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
@@ -104,14 +107,14 @@ namespace Server.Game
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "arena001" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
-			("find_bounties", 3, new[] { "kill_grunt" }, new Dictionary<string, string> { { "type", "achievement" }, { "taskType", "quest" },
-				{ "taskArgument", "kill_grunt" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_find_bounties_title" },
+			("find_bounties", 3, new[] { "hunt_grunt", "raid_ruins" }, new Dictionary<string, string> { { "type", "achievement" }, { "taskType", "quest" },
+				{ "taskArgument", "hunt_grunt" }, { "taskCountTarget", "2" }, { "uiTitle", "mission_find_bounties_title" },
 				{ "uiDescription", "mission_find_bounties_description" }, { "uiIcon", "" }, { "rewardItems", "20 gold" }, { "knightRewardItems", "" },
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "bounty" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
-			Bounty("bounty_grunt", 4, "b01m001", 1),
-			Bounty("bounty_ruins", 5, "b01m003", 2),
+			Bounty("bounty_grunt", 4, "b01m001", "hunt_grunt", 1),
+			Bounty("bounty_ruins", 5, "b01m003", "raid_ruins", 2),
 			("pet_raid", 6, new string[0], new Dictionary<string, string> { { "type", "bounty" }, { "taskType", "" },
 				{ "taskArgument", "" }, { "taskCountTarget", "0" }, { "uiTitle", "mission_pet_raid_title" },
 				{ "uiDescription", "mission_pet_raid_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
@@ -145,17 +148,25 @@ namespace Server.Game
 			return GameSession.SpecialEvent == "arena_event" ? Scheduled.Concat(EventMissions.Select(e => e.EventId)).ToArray() : Scheduled;
 		}
 
-		/// <summary>A bounty on a map: in its own slot, played from the bounty board (no accept), its quest the grunt's kill.</summary>
-		private static (string, int, string[], Dictionary<string, string>) Bounty(string id, int slot, string map, int sortOrder)
+		/// <summary>A bounty on a map: in its own slot, played from the bounty board (no accept), its quest the grunt's kill there.</summary>
+		private static (string, int, string[], Dictionary<string, string>) Bounty(string id, int slot, string map, string questId, int sortOrder)
 		{
-			return (id, slot, new[] { "kill_grunt" }, new Dictionary<string, string> { { "type", "bounty" }, { "taskType", "quest" },
-				{ "taskArgument", "kill_grunt" }, { "taskCountTarget", "1" }, { "uiTitle", "mission_" + id + "_title" },
+			return (id, slot, new[] { questId }, new Dictionary<string, string> { { "type", "bounty" }, { "taskType", "quest" },
+				{ "taskArgument", questId }, { "taskCountTarget", "1" }, { "uiTitle", "mission_" + id + "_title" },
 				{ "uiDescription", "mission_" + id + "_description" }, { "uiIcon", "" }, { "rewardItems", "30 gold" }, { "knightRewardItems", "" },
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "" }, { "subType", "bounty" }, { "bountyBoardCategory", "event" }, { "bountySortOrder", sortOrder.ToString() }, { "prereqMissions", "" }, { "followingMission", "" },
 				{ "mapsUnlockedAtStart", map }, { "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" },
 				{ "prereqMaxTimeSinceInstall", "-1" }, { "bountyTag", "" }, { "elementalTypeIcon", "" }, { "elementalWeaknessIcon", "" }, { "scalingGoldMultiplier", "1" }, { "scalingXpMultiplier", "1" },
 				{ "replayCost", "" }, { "taskCompleteCost", "" }, { "elementalTypeTextId", "" }, { "elementalWeaknessTextId", "" } });
+		}
+
+		/// <summary>A bounty's quest: the grunt's kill on the bounty's map (given once the bounty is played; its reward is the bounty's).</summary>
+		private static (string, string, Dictionary<string, string>) BountyQuest(string id, string map)
+		{
+			return (id, map, new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_KILL }, { "quantity", "1" },
+				{ "descriptionTextId", "quest_" + id + "_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "Grunt" }, { "entityTargets", "" },
+				{ "startDialogSequence", "" }, { "associatedMap", map }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } });
 		}
 
 		/// <summary>The JSON of the row a game-data request asks for (an empty cell as null, as the client's CSV reads one), or ""
@@ -189,8 +200,9 @@ namespace Server.Game
 					uint state;
 					if (!player.Quests.TryGetValue(quest.Id, out state))
 					{
-						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK || quest.Map != player.Map && (Arena(quest.Map) || Deathmatch(quest.Map)))
-							continue; // given by its NPC, or on entering its arena or deathmatch (the match's)
+						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK || quest.Map != player.Map && (Arena(quest.Map) || Deathmatch(quest.Map))
+							|| Quests.Missions.Any(m => m.Row["type"] == "bounty" && m.QuestIds.Contains(quest.Id) && player.MissionSlots[m.Slot] != m.Id))
+							continue; // given by its NPC, on entering its arena or deathmatch (the match's), or once its bounty is played
 						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
 					}
 					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map && quest.Row["type"] != RxQuest_StateRecord.TASK_TYPE_STRING_KILL
@@ -268,7 +280,7 @@ namespace Server.Game
 					: request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY ? (mission.Row["type"] == "arena" ? (player.Accepted(mission.Id, mission.Slot) ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 						: mission.Row["type"] != "bounty" ? RxMission_MissionOperationResult.INVALID_MISSION
 						: PetRaidMap(mission.Row["mapsUnlockedAtStart"]) ? session.StartPetRaid(Quests.PlayCosts[mission.Id])
-						: !File.Exists(Path.Combine(Tables.Folder, "maps", mission.Row["mapsUnlockedAtStart"], "spawner.csv")) ? RxMission_MissionOperationResult.MISSION_UNAVAILABLE
+						: !File.Exists(Path.Combine(Tables.Folder, "maps", Tables.MapFolder(mission.Row["mapsUnlockedAtStart"]), "spawner.csv")) ? RxMission_MissionOperationResult.MISSION_UNAVAILABLE
 						: player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
 				if (result == RxMission_MissionOperationResult.SUCCESS && (request.operation == RxMission_OperationRequest.OP_ACCEPT || request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY) && !PetRaidMap(mission.Row["mapsUnlockedAtStart"]))
