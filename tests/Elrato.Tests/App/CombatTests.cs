@@ -151,7 +151,7 @@ namespace Elrato.Tests.App
 		}
 
 		/// <summary>Taps until one more line holds text (the way taken a second time).</summary>
-		static void TapUntilMore(HostRun run, string tap, string line)
+		internal static void TapUntilMore(HostRun run, string tap, string line)
 		{
 			int count = run.Lines(line).Count;
 			for (int i = 0; i < 12 && run.Lines(line).Count == count; i++)
@@ -162,7 +162,7 @@ namespace Elrato.Tests.App
 			Assert.NotEqual(count, run.Lines(line).Count);
 		}
 
-		static void WaitForMore(HostRun run, string line, int count)
+		internal static void WaitForMore(HostRun run, string line, int count)
 		{
 			for (int i = 0; i < 60 && run.Lines(line).Count == count; i++)
 				System.Threading.Thread.Sleep(1000);

@@ -145,51 +145,72 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// The bounty board's play button stays off until the first dungeon is completed (RxUI.CanUIChangeMap: the map state
-		// the stand-in sends completed once its level is). After it, from the console's bounty panel: the ruins bounty,
-		// whose map the server has not, is refused (MISSION_UNAVAILABLE: the client's alert, and the error line it logs on
-		// every failed result); the grunt bounty is played: the server answers SUCCESS and the client travels to its map.
+		// After the first dungeon (the bounty board's play needs it: RxUI.CanUIChangeMap), the achievement find_bounties' go-to
+		// button opens the board, and its first bounty, Grunt Hunt, is played: on its map its quest is given, which starts the
+		// bounty's tutorial (its notification, then the tooltip with its arrow on the grunt, a step that waits for its death);
+		// the kill completes the quest and ends the tutorial, and back in the town the bounty's mission info dialog claims its reward. The
+		// claimed bounty is then not available: played again, the client shows its alert and logs its own error lines.
 		[Fact]
-		public void TheBountyPanel_AfterTheFirstDungeon_PlaysABounty_AndShowsAnUnavailableOnesError()
+		public void ABounty_PlayedFromTheBoard_IsFoughtOnItsMap_AndClaimedInTheTown()
 		{
-			string gukey;
-			using (var run = HostRun.ToTheConsole(out gukey))
+			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.Input("tap 270 863"); // the console closes
-				run.ToTheDungeon();
-				run.WaitForAny("actionBar=knightSlam*01");
-				System.Threading.Thread.Sleep(6000); // the slot lays out its skill (no log line tells)
-				run.Input("tap 610 1230"); // the action bar's skill: the grunt dies at its first strike
-				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				run.PlayToTheDungeon();
+				Fight(run);
 				run.WaitForAny("maps unlocked, completed b01m001");
 				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
 				run.WaitFor("GameState = rendering", 90);
-				int focused = run.Lines("GotFocus").Count;
-				for (int i = 0; i < 10 && run.Lines("GotFocus").Count == focused; i++)
-				{
-					run.Input("tap 270 863"); // the console, until its input has the focus
-					System.Threading.Thread.Sleep(3000);
-				}
-				run.Input("text dialog bounty");
-				run.WaitFor("panelId=bounty", 30);
-				System.Threading.Thread.Sleep(4000); // the board lays out its list (no log line tells)
-				run.Input("tap 83 389"); // the list's second bounty, Ruins Raid
-				System.Threading.Thread.Sleep(2000);
-				run.Input("tap 383 950"); // play
-				run.WaitFor("server: [game] -> 43136 message (19 bytes) missionId=bounty_ruins slot=5 result=4", 20);
-				run.WaitForAny("[ERROR] Received mission error result {\"result\":4,\"operation\":4,\"missionId\":\"bounty_ruins\"}", 10);
-				System.Threading.Thread.Sleep(2000);
-				run.Input("tap 360 969"); // the alert's OK
-				System.Threading.Thread.Sleep(2000);
-				run.Input("tap 83 267"); // the first bounty, Grunt Hunt
-				System.Threading.Thread.Sleep(2000);
-				run.Input("tap 383 950");
-				run.WaitFor("server: [game] -> 43136 message (19 bytes) missionId=bounty_grunt slot=4 result=0", 20);
-				run.WaitFor("loading map: b01m001", 30);
+				ToTheBoard(run);
+				AccountTests.TapUntil(run, "tap 383 950", "operation=4 missionId=bounty_grunt slot=4"); // play: Grunt Hunt, selected
+				run.WaitForAny("server: [game] -> 43136 message (19 bytes) missionId=bounty_grunt slot=4 result=0");
 				run.WaitFor("GameState = rendering", 90);
-				// The only error: the failed result's own line (also written to the open console).
-				Assert.All(run.Errors, error => Assert.Contains("[ERROR] Received mission error result", error));
+				run.WaitForAny("server: [game] -> 47676 message (17 bytes) questId=hunt_grunt state=1 (in progress)");
+				run.WaitForAny("tutorialId=bounty_hunt event=0", 30);
+				Assert.Empty(run.Lines("tutorialId=bounty_hunt event=1"));
+				Fight(run);
+				run.WaitForAny("tutorialId=bounty_hunt event=1", 20); // the grunt's death ends the step that waits for it, and the script
+				run.WaitForAny("slot=4 missionId=bounty_grunt state=3", 20);
+				int rendered = run.Lines("GameState = rendering").Count;
+				CombatTests.TapUntilMore(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
+				CombatTests.WaitForMore(run, "GameState = rendering", rendered);
+				AccountTests.TapUntil(run, "tap 360 857", "operation=1 missionId=bounty_grunt slot=4"); // the mission info dialog's Complete
+				run.WaitForAny("server: [game] -> 43136 message (19 bytes) missionId=bounty_grunt slot=4 result=0");
+				run.WaitForAny("server: [game] -> 6028 message (22 bytes) slot=4 missionId= state=0");
+				run.WaitForAny("gold=1230"); // its 30 gold
+				Assert.Empty(run.Errors);
+				System.Threading.Thread.Sleep(3000);
+				ToTheBoard(run);
+				run.Input("tap 383 950");
+				run.WaitFor("[ERROR] Received mission error result {\"result\":3,\"operation\":4,\"missionId\":\"bounty_grunt\"}", 20);
+				Assert.All(run.Errors, error => Assert.True(error.Contains("Received mission error result") || error.Contains("Bounty play button clicked but mission is not available.")));
 			}
+		}
+
+		/// <summary>The hero strikes the grunt (the action bar's skill once it is laid out, then taps on the grunt; revived if it
+		/// dies) until it dies.</summary>
+		static void Fight(HostRun run)
+		{
+			int kills = run.Lines("actorId=100 health=0/100").Count, deaths = run.Lines("revive screen on show buttons anim complete").Count;
+			run.WaitForAny("actionBar=knightSlam*01");
+			System.Threading.Thread.Sleep(6000); // the slot lays out its skill (no log line tells)
+			run.Input("tap 610 1230");
+			for (int i = 0; i < 20 && run.Lines("actorId=100 health=0/100").Count == kills; i++)
+			{
+				System.Threading.Thread.Sleep(3000);
+				bool died = run.Lines("revive screen on show buttons anim complete").Count > deaths;
+				deaths += died ? 1 : 0;
+				run.Input(died ? "tap 360 640" : "tap 384 1055");
+			}
+			Assert.NotEqual(kills, run.Lines("actorId=100 health=0/100").Count);
+		}
+
+		/// <summary>In the town, the achievements panel, then the go-to button of find_bounties: the bounty board.</summary>
+		static void ToTheBoard(HostRun run)
+		{
+			CombatTests.TapUntilMore(run, "tap 623 350", "panelId=achievements");
+			System.Threading.Thread.Sleep(3000);
+			CombatTests.TapUntilMore(run, "tap 667 900", "panelId=bounty");
+			System.Threading.Thread.Sleep(5000); // the board lays out its list and selects its first bounty
 		}
 	}
 }

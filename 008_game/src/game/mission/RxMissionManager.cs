@@ -1004,7 +1004,7 @@ namespace game.mission
 			
 			foreach (RxMission_SlotStateUpdateMessage mission in m_activeMissions)
 			{
-				if (mission.missionId != null)
+				if (mission.missionId != null && mission.missionId.Length > 0)
 				{
 					string category = (string)RxGlobalAssets.s_missionCSV.GetMappedString("bountyBoardCategory", mission.missionId);
 					
