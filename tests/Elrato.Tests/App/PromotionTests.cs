@@ -90,7 +90,9 @@ namespace Elrato.Tests.App
 		// The battle wings from the PvP panel (console "dialog pvp_main", its wings button): the wings panel
 		// (web/wings_panel_3d.json) puts 10 of the player's 30 evolution tokens into the wings' power (a stat level: the
 		// server variable wingStatContributionLevelCost) and twice 10 appearance tokens into their look (wingskins.csv: 20
-		// to appearance 2); the first wing of wings.csv is unlocked (its free _special_wing offer) and equipped.
+		// to appearance 2); the first wing of wings.csv is unlocked (its free _special_wing offer) and equipped, then the
+		// wing list's next arrow chooses the second (wingView's list pod at the foot of the content view's 432x340), which
+		// appearance 2 lets the hero unlock and wear.
 		[Fact]
 		public void BattleWings_LevelledAndAWingEquipped()
 		{
@@ -121,6 +123,15 @@ namespace Elrato.Tests.App
 				run.WaitForAny("operation=1 wingId=wing_feather equipped", 30);
 				run.WaitForAny("unlocked=wing_feather equipped=wing_feather");
 				run.WaitForAny("items/wing_feather/wing_feather.rum"); // the wing's model, on the hero
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 662 592"); // the wing list's next arrow: the second wing (appearance 2), previewed on the hero
+				run.WaitForAny("items/wing_dragon/wing_dragon.rum", 30);
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 458"); // its buy button
+				run.WaitForAny("operation=0 wingId=wing_dragon unlocked", 30);
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 360 458"); // its equip button
+				run.WaitForAny("unlocked=wing_feather,wing_dragon equipped=wing_dragon", 30);
 				run.Input("tap 633 42"); // the panel's close: back to the PvP panel, the hero in the town wearing the wings
 				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Errors);

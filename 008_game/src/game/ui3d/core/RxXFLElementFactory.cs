@@ -22,7 +22,8 @@ namespace game.ui3d.core
 	///   "symbol" - a "componentClass" of "Bitmap" is a bitmap as above (the url may also come from
 	///              the library symbol); otherwise the class comes from "componentClass" or from the
 	///              parenthesised part of the symbol name, "(button)okButton" or
-	///              "(game.ui3d.controls.RxBusyIndicator)busyIndicator". A symbol with neither is a
+	///              "(game.ui3d.controls.RxBusyIndicator)busyIndicator", sized by "width" and "height" when
+	///              the entry gives them. A symbol with neither class is a
 	///              plain RxUI3DElement, whose named children stay skin parts of the element the
 	///              file is loaded into.
 	/// A data grid or element container also takes its layout from the entry: "layout" is
@@ -188,6 +189,14 @@ namespace game.ui3d.core
 				{
 					RxUI3DElement element = (RxUI3DElement)Support.DynamicNew(type, new object[0]);
 					ConfigureLayoutProvider(element, childInfo);
+					if (Has(childInfo, "width"))
+					{
+						element.width = PSConverter.ToNumber(Get(childInfo, "width"));
+					}
+					if (Has(childInfo, "height"))
+					{
+						element.height = PSConverter.ToNumber(Get(childInfo, "height"));
+					}
 					return element;
 				}
 				catch (Exception e)
