@@ -21,6 +21,10 @@
 // of type deathmatch), where the opponent joins the match's party; on entering it the ready time (RxPvP_ReadyTimeSync), then
 // the start (RxPvP_StartMatch); the client's ready (RxPvP_ReadyForMatch) brings in the opponent and counts the match's
 // timer quest a second at a time.
+// A tournament: with the arena event the schedule also holds tournament_event (its leaderboard weeklyPlayerTournamentSum of type
+// tournament, tagged "tournament:champion_tournament", tournamentconfig.csv's row) and its champion's mission (Quests.cs); the jewel
+// view's claim (RxTournament_ClaimReward) takes the level-5 jewel of each of the row's maps at that quality and gives the row's two
+// rewards of the quality and a completion currency (RxTournament_TurnInUpdate: the turn-ins counted).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,6 +50,8 @@ namespace Server.Game
 		/// the stand-in's player it stands in for (null: the player's own data), and its key.</summary>
 		public Player Opponent;
 		public string OpponentGukey;
+		/// <summary>The tournament's jewel claims by quality (superior to relic).</summary>
+		public readonly int[] TournamentTurnIns = new int[5];
 
 		/// <summary>The stand-in's players on a leaderboard: each player of the run, highest score first.</summary>
 		public static List<Player> Leaderboard(string leaderboardId)
@@ -56,7 +62,9 @@ namespace Server.Game
 
 	internal sealed partial class GameSession
 	{
-		public const string ArenaLeaderboardId = "weeklyPlayerArenaSum", EventLeaderboardId = "weeklyPlayerEventSum";
+		public const string ArenaLeaderboardId = "weeklyPlayerArenaSum", EventLeaderboardId = "weeklyPlayerEventSum", TournamentLeaderboardId = "weeklyPlayerTournamentSum";
+		/// <summary>The letters of the jewel qualities in the jewels' names (RxTournament_JewelQualities: superior to relic).</summary>
+		private static readonly string[] JewelQualities = { "s", "e", "l", "a", "r" };
 		/// <summary>The opponent's actor id (before the monsters'), its player index in the match, and the score of a kill (no
 		/// table holds it).</summary>
 		private const int OpponentActorId = 2, OpponentPlayerIndex = 1, KillScore = 100;
@@ -103,7 +111,9 @@ namespace Server.Game
 				AddLeaderboardEvent(update, "arena_event", "arena", ArenaLeaderboardId, "", "", "arenaActive:arena_event");
 				AddLeaderboardEvent(update, "hunt_event", "event", EventLeaderboardId, "leaderboard_faq_title", "leaderboard_faq_description", "");
 				AddLeaderboardEvent(update, "deathmatch_event", null, null, "", "", "deathmatchActive:pvp_deathmatch");
-				session.Send(update, "events=arena_event,hunt_event leaderboards=" + ArenaLeaderboardId + " (arena)," + EventLeaderboardId + " (event); deathmatch_event (deathmatchActive:pvp_deathmatch)");
+				AddLeaderboardEvent(update, "tournament_event", "tournament", TournamentLeaderboardId, "", "", "tournament:champion_tournament");
+				session.Send(update, "events=arena_event,hunt_event leaderboards=" + ArenaLeaderboardId + " (arena)," + EventLeaderboardId + " (event); deathmatch_event (deathmatchActive:pvp_deathmatch); tournament_event " +
+					TournamentLeaderboardId + " (tournament:champion_tournament)");
 			};
 			On<RxParty_FindMatch>((session, find) =>
 			{
@@ -176,6 +186,28 @@ namespace Server.Game
 				if (session.Player.Quests.GetValueOrDefault(quest.Id) == game.messages.quest.RxQuest_QuestStateChanged.STATE_IN_PROGRESS)
 					session.CompleteQuest(quest.Id, quest.Row);
 				return "the arena match left";
+			});
+			// The tournament's jewels of a quality claimed (the jewel view's claim): each of tournamentconfig.csv's maps needs its level-5
+			// jewel, which is taken; the row's two rewards of that quality and a completion currency are given, the turn-in counted.
+			On<RxTournament_ClaimReward>((session, claim) =>
+			{
+				string quality = JewelQualities[(int)claim.jewelQuality];
+				Dictionary<string, string> config = Tables.Rows("tournamentconfig.csv").First(row => row["id"] == "champion_tournament");
+				List<string> jewels = Enumerable.Range(1, 13).Select(i => config.GetValueOrDefault("map" + i, "")).Where(map => map != "").Select(map => "attribute_shard_" + map + "_" + quality + "_5").ToList();
+				if (jewels.Any(jewel => session.Count(jewel) == 0))
+					return "jewelQuality=" + claim.jewelQuality + " (not all jewels complete)";
+				foreach (string jewel in jewels)
+					session.Take(session.Player.Items.Values.First(i => i.summaryInfo.originalName == jewel && Array.IndexOf(session.Player.Bag, i.gukey) >= 0).gukey);
+				string rewards = config["jewelReward1_" + quality] + "," + config["jewelReward2_" + quality];
+				foreach (string reward in rewards.Split(','))
+					session.Give(reward, 1);
+				session.Give("tournamentCompletionCurrency", 1);
+				session.SendBalances();
+				int[] turnIns = session.Player.TournamentTurnIns;
+				turnIns[claim.jewelQuality]++;
+				session.Send(new RxTournament_TurnInUpdate { numberOfSuperiorTurnIns = turnIns[0], numberOfEpicTurnIns = turnIns[1], numberOfLegendaryTurnIns = turnIns[2], numberOfArtifactTurnIns = turnIns[3], numberOfRelicTurnIns = turnIns[4] },
+					"turnIns=" + string.Join(",", turnIns));
+				return "jewelQuality=" + claim.jewelQuality + " jewels=" + string.Join(",", jewels) + " rewards=" + rewards;
 			});
 			On<RxGuild_Search>((session, request) =>
 			{

@@ -13,7 +13,8 @@
 // schedule row holds the raid's play cost (raid energy). While the arena event runs, its mission (type arena)
 // stands in slot 7; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena; its
 // claim offers it again. With it the deathmatch's mission (type deathmatch, slot 8, the last) is under way from the start;
-// the PvP panel's play (OP_ACCEPT) pays its PvP energy; its timer quest is given on entering the deathmatch map.
+// the PvP panel's play (OP_ACCEPT) pays its PvP energy; its timer quest is given on entering the deathmatch map. The tournament's
+// champion mission (a bounty of subType tournament, slot 9) is scheduled under the tournament event while the arena event runs.
 // A town NPC (a spawner.csv row with an npcScript) stands where the map's layout.xml puts it; the hero's interaction with
 // it (the hero's attack with the interact ability) has it play its script's interaction response (npcscripts.xml) and
 // gives the talk quest that targets it, whose start conversation the client plays; the conversation's end
@@ -124,6 +125,7 @@ namespace Server.Game
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "pvp_deathmatch001" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
+			Tournament("champion_grunt_easy", 9, "b01m001"),
 		};
 
 		/// <summary>The scheduled bounties (the bounty board's list, category event): each one's schedule row of the
@@ -135,7 +137,7 @@ namespace Server.Game
 		/// <summary>The events' missions, scheduled while the arena event runs (the schedule id is the event's): each one's event,
 		/// mission and play cost (the deathmatch's in PvP energy).</summary>
 		public static readonly (string EventId, string MissionId, string PlayCost)[] EventMissions =
-			{ ("arena_event", "arena_event", ""), ("deathmatch_event", "pvp_deathmatch", "10 pvpEnergy") };
+			{ ("arena_event", "arena_event", ""), ("deathmatch_event", "pvp_deathmatch", "10 pvpEnergy"), ("tournament_event", "champion_grunt_easy", "") };
 
 		/// <summary>The scheduled missions now (by schedule id): the bounties, and while the arena event runs the events' (the
 		/// arena's play needs its mission scheduled: the client's IsArenaMissionActive; the PvP panel finds its mission by the
@@ -156,6 +158,16 @@ namespace Server.Game
 				{ "mapsUnlockedAtStart", map }, { "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" },
 				{ "prereqMaxTimeSinceInstall", "-1" }, { "bountyTag", "" }, { "elementalTypeIcon", "" }, { "elementalWeaknessIcon", "" }, { "scalingGoldMultiplier", "1" }, { "scalingXpMultiplier", "1" },
 				{ "replayCost", "" }, { "taskCompleteCost", "" }, { "elementalTypeTextId", "" }, { "elementalWeaknessTextId", "" } });
+		}
+
+		/// <summary>A champion of the tournament (tournamentconfig.csv's map1 and the difficulty's suffix): a bounty of subType tournament
+		/// on a map, not on the bounty board.</summary>
+		private static (string, int, string[], Dictionary<string, string>) Tournament(string id, int slot, string map)
+		{
+			var mission = Bounty(id, slot, map, 3);
+			mission.Item4["subType"] = "tournament";
+			mission.Item4["bountyBoardCategory"] = "";
+			return mission;
 		}
 
 		/// <summary>The JSON of the row a game-data request asks for (an empty cell as null, as the client's CSV reads one), or ""
@@ -353,7 +365,7 @@ namespace Server.Game
 			foreach (string id in Player.CompletedMissions)
 				completed.completedMissions.push(id);
 			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
-			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" && m.Row["type"] != "deathmatch" || SpecialEvent == "arena_event"))
+			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" && m.Row["type"] != "deathmatch" && m.Row["subType"] != "tournament" || SpecialEvent == "arena_event"))
 			{
 				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) || Quests.PlayCosts.ContainsKey(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
 				if (!Player.CompletedMissions.Contains(mission.Id))

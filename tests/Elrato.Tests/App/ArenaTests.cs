@@ -122,6 +122,42 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The champion tournament from the leaderboard panel's play button on the tournament board ("Go to Tournament", enabled while
+		// the tournament's champion mission is scheduled and active): the panel (tournamentconfig.csv's row named by the event's tag)
+		// opens on its champion; its jewel tab's claim, with the champion's level-5 jewel in the bag (the console's grant), trades
+		// the jewel for the row's rewards, which the tournament reward dialog shows.
+		[Fact]
+		public void TheChampionTournament_FromTheLeaderboard_ClaimsItsJewelReward()
+		{
+			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
+			{
+				run.Input("text inv debuggrant attribute_shard_champion_grunt_s_5");
+				run.WaitFor("item=attribute_shard_champion_grunt_s_5 quantity=1");
+				for (int i = 0; i < 10 && run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count == 0; i++)
+				{
+					run.Input("tap 270 423"); // the HUD's leaderboard button
+					for (int wait = 0; wait < 16 && run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count == 0; wait++)
+						Thread.Sleep(500); // a second tap would close the panel that is loading
+				}
+				Thread.Sleep(3000); // the panel's show animation
+				run.Input("tap 127 258"); // the board dropdown
+				Thread.Sleep(2000);
+				run.Input("tap 140 497"); // its third board: the tournament's
+				run.WaitFor("panelId=combinedLeaderboard_leaderboard.tournament");
+				Thread.Sleep(2000);
+				run.Input("tap 127 1125"); // Go to Tournament
+				run.WaitFor("panelId=champion_tournament elementId=", 60);
+				Thread.Sleep(5000); // the panel's show animation
+				run.Input("tap 360 133"); // the jewel tab
+				Thread.Sleep(2000);
+				run.Input("tap 127 975"); // claim
+				run.WaitFor("jewelQuality=0 jewels=attribute_shard_champion_grunt_s_5 rewards=sword_good,potion", 30);
+				run.WaitForAny("turnIns=1,0,0,0,0");
+				Thread.Sleep(5000); // the reward dialog
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		static void OpenTheConsole(HostRun run)
 		{
 			int focus = run.Lines("GotFocus").Count;

@@ -36,8 +36,8 @@ namespace game.ui3d.dialogs
 		#endregion // private variables
 		
 		#region protected variables.
-		protected string m_reward1ItemName;
-		protected string m_reward2ItemName;
+		protected string m_reward1ItemName = string.Empty;
+		protected string m_reward2ItemName = string.Empty;
 		#endregion // protected variables
 		
 		#region public functions
