@@ -24,7 +24,8 @@
 // A tournament: with the arena event the schedule also holds tournament_event (its leaderboard weeklyPlayerTournamentSum of type
 // tournament, tagged "tournament:champion_tournament", tournamentconfig.csv's row) and its champion's mission (Quests.cs); the jewel
 // view's claim (RxTournament_ClaimReward) takes the level-5 jewel of each of the row's maps at that quality and gives the row's two
-// rewards of the quality and a completion currency (RxTournament_TurnInUpdate: the turn-ins counted).
+// rewards of the quality and a completion currency (RxTournament_TurnInUpdate: the turn-ins counted). The player's finished boards
+// (RxSpecialEvents_UpdateClientLeaderboardData, the leaderboard panel's rewards tab) are none: the boards run for the week.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -114,6 +115,8 @@ namespace Server.Game
 				AddLeaderboardEvent(update, "tournament_event", "tournament", TournamentLeaderboardId, "", "", "tournament:champion_tournament");
 				session.Send(update, "events=arena_event,hunt_event leaderboards=" + ArenaLeaderboardId + " (arena)," + EventLeaderboardId + " (event); deathmatch_event (deathmatchActive:pvp_deathmatch); tournament_event " +
 					TournamentLeaderboardId + " (tournament:champion_tournament)");
+				// The player's finished boards with a reward to collect (the leaderboard panel's rewards tab): the events' boards run for the week.
+				session.Send(new RxSpecialEvents_UpdateClientLeaderboardData(), "participating=0 (no board of the player has ended)");
 			};
 			On<RxParty_FindMatch>((session, find) =>
 			{

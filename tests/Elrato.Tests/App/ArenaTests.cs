@@ -8,7 +8,8 @@ namespace Elrato.Tests.App
 		// The leaderboards through the app: with the arena event running (its schedule names the arena leaderboard), the
 		// HUD's leaderboard button opens the combined leaderboard panel on that board; the client asks the server for the
 		// top page and the player's place, answered from the stand-in's players (the hero, with no arena score yet), and
-		// the panel's rewards button opens the board's rewards (leaderboardrewards.csv's row of the event).
+		// the panel's rewards button opens the board's rewards (leaderboardrewards.csv's row of the event); its rewards tab lists
+		// the player's finished boards (none).
 		[Fact]
 		public void TheArenaLeaderboard_ListsThePlayersAndItsRewards()
 		{
@@ -36,6 +37,12 @@ namespace Elrato.Tests.App
 				}
 				run.WaitForAny("leaderboard_rewards_3d.bjson");
 				Thread.Sleep(3000); // the dialog fills its places from the table
+				run.Input("tap 633 42"); // its close
+				Thread.Sleep(2000);
+				// The rewards tab (the server variable enableLeaderboardRewards): the player's finished boards, none.
+				run.WaitForAny("participating=0 (no board of the player has ended)");
+				run.Input("tap 393 133");
+				Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}
 		}
