@@ -101,6 +101,44 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// An arena match lost: after a first match (won, or tied against another player's best) the hero has a best match, which
+		// the next opponent scores; the hero leaves that match before scoring (the find-party pod's town button): the server ends
+		// it at the map change, lost, with the consolation lockbox, and the reward dialog in the town shows the second place.
+		[Fact]
+		public void AnArenaMatchLeft_IsLostAndRewardedSecondPlace()
+		{
+			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
+			{
+				run.Input("text store grantmoney arenaEnergy 20");
+				run.WaitFor("currency=2 amount=20");
+				PlayAMatch(run, "numberOfCrowns=", "itemName=lockbox_arena_");
+				OpenTheConsole(run);
+				int matches = run.Lines("the match starts").Count, claims = run.Lines("operation=1 missionId=arena_event slot=7").Count;
+				run.Input("text dialog arena");
+				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
+				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
+				run.Input("tap 127 942"); // play
+				WaitForMore(run, "the match starts", matches, 150);
+				Thread.Sleep(3000); // the match-ready dialog's hide
+				int towns = run.Lines("next map b01mhub").Count;
+				for (int i = 0; i < 5 && run.Lines("the arena match left").Count == 0; i++, Thread.Sleep(5000))
+				{
+					run.Input("tap 447 643"); // the find-party pod's town button
+					Thread.Sleep(3000);
+					run.Input("tap 235 969"); // the return-to-town alert's accept
+				}
+				run.WaitForAny("scoreValue=100 (the opponent's best match)");
+				run.WaitForAny("(the match lost 0:100)");
+				run.WaitForAny("arenaRank=2");
+				WaitForMore(run, "next map b01mhub", towns, 90); // the town, where the reward dialog shows the second place
+				Thread.Sleep(8000); // its show animation
+				for (int i = 0; i < 8 && run.Lines("operation=1 missionId=arena_event slot=7").Count == claims; i++, Thread.Sleep(4000))
+					run.Input("tap 360 1050"); // its collect
+				WaitForMore(run, "operation=1 missionId=arena_event slot=7", claims, 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// A PvP match (the PvP panel through the console's "dialog pvp_main", the code's way to it) with the energy for one: the
 		// deathmatch event (tagged deathmatchActive) has its scheduled mission, whose play costs PvP energy and finds a match on
 		// the deathmatch map; there the match-ready dialog shows both players' portraits, the start brings in the opponent, and
