@@ -8,7 +8,8 @@ namespace Elrato.Tests.App
 		// The leaderboards through the app: with the arena event running (its schedule names the arena leaderboard), the
 		// HUD's leaderboard button opens the combined leaderboard panel on that board; the client asks the server for the
 		// top page and the player's place, answered from the stand-in's players (the hero, with no arena score yet), and
-		// the panel's rewards button opens the board's rewards (leaderboardrewards.csv's row of the event).
+		// the panel's rewards button opens the board's rewards (leaderboardrewards.csv's row of the event); its rewards tab lists
+		// the player's finished boards (none).
 		[Fact]
 		public void TheArenaLeaderboard_ListsThePlayersAndItsRewards()
 		{
@@ -36,6 +37,12 @@ namespace Elrato.Tests.App
 				}
 				run.WaitForAny("leaderboard_rewards_3d.bjson");
 				Thread.Sleep(3000); // the dialog fills its places from the table
+				run.Input("tap 633 42"); // its close
+				Thread.Sleep(2000);
+				// The rewards tab (the server variable enableLeaderboardRewards): the player's finished boards, none.
+				run.WaitForAny("participating=0 (no board of the player has ended)");
+				run.Input("tap 393 133");
+				Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}
 		}
@@ -94,6 +101,44 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// An arena match lost: after a first match (won, or tied against another player's best) the hero has a best match, which
+		// the next opponent scores; the hero leaves that match before scoring (the find-party pod's town button): the server ends
+		// it at the map change, lost, with the consolation lockbox, and the reward dialog in the town shows the second place.
+		[Fact]
+		public void AnArenaMatchLeft_IsLostAndRewardedSecondPlace()
+		{
+			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
+			{
+				run.Input("text store grantmoney arenaEnergy 20");
+				run.WaitFor("currency=2 amount=20");
+				PlayAMatch(run, "numberOfCrowns=", "itemName=lockbox_arena_");
+				OpenTheConsole(run);
+				int matches = run.Lines("the match starts").Count, claims = run.Lines("operation=1 missionId=arena_event slot=7").Count;
+				run.Input("text dialog arena");
+				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
+				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
+				run.Input("tap 127 942"); // play
+				WaitForMore(run, "the match starts", matches, 150);
+				Thread.Sleep(3000); // the match-ready dialog's hide
+				int towns = run.Lines("next map b01mhub").Count;
+				for (int i = 0; i < 5 && run.Lines("the arena match left").Count == 0; i++, Thread.Sleep(5000))
+				{
+					run.Input("tap 447 643"); // the find-party pod's town button
+					Thread.Sleep(3000);
+					run.Input("tap 235 969"); // the return-to-town alert's accept
+				}
+				run.WaitForAny("scoreValue=100 (the opponent's best match)");
+				run.WaitForAny("(the match lost 0:100)");
+				run.WaitForAny("arenaRank=2");
+				WaitForMore(run, "next map b01mhub", towns, 90); // the town, where the reward dialog shows the second place
+				Thread.Sleep(8000); // its show animation
+				for (int i = 0; i < 8 && run.Lines("operation=1 missionId=arena_event slot=7").Count == claims; i++, Thread.Sleep(4000))
+					run.Input("tap 360 1050"); // its collect
+				WaitForMore(run, "operation=1 missionId=arena_event slot=7", claims, 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// A PvP match (the PvP panel through the console's "dialog pvp_main", the code's way to it) with the energy for one: the
 		// deathmatch event (tagged deathmatchActive) has its scheduled mission, whose play costs PvP energy and finds a match on
 		// the deathmatch map; there the match-ready dialog shows both players' portraits, the start brings in the opponent, and
@@ -118,6 +163,42 @@ namespace Elrato.Tests.App
 				string gukey = opponent.Substring(opponent.IndexOf("name=") + 5).Split(' ')[0];
 				run.WaitForAny("the opponent: playerGukey=" + gukey + " ");
 				run.WaitFor("taskProgess=3 (the deathmatch's timer)", 30);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The champion tournament from the leaderboard panel's play button on the tournament board ("Go to Tournament", enabled while
+		// the tournament's champion mission is scheduled and active): the panel (tournamentconfig.csv's row named by the event's tag)
+		// opens on its champion; its jewel tab's claim, with the champion's level-5 jewel in the bag (the console's grant), trades
+		// the jewel for the row's rewards, which the tournament reward dialog shows.
+		[Fact]
+		public void TheChampionTournament_FromTheLeaderboard_ClaimsItsJewelReward()
+		{
+			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
+			{
+				run.Input("text inv debuggrant attribute_shard_champion_grunt_s_5");
+				run.WaitFor("item=attribute_shard_champion_grunt_s_5 quantity=1");
+				for (int i = 0; i < 10 && run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count == 0; i++)
+				{
+					run.Input("tap 270 423"); // the HUD's leaderboard button
+					for (int wait = 0; wait < 16 && run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count == 0; wait++)
+						Thread.Sleep(500); // a second tap would close the panel that is loading
+				}
+				Thread.Sleep(3000); // the panel's show animation
+				run.Input("tap 127 258"); // the board dropdown
+				Thread.Sleep(2000);
+				run.Input("tap 140 497"); // its third board: the tournament's
+				run.WaitFor("panelId=combinedLeaderboard_leaderboard.tournament");
+				Thread.Sleep(2000);
+				run.Input("tap 127 1125"); // Go to Tournament
+				run.WaitFor("panelId=champion_tournament elementId=", 60);
+				Thread.Sleep(5000); // the panel's show animation
+				run.Input("tap 360 133"); // the jewel tab
+				Thread.Sleep(2000);
+				run.Input("tap 127 975"); // claim
+				run.WaitFor("jewelQuality=0 jewels=attribute_shard_champion_grunt_s_5 rewards=sword_good,potion", 30);
+				run.WaitForAny("turnIns=1,0,0,0,0");
+				Thread.Sleep(5000); // the reward dialog
 				Assert.Empty(run.Errors);
 			}
 		}
