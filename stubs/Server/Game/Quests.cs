@@ -175,7 +175,7 @@ namespace Server.Game
 		/// on a map, not on the bounty board.</summary>
 		private static (string, int, string[], Dictionary<string, string>) Tournament(string id, int slot, string map)
 		{
-			var mission = Bounty(id, slot, map, 3);
+			var mission = Bounty(id, slot, map, "kill_grunt", 3);
 			mission.Item4["subType"] = "tournament";
 			mission.Item4["bountyBoardCategory"] = "";
 			return mission;
