@@ -12,6 +12,10 @@
 // time is bought (RxBuildings_RequestBuildingUpgradeSpeedUpMessage). Buying the missing materials (RxBuildings_PurchaseUpgradeMaterialsRequest)
 // pays in gems what resource_costs.csv's offer asks for the deficit (and with speedUp for the whole upgrade time), then starts the
 // upgrade; a player short of gems is refused and nothing changes. A building produces nothing while it upgrades.
+// A currency building (buildingType currency..., not currencyStorage...) makes its amountGenerated of itemGenerated when asked
+// (RxBuildings_RequestProductionMessage: the price of its productionCost offer paid), ready productionTimeInSeconds later; a
+// collection then takes it and its cooldown (productionCooldownInSeconds) runs; one the player can't pay, or asked while the
+// building makes or cools down, is refused and nothing changes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,7 +76,8 @@ namespace Server.Game
 					int currency = Array.IndexOf(s_buildingCurrencies, stats["itemGenerated"]);
 					// A building upgrading produced until its upgrade started.
 					double now = double.IsNaN(record.upgradeStartTime) ? DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() : record.upgradeStartTime;
-					int amount = (int)Math.Min(Math.Round((now - record.lastCollectionTime) / 1000 * Number(stats["rateInSeconds"])), Number(stats["capacity"]));
+					int amount = CurrencyBuilding(id) ? session.CollectProduction(record, stats)
+						: (int)Math.Min(Math.Round((now - record.lastCollectionTime) / 1000 * Number(stats["rateInSeconds"])), Number(stats["capacity"]));
 					if (currency >= 0)
 					{
 						// As RxBuildingManager's limits: the sum of every building's storage; a resource no building stores has none.
@@ -88,6 +93,13 @@ namespace Server.Game
 				}
 				session.SendBalances();
 				return "instanceIds=" + string.Join(",", request.instanceIds);
+			});
+
+			On<RxBuildings_RequestProductionMessage>((session, request) =>
+			{
+				string result = session.StartProduction(request.instanceId);
+				session.Send(new RxBuildings_RequestProductionResponseMessage { instanceId = request.instanceId }, "instanceId=" + request.instanceId + " " + result);
+				return "instanceId=" + request.instanceId + " slot=" + request.slotToProduce;
 			});
 
 			On<RxBuildings_StartBuildingUpgradeMessage>((session, request) =>
@@ -187,6 +199,49 @@ namespace Server.Game
 			return "paid " + string.Join(",", cost.Select(c => c.Item + " " + c.Quantity));
 		}
 
+		private static bool CurrencyBuilding(string id)
+		{
+			string type = Tables.Rows("battlepetbuildings.csv").First(row => row["instanceId"] == id)["buildingType"];
+			return type.StartsWith("currency") && !type.StartsWith("currencyStorage");
+		}
+
+		/// <summary>A currency building's production started, its productionCost offer paid, if it is neither making nor cooling down.</summary>
+		private string StartProduction(string id)
+		{
+			RxBuildings_BuildingRecord record;
+			if (!Player.Buildings.TryGetValue(id, out record) || !CurrencyBuilding(id))
+				return "refused: no currency building";
+			var state = record.productionState;
+			var stats = Stats(id, record.level);
+			if (!double.IsNaN(state.lastProductionStartTime) || state.lastProductionFinishTime + Number(stats["productionCooldownInSeconds"]) * 1000 > DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())
+				return "refused: making or cooling down";
+			var cost = Store.Offers.Where(o => o.Aisle == "_special" && o.Id == stats["productionCost"]).SelectMany(o => o.Items).ToList();
+			if (cost.Any(c => Balance(c.Item) < c.Quantity))
+				return "refused: can't afford " + string.Join(",", cost.Select(c => c.Item + " " + c.Quantity));
+			foreach (var c in cost)
+				Player.Balances[Array.IndexOf(s_buildingCurrencies, c.Item)] -= (int)c.Quantity;
+			// On the wire a date is whole seconds from now (0: none), as an upgrade's start.
+			state.lastProductionStartTime = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1) * 1000.0;
+			state.slotIndexCurrentlyProducing = 0;
+			Send(new RxBuildings_BuildingUpdatedMessage { buildingUpdated = Building(id) }, "instanceId=" + id + " making " + stats["amountGenerated"] + " " + stats["itemGenerated"]
+				+ ", ready in " + stats["productionTimeInSeconds"] + " s");
+			SendBalances();
+			return "paid " + string.Join(",", cost.Select(c => c.Item + " " + c.Quantity));
+		}
+
+		/// <summary>A currency building's production, once ready: its amount, and the building's cooldown starts; else nothing.</summary>
+		private int CollectProduction(RxBuildings_BuildingRecord record, Dictionary<string, string> stats)
+		{
+			var state = record.productionState;
+			double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			if (double.IsNaN(state.lastProductionStartTime) || state.lastProductionStartTime + Number(stats["productionTimeInSeconds"]) * 1000 > now)
+				return 0;
+			state.lastProductionStartTime = double.NaN;
+			state.lastProductionFinishTime = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1) * 1000.0;
+			state.slotIndexCurrentlyProducing = -1;
+			return (int)Number(stats["amountGenerated"]);
+		}
+
 		/// <summary>The building goes up a level; the time it upgraded does not count as production time.</summary>
 		private string FinishUpgrade(string id)
 		{
@@ -271,11 +326,11 @@ namespace Server.Game
 			return double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number) ? number : 0;
 		}
 
-		/// <summary>How much of a resource a resourceStorage value ("name quantity,name quantity") stores, -1 if it names none.</summary>
+		/// <summary>How much of a resource a resourceStorage value ("quantity name,quantity name", as RxStore.GetStringQuantityPairsFromString reads it) stores, -1 if it names none.</summary>
 		private static int Storage(string resourceStorage, string resource)
 		{
-			var pairs = (resourceStorage ?? "").Split(',').Select(pair => pair.Split(' ')).Where(pair => pair[0] == resource).ToList();
-			return pairs.Count == 0 ? -1 : pairs.Sum(pair => pair.Length > 1 ? (int)Number(pair[1]) : 1);
+			var pairs = (resourceStorage ?? "").Split(',').Select(pair => pair.Split(' ')).Where(pair => pair[pair.Length - 1] == resource).ToList();
+			return pairs.Count == 0 ? -1 : pairs.Sum(pair => pair.Length > 1 ? (int)Number(pair[0]) : 1);
 		}
 	}
 }

@@ -109,6 +109,36 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The workshop (a currency building) makes buildingResourceA from dragon resource: its menu's make button opens the currency
+		// production panel (RxBuildingCurrencyProductionDialog), whose create button has the stand-in take the 10 dragon resource of the
+		// production's cost; once made (30 s) the panel's collect button adds the 20 buildingResourceA to the hero's balances.
+		[Fact]
+		public void TheWorkshopsProduction_CollectedAddsItsResource()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				ToThePetHub(run);
+				run.Input("tap 15 1030"); // the dragon mine: dragon resource to pay with
+				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 488 680"); // the workshop: the menu turns to it
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 622 1237"); // the menu's make button
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 202 790"); // the panel's create button
+				run.WaitFor("instanceId=currencyA paid dragonResource 10", 20);
+				System.Threading.Thread.Sleep(30000);
+				for (int i = 0; i < 8 && run.Lines("instanceId=currencyA collected=").Count == 0; i++)
+				{
+					run.Input("tap 202 832"); // the panel's collect button, once the production is made
+					System.Threading.Thread.Sleep(5000);
+				}
+				Assert.Matches("collected=buildingResourceA 20 balance=[1-9]", run.WaitForAny("instanceId=currencyA collected=", 5));
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		/// <summary>From the welcome screen's Play tap into the pet hub, by a tap on its entrance.</summary>
 		private static void ToThePetHub(HostRun run)
 		{

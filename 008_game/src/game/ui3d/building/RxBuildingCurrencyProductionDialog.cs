@@ -15,7 +15,7 @@ namespace game.ui3d.building
 
         private  game.ui3d.dialogs.RxOfferDialog m_offerDialog;
 
-        protected  game.ui.data.RxArrayCollection m_productionMaterialCostData;
+        protected  game.ui.data.RxArrayCollection m_productionMaterialCostData = new game.ui.data.RxArrayCollection();
 
         private game.ui3d.controls.RxButton m_createButton;
 
@@ -47,9 +47,8 @@ namespace game.ui3d.building
 
         public RxBuildingCurrencyProductionDialog(game.building.RxCurrencyBuilding building) : base(building, "building_dialog", "currency_make")
         {
-            // The cost collection exists from construction, so ConfigureMaterialCostsDataGrid can
-            // fill it whenever the grid part is present.
-            this.m_productionMaterialCostData = new game.ui.data.RxArrayCollection();
+            // The cost collection exists from construction (its initializer runs before the layout is made), so
+            // ConfigureMaterialCostsDataGrid can fill it whenever the grid part is present.
             this.m_currencyBuilding = building;
         }
 
@@ -148,6 +147,8 @@ namespace game.ui3d.building
 
         protected override void OnChildrenCreated(bool success)
         {
+            // A layout already loaded makes the parts within the base constructor, before the constructor's body sets the building.
+            this.m_currencyBuilding = m_building as game.building.RxCurrencyBuilding;
             base.OnChildrenCreated(success);
             if (success)
             {
