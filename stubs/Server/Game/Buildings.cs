@@ -15,7 +15,8 @@
 // A currency building (buildingType currency..., not currencyStorage...) makes its amountGenerated of itemGenerated when asked
 // (RxBuildings_RequestProductionMessage: the price of its productionCost offer paid), ready productionTimeInSeconds later; a
 // collection then takes it and its cooldown (productionCooldownInSeconds) runs; one the player can't pay, or asked while the
-// building makes or cools down, is refused and nothing changes.
+// building makes or cools down, is refused and nothing changes. Instant production (RxBuildings_RequestProductionInstantMessage)
+// pays in gems the whole production time and the materials the player lacks, and the production is ready at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,6 +101,31 @@ namespace Server.Game
 				string result = session.StartProduction(request.instanceId);
 				session.Send(new RxBuildings_RequestProductionResponseMessage { instanceId = request.instanceId }, "instanceId=" + request.instanceId + " " + result);
 				return "instanceId=" + request.instanceId + " slot=" + request.slotToProduce;
+			});
+
+			// Instant production pays in gems the production's whole time (resource_costs.csv's itemGenerated_timeSecond row) and
+			// the materials the player lacks, then makes the production ready at once.
+			On<RxBuildings_RequestProductionInstantMessage>((session, request) =>
+			{
+				RxBuildings_BuildingRecord record;
+				string result = "refused: no production to start";
+				if (session.Player.Buildings.TryGetValue(request.instanceId, out record) && session.CanProduce(request.instanceId, record))
+				{
+					var stats = Stats(request.instanceId, record.level);
+					int seconds = (int)Number(stats["productionTimeInSeconds"]);
+					var deficit = session.ProductionCost(stats).Select(c => (c.Item, Math.Max(0, (int)c.Quantity - session.Balance(c.Item)))).Where(d => d.Item2 > 0).ToList();
+					int price = session.Price(stats["itemGenerated"] + "_timeSecond", seconds, seconds) + deficit.Aggregate(0, (sum, d) => sum + session.Price(d.Item1, d.Item2, session.Limit(d.Item1)));
+					result = "refused: " + price + " platinum, balance " + session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM];
+					if (session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] >= price)
+					{
+						session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] -= price;
+						foreach (var d in deficit)
+							session.Player.Balances[Array.IndexOf(s_buildingCurrencies, d.Item1)] += d.Item2;
+						result = "paid " + price + " platinum; " + session.StartProduction(request.instanceId, seconds);
+					}
+				}
+				session.Send(new RxBuildings_RequestProductionInstantResponse { instanceId = request.instanceId }, "instanceId=" + request.instanceId + " " + result);
+				return "instanceId=" + request.instanceId;
 			});
 
 			On<RxBuildings_StartBuildingUpgradeMessage>((session, request) =>
@@ -205,26 +231,39 @@ namespace Server.Game
 			return type.StartsWith("currency") && !type.StartsWith("currencyStorage");
 		}
 
-		/// <summary>A currency building's production started, its productionCost offer paid, if it is neither making nor cooling down.</summary>
-		private string StartProduction(string id)
+		/// <summary>Whether a building is a currency building that neither makes nor cools down.</summary>
+		private bool CanProduce(string id, RxBuildings_BuildingRecord record)
+		{
+			var state = record.productionState;
+			return CurrencyBuilding(id) && double.IsNaN(state.lastProductionStartTime)
+				&& !(state.lastProductionFinishTime + Number(Stats(id, record.level)["productionCooldownInSeconds"]) * 1000 > DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+		}
+
+		/// <summary>The items of the building level's productionCost offer (Store's _special aisle).</summary>
+		private List<(string Item, uint Quantity)> ProductionCost(Dictionary<string, string> stats)
+		{
+			return Store.Offers.Where(o => o.Aisle == "_special" && o.Id == stats["productionCost"]).SelectMany(o => o.Items).ToList();
+		}
+
+		/// <summary>A currency building's production started, its productionCost offer paid, if it is neither making nor cooling down;
+		/// done seconds of it count as passed (an instant production's whole time).</summary>
+		private string StartProduction(string id, int done = 0)
 		{
 			RxBuildings_BuildingRecord record;
-			if (!Player.Buildings.TryGetValue(id, out record) || !CurrencyBuilding(id))
-				return "refused: no currency building";
+			if (!Player.Buildings.TryGetValue(id, out record) || !CanProduce(id, record))
+				return "refused: no currency building, or making or cooling down";
 			var state = record.productionState;
 			var stats = Stats(id, record.level);
-			if (!double.IsNaN(state.lastProductionStartTime) || state.lastProductionFinishTime + Number(stats["productionCooldownInSeconds"]) * 1000 > DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())
-				return "refused: making or cooling down";
-			var cost = Store.Offers.Where(o => o.Aisle == "_special" && o.Id == stats["productionCost"]).SelectMany(o => o.Items).ToList();
+			var cost = ProductionCost(stats);
 			if (cost.Any(c => Balance(c.Item) < c.Quantity))
 				return "refused: can't afford " + string.Join(",", cost.Select(c => c.Item + " " + c.Quantity));
 			foreach (var c in cost)
 				Player.Balances[Array.IndexOf(s_buildingCurrencies, c.Item)] -= (int)c.Quantity;
 			// On the wire a date is whole seconds from now (0: none), as an upgrade's start.
-			state.lastProductionStartTime = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1) * 1000.0;
+			state.lastProductionStartTime = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1 - done) * 1000.0;
 			state.slotIndexCurrentlyProducing = 0;
 			Send(new RxBuildings_BuildingUpdatedMessage { buildingUpdated = Building(id) }, "instanceId=" + id + " making " + stats["amountGenerated"] + " " + stats["itemGenerated"]
-				+ ", ready in " + stats["productionTimeInSeconds"] + " s");
+				+ ", ready in " + (Number(stats["productionTimeInSeconds"]) - done) + " s");
 			SendBalances();
 			return "paid " + string.Join(",", cost.Select(c => c.Item + " " + c.Quantity));
 		}

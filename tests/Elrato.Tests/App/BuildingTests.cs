@@ -139,6 +139,34 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The production panel's instant button offers the whole production time for gems (resource_costs.csv's
+		// buildingResourceA_timeSecond row: 3 for 30 s); bought, the stand-in takes the gems and the production's cost and the
+		// production is ready at once: the panel's collect button adds it.
+		[Fact]
+		public void TheWorkshopsInstantProduction_IsReadyAtOnce()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				ToThePetHub(run);
+				run.Input("tap 15 1030"); // the dragon mine
+				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 488 680"); // the workshop
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 622 1237"); // the menu's make button
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 543 790"); // the panel's instant button
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 815"); // the offer's confirm button
+				run.WaitFor("instanceId=currencyA paid 3 platinum; paid dragonResource 10", 20);
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 202 832"); // the panel's collect button
+				Assert.Matches("collected=buildingResourceA 20 balance=[1-9]", run.WaitFor("instanceId=currencyA collected=", 20));
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		/// <summary>From the welcome screen's Play tap into the pet hub, by a tap on its entrance.</summary>
 		private static void ToThePetHub(HostRun run)
 		{
