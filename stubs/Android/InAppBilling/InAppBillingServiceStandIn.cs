@@ -1,9 +1,11 @@
 // Stand-in for Google Play's in-app billing service (what Xamarin.InAppBilling's connection talks to). There is no
-// store here: it answers unpaid. It knows no products and nothing is owned, and buying fails with
-// BILLING_UNAVAILABLE, unless a test's own call sets otherwise (AddProduct, PurchasesSucceed).
-// Answers use the real service's bundle keys and response codes.
+// store here: it answers unpaid. It knows the products of the store console's catalog (products.csv: the product ids
+// the game's store sells, with their prices), nothing is owned, and buying fails with BILLING_UNAVAILABLE, unless a
+// test's own call sets otherwise (AddProduct, PurchasesSucceed). Answers use the real service's bundle keys and
+// response codes.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 using Android.OS;
 
@@ -31,6 +33,31 @@ namespace Xamarin.InAppBilling
 		readonly Dictionary<string, string> m_skuDetails = new Dictionary<string, string>();
 		readonly List<Owned> m_owned = new List<Owned>();
 
+		InAppBillingServiceStandIn()
+		{
+			AddCatalog();
+		}
+
+		/// <summary>Makes the catalog's products known (each line: productId,price,currency).</summary>
+		void AddCatalog()
+		{
+			using (var reader = new StreamReader(typeof(InAppBillingServiceStandIn).Assembly.GetManifestResourceStream("products.csv")))
+			{
+				reader.ReadLine();
+				string line;
+				while ((line = reader.ReadLine()) != null)
+				{
+					string[] fields = line.Split(',');
+					AddProduct(JsonSerializer.Serialize(new Dictionary<string, object>
+					{
+						{ "productId", fields[0] }, { "type", "inapp" }, { "price", fields[1] + " " + fields[2] },
+						{ "price_amount_micros", (long)(decimal.Parse(fields[1], System.Globalization.CultureInfo.InvariantCulture) * 1000000) },
+						{ "price_currency_code", fields[2] },
+					}));
+				}
+			}
+		}
+
 		/// <summary>Whether a purchase goes through (false: buying fails with BILLING_UNAVAILABLE).</summary>
 		public bool PurchasesSucceed { get; set; }
 
@@ -43,7 +70,7 @@ namespace Xamarin.InAppBilling
 			}
 		}
 
-		/// <summary>Forgets every product and purchase and refuses purchases again.</summary>
+		/// <summary>Forgets every product a test added and every purchase, and refuses purchases again.</summary>
 		public void Reset()
 		{
 			lock (m_lock)
@@ -52,6 +79,7 @@ namespace Xamarin.InAppBilling
 				m_owned.Clear();
 				PurchasesSucceed = false;
 			}
+			AddCatalog();
 		}
 
 		static string Field(string json, string name)
