@@ -98,9 +98,9 @@ namespace Elrato.Tests.App
 
 		// With clientvars.xml's flashSaleTester and tester_bundle_ids="starter" (in a copy of the cdn), the HUD makes a debug
 		// button for the bundle on sale 120 above the debug pod (392,648 of the stage); its tap builds the cash bundle offer
-		// dialog, which asks billing for the bundle's product: unpaid, no offer comes and the dialog is not shown.
+		// dialog, which asks billing for the bundle's product (billing's catalog knows it) and shows itself with its offer.
 		[Fact]
-		public void CashBundleDebugButton_AsksBillingForTheBundle()
+		public void CashBundleDebugButton_ShowsTheBundlesOffer()
 		{
 			string assets = Path.Combine(AppContext.BaseDirectory, "assets", "cdn");
 			string cdn = Path.Combine(Path.GetTempPath(), "elrato-cdn-" + Guid.NewGuid().ToString("N"));
@@ -118,7 +118,7 @@ namespace Elrato.Tests.App
 				{
 					run.Input("tap 420 980");
 					run.WaitFor("firstLoad=true", 90);
-					AccountTests.TapUntil(run, "tap 660 1090", "Paywall LoadCashBundle returned invalid list of offers");
+					AccountTests.TapUntil(run, "tap 660 1090", "cash_bundle_3d.bjson");
 					Assert.Empty(run.Errors);
 				}
 			}

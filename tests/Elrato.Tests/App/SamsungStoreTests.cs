@@ -10,16 +10,18 @@ namespace Elrato.Tests.App
 	public class SamsungStoreTests
 	{
 		// The Samsung store the app registers (engine.samsung.RxInAppPurchasing_SamsungImpl) on Samsung's in-app purchase
-		// service, which answers unpaid: none of the game's offers is in its catalog, and buying fails (1, not cancelled 4).
+		// service, which answers unpaid: its catalog (the store console's products) prices the game's offer, and buying it
+		// fails (1, not cancelled 4).
 		[Fact]
-		public void CatalogHasNoOffer_BuyFails()
+		public void CatalogPricesTheOffer_BuyFails()
 		{
 			var store = new Store();
 			Vector<RxInAppPurchasingOffer> catalog = null;
 			var offers = new Vector<RxInAppPurchasingOffer>();
 			offers.push(new RxInAppPurchasingOffer("gems_small", "gems", "en-us", "USD", 4.99, 4.99, 499, 0, 0));
 			store.LoadCatalog(offers, new Action<Vector<RxInAppPurchasingOffer>>(items => catalog = items));
-			Assert.Equal(0u, catalog.length);
+			Assert.Equal(1u, catalog.length);
+			Assert.Equal(4.99, catalog[0].price);
 
 			uint? result = null;
 			store.Buy("gems_small", new Action<uint>(r => result = r));

@@ -54,9 +54,10 @@ namespace Elrato.Tests.App
 
 		// The HUD's top strip, laid from the right as RxHud.LayoutCurrencyDisplays packs it (the settings bar, the buy-gems
 		// button, gems, gold): with the chat window that opens over its left closed (back), the buy-gems button opens the
-		// paywall, whose Google Play catalog billing answers unpaid: no gem pack is listed.
+		// paywall, which lists the gem packs of billing's catalog; a tap on the first (the cheapest) buys it, which billing
+		// refuses (unpaid): the game says the purchase failed.
 		[Fact]
-		public void BuyGemsButton_OpensThePaywall_WithNoGemPack()
+		public void BuyGemsButton_ListsTheGemPacks_WhosePurchaseFailsUnpaid()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
@@ -65,7 +66,26 @@ namespace Elrato.Tests.App
 				run.WaitForAny("RxTextInputProxy", 60); // the chat window is up
 				run.Input("back");
 				AccountTests.TapUntil(run, "tap 460 58", "Paywall opened");
-				run.WaitForAny("GetSkuDetails no details list", 10);
+				run.WaitFor("RxGooglePlayStore: 2 offers in, 2 out", 20);
+				run.Input("tap 360 267"); // the paywall's first gem pack
+				run.WaitFor("executing buy: gems_small", 10);
+				run.WaitFor("In App Purchase Failed", 10);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The flash sale (showpaneltimes.csv flash_sale_starter, while the server's flash_sale_event runs): its offer, the
+		// bundle on sale's product, preloaded from billing's catalog, the timed dialogs show it in the town; its buy button
+		// starts the purchase, which billing refuses (unpaid).
+		[Fact]
+		public void FlashSale_ShownInTheTown_ItsPurchaseFailsUnpaid()
+		{
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "flash_sale_event"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("id=flash_sale_starter isHudToaster=False", 90);
+				AccountTests.TapUntil(run, "tap 327 692", "executing buy: bundle_starter"); // the dialog's buy button, once it is up
+				run.WaitFor("In App Purchase Failed", 10);
 				Assert.Empty(run.Errors);
 			}
 		}

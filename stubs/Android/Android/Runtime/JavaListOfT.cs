@@ -1,5 +1,6 @@
 // Stand-in for Android.Runtime.JavaList<T> of Mono.Android: a java.util.ArrayList of T seen as an IList<T>.
-// The items live in this object (see JavaList.cs); its handle is what JNI calls pass.
+// The items live in this object (see JavaList.cs); its handle is what JNI calls pass. An item held as a Java object's
+// handle is seen as its managed peer of type T.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,7 +33,7 @@ namespace Android.Runtime
 			var result = new JavaList<T> (handle, transfer);
 			if (list is IList) {
 				foreach (var item in (IList) list)
-					result.items.Add (item);
+					result.items.Add (item is IntPtr ? Java.Lang.Object.GetObject ((IntPtr) item, JniHandleOwnership.DoNotTransfer, typeof (T)) : item);
 			}
 			return result;
 		}
