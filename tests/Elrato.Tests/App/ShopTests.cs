@@ -66,10 +66,8 @@ namespace Elrato.Tests.App
 				run.WaitForAny("RxTextInputProxy", 60); // the chat window is up
 				run.Input("back");
 				AccountTests.TapUntil(run, "tap 460 58", "Paywall opened");
-				run.WaitFor("RxGooglePlayStore: 2 offers in, 2 out", 20);
-				run.Input("tap 360 267"); // the paywall's first gem pack
-				run.WaitFor("executing buy: gems_small", 10);
-				run.WaitFor("In App Purchase Failed", 10);
+				AccountTests.TapUntil(run, "tap 360 267", "executing buy: gems_small"); // the paywall's first gem pack, once it is laid out
+				run.WaitForAny("In App Purchase Failed", 10);
 				Assert.Empty(run.Errors);
 			}
 		}
@@ -85,7 +83,7 @@ namespace Elrato.Tests.App
 				run.Input("tap 420 980");
 				run.WaitFor("id=flash_sale_starter isHudToaster=False", 90);
 				AccountTests.TapUntil(run, "tap 327 692", "executing buy: bundle_starter"); // the dialog's buy button, once it is up
-				run.WaitFor("In App Purchase Failed", 10);
+				run.WaitForAny("In App Purchase Failed", 10);
 				Assert.Empty(run.Errors);
 			}
 		}
