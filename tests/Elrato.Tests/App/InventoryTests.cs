@@ -133,6 +133,37 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// A lockbox held in the bag (the debug account's console grants it) opens from the bag: the tap on its cell opens the
+		// lockbox dialog (RxEquipmentSlot, a bag slot with no callback of its own), whose open button opens it for free: the
+		// stand-in takes it and gives one of its items; the dialog's open again (its key's offer) opens another for the gems.
+		[Fact]
+		public void FromTheBag_ALockboxOpensInTheLockboxDialog()
+		{
+			using (var run = HostRun.ToTheConsole(out _))
+			{
+				run.Input("text inv debuggrant lockbox_sun");
+				run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
+				run.Input("tap 270 863");
+				Thread.Sleep(1000);
+				run.Input("tap 93 350");
+				run.WaitFor("panelId=inventorypanel");
+				Thread.Sleep(5000);
+				run.Input("tap 425 408"); // the lockbox in the grid's third cell
+				run.WaitFor("lockbox_dialog_02_3d");
+				Thread.Sleep(4000);
+				run.Input("tap 535 1167"); // the dialog's open button
+				run.WaitForAny("id=1002 reopen=0 type=2");
+				Assert.Contains("result=0", run.WaitForAny("item=lockbox_sun reward="));
+				Thread.Sleep(5000);
+				run.Input("tap 328 218"); // the reward, collected
+				Thread.Sleep(3000);
+				run.Input("tap 535 1050"); // open again, for the key's offer
+				run.WaitFor("id=1002 reopen=1");
+				run.WaitForAny("gold=1000 platinum=40");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// The debug account's console fills the bag ("inv fill": one item granted per open slot, the stand-in puts each
 		// in the bag); with the bag at its 30 slots a potion bought in the shop does not fit, so the add-capacity offer
 		// dialog (the store's inventory slot offer) shows instead of the purchase; its confirm buys five bag slots, and the potion

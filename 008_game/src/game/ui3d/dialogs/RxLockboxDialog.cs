@@ -259,7 +259,7 @@ namespace game.ui3d.dialogs
 					return;
 				}
 				// Check open cost items
-				foreach (var item in this.m_openCostItems)
+				foreach (var item in this.m_openCostItems ?? new Vector<RxItemRecord>())
 				{
 					if (item.IsCurrencyType())
 					{
