@@ -8,7 +8,8 @@
 // RxInventory_OpenLockboxRequest takes the lockbox (or, to open one again, the price of the _special_lockbox offer of its
 // open-again item) and gives one of its items, answered with RxInventory_OpenLockboxResponse. The server's loot tables
 // (LootTables, named by chests.csv) answer RxInventory_LootTableRequest, and an RxInventory_ItemPreviewRequest is answered
-// with the item's description.
+// with the item's description. An RxInventory_OpenChestRequest (a chest of the bag, chest_..., from the unlock chest dialog)
+// takes the chest and the price of its special_chest_... offer and gives that offer's items.
 using System.Collections.Generic;
 using System.Linq;
 using game.messages.inventory;
@@ -144,6 +145,37 @@ namespace Server.Game
 				}
 				session.Send(response, "item=" + item + " reward=" + response.desc.summaryInfo.fullName + " result=" + response.result);
 				return "id=" + request.id + " reopen=" + request.reopen + " type=" + request.type;
+			});
+
+			On<RxInventory_OpenChestRequest>((session, request) =>
+			{
+				string item = session.Player.Items.TryGetValue(request.id, out RxInventory_ItemDescription chest) ? chest.summaryInfo.fullName : null;
+				// The unlock chest dialog prices a chest of the bag (chest_...) by the _special offer of its special_chest_... item;
+				// it holds the items of the shop's offer of that chest.
+				Store.Offer offer = item == null ? null : Store.Offers.FirstOrDefault(o => o.Original == "special_" + item);
+				Store.Offer price = Store.Offers.FirstOrDefault(o => o.Aisle == "_special" && o.Items[0].Item == "special_" + item);
+				var response = new RxInventory_OpenChestResponse();
+				int free = session.Player.Bag.Count(id => id == 0u) + (chest != null && chest.dynamicInfo.quantity == 1u ? 1 : 0);
+				if (offer == null || price == null)
+					response.result = RxInventory_OpenChestResponse.RESULT_GENERAL_ERROR;
+				else if (session.Player.Balances[price.Currency] < price.Price)
+					response.result = RxInventory_OpenChestResponse.RESULT_INSUFFICIENT_FUNDS;
+				else if (free < offer.Items.Length)
+					response.result = RxInventory_OpenChestResponse.RESULT_INVENTORY_FULL;
+				else
+				{
+					session.Take(request.id);
+					session.Player.Balances[price.Currency] -= (int)price.Price;
+					foreach (var (content, quantity) in offer.Items)
+					{
+						int slot = System.Array.IndexOf(session.Player.Bag, 0u);
+						session.Give(content, quantity);
+						response.descs.push(session.Player.Items[session.Player.Bag[slot]]);
+					}
+					session.SendBalances();
+				}
+				session.Send(response, "item=" + item + " items=" + string.Join(",", response.descs.Select(d => d.summaryInfo.fullName)) + " result=" + response.result);
+				return "id=" + request.id;
 			});
 
 			On<RxInventory_LootTableRequest>((session, request) =>

@@ -164,6 +164,31 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// A chest held in the bag opens the unlock chest dialog the same way; its open button, priced by the chest's _special
+		// offer, opens it: the stand-in takes the chest and the price and gives the items of the shop's offer of that chest.
+		[Fact]
+		public void FromTheBag_AChestOpensInTheUnlockChestDialog()
+		{
+			using (var run = HostRun.ToTheConsole(out _))
+			{
+				run.Input("text inv debuggrant chest_gold");
+				run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
+				run.Input("tap 270 863");
+				Thread.Sleep(1000);
+				run.Input("tap 93 350");
+				run.WaitFor("panelId=inventorypanel");
+				Thread.Sleep(5000);
+				run.Input("tap 425 408"); // the chest in the grid's third cell
+				run.WaitFor("panelId=unlockchestdialog elementId= vendorId= offerId=special_chest_gold");
+				Thread.Sleep(4000);
+				run.Input("tap 360 1083"); // the dialog's open button
+				run.WaitForAny("item=chest_gold items=sword_good,potion result=0");
+				run.WaitForAny("gold=1000 platinum=30");
+				run.WaitFor("chest_open_3d");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// The debug account's console fills the bag ("inv fill": one item granted per open slot, the stand-in puts each
 		// in the bag); with the bag at its 30 slots a potion bought in the shop does not fit, so the add-capacity offer
 		// dialog (the store's inventory slot offer) shows instead of the purchase; its confirm buys five bag slots, and the potion
