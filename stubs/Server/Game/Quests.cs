@@ -213,7 +213,7 @@ namespace Server.Game
 					if (!player.Quests.TryGetValue(quest.Id, out state))
 					{
 						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK || quest.Map != player.Map && (Arena(quest.Map) || Deathmatch(quest.Map))
-							|| Quests.Missions.Any(m => m.Row["type"] == "bounty" && m.QuestIds.Contains(quest.Id) && player.MissionSlots[m.Slot] != m.Id))
+							|| Quests.Missions.Any(m => m.Row["subType"] == "bounty" && m.QuestIds.Contains(quest.Id) && player.MissionSlots[m.Slot] != m.Id))
 							continue; // given by its NPC, on entering its arena or deathmatch (the match's), or once its bounty is played
 						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
 					}
