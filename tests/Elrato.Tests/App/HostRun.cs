@@ -94,7 +94,7 @@ namespace Elrato.Tests.App
 		/// that gukey the console (--debug-account), turns Show Debug on in the options, plays into the town and opens the
 		/// HUD's console. The run returned keeps the storage of both until it is disposed.
 		/// </summary>
-		public static HostRun ToTheConsole(out string gukey, string specialEvent = null)
+		public static HostRun ToTheConsole(out string gukey, string specialEvent = null, Action<HostRun> inTown = null)
 		{
 			string storage = Path.Combine(Path.GetTempPath(), "elrato-run-" + Guid.NewGuid().ToString("N"));
 			// The first run is left as the user leaves it (at its frame count), so the next one starts clean.
@@ -115,6 +115,7 @@ namespace Elrato.Tests.App
 			run.Input("back");
 			AccountTests.TapUntil(run, "tap 420 980", "mapName=b01mhub");
 			run.WaitFor("GameState = rendering", 90);
+			inTown?.Invoke(run);
 			// The HUD fades its buttons in: the console button is tapped until the console's input has the focus.
 			AccountTests.TapUntil(run, "tap 270 863", "GotFocus");
 			return run;

@@ -87,5 +87,26 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// The cash bundle (showpaneltimes.csv cashbundle_starter) shows at the next visit to the town (the console's
+		// resetMap, the flash sale shown once); its buy button starts the purchase of the bundle's product, which
+		// billing refuses (unpaid).
+		[Fact]
+		public void CashBundle_ShownAtTheNextVisit_ItsPurchaseFailsUnpaid()
+		{
+			using (var run = HostRun.ToTheConsole(out _, "flash_sale_event", town =>
+			{
+				town.WaitForAny("id=flash_sale_starter isHudToaster=False", 90);
+				Thread.Sleep(3000);
+				town.Input("tap 595 58"); // the flash sale's close button
+			}))
+			{
+				run.Input("text resetMap");
+				run.WaitForAny("id=cashbundle_starter isHudToaster=False", 120);
+				AccountTests.TapUntil(run, "tap 360 950", "executing buy: bundle_starter"); // the dialog's buy button
+				run.WaitForAny("In App Purchase Failed", 10);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
