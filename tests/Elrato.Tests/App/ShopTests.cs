@@ -89,10 +89,10 @@ namespace Elrato.Tests.App
 		}
 
 		// The cash bundle (showpaneltimes.csv cashbundle_starter) shows at the next visit to the town (the console's
-		// resetMap, the flash sale shown once); its buy button starts the purchase of the bundle's product, which
-		// billing refuses (unpaid).
+		// resetMap, the flash sale shown once); once shown, the HUD's cash bundle button opens it again, and its buy
+		// button starts the purchase of the bundle's product, which billing refuses (unpaid).
 		[Fact]
-		public void CashBundle_ShownAtTheNextVisit_ItsPurchaseFailsUnpaid()
+		public void CashBundle_ShownAtTheNextVisit_TheHudButtonReopensIt_ItsPurchaseFailsUnpaid()
 		{
 			using (var run = HostRun.ToTheConsole(out _, "flash_sale_event", town =>
 			{
@@ -103,6 +103,15 @@ namespace Elrato.Tests.App
 			{
 				run.Input("text resetMap");
 				run.WaitForAny("id=cashbundle_starter isHudToaster=False", 120);
+				// Closed, the dialog leaves the HUD's cash bundle button, which opens it again.
+				for (int i = 0; run.Lines("panelId=cashBundleOffer_starter").Count < 2; i++)
+				{
+					Assert.True(i < 10, "the HUD's cash bundle button opens no dialog");
+					run.Input("tap 628 315"); // the dialog's close button
+					Thread.Sleep(1500);
+					run.Input("tap 447 863");
+					Thread.Sleep(3000);
+				}
 				AccountTests.TapUntil(run, "tap 360 950", "executing buy: bundle_starter"); // the dialog's buy button
 				run.WaitForAny("In App Purchase Failed", 10);
 				Assert.Empty(run.Errors);
