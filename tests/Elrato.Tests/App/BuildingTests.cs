@@ -49,11 +49,7 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.Input("tap 420 980");
-				ToThePetHub(run);
-				run.Input("tap 15 1030"); // the dragon mine
-				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
-				System.Threading.Thread.Sleep(4000);
+				ToThePetHubsDragonResource(run);
 				run.Input("tap 448 1237"); // the menu's upgrade button
 				System.Threading.Thread.Sleep(5000);
 				run.Input("tap 202 723"); // the panel's upgrade button
@@ -85,11 +81,7 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.Input("tap 420 980");
-				ToThePetHub(run);
-				run.Input("tap 15 1030"); // the dragon mine
-				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
-				System.Threading.Thread.Sleep(4000);
+				ToThePetHubsDragonResource(run);
 				run.Input("tap 448 1237"); // the menu's upgrade button
 				System.Threading.Thread.Sleep(5000);
 				run.Input("tap 202 723"); // the panel's upgrade button
@@ -117,15 +109,8 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.Input("tap 420 980");
-				ToThePetHub(run);
-				run.Input("tap 15 1030"); // the dragon mine: dragon resource to pay with
-				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
-				System.Threading.Thread.Sleep(4000);
-				run.Input("tap 488 680"); // the workshop: the menu turns to it
-				System.Threading.Thread.Sleep(5000);
-				run.Input("tap 622 1237"); // the menu's make button
-				System.Threading.Thread.Sleep(5000);
+				ToThePetHubsDragonResource(run); // dragon resource to pay with
+				ToTheWorkshopsProduction(run); // the menu turns to the workshop
 				run.Input("tap 202 790"); // the panel's create button
 				run.WaitFor("instanceId=currencyA paid dragonResource 10", 20);
 				System.Threading.Thread.Sleep(30000);
@@ -147,15 +132,8 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.Input("tap 420 980");
-				ToThePetHub(run);
-				run.Input("tap 15 1030"); // the dragon mine
-				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
-				System.Threading.Thread.Sleep(4000);
-				run.Input("tap 488 680"); // the workshop
-				System.Threading.Thread.Sleep(5000);
-				run.Input("tap 622 1237"); // the menu's make button
-				System.Threading.Thread.Sleep(5000);
+				ToThePetHubsDragonResource(run);
+				ToTheWorkshopsProduction(run);
 				run.Input("tap 543 790"); // the panel's instant button
 				System.Threading.Thread.Sleep(5000);
 				run.Input("tap 360 815"); // the offer's confirm button
@@ -165,6 +143,25 @@ namespace Elrato.Tests.App
 				Assert.Matches("collected=buildingResourceA 20 balance=[1-9]", run.WaitFor("instanceId=currencyA collected=", 20));
 				Assert.Empty(run.Errors);
 			}
+		}
+
+		/// <summary>From the welcome screen's Play tap into the pet hub, where a tap on the dragon mine collects its resource.</summary>
+		private static void ToThePetHubsDragonResource(HostRun run)
+		{
+			run.Input("tap 420 980");
+			ToThePetHub(run);
+			run.Input("tap 15 1030"); // the dragon mine
+			run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
+			System.Threading.Thread.Sleep(4000);
+		}
+
+		/// <summary>The workshop's currency production panel, from its menu's make button.</summary>
+		private static void ToTheWorkshopsProduction(HostRun run)
+		{
+			run.Input("tap 488 680"); // the workshop
+			System.Threading.Thread.Sleep(5000);
+			run.Input("tap 622 1237"); // the menu's make button
+			System.Threading.Thread.Sleep(5000);
 		}
 
 		/// <summary>From the welcome screen's Play tap into the pet hub, by a tap on its entrance.</summary>

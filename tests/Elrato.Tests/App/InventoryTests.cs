@@ -141,13 +141,7 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToTheConsole(out _))
 			{
-				run.Input("text inv debuggrant lockbox_sun");
-				run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
-				run.Input("tap 270 863");
-				Thread.Sleep(1000);
-				run.Input("tap 93 350");
-				run.WaitFor("panelId=inventorypanel");
-				Thread.Sleep(5000);
+				ToTheBagWith(run, "lockbox_sun");
 				run.Input("tap 425 408"); // the lockbox in the grid's third cell
 				run.WaitFor("lockbox_dialog_02_3d");
 				Thread.Sleep(4000);
@@ -171,13 +165,7 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToTheConsole(out _))
 			{
-				run.Input("text inv debuggrant chest_gold");
-				run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
-				run.Input("tap 270 863");
-				Thread.Sleep(1000);
-				run.Input("tap 93 350");
-				run.WaitFor("panelId=inventorypanel");
-				Thread.Sleep(5000);
+				ToTheBagWith(run, "chest_gold");
 				run.Input("tap 425 408"); // the chest in the grid's third cell
 				run.WaitFor("panelId=unlockchestdialog elementId= vendorId= offerId=special_chest_gold");
 				Thread.Sleep(4000);
@@ -246,6 +234,18 @@ namespace Elrato.Tests.App
 				run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1, townKey: , partyKey: party-", 30);
 				Assert.Empty(run.Errors);
 			}
+		}
+
+		/// <summary>From the console, an item granted to the bag (its third cell), and the bag opened from the HUD.</summary>
+		private static void ToTheBagWith(HostRun run, string item)
+		{
+			run.Input("text inv debuggrant " + item);
+			run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
+			run.Input("tap 270 863");
+			Thread.Sleep(1000);
+			run.Input("tap 93 350");
+			run.WaitFor("panelId=inventorypanel");
+			Thread.Sleep(5000);
 		}
 	}
 }
