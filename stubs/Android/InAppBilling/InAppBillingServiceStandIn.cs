@@ -38,23 +38,30 @@ namespace Xamarin.InAppBilling
 			AddCatalog();
 		}
 
-		/// <summary>Makes the catalog's products known (each line: productId,price,currency).</summary>
-		void AddCatalog()
+		/// <summary>The store console's catalog (products.csv, which the Samsung stand-in lists too): each product's id, price
+		/// and currency.</summary>
+		internal static IEnumerable<string[]> CatalogProducts()
 		{
 			using (var reader = new StreamReader(typeof(InAppBillingServiceStandIn).Assembly.GetManifestResourceStream("products.csv")))
 			{
 				reader.ReadLine();
 				string line;
 				while ((line = reader.ReadLine()) != null)
+					yield return line.Split(',');
+			}
+		}
+
+		/// <summary>Makes the catalog's products known.</summary>
+		void AddCatalog()
+		{
+			foreach (string[] fields in CatalogProducts())
+			{
+				AddProduct(JsonSerializer.Serialize(new Dictionary<string, object>
 				{
-					string[] fields = line.Split(',');
-					AddProduct(JsonSerializer.Serialize(new Dictionary<string, object>
-					{
-						{ "productId", fields[0] }, { "type", "inapp" }, { "price", fields[1] + " " + fields[2] },
-						{ "price_amount_micros", (long)(decimal.Parse(fields[1], System.Globalization.CultureInfo.InvariantCulture) * 1000000) },
-						{ "price_currency_code", fields[2] },
-					}));
-				}
+					{ "productId", fields[0] }, { "type", "inapp" }, { "price", fields[1] + " " + fields[2] },
+					{ "price_amount_micros", (long)(decimal.Parse(fields[1], System.Globalization.CultureInfo.InvariantCulture) * 1000000) },
+					{ "price_currency_code", fields[2] },
+				}));
 			}
 		}
 

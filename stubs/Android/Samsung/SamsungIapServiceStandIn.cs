@@ -4,7 +4,6 @@
 // Play's billing stand-in), the user's inbox no purchase, and a payment fails with the library's common error (no payment
 // is made here). Each answer comes at once, on the listener passed in, as the library calls it.
 using System;
-using System.IO;
 using Android.Runtime;
 
 namespace Samsung.Iap
@@ -50,12 +49,8 @@ namespace Samsung.Iap
 		static JavaList Catalog ()
 		{
 			var items = new JavaList ();
-			using (var reader = new StreamReader (typeof (SamsungIapServiceStandIn).Assembly.GetManifestResourceStream ("products.csv"))) {
-				reader.ReadLine ();
-				string line;
-				while ((line = reader.ReadLine ()) != null)
-					items.Add (JNIEnv.NewLocalValue (ItemClass, line.Split (',')));
-			}
+			foreach (string[] product in Xamarin.InAppBilling.InAppBillingServiceStandIn.CatalogProducts ())
+				items.Add (JNIEnv.NewLocalValue (ItemClass, product));
 			return items;
 		}
 
