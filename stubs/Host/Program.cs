@@ -68,11 +68,19 @@ namespace Host
 			instrumentation.CallActivityOnPause(activity);
 			instrumentation.CallActivityOnStop(activity);
 			instrumentation.CallActivityOnDestroy(activity);
+			// A tap on a notification starts the activity from here on, before the notification is posted.
+			Intent tapped = null;
+			var started = new ManualResetEventSlim();
+			Android.App.Activity.Starting = (type, intent) =>
+			{
+				tapped = intent;
+				started.Set();
+			};
 			// With the app left, the device's alarm clock sends the alarms now due (a local notification is posted).
 			((Android.App.AlarmManager)activity.GetSystemService(Context.AlarmService)).DeliverDue();
 			if (finished && restart)
 				return StartAgain(frames == long.MaxValue ? null : (frames - frame).ToString());
-			Intent tapped = WaitForNotificationTap(activity);
+			WaitForNotificationTap(activity, started);
 			if (tapped != null)
 				return StartAgain(frames == long.MaxValue ? null : frames.ToString(), tapped.Extras);
 			return 0;
@@ -121,23 +129,14 @@ namespace Host
 		}
 
 		/// <summary>
-		/// While a notification is shown and the input goes on, waits for the user to tap one; returns the intent its tap
-		/// starts the activity with, or null when the input ends first.
+		/// While a notification is shown and the input goes on, waits for the user to tap one (started is set when its tap
+		/// starts the activity), or for the input to end.
 		/// </summary>
-		static Intent WaitForNotificationTap(Android.App.Activity activity)
+		static void WaitForNotificationTap(Android.App.Activity activity, ManualResetEventSlim started)
 		{
 			var notifications = (Android.App.NotificationManager)activity.GetSystemService(Context.NotificationService);
-			if (notifications.ActiveNotifications.Count == 0)
-				return null;
-			Intent tapped = null;
-			var started = new ManualResetEventSlim();
-			Android.App.Activity.Starting = (type, intent) =>
-			{
-				tapped = intent;
-				started.Set();
-			};
-			WaitHandle.WaitAny(new[] { started.WaitHandle, DeviceInput.Ended.WaitHandle });
-			return tapped;
+			if (notifications.ActiveNotifications.Count > 0 || started.IsSet)
+				WaitHandle.WaitAny(new[] { started.WaitHandle, DeviceInput.Ended.WaitHandle });
 		}
 
 		/// <summary>Starts this program again in a new process (the app started over, with the extras of its launch intent) and waits for it.</summary>

@@ -2,9 +2,10 @@
 // canvas, the deployment page, the platform, the telemetry and log collectors over HTTP on ports 8080 and 80 (Http/, Cdn/),
 // and the game server over TCP on port 9001 (Game/). The app's package_info.xml points the client here.
 //
-//   Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>] [--special-event forge_event]
+//   Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>] [--special-event forge_event] [--guild-raids]
 //
 // --debug-account: the player (gukey) granted the debug panel and command console at login (none by default).
+// --guild-raids: the game server offers guild raids (the guild panel's raids tab).
 // --cdn: the plain content files (default: 007_ANE/Assets/cdn of the repository holding the working folder or the
 // program). --maintenance: the canvas reports the game in maintenance. Runs until stopped (Ctrl+C or SIGTERM). Writes "Server: ready"
 // once every port listens; everything the client asks is logged on standard output.
@@ -38,8 +39,9 @@ namespace Server
 					case "--debug-account": settings.DebugAccount = value; i++; break;
 					case "--special-event": settings.SpecialEvent = value; i++; break;
 					case "--status-message": settings.StatusMessage = value; i++; break;
+					case "--guild-raids": settings.GuildRaids = true; break;
 					default:
-						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>] [--special-event forge_event] [--status-message <text>]");
+						Console.Error.WriteLine("usage: Server [--cdn <folder>] [--http-port <port>] [--public-port <port>] [--game-port <port>] [--client-version <version>] [--maintenance] [--debug-account <gukey>] [--special-event forge_event] [--status-message <text>] [--guild-raids]");
 						return 2;
 				}
 			}
@@ -68,6 +70,7 @@ namespace Server
 			Game.GameSession.DebugAccount = settings.DebugAccount;
 			Game.GameSession.SpecialEvent = settings.SpecialEvent;
 			Game.GameSession.StatusMessage = settings.StatusMessage;
+			Game.GameSession.GuildRaids = settings.GuildRaids;
 			Log("Server: content " + settings.ContentFolder + ": " + content.FileCount + " files in " + content.FolderCount + " folders, main.mf " + content.MainManifestHash);
 
 			var accounts = new Accounts();

@@ -20,12 +20,23 @@
 // mission, Quests.cs); the PvP panel's matchmaking (mode deathmatch) finds the match on the map it asks for (a levels.csv row
 // of type deathmatch), where the opponent joins the match's party; on entering it the ready time (RxPvP_ReadyTimeSync), then
 // the start (RxPvP_StartMatch); the client's ready (RxPvP_ReadyForMatch) brings in the opponent and counts the match's
-// timer quest a second at a time.
+// timer quest a second at a time. The hero's attacks on the opponent take their ability's damage off its health; its death is
+// the hero's kill (RxSimulation_ArenaScoreMessage), and it comes back at full health after the PvP revive time. When it runs out (or the hero abandons the match, RxPvP_AbandonMatch: the opponent wins) the
+// match ends: the timer quest done, the PvP rank, both players' statistics and level score (the score panel's) and, for a match
+// run to its end, the level complete; leaving the match's party (RxParty_LeaveParty) leaves its map for the town, where the
+// mission's rewards (RxMission_GetRewardRequest, the PvP rewards panel's) are its reward items. An arena match's end also
+// sends both players' level score (the arena's score panel).
 // A tournament: with the arena event the schedule also holds tournament_event (its leaderboard weeklyPlayerTournamentSum of type
 // tournament, tagged "tournament:champion_tournament", tournamentconfig.csv's row) and its champion's mission (Quests.cs); the jewel
 // view's claim (RxTournament_ClaimReward) takes the level-5 jewel of each of the row's maps at that quality and gives the row's two
-// rewards of the quality and a completion currency (RxTournament_TurnInUpdate: the turn-ins counted). The player's finished boards
-// (RxSpecialEvents_UpdateClientLeaderboardData, the leaderboard panel's rewards tab) are none: the boards run for the week.
+// rewards of the quality and a completion currency (RxTournament_TurnInUpdate: the turn-ins counted). The schedule gives the player
+// its meta event energy once, which a champion's play costs (Quests.cs). The player's finished boards
+// (RxSpecialEvents_UpdateClientLeaderboardData, the leaderboard panel's rewards tab): SpecialEvents.cs.
+// The event energies (arena, PvP, meta event): each grows by one every EnergyRegenMinutes (the tuning variables'
+// arenaEnergyRegenMinutes; no variable names PvP's or the tournament's: the same) on the player's clock (the console's time
+// offset moves it), from the player's first map with the arena event, up to its item.csv inventoryMax; sent with each one's
+// regeneration (RxArena_, RxPvP_ and RxTournament_EnergyRegenUpdate: the panels' energy timers) on entering a map and after a
+// play spends one (an arena match 10 arena energy, the client's price; Quests.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,6 +62,10 @@ namespace Server.Game
 		/// the stand-in's player it stands in for (null: the player's own data), and its key.</summary>
 		public Player Opponent;
 		public string OpponentGukey;
+		/// <summary>Whether the tournament's schedule has given the player its meta event energy.</summary>
+		public bool TournamentEnergyGiven;
+		/// <summary>When each event energy (by currency) last grew, on the player's clock (Now).</summary>
+		public readonly Dictionary<int, double> EnergyGrownAt = new Dictionary<int, double>();
 		/// <summary>The tournament's jewel claims by quality (superior to relic).</summary>
 		public readonly int[] TournamentTurnIns = new int[5];
 
@@ -80,6 +95,15 @@ namespace Server.Game
 
 		/// <summary>The PvP energy a deathmatch's play costs (its schedule's playCost).</summary>
 		private static readonly int PvPPlayCost = int.Parse(Quests.EventMissions.First(e => e.MissionId == "pvp_deathmatch").PlayCost.Split(' ')[0]);
+		/// <summary>The arena energy a match costs (the client's price, RxArenaView's play button).</summary>
+		public const int ArenaPlayCost = 10;
+		/// <summary>The minutes in which an event energy grows by one (the tuning variables' arenaEnergyRegenMinutes).</summary>
+		public const int EnergyRegenMinutes = 10;
+		/// <summary>The event energies: each one's currency and item.csv row.</summary>
+		private static readonly (int Currency, string Item)[] EventEnergies = { (RxSimulation_CurrencyUpdateMessage.CURRENCY_ARENA, "arenaEnergy"),
+			(RxSimulation_CurrencyUpdateMessage.CURRENCY_PVP_ENERGY, "pvpEnergy"), (RxSimulation_CurrencyUpdateMessage.CURRENCY_META_EVENT, "metaEventEnergy") };
+		/// <summary>The meta event energy a tournament champion's play costs (its schedule's playCost; the client's play button asks for 10).</summary>
+		private static readonly int TournamentPlayCost = int.Parse(Quests.EventMissions.First(e => e.EventId == "tournament_event").PlayCost.Split(' ')[0]);
 
 		/// <summary>Whether the map is a deathmatch's (its levels.csv type, the client's IsPVPMap).</summary>
 		private static bool Deathmatch(string map)
@@ -103,11 +127,20 @@ namespace Server.Game
 				{
 					double entered = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 					session.Send(new RxPvP_ReadyTimeSync { enterTime = entered }, "enterTime=" + entered + " (the deathmatch)");
+					// The hero's abilities in the match (pvpabilities.csv's rows read in place of abilities.csv's).
+					session.SendAbilities();
 					System.Threading.Tasks.Task.Delay(ArenaMatchReadySeconds * 1000).ContinueWith(t => session.Send(new RxPvP_StartMatch { force = 1, rumPlayerGukey = session.Player.Gukey },
 						"force=1 rumPlayerGukey=" + session.Player.Gukey + " (the deathmatch's ready timer of " + ArenaMatchReadySeconds + " s has run)"));
 				}
 				if (SpecialEvent != "arena_event")
 					return;
+				// The tournament's schedule gives the player its meta event energy in full once (item.csv's inventoryMax): a champion's play.
+				if (!session.Player.TournamentEnergyGiven)
+				{
+					session.Player.TournamentEnergyGiven = true;
+					session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_META_EVENT] = Tables.InventoryMax("metaEventEnergy");
+				}
+				session.SendEventEnergies("entering " + session.Player.Map);
 				var update = new RxSpecialEvents_EventScheduleUpdate();
 				AddLeaderboardEvent(update, "arena_event", "arena", ArenaLeaderboardId, "", "", "arenaActive:arena_event");
 				AddLeaderboardEvent(update, "hunt_event", "event", EventLeaderboardId, "leaderboard_faq_title", "leaderboard_faq_description", "");
@@ -115,8 +148,9 @@ namespace Server.Game
 				AddLeaderboardEvent(update, "tournament_event", "tournament", TournamentLeaderboardId, "", "", "tournament:champion_tournament");
 				session.Send(update, "events=arena_event,hunt_event leaderboards=" + ArenaLeaderboardId + " (arena)," + EventLeaderboardId + " (event); deathmatch_event (deathmatchActive:pvp_deathmatch); tournament_event " +
 					TournamentLeaderboardId + " (tournament:champion_tournament)");
-				// The player's finished boards with a reward to collect (the leaderboard panel's rewards tab): the events' boards run for the week.
-				session.Send(new RxSpecialEvents_UpdateClientLeaderboardData(), "participating=0 (no board of the player has ended)");
+				// The player's finished boards with a reward to collect (the leaderboard panel's rewards tab): last week's arena board (SpecialEvents.cs).
+				var finished = session.FinishedBoards();
+				session.Send(finished, "participating=" + finished.data.length + " (last week's arena board ended)");
 			};
 			On<RxParty_FindMatch>((session, find) =>
 			{
@@ -133,8 +167,7 @@ namespace Server.Game
 					session.Send(new RxParty_PlayerJoined { name = session.Player.OpponentGukey, playerIndex = OpponentPlayerIndex, map = map, partyKey = partyKey, leader = session.Player.Gukey, townKey = "" },
 						"name=" + session.Player.OpponentGukey + " playerIndex=" + OpponentPlayerIndex + " partyKey=" + partyKey + " (the opponent)");
 				session.Player.Map = map;
-				session.Send(new RxProgression_NextServer { server = "default", port = (uint)((System.Net.IPEndPoint)session.m_client.Client.LocalEndPoint).Port },
-					"server=default (this one), the " + (deathmatch ? "deathmatch" : "arena match") + " on " + map);
+				session.SendNextServer("the " + (deathmatch ? "deathmatch" : "arena match") + " on " + map);
 				return (deathmatch ? "deathmatch" : "arena match") + " found on " + map;
 			});
 			On<RxArena_ReadyForMatch>((session, ready) =>
@@ -152,18 +185,50 @@ namespace Server.Game
 			On<RxPvP_ReadyForMatch>((session, ready) =>
 			{
 				session.SendOpponent();
+				// The fight: the opponent at full health, no kills yet.
+				session.m_opponentHealth = HeroHealthMax;
+				session.m_deathmatchKills = new int[2];
 				string map = session.Player.Map;
 				var quest = Quests.Table.First(q => q.Map == map);
+				session.m_deathmatchRunning = true;
 				System.Threading.Tasks.Task.Run(async () =>
 				{
-					for (int second = 1; second <= int.Parse(quest.Row["quantity"]) && session.Player.Map == map; second++)
+					int seconds = int.Parse(quest.Row["quantity"]);
+					for (int second = 1; second <= seconds && session.m_deathmatchRunning && session.Player.Map == map; second++)
 					{
 						await System.Threading.Tasks.Task.Delay(1000);
 						session.Send(new game.messages.quest.RxQuest_QuestStateChanged { questId = quest.Id, state = game.messages.quest.RxQuest_QuestStateChanged.STATE_IN_PROGRESS, taskProgess = second },
 							"questId=" + quest.Id + " taskProgess=" + second + " (the deathmatch's timer)");
 					}
+					if (session.m_deathmatchRunning && session.Player.Map == map)
+						session.EndDeathmatch(false);
 				});
 				return "the deathmatch starts";
+			});
+			// The hero's attack on the deathmatch's opponent.
+			On<RxSimulation_PlayerInputMessage>((session, input) =>
+			{
+				if (!session.m_deathmatchRunning || input.actorId != OpponentActorId || input.buttonName != RxSimulation_PlayerInputMessage.BUTTON_ATTACK)
+					return "";
+				session.AttackOpponent(input.abilityId);
+				return "the deathmatch's opponent attacked";
+			});
+			// The hero leaves a running deathmatch (the town button's accept): the opponent wins it.
+			On<RxPvP_AbandonMatch>((session, abandon) =>
+			{
+				if (!session.m_deathmatchRunning)
+					return "";
+				session.EndDeathmatch(true);
+				return "the deathmatch abandoned";
+			});
+			// Leaving the deathmatch's party (its score panel's continue, or the town button) leaves its map for the town.
+			On<game.messages.party.RxParty_LeaveParty>((session, leave) =>
+			{
+				if (!Deathmatch(session.Player.Map))
+					return "";
+				session.Player.Map = "b01mhub";
+				session.SendNextServer("next map b01mhub (the deathmatch left)");
+				return "the deathmatch's party left";
 			});
 			// A monster's kill in an arena scores for the hero; the last one ends the match, which the higher score wins.
 			MonsterKilled += (session, actorId) =>
@@ -189,6 +254,13 @@ namespace Server.Game
 				if (session.Player.Quests.GetValueOrDefault(quest.Id) == game.messages.quest.RxQuest_QuestStateChanged.STATE_IN_PROGRESS)
 					session.CompleteQuest(quest.Id, quest.Row);
 				return "the arena match left";
+			});
+			// The rewards of a mission in a slot (the PvP rewards panel's): its reward items.
+			On<RxMission_GetRewardRequest>((session, request) =>
+			{
+				var mission = Quests.Missions.First(m => m.Slot == request.missionRow);
+				session.Send(new RxMission_GetRewardResponse { combinedRewards = mission.Row["rewardItems"] }, "combinedRewards=" + mission.Row["rewardItems"] + " (" + mission.Id + ")");
+				return "missionRow=" + request.missionRow + " scheduleId=" + request.scheduleId;
 			});
 			// The tournament's jewels of a quality claimed (the jewel view's claim): each of tournamentconfig.csv's maps needs its level-5
 			// jewel, which is taken; the row's two rewards of that quality and a completion currency are given, the turn-in counted.
@@ -258,8 +330,41 @@ namespace Server.Game
 				actorId = OpponentActorId, actorType = GameMessages.ActorTypeHero, playerGukey = Player.OpponentGukey, playerIndex = OpponentPlayerIndex,
 				entitySpawner = "Opponent", entityId = "Opponent", entityItem = string.Empty, abilityName = string.Empty, className = string.Empty,
 				targetId = -1, ownerId = -1, level = 1, health = HeroHealthMax, healthMax = HeroHealthMax, entityX = (double)entity.Attribute("x"),
-				entityY = (double)entity.Attribute("y"), spawnNode = -1, clickable = 1,
+				entityY = (double)entity.Attribute("y"), spawnNode = -1, entityAngle = 0, entitySpeed = 0, lifetimeRemaining = 0, maxLifetime = 0, clickable = 1,
 			}, "actorId=" + OpponentActorId + " the opponent: playerGukey=" + Player.OpponentGukey + " playerIndex=" + OpponentPlayerIndex);
+		}
+
+		/// <summary>An event energy grown by one for each EnergyRegenMinutes since it last grew (its clock starts as it is first
+		/// sent), up to its item.csv inventoryMax; at it or above (a grant may pass it) its clock starts again now.</summary>
+		private void GrowEnergy(int currency, string item)
+		{
+			int max = Tables.InventoryMax(item), energy = Player.Balances[currency];
+			double now = Now(), interval = EnergyRegenMinutes * 60000.0, grownAt = Player.EnergyGrownAt.GetValueOrDefault(currency, now);
+			int grown = Math.Max(0, (int)((now - grownAt) / interval));
+			Player.Balances[currency] = energy + grown >= max ? Math.Max(max, energy) : energy + grown;
+			Player.EnergyGrownAt[currency] = energy + grown >= max ? now : grownAt + grown * interval;
+		}
+
+		/// <summary>A play's cost of an event energy spent (its clock started if it was full), then the energies sent.</summary>
+		private void SpendEventEnergy(int currency, string item, int cost, string why)
+		{
+			GrowEnergy(currency, item);
+			Player.Balances[currency] -= cost;
+			SendEventEnergies(why);
+		}
+
+		/// <summary>The event energies grown, each one's regeneration (when it last grew, and the minutes to the next: the arena, PvP
+		/// and tournament panels' energy timers) and the balances, logged with the energies and why they are sent.</summary>
+		private void SendEventEnergies(string why)
+		{
+			foreach (var (currency, item) in EventEnergies)
+				GrowEnergy(currency, item);
+			double[] grownAt = EventEnergies.Select(e => Player.EnergyGrownAt[e.Currency]).ToArray();
+			Send(new RxArena_EnergyRegenUpdate { lastRegenTime = grownAt[0], regenInterval = EnergyRegenMinutes }, "arenaEnergy lastRegenTime=" + grownAt[0] + " regenInterval=" + EnergyRegenMinutes);
+			Send(new RxPvP_EnergyRegenUpdate { lastRegenTime = grownAt[1], regenInterval = EnergyRegenMinutes }, "pvpEnergy lastRegenTime=" + grownAt[1] + " regenInterval=" + EnergyRegenMinutes);
+			Send(new RxTournament_EnergyRegenUpdate { lastRegenTime = grownAt[2], regenInterval = EnergyRegenMinutes }, "metaEventEnergy lastRegenTime=" + grownAt[2] + " regenInterval=" + EnergyRegenMinutes);
+			SendBalances(string.Join(", ", EventEnergies.Select(e => e.Item + " " + Player.Balances[e.Currency] + " of " + Tables.InventoryMax(e.Item))) +
+				", one more every " + EnergyRegenMinutes + " min (" + why + ")");
 		}
 
 		/// <summary>The score of the running arena match: the hero's, and the opponent's (null: no match runs).</summary>
@@ -284,9 +389,93 @@ namespace Server.Game
 				Player.Crowns--;
 			Send(new RxArena_CrownUpdate { numberOfCrowns = Player.Crowns }, "numberOfCrowns=" + Player.Crowns + " (the match " + result + " " + m_arenaScore + ":" + opponentScore + ")");
 			Send(new RxArena_LastArenaRankUpdate { arenaRank = rank }, "arenaRank=" + rank);
+			// The match's level score, both players' (the end-of-match score panel's columns).
+			var results = new game.messages.statistics.RxStatistics_LevelScoringResults { updatedLevelMastery = new RxProgression_LevelMasteryData { baseMapName = Player.Map } };
+			foreach (var (index, score, place) in new[] { (PlayerIndex, m_arenaScore, rank == 2 ? 2u : 1u), (OpponentPlayerIndex, opponentScore, rank == 1 ? 2u : 1u) })
+			{
+				var playerScore = new game.messages.statistics.RxStatistics_PlayerLevelScore { playerIndex = index, place = place, timePlayedMultiplier = 1 };
+				playerScore.scores.push((uint)score);
+				results.playerScores.push(playerScore);
+			}
+			Send(results, "map=" + Player.Map + " scores=" + m_arenaScore + ":" + opponentScore + " (the match's score panel)");
 			Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += rank == 1 ? tuning.arenaWinnerGoldAmount : tuning.arenaConsolationGoldAmount;
 			Give(rank == 1 ? "lockbox_arena_winner" : "lockbox_arena_consolation", 1);
 			SendBalances();
+		}
+
+		/// <summary>Whether the player's deathmatch runs (from its start to its end).</summary>
+		private volatile bool m_deathmatchRunning;
+
+		/// <summary>The deathmatch's opponent's health, and each player's kills of the other (the hero's, the opponent's).</summary>
+		private double m_opponentHealth;
+		private int[] m_deathmatchKills = new int[2];
+		/// <summary>The seconds a dead hero of a deathmatch waits for its revive (the client's revive dialog's PVP_REVIVE_TIME).</summary>
+		private const int PvPReviveSeconds = 5;
+
+		/// <summary>The hero's attack on the deathmatch's opponent takes its ability's damage (abilities.csv, as a monster's) off the
+		/// opponent's health, which the attack carries (a hero's health update does not kill it); at no health the kill scores for the
+		/// hero (RxSimulation_ArenaScoreMessage: its combat text) and the opponent comes back at full health after the PvP revive time.</summary>
+		private void AttackOpponent(uint abilityId)
+		{
+			if (m_opponentHealth <= 0)
+				return;
+			double damage = double.Parse(Tables.Rows("abilities.csv")[(int)abilityId - 1]["damage"]);
+			m_opponentHealth = Math.Max(0, m_opponentHealth - damage);
+			var attack = new RxSimulation_QueueAttackMessage
+			{
+				attackingActorId = HeroActorId, targetActorId = OpponentActorId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
+				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, baseDamageToTarget = damage, actualDamageToTarget = damage, attackAbilityId = abilityId,
+			};
+			attack.targetHealthStateAfterAttack.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
+			attack.targetHealthStateAfterAttack.health = m_opponentHealth;
+			attack.targetHealthStateAfterAttack.healthMax = HeroHealthMax;
+			Send(attack, "actorId=" + HeroActorId + " strikes actorId=" + OpponentActorId + " damage=" + damage + " health=" + m_opponentHealth + "/" + HeroHealthMax + " (the deathmatch's opponent)");
+			if (m_opponentHealth > 0)
+				return;
+			m_deathmatchKills[0]++;
+			Send(new RxSimulation_ArenaScoreMessage { actorId = HeroActorId, targetActorId = OpponentActorId, scoreValue = KillScore },
+				"actorId=" + HeroActorId + " targetActorId=" + OpponentActorId + " scoreValue=" + KillScore + " (the deathmatch's opponent killed: kills " + string.Join(":", m_deathmatchKills) + ")");
+			string map = Player.Map;
+			System.Threading.Tasks.Task.Delay(PvPReviveSeconds * 1000).ContinueWith(t =>
+			{
+				lock (m_stream)
+					if (m_deathmatchRunning && Player.Map == map)
+					{
+						m_opponentHealth = HeroHealthMax;
+						SendHealth(OpponentActorId, HeroHealthMax, HeroHealthMax);
+					}
+			});
+		}
+
+		/// <summary>The deathmatch ends, its timer run out or abandoned by the hero (the opponent wins): each player's kills of the
+		/// other score, and place by score; the timer quest is done, so its mission waits for its
+		/// claim; the PvP rank, the players' statistics and level score (the score panel's), and on a finished match the level complete.</summary>
+		private void EndDeathmatch(bool abandoned)
+		{
+			m_deathmatchRunning = false;
+			var quest = Quests.Table.First(q => q.Map == Player.Map);
+			CompleteQuest(quest.Id, quest.Row);
+			SendMissions();
+			int[] kills = m_deathmatchKills, indices = { PlayerIndex, OpponentPlayerIndex };
+			uint[] places = abandoned ? new uint[] { 2, 1 } : kills.Select(k => (uint)(1 + kills.Count(other => other > k))).ToArray();
+			Send(new game.messages.mission.RxPvP_LastPvPRankUpdate { pvpRank = places[0] }, "pvpRank=" + places[0] + (abandoned ? " (the deathmatch abandoned)" : " (the deathmatch's timer has run out)"));
+			var statistics = new game.messages.statistics.RxStatistics_PlayerStatisticsUpdate();
+			var results = new game.messages.statistics.RxStatistics_LevelScoringResults { updatedLevelMastery = new RxProgression_LevelMasteryData { baseMapName = Player.Map } };
+			for (int i = 0; i < 2; i++)
+			{
+				var stats = new game.messages.statistics.RxStatistics_PlayerDataResults { playerIndex = indices[i] };
+				stats.data.stats.push(new game.messages.statistics.RxStatistics_Statistic { name = "killsOpponentHero", value = kills[i] });
+				stats.data.stats.push(new game.messages.statistics.RxStatistics_Statistic { name = "deaths", value = kills[1 - i] });
+				statistics.results.push(stats);
+				var score = new game.messages.statistics.RxStatistics_PlayerLevelScore { playerIndex = indices[i], place = places[i], timePlayedMultiplier = 1 };
+				score.scores.push((uint)(kills[i] * KillScore));
+				results.playerScores.push(score);
+			}
+			Send(statistics, "killsOpponentHero=" + string.Join(":", kills) + " (the deathmatch's players)");
+			Send(results, "map=" + Player.Map + " places=" + string.Join(":", places) + " scores=" + string.Join(":", kills.Select(k => k * KillScore)));
+			if (!abandoned)
+				Send(new game.messages.quest.RxQuest_LevelComplete { status = game.messages.quest.RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
+					"map=" + Player.Map + " complete (the deathmatch's timer has run out)");
 		}
 
 		/// <summary>The player joins a match's party (its key), or leaves it ("").</summary>

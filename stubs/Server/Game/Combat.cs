@@ -128,7 +128,7 @@ namespace Server.Game
 			Player.LevelScore = 0;
 			Player.LevelStats.Clear();
 			var level = Tables.Rows("levels.csv").Find(row => row["identifier"] == Player.Map);
-			if (level == null || level["type"] != "level" && level["type"] != "arena")
+			if (level == null || level["type"] != "level" && level["type"] != "arena" && level["type"] != "guildRaid")
 				return;
 			int actorId = FirstMonsterId;
 			foreach (var spawner in Tables.Rows("maps/" + Player.Map + "/spawner.csv"))
@@ -249,8 +249,11 @@ namespace Server.Game
 			var scoring = Tables.Rows("levelscoring.csv").Find(row => row["id"] == map);
 			uint platinum = 0;
 			for (int i = 1; scoring != null && i <= 5; i++)
-				if (uint.Parse(scoring["masteryScore" + i]) > before && uint.Parse(scoring["masteryScore" + i]) <= mastery)
+			{
+				uint masteryScore = uint.Parse(scoring["masteryScore" + i]);
+				if (masteryScore > before && masteryScore <= mastery)
 					platinum += uint.Parse(scoring["masteryPlatinumReward" + i]);
+			}
 			if (platinum > 0)
 			{
 				Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] += (int)platinum;

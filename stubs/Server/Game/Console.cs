@@ -8,13 +8,20 @@
 // "resetDailyLogin" starts the calendar again, "resetannounce" forgets the panels shown; "resetcharacter" gives the
 // player a fresh state at the next login; "debugtimeoffset" moves the player's clock (Now: the daily log-in calendar's
 // day, the apprentice's quest times) for the run; "awardApprenticeXP" adds to the apprentice's experience and
-// "apprenticeQuestReset" makes its quests again (Apprentice.cs), each answered with the apprentice's state. The debug permissions go at login to the account
-// Settings.DebugAccount names (GameServer.cs).
+// "apprenticeQuestReset" makes its quests again (Apprentice.cs), each answered with the apprentice's state. The debug panel's
+// other messages: "store clearhistory" forgets the credited in-app orders, "mission advance"/"advanceto" complete missions
+// (DebugAdvanceMissions), "quest completeall" completes each quest in progress, "inv sort" sorts the bag by item name, the
+// pet hub's buildings are reset to level 1 or raised to their top level, the pets back to their groups' first rows.
+// The debug permissions go at login to the account Settings.DebugAccount names (GameServer.cs).
 using game.messages.dailyloginbonus;
 using game.messages.inventory;
 using game.messages.login;
+using game.messages.mission;
+using game.messages.quest;
 using game.messages.simulation;
 using game.messages.store;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace Server.Game
 {
@@ -113,8 +120,65 @@ namespace Server.Game
 				if (request.currency >= session.Player.Balances.Length)
 					return "currency=" + request.currency + " (no such balance)";
 				session.Player.Balances[request.currency] += request.amount;
-				session.SendBalances();
+				session.SendBalances("currency=" + request.currency + " balance=" + session.Player.Balances[request.currency]);
 				return "currency=" + request.currency + " amount=" + request.amount;
+			});
+			On<RxStore_DebugClearPurchaseHistory>((session, request) =>
+			{
+				session.Player.CreditedOrders.Clear();
+				return "purchase history cleared";
+			});
+			On<RxQuest_DebugRequest>((session, request) =>
+			{
+				var quest = Quests.Table.FirstOrDefault(q => q.Id == request.questId);
+				if (quest.Id == null || session.Player.Quests.GetValueOrDefault(quest.Id) != RxQuest_QuestStateChanged.STATE_IN_PROGRESS)
+					return "questId=" + request.questId + " (not in progress)";
+				// The stand-in counts no progress: an increment to the quest's quantity completes it.
+				if (request.operation == RxQuest_DebugRequest.OP_INCREMENT_TASK && request.incrAmount >= int.Parse(quest.Row["quantity"]))
+				{
+					session.CompleteQuest(quest.Id, quest.Row);
+					session.SendMissions();
+				}
+				return "questId=" + request.questId + " incrAmount=" + request.incrAmount;
+			});
+			On<game.messages.buildings.RxBuildings_ResetAllMessage>((session, request) =>
+			{
+				foreach (string id in session.Player.Buildings.Keys.ToList())
+					session.Player.Buildings[id] = new game.messages.buildings.RxBuildings_BuildingRecord { level = 1, lastCollectionTime = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+						refineryState = { isRefinery = session.Player.Buildings[id].refineryState.isRefinery } };
+				return session.SendAllBuildings();
+			});
+			On<game.messages.buildings.RxBuildings_DebugUpgradeAllBuildingsToMax>((session, request) =>
+			{
+				foreach (var record in session.Player.Buildings)
+				{
+					while (Stats(record.Key, record.Value.level + 1) != null)
+						record.Value.level++;
+					record.Value.upgradeStartTime = double.NaN;
+				}
+				return session.SendAllBuildings();
+			});
+			On<game.messages.battlepets.RxBattlePets_DebugClearAllPetState>((session, request) =>
+			{
+				// Each pet back to its group's first battlepets.csv row, as a fresh player's.
+				var rows = Tables.Rows("battlepets.csv");
+				foreach (string group in session.Player.Pets.Keys.ToList())
+					session.Player.Pets[group] = rows.FindIndex(row => row["group"] == group) + 1;
+				session.Player.ActivePet = null;
+				session.SendPets();
+				return "";
+			});
+			// The stand-in keeps no raid or ability cooldowns: there is nothing to reset.
+			On<game.messages.petraiding.RxPetRaiding_ResetCooldowns>((session, request) => "no raid cooldowns");
+			On<game.messages.abilities.RxAbilities_Debug_ResetCooldownMessage>((session, request) => "cooldownName=" + request.cooldownName + " (no cooldowns kept)");
+			On<RxInventory_SortInventoryMessage>((session, request) =>
+			{
+				uint[] slots = session.Inventory(request.inventoryType);
+				uint[] sorted = slots.Where(id => id != 0).OrderBy(id => session.Player.Items[id].summaryInfo.fullName).ThenBy(id => id).ToArray();
+				for (int i = 0; i < slots.Length; i++)
+					slots[i] = i < sorted.Length ? sorted[i] : 0;
+				session.SendInventory(request.inventoryType);
+				return "inventoryType=" + request.inventoryType;
 			});
 			On<RxDailyLoginBonus_DebugResetCalendar>((session, request) =>
 			{
@@ -151,6 +215,38 @@ namespace Server.Game
 				session.Player.TimeOffsetMinutes = request.timeOffsetInMinutes;
 				return "timeOffsetInMinutes=" + request.timeOffsetInMinutes;
 			});
+		}
+
+		/// <summary>Every building at its level (the debug panel's pet hub resets), as on entering a map.</summary>
+		private string SendAllBuildings()
+		{
+			foreach (string id in Player.Buildings.Keys)
+				Send(new game.messages.buildings.RxBuildings_BuildingUpdatedMessage { buildingUpdated = Building(id) }, "instanceId=" + id + " level=" + Player.Buildings[id].level);
+			return "buildings=" + string.Join(",", Player.Buildings.Select(b => b.Key + ":" + b.Value.level));
+		}
+
+		/// <summary>The missions' debug advance to "all" (the debug panel's Complete All Missions: every mission but the events') or
+		/// "allmain" (Complete Main Missions: those of the main group): the completed missions cleared and these completed, each
+		/// with its quests, with no reward.</summary>
+		private uint DebugAdvanceMissions(RxMission_OperationRequest request)
+		{
+			var missions = Quests.Missions.Where(m => m.Row["type"] != "arena" && m.Row["type"] != "deathmatch" && m.Row["subType"] != "tournament").ToList();
+			Player.CompletedMissions.RemoveAll(id => missions.Any(m => m.Id == id));
+			if (request.missionId == "allmain")
+				missions = missions.Where(m => m.Row["group"] == "main").ToList();
+			if (missions.Count == 0)
+				return RxMission_MissionOperationResult.INVALID_MISSION;
+			foreach (var mission in missions)
+			{
+				foreach (var quest in Quests.Table.Where(q => mission.QuestIds.Contains(q.Id) && Player.Quests.GetValueOrDefault(q.Id) != RxQuest_QuestStateChanged.STATE_COMPLETE))
+				{
+					Player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_COMPLETE;
+					SendQuest(quest.Id, RxQuest_QuestStateChanged.STATE_COMPLETE, quest.Row);
+				}
+				Player.MissionSlots[mission.Slot] = null;
+				Player.CompletedMissions.Add(mission.Id);
+			}
+			return RxMission_MissionOperationResult.SUCCESS;
 		}
 
 		/// <summary>The player's clock, milliseconds since 1970, moved by the console's time offset.</summary>

@@ -45,11 +45,7 @@ namespace Server.Game
 				else
 				{
 					string items = Tables.Rows("dailyloginbonus.csv")[0]["day" + (player.DailyLoginCollected + 1) + "Items"];
-					foreach (string item in items.Split(','))
-					{
-						string[] parts = item.Trim().Split(' ');
-						session.Give(parts[1], uint.Parse(parts[0]));
-					}
+					session.GiveItems(items);
 					player.DailyLoginCollected++;
 					player.DailyLoginLastCollectionDay = today;
 					session.SendBalances();

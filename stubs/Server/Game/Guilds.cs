@@ -3,6 +3,9 @@
 // member list are sent to its members as they change (create, leave, member actions, contributions, info updates such as
 // the emblem) and when asked, and to each player as the hero enters a map. A contribution raises the guild's skill XP and
 // the contributor's share of it; the player's guild skill ranks (guildcontributionskills.csv) reach the hero's abilities.
+// Guild raids (the server var guildRaidsEnabled, Settings.GuildRaids): the raids on offer, a guild's raid activated with its
+// raid keys, played on the raid's map for the player's raid energy, its boss's damage on the raid's player leaderboard, and
+// on its completion each player's reward by place (leaderboardrewards.csv's row of the raid), collected at will.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -23,6 +26,19 @@ namespace Server.Game
 		public readonly Dictionary<string, (int Count, double At)> Contributions = new Dictionary<string, (int Count, double At)>();
 		/// <summary>Guild skill (guildcontributionskills.csv's buff before its `*`) to the rank the player has of it.</summary>
 		public readonly Dictionary<string, uint> GuildSkills = new Dictionary<string, uint>();
+		/// <summary>The player's guild raid energy (full at item.csv's guildRaidEnergy inventoryMax), one more at RaidEnergyRefillAt.</summary>
+		public int RaidEnergy = -1;
+		public double RaidEnergyRefillAt = double.NaN;
+		/// <summary>The player's rewards of completed guild raids, not collected yet.</summary>
+		public readonly List<RxGuild_RaidRewardData> RaidRewards = new List<RxGuild_RaidRewardData>();
+	}
+
+	/// <summary>A guild's raid: the raid activated, its player leaderboard, its times (ms) and the damage done to its boss.</summary>
+	public sealed class GuildRaid
+	{
+		public RxGuild_RaidData Data;
+		public string LeaderboardId;
+		public double StartedAt, ExpiresAt, CompletedAt, NextReadyAt, TotalDamage;
 	}
 
 	public sealed class Guild
@@ -38,11 +54,15 @@ namespace Server.Game
 		public readonly Dictionary<string, uint> Grades = new Dictionary<string, uint>();
 		/// <summary>Member gukey to the guild skill XP the member has contributed (RxGuild_Member.skillXp).</summary>
 		public readonly Dictionary<string, int> SkillXps = new Dictionary<string, int>();
+		/// <summary>The guild's raid keys (special_guild_raid_cash), its raid (null: none activated yet) and how many it has activated.</summary>
+		public int RaidCurrency, RaidsActivated;
+		public GuildRaid Raid;
 
 		public RxGuild_Summary Summary()
 		{
 			return new RxGuild_Summary { id = Id, name = Name, motto = Motto, motd = Motd, icon = Icon, invitePermissions = InvitePermissions,
-				nMembers = (uint)Grades.Count, nMaxMembers = MaxMembers, level = 1, skillLevel = SkillLevel, skillXp = SkillXp, raidId = "", raidLeaderboardId = "" };
+				nMembers = (uint)Grades.Count, nMaxMembers = MaxMembers, level = 1, skillLevel = SkillLevel, skillXp = SkillXp, raidId = Raid?.Data.raidId ?? "",
+				raidLeaderboardId = Raid?.LeaderboardId ?? "", raidCurrency = RaidCurrency };
 		}
 	}
 
@@ -139,6 +159,7 @@ namespace Server.Game
 				session.SendGuildInfo();
 				session.Send(new RxGuild_NumGuildsJoined { nGuildsJoined = session.Player.GuildsJoined }, "nGuildsJoined=" + session.Player.GuildsJoined);
 				session.Send(new RxGuild_MembershipChange { isJoin = 1 }, "isJoin=1");
+				session.SendGuildBoards();
 				return "name=\"" + request.name + "\" icon=" + request.icon;
 			});
 
@@ -192,6 +213,7 @@ namespace Server.Game
 					{
 						int xp = (int)offer.Items.FirstOrDefault(i => i.Item == "special_guild_skill_xp").Quantity;
 						guild.SkillXps[session.Player.Gukey] = guild.SkillXps.GetValueOrDefault(session.Player.Gukey) + xp;
+						guild.RaidCurrency += (int)offer.Items.FirstOrDefault(i => i.Item == "special_guild_raid_cash").Quantity;
 						guild.SkillXp += xp;
 						for (int next; (next = int.Parse(Tables.Rows("guildcontributionlevels.csv").FirstOrDefault(r => r["id"] == "level_" + guild.SkillLevel)?["xpToNext"] ?? "0")) > 0 && guild.SkillXp >= next; guild.SkillLevel++)
 							guild.SkillXp -= next;
@@ -278,6 +300,21 @@ namespace Server.Game
 				session.Send(response, "guild=" + request.guildGukey + " members=" + string.Join(",", response.members.Select(m => m.player + ":" + m.grade)));
 				return "guildGukey=" + request.guildGukey;
 			});
+			// Players' stats (a friend's guild, for the friends panel's "inspect guild"): each player of the run, its level,
+			// avatar and the guild that holds it as a member.
+			On<game.messages.playerStats.RxPlayerStats_RequestMessage>((session, request) =>
+			{
+				var response = new game.messages.playerStats.RxPlayerStats_ResponseMessage();
+				lock (Guild.All)
+					foreach (string id in request.ids)
+					{
+						Player player = Player.Get(id);
+						response.data.push(new game.messages.playerStats.RxPlayerStats_Data { playerId = id, avatarId = player.AvatarId,
+							playerLevel = (uint)player.HeroLevel, guildId = Guild.All.FirstOrDefault(g => g.Grades.ContainsKey(id))?.Id });
+					}
+				session.Send(response, "stats=" + string.Join(",", response.data.Select(d => d.playerId + ":" + (d.guildId ?? "none"))));
+				return "ids=" + string.Join(",", request.ids);
+			});
 			// A request to join: the guild's officers stand in for themselves and let a player in no guild in at once while
 			// the guild has room and is not private.
 			On<RxGuild_RequestInvite>((session, request) =>
@@ -295,6 +332,7 @@ namespace Server.Game
 				session.SendGuildInfo();
 				session.Send(new RxGuild_NumGuildsJoined { nGuildsJoined = session.Player.GuildsJoined }, "nGuildsJoined=" + session.Player.GuildsJoined);
 				session.Send(new RxGuild_MembershipChange { isJoin = 1 }, "isJoin=1");
+				session.SendGuildBoards();
 				return "guild=" + request.guild + " joined";
 			});
 
@@ -367,6 +405,223 @@ namespace Server.Game
 				}
 				session.SendGuildInfo();
 				return text;
+			});
+		}
+
+		/// <summary>Whether the game server offers guild raids (the server var guildRaidsEnabled: the guild panel's raids tab).</summary>
+		public static bool GuildRaids;
+		/// <summary>How long after its completion or end a raid's results stand before the next raid may be activated.</summary>
+		private const double RaidGraceMs = 10 * 60000, RaidEnergyRefillMs = 60 * 60000;
+
+		/// <summary>The guild raids on offer: a raid's boss on its guild raid map (levels.csv, type guildRaid), its price in raid
+		/// keys, its play cost in raid energy, its boss's health (the damage its players must do) and time limit.</summary>
+		private static RxGuild_RaidData[] GuildRaidOptions()
+		{
+			return new[] { new RxGuild_RaidData { raidId = "guild_raid_grunt", titleId = "guild_raid_grunt_title", descriptionId = "guild_raid_grunt_description",
+				activateCost = 10, mapName = "guildraid001", difficultyTier = 1, frameTier = 1, timeLimitMin = 1440, dmgPerPoint = 1, totalBossHealth = 100, playCost = 1 } };
+		}
+
+		/// <summary>The player's raid energy now: one more for each refill time passed, up to item.csv's inventoryMax.</summary>
+		private int RaidEnergy()
+		{
+			int max = Tables.InventoryMax("guildRaidEnergy");
+			double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			if (Player.RaidEnergy < 0)
+				Player.RaidEnergy = max;
+			for (; Player.RaidEnergy < max && now >= Player.RaidEnergyRefillAt; Player.RaidEnergyRefillAt += RaidEnergyRefillMs)
+				Player.RaidEnergy++;
+			if (Player.RaidEnergy >= max)
+				Player.RaidEnergyRefillAt = double.NaN;
+			return Player.RaidEnergy;
+		}
+
+		/// <summary>The player's guild's raid state (no raid: an empty raid id), the player's raid energy.</summary>
+		private void SendRaidState()
+		{
+			GuildRaid raid = Player.Guild?.Raid;
+			double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			var state = new RxGuild_RaidStateMessage { raidCurrency = Player.Guild?.RaidCurrency ?? 0, eligibilityMsg = "" };
+			if (raid != null)
+			{
+				state.raidInfo = raid.Data;
+				state.startedAt = raid.StartedAt;
+				state.expiresAt = raid.ExpiresAt;
+				state.completedAt = raid.CompletedAt;
+				state.nextRaidReadyAt = raid.NextReadyAt;
+				state.totalDamage = raid.TotalDamage;
+				state.totalBossHealth = raid.Data.totalBossHealth;
+				state.playEligibility = RxGuild_RaidPlayEligibility.PLAY_ELIGIBLE;
+			}
+			string text = raid == null ? "raid=none" : "raid=" + raid.Data.raidId + " damage=" + raid.TotalDamage + "/" + raid.Data.totalBossHealth
+				+ (raid.CompletedAt > raid.StartedAt ? " completed" : raid.ExpiresAt > now ? " active" : " ended");
+			Send(state, text + " keys=" + state.raidCurrency);
+			int energy = RaidEnergy();
+			Send(new RxGuild_RaidEnergyUpdate { guildRaidEnergy = energy, refillAt = Player.RaidEnergyRefillAt }, "guildRaidEnergy=" + energy);
+		}
+
+		private void SendRaidRewards()
+		{
+			var rewards = new RxGuild_RaidRewardsMessage();
+			foreach (RxGuild_RaidRewardData reward in Player.RaidRewards)
+				rewards.rewards.push(reward);
+			Send(rewards, "rewards=" + string.Join(",", Player.RaidRewards.Select(r => r.raidId + ":" + r.place)));
+		}
+
+		/// <summary>Activates a raid for the player's guild: from now until its time limit, its boss unharmed, on a new leaderboard.</summary>
+		private void ActivateRaid(RxGuild_RaidData data)
+		{
+			Guild guild = Player.Guild;
+			double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			// Dates go as whole seconds from now, 0 standing for none: the start lies just before now, "not completed" before the start.
+			guild.Raid = new GuildRaid { Data = data, LeaderboardId = "guildraid_" + guild.Id + "_" + ++guild.RaidsActivated, StartedAt = now - 2000,
+				CompletedAt = now - 3000, ExpiresAt = now + data.timeLimitMin * 60000.0 };
+			guild.Raid.NextReadyAt = guild.Raid.ExpiresAt + RaidGraceMs;
+		}
+
+		/// <summary>Damage to the guild's raid boss: the player's score on the raid's leaderboard; the raid completed once the boss's
+		/// health is reached, each player on its leaderboard given the reward of its place.</summary>
+		private void AddRaidDamage(double damage)
+		{
+			GuildRaid raid = Player.Guild?.Raid;
+			double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			if (raid == null || raid.CompletedAt > raid.StartedAt || raid.ExpiresAt <= now)
+				return;
+			lock (Guild.All)
+			{
+				raid.TotalDamage += damage;
+				Player.LeaderboardScores[raid.LeaderboardId] = Player.LeaderboardScores.GetValueOrDefault(raid.LeaderboardId) + (int)(damage / raid.Data.dmgPerPoint);
+				if (raid.TotalDamage >= raid.Data.totalBossHealth)
+				{
+					raid.CompletedAt = now - 1000;
+					raid.NextReadyAt = now + RaidGraceMs;
+					List<Player> players = Player.Leaderboard(raid.LeaderboardId).Where(p => p.LeaderboardScores.ContainsKey(raid.LeaderboardId)).ToList();
+					for (int place = 1; place <= players.Count; place++)
+						players[place - 1].RaidRewards.Add(new RxGuild_RaidRewardData { raidId = raid.Data.raidId, leaderboardId = raid.LeaderboardId, place = place,
+							expiresAt = now + 7 * 86400000.0, raidImagePath = raid.Data.image, raidTitleId = raid.Data.titleId, rewards = "" });
+				}
+			}
+			SendRaidState();
+			if (raid.CompletedAt > raid.StartedAt)
+				SendRaidRewards();
+		}
+
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RegisterGuildRaids()
+		{
+			On<RxGuild_RaidOptionsRequest>((session, request) =>
+			{
+				var options = new RxGuild_RaidOptionsMessage();
+				foreach (RxGuild_RaidData data in GuildRaidOptions())
+					options.raidOptions.push(data);
+				session.Send(options, "raids=" + string.Join(",", options.raidOptions.Select(r => r.raidId)));
+				return "";
+			});
+			On<RxGuild_RaidStateRequest>((session, request) =>
+			{
+				session.SendRaidState();
+				return "";
+			});
+			On<RxGuild_RaidRewardsRequest>((session, request) =>
+			{
+				session.SendRaidRewards();
+				return "";
+			});
+			// An officer or the owner activates a raid with the guild's raid keys, once the last raid's results have stood.
+			On<RxGuild_ActivateRaidRequest>((session, request) =>
+			{
+				Guild guild = session.Player.Guild;
+				RxGuild_RaidData data = GuildRaidOptions().FirstOrDefault(r => r.raidId == request.raidId);
+				string text = "raidId=" + request.raidId;
+				lock (Guild.All)
+				{
+					if (guild == null || data == null || guild.Grades[session.Player.Gukey] == RxGuild_Grade.MEMBER || guild.RaidCurrency < data.activateCost
+						|| guild.Raid != null && guild.Raid.NextReadyAt > System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds())
+						return text + " refused";
+					guild.RaidCurrency -= data.activateCost;
+					session.ActivateRaid(data);
+				}
+				session.SendRaidState();
+				session.SendGuildInfo();
+				return text + " activated, keys=" + guild.RaidCurrency;
+			});
+			// Playing the guild's raid: its play cost in raid energy, then the raid's map.
+			On<RxGuild_PlayRaidRequest>((session, request) =>
+			{
+				GuildRaid raid = session.Player.Guild?.Raid;
+				if (raid == null || raid.CompletedAt > raid.StartedAt || raid.ExpiresAt <= System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() || session.RaidEnergy() < raid.Data.playCost)
+					return "play refused";
+				if (session.Player.RaidEnergy == Tables.InventoryMax("guildRaidEnergy"))
+					session.Player.RaidEnergyRefillAt = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + RaidEnergyRefillMs;
+				session.Player.RaidEnergy -= raid.Data.playCost;
+				session.Send(new RxGuild_RaidEnergyUpdate { guildRaidEnergy = session.Player.RaidEnergy, refillAt = session.Player.RaidEnergyRefillAt }, "guildRaidEnergy=" + session.Player.RaidEnergy);
+				session.Player.Map = raid.Data.mapName;
+				session.SendNextServer("the guild raid on " + raid.Data.mapName);
+				return "play raid=" + raid.Data.raidId;
+			});
+			// The raid map's last monster dead: the damage the hero did on the map is the boss's.
+			MonsterKilled += (session, actorId) =>
+			{
+				GuildRaid raid = session.Player.Guild?.Raid;
+				if (raid != null && raid.Data.mapName == session.Player.Map && session.Player.Monsters.Count == 0)
+					session.AddRaidDamage(session.Player.LevelStats.GetValueOrDefault("damageDealt"));
+			};
+			On<RxGuild_CollectRaidRewardRequest>((session, request) =>
+			{
+				RxGuild_RaidRewardData reward = session.Player.RaidRewards.FirstOrDefault(r => r.leaderboardId == request.raidLeaderboardId);
+				if (reward == null)
+					return "raidLeaderboardId=" + request.raidLeaderboardId + " refused";
+				string items = LeaderboardReward(reward.raidId, reward.place);
+				session.GiveItems(items);
+				session.Player.RaidRewards.Remove(reward);
+				session.SendBalances();
+				session.SendRaidRewards();
+				return "raidLeaderboardId=" + request.raidLeaderboardId + " collected " + items;
+			});
+
+			// The console's debug commands (guild raid activate, currency, dmg, reset, addreward).
+			On<RxGuild_DEBUG_ForceActivateRaidMessage>((session, request) =>
+			{
+				RxGuild_RaidData data = GuildRaidOptions().FirstOrDefault(r => r.raidId == request.raidId);
+				if (session.Player.Guild == null || data == null)
+					return "raidId=" + request.raidId + " refused";
+				lock (Guild.All)
+					session.ActivateRaid(data);
+				session.SendRaidState();
+				session.SendGuildInfo();
+				return "raidId=" + request.raidId + " activated";
+			});
+			On<RxGuild_DEBUG_SetRaidCurrencyMessage>((session, request) =>
+			{
+				if (session.Player.Guild == null)
+					return "amount=" + request.amount + " refused";
+				session.Player.Guild.RaidCurrency = request.amount;
+				session.SendRaidState();
+				session.SendGuildInfo();
+				return "amount=" + request.amount;
+			});
+			On<RxGuild_DEBUG_AddRaidDamageMessage>((session, request) =>
+			{
+				session.AddRaidDamage(request.amount);
+				return "amount=" + request.amount;
+			});
+			On<RxGuild_DEBUG_ResetRaidStateMessage>((session, request) =>
+			{
+				if (session.Player.Guild == null)
+					return "refused";
+				session.Player.Guild.Raid = null;
+				session.SendRaidState();
+				session.SendGuildInfo();
+				return "raid reset";
+			});
+			On<RxGuild_DEBUG_AddRaidRewardMessage>((session, request) =>
+			{
+				RxGuild_RaidData data = GuildRaidOptions().FirstOrDefault(r => r.raidId == request.raidId);
+				if (data == null)
+					return "raidId=" + request.raidId + " refused";
+				session.Player.RaidRewards.Add(new RxGuild_RaidRewardData { raidId = data.raidId, leaderboardId = "guildraid_debug_" + System.Guid.NewGuid().ToString("N"), place = request.place,
+					expiresAt = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 7 * 86400000.0, raidImagePath = data.image, raidTitleId = data.titleId, rewards = "" });
+				session.SendRaidRewards();
+				return "raidId=" + request.raidId + " place=" + request.place;
 			});
 		}
 	}

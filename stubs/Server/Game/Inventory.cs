@@ -9,7 +9,8 @@
 // open-again item) and gives one of its items, answered with RxInventory_OpenLockboxResponse. The server's loot tables
 // (LootTables, named by chests.csv) answer RxInventory_LootTableRequest, and an RxInventory_ItemPreviewRequest is answered
 // with the item's description. An RxInventory_OpenChestRequest (a chest of the bag, chest_..., from the unlock chest dialog)
-// takes the chest and the price of its special_chest_... offer and gives that offer's items.
+// takes the chest and the price of its special_chest_... offer and gives that offer's items. The debug panel's Get Loadout
+// (RxInventory_DebugSetLoadout, a debugloadouts.csv name) sets the hero's level and equipment to the server's loadout of that name (Loadouts).
 using System.Collections.Generic;
 using System.Linq;
 using game.messages.inventory;
@@ -66,6 +67,16 @@ namespace Server.Game
 			foreach (string item in lockbox.Common)
 				info.commonItems.push(item);
 		}
+	}
+
+	/// <summary>The server's template loadouts, by the name debugloadouts.csv lists: the hero's level and the items of its
+	/// equipment by slot (knightEquipment: 1 the main hand, 2 the body).</summary>
+	public static class Loadouts
+	{
+		public static readonly (string Name, int Level, (int Slot, string Item)[] Equipment)[] Rows =
+		{
+			("knight_level5", 5, new[] { (1, "sword"), (2, "plate_armor_2") }),
+		};
 	}
 
 	internal sealed partial class GameSession
@@ -176,6 +187,30 @@ namespace Server.Game
 				}
 				session.Send(response, "item=" + item + " items=" + string.Join(",", response.descs.Select(d => d.summaryInfo.fullName)) + " result=" + response.result);
 				return "id=" + request.id;
+			});
+
+			// A loadout replaces the hero's level and equipment (the items it wore are dropped).
+			On<RxInventory_DebugSetLoadout>((session, request) =>
+			{
+				var loadout = Loadouts.Rows.FirstOrDefault(row => row.Name == request.templateLoadoutName);
+				if (loadout.Name == null)
+					return "templateLoadoutName=" + request.templateLoadoutName + " (no such loadout)";
+				int slot = System.Array.IndexOf(session.Player.Bag, 0u);
+				if (slot < 0)
+					return "templateLoadoutName=" + request.templateLoadoutName + " refused: the bag is full";
+				System.Array.Clear(session.Player.Equipment);
+				foreach (var (equipSlot, item) in loadout.Equipment)
+				{
+					session.Give(item, 1);
+					session.Player.Equipment[equipSlot] = session.Player.Bag[slot];
+					session.Player.Bag[slot] = 0;
+				}
+				session.SendInventory(RxInventory_Type.general);
+				session.SendInventory(RxInventory_Type.knightEquipment);
+				session.Player.HeroLevel = loadout.Level;
+				session.SendClassStatus();
+				session.SendHeroXp();
+				return "templateLoadoutName=" + request.templateLoadoutName + " level=" + loadout.Level;
 			});
 
 			On<RxInventory_LootTableRequest>((session, request) =>

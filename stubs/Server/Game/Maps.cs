@@ -19,6 +19,12 @@ namespace Server.Game
 	{
 		/// <summary>The map the "default" map name stands for: the town.</summary>
 		public const string Town = "b01mhub";
+
+		/// <summary>Sends the client on to this same server (RxProgression_NextServer), where it loads the player's map.</summary>
+		private void SendNextServer(string text)
+		{
+			Send(new RxProgression_NextServer { server = "default", port = (uint)((IPEndPoint)m_client.Client.LocalEndPoint).Port }, "server=default (this one), " + text);
+		}
 		/// <summary>The actor id the player's hero is created with, and the wire's "no node".</summary>
 		public const int HeroActorId = 1;
 		public const uint NoNode = 65535;
@@ -29,8 +35,7 @@ namespace Server.Game
 			On<RxProgression_SetMapName>((session, request) =>
 			{
 				session.Player.Map = request.mapName == "default" ? Town : request.mapName;
-				session.Send(new RxProgression_NextServer { server = "default", port = (uint)((IPEndPoint)session.m_client.Client.LocalEndPoint).Port },
-					"server=default (this one), next map " + session.Player.Map);
+				session.SendNextServer("next map " + session.Player.Map);
 				return "mapName=" + request.mapName + " portalName=" + request.portalName;
 			});
 			// A touch on the ground (no actor) sends the hero there: it runs to the node.

@@ -83,8 +83,7 @@ namespace Server.Game
 			if (!accepted)
 				return;
 			Player.Map = vote.voteParams;
-			Send(new game.messages.progression.RxProgression_NextServer { server = "default", port = (uint)((System.Net.IPEndPoint)m_client.Client.LocalEndPoint).Port },
-				"server=default (this one), next map " + Player.Map);
+			SendNextServer("next map " + Player.Map);
 		}
 
 		[System.Runtime.CompilerServices.ModuleInitializer]

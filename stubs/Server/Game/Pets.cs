@@ -68,6 +68,9 @@ namespace Server.Game
 		/// <summary>The player's pets, by group: their battlepets.csv row (as the client counts rows).</summary>
 		public readonly Dictionary<string, int> Pets = Tables.Rows("battlepets.csv").Select((row, i) => new { group = row["group"], csvRow = i + 1 })
 			.GroupBy(pet => pet.group).ToDictionary(group => group.Key, group => group.First().csvRow);
+		/// <summary>The pets' claws (their evolution resource, battlepet_evolution_ and the group), by group: a fresh player holds 5 of the wolf's,
+		/// more than its evolutions need (battlepets.csv has no evoCost), so the refinery's slot 0 turns them into dragon dust.</summary>
+		public readonly Dictionary<string, int> Claws = new Dictionary<string, int> { { "wolf", 5 } };
 	}
 
 	internal sealed partial class GameSession
@@ -91,7 +94,7 @@ namespace Server.Game
 		{
 			HeroEntered += session =>
 			{
-				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1, sameShapeFusionBonus = SameShapeFusionBonus, arenaMatchReadyTimer = ArenaMatchReadySeconds, deathmatchMatchReadyTimer = ArenaMatchReadySeconds, autoplayFeatureEnabled = 1, guildContributionEnabled = 1, wingsFeatureEnabled = 1, enableLeaderboardRewards = 1, wingStatContributionLevelCost = WingStatLevelCost },
+				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1, sameShapeFusionBonus = SameShapeFusionBonus, arenaMatchReadyTimer = ArenaMatchReadySeconds, arenaEnergyRegenMinutes = EnergyRegenMinutes, deathmatchMatchReadyTimer = ArenaMatchReadySeconds, autoplayFeatureEnabled = 1, guildContributionEnabled = 1, wingsFeatureEnabled = 1, enableLeaderboardRewards = 1, wingStatContributionLevelCost = WingStatLevelCost, guildRaidsEnabled = GuildRaids ? 1u : 0u },
 					"battlePetsEnabled=1 enableAchievements=1 apprenticeXPToLevel=" + ApprenticeXPToLevel + " serverStatusMessage=" + StatusMessageJson() + " itemFusionEnabledMobile=1 sameShapeFusionBonus=" + SameShapeFusionBonus + " autoplayFeatureEnabled=1 wingsFeatureEnabled=1");
 				session.SendTokens();
 				session.SendPets();
@@ -306,7 +309,7 @@ namespace Server.Game
 		/// <summary>The raid energy grown since it last grew (a fresh player's full), and when it grows next.</summary>
 		private void SendRaidEnergy()
 		{
-			int max = int.Parse(Tables.Rows("item.csv").Find(row => row["name"] == "petRaidEnergy")["inventoryMax"]), energy = Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY];
+			int max = Tables.InventoryMax("petRaidEnergy"), energy = Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY];
 			double now = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), interval = RaidEnergyRegenMinutes * 60000.0;
 			int grown = double.IsNaN(Player.RaidEnergyRegenTime) ? max : (int)((now - Player.RaidEnergyRegenTime) / interval);
 			Player.RaidEnergyRegenTime = double.IsNaN(Player.RaidEnergyRegenTime) || energy + grown >= max ? now : Player.RaidEnergyRegenTime + grown * interval;
@@ -345,12 +348,12 @@ namespace Server.Game
 		internal uint StartPetRaid(string playCost)
 		{
 			int energy = int.Parse(playCost.Split(' ')[0]);
-			string refused = Player.RaidMatch?.matchState != RxPetRaiding_MatchData.MATCH_PROPOSAL ? "no match proposed" : Player.Attackers.Count == 0 ? "no attackers"
-				: Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY] < energy ? "raid energy " + Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY] + " of " + energy : null;
-			if (refused != null)
+			int balance = Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY];
+			string refused = Player.RaidMatch?.matchState != RxPetRaiding_MatchData.MATCH_PROPOSAL ? "no match proposed" : Player.Attackers.Count == 0 ? "no attackers" : null;
+			if (refused != null || balance < energy)
 			{
-				SendRaidMatch("raid refused (" + refused + ")");
-				return refused.StartsWith("raid energy") ? RxMission_MissionOperationResult.INSUFFICIENT_FUNDS : RxMission_MissionOperationResult.PREREQS_NOT_MET;
+				SendRaidMatch("raid refused (" + (refused ?? "raid energy " + balance + " of " + energy) + ")");
+				return refused != null ? RxMission_MissionOperationResult.PREREQS_NOT_MET : RxMission_MissionOperationResult.INSUFFICIENT_FUNDS;
 			}
 			Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PETRAID_ENERGY] -= energy;
 			Player.RaidMatch.matchState = RxPetRaiding_MatchData.MATCH_PENDING;
@@ -441,13 +444,15 @@ namespace Server.Game
 			var skills = Tables.Rows("battlepetsskills.csv");
 			foreach (var pet in Player.Pets)
 			{
-				var petState = new RxBattlePets_PetState { id = Tables.Rows("battlepets.csv")[pet.Value - 1]["id"], csvRow = pet.Value, maxQuality = string.Empty };
+				var petState = new RxBattlePets_PetState { id = Tables.Rows("battlepets.csv")[pet.Value - 1]["id"], csvRow = pet.Value, maxQuality = string.Empty,
+					numEvolutionResource = Player.Claws.GetValueOrDefault(pet.Key) };
 				for (int i = 0; i < skills.Count; i++)
 					if (skills[i]["group"] == pet.Key)
 						petState.skills.push(new RxBattlePets_PetSkillData { id = skills[i]["id"], csvRow = i + 1, skillLevel = Player.PetSkills[skills[i]["id"]] });
 				state.petsState.push(petState);
 			}
-			Send(state, "pets=" + string.Join(",", Player.Pets.Values.Select(row => Tables.Rows("battlepets.csv")[row - 1]["id"])));
+			Send(state, "pets=" + string.Join(",", Player.Pets.Values.Select(row => Tables.Rows("battlepets.csv")[row - 1]["id"]))
+				+ " claws=" + string.Join(",", Player.Claws.Select(claws => claws.Key + " " + claws.Value)));
 		}
 	}
 }

@@ -6,16 +6,20 @@
 // RxSimulation_ActorTriggeredQuest names the actor): it is sent complete and its reward items (gold) go to the
 // balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission is available
 // until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
-// accepts a mission in a slot, completes it (its reward to the balance, the completed list sent again) or plays a bounty
+// accepts a mission in a slot, completes it (its reward items given: gold to the balance, items to the bag; the completed list sent again) or plays a bounty
 // (scheduled: RxMission_MissionScheduleUpdate; played only on a map the stand-in has, the spawner.csv of the map's folder as
 // levels.csv names it; a bounty's quest is given once it is played, its reward at its claim); one the player
-// can't do is answered with its failing result and nothing changes. The pet raid's mission (pet_raid, a bounty on the pet raid
+// can't do is answered with its failing result and nothing changes. The console's debug operations: advance (a slot's mission
+// accepted, its quests done), advance-to (the main line of slot 0 moved to a main mission: unlock_shop, then main_090_beat_b01m03b,
+// whose completion the event currency display needs; the missions before it completed) and unlock (a completed mission offered again). The pet raid's mission (pet_raid, a bounty on the pet raid
 // map, slot 6) is played from the raid panel's attack (OP_ACTIVATE_BOUNTY: Pets.cs starts the raid; it stays available); its
 // schedule row holds the raid's play cost (raid energy). While the arena event runs, its mission (type arena)
 // stands in slot 7; the arena panel's play activates it (OP_ACTIVATE_BOUNTY); its quest is given on entering the arena; its
 // claim offers it again. With it the deathmatch's mission (type deathmatch, slot 8, the last) is under way from the start;
 // the PvP panel's play (OP_ACCEPT) pays its PvP energy; its timer quest is given on entering the deathmatch map. The tournament's
-// champion mission (a bounty of subType tournament, slot 9) is scheduled under the tournament event while the arena event runs.
+// champion's missions (bounties of subType tournament: Normal in slot 9, scheduled under the tournament event while the arena event
+// runs, Heroic and Champion in slots 10 and 11) share the champion's quest; a claim records `<mission>_complete` (the next difficulty's
+// unlock) and offers the mission again.
 // A town NPC (a spawner.csv row with an npcScript) stands where the map's layout.xml puts it; the hero's interaction with
 // it (the hero's attack with the interact ability) has it play its script's interaction response (npcscripts.xml) and
 // gives the talk quest that targets it, whose start conversation the client plays; the conversation's end
@@ -39,6 +43,8 @@ namespace Server.Game
 		public readonly List<string> CompletedMissions = new List<string>();
 		/// <summary>The mission accepted in each slot (null: not accepted): the client's mission slots, and the arena event's.</summary>
 		public readonly string[] MissionSlots = new string[Game.Quests.Missions.Max(m => m.Slot) + 1];
+		/// <summary>The main line's mission in slot 0 (the console's `mission advanceto` moves it).</summary>
+		public string MainMission = "unlock_shop";
 
 		/// <summary>Whether the mission is under way in its slot: accepted there, or an achievement or a deathmatch (need no accept;
 		/// a deathmatch's accept is its play).</summary>
@@ -73,6 +79,7 @@ namespace Server.Game
 				{ "startDialogSequence", "win_arena_1" }, { "associatedMap", "arena001" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
 			BountyQuest("hunt_grunt", "b01m001"),
 			BountyQuest("raid_ruins", "b01m003"),
+			BountyQuest("champion_grunt", "b01m001"),
 			("deathmatch_timer", "pvp_deathmatch001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_TIMER }, { "quantity", "60" },
 				{ "descriptionTextId", "quest_deathmatch_timer_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "" }, { "entityTargets", "" },
 				{ "startDialogSequence", "deathmatch_timer_1" }, { "associatedMap", "pvp_deathmatch001" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
@@ -124,11 +131,19 @@ namespace Server.Game
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 			("pvp_deathmatch", 8, new[] { "deathmatch_timer" }, new Dictionary<string, string> { { "type", "deathmatch" }, { "taskType", "quest" },
 				{ "taskArgument", "deathmatch_timer" }, { "taskCountTarget", "1" }, { "uiTitle", "deathmatch_event_title" },
-				{ "uiDescription", "deathmatch_event_description" }, { "uiIcon", "" }, { "rewardItems", "" }, { "knightRewardItems", "" },
+				{ "uiDescription", "deathmatch_event_description" }, { "uiIcon", "" }, { "rewardItems", "100 gold" }, { "knightRewardItems", "" },
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "" }, { "subType", "" }, { "prereqMissions", "" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "pvp_deathmatch001" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "prereqPlayerPowerScore", "0" }, { "shareable", "0" }, { "prereqMaxTimeSinceInstall", "-1" } }),
 			Tournament("champion_grunt_easy", 9, "b01m001"),
+			Tournament("champion_grunt_medium", 10, "b01m001"),
+			Tournament("champion_grunt_hard", 11, "b01m001"),
+			("main_090_beat_b01m03b", 0, new string[0], new Dictionary<string, string> { { "type", "mission" }, { "taskType", "" },
+				{ "taskArgument", "" }, { "taskCountTarget", "0" }, { "uiTitle", "mission_main_090_beat_b01m03b_title" },
+				{ "uiDescription", "mission_main_090_beat_b01m03b_description" }, { "uiIcon", "" }, { "rewardItems", "50 gold" }, { "knightRewardItems", "" },
+				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
+				{ "gotoPanel", "" }, { "group", "main" }, { "subType", "" }, { "prereqMissions", "unlock_shop" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
+				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" } }),
 		};
 
 		/// <summary>The scheduled bounties (the bounty board's list, category event): each one's schedule row of the
@@ -140,7 +155,7 @@ namespace Server.Game
 		/// <summary>The events' missions, scheduled while the arena event runs (the schedule id is the event's): each one's event,
 		/// mission and play cost (the deathmatch's in PvP energy).</summary>
 		public static readonly (string EventId, string MissionId, string PlayCost)[] EventMissions =
-			{ ("arena_event", "arena_event", ""), ("deathmatch_event", "pvp_deathmatch", "10 pvpEnergy"), ("tournament_event", "champion_grunt_easy", "") };
+			{ ("arena_event", "arena_event", ""), ("deathmatch_event", "pvp_deathmatch", "10 pvpEnergy"), ("tournament_event", "champion_grunt_easy", "10 metaEventEnergy") };
 
 		/// <summary>The scheduled missions now (by schedule id): the bounties, and while the arena event runs the events' (the
 		/// arena's play needs its mission scheduled: the client's IsArenaMissionActive; the PvP panel finds its mission by the
@@ -172,12 +187,13 @@ namespace Server.Game
 		}
 
 		/// <summary>A champion of the tournament (tournamentconfig.csv's map1 and the difficulty's suffix): a bounty of subType tournament
-		/// on a map, not on the bounty board.</summary>
+		/// on a map, not on the bounty board, rewarded with the difficulty's lockbox the panel shows (lockbox_ and the mission).</summary>
 		private static (string, int, string[], Dictionary<string, string>) Tournament(string id, int slot, string map)
 		{
-			var mission = Bounty(id, slot, map, "kill_grunt", 3);
+			var mission = Bounty(id, slot, map, "champion_grunt", 3);
 			mission.Item4["subType"] = "tournament";
 			mission.Item4["bountyBoardCategory"] = "";
+			mission.Item4["rewardItems"] = "30 gold,lockbox_" + id;
 			return mission;
 		}
 
@@ -213,8 +229,9 @@ namespace Server.Game
 					if (!player.Quests.TryGetValue(quest.Id, out state))
 					{
 						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK || quest.Map != player.Map && (Arena(quest.Map) || Deathmatch(quest.Map))
-							|| Quests.Missions.Any(m => m.Row["subType"] == "bounty" && m.QuestIds.Contains(quest.Id) && player.MissionSlots[m.Slot] != m.Id))
-							continue; // given by its NPC, on entering its arena or deathmatch (the match's), or once its bounty is played
+							|| Quests.Missions.Any(m => (m.Row["subType"] == "bounty" || m.Row["subType"] == "tournament") && m.QuestIds.Contains(quest.Id))
+							&& !Quests.Missions.Any(m => (m.Row["subType"] == "bounty" || m.Row["subType"] == "tournament") && m.QuestIds.Contains(quest.Id) && player.MissionSlots[m.Slot] == m.Id))
+							continue; // given by its NPC, on entering its arena or deathmatch (the match's), or once its bounty (a champion's difficulty) is played
 						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
 					}
 					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map && quest.Row["type"] != RxQuest_StateRecord.TASK_TYPE_STRING_KILL
@@ -283,36 +300,75 @@ namespace Server.Game
 			On<RxMission_OperationRequest>((session, request) =>
 			{
 				Player player = session.Player;
-				var mission = Quests.Missions.FirstOrDefault(m => (m.Id == request.missionId || string.IsNullOrEmpty(request.missionId)) && m.Slot == request.slot);
-				uint result = mission.Id == null ? RxMission_MissionOperationResult.INVALID_MISSION
+				// The console's advance-to and unlock name a mission (slot 0), the other operations a slot (slot 0: the main line's mission).
+				bool byId = request.operation == RxMission_OperationRequest.OP_DEBUG_ADVANCE_TO || request.operation == RxMission_OperationRequest.OP_UNLOCK_COMPLETED_MISSION;
+				var mission = Quests.Missions.FirstOrDefault(m => byId ? m.Id == request.missionId
+					: (m.Id == request.missionId || string.IsNullOrEmpty(request.missionId)) && m.Slot == request.slot && (m.Slot != 0 || m.Id == player.MainMission));
+				// The debug panel's advance-to "all" and "allmain" name no mission: Console.cs completes them all, or the main line's.
+				bool all = request.operation == RxMission_OperationRequest.OP_DEBUG_ADVANCE_TO && (request.missionId == "all" || request.missionId == "allmain");
+				uint result = all ? session.DebugAdvanceMissions(request)
+					: mission.Id == null ? RxMission_MissionOperationResult.INVALID_MISSION
+					: request.operation == RxMission_OperationRequest.OP_DEBUG_ADVANCE_TO ? (mission.Row["group"] == "main" ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.INVALID_MISSION)
+					: request.operation == RxMission_OperationRequest.OP_UNLOCK_COMPLETED_MISSION ? (player.CompletedMissions.Contains(mission.Id) ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.ALREADY_UNLOCKED)
 					: player.CompletedMissions.Contains(mission.Id) ? RxMission_MissionOperationResult.ALREADY_COMPLETED
+					: request.operation == RxMission_OperationRequest.OP_DEBUG_ADVANCE ? RxMission_MissionOperationResult.SUCCESS
 					: request.operation == RxMission_OperationRequest.OP_ACCEPT && mission.Row["type"] == "deathmatch" ? (player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PVP_ENERGY] < PvPPlayCost ? RxMission_MissionOperationResult.INSUFFICIENT_FUNDS : RxMission_MissionOperationResult.SUCCESS)
 					: request.operation == RxMission_OperationRequest.OP_ACCEPT ? (player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
 					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.Accepted(mission.Id, mission.Slot) && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
-					: request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY ? (mission.Row["type"] == "arena" ? (player.Accepted(mission.Id, mission.Slot) ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
+					: request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY ? (mission.Row["type"] == "arena" ? (!player.Accepted(mission.Id, mission.Slot) ? RxMission_MissionOperationResult.PREREQS_NOT_MET
+							: player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_ARENA] < ArenaPlayCost ? RxMission_MissionOperationResult.INSUFFICIENT_FUNDS : RxMission_MissionOperationResult.SUCCESS)
 						: mission.Row["type"] != "bounty" ? RxMission_MissionOperationResult.INVALID_MISSION
+						: mission.Row["subType"] == "tournament" && player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_META_EVENT] < TournamentPlayCost ? RxMission_MissionOperationResult.INSUFFICIENT_FUNDS
 						: PetRaidMap(mission.Row["mapsUnlockedAtStart"]) ? session.StartPetRaid(Quests.PlayCosts[mission.Id])
 						: !File.Exists(Path.Combine(Tables.Folder, "maps", Tables.MapFolder(mission.Row["mapsUnlockedAtStart"]), "spawner.csv")) ? RxMission_MissionOperationResult.MISSION_UNAVAILABLE
 						: player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
 				if (result == RxMission_MissionOperationResult.SUCCESS && (request.operation == RxMission_OperationRequest.OP_ACCEPT || request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY) && !PetRaidMap(mission.Row["mapsUnlockedAtStart"]))
 					player.MissionSlots[mission.Slot] = mission.Id;
-				// The deathmatch's play (the PvP panel's accept) costs its PvP energy.
+				// The deathmatch's play (the PvP panel's accept) costs its PvP energy, an arena match's its arena energy, a tournament
+				// champion's play its meta event energy.
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACCEPT && mission.Row["type"] == "deathmatch")
+					session.SpendEventEnergy(RxSimulation_CurrencyUpdateMessage.CURRENCY_PVP_ENERGY, "pvpEnergy", PvPPlayCost, "a deathmatch's play");
+				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY && mission.Row["type"] == "arena")
+					session.SpendEventEnergy(RxSimulation_CurrencyUpdateMessage.CURRENCY_ARENA, "arenaEnergy", ArenaPlayCost, "an arena match's play");
+				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY && mission.Row["subType"] == "tournament")
+					session.SpendEventEnergy(RxSimulation_CurrencyUpdateMessage.CURRENCY_META_EVENT, "metaEventEnergy", TournamentPlayCost, "a champion's play");
+				// The console's advance: the slot's mission accepted and its quests done (pending completion); its advance-to: no mission
+				// accepted, the main line at the mission, those before it (its prereqMissions in turn) completed; its unlock: a completed
+				// mission offered again, its quests given again.
+				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_DEBUG_ADVANCE)
 				{
-					player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PVP_ENERGY] -= PvPPlayCost;
-					session.SendBalances();
+					player.MissionSlots[mission.Slot] = mission.Id;
+					foreach (var quest in Quests.Table.Where(q => mission.QuestIds.Contains(q.Id) && player.Quests.GetValueOrDefault(q.Id) != RxQuest_QuestStateChanged.STATE_COMPLETE))
+						session.CompleteQuest(quest.Id, quest.Row);
+				}
+				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_DEBUG_ADVANCE_TO && !all)
+				{
+					System.Array.Clear(player.MissionSlots, 0, player.MissionSlots.Length);
+					player.MainMission = mission.Id;
+					player.CompletedMissions.RemoveAll(id => Quests.Missions.Any(m => m.Id == id && m.Row["group"] == "main"));
+					for (string prereq = mission.Row["prereqMissions"]; prereq != ""; prereq = Quests.Missions.First(m => m.Id == prereq).Row["prereqMissions"])
+						player.CompletedMissions.Add(prereq);
+				}
+				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_UNLOCK_COMPLETED_MISSION)
+				{
+					player.CompletedMissions.Remove(mission.Id);
+					foreach (string id in mission.QuestIds)
+						player.Quests.Remove(id);
 				}
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_COMPLETE)
 				{
-					// The arena event's mission is offered again for the next match (its quest given again in the arena).
-					if (mission.Row["type"] == "arena")
+					// The arena event's, the deathmatch's and a champion's missions are offered again for the next match (their quests given
+					// again there); a champion's claim is recorded as `<mission>_complete`, which unlocks the next difficulty.
+					if (mission.Row["type"] == "arena" || mission.Row["type"] == "deathmatch" || mission.Row["subType"] == "tournament")
 						foreach (string id in mission.QuestIds)
 							player.Quests.Remove(id);
 					else
 						player.CompletedMissions.Add(mission.Id);
+					if (mission.Row["subType"] == "tournament" && !player.CompletedMissions.Contains(mission.Id + "_complete"))
+						player.CompletedMissions.Add(mission.Id + "_complete");
 					player.MissionSlots[mission.Slot] = null;
-					player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += Quests.Gold(mission.Row["rewardItems"]);
+					session.GiveItems(mission.Row["rewardItems"]);
 					session.SendBalances();
 				}
 				session.Send(new RxMission_OperationResult { operation = request.operation, missionId = mission.Id ?? request.missionId, slot = request.slot, result = result },
@@ -377,7 +433,8 @@ namespace Server.Game
 			foreach (string id in Player.CompletedMissions)
 				completed.completedMissions.push(id);
 			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
-			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" && m.Row["type"] != "deathmatch" && m.Row["subType"] != "tournament" || SpecialEvent == "arena_event"))
+			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" && m.Row["type"] != "deathmatch" && m.Row["subType"] != "tournament" || SpecialEvent == "arena_event")
+				.Where(m => m.Slot != 0 || m.Id == Player.MainMission))
 			{
 				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) || Quests.PlayCosts.ContainsKey(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
 				if (!Player.CompletedMissions.Contains(mission.Id))

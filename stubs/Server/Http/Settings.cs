@@ -49,6 +49,9 @@ namespace Server.Http
 		/// <summary>The status message the game server's tuning variables carry (serverStatusMessage); none if null.</summary>
 		public string StatusMessage;
 
+		/// <summary>Whether the game server offers guild raids (its tuning variables' guildRaidsEnabled).</summary>
+		public bool GuildRaids;
+
 		/// <summary>The content folder the CDN is built from.</summary>
 		public string ContentFolder;
 

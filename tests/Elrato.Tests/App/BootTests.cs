@@ -64,7 +64,8 @@ namespace Elrato.Tests.App
 				listening = false;
 				if (activity != null)
 				{
-					TheApp.Instrumentation.CallActivityOnPause(activity);
+					// Not paused: past 45 minutes of this test process's runtime, the game ends the process on a suspend
+					// (RxMainMobile.OnSuspend), as it ends the app on a device.
 					TheApp.Instrumentation.CallActivityOnStop(activity);
 					TheApp.Destroy(activity);
 				}

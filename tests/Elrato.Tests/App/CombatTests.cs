@@ -19,7 +19,7 @@ namespace Elrato.Tests.App
 				run.PlayToTheDungeon();
 				run.WaitForAny("spawner=Grunt character=grunt health=100");
 				// The grunt takes taps once its model is up: the tap is repeated until the hero targets it (BUTTON_NOTIFY_TARGET).
-				TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
+				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
 				// The hero's hit: the attack with its damage (abilities.csv abilitySword: 40; the client's combat text), then the health.
 				run.WaitForAny("actorId=1 strikes actorId=100 damage=40", 30);
 				run.WaitForAny("server: [game] -> 37553 message (22 bytes) actorId=100 health=60/100", 10);
@@ -29,7 +29,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("expectedPrice=50", 20);
 				run.WaitForAny("actorId=1 health=100/100", 10);
 				int storeRequests = run.Lines("RxStore: Request store from server.").Count;
-				TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
 				run.WaitForAny("server: [game] -> 56148 message (9 bytes) actorId=100 xp=10 (hero experience 10)", 10);
 				run.WaitForAny("playerIndex=0 newLevel=2", 10);
 				run.WaitForAny("actorId=1 xpEvent xp=10 level=2", 10);
@@ -41,7 +41,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("map=b01m001 complete", 10);
 				// The level complete dialog shows its close button after 2.5 s; the town then loads.
 				int rendered = run.Lines("GameState = rendering").Count;
-				TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
+				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
 				for (int i = 0; i < 60 && run.Lines("GameState = rendering").Count == rendered; i++)
 					System.Threading.Thread.Sleep(1000);
 				Assert.NotEqual(rendered, run.Lines("GameState = rendering").Count);
@@ -58,13 +58,13 @@ namespace Elrato.Tests.App
 			{
 				run.PlayToTheDungeon();
 				run.WaitForAny("spawner=Grunt character=grunt health=100");
-				TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
+				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
 				run.WaitForAny("revive screen on show buttons anim complete", 60);
 				run.Input("tap 360 640"); // the revive button
 				run.WaitForAny("actorId=1 health=100/100", 20);
-				TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
 				run.WaitForAny("actorId=1000 item=potion dropped at node 2", 10);
-				TapUntil(run, "tap 128 1010", "-> 54776 message (5 bytes) actorId=1000 response=0");
+				AccountTests.TapUntil(run, "tap 128 1010", "-> 54776 message (5 bytes) actorId=1000 response=0");
 				run.WaitForAny("inventoryType=general inventory=1000,1001,1002 ", 5);
 				Assert.Empty(run.Errors);
 			}
@@ -84,7 +84,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("-> 58974 message (66 bytes) playerIndex=0 actionBar=knightSlam*01");
 				System.Threading.Thread.Sleep(6000); // the slot lays out its skill (no log line tells)
 				run.Input("tap 610 1230");
-				TapUntil(run, "tap 384 1055", "buttonName=2 actorId=100 abilityId=5");
+				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=2 actorId=100 abilityId=5");
 				run.WaitForAny("actorId=1 strikes actorId=100 damage=100", 10);
 				run.WaitForAny("actorId=1 buff Ability*knightSlam*01 for 30 s", 10);
 				run.WaitForAny("actorId=100 health=0/100", 10);
@@ -112,16 +112,16 @@ namespace Elrato.Tests.App
 				run.WaitForAny("-> 58974 message (66 bytes) playerIndex=0 actionBar=knightSlam*01");
 				System.Threading.Thread.Sleep(6000); // the slot lays out its skill (no log line tells)
 				run.Input("tap 610 1230");
-				TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
 				run.WaitForAny("-> 34379 message (21 bytes) map=b01m002 score=10 mastery=10 platinum=10", 10);
 				run.WaitForAny(" platinum=60", 5);
-				TapUntil(run, "tap 360 1120", "ui/json/web/scorepanel_3d.bjson");
+				AccountTests.TapUntil(run, "tap 360 1120", "ui/json/web/scorepanel_3d.bjson");
 				System.Threading.Thread.Sleep(8000); // the bar fills and the gem reward dialog shows and hides (no log line tells)
 				run.Input("tap 277 257"); // the kills tab
 				System.Threading.Thread.Sleep(2000);
 				run.Input("tap 110 257"); // the results tab
 				int rendered = run.Lines("GameState = rendering").Count;
-				TapUntil(run, "tap 360 890", "<- 20030 message (9 bytes) mapName=b01mhub");
+				AccountTests.TapUntil(run, "tap 360 890", "<- 20030 message (9 bytes) mapName=b01mhub");
 				WaitForMore(run, "GameState = rendering", rendered);
 				// Its mastery met (levelscoring.csv masteryScore1) and its nemesis there, the map is autoplayable on the next
 				// visit: the HUD's autoplay button (placed above the action bar on a level map) starts the autobot, which fights.
@@ -135,7 +135,8 @@ namespace Elrato.Tests.App
 				run.WaitFor("loading map: b01m002", 30);
 				WaitForMore(run, "GameState = rendering", rendered);
 				int attacks = run.Lines("buttonName=2 actorId=100").Count;
-				TapUntil(run, "tap 628 1113", "<- 46402 message (8 bytes) mapId=b01m002"); // RxTelemetry_AutoplayStartedEvent
+				AccountTests.TapUntil(run, "tap 628 1113", "<- 46402 message (8 bytes) mapId=b01m002"); // RxTelemetry_AutoplayStartedEvent
+				System.Threading.Thread.Sleep(3000); // the options panel lays out its toggles
 				run.Input("tap 437 1068"); // the options panel's consumables toggle
 				WaitForMore(run, "buttonName=2 actorId=100", attacks);
 				run.WaitForAny("-> 54776 message (5 bytes) actorId=1000 response=0", 60);
@@ -177,16 +178,6 @@ namespace Elrato.Tests.App
 			for (int i = 0; i < 60 && run.Lines(line).Count == count; i++)
 				System.Threading.Thread.Sleep(1000);
 			Assert.NotEqual(count, run.Lines(line).Count);
-		}
-
-		static void TapUntil(HostRun run, string tap, string line)
-		{
-			for (int i = 0; i < 12 && run.Lines(line).Count == 0; i++)
-			{
-				run.Input(tap);
-				System.Threading.Thread.Sleep(5000);
-			}
-			run.WaitForAny(line, 5);
 		}
 	}
 }

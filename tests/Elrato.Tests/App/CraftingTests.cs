@@ -56,7 +56,9 @@ namespace Elrato.Tests.App
 			{
 				run.Input("tap 200 1230"); // Evolve
 				System.Threading.Thread.Sleep(3000); // the bag filtered to the items that evolve
-				run.Input("tap 92 408"); // the sword, into the template slot
+				run.Input("tap 92 408"); // the sword: its tooltip
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 308 525"); // its button: into the template slot
 				System.Threading.Thread.Sleep(1000);
 				run.Input("tap 533 1123"); // Fill: the missing materials
 				run.WaitForAny("server: [game] <- 7516 message (42 bytes) baseItemName=sword ingredientToBuy=ore");
@@ -64,7 +66,7 @@ namespace Elrato.Tests.App
 				Assert.Single(run.Lines("gold=1000 platinum=40"));
 				System.Threading.Thread.Sleep(1000);
 				run.Input("tap 533 1227"); // Evolve
-				run.WaitForAny("server: [game] -> 30449 message (145 bytes) failureFlags=0 item=sword_superior");
+				run.WaitForAny("server: [game] -> 30449 message (156 bytes) failureFlags=0 item=sword_superior"); // its description carries item.csv's customAttributes (40 damage)
 				Assert.Single(run.Lines("inventoryType=general inventory=1003,1001 (30 slots)"));
 				Assert.Single(run.Lines("gold=900 platinum=40"));
 				System.Threading.Thread.Sleep(2000); // the collect view
@@ -82,9 +84,13 @@ namespace Elrato.Tests.App
 			{
 				run.Input("tap 200 1124"); // Fuse
 				System.Threading.Thread.Sleep(3000); // the bag filtered to the items that can be fused into
-				run.Input("tap 92 408"); // the plate armour, the base
+				run.Input("tap 92 408"); // the plate armour: its tooltip
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 308 525"); // its button: the base
 				System.Threading.Thread.Sleep(2000); // the bag filtered to the equipment to fuse into it
 				run.Input("tap 92 408"); // the sword
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 308 525");
 				System.Threading.Thread.Sleep(1000);
 				run.Input("tap 533 1227"); // Fuse
 				run.WaitForAny("server: [game] <- 6599 message (35 bytes) baseItem=1001 inputs=1000"); // logged after its answer
@@ -119,9 +125,13 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 200 1017"); // Socket
 				System.Threading.Thread.Sleep(3000); // the bag filtered to the items with sockets
-				run.Input("tap 92 408"); // the sword, the base item
+				run.Input("tap 92 408"); // the sword: its tooltip
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 308 525"); // its button: the base item
 				System.Threading.Thread.Sleep(2000); // the bag filtered to its jewels
-				run.Input("tap 92 408"); // the ruby, into the socket
+				run.Input("tap 92 408"); // the ruby
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 308 525"); // into the socket
 				System.Threading.Thread.Sleep(1000);
 				run.Input("tap 533 1123"); // Socket
 				run.WaitForAny("server: [game] <- 65363 message (71 bytes) baseItem=1000 jewels=1002"); // logged after its answer
@@ -152,9 +162,13 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 200 1124"); // Fuse
 				System.Threading.Thread.Sleep(3000); // the bag filtered to the jewels
-				run.Input("tap 92 408"); // a ruby, the base
+				run.Input("tap 92 408"); // a ruby: its tooltip
 				System.Threading.Thread.Sleep(2000);
-				run.Input("tap 259 408"); // the other, into an input slot
+				run.Input("tap 308 525"); // its button: the base
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 259 408"); // the other
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 191 293"); // its tooltip's button (the tooltip above the cell): into an input slot
 				System.Threading.Thread.Sleep(1000);
 				run.Input("tap 533 1123"); // Fuse
 				run.WaitForAny("server: [game] <- 58832 message (44 bytes) baseItem="); // logged after its answer
@@ -204,7 +218,9 @@ namespace Elrato.Tests.App
 				run.Input(quality);
 				run.WaitFor("Host: input " + quality);
 				System.Threading.Thread.Sleep(3000); // the bag filtered by the recipe's input
-				run.Input("tap 92 408"); // the sword, into the forge slot
+				run.Input("tap 92 408"); // the sword: its tooltip
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 308 525"); // its button (the launch parameter clickToShowInventoryTooltips): into the forge slot
 				System.Threading.Thread.Sleep(1000);
 			}
 			catch

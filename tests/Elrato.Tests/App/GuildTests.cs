@@ -45,7 +45,7 @@ namespace Elrato.Tests.App
 				Thread.Sleep(1500);
 				run.Input("tap 177 873");
 				Assert.Contains("name=\"AbIron Wolves\" grade=2", run.WaitFor("-> 38497"));
-				Assert.Contains(":2", run.WaitFor("-> 62791"));
+				Assert.Contains(":2", run.WaitForAny("-> 62791"));
 				run.WaitForAny("<- 40862");
 				Assert.Single(run.Lines("<- 40862"));
 				Assert.Contains("gold=500", run.Lines("-> 19469")[^1]);
@@ -58,6 +58,37 @@ namespace Elrato.Tests.App
 				run.Input("tap 177 873"); // submit
 				Assert.Contains("field=3 value=\"1\"", run.WaitForAny("<- 5960"));
 				Assert.Contains("icon=1", run.Lines("-> 38497")[^1]);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The guild leaderboard: with the guild event's board in the schedule (the guild score, launch parameter useGuildScore),
+		// the guild panel's first tab, the ranking tab, asks for the guild's place on the board (RxGuild_Search of guild
+		// entities), answered from the run's guilds, and shows its rank and that place's rewards (leaderboardrewards.csv's
+		// row of the event); its leaderboard button opens the combined leaderboard panel on the guild board, the run's guilds
+		// by their score.
+		[Fact]
+		public void TheRankingTab_ShowsTheGuildsPlaceAndItsBoard()
+		{
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "guild_event"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				run.WaitForAny("events=guild_event leaderboards=weeklyGuildScoreSum (guild)");
+				CreateAGuild(run, "Ash Ravens");
+				Thread.Sleep(4000);
+				run.Input("tap 360 965"); // the "guild created" alert's OK: the invite dialog
+				Thread.Sleep(3000);
+				run.Input("back");
+				Thread.Sleep(2000);
+				run.Input("tap 68 240"); // the ranking tab
+				run.WaitForAny("panelId=guildRanking");
+				Assert.Contains("entries=\"Ash Ravens\":0 of", run.WaitForAny("leaderboard=weeklyGuildScoreSum type=2 offset="));
+				Thread.Sleep(3000);
+				run.Input("tap 177 873"); // its leaderboard button
+				run.WaitForAny("panelId=combinedLeaderboard_leaderboard.guild");
+				Assert.Contains("\"Ash Ravens\":0", run.WaitForAny("leaderboard=weeklyGuildScoreSum type=0 offset=0 entries="));
+				Thread.Sleep(2000);
 				Assert.Empty(run.Errors);
 			}
 		}
@@ -75,24 +106,15 @@ namespace Elrato.Tests.App
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("firstLoad=true", 90);
-				AccountTests.TapUntil(run, "tap 93 423", "guildpanel_3d.bjson");
-				Thread.Sleep(3000);
-				run.Input("tap 93 998");
-				Thread.Sleep(3000);
-				run.Input("tap 260 548");
-				run.WaitFor("GotFocus");
-				run.Input("text Elm Hawks");
-				run.WaitFor("Lost Focus");
-				run.Input("tap 177 873");
-				Thread.Sleep(1500);
-				run.Input("tap 177 873");
-				run.WaitForAny("isJoin=1");
+				CreateAGuild(run, "Elm Hawks");
 				Thread.Sleep(4000);
 				run.Input("tap 360 965"); // the "guild created" alert's OK: the invite dialog
 				Thread.Sleep(3000);
 				run.Input("back");
 				Thread.Sleep(2000);
-				run.Input("tap 68 240"); // the contribute tab
+				run.Input("tap 68 240"); // the ranking tab (the contribute tab, the default, is chosen again below)
+				Thread.Sleep(2000);
+				run.Input("tap 185 240"); // the contribute tab
 				run.WaitForAny("panelId=guildContribute");
 				Thread.Sleep(3000);
 				run.Input("tap 610 531"); // the free contribution's button
@@ -144,6 +166,40 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The guild inspector from the friends panel: Bob, a friend whom the game server holds in its guild, gets his player
+		// stats (RxPlayerStats: his guild) from the game server, so his row's "inspect guild" opens the guild inspector with
+		// its join button (isShowJoinButton true), whose tap asks to join (RxGuild_RequestInvite): the hero is let in.
+		[Fact]
+		public void AFriendsGuild_InspectedFromTheFriendsPanel_IsJoined()
+		{
+			Server.Game.Guild elms;
+			lock (Server.Game.Guild.All)
+				if ((elms = Server.Game.Guild.All.Find(g => g.Grades.ContainsKey(FriendsTests.Bob))) == null)
+				{
+					elms = new Server.Game.Guild { Id = System.Guid.NewGuid().ToString("N"), Name = "Elm Hares", Motto = "", Motd = "", MaxMembers = 20 };
+					elms.Grades[FriendsTests.Bob] = 2; // the owner
+					Server.Game.Guild.All.Add(elms);
+				}
+			using (var run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				FriendsTests.BefriendBob(run, platform);
+				Thread.Sleep(3000);
+				run.Input("tap 618 407"); // the add-friend dialog's close
+				Thread.Sleep(3000);
+				run.Input("tap 445 500"); // Bob's row: its menu
+				Assert.Contains("-> 60905", run.WaitForAny(FriendsTests.Bob + ":" + elms.Id)); // his stats name his guild
+				Thread.Sleep(3000);
+				run.Input("tap 633 740"); // inspect guild
+				run.WaitForAny("<- 16786 ");
+				Thread.Sleep(3000);
+				run.Input("tap 276 1090"); // the inspector's join button
+				Assert.Contains("guild=" + elms.Id + " joined", run.WaitForAny("<- 34590"));
+				run.WaitForAny("isJoin=1");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// Invites, ranks, promote, kick and leave: Bob, a player the platform holds, becomes the hero's friend (as in
 		// FriendsTests); the guild panel's invite dialog lists him and the game server lets him in at once (member, grade 0);
 		// his row's menu in the members tab makes him an officer (grade 1), then removes him; invited again, he is made the
@@ -153,6 +209,8 @@ namespace Elrato.Tests.App
 		public void AnInvitedFriend_IsPromotedKickedAndMadeOwner_AndTheHeroLeaves()
 		{
 			const string Bob = FriendsTests.Bob;
+			lock (Server.Game.Guild.All) // Bob in no guild (the other tests of the run put him in theirs): his stats let him be invited
+				Server.Game.Guild.All.ForEach(g => g.Grades.Remove(Bob));
 			using (var run = HostRun.ToWelcomeScreen())
 			using (var platform = new HttpClient())
 			{
@@ -162,18 +220,7 @@ namespace Elrato.Tests.App
 				Thread.Sleep(2000);
 				run.Input("back");
 				Thread.Sleep(2000);
-				AccountTests.TapUntil(run, "tap 93 423", "guildpanel_3d.bjson");
-				Thread.Sleep(3000);
-				run.Input("tap 93 998");
-				Thread.Sleep(3000);
-				run.Input("tap 260 548");
-				run.WaitFor("GotFocus");
-				run.Input("text Stone Bears");
-				run.WaitFor("Lost Focus");
-				run.Input("tap 177 873");
-				Thread.Sleep(1500);
-				run.Input("tap 177 873");
-				run.WaitForAny("isJoin=1");
+				CreateAGuild(run, "Stone Bears");
 				Thread.Sleep(4000);
 				run.Input("tap 460 1098"); // invite friends
 				Thread.Sleep(3000);
@@ -183,7 +230,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("joined=" + Bob);
 				Assert.Contains(Bob + ":0", run.Lines("-> 62791")[^1]);
 				Thread.Sleep(5000);
-				run.Input("tap 418 240"); // the members tab
+				run.Input("tap 535 240"); // the members tab
 				Thread.Sleep(4000);
 				run.Input("tap 360 480"); // Bob's row: its menu
 				Thread.Sleep(3000);
@@ -218,6 +265,85 @@ namespace Elrato.Tests.App
 				run.WaitForAny("isJoin=0");
 				Assert.Empty(run.Errors);
 			}
+		}
+
+		// A guild raid (the game server with --guild-raids: the guild panel's raids tab, first of its tabs): the free
+		// contribution gives the guild 10 raid keys, with which the owner activates the raid (RxGuild_ActivateRaidRequest);
+		// its battle button, for one raid energy, sends the hero to the raid's map, where the grunt's death puts the hero's
+		// damage on the raid's boss: the raid is completed and the hero gets the first place's reward. Back in the town the
+		// raids tab's leaderboard button opens the raid's leaderboard (ShowSimpleLeaderboardDialog) and its rewards button the
+		// rewards dialog (ShowGuildRaidRewardsDialog), whose collect gives the reward's items (leaderboardrewards.csv).
+		[Fact]
+		public void AGuildRaid_ActivatedPlayedAndCompleted_RewardsItsPlayers()
+		{
+			using (var run = HostRun.ToWelcomeScreen(guildRaids: true))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				CreateAGuild(run, "Ash Bears");
+				Thread.Sleep(4000);
+				run.Input("tap 360 965"); // the "guild created" alert's OK: the invite dialog
+				Thread.Sleep(3000);
+				run.Input("back");
+				Thread.Sleep(2000);
+				run.Input("tap 302 240"); // the contribute tab, third after the ranking and raids tabs
+				run.WaitForAny("panelId=guildContribute");
+				Thread.Sleep(3000);
+				run.Input("tap 610 531"); // the free contribution: 10 raid keys
+				run.WaitForAny("<- 21497");
+				run.Input("tap 185 240"); // the raids tab
+				run.WaitForAny("panelId=guildRaids");
+				Thread.Sleep(3000);
+				run.Input("tap 93 898"); // activate: its confirmation
+				Thread.Sleep(2000);
+				run.Input("tap 235 969");
+				Assert.Contains("activated, keys=0", run.WaitForAny("<- 26663"));
+				Thread.Sleep(2000);
+				run.Input("tap 93 898"); // battle
+				run.WaitFor("the guild raid on guildraid001", 20);
+				run.WaitFor("GameState = rendering", 90);
+				run.WaitForAny("spawner=Grunt character=grunt health=100");
+				QuestTests.Fight(run);
+				run.WaitForAny("/100 completed keys=0"); // the boss's health reached
+				run.WaitForAny("rewards=guild_raid_grunt:1");
+				int rendered = run.Lines("GameState = rendering").Count;
+				CombatTests.TapUntilMore(run, "tap 360 1120", "mapName=b01mhub"); // the level complete dialog's close: the town
+				for (int i = 0; i < 90 && run.Lines("GameState = rendering").Count == rendered; i++)
+					Thread.Sleep(1000);
+				CombatTests.TapUntilMore(run, "tap 93 423", "panelId=guildContribute"); // the guild panel on its default tab
+				run.Input("tap 185 240"); // the raids tab
+				Thread.Sleep(3000);
+				run.Input("tap 443 898"); // the leaderboard button of the completed raid
+				run.WaitFor("type=6 offset=0 entries=");
+				Thread.Sleep(2000);
+				run.Input("back");
+				Thread.Sleep(2000);
+				run.Input("tap 618 898"); // the rewards button
+				run.WaitForAny("<- 41269");
+				Thread.Sleep(3000);
+				run.Input("tap 610 348"); // the reward's collect
+				Assert.Contains("collected 2 potion", run.WaitForAny("<- 9650"));
+				Assert.EndsWith("rewards=", run.Lines("-> 41875")[^1]);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		/// <summary>From the town: the HUD's guild button, the panel's create button, the name typed, next (the emblems), create;
+		/// waits for the guild's join.</summary>
+		internal static void CreateAGuild(HostRun run, string name)
+		{
+			AccountTests.TapUntil(run, "tap 93 423", "guildpanel_3d.bjson");
+			Thread.Sleep(3000);
+			run.Input("tap 93 998");
+			Thread.Sleep(3000);
+			run.Input("tap 260 548");
+			run.WaitFor("GotFocus");
+			run.Input("text " + name);
+			run.WaitFor("Lost Focus");
+			run.Input("tap 177 873");
+			Thread.Sleep(1500);
+			run.Input("tap 177 873");
+			run.WaitForAny("isJoin=1");
 		}
 	}
 }

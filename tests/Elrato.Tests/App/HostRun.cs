@@ -22,7 +22,7 @@ namespace Elrato.Tests.App
 		readonly List<string> m_log = new List<string>();
 		readonly Action<string> m_serverLine;
 
-		HostRun(string storage, long frames, bool servers = true, string specialEvent = null, string cdn = null, string debugAccount = null, string statusMessage = null)
+		HostRun(string storage, long frames, bool servers = true, string specialEvent = null, string cdn = null, string debugAccount = null, string statusMessage = null, bool guildRaids = false)
 		{
 			string bin = AppContext.BaseDirectory;
 			m_ownStorage = storage == null;
@@ -30,7 +30,7 @@ namespace Elrato.Tests.App
 			m_serverLine = line => Add("server: " + line);
 			Server.Program.Logged += m_serverLine;
 			if (servers)
-				StartServers(specialEvent: specialEvent, cdn: cdn, debugAccount: debugAccount, statusMessage: statusMessage);
+				StartServers(specialEvent: specialEvent, cdn: cdn, debugAccount: debugAccount, statusMessage: statusMessage, guildRaids: guildRaids);
 			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 			start.ArgumentList.Add(Path.Combine(bin, "Host.dll"));
 			if (frames > 0)
@@ -50,9 +50,9 @@ namespace Elrato.Tests.App
 		/// content host serves cdn (null: the app's own cdn folder); the game server grants debugAccount (a gukey) the
 		/// console and sends statusMessage as its server status message.
 		/// </summary>
-		public static HostRun ToWelcomeScreen(string storage = null, long frames = 0, string specialEvent = null, string cdn = null, string debugAccount = null, string statusMessage = null)
+		public static HostRun ToWelcomeScreen(string storage = null, long frames = 0, string specialEvent = null, string cdn = null, string debugAccount = null, string statusMessage = null, bool guildRaids = false)
 		{
-			var run = new HostRun(storage, frames, true, specialEvent, cdn, debugAccount, statusMessage);
+			var run = new HostRun(storage, frames, true, specialEvent, cdn, debugAccount, statusMessage, guildRaids);
 			run.WaitFor("welcome_screen_ready", 90);
 			return run;
 		}
@@ -128,9 +128,9 @@ namespace Elrato.Tests.App
 		}
 
 		/// <summary>Starts the game's servers (again), as the README starts stubs/Server.</summary>
-		public void StartServers(bool maintenance = false, string specialEvent = null, string cdn = null, string debugAccount = null, string statusMessage = null)
+		public void StartServers(bool maintenance = false, string specialEvent = null, string cdn = null, string debugAccount = null, string statusMessage = null, bool guildRaids = false)
 		{
-			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = cdn ?? Path.Combine(AppContext.BaseDirectory, "assets", "cdn"), Maintenance = maintenance, SpecialEvent = specialEvent, DebugAccount = debugAccount, StatusMessage = statusMessage });
+			m_stopServers = Server.Program.Start(new Server.Http.Settings { ContentFolder = cdn ?? Path.Combine(AppContext.BaseDirectory, "assets", "cdn"), Maintenance = maintenance, SpecialEvent = specialEvent, DebugAccount = debugAccount, StatusMessage = statusMessage, GuildRaids = guildRaids });
 		}
 
 		/// <summary>Stops the game's servers, as stopping stubs/Server does.</summary>

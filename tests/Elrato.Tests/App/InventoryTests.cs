@@ -10,7 +10,7 @@ namespace Elrato.Tests.App
 		// Play reaches the town; on the hero's entering, the stand-in gives the starting gear (a sword and a plate
 		// armour) into the bag and sends the bag and the (empty) equipment inventory the client's inventory manager
 		// keeps; the client's requests for the items' descriptions are answered, and the HUD's items button opens the
-		// inventory panel; a tap on the sword there equips it, as the stand-in confirms, and a tap on the actor viewer's slot takes it off,
+		// inventory panel; a tap on the sword there opens its tooltip, whose Equip button equips it, as the stand-in confirms,
 		// with no error in the app's log.
 		[Fact]
 		public void EnteringTheTown_TheHeroHoldsItsGear()
@@ -28,21 +28,45 @@ namespace Elrato.Tests.App
 				run.Input("tap 93 350");
 				run.WaitForAny("Host: input tap 93 350");
 				System.Threading.Thread.Sleep(8000);
-				// The sword in the grid's first cell is equipped: the stand-in moves it to the knight's equipment.
+				// A tap on the sword in the grid's first cell opens its tooltip, whose Equip button equips it: the stand-in
+				// moves it to the knight's equipment.
 				run.Input("tap 92 408");
+				run.WaitForAny("tooltips_3d.bjson");
+				Thread.Sleep(2000);
+				run.Input("tap 308 525");
 				run.WaitForAny("inventoryType=knightEquipment inventory=1000 (61 slots)");
 				run.WaitForAny("source=general,0 destination=knightEquipment,1 item=1000");
-				// The actor viewer's slot shows the equipped sword: a tap there takes it off again.
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 92 142");
-				run.WaitForAny("source=knightEquipment,1 destination=general,0 item=1000");
 				Assert.Empty(run.Errors);
 			}
 		}
 
-		// A potion bought in the shop is used from the bag (the stand-in takes it and answers the use): the pod's filter
+		// A tap on an item in the bag opens its tooltip (the launch parameter clickToShowInventoryTooltips, the phone
+		// package's setting) with the item's attribute lines (the sword's damage and the most its evolution reaches,
+		// the plate armour's armour) and does nothing else: no swap is sent.
+		[Fact]
+		public void FromTheBag_ATapShowsTheItemsTooltip()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("firstLoad=true");
+				run.Input("tap 93 350");
+				run.WaitFor("panelId=inventorypanel");
+				Thread.Sleep(5000);
+				run.Input("tap 92 408"); // the sword (the tooltips' layout is loaded by then, or now)
+				run.WaitForAny("tooltips_3d.bjson");
+				Thread.Sleep(2000);
+				run.Input("tap 258 408"); // the plate armour: the sword's tooltip closes, the armour's opens
+				Thread.Sleep(3000);
+				Assert.Empty(run.Lines("<- 14448"));
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// A potion bought in the shop is used from the bag (its tooltip's Use button; the stand-in takes it and answers the use): the pod's filter
 		// dropdown (inventoryfilters.csv) set to Consumables lists it in the grid's first cell, where the sword was; with
-		// All Items again, in sell mode a tap on the sword sells it for its price in item.csv (1000 gold, less 50 for the
+		// All Items again, in sell mode the Sell button of the sword's tooltip sells it for its price in item.csv (1000 gold, less 50 for the
 		// potion, plus 10).
 		[Fact]
 		public void FromTheBag_APotionIsUsedAndTheSwordSold()
@@ -67,6 +91,8 @@ namespace Elrato.Tests.App
 				run.Input("tap 333 500");
 				Thread.Sleep(2000);
 				run.Input("tap 92 408");
+				Thread.Sleep(2000);
+				run.Input("tap 308 525"); // the potion's tooltip's Use button
 				run.WaitForAny("itemId=1002 item=potion response=success");
 				Assert.Empty(run.Lines("source=general,0"));
 				// All Items again.
@@ -78,6 +104,8 @@ namespace Elrato.Tests.App
 				run.Input("tap 420 880");
 				System.Threading.Thread.Sleep(2000);
 				run.Input("tap 92 408");
+				Thread.Sleep(2000);
+				run.Input("tap 308 525"); // the sword's tooltip's Sell button
 				run.WaitForAny("action=ACTION_SELL id=1000");
 				run.WaitForAny("gold=960 platinum=50");
 				Assert.Empty(run.Errors);

@@ -89,13 +89,7 @@ namespace Elrato.Tests.App
 				Thread.Sleep(3000);
 				run.ToTheDungeon();
 				run.WaitForAny("spawner=Grunt character=grunt health=100");
-				for (int i = 0; i < 12 && run.Lines("actorId=100 health=0/100").Count == 0; i++)
-				{
-					run.Input("tap 384 1055"); // the grunt
-					Thread.Sleep(5000);
-					if (run.Lines("revive screen on show buttons anim complete").Count > run.Lines("Host: input tap 360 640").Count)
-						run.Input("tap 360 640"); // the revive button
-				}
+				QuestTests.Fight(run);
 				run.WaitForAny("map=b01m001 complete", 10);
 				string vote = run.WaitForAny("playerId=" + Bob + " voteId=", 30);
 				string voteId = vote.Substring(vote.IndexOf("voteId=") + 7, 32);

@@ -5,8 +5,9 @@ namespace Elrato.Tests.App
 	public class PromotionTests
 	{
 		// The promotion event of the server's schedule: its announcement's accept button opens the class promotion panel
-		// (tablet/class_promotion_3d.json: Promote at 156,600 of the 432x768 stage). Promote buys the first promotion
-		// (promotioncosts.csv: 100 gold), which the server confirms in the knight's class status; the success view's
+		// (tablet/class_promotion_3d.json: Promote at 156,600 of the 432x768 stage), its first cost row the 100 gold of the
+		// _special_promote offer that promotioncosts.csv's currencycost names (a tap: gold's tooltip). Promote buys the first
+		// promotion (promotioncosts.csv: 100 gold), which the server confirms in the knight's class status; the success view's
 		// button leads back to the panel, where the second promotion (5000 gold) is refused for too little gold and the
 		// failure view shows.
 		[Fact]
@@ -22,7 +23,9 @@ namespace Elrato.Tests.App
 				run.Input("tap 360 550"); // the special event dialog's accept button
 				run.WaitForAny("class_promotion_3d.bjson");
 				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 360 1040"); // Promote
+				run.Input("tap 93 783"); // the first cost row (the level's _special_promote offer: 100 gold): gold's tooltip
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 360 1040", "level=1 gold=100 platinum=0"); // Promote (the first tap may close the tooltip)
 				run.WaitForAny("server: [game] <- 17290 message (0 bytes) level=1 gold=100 platinum=0"); // logged after its answer
 				Assert.Single(run.Lines("currentClass=knight level=1 promotions=1"));
 				Assert.Single(run.Lines("failureFlags=0 newPromotionLevel=1 titleEarned=title_knight_squire"));
@@ -64,6 +67,34 @@ namespace Elrato.Tests.App
 				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
 				run.WaitForAny("server: [game] -> 24939 message (8 bytes) actorId=100 score=10 (promotion_event)", 10);
 				System.Threading.Thread.Sleep(2000); // the combat text
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// The event currency display (RxHud.InitializeEventCurrencyDisplay) needs an event naming its currency (currency_event:
+		// special_event_currency) and main_090_beat_b01m03b completed: the console's mission commands complete it, and the town
+		// reloaded brings the schedule to the HUD with the mission in the completed list. The display shows below the gold
+		// display (the phone's stage is narrow); with the console and the chat window closed, its tap opens the shop.
+		[Fact]
+		public void CurrencyEvent_MainMissionCompleted_TheDisplayOpensTheShop()
+		{
+			using (var run = HostRun.ToTheConsole(out string gukey, specialEvent: "currency_event"))
+			{
+				run.Input("text mission advanceto main_090_beat_b01m03b");
+				run.WaitFor("slot=0 missionId=main_090_beat_b01m03b state=1", 10);
+				run.Input("text mission advance 0");
+				run.WaitFor("slot=0 missionId=main_090_beat_b01m03b state=3", 10);
+				run.Input("text mission complete 0");
+				run.WaitFor("slot=0 missionId= state=0", 10);
+				run.Input("text resetMap");
+				run.WaitFor("events=currency_event", 60);
+				Assert.Single(run.Lines("unlock_shop,main_090_beat_b01m03b (with the shop's"));
+				run.WaitFor("GameState = rendering", 60);
+				AccountTests.TapUntil(run, "tap 270 863", "Lost Focus"); // the console closed
+				run.Input("back"); // the chat window
+				System.Threading.Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 212 125", "vendorId=hud_event_currency");
+				Assert.Single(run.Lines("panelId=shop_bestsellers"));
 				Assert.Empty(run.Errors);
 			}
 		}
@@ -133,6 +164,37 @@ namespace Elrato.Tests.App
 				run.Input("tap 360 458"); // its equip button
 				run.WaitForAny("unlocked=wing_feather,wing_dragon equipped=wing_dragon", 30);
 				run.Input("tap 633 42"); // the panel's close: back to the PvP panel, the hero in the town wearing the wings
+				System.Threading.Thread.Sleep(3000);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// Vanity skins in the shop's vanity aisle (the Best Sellers category's second aisle; combined_shop's mc/viewSkins): the
+		// aisle selects its first skin, which the hero shows (its model loaded); a tap on the second chooses that one, and a tap
+		// on the preview buys it (300 gold): the server unlocks it and the hero wears it.
+		[Fact]
+		public void VanitySkins_ChosenInTheShopAndWorn()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("firstLoad=true");
+				run.Input("tap 270 350"); // the HUD's shop button
+				run.WaitFor("panelId=shop_bestsellers");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 133 200"); // the Best Sellers category: its aisles drop down
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 233 333"); // its aisle Skins
+				run.WaitFor("items/skin_knight_gold/skin_knight_gold.rum", 30);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 532 517"); // the second skin
+				run.WaitFor("items/skin_knight_shadow/skin_knight_shadow.rum", 30);
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 188 767"); // the preview: buy
+				run.WaitFor("offerId=vanity_skin_knight_shadow response=RESPONSE_SUCCESS", 30);
+				Assert.Single(run.Lines("unlocked=special_unlockVanitySkin_knight_shadow current=special_unlockVanitySkin_knight_shadow"));
+				Assert.Single(run.Lines("gold=700 platinum=50"));
 				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}

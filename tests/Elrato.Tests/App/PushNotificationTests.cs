@@ -42,7 +42,8 @@ namespace Elrato.Tests.App
 				TheApp.Instrumentation.CallActivityOnNewIntent(activity, intent);
 				Assert.Equal("chest", (string)received["kind"]);
 				Assert.Null(push.LaunchNotification);
-				TheApp.Instrumentation.CallActivityOnPause(activity);
+				// Not paused again: past 45 minutes of this test process's runtime, the game ends the process on a
+				// suspend (RxMainMobile.OnSuspend), as it ends the app on a device.
 			}
 			finally
 			{

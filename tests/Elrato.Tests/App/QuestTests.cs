@@ -188,7 +188,7 @@ namespace Elrato.Tests.App
 
 		/// <summary>The hero strikes the grunt (the action bar's skill once it is laid out, then taps on the grunt; revived if it
 		/// dies) until it dies.</summary>
-		static void Fight(HostRun run)
+		internal static void Fight(HostRun run)
 		{
 			int kills = run.Lines("actorId=100 health=0/100").Count, deaths = run.Lines("revive screen on show buttons anim complete").Count;
 			run.WaitForAny("actionBar=knightSlam*01");

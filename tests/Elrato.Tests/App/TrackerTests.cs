@@ -63,13 +63,7 @@ namespace Elrato.Tests.App
 			{
 				run.PlayToTheDungeon();
 				run.WaitForAny("spawner=Grunt character=grunt health=100");
-				for (int i = 0; i < 30 && run.Lines("actorId=100 health=0/100").Count == 0; i++)
-				{
-					if (run.Lines("revive screen on show buttons anim complete").Count > run.Lines("expectedPrice=50").Count)
-						run.Input("tap 360 640"); // the revive button
-					run.Input("tap 384 1055"); // the grunt
-					System.Threading.Thread.Sleep(2000);
-				}
+				QuestTests.Fight(run);
 				run.WaitForAny("tutorialId=nanigans", 20);
 				run.WaitForAny("I/Adjust: trackEvent he6d31", 20);
 				Assert.Empty(run.Errors);

@@ -1649,11 +1649,11 @@ namespace engine.social
 			{
 				if ( m_activeRaidStateMsg.raidInfo.raidId == null || _root.String.get_length(m_activeRaidStateMsg.raidInfo.raidId) == 0 )
 				{
-					return m_raidDataMap[raidId].unlocked;
+					return m_raidDataMap[raidId].unlocked != 0;
 				}
 				else
 				{
-					bool unlocked = m_raidDataMap[raidId].unlocked;
+					bool unlocked = m_raidDataMap[raidId].unlocked != 0;
 					return ( unlocked || RxDate.IsABeforeB(m_activeRaidStateMsg.nextRaidReadyAt, RxDate.Now(true) ));
 				}
 			}

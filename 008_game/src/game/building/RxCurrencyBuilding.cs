@@ -74,9 +74,9 @@ namespace game.building
 			string storageId = "currencyStorage" + _root.String.substr(this.GetBuildingType(), _root.String.get_length("currency"), int.MaxValue);
 			
 			RxBuilding storageBuilding = RxBuildingManager.instance.GetBuildingWithId(storageId);
-			// Asks whether this building's stats table has a row for the storage building's level
-			// plus one; the storage lookup result is used without a null check.
-			return RxGlobalAssets.s_battlePetBuildingStatsCSV.RowExists(this.GetBuildingRowNameForLevel(PSConverter.ToInt(storageBuilding.GetLevel() + 1d)));
+			// Asks whether the stats table has a row for the storage building's level plus one; the
+			// storage lookup result is used without a null check.
+			return RxGlobalAssets.s_battlePetBuildingStatsCSV.RowExists(storageBuilding.GetBuildingRowNameForLevel(PSConverter.ToInt(storageBuilding.GetLevel() + 1d)));
 		}
 		
 		/// <summary>

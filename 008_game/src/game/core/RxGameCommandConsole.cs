@@ -1834,11 +1834,16 @@ namespace game.core
 			}
 			else
 			{
-				RxGuildManager.instance.PurchaseGuildContribution((string)@params[2], (game.messages.guild.RxGuild_ContributionResponse msg) =>
-				{
-					RxLog.Info("contribute response: " + msg.result);
-				});
+				// PurchaseGuildContribution keeps no callback: the response is listened for here, as promote buynext's.
+				RxTransactionServer.instance.AddListener(38281, OnGuildContributeResponse);
+				RxGuildManager.instance.PurchaseGuildContribution((string)@params[2]);
 			}
+		}
+
+		private void OnGuildContributeResponse(game.messages.guild.RxGuild_ContributionResponse msg)
+		{
+			RxTransactionServer.instance.RemoveListener(38281, OnGuildContributeResponse);
+			RxLog.Info("contribute response: " + msg.result);
 		}
 
 		private void GuildSkillsReset(Array @params)

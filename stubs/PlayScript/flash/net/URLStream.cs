@@ -124,7 +124,9 @@ namespace flash.net
 	/// <summary>Where URLs and relative paths lead: files of the application, of its storage, or HTTP.</summary>
 	internal static class Resources
 	{
-		private static readonly Lazy<HttpClient> s_http = new Lazy<HttpClient>(() => new HttpClient());
+		// A kept-alive connection is let go before a server closes it (.NET's managed HttpListener: 15 s idle after a
+		// first request), so that no request goes out on a connection that the server is closing.
+		private static readonly Lazy<HttpClient> s_http = new Lazy<HttpClient>(() => new HttpClient(new SocketsHttpHandler { PooledConnectionIdleTimeout = TimeSpan.FromSeconds(10) }));
 
 		internal static HttpClient Http
 		{

@@ -61,7 +61,7 @@ namespace game.ui3d.building{
 		private RxRefineryBuilding m_refBuilding;
 		
 		
-		public RxBuildingRefineryDisenchantDialog(RxRefineryBuilding refinery, int slotInd, bool isDisenchant, Number productionTime, string inputItem = "", int inputAmt = 0, string outputItem = "", int outputAmt = 0) : base("building_dialog", "refinery_disenchant", false, 0)
+		public RxBuildingRefineryDisenchantDialog(RxRefineryBuilding refinery, int slotInd, bool isDisenchant, Number productionTime, string inputItem = "", int inputAmt = 0, string outputItem = "", int outputAmt = 0) : base(null, null, false, 0)
 		{
 			m_refBuilding = refinery;
 			m_isDisenchant = isDisenchant;
@@ -72,6 +72,8 @@ namespace game.ui3d.building{
 			m_inputAmt = inputAmt;
 			m_outputItem = outputItem;
 			m_outputAmt = outputAmt;
+			// The layout is made once the mode and items are set: a layout already loaded adds its parts at once.
+			CreateFromXFL("building_dialog", "refinery_disenchant");
 		}
 		
 		override protected void OnSkinPartAdded(string name, RxUI3DElement element)

@@ -28,7 +28,8 @@ namespace game.ui3d.building{
 	public class RxBuildingRefineryProductionDialog : RxBuildingDialog
 	{
 		
-		private RxRefineryBuilding m_refinerybuilding;
+		// The base constructor makes a layout already loaded (and adds its production view) before this constructor's body runs.
+		private RxRefineryBuilding m_refinerybuilding { get { return m_building as RxRefineryBuilding; } }
 		
 		private RxCurrencyDisplay m_dragonDustCurrencyDisplay;
 		
@@ -39,7 +40,6 @@ namespace game.ui3d.building{
 		
 		public RxBuildingRefineryProductionDialog(RxRefineryBuilding building) : base(building, "building_dialog", "refinery_make")
 		{
-			m_refinerybuilding = building;
 		}
 		
 		override protected void OnSkinPartAdded(string name, RxUI3DElement element)

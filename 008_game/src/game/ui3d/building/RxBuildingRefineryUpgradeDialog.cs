@@ -6,7 +6,6 @@ namespace game.ui3d.building {
     /// </summary>
     public class RxBuildingRefineryUpgradeDialog : game.ui3d.building.RxBuildingUpgradeDialog {
         public RxBuildingRefineryUpgradeDialog(game.building.RxBuilding building) : base(building, -1, "building_dialog", "refinery_upgrade") {
-            this.m_refineryBuilding = building as game.building.RxRefineryBuilding;
         }
         protected override void OnSkinPartAdded(string name, game.ui3d.core.RxUI3DElement element) {
             base.OnSkinPartAdded(name, element);
@@ -67,7 +66,8 @@ namespace game.ui3d.building {
                 }
             }
         }
-        private game.building.RxRefineryBuilding m_refineryBuilding;
+        // The base constructor makes a layout already loaded (and refreshes the dialog) before this constructor's body runs.
+        private game.building.RxRefineryBuilding m_refineryBuilding { get { return this.m_building as game.building.RxRefineryBuilding; } }
         private game.ui3d.controls.RxButton m_productionSlotIcon;
         private game.ui3d.controls.RxTextLabel m_unlocksLabel;
         private game.ui3d.controls.RxTextLabel m_readyInLabel;

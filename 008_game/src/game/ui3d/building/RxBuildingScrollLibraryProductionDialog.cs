@@ -14,12 +14,12 @@ namespace game.ui3d.building
 	/// </summary>
 	public class RxBuildingScrollLibraryProductionDialog : RxBuildingDialog
 	{
-		private RxScrollLibraryBuilding m_scrollLibraryBuilding;
+		// The base constructor makes a layout already loaded (and adds its production view) before this constructor's body runs.
+		private RxScrollLibraryBuilding m_scrollLibraryBuilding { get { return m_building as RxScrollLibraryBuilding; } }
 		private RxCurrencyDisplay m_scrollCurrencyDisplay;
 		
 		public RxBuildingScrollLibraryProductionDialog(RxScrollLibraryBuilding building) : base(building, "building_dialog", "scrolllibrary_make")
 		{
-			m_scrollLibraryBuilding = building;
 		}
 		
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element)

@@ -17,7 +17,8 @@ namespace game.ui3d.building
 	/// </summary>
 	public class RxBuildingScrollLibraryUpgradeDialog : RxBuildingUpgradeDialog
 	{
-		private RxScrollLibraryBuilding m_scrollLibraryBuilding;
+		// The base constructor makes a layout already loaded (and refreshes the dialog) before this constructor's body runs.
+		private RxScrollLibraryBuilding m_scrollLibraryBuilding { get { return m_building as RxScrollLibraryBuilding; } }
 		
 		private RxButton m_productionSlotIcon;
 		private RxTextLabel m_unlocksLabel;
@@ -27,7 +28,6 @@ namespace game.ui3d.building
 		
 		public RxBuildingScrollLibraryUpgradeDialog(RxScrollLibraryBuilding building) : base(building, -1, "building_dialog", "scrolllibrary_upgrade")
 		{
-			m_scrollLibraryBuilding = building;
 		}
 		
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element)

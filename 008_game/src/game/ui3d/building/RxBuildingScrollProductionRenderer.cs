@@ -124,9 +124,9 @@ namespace game.ui3d.building
 		
 		public virtual void OnCreateButtonClicked()
 		{
-			// The slot index is passed as a double. Without a production function set, this call
-			// throws.
-			m_requestProductionFunction.DynamicInvoke(m_productionSlotIndex);
+			// The slot index is passed as the int the view's function takes. Without a production
+			// function set, this call throws.
+			m_requestProductionFunction.DynamicInvoke((int)m_productionSlotIndex);
 		}
 		
 		private void OnSpeedUpClicked()

@@ -49,7 +49,7 @@ namespace game.ui3d.building
 		
 		private RxCurrencyDisplay m_currencyDisplay;
 		protected RxDataGrid m_upgradeMaterialsCostDataGrid;
-		protected RxArrayCollection m_upgradeMaterialCostData;
+		protected RxArrayCollection m_upgradeMaterialCostData = new RxArrayCollection();
 		private RxOfferDialog m_offerDialog;
 		
 		private Boolean m_waitingForUpgradeResponse;

@@ -16,7 +16,7 @@ namespace game.ui3d.core{
 		/// </summary>
 		public virtual void ShowSimpleLeaderboardDialog(string leaderboardId, string leaderboardRewardId = null)
 		{
-			RxSimpleLeaderboardDialog dialog = GetDialogByName("guildRaidRewards") as RxSimpleLeaderboardDialog;
+			RxSimpleLeaderboardDialog dialog = GetDialogByName("simpleLeaderboard") as RxSimpleLeaderboardDialog;
 			if (dialog == null) {
 				dialog = new RxSimpleLeaderboardDialog();
 				dialog.name = "simpleLeaderboard";

@@ -30,8 +30,10 @@ namespace game.ui3d.dialogs
     public class RxArenaScorePanel : RxDialog
     {
         private int m_numPlayers;
-        private string m_mapName;
-        private Vector<RxStatistics_PlayerLevelScore> m_scores;
+        // The map and scores are read as the fields are made: the base constructor adds the skin parts at once when the
+        // layout is already loaded (a second match).
+        private string m_mapName = RxSimulationScoreboard.GetLevelScoreResults()?.updatedLevelMastery.baseMapName;
+        private Vector<RxStatistics_PlayerLevelScore> m_scores = SortedScores();
         private int m_gemsReceived;        
         private Timeline m_showAnimation;
         #region UI Variable Declarations
@@ -60,12 +62,20 @@ namespace game.ui3d.dialogs
             if (levelScoringResults != null)
             {
                 m_numPlayers = (int)levelScoringResults.playerScores.length;
-                m_mapName = levelScoringResults.updatedLevelMastery.baseMapName;
-                // The copy is sorted by party index, not by score. So index 0 is the lowest party
-                // slot, and the columns below compare the scores to decide who won.
-                m_scores = levelScoringResults.playerScores.concat();
-                m_scores.sort(ResultPlaceCompare);
             }
+        }
+        private static Vector<RxStatistics_PlayerLevelScore> SortedScores()
+        {
+            RxStatistics_LevelScoringResults levelScoringResults = RxSimulationScoreboard.GetLevelScoreResults();
+            if (levelScoringResults == null)
+            {
+                return null;
+            }
+            // The copy is sorted by party index, not by score. So index 0 is the lowest party
+            // slot, and the columns below compare the scores to decide who won.
+            Vector<RxStatistics_PlayerLevelScore> scores = levelScoringResults.playerScores.concat();
+            scores.sort(ResultPlaceCompare);
+            return scores;
         }
         protected override void OnSkinPartAdded(string name, RxUI3DElement element)
 		{
@@ -323,7 +333,7 @@ namespace game.ui3d.dialogs
 		/// Orders by party index; an entry with no friend counts as index 0 and sorts with the
 		/// first slot.
 		/// </summary>
-		private int ResultPlaceCompare(RxStatistics_PlayerLevelScore score1, RxStatistics_PlayerLevelScore score2)
+		private static int ResultPlaceCompare(RxStatistics_PlayerLevelScore score1, RxStatistics_PlayerLevelScore score2)
         {
 			RxFriend friend1 = RxSimulationScoreboard.GetFriendForPlayerLevelScore(score1);			
 			RxFriend friend2 = RxSimulationScoreboard.GetFriendForPlayerLevelScore(score2);			

@@ -576,7 +576,7 @@ namespace game.ui3d.guilds
 			var reward = GetInfoForRank(guild.GetRank());
 			// An empty or missing reward string for the tier hides the current section rather than
 			// showing empty slots.
-			if (reward.rewardsStr != null && reward.rewardsStr.length > 0)
+			if (reward.rewardsStr != null && reward.rewardsStr.Length > 0)
 			{
 				UpdateRankRewardsFor(m_curItemRewards, reward);
 				m_curRewardsLabel.visible = true;
@@ -684,7 +684,7 @@ namespace game.ui3d.guilds
 			// Update the current rewards section
 			var reward = GetInfoForRank(guild.GetActivityRank(), true);
 			// An empty or missing reward string hides the current activity section and its slots.
-			if (reward.rewardsStr != null && reward.rewardsStr.length > 0)
+			if (reward.rewardsStr != null && reward.rewardsStr.Length > 0)
 			{
 				UpdateRankRewardsFor(m_curActivityItemRewards, reward);
 				m_curActivityRewardsLabel.visible = true;

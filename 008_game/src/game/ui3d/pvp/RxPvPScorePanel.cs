@@ -34,9 +34,11 @@ namespace game.ui3d.pvp
 		
 		private int m_numPlayers;
 		
-		private string m_mapName;
+		// The map and scores are read as the fields are made: the base constructor adds the skin parts at once when the
+		// layout is already loaded (a second match).
+		private string m_mapName = RxSimulationScoreboard.GetLevelScoreResults()?.updatedLevelMastery.baseMapName;
 		
-		private _root.Vector<RxStatistics_PlayerLevelScore> m_scores;
+		private _root.Vector<RxStatistics_PlayerLevelScore> m_scores = SortedScores();
 		
 		private int m_gemsReceived;
 		
@@ -58,12 +60,11 @@ namespace game.ui3d.pvp
 
 		private RxTextLabel m_resultsTitle;
 		
-		private _root.Vector<RxPvPPlayerInfoScoreElement> m_players;
+		private _root.Vector<RxPvPPlayerInfoScoreElement> m_players = new _root.Vector<RxPvPPlayerInfoScoreElement>();
 		
 		public RxPvPScorePanel() : base("pvp_complete_panel")
 		{			
 			m_numPlayers = 1;
-			m_players = new _root.Vector<RxPvPPlayerInfoScoreElement>();
 			
 			RxStatistics_LevelScoringResults results = RxSimulationScoreboard.GetLevelScoreResults();
 			if (results != null)
@@ -71,14 +72,23 @@ namespace game.ui3d.pvp
 				// With no results the count stays 1 and m_scores stays null, so player skin parts
 				// would fail at the length check below.
 				m_numPlayers = (int)results.playerScores.length;
-				m_mapName = results.updatedLevelMastery.baseMapName;
-				// The scores are copied before sorting, so the scoreboard's own vector keeps its
-				// order.
-				m_scores = results.playerScores.concat();
-				
-				// Sorts ascending by place, so m_scores[0] is the player in first place.
-				m_scores.sort(new Func<RxStatistics_PlayerLevelScore, RxStatistics_PlayerLevelScore, int>(ResultPlaceCompare));
 			}
+		}
+		
+		private static _root.Vector<RxStatistics_PlayerLevelScore> SortedScores()
+		{
+			RxStatistics_LevelScoringResults results = RxSimulationScoreboard.GetLevelScoreResults();
+			if (results == null)
+			{
+				return null;
+			}
+			// The scores are copied before sorting, so the scoreboard's own vector keeps its
+			// order.
+			_root.Vector<RxStatistics_PlayerLevelScore> scores = results.playerScores.concat();
+			
+			// Sorts ascending by place, so scores[0] is the player in first place.
+			scores.sort(new Func<RxStatistics_PlayerLevelScore, RxStatistics_PlayerLevelScore, int>(ResultPlaceCompare));
+			return scores;
 		}
 		
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element)
@@ -170,7 +180,7 @@ namespace game.ui3d.pvp
 		/// Scores that are null or have empty score lists compare equal to everything, so they keep
 		/// no fixed place in the order.
 		/// </summary>
-		private int ResultPlaceCompare(RxStatistics_PlayerLevelScore score1, RxStatistics_PlayerLevelScore score2)
+		private static int ResultPlaceCompare(RxStatistics_PlayerLevelScore score1, RxStatistics_PlayerLevelScore score2)
 		{
 			if(score1 != null && score2 != null && score1.scores.length > 0 && score2.scores.length > 0)
 			{

@@ -192,14 +192,15 @@ namespace game.ui3d.social
 		}
 
 		/// <summary>
-		/// Children and data are wired only on success. m_friendData is expected to exist already,
-		/// since Refresh builds it when the panel is added to the stage.
+		/// Children and data are wired only on success. Refresh builds m_friendData here too: a
+		/// layout already loaded creates the children before the panel is added to the stage.
 		/// </summary>
 		protected override void OnChildrenCreated(bool success)
 		{
 			base.OnChildrenCreated(success);
 			if (success)
 			{
+				Refresh(false);
 				m_tabBar.SetSelectedIndex(0, true);
 				m_friendsList.SetDataProvider(m_friendData);
 				m_friendsList.SetTouchScrollingEnabled(true, true);
