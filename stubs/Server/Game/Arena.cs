@@ -389,15 +389,7 @@ namespace Server.Game
 				Player.Crowns--;
 			Send(new RxArena_CrownUpdate { numberOfCrowns = Player.Crowns }, "numberOfCrowns=" + Player.Crowns + " (the match " + result + " " + m_arenaScore + ":" + opponentScore + ")");
 			Send(new RxArena_LastArenaRankUpdate { arenaRank = rank }, "arenaRank=" + rank);
-			// The match's level score, both players' (the end-of-match score panel's columns).
-			var results = new game.messages.statistics.RxStatistics_LevelScoringResults { updatedLevelMastery = new RxProgression_LevelMasteryData { baseMapName = Player.Map } };
-			foreach (var (index, score, place) in new[] { (PlayerIndex, m_arenaScore, rank == 2 ? 2u : 1u), (OpponentPlayerIndex, opponentScore, rank == 1 ? 2u : 1u) })
-			{
-				var playerScore = new game.messages.statistics.RxStatistics_PlayerLevelScore { playerIndex = index, place = place, timePlayedMultiplier = 1 };
-				playerScore.scores.push((uint)score);
-				results.playerScores.push(playerScore);
-			}
-			Send(results, "map=" + Player.Map + " scores=" + m_arenaScore + ":" + opponentScore + " (the match's score panel)");
+			SendMatchScore(new[] { rank == 2 ? 2u : 1u, rank == 1 ? 2u : 1u }, new[] { m_arenaScore, opponentScore }, " scores=" + m_arenaScore + ":" + opponentScore + " (the match's score panel)");
 			Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += rank == 1 ? tuning.arenaWinnerGoldAmount : tuning.arenaConsolationGoldAmount;
 			Give(rank == 1 ? "lockbox_arena_winner" : "lockbox_arena_consolation", 1);
 			SendBalances();
@@ -421,11 +413,7 @@ namespace Server.Game
 				return;
 			double damage = double.Parse(Tables.Rows("abilities.csv")[(int)abilityId - 1]["damage"]);
 			m_opponentHealth = Math.Max(0, m_opponentHealth - damage);
-			var attack = new RxSimulation_QueueAttackMessage
-			{
-				attackingActorId = HeroActorId, targetActorId = OpponentActorId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
-				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, baseDamageToTarget = damage, actualDamageToTarget = damage, attackAbilityId = abilityId,
-			};
+			var attack = HeroAttack(OpponentActorId, abilityId, damage);
 			attack.targetHealthStateAfterAttack.stateId = ++m_healthStateId & RxSimulation_ActorHealthState.STATE_ID_MASK;
 			attack.targetHealthStateAfterAttack.health = m_opponentHealth;
 			attack.targetHealthStateAfterAttack.healthMax = HeroHealthMax;
@@ -460,22 +448,32 @@ namespace Server.Game
 			uint[] places = abandoned ? new uint[] { 2, 1 } : kills.Select(k => (uint)(1 + kills.Count(other => other > k))).ToArray();
 			Send(new game.messages.mission.RxPvP_LastPvPRankUpdate { pvpRank = places[0] }, "pvpRank=" + places[0] + (abandoned ? " (the deathmatch abandoned)" : " (the deathmatch's timer has run out)"));
 			var statistics = new game.messages.statistics.RxStatistics_PlayerStatisticsUpdate();
-			var results = new game.messages.statistics.RxStatistics_LevelScoringResults { updatedLevelMastery = new RxProgression_LevelMasteryData { baseMapName = Player.Map } };
 			for (int i = 0; i < 2; i++)
 			{
 				var stats = new game.messages.statistics.RxStatistics_PlayerDataResults { playerIndex = indices[i] };
 				stats.data.stats.push(new game.messages.statistics.RxStatistics_Statistic { name = "killsOpponentHero", value = kills[i] });
 				stats.data.stats.push(new game.messages.statistics.RxStatistics_Statistic { name = "deaths", value = kills[1 - i] });
 				statistics.results.push(stats);
-				var score = new game.messages.statistics.RxStatistics_PlayerLevelScore { playerIndex = indices[i], place = places[i], timePlayedMultiplier = 1 };
-				score.scores.push((uint)(kills[i] * KillScore));
-				results.playerScores.push(score);
 			}
 			Send(statistics, "killsOpponentHero=" + string.Join(":", kills) + " (the deathmatch's players)");
-			Send(results, "map=" + Player.Map + " places=" + string.Join(":", places) + " scores=" + string.Join(":", kills.Select(k => k * KillScore)));
+			SendMatchScore(places, kills.Select(k => k * KillScore).ToArray(), " places=" + string.Join(":", places) + " scores=" + string.Join(":", kills.Select(k => k * KillScore)));
 			if (!abandoned)
 				Send(new game.messages.quest.RxQuest_LevelComplete { status = game.messages.quest.RxQuest_LevelComplete.STATUS_SUCCESS, failedQuest = string.Empty },
 					"map=" + Player.Map + " complete (the deathmatch's timer has run out)");
+		}
+
+		/// <summary>The match's level score, both players' (the end-of-match score panel's columns): the hero's place and score, then the opponent's.</summary>
+		private void SendMatchScore(uint[] places, int[] scores, string fields)
+		{
+			var results = new game.messages.statistics.RxStatistics_LevelScoringResults { updatedLevelMastery = new RxProgression_LevelMasteryData { baseMapName = Player.Map } };
+			int[] indices = { PlayerIndex, OpponentPlayerIndex };
+			for (int i = 0; i < 2; i++)
+			{
+				var score = new game.messages.statistics.RxStatistics_PlayerLevelScore { playerIndex = indices[i], place = places[i], timePlayedMultiplier = 1 };
+				score.scores.push((uint)scores[i]);
+				results.playerScores.push(score);
+			}
+			Send(results, "map=" + Player.Map + fields);
 		}
 
 		/// <summary>The player joins a match's party (its key), or leaves it ("").</summary>

@@ -127,16 +127,8 @@ namespace Server.Game
 				{
 					var stats = Stats(request.instanceId, record.level);
 					int seconds = (int)Number(stats["productionTimeInSeconds"]);
-					var deficit = session.ProductionCost(stats).Select(c => (c.Item, Math.Max(0, (int)c.Quantity - session.Balance(c.Item)))).Where(d => d.Item2 > 0).ToList();
-					int price = session.Price(stats["itemGenerated"] + "_timeSecond", seconds, seconds) + deficit.Aggregate(0, (sum, d) => sum + session.Price(d.Item1, d.Item2, session.Limit(d.Item1)));
-					result = "refused: " + price + " platinum, balance " + session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM];
-					if (session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] >= price)
-					{
-						session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] -= price;
-						foreach (var d in deficit)
-							session.Player.Balances[Array.IndexOf(s_buildingCurrencies, d.Item1)] += d.Item2;
-						result = "paid " + price + " platinum; " + session.StartProduction(request.instanceId, seconds);
-					}
+					result = session.PayMaterials(session.ProductionCost(stats), session.Price(stats["itemGenerated"] + "_timeSecond", seconds, seconds),
+						() => session.StartProduction(request.instanceId, seconds));
 				}
 				session.Send(new RxBuildings_RequestProductionInstantResponse { instanceId = request.instanceId }, "instanceId=" + request.instanceId + " " + result);
 				return "instanceId=" + request.instanceId;
@@ -149,18 +141,7 @@ namespace Server.Game
 				RxBuildings_BuildingRecord record;
 				string result = "refused: no production to start";
 				if (session.Player.Buildings.TryGetValue(request.instanceId, out record) && session.CanProduce(request.instanceId, record))
-				{
-					var deficit = session.ProductionCost(Stats(request.instanceId, record.level)).Select(c => (c.Item, Math.Max(0, (int)c.Quantity - session.Balance(c.Item)))).Where(d => d.Item2 > 0).ToList();
-					int price = deficit.Count > 0 ? Math.Max(1, deficit.Aggregate(0, (sum, d) => sum + session.Price(d.Item1, d.Item2, session.Limit(d.Item1)))) : 0;
-					result = "refused: " + price + " platinum, balance " + session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM];
-					if (session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] >= price)
-					{
-						session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] -= price;
-						foreach (var d in deficit)
-							session.Player.Balances[Array.IndexOf(s_buildingCurrencies, d.Item1)] += d.Item2;
-						result = "paid " + price + " platinum for " + string.Join(",", deficit.Select(d => d.Item1 + " " + d.Item2)) + "; " + session.StartProduction(request.instanceId);
-					}
-				}
+					result = session.PayMaterials(session.ProductionCost(Stats(request.instanceId, record.level)), 0, () => session.StartProduction(request.instanceId));
 				session.Send(new RxBuildings_PurchaseResourceProductionMaterialsResponse { instanceId = request.instanceId, failureFlags = result.StartsWith("refused") ? 1u : 0u },
 					"instanceId=" + request.instanceId + " " + result);
 				return "instanceId=" + request.instanceId;
@@ -178,23 +159,8 @@ namespace Server.Game
 				RxBuildings_BuildingRecord record;
 				string result = "refused: no upgrade to start";
 				if (session.Player.Buildings.TryGetValue(request.instanceId, out record) && session.CanStartUpgrade(record, request.instanceId))
-				{
-					var deficit = session.UpgradeCost(request.instanceId, record.level).Select(c => (c.Item, Math.Max(0, (int)c.Quantity - session.Balance(c.Item)))).Where(d => d.Item2 > 0).ToList();
-					int price = deficit.Aggregate(0, (sum, d) => sum + session.Price(d.Item, d.Item2, session.Limit(d.Item)));
-					price = deficit.Count > 0 ? Math.Max(1, price) : 0;
-					if (request.speedUp)
-						price += session.TimePrice(record, request.instanceId, false);
-					result = "refused: " + price + " platinum, balance " + session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM];
-					if (session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] >= price)
-					{
-						session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] -= price;
-						foreach (var d in deficit)
-							session.Player.Balances[Array.IndexOf(s_buildingCurrencies, d.Item1)] += d.Item2;
-						result = "paid " + price + " platinum" + (deficit.Count > 0 ? " for " + string.Join(",", deficit.Select(d => d.Item1 + " " + d.Item2)) : "") + "; " + session.StartUpgrade(request.instanceId);
-						if (request.speedUp)
-							result += "; " + session.FinishUpgrade(request.instanceId);
-					}
-				}
+					result = session.PayMaterials(session.UpgradeCost(request.instanceId, record.level), request.speedUp ? session.TimePrice(record, request.instanceId, false) : 0,
+						() => session.StartUpgrade(request.instanceId) + (request.speedUp ? "; " + session.FinishUpgrade(request.instanceId) : ""));
 				session.Send(new RxBuildings_PurchaseUpgradeMaterialsResponse { instanceId = request.instanceId, failureFlags = result.StartsWith("refused") ? 1u : 0u },
 					"instanceId=" + request.instanceId + " " + result);
 				return "instanceId=" + request.instanceId + " speedUp=" + request.speedUp;
@@ -554,6 +520,20 @@ namespace Server.Game
 		{
 			var storages = Player.Buildings.Select(b => Storage(Stats(b.Key, b.Value.level)["resourceStorage"], resource)).Where(s => s >= 0).ToList();
 			return storages.Count == 0 ? int.MaxValue : storages.Sum();
+		}
+
+		/// <summary>The materials of a cost that the player lacks bought in gems (their resource_costs.csv offers, at least 1 if any lack),
+		/// with more gems besides (a time bought), then start; the result, or why it was refused.</summary>
+		private string PayMaterials(List<(string Item, uint Quantity)> cost, int more, Func<string> start)
+		{
+			var deficit = cost.Select(c => (c.Item, Math.Max(0, (int)c.Quantity - Balance(c.Item)))).Where(d => d.Item2 > 0).ToList();
+			int price = more + (deficit.Count > 0 ? Math.Max(1, deficit.Aggregate(0, (sum, d) => sum + Price(d.Item, d.Item2, Limit(d.Item)))) : 0);
+			if (Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] < price)
+				return "refused: " + price + " platinum, balance " + Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM];
+			Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] -= price;
+			foreach (var d in deficit)
+				Player.Balances[Array.IndexOf(s_buildingCurrencies, d.Item)] += d.Item2;
+			return "paid " + price + " platinum" + (deficit.Count > 0 ? " for " + string.Join(",", deficit.Select(d => d.Item + " " + d.Item2)) : "") + "; " + start();
 		}
 
 		/// <summary>A production slot's finish offer: the time left paid in gems (timeSecond over the slot's whole time), the slot's

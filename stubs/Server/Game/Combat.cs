@@ -169,12 +169,7 @@ namespace Server.Game
 			health = System.Math.Max(0, health - damage);
 			AddLevelStat("damageDealt", damage);
 			Player.LevelStats["damageSingleHitMax"] = System.Math.Max(damage, Player.LevelStats.GetValueOrDefault("damageSingleHitMax"));
-			Send(new RxSimulation_QueueAttackMessage
-			{
-				attackingActorId = HeroActorId, targetActorId = actorId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
-				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, pathHitTime = 0, baseDamageToTarget = damage,
-				actualDamageToTarget = damage, actualThornsDamageToAttacker = 0, attackAbilityId = abilityId,
-			}, "actorId=" + HeroActorId + " strikes actorId=" + actorId + " damage=" + damage);
+			Send(HeroAttack(actorId, abilityId, damage), "actorId=" + HeroActorId + " strikes actorId=" + actorId + " damage=" + damage);
 			// A skill's ability (a rank of skills.csv's skill: `name*01`) puts its buff on the hero.
 			if (ability["name"].Contains('*'))
 				SendHeroBuff("Ability*" + ability["name"], ability["name"], RxAbilities_StatType.damageDealt, BuffSeconds, 0,
@@ -211,6 +206,17 @@ namespace Server.Game
 				Player.CompletedMaps.Add(Player.Map);
 				SendMapsUnlocked();
 			}
+		}
+
+		/// <summary>The hero's attack with an ability on an actor (a monster, the deathmatch's opponent), its damage the ability's.</summary>
+		private static RxSimulation_QueueAttackMessage HeroAttack(int actorId, uint abilityId, double damage)
+		{
+			return new RxSimulation_QueueAttackMessage
+			{
+				attackingActorId = HeroActorId, targetActorId = actorId, hitType = RxSimulation_HitType.HIT_TYPE_DEFAULT,
+				originalHitType = RxSimulation_HitType.HIT_TYPE_DEFAULT, pathHitTime = 0, baseDamageToTarget = damage,
+				actualDamageToTarget = damage, actualThornsDamageToAttacker = 0, attackAbilityId = abilityId,
+			};
 		}
 
 		private void AddLevelStat(string name, double value)

@@ -467,6 +467,13 @@ namespace Server.Game
 			Send(rewards, "rewards=" + string.Join(",", Player.RaidRewards.Select(r => r.raidId + ":" + r.place)));
 		}
 
+		/// <summary>A raid's reward for a place on a leaderboard, to collect within a week.</summary>
+		private static RxGuild_RaidRewardData RaidReward(RxGuild_RaidData data, string leaderboardId, int place)
+		{
+			return new RxGuild_RaidRewardData { raidId = data.raidId, leaderboardId = leaderboardId, place = place,
+				expiresAt = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 7 * 86400000.0, raidImagePath = data.image, raidTitleId = data.titleId, rewards = "" };
+		}
+
 		/// <summary>Activates a raid for the player's guild: from now until its time limit, its boss unharmed, on a new leaderboard.</summary>
 		private void ActivateRaid(RxGuild_RaidData data)
 		{
@@ -496,8 +503,7 @@ namespace Server.Game
 					raid.NextReadyAt = now + RaidGraceMs;
 					List<Player> players = Player.Leaderboard(raid.LeaderboardId).Where(p => p.LeaderboardScores.ContainsKey(raid.LeaderboardId)).ToList();
 					for (int place = 1; place <= players.Count; place++)
-						players[place - 1].RaidRewards.Add(new RxGuild_RaidRewardData { raidId = raid.Data.raidId, leaderboardId = raid.LeaderboardId, place = place,
-							expiresAt = now + 7 * 86400000.0, raidImagePath = raid.Data.image, raidTitleId = raid.Data.titleId, rewards = "" });
+						players[place - 1].RaidRewards.Add(RaidReward(raid.Data, raid.LeaderboardId, place));
 				}
 			}
 			SendRaidState();
@@ -618,8 +624,7 @@ namespace Server.Game
 				RxGuild_RaidData data = GuildRaidOptions().FirstOrDefault(r => r.raidId == request.raidId);
 				if (data == null)
 					return "raidId=" + request.raidId + " refused";
-				session.Player.RaidRewards.Add(new RxGuild_RaidRewardData { raidId = data.raidId, leaderboardId = "guildraid_debug_" + System.Guid.NewGuid().ToString("N"), place = request.place,
-					expiresAt = System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 7 * 86400000.0, raidImagePath = data.image, raidTitleId = data.titleId, rewards = "" });
+				session.Player.RaidRewards.Add(RaidReward(data, "guildraid_debug_" + System.Guid.NewGuid().ToString("N"), request.place));
 				session.SendRaidRewards();
 				return "raidId=" + request.raidId + " place=" + request.place;
 			});

@@ -228,9 +228,9 @@ namespace Server.Game
 					uint state;
 					if (!player.Quests.TryGetValue(quest.Id, out state))
 					{
+						var bounties = Quests.Missions.Where(m => (m.Row["subType"] == "bounty" || m.Row["subType"] == "tournament") && m.QuestIds.Contains(quest.Id)).ToList();
 						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK || quest.Map != player.Map && (Arena(quest.Map) || Deathmatch(quest.Map))
-							|| Quests.Missions.Any(m => (m.Row["subType"] == "bounty" || m.Row["subType"] == "tournament") && m.QuestIds.Contains(quest.Id))
-							&& !Quests.Missions.Any(m => (m.Row["subType"] == "bounty" || m.Row["subType"] == "tournament") && m.QuestIds.Contains(quest.Id) && player.MissionSlots[m.Slot] == m.Id))
+							|| bounties.Count > 0 && !bounties.Any(m => player.MissionSlots[m.Slot] == m.Id))
 							continue; // given by its NPC, on entering its arena or deathmatch (the match's), or once its bounty (a champion's difficulty) is played
 						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
 					}
