@@ -139,17 +139,7 @@ namespace Server.Game
 						item.dynamicInfo.experience += experience;
 						session.Take(input);
 					}
-					for (int toLevel; row != null && row["levelupitem"] != string.Empty && int.TryParse(row["experiencetolevel"], out toLevel) && item.dynamicInfo.experience >= toLevel; row = EnhancementRow(item.summaryInfo.originalName))
-					{
-						item.dynamicInfo.experience -= toLevel;
-						item.summaryInfo.fullName = item.summaryInfo.originalName = row["levelupitem"];
-					}
-					if (cost != null)
-						session.Player.Balances[cost.Currency] -= (int)cost.Price * inputs.Count;
-					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = item }, "gukey=" + id + " item=" + item.summaryInfo.fullName + " experience=" + item.dynamicInfo.experience);
-					response.updatedItemDesc = item;
-					response.updatedItemSlotIndex = (uint)System.Array.IndexOf(session.Player.Bag, id);
-					session.SendBalances();
+					session.LevelUpFused(id, row, EnhancementRow, "levelupitem", cost, inputs.Count, response);
 				}
 				session.Send(response, "failureFlags=" + flags);
 				return "baseItem=" + id + " inputs=" + string.Join(",", request.inputItemGukeys);
@@ -179,17 +169,7 @@ namespace Server.Game
 						session.Take(input);
 					}
 					jewel.dynamicInfo.experience += response.craftTypeParam;
-					for (int toLevel; row != null && row["levelupshard"] != string.Empty && int.TryParse(row["experiencetolevel"], out toLevel) && jewel.dynamicInfo.experience >= toLevel; row = JewelRow(jewel.summaryInfo.originalName))
-					{
-						jewel.dynamicInfo.experience -= toLevel;
-						jewel.summaryInfo.fullName = jewel.summaryInfo.originalName = row["levelupshard"];
-					}
-					if (cost != null)
-						session.Player.Balances[cost.Currency] -= (int)cost.Price * inputs.Count;
-					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = jewel }, "gukey=" + id + " item=" + jewel.summaryInfo.fullName + " experience=" + jewel.dynamicInfo.experience);
-					response.updatedItemDesc = jewel;
-					response.updatedItemSlotIndex = (uint)System.Array.IndexOf(session.Player.Bag, id);
-					session.SendBalances();
+					session.LevelUpFused(id, row, JewelRow, "levelupshard", cost, inputs.Count, response);
 				}
 				session.Send(response, "failureFlags=" + flags + " experience=" + response.craftTypeParam);
 				return "baseItem=" + id + " inputs=" + string.Join(",", request.inputItemGukeys);
@@ -300,6 +280,25 @@ namespace Server.Game
 		/// <summary>The share of a jewel's fusion experience added when its shape is the base jewel's (the server variable
 		/// sameShapeFusionBonus, sent with the tuning variables).</summary>
 		internal const double SameShapeFusionBonus = 1.5;
+
+		/// <summary>A fusion's base, its experience added: each experiencetolevel of its row (rowOf its name) that it reaches makes it the
+		/// row's next item; the cost paid for each input, the base sent and put in the response.</summary>
+		private void LevelUpFused(uint id, System.Collections.Generic.Dictionary<string, string> row, System.Func<string, System.Collections.Generic.Dictionary<string, string>> rowOf,
+			string next, Store.Offer cost, int inputs, RxCrafting_CraftRecipeResponse response)
+		{
+			var item = Player.Items[id];
+			for (int toLevel; row != null && row[next] != string.Empty && int.TryParse(row["experiencetolevel"], out toLevel) && item.dynamicInfo.experience >= toLevel; row = rowOf(item.summaryInfo.originalName))
+			{
+				item.dynamicInfo.experience -= toLevel;
+				item.summaryInfo.fullName = item.summaryInfo.originalName = row[next];
+			}
+			if (cost != null)
+				Player.Balances[cost.Currency] -= (int)cost.Price * inputs;
+			Send(new RxInventory_ItemDescriptionUpdateMessage { desc = item }, "gukey=" + id + " item=" + item.summaryInfo.fullName + " experience=" + item.dynamicInfo.experience);
+			response.updatedItemDesc = item;
+			response.updatedItemSlotIndex = (uint)System.Array.IndexOf(Player.Bag, id);
+			SendBalances();
+		}
 
 		/// <summary>The jewel's row of socketproperties.csv (null for none).</summary>
 		private static System.Collections.Generic.Dictionary<string, string> JewelRow(string item)
