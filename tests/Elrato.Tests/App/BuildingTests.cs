@@ -439,12 +439,23 @@ namespace Elrato.Tests.App
 		// (timeSecond); bought, the slot's collect button adds the 5 dragon dust. With no claws left the tap opens the refinery's menu:
 		// its upgrade panel (RxBuildingRefineryUpgradeDialog, its cost grid: 10 buildingResourceB) offers the resource lacking for gems
 		// (resource_costs.csv's buildingResourceB row); bought, the stand-in adds it, takes the upgrade's cost and starts the upgrade.
+		// Its level 2 (60 s later) unlocks slot 2: the menu's make button, slot 2's create (10 dragon dust: slot 0's and the console's
+		// grant, debug account) and speed-up (the grant's gems), and its collect adds the 10 buildingResourceC.
 		[Fact]
-		public void TheRefinerysSlot0_MakesDragonDustFromClaws_ItsSpeedUpFinishesIt_ThenItsUpgradePanelUpgradesIt()
+		public void TheRefinerysSlot0_MakesDragonDustFromClaws_ItsSpeedUpFinishesIt_ThenItsUpgradeUnlocksSlot2()
 		{
-			using (var run = HostRun.ToWelcomeScreen())
+			string gukey;
+			using (var run = HostRun.ToTheConsole(out gukey))
 			{
-				ToThePetHubsDragonResource(run); // dragon resource for the upgrade
+				run.Input("text store grantmoney dragonDust 5");
+				run.WaitFor("amount=5", 30);
+				run.Input("text store grantmoney platinum 10");
+				run.WaitFor("amount=10", 30);
+				run.Input("tap 270 863"); // the console's button closes it
+				EnterThePetHub(run);
+				run.Input("tap 15 1030"); // the dragon mine: dragon resource for the upgrade
+				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
+				System.Threading.Thread.Sleep(4000);
 				ToTheRefinerysProduction(run);
 				run.Input("tap 420 700"); // slot 0's create button
 				System.Threading.Thread.Sleep(6000);
@@ -457,7 +468,7 @@ namespace Elrato.Tests.App
 				Assert.Matches("paid [1-9][0-9]* platinum for", run.WaitFor("-> 18385", 20));
 				System.Threading.Thread.Sleep(5000);
 				run.Input("tap 420 700"); // the slot's collect button
-				Assert.Matches("collected=dragonDust 5 balance=5", run.WaitFor("instanceId=refinery collected=", 20));
+				Assert.Matches("collected=dragonDust 5 balance=10", run.WaitFor("instanceId=refinery collected=", 20));
 				System.Threading.Thread.Sleep(5000);
 				run.Input("tap 610 583"); // the production panel's close button
 				System.Threading.Thread.Sleep(3000);
@@ -470,6 +481,23 @@ namespace Elrato.Tests.App
 				run.Input("tap 360 815"); // the offer's confirm button
 				run.WaitFor("instanceId=refinery paid 1 platinum for buildingResourceB 10; paid dragonResource 10,buildingResourceB 10", 20);
 				run.WaitForAny("instanceId=refinery upgrading to level 2", 5);
+				run.WaitFor("instanceId=refinery upgraded to level 2", 90);
+				run.Input("tap 120 680"); // the refinery: its menu
+				System.Threading.Thread.Sleep(6000);
+				run.Input("tap 705 1237"); // the menu's make button
+				System.Threading.Thread.Sleep(6000);
+				run.Input("tap 420 950"); // slot 2's create button
+				System.Threading.Thread.Sleep(6000);
+				run.Input("tap 202 790"); // the confirm dialog's OK
+				run.WaitFor("instanceId=refinery paid dragonDust 10", 20);
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 420 950"); // the slot's speed-up button
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 360 815"); // the offer's confirm button
+				run.WaitFor("instanceId=refinery made slot 2", 20);
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 420 950"); // the slot's collect button
+				Assert.Matches("collected=buildingResourceC 10 balance=10", run.WaitFor("instanceId=refinery collected=", 20));
 				Assert.Empty(run.Errors);
 			}
 		}
