@@ -244,7 +244,7 @@ namespace Elrato.Tests.App
 			{
 				run.Input("tap 420 980");
 				run.WaitFor("firstLoad=true", 90);
-				GuildTests.CreateAGuild(run, "Oak Owls");
+				GuildTests.CreateAGuild(run, "Yew Foxes");
 				run.WaitForAny("participating=1 (last week's guild board ended)");
 				Thread.Sleep(4000);
 				run.Input("tap 360 965"); // the "guild created" alert's OK: the invite dialog

@@ -156,8 +156,7 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 188 567"); // the enchanting aisle's ruby
 				run.WaitForAny("gold=900 platinum=50");
-				run.Input("tap 188 567"); // and a second
-				run.WaitForAny("gold=800 platinum=50");
+				AccountTests.TapUntil(run, "tap 188 567", "gold=800 platinum=50"); // and a second, once the first's answer is in
 				run.Input("back"); // the shop closes to the enchanting table
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 200 1124"); // Fuse

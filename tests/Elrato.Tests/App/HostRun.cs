@@ -21,6 +21,8 @@ namespace Elrato.Tests.App
 		bool m_ownStorage;
 		readonly List<string> m_log = new List<string>();
 		readonly Action<string> m_serverLine;
+		/// <summary>The log's length at the last input, while no wait has come since (else -1).</summary>
+		int m_inputFrom = -1;
 
 		HostRun(string storage, long frames, bool servers = true, string specialEvent = null, string cdn = null, string debugAccount = null, string statusMessage = null, bool guildRaids = false)
 		{
@@ -152,16 +154,21 @@ namespace Elrato.Tests.App
 		/// <summary>One line of device input (shared/JOBS.md: tap, drag, back, text).</summary>
 		public void Input(string line)
 		{
+			lock (m_log)
+				m_inputFrom = m_log.Count;
 			m_host.StandardInput.WriteLine(line);
 			m_host.StandardInput.Flush();
 		}
 
-		/// <summary>Waits for the first line from now on that holds text; fails with the log's end if none comes in time.</summary>
+		/// <summary>
+		/// Waits for the first line from now on that holds text (from the last input on, when no wait came since: a line the
+		/// input gave at once is not missed); fails with the log's end if none comes in time.
+		/// </summary>
 		public string WaitFor(string text, int seconds = 30)
 		{
 			int from;
 			lock (m_log)
-				from = m_log.Count;
+				from = m_inputFrom >= 0 ? m_inputFrom : m_log.Count;
 			return WaitFor(text, seconds, from);
 		}
 
@@ -176,6 +183,7 @@ namespace Elrato.Tests.App
 			var clock = Stopwatch.StartNew();
 			lock (m_log)
 			{
+				m_inputFrom = -1;
 				while (true)
 				{
 					for (int i = from; i < m_log.Count; i++)
