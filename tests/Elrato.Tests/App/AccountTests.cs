@@ -134,22 +134,9 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// In the town the HUD's network status display (RxNetworkStatusDisplay) follows the game server's pongs: a local
-		// server answers at once, so its first reading is good.
-		[Fact]
-		public void InTheTown_TheNetworkStatusDisplayReadsTheServersPongs()
-		{
-			using (HostRun run = HostRun.ToWelcomeScreen())
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("GameState = rendering", 60);
-				run.WaitFor("RxNetworkStatusDisplay: state 1 (1 good, 2 unstable, 3 poor)", 30);
-				Assert.Empty(run.Errors);
-			}
-		}
-
 		// A server started with a status message: in the town the message's banner (RxServerStatusMessageDialog) shows;
-		// the settings bar's notification button hides it and shows it again.
+		// the settings bar's notification button hides it and shows it again. The HUD's network status display
+		// (RxNetworkStatusDisplay) follows the game server's pongs: a local server answers at once, so its first reading is good.
 		[Fact]
 		public void StatusMessage_TheBannerShowsInTheTown_AndTheNotificationButtonTogglesIt()
 		{
@@ -158,6 +145,7 @@ namespace Elrato.Tests.App
 				run.Input("tap 420 980");
 				run.WaitFor("RxServerStatusMessageDialog: shown", 90);
 				Assert.Contains(run.Lines("serverStatusMessage={\"type\":\"message\",\"message\":\"Servers restart at noon\"}"), line => line.StartsWith("server: "));
+				run.WaitForAny("RxNetworkStatusDisplay: state 1 (1 good, 2 unstable, 3 poor)", 30);
 				run.WaitForAny("RxTextInputProxy", 60);
 				// The settings bar's notification button, right of the chat window's expand button.
 				TapUntil(run, "tap 714 60", "RxServerStatusMessageDialog: hidden");

@@ -94,13 +94,16 @@ namespace Elrato.Tests.App
 		// the arena reward dialog shows the match's reward and claims the mission, which is offered again.
 		// The first opponent (no other player has played the arena in this test process) stands in with the hero's own data,
 		// which has no match yet: the hero wins; the second scores the hero's best match: the match is tied.
+		// The third opponent scores the hero's best match too; the hero leaves that match before scoring (the find-party pod's
+		// town button): the server ends it at the map change, lost, with the consolation lockbox, and the reward dialog in the
+		// town shows the second place.
 		[Fact]
-		public void ArenaMatchesWonAndTied_AreScoredAndRewarded()
+		public void ArenaMatchesWonTiedAndLeft_AreScoredAndRewarded()
 		{
 			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
 			{
-				run.Input("text store grantmoney arenaEnergy 20");
-				run.WaitFor("currency=2 amount=20");
+				run.Input("text store grantmoney arenaEnergy 30");
+				run.WaitFor("currency=2 amount=30");
 				OpenTheConsole(run);
 				run.Input("text dialog arenachest"); // the active arena mission's chest, in preview
 				run.WaitFor("arena_chest_open_3d.bjson", 60);
@@ -110,22 +113,8 @@ namespace Elrato.Tests.App
 				PlayAMatch(run, "numberOfCrowns=1 (the match won 100:0)", "itemName=lockbox_arena_winner");
 				PlayAMatch(run, "numberOfCrowns=1 (the match tied 100:100)", "itemName=lockbox_arena_consolation");
 				run.WaitForAny("actorId=2 scoreValue=100 (the opponent's best match)");
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// An arena match lost: after a first match (won, or tied against another player's best) the hero has a best match, which
-		// the next opponent scores; the hero leaves that match before scoring (the find-party pod's town button): the server ends
-		// it at the map change, lost, with the consolation lockbox, and the reward dialog in the town shows the second place.
-		[Fact]
-		public void AnArenaMatchLeft_IsLostAndRewardedSecondPlace()
-		{
-			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
-			{
-				run.Input("text store grantmoney arenaEnergy 20");
-				run.WaitFor("currency=2 amount=20");
-				PlayAMatch(run, "numberOfCrowns=", "itemName=lockbox_arena_");
 				OpenTheConsole(run);
+				int best = run.Lines("scoreValue=100 (the opponent's best match)").Count;
 				int matches = run.Lines("the match starts").Count, claims = run.Lines("operation=1 missionId=arena_event slot=7").Count;
 				run.Input("text dialog arena");
 				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
@@ -140,7 +129,7 @@ namespace Elrato.Tests.App
 					Thread.Sleep(3000);
 					run.Input("tap 235 969"); // the return-to-town alert's accept
 				}
-				run.WaitForAny("scoreValue=100 (the opponent's best match)");
+				WaitForMore(run, "scoreValue=100 (the opponent's best match)", best, 30);
 				run.WaitForAny("(the match lost 0:100)");
 				run.WaitForAny("arenaRank=2");
 				WaitForMore(run, "next map b01mhub", towns, 90); // the town, where the reward dialog shows the second place
@@ -233,37 +222,6 @@ namespace Elrato.Tests.App
 			Thread.Sleep(5000); // the panel's show animation, before it takes a tap
 			run.Input("tap 127 1042"); // play
 			run.WaitFor("deathmatch found on pvp_deathmatch001", 60);
-		}
-
-		// A guild's finished board: with the guild event the player's guild has last week's guild board to collect from (a row of
-		// type 1 in the leaderboard panel's rewards tab, sent as the player joins the guild), whose collect gives its guild's place's reward.
-		[Fact]
-		public void TheGuildsFinishedBoard_IsCollectedFromTheRewardsTab()
-		{
-			using (var run = HostRun.ToWelcomeScreen(specialEvent: "guild_event"))
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("firstLoad=true", 90);
-				GuildTests.CreateAGuild(run, "Oak Owls");
-				run.WaitForAny("participating=1 (last week's guild board ended)");
-				Thread.Sleep(4000);
-				run.Input("tap 360 965"); // the "guild created" alert's OK: the invite dialog
-				Thread.Sleep(3000);
-				run.Input("back");
-				Thread.Sleep(2000);
-				run.Input("tap 68 240"); // the ranking tab
-				run.WaitForAny("panelId=guildRanking");
-				Thread.Sleep(3000);
-				run.Input("tap 177 873"); // its leaderboard button
-				run.WaitForAny("panelId=combinedLeaderboard_leaderboard.guild");
-				Thread.Sleep(3000);
-				run.Input("tap 393 133"); // the rewards tab
-				Thread.Sleep(3000);
-				run.Input("tap 593 358"); // the row's collect
-				Assert.Contains("leaderboardName=weeklyGuildScoreSum rank=", run.WaitFor("<- 15224"));
-				run.WaitForAny("participating=0");
-				Assert.Empty(run.Errors);
-			}
 		}
 
 		// The champion tournament from the leaderboard panel's play button on the tournament board ("Go to Tournament", enabled while

@@ -5,40 +5,11 @@ namespace Elrato.Tests.App
 	public class BuildingTests
 	{
 		// Entering the town, the hero's buildings (battlepetbuildings.csv's dragon mine and vault) come from the game
-		// server's building state and the client's building manager takes them in with no error.
-		[Fact]
-		public void EnteringTheTown_BringsTheHerosBuildings()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("mapName=b01mhub", 30);
-				run.WaitFor("buildings=dragonMine,vault", 60);
-				run.WaitFor("GameState = rendering", 60);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// In the pet hub (entered by a tap on its entrance) a tap on the dragon mine interacts with it: a building collects
-		// on interaction (RxBuilding.IsAutoCollectOnInteract) what it produced since the player's buildings started
-		// (battlepetbuildingstats.csv: a dragon resource a second), the stand-in adds it to the player's dragon resource,
-		// and the building's menu (RxBuildingButtons) opens, with no error.
-		[Fact]
-		public void TappingTheDragonMine_CollectsItsResource()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				run.Input("tap 420 980");
-				ToThePetHub(run);
-				run.Input("tap 15 1030"); // the dragon mine, left of the chat window the pet hub moves down
-				string collected = run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
-				Assert.Matches("collected=dragonResource [1-9][0-9]* balance=[1-9]", collected);
-				run.WaitFor("building_buttons_3d", 20);
-				System.Threading.Thread.Sleep(3000);
-				Assert.Empty(run.Errors);
-			}
-		}
-
+		// server's building state and the client's building manager takes them in. In the pet hub (entered by a tap on its
+		// entrance) a tap on the dragon mine interacts with it: a building collects on interaction
+		// (RxBuilding.IsAutoCollectOnInteract) what it produced since the player's buildings started
+		// (battlepetbuildingstats.csv: a dragon resource a second), the stand-in adds it to the player's dragon resource, and
+		// the building's menu (RxBuildingButtons) opens.
 		// The dragon mine's menu opens its upgrade panel (RxBuildingUpgradeDialog), whose upgrade button starts the upgrade: the
 		// stand-in takes the 5 dragon resource of the level's upgradeCost. Opened again, the panel's finish button offers the rest
 		// of the upgrade's time for gems (resource_costs.csv's timeSecond offer); bought, the mine is at level 2 at once. Its next
@@ -50,6 +21,9 @@ namespace Elrato.Tests.App
 			using (var run = HostRun.ToWelcomeScreen())
 			{
 				ToThePetHubsDragonResource(run);
+				run.WaitForAny("buildings=dragonMine,vault");
+				Assert.Matches("collected=dragonResource [1-9][0-9]* balance=[1-9]", run.WaitForAny("instanceId=dragonMine collected=dragonResource"));
+				run.WaitForAny("building_buttons_3d", 20);
 				run.Input("tap 448 1237"); // the menu's upgrade button
 				System.Threading.Thread.Sleep(5000);
 				run.Input("tap 202 723"); // the panel's upgrade button
@@ -152,27 +126,6 @@ namespace Elrato.Tests.App
 					System.Threading.Thread.Sleep(5000);
 				}
 				Assert.Matches("collected=buildingResourceA 20 balance=[1-9]", run.WaitForAny("instanceId=currencyA collected=", 5));
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// The production panel's instant button offers the whole production time for gems (resource_costs.csv's
-		// buildingResourceA_timeSecond row: 3 for 30 s); bought, the stand-in takes the gems and the production's cost and the
-		// production is ready at once: the panel's collect button adds it.
-		[Fact]
-		public void TheWorkshopsInstantProduction_IsReadyAtOnce()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				ToThePetHubsDragonResource(run);
-				ToTheWorkshopsProduction(run);
-				run.Input("tap 543 790"); // the panel's instant button
-				System.Threading.Thread.Sleep(5000);
-				run.Input("tap 360 815"); // the offer's confirm button
-				run.WaitFor("instanceId=currencyA paid 3 platinum; paid dragonResource 10", 20);
-				System.Threading.Thread.Sleep(5000);
-				run.Input("tap 202 832"); // the panel's collect button
-				Assert.Matches("collected=buildingResourceA 20 balance=[1-9]", run.WaitFor("instanceId=currencyA collected=", 20));
 				Assert.Empty(run.Errors);
 			}
 		}
@@ -393,6 +346,9 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The production panel's instant button offers the whole production time for gems (resource_costs.csv's
+		// buildingResourceA_timeSecond row: 3 for 30 s); bought, the stand-in takes the gems and the production's cost and the
+		// production is ready at once: the panel's collect button adds it.
 		// The storehouse (currencyStorageA) holds 30 buildingResourceA: after one collection of the workshop's 20, the next would pass
 		// the limit RxBuildingManager sums, so the production panel's collect sends nothing and alerts; the storehouse having a next
 		// level, the alert's OK opens its upgrade panel, whose upgrade the stand-in starts.
@@ -407,7 +363,7 @@ namespace Elrato.Tests.App
 				run.Input("tap 543 790"); // the panel's instant button
 				System.Threading.Thread.Sleep(5000);
 				run.Input("tap 360 815"); // the offer's confirm button
-				run.WaitFor("instanceId=currencyA paid 3 platinum", 20);
+				run.WaitFor("instanceId=currencyA paid 3 platinum; paid dragonResource 10", 20);
 				System.Threading.Thread.Sleep(5000);
 				run.Input("tap 202 832"); // the panel's collect button
 				run.WaitFor("instanceId=currencyA collected=buildingResourceA 20 balance=20", 20);

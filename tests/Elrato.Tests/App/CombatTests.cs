@@ -10,13 +10,20 @@ namespace Elrato.Tests.App
 		// dies at the second strike: the revive dialog's button (a paid revive, in gold) gives it its health back; the
 		// next attack kills the grunt, the hero is awarded its experience (level 2 of experience.csv: the level-up dialog),
 		// and the level is complete: the level complete dialog's close button leads to the town. No error on the way.
-		// The hero reaches the dungeon through the map panel (HostRun.PlayToTheDungeon).
+		// The grunt's death drops the stand-in's loot (a potion) at the hero's feet, where the hero fought it (node 2, on
+		// screen at about 128 1010): a tap on it picks it up (RxSimulation_ItemPickupRequest), and the server puts it in the bag.
+		// The kill completes the quest kill_grunt, which starts the tutorial script "nanigans" (tutorials.csv): its telemetry
+		// step tracks the tutorial's completion (Adjust token he6d31).
+		// The hero reaches the dungeon through the map panel (HostRun.PlayToTheDungeon): the achievements panel's go-to button
+		// opens the map panel, whose dungeon flag and normal banner take the hero to b01m001: the server sends it on
+		// (RxProgression_SetMapName), the map loads and renders.
 		[Fact]
 		public void TappingTheGrunt_FightsItToItsDeath_ThroughTheHerosDeathAndRevive()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
 				run.PlayToTheDungeon();
+				run.WaitForAny("server: [game] <- 20030 message (9 bytes) mapName=b01m001");
 				run.WaitForAny("spawner=Grunt character=grunt health=100");
 				// The grunt takes taps once its model is up: the tap is repeated until the hero targets it (BUTTON_NOTIFY_TARGET).
 				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
@@ -30,6 +37,11 @@ namespace Elrato.Tests.App
 				run.WaitForAny("actorId=1 health=100/100", 10);
 				int storeRequests = run.Lines("RxStore: Request store from server.").Count;
 				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
+				run.WaitForAny("actorId=1000 item=potion dropped at node 2", 10);
+				AccountTests.TapUntil(run, "tap 128 1010", "-> 54776 message (5 bytes) actorId=1000 response=0");
+				run.WaitForAny("inventoryType=general inventory=1000,1001,1002 ", 5);
+				run.WaitForAny("tutorialId=nanigans", 20);
+				run.WaitForAny("I/Adjust: trackEvent he6d31", 20);
 				run.WaitForAny("server: [game] -> 56148 message (9 bytes) actorId=100 xp=10 (hero experience 10)", 10);
 				run.WaitForAny("playerIndex=0 newLevel=2", 10);
 				run.WaitForAny("actorId=1 xpEvent xp=10 level=2", 10);
@@ -45,27 +57,6 @@ namespace Elrato.Tests.App
 				for (int i = 0; i < 60 && run.Lines("GameState = rendering").Count == rendered; i++)
 					System.Threading.Thread.Sleep(1000);
 				Assert.NotEqual(rendered, run.Lines("GameState = rendering").Count);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// The grunt's death drops the stand-in's loot (a potion) at the hero's feet, where the hero fought it (node 2, on
-		// screen at about 128 1010): a tap on it picks it up (RxSimulation_ItemPickupRequest), and the server puts it in the bag.
-		[Fact]
-		public void TheGruntsLoot_TappedOnTheGround_GoesIntoTheBag()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				run.PlayToTheDungeon();
-				run.WaitForAny("spawner=Grunt character=grunt health=100");
-				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=7 actorId=100");
-				run.WaitForAny("revive screen on show buttons anim complete", 60);
-				run.Input("tap 360 640"); // the revive button
-				run.WaitForAny("actorId=1 health=100/100", 20);
-				AccountTests.TapUntil(run, "tap 384 1055", "actorId=100 health=0/100");
-				run.WaitForAny("actorId=1000 item=potion dropped at node 2", 10);
-				AccountTests.TapUntil(run, "tap 128 1010", "-> 54776 message (5 bytes) actorId=1000 response=0");
-				run.WaitForAny("inventoryType=general inventory=1000,1001,1002 ", 5);
 				Assert.Empty(run.Errors);
 			}
 		}
@@ -140,23 +131,6 @@ namespace Elrato.Tests.App
 				run.Input("tap 437 1068"); // the options panel's consumables toggle
 				WaitForMore(run, "buttonName=2 actorId=100", attacks);
 				run.WaitForAny("-> 54776 message (5 bytes) actorId=1000 response=0", 60);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// A currency gained in the town shows its combat text over the hero with the currency's name (item.csv dispName):
-		// gold, then platinum, whose text had a null name (on entering the town after a fight, its whole balance shows as a gain).
-		[Fact]
-		public void ACurrencyGainedInTheTown_ShowsItsCombatTextWithItsName()
-		{
-			using (var run = HostRun.ToTheConsole(out _))
-			{
-				run.Input("text store grantmoney gold 10");
-				run.WaitForAny("currency=0 amount=10", 20);
-				System.Threading.Thread.Sleep(3000); // the combat text's style loads (no log line tells)
-				run.Input("text store grantmoney platinum 10");
-				run.WaitForAny("currency=1 amount=10", 20);
-				System.Threading.Thread.Sleep(3000); // the combat text shows (no log line tells)
 				Assert.Empty(run.Errors);
 			}
 		}

@@ -7,48 +7,97 @@ namespace Elrato.Tests.App
 	public class ConsoleTests
 	{
 		// The account the server names (--debug-account) logs in with the console permission; with "Show Debug" on in
-		// the options, the HUD's console button opens the command console, and "addplayerexperience 25" typed there
-		// sends RxSimulation_DebugAddExperience: the server adds the experience to the hero and sends it back.
+		// the options, the HUD's console button opens the command console, where each command typed runs as its handler.
+		// "setplayerlevel" levels the hero (the server's level-up and the hero's xpEvent): RxAdTracking tracks the level
+		// milestones 5 and 10 as the hero reaches them (Adjust tokens fboxaj, tp8gye), and none between.
+		// "addplayerexperience 25" sends RxSimulation_DebugAddExperience: the server adds the experience to the hero and
+		// sends it back. "awardApprenticeXP 150" sends RxSimulation_DebugAddApprenticeXP: the server adds it to the
+		// apprentice's experience, levels the apprentice up at 100 and sends its state.
+		// "timedbonus" activates the bonus dragon_roar: the server sends its state with the expiry and gives the hero its
+		// buff, which the HUD's buff bar lists, its icon taken from the bonus's state (RxBuffIcon's timed bonus type: the
+		// content host serves it); a second activation while it is on changes nothing.
+		// A currency gained in the town ("store grantmoney") shows its combat text over the hero with the currency's name
+		// (item.csv dispName): gold, then platinum, whose text had a null name.
+		// "mission advanceto" moves the main line (slot 0) to main_090_beat_b01m03b, "mission advance 0" has it wait for its
+		// claim, "mission complete 0" claims it (the completed list names it) and "mission unlock" offers it again.
+		// "sharelog" hands the console's text to the system as a mailto link; "iap buy" asks billing, which answers unpaid;
+		// "guild create" with its five words sends the guild's creation, which the server makes; "guild update" changes its
+		// motto, and "guild info" prints the guild the server sends back; "guild contribute" makes a contribution of the
+		// store's offer (the guild's skill XP and the contributor's share) and logs its result, "guild skill <skill> reset"
+		// takes the hero's rank of a guild skill back to 0 (RxAbilities_BuyNextGuildSkillRankResponse); "guild raid" without
+		// its raid id prints its usage, and its debug sub-commands set the guild's raid keys, activate its raid, damage the
+		// boss to its completion (the hero's reward) and reset the raid, each answered with the guild's raid state.
 		[Fact]
-		public void AddPlayerExperience_TypedInTheConsole_AddsToTheHero()
+		public void Commands_TypedInTheConsole_RunAsTheirHandlers()
 		{
 			using (var run = HostRun.ToTheConsole(out string gukey))
 			{
+				run.Input("text setplayerlevel 5");
+				run.WaitForAny("I/Adjust: trackEvent fboxaj", 20);
+				run.Input("text setplayerlevel 7");
+				run.WaitFor("xpEvent xp=0 level=7", 20);
+				run.Input("text setplayerlevel 10");
+				run.WaitForAny("I/Adjust: trackEvent tp8gye", 20);
+				Assert.Equal(3, run.Lines("I/Adjust: trackEvent ").Count); // the install, then the two milestones
 				run.Input("text addplayerexperience 25");
 				run.WaitFor("experienceToAdd=25", 10);
 				run.WaitForAny("RxPlayerStateMessage (9 bytes) playerIndex=0 experience=25");
 				Assert.Equal(25, Server.Game.Player.Get(gukey).Experience);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// "awardApprenticeXP 150" sends RxSimulation_DebugAddApprenticeXP: the server adds it to the apprentice's
-		// experience, levels the apprentice up at 100 and sends its state.
-		[Fact]
-		public void AwardApprenticeXP_TypedInTheConsole_LevelsTheApprenticeUp()
-		{
-			using (var run = HostRun.ToTheConsole(out string gukey))
-			{
 				run.Input("text awardApprenticeXP 150");
 				run.WaitFor("xpToAdd=150", 10);
 				run.WaitForAny("-> 40786 message (4 bytes) newLevel=2");
 				Assert.Equal(50, Server.Game.Player.Get(gukey).ApprenticeXP);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// "timedbonus" activates the bonus dragon_roar: the server sends its state with the expiry and gives the hero its
-		// buff; a second activation while it is on changes nothing.
-		[Fact]
-		public void TimedBonus_TypedInTheConsole_PutsTheBonusOnOnce()
-		{
-			using (var run = HostRun.ToTheConsole(out string gukey))
-			{
 				run.Input("text timedbonus");
 				run.WaitFor("<- 43635", 10);
 				run.WaitForAny("actorId=1 buff=TimedBonus*dragon_roar*damage for 3600 s");
+				run.WaitForAny("icon_timedbonus_dragon_roar", 20);
 				run.Input("text timedbonus");
 				Assert.Contains("id=dragon_roar (on or cooling down)", run.WaitFor("<- 43635", 10));
+				run.Input("text store grantmoney gold 10");
+				run.WaitForAny("currency=0 amount=10", 20);
+				System.Threading.Thread.Sleep(3000); // the combat text's style loads (no log line tells)
+				run.Input("text store grantmoney platinum 10");
+				run.WaitForAny("currency=1 amount=10", 20);
+				System.Threading.Thread.Sleep(3000); // the combat text shows (no log line tells)
+				run.Input("text mission advanceto main_090_beat_b01m03b");
+				run.WaitFor("slot=0 missionId=main_090_beat_b01m03b state=1", 10);
+				run.Input("text mission advance 0");
+				run.WaitFor("slot=0 missionId=main_090_beat_b01m03b state=3", 10);
+				run.Input("text mission complete 0");
+				run.WaitFor("slot=0 missionId= state=0", 10);
+				Assert.Contains("main_090_beat_b01m03b", Server.Game.Player.Get(gukey).CompletedMissions);
+				run.Input("text mission unlock main_090_beat_b01m03b");
+				run.WaitFor("slot=0 missionId=main_090_beat_b01m03b state=1", 10);
+				Assert.DoesNotContain("main_090_beat_b01m03b", Server.Game.Player.Get(gukey).CompletedMissions);
+				run.Input("text sharelog dev@example.com");
+				run.WaitFor("Host: intent android.intent.action.VIEW mailto:dev@example.com?subject=ElraTo Debug Log&body=", 10);
+				run.Input("text iap buy gems_small");
+				run.WaitFor("buying \"gems_small\" failed: 1", 10);
+				string name = "Console" + gukey.Substring(0, 6);
+				run.Input("text guild create " + name + " hello brave 2 PUBLIC");
+				run.WaitFor("isJoin=1", 10);
+				Assert.Equal(name, Server.Game.Player.Get(gukey).Guild.Name);
+				run.WaitForAny("Attempt to join chat room: guild", 10); // the client has the guild
+				run.Input("text guild update motto bold");
+				run.WaitFor("field=1 value=\"bold\"", 10);
+				run.Input("text guild info");
+				run.WaitFor("motto: 'bold'", 10);
+				run.Input("text guild contribute guild_contribution_gold");
+				Assert.Contains("result=0 count=1 skillLevel=2 skillXp=150 memberSkillXp=250", run.WaitFor("-> 38281", 10));
+				run.WaitForAny("contribute response: 0", 10);
+				run.Input("text guild skill guild_health reset");
+				Assert.Contains("skill=guild_health level=0", run.WaitFor("-> 7418", 10));
+				run.Input("text guild raid activate"); // no raid id: its usage
+				run.WaitFor("guild raid activate <raid_id>", 10);
+				run.Input("text guild raid currency 10");
+				Assert.Contains("raid=none keys=10", run.WaitFor("-> 55451", 10));
+				run.Input("text guild raid activate guild_raid_grunt");
+				Assert.Contains("damage=0/100 active keys=10", run.WaitFor("-> 55451", 10));
+				run.Input("text guild raid dmg 100");
+				Assert.Contains("damage=100/100 completed", run.WaitFor("-> 55451", 10));
+				run.WaitFor("rewards=guild_raid_grunt:1", 10);
+				run.Input("text guild raid reset");
+				Assert.Contains("raid=none", run.WaitFor("-> 55451", 10));
 				Assert.Empty(run.Errors);
 			}
 		}
@@ -237,9 +286,10 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToTheConsole(out string gukey, inTown: r =>
 			{
-				System.Threading.Thread.Sleep(10000); // the HUD fades its buttons in
+				r.WaitForAny("firstLoad=true");
 				r.Input("tap 93 350"); // items
-				System.Threading.Thread.Sleep(8000);
+				r.WaitFor("panelId=inventorypanel");
+				System.Threading.Thread.Sleep(5000);
 				r.Input("tap 92 408"); // the sword: its tooltip
 				System.Threading.Thread.Sleep(3000);
 				r.Input("tap 308 525"); // the tooltip's EQUIP
@@ -265,72 +315,6 @@ namespace Elrato.Tests.App
 				run.Input("tap 592 475");
 				run.WaitForAny("Host: input tap 592 475");
 				System.Threading.Thread.Sleep(2000);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// "sharelog" hands the console's text to the system as a mailto link; "iap buy" asks billing, which answers unpaid;
-		// "guild create" with its five words sends the guild's creation, which the server makes; "guild update" changes its
-		// motto, and "guild info" prints the guild the server sends back; "guild contribute" makes a contribution of the
-		// store's offer (the guild's skill XP and the contributor's share) and logs its result, "guild skill <skill> reset"
-		// takes the hero's rank of a guild skill back to 0 (RxAbilities_BuyNextGuildSkillRankResponse); "guild raid" without
-		// its raid id prints its usage, and its debug sub-commands set the guild's raid keys, activate its raid, damage the
-		// boss to its completion (the hero's reward) and reset the raid, each answered with the guild's raid state.
-		[Fact]
-		public void ShareLogIapBuyGuildCreate_TypedInTheConsole_RunAsTheirHandlers()
-		{
-			using (var run = HostRun.ToTheConsole(out string gukey))
-			{
-				run.Input("text sharelog dev@example.com");
-				run.WaitFor("Host: intent android.intent.action.VIEW mailto:dev@example.com?subject=ElraTo Debug Log&body=", 10);
-				run.Input("text iap buy gems_small");
-				run.WaitFor("buying \"gems_small\" failed: 1", 10);
-				string name = "Console" + gukey.Substring(0, 6);
-				run.Input("text guild create " + name + " hello brave 2 PUBLIC");
-				run.WaitFor("isJoin=1", 10);
-				Assert.Equal(name, Server.Game.Player.Get(gukey).Guild.Name);
-				run.WaitForAny("Attempt to join chat room: guild", 10); // the client has the guild
-				run.Input("text guild update motto bold");
-				run.WaitFor("field=1 value=\"bold\"", 10);
-				run.Input("text guild info");
-				run.WaitFor("motto: 'bold'", 10);
-				run.Input("text guild contribute guild_contribution_gold");
-				Assert.Contains("result=0 count=1 skillLevel=2 skillXp=150 memberSkillXp=250", run.WaitFor("-> 38281", 10));
-				run.WaitForAny("contribute response: 0", 10);
-				run.Input("text guild skill guild_health reset");
-				Assert.Contains("skill=guild_health level=0", run.WaitFor("-> 7418", 10));
-				run.Input("text guild raid activate"); // no raid id: its usage
-				run.WaitFor("guild raid activate <raid_id>", 10);
-				run.Input("text guild raid currency 10");
-				Assert.Contains("raid=none keys=10", run.WaitFor("-> 55451", 10));
-				run.Input("text guild raid activate guild_raid_grunt");
-				Assert.Contains("damage=0/100 active keys=10", run.WaitFor("-> 55451", 10));
-				run.Input("text guild raid dmg 100");
-				Assert.Contains("damage=100/100 completed", run.WaitFor("-> 55451", 10));
-				run.WaitFor("rewards=guild_raid_grunt:1", 10);
-				run.Input("text guild raid reset");
-				Assert.Contains("raid=none", run.WaitFor("-> 55451", 10));
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// "mission advanceto" moves the main line (slot 0) to main_090_beat_b01m03b, "mission advance 0" has it wait for its
-		// claim, "mission complete 0" claims it (the completed list names it) and "mission unlock" offers it again.
-		[Fact]
-		public void MissionCommands_AdvanceCompleteAndUnlock_TheMainLine()
-		{
-			using (var run = HostRun.ToTheConsole(out string gukey))
-			{
-				run.Input("text mission advanceto main_090_beat_b01m03b");
-				run.WaitFor("slot=0 missionId=main_090_beat_b01m03b state=1", 10);
-				run.Input("text mission advance 0");
-				run.WaitFor("slot=0 missionId=main_090_beat_b01m03b state=3", 10);
-				run.Input("text mission complete 0");
-				run.WaitFor("slot=0 missionId= state=0", 10);
-				Assert.Contains("main_090_beat_b01m03b", Server.Game.Player.Get(gukey).CompletedMissions);
-				run.Input("text mission unlock main_090_beat_b01m03b");
-				run.WaitFor("slot=0 missionId=main_090_beat_b01m03b state=1", 10);
-				Assert.DoesNotContain("main_090_beat_b01m03b", Server.Game.Player.Get(gukey).CompletedMissions);
 				Assert.Empty(run.Errors);
 			}
 		}

@@ -66,9 +66,10 @@ namespace Elrato.Tests.App
 		// the guild panel's first tab, the ranking tab, asks for the guild's place on the board (RxGuild_Search of guild
 		// entities), answered from the run's guilds, and shows its rank and that place's rewards (leaderboardrewards.csv's
 		// row of the event); its leaderboard button opens the combined leaderboard panel on the guild board, the run's guilds
-		// by their score.
+		// by their score. With the guild event the player's guild has last week's guild board to collect from (a row of type 1
+		// in the panel's rewards tab, sent as the player joins the guild), whose collect gives its guild's place's reward.
 		[Fact]
-		public void TheRankingTab_ShowsTheGuildsPlaceAndItsBoard()
+		public void TheRankingTab_ShowsTheGuildsPlaceAndItsBoard_AndItsFinishedBoardIsCollected()
 		{
 			using (var run = HostRun.ToWelcomeScreen(specialEvent: "guild_event"))
 			{
@@ -88,7 +89,13 @@ namespace Elrato.Tests.App
 				run.Input("tap 177 873"); // its leaderboard button
 				run.WaitForAny("panelId=combinedLeaderboard_leaderboard.guild");
 				Assert.Contains("\"Ash Ravens\":0", run.WaitForAny("leaderboard=weeklyGuildScoreSum type=0 offset=0 entries="));
-				Thread.Sleep(2000);
+				run.WaitForAny("participating=1 (last week's guild board ended)");
+				Thread.Sleep(3000);
+				run.Input("tap 393 133"); // the rewards tab
+				Thread.Sleep(3000);
+				run.Input("tap 593 358"); // the row's collect
+				Assert.Contains("leaderboardName=weeklyGuildScoreSum rank=", run.WaitFor("<- 15224"));
+				run.WaitForAny("participating=0");
 				Assert.Empty(run.Errors);
 			}
 		}

@@ -11,7 +11,9 @@ namespace Elrato.Tests.App
 		// armour) into the bag and sends the bag and the (empty) equipment inventory the client's inventory manager
 		// keeps; the client's requests for the items' descriptions are answered, and the HUD's items button opens the
 		// inventory panel; a tap on the sword there opens its tooltip, whose Equip button equips it, as the stand-in confirms,
-		// with no error in the app's log.
+		// with no error in the app's log. A tap on an item in the bag opens its tooltip (the launch parameter
+		// clickToShowInventoryTooltips, the phone package's setting) with the item's attribute lines (the sword's damage and
+		// the most its evolution reaches, the plate armour's armour) and does nothing else: no swap is sent.
 		[Fact]
 		public void EnteringTheTown_TheHeroHoldsItsGear()
 		{
@@ -24,14 +26,19 @@ namespace Elrato.Tests.App
 				// The client asks for the descriptions of the net ids it holds on the new connection.
 				run.WaitForAny("RxInventory_ItemRequest (13 bytes) action=ACTION_UPDATE id=1001");
 				// The HUD's items button opens the inventory panel, which lists the bag.
-				System.Threading.Thread.Sleep(10000);
+				run.WaitForAny("firstLoad=true");
 				run.Input("tap 93 350");
-				run.WaitForAny("Host: input tap 93 350");
-				System.Threading.Thread.Sleep(8000);
+				run.WaitFor("panelId=inventorypanel");
+				Thread.Sleep(5000);
 				// A tap on the sword in the grid's first cell opens its tooltip, whose Equip button equips it: the stand-in
 				// moves it to the knight's equipment.
 				run.Input("tap 92 408");
 				run.WaitForAny("tooltips_3d.bjson");
+				Thread.Sleep(2000);
+				run.Input("tap 258 408"); // the plate armour: the sword's tooltip closes, the armour's opens
+				Thread.Sleep(3000);
+				Assert.Empty(run.Lines("<- 14448"));
+				run.Input("tap 92 408"); // the sword's again
 				Thread.Sleep(2000);
 				run.Input("tap 308 525");
 				run.WaitForAny("inventoryType=knightEquipment inventory=1000 (61 slots)");
@@ -40,36 +47,16 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// A tap on an item in the bag opens its tooltip (the launch parameter clickToShowInventoryTooltips, the phone
-		// package's setting) with the item's attribute lines (the sword's damage and the most its evolution reaches,
-		// the plate armour's armour) and does nothing else: no swap is sent.
-		[Fact]
-		public void FromTheBag_ATapShowsTheItemsTooltip()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("GameState = rendering", 60);
-				run.WaitFor("firstLoad=true");
-				run.Input("tap 93 350");
-				run.WaitFor("panelId=inventorypanel");
-				Thread.Sleep(5000);
-				run.Input("tap 92 408"); // the sword (the tooltips' layout is loaded by then, or now)
-				run.WaitForAny("tooltips_3d.bjson");
-				Thread.Sleep(2000);
-				run.Input("tap 258 408"); // the plate armour: the sword's tooltip closes, the armour's opens
-				Thread.Sleep(3000);
-				Assert.Empty(run.Lines("<- 14448"));
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// A potion bought in the shop is used from the bag (its tooltip's Use button; the stand-in takes it and answers the use): the pod's filter
+		// Buying in the shop through the app: in the town the HUD's shop button opens the shop on Best Sellers
+		// (cdn/ui/json/tablet/combined_shop_3d.json: its first cell at 20,270 of the 432x768 stage, 188,567 on the screen);
+		// a tap on its potion (50 gold) sends the purchase, and the game server takes the price from the player's 1000 gold
+		// and puts the potion in the bag.
+		// The potion bought in the shop is used from the bag (its tooltip's Use button; the stand-in takes it and answers the use): the pod's filter
 		// dropdown (inventoryfilters.csv) set to Consumables lists it in the grid's first cell, where the sword was; with
 		// All Items again, in sell mode the Sell button of the sword's tooltip sells it for its price in item.csv (1000 gold, less 50 for the
 		// potion, plus 10).
 		[Fact]
-		public void FromTheBag_APotionIsUsedAndTheSwordSold()
+		public void BuyWithGold_ThePotionIsUsedFromTheBag_AndTheSwordSold()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
@@ -79,7 +66,10 @@ namespace Elrato.Tests.App
 				run.Input("tap 270 350");
 				run.WaitFor("panelId=shop_bestsellers");
 				run.Input("tap 188 567");
+				// The server's three answers come at once: the response is waited for, the others looked up in the whole log.
 				run.WaitFor("offerId=bestsellers_potion_1 response=RESPONSE_SUCCESS");
+				run.WaitForAny("item=potion quantity=1");
+				run.WaitForAny("gold=950 platinum=50");
 				run.Input("tap 650 45"); // the shop's close button
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 93 350");

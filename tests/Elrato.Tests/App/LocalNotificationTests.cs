@@ -40,26 +40,16 @@ namespace Elrato.Tests.App
 		}
 
 		// The game schedules the notifications the game server sends it (RxLocalNotificationManager, the rows of
-		// localnotifications.csv) through the activity; when the user leaves the app, the due one is posted.
+		// localnotifications.csv) through the activity; when the user leaves the app, the due one is posted. A tap on the
+		// posted notification starts the app with its launch intent; the app reads the notification's data as launch
+		// parameters and reports the launch with its funnel telemetry.
 		[Fact]
-		public void GameSchedulesItsNotifications_TheDueOneIsPostedWhenTheAppIsLeft()
+		public void GameSchedulesItsNotifications_TheDueOneIsPosted_AndItsTapStartsTheApp()
 		{
 			using (var run = HostRun.ToWelcomeScreen(null, 1800))
 			{
 				run.WaitForAny("notifications=1");
 				run.WaitFor("NotificationManager: notify 1: Elrato - Your hero is waiting for you.", 60);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// A tap on the posted notification starts the app with its launch intent; the app reads the notification's data
-		// as launch parameters and reports the launch with its funnel telemetry.
-		[Fact]
-		public void TappingTheNotification_StartsTheAppWhichReportsIt()
-		{
-			using (var run = HostRun.ToWelcomeScreen(null, 1800))
-			{
-				run.WaitFor("NotificationManager: notify 1:", 60);
 				run.Input("notification 1");
 				string ready = run.WaitFor("game_load_40_welcome_screen_ready", 90);
 				Assert.Contains("\"client_notification_message_id\":\"come_back|local_notification_come_back\"", ready);

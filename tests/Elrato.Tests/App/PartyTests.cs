@@ -10,8 +10,10 @@ namespace Elrato.Tests.App
 
 		// With Bob a friend (as in FriendsTests) and played by the game server in the hero's town, the friends panel's row
 		// menu invites him to a party: he accepts, both are sent the party's key, and the client joins the party's chat room.
+		// The hero's portrait menu leaves the party: the game server ends it and sends Bob's join in no party, so his
+		// portrait goes.
 		[Fact]
-		public void InvitingAFriendFromTheFriendsPanel_MakesAPartyOfTwo()
+		public void InvitingAFriendFromTheFriendsPanel_MakesAPartyOfTwo_WhichThePortraitMenuLeaves()
 		{
 			using (HostRun run = HostRun.ToWelcomeScreen())
 			using (var platform = new HttpClient())
@@ -19,20 +21,6 @@ namespace Elrato.Tests.App
 				ToAPartyWithBob(run, platform);
 				string joined = run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1, townKey: , partyKey: party-", 30);
 				run.WaitForAny("Successfully joined chat room " + joined.Substring(joined.IndexOf("party-")) + ", roomId: party", 30);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// The hero's portrait menu leaves the party: the game server ends it and sends Bob's join in no party, so his
-		// portrait goes.
-		[Fact]
-		public void LeavingFromTheHerosPortraitMenu_EndsTheParty()
-		{
-			using (HostRun run = HostRun.ToWelcomeScreen())
-			using (var platform = new HttpClient())
-			{
-				ToAPartyWithBob(run, platform);
-				run.WaitForAny("roomId: party", 30);
 				run.Input("back"); // the friends panel
 				Thread.Sleep(3000);
 				run.Input("tap 713 333"); // the hero's portrait: its menu

@@ -4,23 +4,6 @@ namespace Elrato.Tests.App
 {
 	public class PetTests
 	{
-		// Entering the town, the game server turns the battle pets on (the tuning variable battlePetsEnabled that the
-		// HUD's pet buttons and the pet hub read) and puts up the pet hub's entrance (the town spawner.csv row
-		// PetHub, whose interaction takes the hero into the pet hub); the client takes both in with no error.
-		[Fact]
-		public void EnteringTheTown_TurnsThePetsOnAndPutsUpThePetHubEntrance()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("mapName=b01mhub", 30);
-				run.WaitFor("spawner=PetHub", 60);
-				run.WaitFor("GameState = rendering", 60);
-				run.WaitForAny("battlePetsEnabled=1", 5);
-				Assert.Empty(run.Errors);
-			}
-		}
-
 		// In the dungeon the action bar shows the summon button (pets on, not the town, the unlock mission petSummonButtonUnlockMission_new
 		// completed); it opens the summon panel over it, whose row of the wolf (eggs are left out) asks the stand-in to summon it:
 		// the stand-in confirms, and the wolf, the active pet, stands beside the hero as its own actor, with no error.
@@ -113,38 +96,6 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// A tap on the pet hub's entrance takes the hero into the pet hub; there the HUD's pet list button opens the
-		// list, the egg's row its info panel, and its hatch button asks the stand-in to hatch it: the pet takes its
-		// row's evoResult (drake_0 -> drake_1), the list gets the hatched pet and the hatch result shows, with no error.
-		[Fact]
-		public void HatchingTheEggFromItsInfoPanel_AddsThePetToTheList()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("pets=wolf_1,drake_0", 60);
-				run.WaitFor("GameState = rendering", 60);
-				// The entrance takes taps once its model is up: the tap is repeated until the hero interacts with it.
-				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
-				{
-					run.Input("tap 550 1045"); // the pet hub's entrance
-					System.Threading.Thread.Sleep(5000);
-				}
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 447 915"); // the HUD's pet list button, above the chat window the pet hub moves down
-				run.WaitFor("battlepet_list_3d", 20);
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 360 523"); // the list's second row: the egg
-				run.WaitFor("battlepet_pet_info_3d", 20);
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 227 757"); // the evolution view's hatch button
-				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
-				run.WaitForAny("pets=wolf_1,drake_1", 10); // sent with the answer, before the server logs the request
-				System.Threading.Thread.Sleep(3000);
-				Assert.Empty(run.Errors);
-			}
-		}
-
 		// In the pet hub the HUD's defense button (raiding is on: the stand-in's raid teams) opens the defense panel, and a tap
 		// on a pet of its grid sets it as the first defender: the stand-in keeps it and sends the teams back. The player away (the app
 		// started again on its storage), the NPC raider raided the defender, which held: the result comes at the welcome screen and
@@ -189,6 +140,9 @@ namespace Elrato.Tests.App
 			System.IO.Directory.Delete(storage, true);
 		}
 
+		// Entering the town, the game server turns the battle pets on (the tuning variable battlePetsEnabled that the
+		// HUD's pet buttons and the pet hub read) and puts up the pet hub's entrance (the town spawner.csv row
+		// PetHub, whose interaction takes the hero into the pet hub); the client takes both in.
 		// In the pet hub the wolf's info panel lists its skill (battlepetsskills.csv's wolf_bite, level 1); the skill row's upgrade
 		// button asks the stand-in for the next level, which takes the 5 battlepet_skill_upgrade_resource of the
 		// battlepet_skill_upgrade_2 offer from the hero's 10. The level after costs 10: the button is off, and a tap sends nothing.
@@ -200,6 +154,8 @@ namespace Elrato.Tests.App
 				run.Input("tap 420 980");
 				run.WaitFor("tokens=battlepet_skill_upgrade_resource 10", 60);
 				run.WaitFor("GameState = rendering", 60);
+				run.WaitForAny("spawner=PetHub");
+				run.WaitForAny("battlePetsEnabled=1", 5);
 				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
 				{
 					run.Input("tap 550 1045"); // the pet hub's entrance
@@ -223,6 +179,9 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// A tap on the pet hub's entrance takes the hero into the pet hub; there the HUD's pet list button opens the
+		// list, the egg's row its info panel, and its hatch button asks the stand-in to hatch it: the pet takes its
+		// row's evoResult (drake_0 -> drake_1), the list gets the hatched pet and the hatch result shows.
 		// The egg hatched (drake_1), the hatch result's done button brings back the list, over the drake's info panel; back closes
 		// the list, and the info panel's level-up button (the fusion view's, on by the launch parameter) offers the XP to the next
 		// level for gems (battlepet_convert_xp: 10 gems for 100 XP); bought, the stand-in moves the drake to level 2 (drake_2).
@@ -248,6 +207,7 @@ namespace Elrato.Tests.App
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 227 757"); // the hatch button
 				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
+				run.WaitForAny("pets=wolf_1,drake_1", 10); // sent with the answer, before the server logs the request
 				System.Threading.Thread.Sleep(4000);
 				run.Input("tap 360 807"); // the hatch result's done button
 				System.Threading.Thread.Sleep(4000);

@@ -24,18 +24,5 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
-
-		// From the town the achievements panel's go-to button opens the map panel, whose dungeon flag and normal banner
-		// take the hero to b01m001: the server sends it on (RxProgression_SetMapName), the map loads and renders.
-		[Fact]
-		public void TheMapPanel_TakesTheHeroToTheDungeon()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				run.PlayToTheDungeon();
-				run.WaitForAny("server: [game] <- 20030 message (9 bytes) mapName=b01m001");
-				Assert.Empty(run.Errors);
-			}
-		}
 	}
 }

@@ -124,32 +124,13 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// The achievement find_bounties' go-to button opens the bounty panel (RxBountyBoard), which asks for the missions
-		// (operation 12); its list is the stand-in's scheduled bounties under their category's header, and the board selects
-		// the first one, with no error.
-		[Fact]
-		public void TheBountyPanel_FromTheAchievements_ListsTheScheduledBounties()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("server: [game] -> 61151 message (56 bytes) missions=bounty_grunt,bounty_ruins", 60);
-				run.WaitForAny("GameState = rendering", 60);
-				run.WaitForAny("RxTextInputProxy", 60);
-				AccountTests.TapUntil(run, "tap 623 350", "panelId=achievements");
-				System.Threading.Thread.Sleep(3000);
-				AccountTests.TapUntil(run, "tap 667 900", "panelId=bounty"); // find_bounties' go-to button
-				run.WaitForAny("operation=12", 30);
-				run.WaitForAny("\"mapping\":\"uiBountySelect\"", 30); // the board selects the list's first bounty
-				Assert.Empty(run.Errors);
-			}
-		}
-
 		// After the first dungeon (the bounty board's play needs it: RxUI.CanUIChangeMap), the achievement find_bounties' go-to
-		// button opens the board, and its first bounty, Grunt Hunt, is played: on its map its quest is given, which starts the
-		// bounty's tutorial (its notification, then the tooltip with its arrow on the grunt, a step that waits for its death);
-		// the kill completes the quest and ends the tutorial, and back in the town the bounty's mission info dialog claims its reward. The
-		// claimed bounty is then not available: played again, the client shows its alert and logs its own error lines.
+		// button opens the bounty panel (RxBountyBoard), which asks for the missions (operation 12); its list is the stand-in's
+		// scheduled bounties under their category's header, and the board selects the first one, Grunt Hunt, which is played:
+		// on its map its quest is given, which starts the bounty's tutorial (its notification, then the tooltip with its arrow
+		// on the grunt, a step that waits for its death); the kill completes the quest and ends the tutorial, and back in the
+		// town the bounty's mission info dialog claims its reward. The claimed bounty is then not available: played again, the
+		// client shows its alert and logs its own error lines.
 		[Fact]
 		public void ABounty_PlayedFromTheBoard_IsFoughtOnItsMap_AndClaimedInTheTown()
 		{
@@ -161,6 +142,9 @@ namespace Elrato.Tests.App
 				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
 				run.WaitFor("GameState = rendering", 90);
 				ToTheBoard(run);
+				run.WaitForAny("server: [game] -> 61151 message (56 bytes) missions=bounty_grunt,bounty_ruins");
+				run.WaitForAny("operation=12", 30);
+				run.WaitForAny("\"mapping\":\"uiBountySelect\"", 30); // the board selects the list's first bounty
 				AccountTests.TapUntil(run, "tap 383 950", "operation=4 missionId=bounty_grunt slot=4"); // play: Grunt Hunt, selected
 				run.WaitForAny("server: [game] -> 43136 message (19 bytes) missionId=bounty_grunt slot=4 result=0");
 				run.WaitFor("GameState = rendering", 90);

@@ -5,29 +5,6 @@ namespace Elrato.Tests.App
 {
 	public class ShopTests
 	{
-		// Buying in the shop through the app: in the town the HUD's shop button opens the shop on Best Sellers
-		// (cdn/ui/json/tablet/combined_shop_3d.json: its first cell at 20,270 of the 432x768 stage, 188,567 on the screen);
-		// a tap on its potion (50 gold) sends the purchase, and the game server takes the price from the player's 1000 gold
-		// and puts the potion in the bag.
-		[Fact]
-		public void BuyWithGold_TakesThePriceAndGivesTheItem()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("GameState = rendering", 60);
-				run.WaitFor("firstLoad=true"); // the client's load report, once the loading screen is gone
-				run.Input("tap 270 350"); // the HUD's shop button: in the right drawer, 112,190 of the stage
-				run.WaitFor("panelId=shop_bestsellers");
-				run.Input("tap 188 567");
-				// The server's three answers come at once: the response is waited for, the others looked up in the whole log.
-				run.WaitFor("offerId=bestsellers_potion_1 response=RESPONSE_SUCCESS");
-				run.WaitForAny("item=potion quantity=1");
-				run.WaitForAny("gold=950 platinum=50");
-				Assert.Empty(run.Errors);
-			}
-		}
-
 		// An item offer from the HUD: the offers toaster (slot 0, hud_toasters.csv item_offer) shows the timed dialog that
 		// showpaneltimes.csv's item_offer row names, the _itemoffer aisle's 10 potions for 300 gold (500 before); a tap on
 		// it opens the item offer dialog (the server records the panel as shown), and its buy button sends the purchase.

@@ -9,26 +9,16 @@ namespace Elrato.Tests.App
 	{
 		// On its way to the welcome screen the game reports its funnel steps to the telemetry collector (over HTTP) and
 		// its boot performance to the game server (game telemetry, over its connection), with the values measured.
-		[Fact]
-		public void FunnelAndGameTelemetry_ReachTheCollectors()
-		{
-			using (var run = HostRun.ToWelcomeScreen())
-			{
-				run.WaitForAny("\"funnel_step\":\"game_load_01_mobile_open_app\"");
-				string boot = run.WaitForAny("RxTelemetry_BootPerformance");
-				Assert.Matches("bootTime=[0-9.]+ loadedBytes=[1-9][0-9]* cacheBytes=0 ", boot);
-				Assert.Empty(run.Errors);
-			}
-		}
-
 		// The options' report-bug button opens the report-bug panel (RxBugPanel); the summary and the description typed on
 		// the soft keyboard, a type picked and submit post the report through RxJiraClient. Its address is the launch
 		// parameters the code hides (jl ...), which no stand-in gives, so the post goes to the bare path and fails.
 		[Fact]
-		public void ReportBugPanel_PostsTheTypedReport()
+		public void FunnelAndGameTelemetry_ReachTheCollectors_AndTheReportBugPanelPostsTheTypedReport()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
+				run.WaitForAny("\"funnel_step\":\"game_load_01_mobile_open_app\"");
+				Assert.Matches("bootTime=[0-9.]+ loadedBytes=[1-9][0-9]* cacheBytes=0 ", run.WaitForAny("RxTelemetry_BootPerformance"));
 				run.Input("tap 662 58"); // options
 				run.WaitFor("RxOptionsDialog: shown");
 				Thread.Sleep(1000);
