@@ -116,8 +116,9 @@ namespace Elrato.Tests.App
 
 		// When the game server goes away the client reports the disconnect in the native error dialog; once the server
 		// is back, its button reconnects (a warm refresh: gameLaunch again, then the game server's login) into the game.
+		// A server that comes back in maintenance (its canvas reports mobileMaintenance) gets the maintenance dialog.
 		[Fact]
-		public void ServerStopsAndStartsAgain_TheClientReconnectsAndLogsInAgain()
+		public void ServerStopsAndStartsAgain_TheClientReconnectsAndLogsInAgain_ThenComesBackInMaintenance()
 		{
 			using (HostRun run = HostRun.ToWelcomeScreen())
 			{
@@ -130,6 +131,11 @@ namespace Elrato.Tests.App
 				run.WaitFor("login succeeded");
 				run.WaitFor("on map selected: b01mhub");
 				run.WaitFor("GameState = rendering", 60);
+				run.StopServers();
+				run.WaitFor("Host: dialog \"Error\"", 60);
+				run.StartServers(maintenance: true);
+				run.Input("tap 360 740");
+				run.WaitFor("Client Alert: client_error_message_mobile_canvas_failed {\"serverAddress\":\"127.0.0.1\",\"serverPort\":9001,\"telemetryReason\":\"mobile_maintenance\"}");
 				Assert.DoesNotContain(run.Errors, line => line.Contains("[EXCEPTION]") || line.Contains("Unhandled exception"));
 			}
 		}
@@ -152,20 +158,6 @@ namespace Elrato.Tests.App
 				run.Input("tap 714 60");
 				run.WaitFor("RxServerStatusMessageDialog: shown");
 				Assert.Empty(run.Errors);
-			}
-		}
-
-		// A server that comes back in maintenance (its canvas reports mobileMaintenance) gets the maintenance dialog.
-		[Fact]
-		public void ServerComesBackInMaintenance_TheMaintenanceDialogShows()
-		{
-			using (HostRun run = HostRun.ToWelcomeScreen())
-			{
-				run.StopServers();
-				run.WaitForAny("Host: dialog \"Error\"");
-				run.StartServers(maintenance: true);
-				run.Input("tap 360 740");
-				run.WaitFor("Client Alert: client_error_message_mobile_canvas_failed {\"serverAddress\":\"127.0.0.1\",\"serverPort\":9001,\"telemetryReason\":\"mobile_maintenance\"}");
 			}
 		}
 	}

@@ -10,9 +10,12 @@ namespace Elrato.Tests.App
 		// top page and the player's place, answered from the stand-in's players (the hero, with no arena score yet), and
 		// the panel's rewards button opens the board's rewards (leaderboardrewards.csv's row of the event); its rewards tab lists
 		// the player's finished boards (last week's arena board, ended), whose row's collect gives the reward of the player's place;
-		// its home tab has a row per running board.
+		// its home tab has a row per running board. The arena board's play button ("Go to Arena", enabled while the arena event's
+		// mission is scheduled and active) opens the arena panel (arenaconfiguration.csv's row of the event tagged arenaActive),
+		// which asks for the arena board for its mini leaderboard, and its play button, with no arena energy for a match, offers
+		// energy.
 		[Fact]
-		public void TheArenaLeaderboard_ListsThePlayersAndItsRewards()
+		public void TheArenaLeaderboard_ListsThePlayersAndItsRewards_AndItsArenaPanelOffersEnergy()
 		{
 			using (var run = HostRun.ToWelcomeScreen(specialEvent: "arena_event"))
 			{
@@ -55,30 +58,11 @@ namespace Elrato.Tests.App
 				int boards = run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count;
 				run.Input("tap 260 383");
 				WaitForMore(run, "panelId=combinedLeaderboard_leaderboard.arena", boards, 20);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// The arena panel from the leaderboard panel's play button ("Go to Arena", enabled while the arena event's mission is
-		// scheduled and active): the panel opens (arenaconfiguration.csv's row of the event tagged arenaActive), asks for the
-		// arena board for its mini leaderboard, and its play button, with no arena energy for a match, offers energy.
-		[Fact]
-		public void TheArenaPanel_FromTheLeaderboard_OffersEnergyWhenThereIsNoneForAMatch()
-		{
-			using (var run = HostRun.ToWelcomeScreen(specialEvent: "arena_event"))
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("firstLoad=true", 90);
-				for (int i = 0; i < 10 && run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count == 0; i++)
-				{
-					run.Input("tap 270 423"); // the HUD's leaderboard button
-					for (int wait = 0; wait < 16 && run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count == 0; wait++)
-						Thread.Sleep(500);
-				}
+				int tops = run.Lines("leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=").Count;
 				Thread.Sleep(3000); // the panel's show animation
 				run.Input("tap 127 1125"); // its play button: Go to Arena
 				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
-				run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=");
+				WaitForMore(run, "leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=", tops, 20);
 				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
 				run.Input("tap 127 942"); // play
 				run.WaitFor("panelId=buyArenaEnergy");
@@ -87,7 +71,7 @@ namespace Elrato.Tests.App
 		}
 
 		// Arena matches through the arena panel (the console's way to it, as above; the console's arena chest first shows the
-		// active arena mission's chest) with the energy for two: the play button activates the arena event's mission and finds
+		// active arena mission's chest) with the energy for three: the play button activates the arena event's mission and finds
 		// a match on the arena map, where the match-ready dialog waits for the server's start; the opponent the server makes
 		// comes in, the hero kills the arena's monster with its skill (the kill scored for the hero), which ends the match (the
 		// level complete dialog's close shows the match's score panel, whose continue goes to the town), and back in the town

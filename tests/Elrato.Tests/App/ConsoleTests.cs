@@ -102,43 +102,21 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		// The debug panel's Grant Pet names a pet <packageName>_NN (drake_egg for an egg): granted from the console, the
-		// server gives the row of that package and level; in the panel the wolf (its egg wolf_0, the second quality, which
-		// OnPetGroupSelected selects) is granted by Grant Pet as wolf_egg, with no error.
+		// The debug panel's groups run their commands: Store's Grant Gems grants the gems and Clear Store History clears the
+		// purchase history; Maps and Missions' Complete Main Missions completes the main missions (the debug advance), Items'
+		// Sort Inventory has the bag sorted, Quests' Complete All Quests completes the quest in progress, and the pets'
+		// utilities reset the pets and upgrade the pet hub's buildings to their top level. The Pets group's Grant Pet names a
+		// pet <packageName>_NN (drake_egg for an egg): granted from the console, the server gives the row of that package and
+		// level; in the panel the wolf (its egg wolf_0, the second quality, which OnPetGroupSelected selects) is granted by
+		// Grant Pet as wolf_egg.
 		[Fact]
-		public void DebugGrantPet_ThePanelsPetId_GivesItsRow()
+		public void DebugPanel_Groups_RunTheirCommands_AndGrantPetsId_GivesItsRow()
 		{
 			using (var run = HostRun.ToTheConsole(out string gukey))
 			{
 				run.Input("text debugGrantPet drake_normal_lvl_02");
 				run.WaitFor("petId=drake_normal_lvl_02", 10);
 				run.WaitForAny("pets=wolf_1,drake_2");
-				run.Input("tap 270 863"); // the console closes
-				run.Input("tap 93 863"); // the HUD's debug button
-				run.WaitFor("debug_panel_3d", 20);
-				System.Threading.Thread.Sleep(3000); // the panel builds its groups once its layout is loaded
-				run.Input("tap 478 747"); // Pets
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 537 853"); // the Pet dropdown
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 537 903"); // the wolf: its second quality, the egg (wolf_0)
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 380 1033"); // Grant Pet
-				run.WaitFor("petId=wolf_egg", 10);
-				run.WaitForAny("pets=wolf_0,drake_2");
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// The debug panel's groups run their commands: Store's Grant Gems grants the gems and Clear Store History clears the
-		// purchase history; Maps and Missions' Complete Main Missions completes the main missions (the debug advance), Items'
-		// Sort Inventory has the bag sorted, Quests' Complete All Quests completes the quest in progress, and the pets'
-		// utilities reset the pets and upgrade the pet hub's buildings to their top level.
-		[Fact]
-		public void DebugPanel_Groups_RunTheirCommands()
-		{
-			using (var run = HostRun.ToTheConsole(out string gukey))
-			{
 				run.Input("tap 270 863"); // the console closes
 				run.Input("tap 93 863"); // the HUD's debug button
 				run.WaitFor("debug_panel_3d", 20);
@@ -170,6 +148,14 @@ namespace Elrato.Tests.App
 				run.Input("tap 478 805");
 				run.Input("tap 478 747"); // Pets
 				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 537 853"); // the Pet dropdown
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 537 903"); // the wolf: its second quality, the egg (wolf_0)
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 380 1033"); // Grant Pet
+				run.WaitFor("petId=wolf_egg", 10);
+				run.WaitForAny("pets=wolf_0,drake_2");
+				System.Threading.Thread.Sleep(3000);
 				run.Input("drag 478 1200 478 500"); // to its utilities
 				System.Threading.Thread.Sleep(4000);
 				run.Input("tap 300 800"); // Upgrade All Buildings To Max

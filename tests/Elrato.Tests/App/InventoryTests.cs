@@ -154,12 +154,22 @@ namespace Elrato.Tests.App
 		// A lockbox held in the bag (the debug account's console grants it) opens from the bag: the tap on its cell opens the
 		// lockbox dialog (RxEquipmentSlot, a bag slot with no callback of its own), whose open button opens it for free: the
 		// stand-in takes it and gives one of its items; the dialog's open again (its key's offer) opens another for the gems.
+		// A chest held in the bag opens the unlock chest dialog the same way; its open button, priced by the chest's _special
+		// offer, opens it: the stand-in takes the chest and the price and gives the items of the shop's offer of that chest.
 		[Fact]
-		public void FromTheBag_ALockboxOpensInTheLockboxDialog()
+		public void FromTheBag_ALockboxOpensInTheLockboxDialog_AndAChestInTheUnlockChestDialog()
 		{
 			using (var run = HostRun.ToTheConsole(out _))
 			{
-				ToTheBagWith(run, "lockbox_sun");
+				run.Input("text inv debuggrant lockbox_sun");
+				run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
+				run.Input("text inv debuggrant chest_gold");
+				run.WaitFor("inventoryType=general inventory=1000,1001,1002,1003 (30 slots)");
+				run.Input("tap 270 863");
+				Thread.Sleep(1000);
+				run.Input("tap 93 350");
+				run.WaitFor("panelId=inventorypanel");
+				Thread.Sleep(5000);
 				run.Input("tap 425 408"); // the lockbox in the grid's third cell
 				run.WaitFor("lockbox_dialog_02_3d");
 				Thread.Sleep(4000);
@@ -172,24 +182,17 @@ namespace Elrato.Tests.App
 				run.Input("tap 535 1050"); // open again, for the key's offer
 				run.WaitFor("id=1002 reopen=1");
 				run.WaitForAny("gold=1000 platinum=40");
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// A chest held in the bag opens the unlock chest dialog the same way; its open button, priced by the chest's _special
-		// offer, opens it: the stand-in takes the chest and the price and gives the items of the shop's offer of that chest.
-		[Fact]
-		public void FromTheBag_AChestOpensInTheUnlockChestDialog()
-		{
-			using (var run = HostRun.ToTheConsole(out _))
-			{
-				ToTheBagWith(run, "chest_gold");
-				run.Input("tap 425 408"); // the chest in the grid's third cell
+				Thread.Sleep(5000);
+				run.Input("tap 328 218"); // the reward, collected
+				Thread.Sleep(3000);
+				run.Input("tap 185 1050"); // the dialog's No: it closes
+				Thread.Sleep(2000);
+				run.Input("tap 592 408"); // the chest in the grid's fourth cell
 				run.WaitFor("panelId=unlockchestdialog elementId= vendorId= offerId=special_chest_gold");
 				Thread.Sleep(4000);
 				run.Input("tap 360 1083"); // the dialog's open button
 				run.WaitForAny("item=chest_gold items=sword_good,potion result=0");
-				run.WaitForAny("gold=1000 platinum=30");
+				run.WaitForAny("gold=1000 platinum=20");
 				run.WaitFor("chest_open_3d");
 				Assert.Empty(run.Errors);
 			}
@@ -252,18 +255,6 @@ namespace Elrato.Tests.App
 				run.WaitForAny("Player Join - rumPlayerKey: " + Bob + ", playerIndex: 1, townKey: , partyKey: party-", 30);
 				Assert.Empty(run.Errors);
 			}
-		}
-
-		/// <summary>From the console, an item granted to the bag (its third cell), and the bag opened from the HUD.</summary>
-		private static void ToTheBagWith(HostRun run, string item)
-		{
-			run.Input("text inv debuggrant " + item);
-			run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
-			run.Input("tap 270 863");
-			Thread.Sleep(1000);
-			run.Input("tap 93 350");
-			run.WaitFor("panelId=inventorypanel");
-			Thread.Sleep(5000);
 		}
 	}
 }

@@ -34,39 +34,11 @@ namespace Elrato.Tests.App
 		}
 
 		// In a party the map panel's travel to the dungeon is put to the party's vote: the vote dialog opens, Bob (played)
-		// accepts, and the hero travels.
+		// accepts, and the hero travels. In the dungeon with Bob, the grunt's death completes the level and Bob (played)
+		// proposes the party's return to the town: the hero's vote dialog asks, its accept answers, and the passed vote takes
+		// the party to the town.
 		[Fact]
-		public void TravelInAParty_IsVotedOn_AndTheAcceptedVoteTravels()
-		{
-			using (HostRun run = HostRun.ToWelcomeScreen())
-			using (var platform = new HttpClient())
-			{
-				ToAPartyWithBob(run, platform);
-				run.WaitForAny("roomId: party", 30);
-				run.Input("back"); // the friends panel
-				Thread.Sleep(3000);
-				AccountTests.TapUntil(run, "tap 623 350", "panelId=achievements");
-				for (int i = 0; i < 10 && run.Lines("panelId=mappanel").Count == 0; i++)
-				{
-					run.Input("tap 667 650");
-					Thread.Sleep(2000);
-				}
-				Thread.Sleep(3000);
-				run.Input("tap 360 533");
-				Thread.Sleep(2000);
-				run.Input("tap 567 1167");
-				run.WaitForAny("voteParams=b01m001", 30);
-				run.WaitForAny("party_vote_dialog_3d.bjson", 30);
-				run.WaitForAny("allAccepted=1", 30);
-				run.WaitForAny("loading map: b01m001", 60);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// In the dungeon with Bob, the grunt's death completes the level and Bob (played) proposes the party's return to
-		// the town: the hero's vote dialog asks, its accept answers, and the passed vote takes the party to the town.
-		[Fact]
-		public void AtTheLevelsEnd_BobsVoteToReturn_IsAcceptedFromTheVoteDialog()
+		public void TravelInAParty_IsVotedOn_AndAtTheLevelsEnd_BobsVoteToReturn_IsAcceptedFromTheVoteDialog()
 		{
 			using (HostRun run = HostRun.ToWelcomeScreen())
 			using (var platform = new HttpClient())
@@ -76,6 +48,9 @@ namespace Elrato.Tests.App
 				run.Input("back"); // the friends panel
 				Thread.Sleep(3000);
 				run.ToTheDungeon();
+				run.WaitForAny("voteParams=b01m001");
+				run.WaitForAny("party_vote_dialog_3d.bjson");
+				run.WaitForAny("allAccepted=1");
 				run.WaitForAny("spawner=Grunt character=grunt health=100");
 				QuestTests.Fight(run);
 				run.WaitForAny("map=b01m001 complete", 10);

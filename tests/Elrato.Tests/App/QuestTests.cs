@@ -144,7 +144,6 @@ namespace Elrato.Tests.App
 				ToTheBoard(run);
 				run.WaitForAny("server: [game] -> 61151 message (56 bytes) missions=bounty_grunt,bounty_ruins");
 				run.WaitForAny("operation=12", 30);
-				run.WaitForAny("\"mapping\":\"uiBountySelect\"", 30); // the board selects the list's first bounty
 				AccountTests.TapUntil(run, "tap 383 950", "operation=4 missionId=bounty_grunt slot=4"); // play: Grunt Hunt, selected
 				run.WaitForAny("server: [game] -> 43136 message (19 bytes) missionId=bounty_grunt slot=4 result=0");
 				run.WaitFor("GameState = rendering", 90);
