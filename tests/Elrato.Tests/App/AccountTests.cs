@@ -116,8 +116,9 @@ namespace Elrato.Tests.App
 
 		// When the game server goes away the client reports the disconnect in the native error dialog; once the server
 		// is back, its button reconnects (a warm refresh: gameLaunch again, then the game server's login) into the game.
+		// A server that comes back in maintenance (its canvas reports mobileMaintenance) gets the maintenance dialog.
 		[Fact]
-		public void ServerStopsAndStartsAgain_TheClientReconnectsAndLogsInAgain()
+		public void ServerStopsAndStartsAgain_TheClientReconnectsAndLogsInAgain_ThenComesBackInMaintenance()
 		{
 			using (HostRun run = HostRun.ToWelcomeScreen())
 			{
@@ -130,26 +131,18 @@ namespace Elrato.Tests.App
 				run.WaitFor("login succeeded");
 				run.WaitFor("on map selected: b01mhub");
 				run.WaitFor("GameState = rendering", 60);
+				run.StopServers();
+				run.WaitFor("Host: dialog \"Error\"", 60);
+				run.StartServers(maintenance: true);
+				run.Input("tap 360 740");
+				run.WaitFor("Client Alert: client_error_message_mobile_canvas_failed {\"serverAddress\":\"127.0.0.1\",\"serverPort\":9001,\"telemetryReason\":\"mobile_maintenance\"}");
 				Assert.DoesNotContain(run.Errors, line => line.Contains("[EXCEPTION]") || line.Contains("Unhandled exception"));
 			}
 		}
 
-		// In the town the HUD's network status display (RxNetworkStatusDisplay) follows the game server's pongs: a local
-		// server answers at once, so its first reading is good.
-		[Fact]
-		public void InTheTown_TheNetworkStatusDisplayReadsTheServersPongs()
-		{
-			using (HostRun run = HostRun.ToWelcomeScreen())
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("GameState = rendering", 60);
-				run.WaitFor("RxNetworkStatusDisplay: state 1 (1 good, 2 unstable, 3 poor)", 30);
-				Assert.Empty(run.Errors);
-			}
-		}
-
 		// A server started with a status message: in the town the message's banner (RxServerStatusMessageDialog) shows;
-		// the settings bar's notification button hides it and shows it again.
+		// the settings bar's notification button hides it and shows it again. The HUD's network status display
+		// (RxNetworkStatusDisplay) follows the game server's pongs: a local server answers at once, so its first reading is good.
 		[Fact]
 		public void StatusMessage_TheBannerShowsInTheTown_AndTheNotificationButtonTogglesIt()
 		{
@@ -158,26 +151,13 @@ namespace Elrato.Tests.App
 				run.Input("tap 420 980");
 				run.WaitFor("RxServerStatusMessageDialog: shown", 90);
 				Assert.Contains(run.Lines("serverStatusMessage={\"type\":\"message\",\"message\":\"Servers restart at noon\"}"), line => line.StartsWith("server: "));
+				run.WaitForAny("RxNetworkStatusDisplay: state 1 (1 good, 2 unstable, 3 poor)", 30);
 				run.WaitForAny("RxTextInputProxy", 60);
 				// The settings bar's notification button, right of the chat window's expand button.
 				TapUntil(run, "tap 714 60", "RxServerStatusMessageDialog: hidden");
 				run.Input("tap 714 60");
 				run.WaitFor("RxServerStatusMessageDialog: shown");
 				Assert.Empty(run.Errors);
-			}
-		}
-
-		// A server that comes back in maintenance (its canvas reports mobileMaintenance) gets the maintenance dialog.
-		[Fact]
-		public void ServerComesBackInMaintenance_TheMaintenanceDialogShows()
-		{
-			using (HostRun run = HostRun.ToWelcomeScreen())
-			{
-				run.StopServers();
-				run.WaitForAny("Host: dialog \"Error\"");
-				run.StartServers(maintenance: true);
-				run.Input("tap 360 740");
-				run.WaitFor("Client Alert: client_error_message_mobile_canvas_failed {\"serverAddress\":\"127.0.0.1\",\"serverPort\":9001,\"telemetryReason\":\"mobile_maintenance\"}");
 			}
 		}
 	}

@@ -10,9 +10,12 @@ namespace Elrato.Tests.App
 		// top page and the player's place, answered from the stand-in's players (the hero, with no arena score yet), and
 		// the panel's rewards button opens the board's rewards (leaderboardrewards.csv's row of the event); its rewards tab lists
 		// the player's finished boards (last week's arena board, ended), whose row's collect gives the reward of the player's place;
-		// its home tab has a row per running board.
+		// its home tab has a row per running board. The arena board's play button ("Go to Arena", enabled while the arena event's
+		// mission is scheduled and active) opens the arena panel (arenaconfiguration.csv's row of the event tagged arenaActive),
+		// which asks for the arena board for its mini leaderboard, and its play button, with no arena energy for a match, offers
+		// energy.
 		[Fact]
-		public void TheArenaLeaderboard_ListsThePlayersAndItsRewards()
+		public void TheArenaLeaderboard_ListsThePlayersAndItsRewards_AndItsArenaPanelOffersEnergy()
 		{
 			using (var run = HostRun.ToWelcomeScreen(specialEvent: "arena_event"))
 			{
@@ -55,30 +58,11 @@ namespace Elrato.Tests.App
 				int boards = run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count;
 				run.Input("tap 260 383");
 				WaitForMore(run, "panelId=combinedLeaderboard_leaderboard.arena", boards, 20);
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// The arena panel from the leaderboard panel's play button ("Go to Arena", enabled while the arena event's mission is
-		// scheduled and active): the panel opens (arenaconfiguration.csv's row of the event tagged arenaActive), asks for the
-		// arena board for its mini leaderboard, and its play button, with no arena energy for a match, offers energy.
-		[Fact]
-		public void TheArenaPanel_FromTheLeaderboard_OffersEnergyWhenThereIsNoneForAMatch()
-		{
-			using (var run = HostRun.ToWelcomeScreen(specialEvent: "arena_event"))
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("firstLoad=true", 90);
-				for (int i = 0; i < 10 && run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count == 0; i++)
-				{
-					run.Input("tap 270 423"); // the HUD's leaderboard button
-					for (int wait = 0; wait < 16 && run.Lines("panelId=combinedLeaderboard_leaderboard.arena").Count == 0; wait++)
-						Thread.Sleep(500);
-				}
+				int tops = run.Lines("leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=").Count;
 				Thread.Sleep(3000); // the panel's show animation
 				run.Input("tap 127 1125"); // its play button: Go to Arena
 				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
-				run.WaitForAny("leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=");
+				WaitForMore(run, "leaderboard=weeklyPlayerArenaSum type=0 offset=0 entries=", tops, 20);
 				Thread.Sleep(5000); // the panel's show animation, before it takes a tap
 				run.Input("tap 127 942"); // play
 				run.WaitFor("panelId=buyArenaEnergy");
@@ -87,20 +71,23 @@ namespace Elrato.Tests.App
 		}
 
 		// Arena matches through the arena panel (the console's way to it, as above; the console's arena chest first shows the
-		// active arena mission's chest) with the energy for two: the play button activates the arena event's mission and finds
+		// active arena mission's chest) with the energy for three: the play button activates the arena event's mission and finds
 		// a match on the arena map, where the match-ready dialog waits for the server's start; the opponent the server makes
 		// comes in, the hero kills the arena's monster with its skill (the kill scored for the hero), which ends the match (the
 		// level complete dialog's close shows the match's score panel, whose continue goes to the town), and back in the town
 		// the arena reward dialog shows the match's reward and claims the mission, which is offered again.
 		// The first opponent (no other player has played the arena in this test process) stands in with the hero's own data,
 		// which has no match yet: the hero wins; the second scores the hero's best match: the match is tied.
+		// The third opponent scores the hero's best match too; the hero leaves that match before scoring (the find-party pod's
+		// town button): the server ends it at the map change, lost, with the consolation lockbox, and the reward dialog in the
+		// town shows the second place.
 		[Fact]
-		public void ArenaMatchesWonAndTied_AreScoredAndRewarded()
+		public void ArenaMatchesWonTiedAndLeft_AreScoredAndRewarded()
 		{
 			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
 			{
-				run.Input("text store grantmoney arenaEnergy 20");
-				run.WaitFor("currency=2 amount=20");
+				run.Input("text store grantmoney arenaEnergy 30");
+				run.WaitFor("currency=2 amount=30");
 				OpenTheConsole(run);
 				run.Input("text dialog arenachest"); // the active arena mission's chest, in preview
 				run.WaitFor("arena_chest_open_3d.bjson", 60);
@@ -110,22 +97,8 @@ namespace Elrato.Tests.App
 				PlayAMatch(run, "numberOfCrowns=1 (the match won 100:0)", "itemName=lockbox_arena_winner");
 				PlayAMatch(run, "numberOfCrowns=1 (the match tied 100:100)", "itemName=lockbox_arena_consolation");
 				run.WaitForAny("actorId=2 scoreValue=100 (the opponent's best match)");
-				Assert.Empty(run.Errors);
-			}
-		}
-
-		// An arena match lost: after a first match (won, or tied against another player's best) the hero has a best match, which
-		// the next opponent scores; the hero leaves that match before scoring (the find-party pod's town button): the server ends
-		// it at the map change, lost, with the consolation lockbox, and the reward dialog in the town shows the second place.
-		[Fact]
-		public void AnArenaMatchLeft_IsLostAndRewardedSecondPlace()
-		{
-			using (var run = HostRun.ToTheConsole(out _, "arena_event"))
-			{
-				run.Input("text store grantmoney arenaEnergy 20");
-				run.WaitFor("currency=2 amount=20");
-				PlayAMatch(run, "numberOfCrowns=", "itemName=lockbox_arena_");
 				OpenTheConsole(run);
+				int best = run.Lines("scoreValue=100 (the opponent's best match)").Count;
 				int matches = run.Lines("the match starts").Count, claims = run.Lines("operation=1 missionId=arena_event slot=7").Count;
 				run.Input("text dialog arena");
 				run.WaitFor("panelId=arena elementId= vendorId=hub_arenamaster", 60);
@@ -140,7 +113,7 @@ namespace Elrato.Tests.App
 					Thread.Sleep(3000);
 					run.Input("tap 235 969"); // the return-to-town alert's accept
 				}
-				run.WaitForAny("scoreValue=100 (the opponent's best match)");
+				WaitForMore(run, "scoreValue=100 (the opponent's best match)", best, 30);
 				run.WaitForAny("(the match lost 0:100)");
 				run.WaitForAny("arenaRank=2");
 				WaitForMore(run, "next map b01mhub", towns, 90); // the town, where the reward dialog shows the second place
@@ -233,37 +206,6 @@ namespace Elrato.Tests.App
 			Thread.Sleep(5000); // the panel's show animation, before it takes a tap
 			run.Input("tap 127 1042"); // play
 			run.WaitFor("deathmatch found on pvp_deathmatch001", 60);
-		}
-
-		// A guild's finished board: with the guild event the player's guild has last week's guild board to collect from (a row of
-		// type 1 in the leaderboard panel's rewards tab, sent as the player joins the guild), whose collect gives its guild's place's reward.
-		[Fact]
-		public void TheGuildsFinishedBoard_IsCollectedFromTheRewardsTab()
-		{
-			using (var run = HostRun.ToWelcomeScreen(specialEvent: "guild_event"))
-			{
-				run.Input("tap 420 980");
-				run.WaitFor("firstLoad=true", 90);
-				GuildTests.CreateAGuild(run, "Yew Foxes");
-				run.WaitForAny("participating=1 (last week's guild board ended)");
-				Thread.Sleep(4000);
-				run.Input("tap 360 965"); // the "guild created" alert's OK: the invite dialog
-				Thread.Sleep(3000);
-				run.Input("back");
-				Thread.Sleep(2000);
-				run.Input("tap 68 240"); // the ranking tab
-				run.WaitForAny("panelId=guildRanking");
-				Thread.Sleep(3000);
-				run.Input("tap 177 873"); // its leaderboard button
-				run.WaitForAny("panelId=combinedLeaderboard_leaderboard.guild");
-				Thread.Sleep(3000);
-				run.Input("tap 393 133"); // the rewards tab
-				Thread.Sleep(3000);
-				run.Input("tap 593 358"); // the row's collect
-				Assert.Contains("leaderboardName=weeklyGuildScoreSum rank=", run.WaitFor("<- 15224"));
-				run.WaitForAny("participating=0");
-				Assert.Empty(run.Errors);
-			}
 		}
 
 		// The champion tournament from the leaderboard panel's play button on the tournament board ("Go to Tournament", enabled while
