@@ -24,14 +24,7 @@ namespace Elrato.Tests.App
 				run.WaitForAny("buildings=dragonMine,vault");
 				Assert.Matches("collected=dragonResource [1-9][0-9]* balance=[1-9]", run.WaitForAny("instanceId=dragonMine collected=dragonResource"));
 				run.WaitForAny("building_buttons_3d", 20);
-				run.Input("tap 448 1237"); // the menu's upgrade button
-				System.Threading.Thread.Sleep(5000);
-				run.Input("tap 202 723"); // the panel's upgrade button
-				run.WaitFor("instanceId=dragonMine paid dragonResource 5", 20);
-				run.Input("tap 15 1030"); // the mine again: the upgrade closed the menu
-				System.Threading.Thread.Sleep(5000);
-				run.Input("tap 360 1237"); // the menu's upgrade button, now beside its speed-up button
-				System.Threading.Thread.Sleep(5000);
+				StartTheMinesUpgrade(run);
 				run.Input("tap 202 807"); // the panel's finish button
 				System.Threading.Thread.Sleep(5000);
 				run.Input("tap 360 815"); // the offer's confirm button
@@ -56,14 +49,7 @@ namespace Elrato.Tests.App
 			using (var run = HostRun.ToWelcomeScreen())
 			{
 				ToThePetHubsDragonResource(run);
-				run.Input("tap 448 1237"); // the menu's upgrade button
-				System.Threading.Thread.Sleep(5000);
-				run.Input("tap 202 723"); // the panel's upgrade button
-				run.WaitFor("instanceId=dragonMine paid dragonResource", 20);
-				run.Input("tap 15 1030"); // the mine again
-				System.Threading.Thread.Sleep(5000);
-				run.Input("tap 360 1237"); // the menu's upgrade button
-				System.Threading.Thread.Sleep(5000);
+				StartTheMinesUpgrade(run);
 				run.Input("tap 518 807"); // the upgrade panel's speed-up button
 				System.Threading.Thread.Sleep(6000);
 				run.Input("tap 543 790"); // the speed-up panel's finish button
@@ -87,17 +73,8 @@ namespace Elrato.Tests.App
 				run.WaitFor("item=speedup_1h quantity=1", 30);
 				run.Input("tap 270 863"); // the console's button closes it
 				EnterThePetHub(run);
-				run.Input("tap 15 1030"); // the dragon mine
-				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
-				System.Threading.Thread.Sleep(4000);
-				run.Input("tap 448 1237"); // the menu's upgrade button
-				System.Threading.Thread.Sleep(5000);
-				run.Input("tap 202 723"); // the panel's upgrade button
-				run.WaitFor("instanceId=dragonMine paid dragonResource", 20);
-				run.Input("tap 15 1030"); // the mine again
-				System.Threading.Thread.Sleep(5000);
-				run.Input("tap 360 1237"); // the menu's upgrade button
-				System.Threading.Thread.Sleep(5000);
+				CollectTheDragonMine(run);
+				StartTheMinesUpgrade(run);
 				run.Input("tap 518 807"); // the upgrade panel's speed-up button
 				System.Threading.Thread.Sleep(6000);
 				run.Input("tap 160 660"); // the speed-up panel's first item
@@ -409,9 +386,7 @@ namespace Elrato.Tests.App
 				run.WaitFor("amount=10", 30);
 				run.Input("tap 270 863"); // the console's button closes it
 				EnterThePetHub(run);
-				run.Input("tap 15 1030"); // the dragon mine: dragon resource for the upgrade
-				run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
-				System.Threading.Thread.Sleep(4000);
+				CollectTheDragonMine(run); // dragon resource for the upgrade
 				ToTheRefinerysProduction(run);
 				run.Input("tap 420 700"); // slot 0's create button
 				System.Threading.Thread.Sleep(6000);
@@ -463,9 +438,29 @@ namespace Elrato.Tests.App
 		{
 			run.Input("tap 420 980");
 			ToThePetHub(run);
+			CollectTheDragonMine(run);
+		}
+
+		/// <summary>In the pet hub, a tap on the dragon mine collects its resource (and opens its menu).</summary>
+		private static void CollectTheDragonMine(HostRun run)
+		{
 			run.Input("tap 15 1030"); // the dragon mine
 			run.WaitFor("instanceId=dragonMine collected=dragonResource", 20);
 			System.Threading.Thread.Sleep(4000);
+		}
+
+		/// <summary>From the dragon mine's menu, its level 1 upgrade started (the stand-in takes its 5 dragon resource), then the mine
+		/// tapped again and its menu's upgrade button: the upgrade panel of the upgrade in progress.</summary>
+		private static void StartTheMinesUpgrade(HostRun run)
+		{
+			run.Input("tap 448 1237"); // the menu's upgrade button
+			System.Threading.Thread.Sleep(5000);
+			run.Input("tap 202 723"); // the panel's upgrade button
+			run.WaitFor("instanceId=dragonMine paid dragonResource 5", 20);
+			run.Input("tap 15 1030"); // the mine again: the upgrade closed the menu
+			System.Threading.Thread.Sleep(5000);
+			run.Input("tap 360 1237"); // the menu's upgrade button, now beside its speed-up button
+			System.Threading.Thread.Sleep(5000);
 		}
 
 		/// <summary>The scroll library's menu, from a tap on it (the hero walks to it first).</summary>
