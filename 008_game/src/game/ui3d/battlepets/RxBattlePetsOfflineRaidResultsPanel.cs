@@ -94,10 +94,10 @@ public class RxBattlePetsOfflineRaidResultsPanel : RxPanel {
 		}
 		
 		// Send a message to the server so that we can clear the saved results
-		RxPetRaiding_OfflineRaidResultsShown message = new RxPetRaiding_OfflineRaidResultsShown();
 		// The server is told as soon as the panel is on stage, not when it closes, so the saved
-		// results are dropped even if the player never presses done.
-		RxTransactionServer.instance.SendMessage(message);
+		// results are dropped even if the player never presses done. Marked seen, the results
+		// leave the HUD inbox button's counter.
+		RxBattlePetsManager.instance.MarkOfflineRaidResultsAsSeen();
 	}
 	
 	protected override void OnRemovedFromStage()
