@@ -24,7 +24,7 @@ namespace _root
 			m_list = new List<object>();
 		}
 
-		/// <summary>new Array(n) makes n empty slots; new Array(a, b, ...) or a single non-number holds the elements.</summary>
+		/// <summary>new Array(n) makes n empty slots; new Array(a, b, ...) (also given as a typed C# array) or a single non-number holds the elements.</summary>
 		public Array(object arg)
 		{
 			m_list = new List<object>();
@@ -33,6 +33,11 @@ namespace _root
 				double n = Convert.ToDouble(arg);
 				if (n < 0 || n != Math.floor(n) || n > uint.MaxValue) throw new RangeError("Array index is not a positive integer (" + n + ").");
 				length = (uint)n;
+			}
+			else if (arg is System.Array values)
+			{
+				foreach (object value in values)
+					m_list.Add(value);
 			}
 			else
 			{

@@ -82,8 +82,7 @@ namespace Server.Game
 					mastery.levelMasteryData.push(new RxProgression_LevelMasteryData { baseMapName = map.Key, masteryScore = map.Value });
 				session.Send(mastery, "mastery=" + string.Join(",", session.Player.Mastery.Select(map => map.Key + ":" + map.Value)));
 				session.CreateMonsters();
-				if (session.Player.Monsters.Count > 0)
-					session.SendAbilities();
+				session.SendAbilities();
 			};
 			On<RxSimulation_PlayerInputMessage>((session, input) =>
 			{
@@ -271,33 +270,6 @@ namespace Server.Game
 			results.playerScores.push(score);
 			results.updatedLevelMastery = new RxProgression_LevelMasteryData { baseMapName = map, masteryScore = mastery };
 			Send(results, "map=" + map + " score=" + Player.LevelScore + " mastery=" + mastery + " platinum=" + platinum);
-		}
-
-		/// <summary>The hero's abilities where it fights (a level map; in the town the action bar stays empty): rank 1 of each
-		/// knight skill of skills.csv (skill ids count its rows from 1), on the action bar's skill slots (from 4) as the ability of
-		/// that rank (abilities.csv `name*01`); the consumable slots (0-3) and the rest empty.</summary>
-		private void SendAbilities()
-		{
-			var skills = Tables.Rows("skills.csv");
-			var message = new RxAbilities_StateMessage { playerIndex = PlayerIndex, guildSkillLevels = GuildSkillLevels() };
-			message.rankFromPoints.push(0);
-			message.rankFromItems.push(0);
-			foreach (var skill in skills)
-			{
-				message.rankFromPoints.push(skill["className"] == "knight" ? 1 : 0);
-				message.rankFromItems.push(0);
-			}
-			var abilities = skills.Where(skill => skill["className"] == "knight").Select(skill => skill["name"] + "*01").ToList();
-			for (int slot = 0; slot < RxAbilities_StateMessage.NUM_ABILITY_SLOTS; slot++)
-			{
-				string ability = slot >= 4 && slot - 4 < abilities.Count ? abilities[slot - 4] : null;
-				message.actionBar.push(new RxAbilities_ActionBarEntry
-				{
-					type = ability == null ? RxAbilities_ActionBarEntry.TYPE_INVALID : RxAbilities_ActionBarEntry.TYPE_ABILITY,
-					flags = ability == null ? 0 : RxAbilities_ActionBarEntry.FLAG_EQUIPMENT_PREREQUISITES_MET, actionName = ability ?? string.Empty,
-				});
-			}
-			Send(message, "playerIndex=" + PlayerIndex + " actionBar=" + string.Join(",", abilities));
 		}
 
 		/// <summary>Puts a buff on the hero, its icon shown (a skill's, a timed bonus's); when it runs out (unless applied again

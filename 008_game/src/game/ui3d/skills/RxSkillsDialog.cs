@@ -643,6 +643,7 @@ namespace game.ui3d.skills
             Vector<RxStore_OfferInfo> runeOffers = RxStore.instance.GetOffersByStore("skillRunes");
             Vector<RxSkillRuneRendererData> runesToShow = new Vector<RxSkillRuneRendererData>(0, false);
             
+            if (runeOffers != null)
             foreach(RxStore_OfferInfo offer in runeOffers)
             {
                 if (offer.items != null)
