@@ -9,7 +9,8 @@
 // cost the client shows, RxAbilities.GetNextRankUpgradeCost) up to its max (levelcap, as the client's GetMaxSkillRank);
 // RxAbilities_ActionBarAssignmentRequest puts a skill of the class or a consumable item (item.csv kind consumable or
 // multiclick, as the client's CanAssignActionForType) in a slot; the store's special_skillPoint items add points and
-// special_resetSkillPoints gives the ranks back as points (Store.cs's Give). Each answer is the new abilities state; a
+// special_resetSkillPoints gives the ranks back as points and takes the skills off the bar (Store.cs's Give; the client puts
+// a skill's first rank back on the bar itself, RxAbilityElement.ProcessClick with autoFillSkillsToActionBar). Each answer is the new abilities state; a
 // request refused leaves it as it was. No table holds the points a level-up grants: it grants none.
 using System.Collections.Generic;
 using System.Linq;
@@ -111,6 +112,8 @@ namespace Server.Game
 				skills.Points += skills.Ranks.Values.Sum();
 				foreach (string skill in skills.Ranks.Keys.ToList())
 					skills.Ranks[skill] = 0;
+				for (int slot = FirstSkillSlot; slot < skills.ActionBar.Length; slot++)
+					skills.ActionBar[slot] = null;
 			}
 			else
 				return false;
