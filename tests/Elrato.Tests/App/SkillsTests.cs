@@ -33,5 +33,73 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+	
+
+		// A second point is refused for too few gems (20 of 30: the client sends no purchase and opens the buy-gems dialog);
+		// the reset (10 gems) gives the rank back as a point and takes the skill off the action bar. With points unspent the
+		// map travel stops at the alert, whose go-to-skills opens the panel; the first rank bought there puts the skill back
+		// on the bar (the client's own assignment), the second makes it rank 2, and in the dungeon the bar's skill strikes
+		// with the rank's ability (abilities.csv knightSlam*02: 120 damage).
+		[Fact]
+		public void SkillsReset_UnspentPointsStopTheTravel_TheSkillComesBackToTheBar()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("firstLoad=true", 90);
+				AccountTests.TapUntil(run, "tap 447 350", "panelId=skills");
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 527 1107", "panelId=buySkillPoints");
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 200 640", "offerId=special_skillPoint_1 response=RESPONSE_SUCCESS");
+				System.Threading.Thread.Sleep(3000);
+				CombatTests.TapUntilMore(run, "tap 527 1107", "panelId=buySkillPoints");
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 200 640", "panelId=buyPlatinum"); // 20 gems: the buy-gems dialog, no purchase
+				Assert.Single(run.Lines("<- 45377 message (72 bytes) offerId=special_skillPoint_1"));
+				run.Input("back");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("back");
+				System.Threading.Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 193 1107", "panelId=resetSkills"); // the panel's reset button
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 327 807", "offerId=special_resetSkillPoints response=RESPONSE_SUCCESS");
+				Assert.Single(run.Lines("playerIndex=0 actionBar= points=2 ranks=knightSlam 0"));
+				System.Threading.Thread.Sleep(3000); // the reset dialog closes
+				run.Input("tap 668 82"); // the panel's close
+				System.Threading.Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 623 350", "panelId=achievements");
+				AccountTests.TapUntil(run, "tap 667 650", "panelId=mappanel");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 533");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 567 1167"); // the travel: the unspent points' alert
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 160 969", "panelId=skills elementId= vendorId= offerId="); // go to skills
+				Assert.Empty(run.Lines("mapName=b01m001"));
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 90 310");
+				System.Threading.Thread.Sleep(1000);
+				AccountTests.TapUntil(run, "tap 193 907", "skill=1 knightSlam rank=1 points=1");
+				run.WaitForAny("barIndex=4 type=1 actionName=knightSlam");
+				System.Threading.Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 193 907", "skill=1 knightSlam rank=2 points=0");
+				run.Input("tap 668 82");
+				System.Threading.Thread.Sleep(2000);
+				CombatTests.TapUntilMore(run, "tap 623 350", "panelId=achievements");
+				CombatTests.TapUntilMore(run, "tap 667 650", "panelId=mappanel");
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 533");
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 567 1167");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitForAny("-> 58974 message (66 bytes) playerIndex=0 actionBar=knightSlam*02 points=0 ranks=knightSlam 2");
+				System.Threading.Thread.Sleep(6000); // the slot lays out its skill
+				run.Input("tap 610 1230");
+				AccountTests.TapUntil(run, "tap 384 1055", "buttonName=2 actorId=100 abilityId=8");
+				run.WaitForAny("actorId=1 strikes actorId=100 damage=120", 10);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
