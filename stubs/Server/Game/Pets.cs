@@ -32,7 +32,7 @@
 // past the skill's maxSkillLevel or when the player lacks them. XP bought with gems (RxBattlePets_PetFusionRequestMessage with
 // fusionWithGem, to the next level or, maxQuantity -1, the top one of the pet's quality) costs the XP's share of the
 // battlepet_convert_xp offer and moves the pet to the battlepets.csv row of its group and quality at the new level; short of gems,
-// or with no level above, it is refused and nothing changes (the player has no fusion items to feed).
+// or with no level above, it is refused and nothing changes. Feeding fusion items: PetFusion.cs.
 using System.Collections.Generic;
 using System.Linq;
 using game.messages.battlepets;
@@ -220,6 +220,8 @@ namespace Server.Game
 			});
 			On<RxBattlePets_PetFusionRequestMessage>((session, request) =>
 			{
+				if (request.fusionWithGem == 0)
+					return session.FeedPet(request);
 				var pets = Tables.Rows("battlepets.csv");
 				int row, xp = 0;
 				string result = "FAILURE (no level above)";
@@ -236,12 +238,14 @@ namespace Server.Game
 						xp += int.Parse(pets[next - 1]["xpToNextLevel"]);
 						next = above;
 					}
+					xp -= next != row ? session.Player.PetXP.GetValueOrDefault(request.petGroup) : 0;
 					Store.Offer offer = Store.Offers.First(o => o.Aisle == "_special" && o.Id == "battlepet_convert_xp");
 					int price = (int)System.Math.Ceiling((double)xp * offer.Price / offer.Items[0].Quantity);
 					if (next != row && session.Player.Balances[offer.Currency] >= price)
 					{
 						session.Player.Balances[offer.Currency] -= price;
 						session.Player.Pets[request.petGroup] = next;
+						session.Player.PetXP.Remove(request.petGroup);
 						result = "SUCCESS, " + xp + " XP for " + price + " platinum, now " + pets[next - 1]["id"];
 						session.SendBalances();
 					}
@@ -444,7 +448,7 @@ namespace Server.Game
 			var skills = Tables.Rows("battlepetsskills.csv");
 			foreach (var pet in Player.Pets)
 			{
-				var petState = new RxBattlePets_PetState { id = Tables.Rows("battlepets.csv")[pet.Value - 1]["id"], csvRow = pet.Value, maxQuality = string.Empty,
+				var petState = new RxBattlePets_PetState { id = Tables.Rows("battlepets.csv")[pet.Value - 1]["id"], csvRow = pet.Value, maxQuality = string.Empty, currentXP = Player.PetXP.GetValueOrDefault(pet.Key),
 					numEvolutionResource = Player.Claws.GetValueOrDefault(pet.Key) };
 				for (int i = 0; i < skills.Count; i++)
 					if (skills[i]["group"] == pet.Key)

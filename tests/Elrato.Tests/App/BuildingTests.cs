@@ -165,7 +165,7 @@ namespace Elrato.Tests.App
 			{
 				ToThePetHubsDragonResource(run);
 				run.Input("tap 301 667"); // the fishery
-				Assert.Matches("collected=fish_1 [1-9][0-9]* balance=[1-9]", run.WaitFor("instanceId=fishery collected=fish_1", 20));
+				Assert.Matches("collected=battlepet_fusion_resource_001 [1-9][0-9]* balance=[1-9]", run.WaitFor("instanceId=fishery collected=battlepet_fusion_resource_001", 20));
 				System.Threading.Thread.Sleep(5000);
 				run.Input("tap 448 1237"); // the menu's upgrade button
 				System.Threading.Thread.Sleep(5000);

@@ -222,5 +222,53 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// In the pet hub the fishery's tap collects its fish (battlepet_fusion_resource_001, 20 XP each) into the hero's token currencies;
+		// the hatched drake's info panel lists them in its fusion view. Fed one fish, the drake has 20 XP; fed all it takes, 4 more
+		// fish make the 100 XP of drake_1's xpToNextLevel: the stand-in takes them and moves the drake to level 2 (drake_2), the top
+		// level of its quality, where the feed button is off (battlepet_fusion_fail_max_level) and a tap sends nothing.
+		[Fact]
+		public void FeedingTheHatchedDrakeTheFisherysFish_LevelsItUp_AndAtItsTopLevelNoFeedIsSent()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("pets=wolf_1,drake_0", 60);
+				run.WaitFor("GameState = rendering", 60);
+				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+				{
+					run.Input("tap 550 1045"); // the pet hub's entrance
+					System.Threading.Thread.Sleep(5000);
+				}
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 301 667"); // the fishery
+				run.WaitFor("instanceId=fishery collected=battlepet_fusion_resource_001", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 447 915"); // the HUD's pet list button
+				run.WaitFor("battlepet_list_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 523"); // the egg
+				run.WaitFor("battlepet_pet_info_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 227 757"); // the hatch button
+				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 360 807"); // the hatch result's done button
+				System.Threading.Thread.Sleep(4000);
+				run.Input("back"); // the list closes over the drake's info panel
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 419 1090"); // the fish row's feed button
+				run.WaitFor("petGroup=drake SUCCESS, fed 1 battlepet_fusion_resource_001 for 20 XP, now drake_1 xp=20", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 577 1090"); // its feed-all button
+				run.WaitFor("petGroup=drake SUCCESS, fed 4 battlepet_fusion_resource_001 for 80 XP, now drake_2 xp=0", 20);
+				run.WaitForAny("pets=wolf_1,drake_2", 10);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 419 1090");
+				System.Threading.Thread.Sleep(5000);
+				Assert.Equal(2, run.Lines("fusionItemName=battlepet_fusion_resource_001").Count);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
