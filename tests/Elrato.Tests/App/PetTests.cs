@@ -5,21 +5,57 @@ namespace Elrato.Tests.App
 	public class PetTests
 	{
 		// In the dungeon the action bar shows the summon button (pets on, not the town, the unlock mission petSummonButtonUnlockMission_new
-		// completed); it opens the summon panel over it, whose row of the wolf (eggs are left out) asks the stand-in to summon it:
-		// the stand-in confirms, and the wolf, the active pet, stands beside the hero as its own actor, with no error.
+		// completed); it opens the summon panel over it, whose first row (eggs are left out: the drake, hatched in the pet hub first,
+		// sorts before the wolf) asks the stand-in to summon it: the stand-in confirms, and the drake, the active pet, stands beside the
+		// hero as its own actor. The panel opened again (a new one on the layout already loaded) lists the wolf first (the drake is
+		// out); its row asks for the replace confirmation (an RxAlert), whose accept summons the wolf in the drake's place, with no error.
 		[Fact]
-		public void SummoningTheWolfInTheDungeon_MakesItTheActivePet()
+		public void SummoningInTheDungeon_MakesThePetTheActivePet_AndASecondSummonReplacesIt()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.PlayToTheDungeon();
+				run.Input("tap 420 980");
+				run.WaitFor("pets=wolf_1,drake_0", 60);
+				run.WaitFor("GameState = rendering", 60);
+				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+				{
+					run.Input("tap 550 1045"); // the pet hub's entrance
+					System.Threading.Thread.Sleep(5000);
+				}
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 447 915"); // the HUD's pet list button
+				run.WaitFor("battlepet_list_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 523"); // the egg
+				run.WaitFor("battlepet_pet_info_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 227 757"); // the hatch button
+				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 360 807"); // the hatch result's done button
+				System.Threading.Thread.Sleep(4000);
+				run.Input("back"); // the list
+				System.Threading.Thread.Sleep(3000);
+				run.Input("back"); // the drake's info panel
+				System.Threading.Thread.Sleep(3000);
+				run.ToTheDungeon();
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 460 1230"); // the action bar's summon button, left of its skill slot
 				run.WaitFor("battlepet_summon_3d", 20);
 				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 460 913"); // the panel's first row: the wolf
+				run.Input("tap 460 913"); // the panel's first row: the drake
+				run.WaitFor("petGroup=drake SUCCESS", 20);
+				run.WaitForAny("actorId=89 active pet drake_1 owner=1", 10);
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 460 1230");
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 460 913"); // the first row: the wolf
+				run.WaitFor("purchase_dialogs_3d", 20); // the replace confirmation
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 150 960"); // its accept button
 				run.WaitFor("petGroup=wolf SUCCESS", 20);
-				run.WaitForAny("actorId=89 active pet wolf_1 owner=1", 10);
+				run.WaitForAny("actorId=89 deleteEvent (the pet out replaced)", 10);
+				run.WaitForAny("actorId=88 active pet wolf_1 owner=1", 10);
 				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}

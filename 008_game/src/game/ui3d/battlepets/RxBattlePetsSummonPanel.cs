@@ -53,7 +53,6 @@ namespace game.ui3d.battlepets
 		//----------------------------------------------------------------------
 		public RxBattlePetsSummonPanel(RxUI3DElement anchor) : base("battlepet_summon", null)
 		{
-			GeneratePetData();
 			this.mouseChildren = true;
 			this.mouseEnabled = true;
 			
@@ -131,6 +130,9 @@ namespace game.ui3d.battlepets
 					this.m_closeButton.SetCallback(this.OnCloseButtonClicked);
 				}
 				
+				// The pets are listed when the skin parts exist: a layout already loaded makes them
+				// within the base constructor, before the constructor's body ran.
+				GeneratePetData();
 				// Sorting happens after the skin parts exist and before the collection is handed
 				// to the grid, so the list is first drawn in sorted order.
 				SortPetData();
