@@ -5,21 +5,57 @@ namespace Elrato.Tests.App
 	public class PetTests
 	{
 		// In the dungeon the action bar shows the summon button (pets on, not the town, the unlock mission petSummonButtonUnlockMission_new
-		// completed); it opens the summon panel over it, whose row of the wolf (eggs are left out) asks the stand-in to summon it:
-		// the stand-in confirms, and the wolf, the active pet, stands beside the hero as its own actor, with no error.
+		// completed); it opens the summon panel over it, whose first row (eggs are left out: the drake, hatched in the pet hub first,
+		// sorts before the wolf) asks the stand-in to summon it: the stand-in confirms, and the drake, the active pet, stands beside the
+		// hero as its own actor. The panel opened again (a new one on the layout already loaded) lists the wolf first (the drake is
+		// out); its row asks for the replace confirmation (an RxAlert), whose accept summons the wolf in the drake's place, with no error.
 		[Fact]
-		public void SummoningTheWolfInTheDungeon_MakesItTheActivePet()
+		public void SummoningInTheDungeon_MakesThePetTheActivePet_AndASecondSummonReplacesIt()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.PlayToTheDungeon();
+				run.Input("tap 420 980");
+				run.WaitFor("pets=wolf_1,drake_0", 60);
+				run.WaitFor("GameState = rendering", 60);
+				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+				{
+					run.Input("tap 550 1045"); // the pet hub's entrance
+					System.Threading.Thread.Sleep(5000);
+				}
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 447 915"); // the HUD's pet list button
+				run.WaitFor("battlepet_list_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 523"); // the egg
+				run.WaitFor("battlepet_pet_info_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 227 757"); // the hatch button
+				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 360 807"); // the hatch result's done button
+				System.Threading.Thread.Sleep(4000);
+				run.Input("back"); // the list
+				System.Threading.Thread.Sleep(3000);
+				run.Input("back"); // the drake's info panel
+				System.Threading.Thread.Sleep(3000);
+				run.ToTheDungeon();
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 460 1230"); // the action bar's summon button, left of its skill slot
 				run.WaitFor("battlepet_summon_3d", 20);
 				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 460 913"); // the panel's first row: the wolf
+				run.Input("tap 460 913"); // the panel's first row: the drake
+				run.WaitFor("petGroup=drake SUCCESS", 20);
+				run.WaitForAny("actorId=89 active pet drake_1 owner=1", 10);
+				System.Threading.Thread.Sleep(5000);
+				run.Input("tap 460 1230");
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 460 913"); // the first row: the wolf
+				run.WaitFor("purchase_dialogs_3d", 20); // the replace confirmation
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 150 960"); // its accept button
 				run.WaitFor("petGroup=wolf SUCCESS", 20);
-				run.WaitForAny("actorId=89 active pet wolf_1 owner=1", 10);
+				run.WaitForAny("actorId=89 deleteEvent (the pet out replaced)", 10);
+				run.WaitForAny("actorId=88 active pet wolf_1 owner=1", 10);
 				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Errors);
 			}
@@ -219,6 +255,54 @@ namespace Elrato.Tests.App
 				run.WaitFor("petGroup=drake SUCCESS, 100 XP for 10 platinum, now drake_2", 20);
 				run.WaitForAny("pets=wolf_1,drake_2", 10);
 				System.Threading.Thread.Sleep(2000);
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// In the pet hub the fishery's tap collects its fish (battlepet_fusion_resource_001, 20 XP each) into the hero's token currencies;
+		// the hatched drake's info panel lists them in its fusion view. Fed one fish, the drake has 20 XP; fed all it takes, 4 more
+		// fish make the 100 XP of drake_1's xpToNextLevel: the stand-in takes them and moves the drake to level 2 (drake_2), the top
+		// level of its quality, where the feed button is off (battlepet_fusion_fail_max_level) and a tap sends nothing.
+		[Fact]
+		public void FeedingTheHatchedDrakeTheFisherysFish_LevelsItUp_AndAtItsTopLevelNoFeedIsSent()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("pets=wolf_1,drake_0", 60);
+				run.WaitFor("GameState = rendering", 60);
+				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
+				{
+					run.Input("tap 550 1045"); // the pet hub's entrance
+					System.Threading.Thread.Sleep(5000);
+				}
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 301 667"); // the fishery
+				run.WaitFor("instanceId=fishery collected=battlepet_fusion_resource_001", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 447 915"); // the HUD's pet list button
+				run.WaitFor("battlepet_list_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 523"); // the egg
+				run.WaitFor("battlepet_pet_info_3d", 20);
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 227 757"); // the hatch button
+				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 360 807"); // the hatch result's done button
+				System.Threading.Thread.Sleep(4000);
+				run.Input("back"); // the list closes over the drake's info panel
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 419 1090"); // the fish row's feed button
+				run.WaitFor("petGroup=drake SUCCESS, fed 1 battlepet_fusion_resource_001 for 20 XP, now drake_1 xp=20", 20);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 577 1090"); // its feed-all button
+				run.WaitFor("petGroup=drake SUCCESS, fed 4 battlepet_fusion_resource_001 for 80 XP, now drake_2 xp=0", 20);
+				run.WaitForAny("pets=wolf_1,drake_2", 10);
+				System.Threading.Thread.Sleep(4000);
+				run.Input("tap 419 1090");
+				System.Threading.Thread.Sleep(5000);
+				Assert.Equal(2, run.Lines("fusionItemName=battlepet_fusion_resource_001").Count);
 				Assert.Empty(run.Errors);
 			}
 		}
