@@ -258,21 +258,6 @@ namespace Server.Game
 		/// <summary>The hero's health at creation (GameServer.cs's hero).</summary>
 		private const double HeroHealth = 100;
 
-		/// <summary>The class status as the player-state request sends it, with the console's level and promotions for the knight.</summary>
-		private void SendClassStatus()
-		{
-			var status = new RxSimulation_PlayerClassStatus { playerIndex = PlayerIndex, currentClass = GameMessages.ClassKnight,
-				unlockedClassFlags = 1u << (int)GameMessages.ClassKnight };
-			for (uint playerClass = 0; playerClass < 3; playerClass++)
-			{
-				status.classLevels.push(playerClass == GameMessages.ClassKnight ? (uint)Player.HeroLevel : 1);
-				status.characterTypes.push(0);
-				status.promotionLevels.push(playerClass == GameMessages.ClassKnight ? Player.Promotions : 0);
-				status.promotionMaxLevels.push(playerClass == GameMessages.ClassKnight ? MaxPromotion : 0);
-			}
-			Send(status, "playerIndex=" + PlayerIndex + " currentClass=knight level=" + Player.HeroLevel + " promotions=" + Player.Promotions);
-		}
-
 		private void SendWings(int milestone, int power, int appearance)
 		{
 			Player.WingMilestoneLevel = milestone;

@@ -126,32 +126,6 @@ namespace Server.Game
 			return w.ToArray();
 		}
 
-		/// <summary>RxSimulation_PlayerClassStatus: promotionMaxLevels u16[], promotionLevels u16[], wizardTitles,
-		/// knightTitles, activeTitles (string arrays), characterTypes u8[], archerTitles, currentClass u8, classLevels u8[],
-		/// playerIndex int8, unlockedClassFlags u8. Arrays are a uintv count then the elements.</summary>
-		public static byte[] WritePlayerClassStatus(int playerIndex, uint currentClass, uint[] classLevels, uint[] characterTypes,
-			uint unlockedClassFlags, uint[] promotionLevels, uint[] promotionMaxLevels)
-		{
-			var w = new WireWriter();
-			w.WriteUintv((uint)promotionMaxLevels.Length);
-			foreach (uint v in promotionMaxLevels) w.WriteUInt16(v);
-			w.WriteUintv((uint)promotionLevels.Length);
-			foreach (uint v in promotionLevels) w.WriteUInt16(v);
-			w.WriteUintv(0); // wizardTitles
-			w.WriteUintv(0); // knightTitles
-			w.WriteUintv((uint)classLevels.Length); // activeTitles: no title chosen in any class (the client's "label_no_title")
-			for (int i = 0; i < classLevels.Length; i++) w.WriteString("label_no_title");
-			w.WriteUintv((uint)characterTypes.Length);
-			foreach (uint v in characterTypes) w.WriteUInt8(v);
-			w.WriteUintv(0); // archerTitles
-			w.WriteUInt8(currentClass);
-			w.WriteUintv((uint)classLevels.Length);
-			foreach (uint v in classLevels) w.WriteUInt8(v);
-			w.WriteInt8(playerIndex);
-			w.WriteUInt8(unlockedClassFlags);
-			return w.ToArray();
-		}
-
 		/// <summary>RxInventory_InventoryUpdateMessage: playerIndex int8, inventoryType uintv, inventory uintv[].</summary>
 		public static byte[] WriteInventoryUpdate(int playerIndex, uint inventoryType, uint[] inventory)
 		{

@@ -193,9 +193,7 @@ namespace Server.Game
 					m_log(received + " playerIndex=" + playerIndex);
 					Send(GameMessages.PlayerState, GameMessages.WritePlayerState(playerIndex, 0, 0),
 						"playerIndex=" + playerIndex + " experience=0 additionalExperience=0");
-					Send(GameMessages.PlayerClassStatus, GameMessages.WritePlayerClassStatus(playerIndex, GameMessages.ClassKnight,
-						new uint[] { 1, 1, 1 }, new uint[] { 0, 0, 0 }, 1u << (int)GameMessages.ClassKnight, new uint[] { Player.Promotions, 0, 0 },
-						new uint[] { MaxPromotion, 0, 0 }), "playerIndex=" + playerIndex + " currentClass=knight classLevels=1,1,1 promotions=" + Player.Promotions + "/" + MaxPromotion);
+					SendClassStatus(playerIndex);
 					Send(GameMessages.InventoryUpdate, GameMessages.WriteInventoryUpdate(playerIndex, GameMessages.InventoryKnightEquipment,
 						new uint[GameMessages.EquipmentSlots]), "playerIndex=" + playerIndex + " inventoryType=knightEquipment inventory=61 empty slots");
 					return true;

@@ -45,6 +45,7 @@ namespace game.core
 			AddCommand("resetannounce", new Action<Array>(ResetAnnounceCommand), resetAnnounceUsage, resetAnnounceUsage);
 			AddCommand("resetwing", new Action<Array>(ResetWingCommand), resetwingUsage, resetwingUsage);
 			AddCommand("setwinglevel", new Action<Array>(SetWingLevelCommand), setWingLevelUsage, setWingLevelUsage);
+			AddCommand("class", new Action<Array>(ClassCommand), classDescription, classUsage);
 			AddCommand("quest", new Action<Array>(QuestCommand), questDescription, questUsage);
 			AddCommand("event", new Action<Array>(SpecialEventCommand), specialEventDescription, specialEventUsage);
 			AddCommand("mission", new Action<Array>(MissionCommand), missionDescription, missionUsage);

@@ -137,6 +137,10 @@ namespace game.core
 
 		private const string setWingLevelUsage = "setwinglevel <power level> <stat level> <apperance level>";
 
+		private const string classDescription = "Player class commands";
+
+		private const string classUsage = "class switch <kni|arc|wiz> -- switches your hero to the class";
+
 		private const string questDescription = "Quest debug commands";
 
 		private const string questUsage =
@@ -2062,6 +2066,22 @@ namespace game.core
 			msg.wingPowerLevel = (uint)@params[2];
 			msg.wingApperanceLevel = (uint)@params[3];
 			RxTransactionServer.instance.SendMessage(msg);
+		}
+
+		private void ClassCommand(Array @params)
+		{
+			// "class switch <class>": the class is named as its equipment inventory is (kni, arc, wiz or the whole word),
+			// and the local hero switches to it.
+			int inventoryType = (@params.length == 3 && @params[1] == "switch") ? StringToInventoryType(@params[2]) : RxInventoryType.kInventoryType_Invalid;
+			var hero = RxHeroLocal.FindPlayer();
+			if (hero == null || inventoryType == RxInventoryType.kInventoryType_Invalid || inventoryType == RxInventoryType.kInventoryType_General || inventoryType == RxInventoryType.kInventoryType_Vault)
+			{
+				Write(classUsage);
+				return;
+			}
+			uint playerClass = inventoryType == RxInventoryType.kInventoryType_Knight ? RxGlobalConsts.KNIGHT_CLASS
+				: inventoryType == RxInventoryType.kInventoryType_Archer ? RxGlobalConsts.ARCHER_CLASS : RxGlobalConsts.WIZARD_CLASS;
+			hero.SwitchToClass(playerClass);
 		}
 
 		
