@@ -24,7 +24,7 @@ namespace Elrato.Tests.App
 				run.Input("tap 478 225"); // the Player group opens
 				Thread.Sleep(2000);
 				AccountTests.TapUntil(run, "tap 440 491", "playerClass=classKnight"); // Knight
-				run.WaitForAny("currentClass=knight level=1 promotions=0");
+				Assert.Contains("currentClass=knight level=1 promotions=0", run.Lines("currentClass=")[^1]);
 				Assert.Empty(run.Errors);
 			}
 		}

@@ -71,9 +71,9 @@ namespace Elrato.Tests.App
 		}
 
 		// Short of the new match's price (a fresh player has no dragon resource), the find-match button offers the resource for
-		// gems (the purchase dialog) and asks the stand-in for nothing.
+		// gems (the purchase dialog) and asks the stand-in for nothing; the offer's confirm buys the resource lacking and the match.
 		[Fact]
-		public void FindingARaidMatchShortOfItsPrice_OffersTheResourceAndAsksNothing()
+		public void FindingARaidMatchShortOfItsPrice_OffersTheResource_ItsPurchaseBuysTheMatch()
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
@@ -92,6 +92,9 @@ namespace Elrato.Tests.App
 				run.WaitFor("purchase_dialogs_3d", 20);
 				System.Threading.Thread.Sleep(3000);
 				Assert.Empty(run.Lines("raid match new"));
+				run.Input("tap 360 815"); // the offer's confirm
+				run.WaitForAny("server: [game] <- 56412 message (0 bytes) paid 5 platinum for dragonResource 50; a new match", 20);
+				Assert.Single(run.Lines("raid match new, paid dragonResource 50: state=1"));
 				Assert.Empty(run.Errors);
 			}
 		}
