@@ -349,7 +349,7 @@ namespace Server.Game
 
 		private void StrikeBack(int monsterId)
 		{
-			if (Player.HeroHealth <= 0)
+			if (Player.HeroHealth <= 0 || Player.Immune)
 				return;
 			Player.HeroHealth = System.Math.Max(0, Player.HeroHealth - MonsterDamage);
 			AddLevelStat("damageReceived", MonsterDamage);
