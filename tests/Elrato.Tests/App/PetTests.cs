@@ -276,7 +276,7 @@ namespace Elrato.Tests.App
 					run.Input("tap 550 1045"); // the pet hub's entrance
 					System.Threading.Thread.Sleep(5000);
 				}
-				System.Threading.Thread.Sleep(3000);
+				System.Threading.Thread.Sleep(7000); // the fishery makes half a fish a second since the player came: five feed the level
 				run.Input("tap 301 667"); // the fishery
 				run.WaitFor("instanceId=fishery collected=battlepet_fusion_resource_001", 20);
 				System.Threading.Thread.Sleep(3000);
