@@ -83,6 +83,8 @@ namespace Server.Game
 			("deathmatch_timer", "pvp_deathmatch001", new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_TIMER }, { "quantity", "60" },
 				{ "descriptionTextId", "quest_deathmatch_timer_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "" }, { "entityTargets", "" },
 				{ "startDialogSequence", "deathmatch_timer_1" }, { "associatedMap", "pvp_deathmatch001" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
+			DailyAchievements.Quest("daily_kill_grunt", "b01m001", "Grunt"),
+			DailyAchievements.Quest("daily_visit_ruins", "b01m003", ""),
 		};
 
 		/// <summary>The missions: each one's slot, the quests it holds, its row of the "mission" table. unlock_shop is the
@@ -144,6 +146,8 @@ namespace Server.Game
 				{ "tutorial", "" }, { "uiIntroDialogSequence", "" }, { "uiCompleteDialogSequence", "" }, { "uiObjectives", "" }, { "uiBonusObjectives", "" }, { "uiTaskLabel", "" },
 				{ "gotoPanel", "" }, { "group", "main" }, { "subType", "" }, { "prereqMissions", "unlock_shop" }, { "followingMission", "" }, { "mapsUnlockedAtStart", "" },
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" } }),
+			DailyAchievements.Mission("daily_slayer", 12, new[] { "daily_kill_grunt" }, "30 gold"),
+			DailyAchievements.Mission("daily_explorer", 13, new[] { "visit_town", "daily_visit_ruins" }, "30 gold"),
 		};
 
 		/// <summary>The scheduled bounties (the bounty board's list, category event): each one's schedule row of the
@@ -425,19 +429,19 @@ namespace Server.Game
 		}
 
 		/// <summary>The completed missions, then each mission slot: its mission while not completed (available until accepted),
-		/// else empty. The arena event's mission has the last slot, sent only while the event runs: the client fills a slot
-		/// it was not sent with a mission id null, which matches an unset mission launch parameter such as forgeTutorialMission.</summary>
+		/// else empty. The events' missions hold their slots only while the arena event runs, else those slots are sent empty
+		/// (the daily achievements' slots come after them): the client fills a slot it was not sent with a mission id null, which
+		/// matches an unset mission launch parameter such as forgeTutorialMission.</summary>
 		private void SendMissions()
 		{
 			var completed = new RxMission_CompletedMissionsUpdate { pageIndex = 0, numPages = 1 };
 			foreach (string id in Player.CompletedMissions)
 				completed.completedMissions.push(id);
 			Send(completed, "completedMissions=" + string.Join(",", Player.CompletedMissions));
-			foreach (var mission in Quests.Missions.Where(m => m.Row["type"] != "arena" && m.Row["type"] != "deathmatch" && m.Row["subType"] != "tournament" || SpecialEvent == "arena_event")
-				.Where(m => m.Slot != 0 || m.Id == Player.MainMission))
+			foreach (var mission in Quests.Missions.Where(m => m.Slot != 0 || m.Id == Player.MainMission))
 			{
 				var slot = new RxMission_SlotStateUpdateMessage { slot = mission.Slot, scheduleId = Quests.Scheduled.Contains(mission.Id) || Quests.PlayCosts.ContainsKey(mission.Id) ? mission.Id : "", flags = RxMission_SlotStateUpdateMessage.FLAG_INITIAL_UPDATE };
-				if (!Player.CompletedMissions.Contains(mission.Id))
+				if (!Player.CompletedMissions.Contains(mission.Id) && (mission.Row["type"] != "arena" && mission.Row["type"] != "deathmatch" && mission.Row["subType"] != "tournament" || SpecialEvent == "arena_event"))
 				{
 					slot.missionId = mission.Id;
 					slot.state = Player.Accepted(mission.Id, mission.Slot) ? MissionState(mission.QuestIds) : RxMission_SlotStateUpdateMessage.STATE_AVAILABLE;
