@@ -94,7 +94,7 @@ namespace Server.Game
 		{
 			HeroEntered += session =>
 			{
-				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1, sameShapeFusionBonus = SameShapeFusionBonus, arenaMatchReadyTimer = ArenaMatchReadySeconds, arenaEnergyRegenMinutes = EnergyRegenMinutes, deathmatchMatchReadyTimer = ArenaMatchReadySeconds, autoplayFeatureEnabled = 1, guildContributionEnabled = 1, wingsFeatureEnabled = 1, enableLeaderboardRewards = 1, wingStatContributionLevelCost = WingStatLevelCost, guildRaidsEnabled = GuildRaids ? 1u : 0u },
+				session.Send(new RxGameData_ServerTuningVariables { battlePetsEnabled = 1, enableAchievements = 1, apprenticeXPToLevel = ApprenticeXPToLevel, serverStatusMessage = StatusMessageJson(), itemFusionEnabledMobile = 1, sameShapeFusionBonus = SameShapeFusionBonus, instantFusionJewelExpPerGem = InstantFusionJewelExpPerGem, arenaMatchReadyTimer = ArenaMatchReadySeconds, arenaEnergyRegenMinutes = EnergyRegenMinutes, deathmatchMatchReadyTimer = ArenaMatchReadySeconds, autoplayFeatureEnabled = 1, guildContributionEnabled = 1, wingsFeatureEnabled = 1, enableLeaderboardRewards = 1, wingStatContributionLevelCost = WingStatLevelCost, guildRaidsEnabled = GuildRaids ? 1u : 0u },
 					"battlePetsEnabled=1 enableAchievements=1 apprenticeXPToLevel=" + ApprenticeXPToLevel + " serverStatusMessage=" + StatusMessageJson() + " itemFusionEnabledMobile=1 sameShapeFusionBonus=" + SameShapeFusionBonus + " autoplayFeatureEnabled=1 wingsFeatureEnabled=1");
 				session.SendTokens();
 				session.SendPets();

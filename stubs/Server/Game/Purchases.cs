@@ -3,7 +3,13 @@
 // lacks, at its resource_costs.csv offer (Buildings.cs's PayMaterials), then runs the new match request, whose match (Pets.cs)
 // closes the offer; RxSimulation_PurchasePromotionRequest (the promotion panel's offer when the hero lacks the next promotion's
 // souls) buys the souls lacking of its promotioncosts.csv soulcost (special_promote_soul_fine) the same way, answered with
-// RxSimulation_PurchasePromotionResponse (failureFlags 1 when refused). A player short of gems is refused and nothing changes.
+// RxSimulation_PurchasePromotionResponse (failureFlags 1 when refused); RxCrafting_InstantFusionRequest (the enchanting table's
+// instant fuse) gives the base jewel the experience to the top of its socketproperties.csv levelupshard chain for a gem each
+// InstantFusionJewelExpPerGem of it (the server variable instantFusionJewelExpPerGem), answered as a fusion (Crafting.cs).
+// A player short of gems is refused and nothing changes.
+using System.Linq;
+using game.messages.crafting;
+using game.messages.inventory;
 using game.messages.petraiding;
 using game.messages.simulation;
 
@@ -11,6 +17,9 @@ namespace Server.Game
 {
 	internal sealed partial class GameSession
 	{
+		/// <summary>The jewel experience a gem buys at the instant fuse (the tuning variables' instantFusionJewelExpPerGem).</summary>
+		internal const int InstantFusionJewelExpPerGem = 20;
+
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterPurchases()
 		{
@@ -30,6 +39,28 @@ namespace Server.Game
 					session.SendBalances();
 				session.Send(new RxSimulation_PurchasePromotionResponse { failureFlags = result.StartsWith("refused") ? 1u : 0u }, result);
 				return "";
+			});
+
+			On<RxCrafting_InstantFusionRequest>((session, request) =>
+			{
+				uint id = request.baseItemGukeys.length > 0 ? request.baseItemGukeys[0] : 0u;
+				var row = session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription jewel) ? JewelRow(jewel.summaryInfo.originalName) : null;
+				int need = row == null ? 0 : -jewel.dynamicInfo.experience;
+				for (var level = row; level != null; level = level["levelupshard"] == "" ? null : JewelRow(level["levelupshard"]))
+					need += int.TryParse(level["experiencetolevel"], out int toLevel) ? toLevel : 0;
+				int price = (int)System.Math.Ceiling((double)need / InstantFusionJewelExpPerGem);
+				uint flags = row == null || need <= 0 ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
+					: session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] < price ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
+				var response = new RxCrafting_CraftRecipeResponse { failureFlags = flags, requestedOperation = request.operation, craftType = RxCrafting_CraftRecipeResponse.TYPE_FUSION_NORMAL };
+				if (flags == 0u)
+				{
+					session.Player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM] -= price;
+					jewel.dynamicInfo.experience += need;
+					response.craftTypeParam = need;
+					session.LevelUpFused(id, row, JewelRow, "levelupshard", null, 0, response);
+				}
+				session.Send(response, "failureFlags=" + flags + " experience=" + response.craftTypeParam + " paid " + (flags == 0u ? price : 0) + " platinum");
+				return "baseItem=" + id;
 			});
 		}
 	}

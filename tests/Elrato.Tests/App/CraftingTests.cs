@@ -182,6 +182,36 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The enchanting table's instant fuse: a ruby bought at the store becomes the fusion's base; with no input the instant
+		// fuse offers the experience to the ruby's top level (100, jewel_ruby_2) for a gem each 20 of it (the server variable
+		// instantFusionJewelExpPerGem), and its confirm buys it.
+		[Fact]
+		public void EnchantingEvent_InstantFuse_BuysTheJewelsTopLevel()
+		{
+			using (var run = ToTheForge("enchanting_event"))
+			{
+				run.Input("tap 183 900"); // Store
+				run.WaitForAny("combined_shop_3d.bjson");
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 188 567", "gold=900 platinum=50"); // the enchanting aisle's ruby
+				run.Input("back"); // the shop closes to the enchanting table
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 200 1124"); // Fuse
+				System.Threading.Thread.Sleep(3000); // the bag filtered to the jewels
+				run.Input("tap 92 408"); // the ruby: its tooltip
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 308 525"); // its button: the base
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 167 1227"); // Instant fuse (left of the back button): its confirmation
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 150 960"); // OK
+				run.WaitForAny("server: [game] <- 141 message", 20);
+				Assert.Single(run.Lines("failureFlags=0 experience=100 paid 5 platinum"));
+				Assert.Single(run.Lines("item=jewel_ruby_2 experience=0"));
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		/// <summary>From the welcome screen to the mode select of the forge (of the enchanting table: enchanting_event).</summary>
 		private static HostRun ToTheForge(string specialEvent = "forge_event")
 		{
