@@ -182,6 +182,29 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The forge's instant fuse: the plate armour as the fusion's base, alone, is offered the experience to its top level
+		// (100, plate_armor_2) for a gem each 20 of it (the server variable instantFusionItemExpPerGem); the confirm buys it.
+		[Fact]
+		public void Forge_InstantFuse_BuysTheItemsTopLevel()
+		{
+			using (var run = ToTheForge())
+			{
+				run.Input("tap 200 1124"); // Fuse
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 92 408"); // the plate armour: its tooltip
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 308 525"); // its button: the base
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 617 1057"); // Instant (right of the progress bar): its confirmation
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 150 960"); // OK
+				run.WaitForAny("server: [game] <- 9401 message", 20);
+				Assert.Single(run.Lines("failureFlags=0 experience=100 paid 5 platinum"));
+				Assert.Single(run.Lines("item=plate_armor_2 experience=0"));
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// The enchanting table's instant fuse: a ruby bought at the store becomes the fusion's base; with no input the instant
 		// fuse offers the experience to the ruby's top level (100, jewel_ruby_2) for a gem each 20 of it (the server variable
 		// instantFusionJewelExpPerGem), and its confirm buys it.
