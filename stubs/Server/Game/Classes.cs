@@ -62,6 +62,7 @@ namespace Server.Game
 				session.SendClassStatus();
 				session.Send(new RxPlayerStateMessage { playerIndex = PlayerIndex, experience = player.Experience }, "playerIndex=" + PlayerIndex + " experience=" + player.Experience);
 				session.SendHeroXp();
+				session.SendAbilities();
 				return "operation=" + request.operation + " playerClass=" + Player.ClassIds[request.playerClass];
 			});
 

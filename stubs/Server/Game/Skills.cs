@@ -50,8 +50,11 @@ namespace Server.Game
 	{
 		/// <summary>The action bar's first skill slot (0-3 are the consumable slots).</summary>
 		public const int FirstSkillSlot = 4;
-		/// <summary>The hero's class (skills.csv className): the stand-in's hero is a knight.</summary>
-		private const string SkillClass = "knight";
+		/// <summary>The hero's class (skills.csv className), as the class status names it (Classes.cs).</summary>
+		private string SkillClass
+		{
+			get { return new[] { "knight", "archer", "wizard" }[Player.PlayerClass]; }
+		}
 		private const string SkillPointItem = "special_skillPoint", ResetSkillPointsItem = "special_resetSkillPoints";
 
 		/// <summary>The skills of the hero's class.</summary>
@@ -75,7 +78,7 @@ namespace Server.Game
 				var row = request.skill >= 1 && request.skill <= rows.Count ? rows[(int)request.skill - 1] : null;
 				ClassSkills skills = session.HeroSkills;
 				int rank = row == null ? 0 : skills.Ranks.GetValueOrDefault(row["name"]);
-				string refused = row == null || row["className"] != SkillClass ? "not a skill of the class"
+				string refused = row == null || row["className"] != session.SkillClass ? "not a skill of the class"
 					: Number(row, "reqLevel") > session.Player.HeroLevel ? "above the hero's level"
 					: rank >= MaxRank(row) ? "at its top rank" : skills.Points < 1 ? "no skill point" : null;
 				if (refused == null)
