@@ -179,7 +179,7 @@ namespace game.ui3d.enchanting
 			}
 			if (m_inventoryPanel != null && m_inventoryPanel.GetInventoryPod() != null)
 			{
-				m_inventoryPanel.GetInventoryPod().HighlightSlots(true, RxInventoryFilterType.kTYPE_ENCHANTING_RETROFIT, null);
+				m_inventoryPanel.GetInventoryPod().HighlightSlots(true, RxEquipmentSlot.HIGHLIGHT_CONDITION_NOT_MARKED_FOR_CRAFT, null);
 			}
 		}
 
