@@ -61,15 +61,18 @@ namespace Server.Game
 				return "recipeId=" + request.recipeId + " operation=" + request.operation + " input1=" + materialId;
 			});
 
-			// An item's evolution (enhancementproperties.csv, the row of the base item): the materials the client found short
+			// An item's evolution (enhancementproperties.csv, the row of the base item; a jewel's, baseType 1, socketproperties.csv
+			// and _special_enchanting): the materials the client found short
 			// (ingredientToBuy, comma separated) are bought at their _special_itemfusion price (evolveingredientprice<n>) each
 			// for what the bag lacks of evolveingredientquantity<n>; the evolution takes the materials and the evolutioncost
 			// offer's price and turns the base item into evolveditem.
 			On<RxCrafting_PurchaseEvoMaterialRequest>((session, request) =>
 			{
-				var row = Tables.Rows("enhancementproperties.csv").FirstOrDefault(r => r["item"] == request.baseItemName);
+				bool jewel = request.baseType == 1u;
+				var row = jewel ? JewelRow(request.baseItemName) : Tables.Rows("enhancementproperties.csv").FirstOrDefault(r => r["item"] == request.baseItemName);
 				var buys = row == null ? null : request.ingredientToBuy.Split(',').Select(name => Enumerable.Range(1, 4).FirstOrDefault(n => row["evolveingredient" + n] == name))
-					.Select(n => n == 0 ? default : (Item: row["evolveingredient" + n], Count: int.Parse(row["evolveingredientquantity" + n]) - session.Count(row["evolveingredient" + n]), Price: EvolutionPrice(row["evolveingredientprice" + n]))).ToList();
+					.Select(n => n == 0 ? default : (Item: row["evolveingredient" + n], Count: int.Parse(row["evolveingredientquantity" + n]) - session.Count(row["evolveingredient" + n]),
+						Price: jewel ? Store.Offers.FirstOrDefault(o => o.Aisle == "_special_enchanting" && o.Items[0].Item == row["evolveingredientprice" + n]) : EvolutionPrice(row["evolveingredientprice" + n]))).ToList();
 				uint flags = buys == null || buys.Any(b => b.Item == null || b.Price == null || b.Count <= 0) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
 					: buys.GroupBy(b => b.Price.Currency).Any(g => session.Player.Balances[g.Key] < g.Sum(b => b.Count * b.Price.Price)) ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
 				if (flags == 0u)

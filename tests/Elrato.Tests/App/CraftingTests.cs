@@ -236,9 +236,9 @@ namespace Elrato.Tests.App
 		}
 
 		// The enchanting table's Retrofit adds a socket to the sword (free: no _special_enchanting retrofit offer names a normal
-		// item), its second a circle. Then its Evolve: a sapphire (socketproperties.csv: it evolves into jewel_sapphire_2 with a
-		// ruby) and a ruby bought, the bag filtered to the jewels; the sapphire is the base, and Evolve takes the ruby and the
-		// evolution's price (the _special_enchanting offer special_evolution_good, 100 gold).
+		// item), its second a circle. Then its Evolve: a sapphire bought (socketproperties.csv: it evolves into jewel_sapphire_2
+		// with a ruby), the bag filtered to the jewels; the sapphire is the base, Fill buys the ruby (the _special_enchanting
+		// offer evolve_jewel_ruby, 5 gems), and Evolve takes it and the evolution's price (special_evolution_good, 100 gold).
 		[Fact]
 		public void EnchantingEvent_RetrofitsAnItemAndEvolvesAJewel()
 		{
@@ -261,20 +261,23 @@ namespace Elrato.Tests.App
 				run.WaitForAny("combined_shop_3d.bjson");
 				System.Threading.Thread.Sleep(3000);
 				AccountTests.TapUntil(run, "tap 532 567", "gold=800 platinum=50"); // the enchanting aisle's sapphire
-				AccountTests.TapUntil(run, "tap 188 567", "gold=700 platinum=50"); // and a ruby
 				run.Input("back"); // the shop closes to the enchanting table
 				System.Threading.Thread.Sleep(3000);
 				run.Input("tap 200 1230"); // Evolve
 				System.Threading.Thread.Sleep(3000); // the bag filtered to the jewels
-				run.Input("tap 259 408"); // the sapphire, after the ruby (the jewels sorted by the experience they grant): its tooltip
+				run.Input("tap 92 408"); // the sapphire: its tooltip
 				System.Threading.Thread.Sleep(2000);
-				run.Input("tap 191 293"); // its button (the tooltip above the cell): the base
+				run.Input("tap 308 525"); // its button: the base
+				System.Threading.Thread.Sleep(2000);
+				run.Input("tap 533 1123"); // Fill: the missing ruby
+				run.WaitForAny("server: [game] <- 7516 message", 20);
+				Assert.Single(run.Lines("gold=800 platinum=45"));
 				System.Threading.Thread.Sleep(2000);
 				run.Input("tap 533 1123"); // Evolve
 				run.WaitForAny("server: [game] <- 27858 message (66 bytes) baseItem=1002 socket=0", 20); // logged after its answer
 				Assert.Single(run.Lines("-> 30449 message (149 bytes) failureFlags=0 item=jewel_sapphire_2"));
 				Assert.Single(run.Lines("inventoryType=general inventory=1000,1001,1004 (30 slots)"));
-				Assert.Single(run.Lines("gold=600 platinum=50"));
+				Assert.Single(run.Lines("gold=700 platinum=45"));
 				System.Threading.Thread.Sleep(4000); // the collect view
 				Assert.Empty(run.Errors);
 			}
