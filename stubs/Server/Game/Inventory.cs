@@ -3,7 +3,7 @@
 // armour in the bag the first time (then the vault and the equipment inventories as the player left them); an
 // RxInventory_SwapInventoryItemsByIndexMessage (the client's equip, unequip and bag moves) swaps the two slots in the
 // player's state and is answered with the RxInventory_InventoryUpdateMessage of each inventory it touched. An
-// RxInventory_ItemRequest sells the item (its sell price, from item.csv, goes to the balance) or uses one of it.
+// RxInventory_ItemRequest sells the item (its sell price, from item.csv, goes to the balance), trashes it (taken for nothing) or uses one of it.
 // A lockbox (an item.csv row with a lockboxId) carries its contents (Lockboxes) in its description; an
 // RxInventory_OpenLockboxRequest takes the lockbox (or, to open one again, the price of the _special_lockbox offer of its
 // open-again item) and gives one of its items, answered with RxInventory_OpenLockboxResponse. The server's loot tables
@@ -105,11 +105,13 @@ namespace Server.Game
 				string action = RxInventory_ItemAction.toString((int)request.action);
 				if (request.action == RxInventory_ItemAction.ACTION_UPDATE)
 					session.Send(new RxInventory_ItemDescriptionUpdateMessage { desc = description }, "gukey=" + request.id + " item=" + description.summaryInfo.fullName);
-				else if (request.action == RxInventory_ItemAction.ACTION_SELL)
+				else if (request.action == RxInventory_ItemAction.ACTION_SELL || request.action == RxInventory_ItemAction.ACTION_TRASH)
 				{
 					uint quantity = System.Math.Min(request.quantity, description.dynamicInfo.quantity);
 					for (uint i = 0; i < quantity; i++)
 						session.Take(request.id);
+					if (request.action == RxInventory_ItemAction.ACTION_TRASH)
+						return "action=ACTION_TRASH id=" + request.id + " quantity=" + quantity;
 					session.Player.Balances[description.sellCurrency == 1 ? RxSimulation_CurrencyUpdateMessage.CURRENCY_PLATINUM : RxSimulation_CurrencyUpdateMessage.CURRENCY_GOLD] += description.sell * (int)quantity;
 					session.SendBalances();
 				}
