@@ -495,7 +495,7 @@ namespace Elrato.Tests.App
 		}
 
 		/// <summary>From the town, the pet hub's entrance tapped until the hero travels into the hub.</summary>
-		private static void EnterThePetHub(HostRun run)
+		internal static void EnterThePetHub(HostRun run)
 		{
 			for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
 			{

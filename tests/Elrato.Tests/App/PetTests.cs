@@ -14,23 +14,8 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.Input("tap 420 980");
-				run.WaitFor("pets=wolf_1,drake_0", 60);
-				run.WaitFor("GameState = rendering", 60);
-				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
-				{
-					run.Input("tap 550 1045"); // the pet hub's entrance
-					System.Threading.Thread.Sleep(5000);
-				}
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 447 915"); // the HUD's pet list button
-				run.WaitFor("battlepet_list_3d", 20);
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 360 523"); // the egg
-				run.WaitFor("battlepet_pet_info_3d", 20);
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 227 757"); // the hatch button
-				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
+				ToThePetHub(run);
+				HatchTheDrake(run);
 				System.Threading.Thread.Sleep(4000);
 				run.Input("tap 360 807"); // the hatch result's done button
 				System.Threading.Thread.Sleep(4000);
@@ -229,23 +214,8 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.Input("tap 420 980");
-				run.WaitFor("pets=wolf_1,drake_0", 60);
-				run.WaitFor("GameState = rendering", 60);
-				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
-				{
-					run.Input("tap 550 1045"); // the pet hub's entrance
-					System.Threading.Thread.Sleep(5000);
-				}
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 447 915"); // the HUD's pet list button
-				run.WaitFor("battlepet_list_3d", 20);
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 360 523"); // the egg
-				run.WaitFor("battlepet_pet_info_3d", 20);
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 227 757"); // the hatch button
-				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
+				ToThePetHub(run);
+				HatchTheDrake(run);
 				run.WaitForAny("pets=wolf_1,drake_1", 10); // sent with the answer, before the server logs the request
 				System.Threading.Thread.Sleep(4000);
 				run.Input("tap 360 807"); // the hatch result's done button
@@ -271,26 +241,12 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.Input("tap 420 980");
-				run.WaitFor("pets=wolf_1,drake_0", 60);
-				run.WaitFor("GameState = rendering", 60);
-				for (int i = 0; i < 12 && run.Lines("playSeq travel_pet_hub").Count == 0; i++)
-				{
-					run.Input("tap 550 1045"); // the pet hub's entrance
-					System.Threading.Thread.Sleep(5000);
-				}
-				System.Threading.Thread.Sleep(7000); // the fishery makes half a fish a second since the player came: five feed the level
+				ToThePetHub(run);
+				System.Threading.Thread.Sleep(4000); // the fishery makes half a fish a second since the player came: five feed the level
 				run.Input("tap 301 667"); // the fishery
 				run.WaitFor("instanceId=fishery collected=battlepet_fusion_resource_001", 20);
 				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 447 915"); // the HUD's pet list button
-				run.WaitFor("battlepet_list_3d", 20);
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 360 523"); // the egg
-				run.WaitFor("battlepet_pet_info_3d", 20);
-				System.Threading.Thread.Sleep(3000);
-				run.Input("tap 227 757"); // the hatch button
-				run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
+				HatchTheDrake(run);
 				System.Threading.Thread.Sleep(4000);
 				run.Input("tap 360 807"); // the hatch result's done button
 				System.Threading.Thread.Sleep(4000);
@@ -308,6 +264,28 @@ namespace Elrato.Tests.App
 				Assert.Equal(2, run.Lines("fusionItemName=battlepet_fusion_resource_001").Count);
 				Assert.Empty(run.Errors);
 			}
+		}
+
+		/// <summary>From the welcome screen, Play into the town and through the pet hub's entrance.</summary>
+		private static void ToThePetHub(HostRun run)
+		{
+			run.Input("tap 420 980");
+			run.WaitFor("pets=wolf_1,drake_0", 60);
+			run.WaitFor("GameState = rendering", 60);
+			BuildingTests.EnterThePetHub(run);
+		}
+
+		/// <summary>In the pet hub, the egg hatched from the HUD's pet list: the drake, at its hatch result.</summary>
+		private static void HatchTheDrake(HostRun run)
+		{
+			run.Input("tap 447 915"); // the HUD's pet list button
+			run.WaitFor("battlepet_list_3d", 20);
+			System.Threading.Thread.Sleep(3000);
+			run.Input("tap 360 523"); // the egg
+			run.WaitFor("battlepet_pet_info_3d", 20);
+			System.Threading.Thread.Sleep(3000);
+			run.Input("tap 227 757"); // the hatch button
+			run.WaitFor("petGroup=drake SUCCESS, now drake_1", 20);
 		}
 	}
 }
