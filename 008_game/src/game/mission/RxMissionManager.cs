@@ -1220,10 +1220,10 @@ namespace game.mission
 			}
 
 			// Active refer-friend missions are added after the completed ones; an active mission
-			// is not in the completed set, so no id appears twice.
+			// is not in the completed set, so no id appears twice. Empty slots are skipped before the CSV lookup.
 			foreach (RxMission_SlotStateUpdateMessage mission in m_activeMissions)
 			{
-				if (IsReferFriendType(mission.missionId))
+				if (mission.missionId != string.Empty && IsReferFriendType(mission.missionId))
 				{
 					missions.push(mission.missionId);
 				}
