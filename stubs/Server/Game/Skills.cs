@@ -3,9 +3,10 @@
 // its unspent skill points and its action bar (RxAbilities_StateMessage.NUM_ABILITY_SLOTS entries: the consumable slots 0-3
 // hold items, the skill slots from 4 skills; a fresh class has its skills in the skill slots). The hero's abilities
 // (RxAbilities_StateMessage) are sent on entering a map: the ranks (skills.csv's rows by id, from 1; a skill above the
-// hero's level is locked), the points, and the action bar where the hero fights (a map with monsters: a skill slot holds the
-// ability of the skill's rank, abilities.csv `name*NN`); in the town the bar is sent empty, so the HUD parts laid out above
-// it keep their places. RxAbilities_BuyNextSkillRankRequest buys the next rank of a skill of the class for a point (the
+// hero's level is locked), the points, and the action bar: its consumable slots on every map (the client fills an empty one
+// with a consumable of the bag itself, autoFillItemsToActionBar), its skill slots where the hero fights (a map with monsters:
+// a skill slot holds the ability of the skill's rank, abilities.csv `name*NN`); in the town they are sent empty, so the HUD
+// parts laid out above the bar keep their places. RxAbilities_BuyNextSkillRankRequest buys the next rank of a skill of the class for a point (the
 // cost the client shows, RxAbilities.GetNextRankUpgradeCost) up to its max (levelcap, as the client's GetMaxSkillRank);
 // RxAbilities_ActionBarAssignmentRequest puts a skill of the class or a consumable item (item.csv kind consumable or
 // multiclick, as the client's CanAssignActionForType) in a slot; the store's special_skillPoint items add points and
@@ -125,7 +126,7 @@ namespace Server.Game
 		}
 
 		/// <summary>The hero's abilities: the ranks bought of each skill of skills.csv (those of another class 0, those above the hero's
-		/// level locked), the unspent points and, where the hero fights, the action bar (a skill slot the ability of the skill's rank).</summary>
+		/// level locked), the unspent points and the action bar (its skill slots where the hero fights: a skill slot the ability of the skill's rank).</summary>
 		private void SendAbilities()
 		{
 			ClassSkills skills = HeroSkills;
@@ -141,7 +142,7 @@ namespace Server.Game
 			var bar = new List<string>();
 			for (int slot = 0; slot < skills.ActionBar.Length; slot++)
 			{
-				string action = Player.Monsters.Count > 0 ? skills.ActionBar[slot] : null;
+				string action = Player.Monsters.Count > 0 || slot < FirstSkillSlot ? skills.ActionBar[slot] : null;
 				bool skill = action != null && slot >= FirstSkillSlot;
 				int rank = skill ? skills.Ranks.GetValueOrDefault(action) : 0;
 				if (skill)

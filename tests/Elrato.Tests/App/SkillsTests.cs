@@ -101,5 +101,31 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// A potion bought goes on the action bar by itself (package_info.xml's autoFillItemsToActionBar: the bar's first
+		// consumable slot, skillBarSlot1, right of the skill slot); in the dungeon a tap on the slot uses it.
+		[Fact]
+		public void APotionBought_GoesOnTheActionBar_AndIsUsedFromItsSlotInTheDungeon()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("GameState = rendering", 60);
+				run.WaitFor("firstLoad=true");
+				AccountTests.TapUntil(run, "tap 270 350", "panelId=shop_bestsellers");
+				System.Threading.Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 188 567", "offerId=bestsellers_potion_1 response=RESPONSE_SUCCESS");
+				run.WaitForAny("<- 48643 message (9 bytes) barIndex=0 type=2 actionName=potion", 10);
+				run.WaitForAny("playerIndex=0 actionBar=potion points=0", 10);
+				run.Input("tap 650 45"); // the shop's close button
+				System.Threading.Thread.Sleep(3000);
+				run.ToTheDungeon();
+				run.WaitForAny("actionBar=potion,knightSlam*01", 30);
+				System.Threading.Thread.Sleep(6000); // the slots lay out
+				AccountTests.TapUntil(run, "tap 660 1230", "action=ACTION_USE id=1002");
+				run.WaitForAny("itemId=1002 item=potion response=success", 10);
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
