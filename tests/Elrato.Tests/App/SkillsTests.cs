@@ -101,5 +101,26 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// The skill runes event's announcement (server --special-event runes_event) sends the hero to the skill detail view
+		// (RxSkillsDetailDialog on web/skillspanel_rune_3d.json) of the knight's skill: its slot's icon loads, the runes tab
+		// switches the view, and the close button brings the skills panel back.
+		[Fact]
+		public void SkillDetail_OpenedByTheRunesEvent_ClosesToTheSkillsPanel()
+		{
+			using (var run = HostRun.ToWelcomeScreen(specialEvent: "runes_event"))
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("id=runes_event isHudToaster=False count=1", 120);
+				System.Threading.Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 360 550", "skillspanel_rune_3d.bjson"); // the announcement's accept button
+				run.WaitForAny("icon_knight_slam", 20); // the skill slot's icon
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 357"); // the runes tab
+				System.Threading.Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 668 82", "panelId=skills elementId= vendorId=hud_skills"); // the view's close
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }

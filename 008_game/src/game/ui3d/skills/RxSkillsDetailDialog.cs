@@ -150,10 +150,12 @@ namespace game.ui3d.skills
 			{
 				m_infoView = element as RxSkillsDetailInfoView;
 				m_infoView.SetAssignSkillPointsCallback( OnAssignSkillPoints );
+				m_infoView.SetSkillId( m_skillId );
 			}
 			else if (name == "runesView")
 			{
 				m_runesView = element as RxSkillsDetailRunesView;
+				m_runesView.SetSkillId( m_skillId );
 			}
 			else if (name == "closeButton")
 			{

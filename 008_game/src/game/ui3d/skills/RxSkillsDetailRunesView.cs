@@ -336,6 +336,7 @@ namespace game.ui3d.skills
 				
 				skillRunesData = new Vector<RxSkillRuneRendererData>();
 				
+				if (storeOffers != null)
 				foreach (RxStore_OfferInfo storeOffer_loopVar in storeOffers)
 				{
 					storeOffer = storeOffer_loopVar;
