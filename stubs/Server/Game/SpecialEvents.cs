@@ -3,7 +3,8 @@
 // (enchanting) event, running from an hour ago for a day; its announcement (announcement_id the event's, the showpaneltimes.csv
 // row the client's timed dialogs show in the town) sends the player to the forge (announcedialog_id inventory, context forge;
 // the enchanting table: context enchanting; the promotion event, --special-event promotion_event, to the class
-// promotion panel: announcedialog_id classPromo; champions_event to the event champions panel, event_champions; currency_event, no
+// promotion panel: announcedialog_id classPromo; champions_event to the event champions panel, event_champions; runes_event to the
+// skill detail view of the knight's skill, skillsDetail, context the JSON it reads `{"skillName":"knightSlam"}`; currency_event, no
 // announcement row, names its eventCurrency special_event_currency, an item of item.csv). When the hero enters a map the player's panel
 // times (RxPersist_ShowPanelTimes: when each timed dialog was last shown, kept from RxPersist_PanelShown) and the schedule
 // (RxSpecialEvents_EventScheduleUpdate) are sent; while the event runs, each kill is scored for it
@@ -184,8 +185,8 @@ namespace Server.Game
 					session.SendGuildBoards();
 				}
 				string context = SpecialEvent == "forge_event" ? "forge" : SpecialEvent == "enchanting_event" ? "enchanting" : SpecialEvent == "promotion_event" ? "promotion"
-					: SpecialEvent == "champions_event" ? "champions" : SpecialEvent == "currency_event" ? "currency" : null;
-				string dialog = context == "promotion" ? "classPromo" : context == "champions" ? "event_champions" : "inventory";
+					: SpecialEvent == "champions_event" ? "champions" : SpecialEvent == "currency_event" ? "currency" : SpecialEvent == "runes_event" ? "runes" : null;
+				string dialog = context == "promotion" ? "classPromo" : context == "champions" ? "event_champions" : context == "runes" ? "skillsDetail" : "inventory";
 				if (context == null)
 					return;
 				double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
@@ -195,7 +196,7 @@ namespace Server.Game
 					eventId = SpecialEvent, startDate = now - 3600000, endDate = now + 86400000, announcement_id = SpecialEvent,
 					announceheader_id = "special_event_" + context + "_title", announcedetail_id = "special_event_" + context + "_description", announceimage = "",
 					announceaccept_id = "special_event_" + context + "_accept", announceclose_id = "special_event_close",
-					announcedialog_id = dialog, announcedialog_context = dialog == "inventory" ? context : "", eventTags = "", notificationGroup = "",
+					announcedialog_id = dialog, announcedialog_context = dialog == "inventory" ? context : dialog == "skillsDetail" ? "{\"skillName\":\"knightSlam\"}" : "", eventTags = "", notificationGroup = "",
 					feature_dialog_bonusid = "", statusMessageId = "", gate_mission = "", eventCurrency = context == "currency" ? "special_event_currency" : "", faqtitle = "", faqdescription = "",
 					toasterIcon = "", toasterType = ""
 				});
