@@ -33,7 +33,7 @@ namespace Server.Game
 				var recipes = Tables.Rows("craftingrecipes.csv");
 				var recipe = request.recipeId >= 1 && request.recipeId <= recipes.Count ? recipes[(int)request.recipeId - 1] : null;
 				uint flags = recipe == null ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE : session.Player.ForgeEscrow.Item != 0u ? RxCrafting_CraftRecipeResponse.FLAG_NO_AVAILABLE_ESCROW_SLOT : 0u;
-				Store.Offer cost = recipe == null ? null : Store.Offers.FirstOrDefault(o => o.Aisle == "_special_forge" && o.Items[0].Item == recipe["inputOfferName"]);
+				Store.Offer cost = recipe == null ? null : Store.PriceOf("_special_forge", recipe["inputOfferName"]);
 				uint materialId = request.inputItemGukeys1.length > 0 ? request.inputItemGukeys1[0] : 0u;
 				RxInventory_ItemDescription material;
 				if (recipe != null && recipe["inputItem1"] != string.Empty
@@ -69,10 +69,10 @@ namespace Server.Game
 			On<RxCrafting_PurchaseEvoMaterialRequest>((session, request) =>
 			{
 				bool jewel = request.baseType == 1u;
-				var row = jewel ? JewelRow(request.baseItemName) : Tables.Rows("enhancementproperties.csv").FirstOrDefault(r => r["item"] == request.baseItemName);
+				var row = jewel ? JewelRow(request.baseItemName) : EnhancementRow(request.baseItemName);
 				var buys = row == null ? null : request.ingredientToBuy.Split(',').Select(name => Enumerable.Range(1, 4).FirstOrDefault(n => row["evolveingredient" + n] == name))
 					.Select(n => n == 0 ? default : (Item: row["evolveingredient" + n], Count: int.Parse(row["evolveingredientquantity" + n]) - session.Count(row["evolveingredient" + n]),
-						Price: jewel ? Store.Offers.FirstOrDefault(o => o.Aisle == "_special_enchanting" && o.Items[0].Item == row["evolveingredientprice" + n]) : EvolutionPrice(row["evolveingredientprice" + n]))).ToList();
+						Price: Store.PriceOf(jewel ? "_special_enchanting" : "_special_itemfusion", row["evolveingredientprice" + n]))).ToList();
 				uint flags = buys == null || buys.Any(b => b.Item == null || b.Price == null || b.Count <= 0) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
 					: buys.GroupBy(b => b.Price.Currency).Any(g => session.Player.Balances[g.Key] < g.Sum(b => b.Count * b.Price.Price)) ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
 				if (flags == 0u)
@@ -91,10 +91,10 @@ namespace Server.Game
 			On<RxCrafting_ItemEvolutionRequest>((session, request) =>
 			{
 				uint id = request.baseItemGukeys.length > 0 ? request.baseItemGukeys[0] : 0u;
-				var row = session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription item) ? Tables.Rows("enhancementproperties.csv").FirstOrDefault(r => r["item"] == item.summaryInfo.originalName) : null;
+				var row = session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription item) ? EnhancementRow(item.summaryInfo.originalName) : null;
 				var materials = row == null ? null : Enumerable.Range(1, 4).Where(n => row["evolveingredient" + n] != string.Empty)
 					.Select(n => (Item: row["evolveingredient" + n], Count: int.Parse(row["evolveingredientquantity" + n]))).ToList();
-				Store.Offer cost = row == null ? null : EvolutionPrice(row["evolutioncost"]);
+				Store.Offer cost = row == null ? null : Store.PriceOf("_special_itemfusion", row["evolutioncost"]);
 				uint flags = row == null || row["evolveditem"] == string.Empty ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
 					: materials.Any(m => session.Count(m.Item) < m.Count) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
 					: cost != null && session.Player.Balances[cost.Currency] < cost.Price ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
@@ -126,7 +126,7 @@ namespace Server.Game
 				uint id = request.baseItemGukeys.length > 0 ? request.baseItemGukeys[0] : 0u;
 				var row = session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription item) ? EnhancementRow(item.summaryInfo.originalName) : null;
 				var inputs = request.inputItemGukeys.Where(i => i != id && session.Player.Items.ContainsKey(i)).Distinct().ToList();
-				Store.Offer cost = row == null ? null : EvolutionPrice(row["fusioncost"]);
+				Store.Offer cost = row == null ? null : Store.PriceOf("_special_itemfusion", row["fusioncost"]);
 				uint flags = row == null || row["levelupitem"] == string.Empty ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
 					: inputs.Count == 0 || inputs.Count != request.inputItemGukeys.length ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
 					: cost != null && session.Player.Balances[cost.Currency] < cost.Price * inputs.Count ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
@@ -157,7 +157,7 @@ namespace Server.Game
 				uint id = request.baseItemGukeys.length > 0 ? request.baseItemGukeys[0] : 0u;
 				var row = session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription jewel) ? JewelRow(jewel.summaryInfo.originalName) : null;
 				var inputs = request.inputItemGukeys.Where(i => i != id && session.Player.Items.ContainsKey(i)).Distinct().ToList();
-				Store.Offer cost = row == null ? null : Store.Offers.FirstOrDefault(o => o.Aisle == "_special_enchanting" && o.Items[0].Item == row["fusioncost"]);
+				Store.Offer cost = row == null ? null : Store.PriceOf("_special_enchanting", row["fusioncost"]);
 				uint flags = row == null || row["levelupshard"] == string.Empty ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
 					: inputs.Count == 0 || inputs.Count != request.inputItemGukeys.length || inputs.Any(i => JewelRow(session.Player.Items[i].summaryInfo.originalName) == null) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
 					: cost != null && session.Player.Balances[cost.Currency] < cost.Price * inputs.Count ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
@@ -187,8 +187,8 @@ namespace Server.Game
 				session.Player.Items.TryGetValue(id, out RxInventory_ItemDescription item);
 				var inputs = new[] { request.inputItemGukeys1, request.inputItemGukeys2, request.inputItemGukeys3, request.inputItemGukeys4 };
 				var jewels = Enumerable.Range(0, 4).Where(n => inputs[n].length > 0).Select(n => (Socket: n, Id: inputs[n][0],
-					Row: session.Player.Items.TryGetValue(inputs[n][0], out var jewel) ? Tables.Rows("socketproperties.csv").FirstOrDefault(r => r["item"] == jewel.summaryInfo.originalName) : null)).ToList();
-				var prices = jewels.Select(j => Store.Offers.FirstOrDefault(o => o.Aisle == "_special_enchanting" && o.Items[0].Item == "special_socket_jewel_" + Tables.Rows("item.csv").First(r => r["name"] == j.Row?["item"])["quality"])).ToList();
+					Row: session.Player.Items.TryGetValue(inputs[n][0], out var jewel) ? JewelRow(jewel.summaryInfo.originalName) : null)).ToList();
+				var prices = jewels.Select(j => Store.PriceOf("_special_enchanting", "special_socket_jewel_" + Tables.Rows("item.csv").First(r => r["name"] == j.Row?["item"])["quality"])).ToList();
 				uint flags = item == null || jewels.Count == 0 ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
 					: jewels.Any(j => j.Row == null || j.Socket >= item.dynamicInfo.socketShapes.length || item.dynamicInfo.socketShapes[j.Socket] != j.Row["shape"]) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
 					: prices.Where(p => p != null).GroupBy(p => p.Currency).Any(g => session.Player.Balances[g.Key] < g.Sum(p => p.Price)) ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
@@ -313,12 +313,6 @@ namespace Server.Game
 		private static System.Collections.Generic.Dictionary<string, string> EnhancementRow(string item)
 		{
 			return Tables.Rows("enhancementproperties.csv").FirstOrDefault(r => r["item"] == item);
-		}
-
-		/// <summary>The _special_itemfusion offer that prices an evolution or one of its materials (its item named by the row).</summary>
-		private static Store.Offer EvolutionPrice(string item)
-		{
-			return Store.Offers.FirstOrDefault(o => o.Aisle == "_special_itemfusion" && o.Items[0].Item == item);
 		}
 
 		/// <summary>How many of the item the player's bag holds.</summary>

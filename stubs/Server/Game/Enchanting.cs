@@ -30,7 +30,7 @@ namespace Server.Game
 				var materials = row == null ? null : Enumerable.Range(1, 4).Where(n => row["evolveingredient" + n] != string.Empty)
 					.Select(n => (Item: row["evolveingredient" + n], Count: int.Parse(row["evolveingredientquantity" + n]))).ToList();
 				string quality = row == null ? null : Tables.Rows("item.csv").FirstOrDefault(r => r["name"] == jewel)?["quality"];
-				Store.Offer cost = Store.Offers.FirstOrDefault(o => o.Aisle == "_special_enchanting" && o.Items[0].Item == "special_evolution_" + quality);
+				Store.Offer cost = Store.PriceOf("_special_enchanting", "special_evolution_" + quality);
 				uint flags = row == null || row["evolvedshard"] == string.Empty || cost == null ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
 					: materials.Any(m => session.Count(m.Item) - (raw && m.Item == jewel ? 1 : 0) < m.Count) ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_INPUT_ITEM_1
 					: session.Player.Balances[cost.Currency] < cost.Price ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
@@ -75,7 +75,7 @@ namespace Server.Game
 				var row = item == null ? null : Tables.Rows("item.csv").FirstOrDefault(r => r["name"] == item.summaryInfo.originalName);
 				bool add = request.operation == 0u;
 				string offer = "special_retrofit_" + (add ? "add_" : "change_") + row?["quality"] + (row != null ? "_item_set" : "");
-				Store.Offer cost = Store.Offers.FirstOrDefault(o => o.Aisle == "_special_enchanting" && o.Items[0].Item == offer);
+				Store.Offer cost = Store.PriceOf("_special_enchanting", offer);
 				uint flags = item == null || request.operation > 1u || add == item.dynamicInfo.numberOfSockets >= 4u ? RxCrafting_CraftRecipeResponse.FLAG_INVALID_RECIPE
 					: cost != null && session.Player.Balances[cost.Currency] < cost.Price ? RxCrafting_CraftRecipeResponse.FLAG_INSUFFICIENT_CURRENCY : 0u;
 				var response = new RxCrafting_CraftRecipeResponse { failureFlags = flags, requestedOperation = request.operation, craftType = RxCrafting_CraftRecipeResponse.TYPE_RESOCKET };

@@ -132,7 +132,7 @@ namespace Server.Game
 				else
 					session.Player.OpenedLockboxes.TryGetValue(request.id, out item);
 				var lockbox = item == null ? default : Lockboxes.Of(item);
-				Store.Offer again = lockbox.Id == null ? null : Store.Offers.FirstOrDefault(o => o.Aisle == "_special_lockbox" && o.Items[0].Item == lockbox.OpenAgainCost);
+				Store.Offer again = lockbox.Id == null ? null : Store.PriceOf("_special_lockbox", lockbox.OpenAgainCost);
 				var response = new RxInventory_OpenLockboxResponse { reopen = request.reopen };
 				bool freesSlot = request.reopen == 0u && item != null && session.Player.Items[request.id].dynamicInfo.quantity == 1u;
 				if (lockbox.Id == null || request.reopen != 0u && again == null)
@@ -166,7 +166,7 @@ namespace Server.Game
 				// The unlock chest dialog prices a chest of the bag (chest_...) by the _special offer of its special_chest_... item;
 				// it holds the items of the shop's offer of that chest.
 				Store.Offer offer = item == null ? null : Store.Offers.FirstOrDefault(o => o.Original == "special_" + item);
-				Store.Offer price = Store.Offers.FirstOrDefault(o => o.Aisle == "_special" && o.Items[0].Item == "special_" + item);
+				Store.Offer price = Store.PriceOf("_special", "special_" + item);
 				var response = new RxInventory_OpenChestResponse();
 				int free = session.Player.Bag.Count(id => id == 0u) + (chest != null && chest.dynamicInfo.quantity == 1u ? 1 : 0);
 				if (offer == null || price == null)
