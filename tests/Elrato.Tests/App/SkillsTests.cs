@@ -148,5 +148,61 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// With the debug account's grant of the knight's rune (the console's inv debuggrant), the runes view of the skill detail
+		// view (the event's announcement, again after resetMap) lists it with its Equip button: Equip sends the rune to the
+		// skill's rune slot (skills.csv knightSlam's inventorySlot 32, RxEquipmentInventory.EquipItem's swap), and the same
+		// row's Unequip then takes it back to the bag.
+		[Fact]
+		public void SkillRune_EquippedFromTheDetailView_IsTakenOffAgain()
+		{
+			using (var run = ToTheRunesView("rune_knightSlam_power 1"))
+			{
+				AccountTests.TapUntil(run, "tap 560 490", "source=general,2 destination=knightEquipment,32"); // the rune's Equip
+				run.WaitFor("inventoryType=knightEquipment inventory=1002 (61 slots)");
+				System.Threading.Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 560 490", "source=knightEquipment,32 destination=general,2"); // its Unequip
+				run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		// Ten of the rune's fragments (the price of its skillRunes offer) enable the fragment row's Craft: the purchase takes the
+		// ten and gives the rune.
+		[Fact]
+		public void SkillRune_CraftedFromItsFragments()
+		{
+			using (var run = ToTheRunesView("rune_knightSlam_power_fragment 10"))
+			{
+				AccountTests.TapUntil(run, "tap 560 640", "offerId=skillRunes_rune_knightSlam_power response=RESPONSE_SUCCESS"); // Craft
+				Assert.Single(run.Lines("gukey=1002 quantity=1"));
+				run.WaitFor("inventoryType=general inventory=1000,1001,1003 (30 slots)"); // the crafted rune in the bag
+				Assert.Empty(run.Errors);
+			}
+		}
+
+		/// <summary>The debug account in the town with the runes event, the item granted by the console, and the announcement
+		/// after resetMap accepted: the skill detail view's runes tab.</summary>
+		static HostRun ToTheRunesView(string grant)
+		{
+			var run = HostRun.ToTheConsole(out _, "runes_event", r =>
+			{
+				r.WaitFor("id=runes_event isHudToaster=False count=1", 60);
+				System.Threading.Thread.Sleep(3000);
+				r.Input("back"); // the announcement closes
+				System.Threading.Thread.Sleep(2000);
+			});
+			run.Input("text inv debuggrant " + grant);
+			run.WaitFor("item=" + grant.Replace(" ", " quantity="));
+			run.Input("text resetMap");
+			run.WaitFor("id=runes_event isHudToaster=False count=2", 120);
+			System.Threading.Thread.Sleep(3000);
+			AccountTests.TapUntil(run, "tap 360 550", "skillspanel_rune_3d.bjson"); // the announcement's accept button
+			run.WaitForAny("icon_knight_slam", 20);
+			System.Threading.Thread.Sleep(3000);
+			run.Input("tap 360 357"); // the runes tab
+			System.Threading.Thread.Sleep(2000);
+			return run;
+		}
 	}
 }
