@@ -207,6 +207,47 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The friends' guilds: Bob, a friend whom the game server holds in his guild, is listed by the find panel's friends
+		// button (RxGuildFriendSearchPanel: the hero's friends in a guild by their player stats, each row his guild); his
+		// row's menu offers to join the open guild, which asks to join (RxGuild_RequestInvite): the hero is let in.
+		[Fact]
+		public void AFriendsGuild_FoundByTheFriendSearch_IsJoined()
+		{
+			Server.Game.Guild pines;
+			lock (Server.Game.Guild.All)
+				if ((pines = Server.Game.Guild.All.Find(g => g.Grades.ContainsKey(FriendsTests.Bob))) == null)
+				{
+					pines = new Server.Game.Guild { Id = System.Guid.NewGuid().ToString("N"), Name = "Pine Foxes", Motto = "", Motd = "", MaxMembers = 20 };
+					pines.Grades[FriendsTests.Bob] = 2; // the owner
+					Server.Game.Guild.All.Add(pines);
+				}
+			using (var run = HostRun.ToWelcomeScreen())
+			using (var platform = new HttpClient())
+			{
+				FriendsTests.BefriendBob(run, platform);
+				Thread.Sleep(3000);
+				run.Input("back"); // the add-friend dialog
+				Thread.Sleep(2000);
+				run.Input("back"); // the friends panel
+				AccountTests.TapUntil(run, "tap 93 423", "guildpanel_3d.bjson");
+				Thread.Sleep(3000);
+				run.Input("tap 527 357"); // the preview's find button
+				Thread.Sleep(2000);
+				run.Input("tap 527 357"); // the find panel's friends button
+				// Bob's row opens its menu, whose first item is join: tapped until the hero asks to join.
+				for (int i = 0; i < 5 && run.Lines("<- 34590").Count == 0; i++)
+				{
+					Thread.Sleep(3000);
+					run.Input("tap 360 407");
+					Thread.Sleep(2000);
+					run.Input("tap 360 557");
+				}
+				Assert.Contains("guild=" + pines.Id + " joined", run.WaitForAny("<- 34590"));
+				run.WaitForAny("isJoin=1");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// Invites, ranks, promote, kick and leave: Bob, a player the platform holds, becomes the hero's friend (as in
 		// FriendsTests); the guild panel's invite dialog lists him and the game server lets him in at once (member, grade 0);
 		// his row's menu in the members tab makes him an officer (grade 1), then removes him; invited again, he is made the

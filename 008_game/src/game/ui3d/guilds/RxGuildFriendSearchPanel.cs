@@ -27,13 +27,17 @@ namespace game.ui3d.guilds
 			m_backFunction = backCallback;
 			// The layout is built in the base constructor (from the loaded file), before the callback is kept.
 			if (m_backButton != null) m_backButton.SetCallback(m_backFunction);
+			// The grid shows the friends found; a row's menu offers to join, ask an invite or inspect.
+			m_content = new game.ui.data.RxArrayCollection(m_friendData = new Vector<object>());
+			m_menu = new RxMenu("guildpanel", "(menu)menu", true);
+			m_menu.SetMenuSelectCallback(new Action<Object>(OnMenuItemSelected));
 		}
 
 		const double CHECK_DELAY = 5d;
 
-		protected static string s_inviteStr;
-		protected static string s_joinStr;
-		protected static string s_inspectStr;
+		protected static string s_inviteStr = "guild_label_join_button";
+		protected static string s_joinStr = "guild_label_auto_join_button";
+		protected static string s_inspectStr = "friend_menu_label_inspect_guild";
 
 		private Vector<object> m_friendData;
 
