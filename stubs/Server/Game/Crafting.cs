@@ -3,7 +3,8 @@
 // (the item of inputItemGukeys1 that meets inputItem1: that item, or equipment of the quality it names) from the player's bag and the recipe's price (the _special_forge offer
 // named by inputOfferName) from the balance, and puts outputItem1 in the forge's escrow slot, delivered a few seconds
 // later; the RxCrafting_CraftRecipeResponse carries the new item, and the collect (RxInventoryEscrow_OperationRequest)
-// moves it to the bag. A wrong recipe, a busy forge, a missing material or too little currency sets the response's
+// moves it to the bag, or, for the forge's upgrade (an output special_craftingUpgrade_...), raises the forge's crafting
+// level (RxCrafting_LevelUpdateMessage, sent again when the hero enters a map). A wrong recipe, a busy forge, a missing material or too little currency sets the response's
 // failure flags and changes nothing. An item's evolution (enhancementproperties.csv) buys its missing materials
 // (RxCrafting_PurchaseEvoMaterialRequest) and turns the item into its evolved item (RxCrafting_ItemEvolutionRequest); items
 // fused into another (RxCrafting_ItemFusionRequest), and jewels into another jewel (RxCrafting_FusionRequest), add their
@@ -21,6 +22,9 @@ namespace Server.Game
 	{
 		/// <summary>The forge's escrow slot: the net id of the crafted item it holds (0: idle) and its delivery date.</summary>
 		public (uint Item, double Delivery) ForgeEscrow;
+
+		/// <summary>The forge's crafting level, raised by each upgrade collected from its escrow.</summary>
+		public uint ForgeLevel;
 	}
 
 	internal sealed partial class GameSession
@@ -232,12 +236,20 @@ namespace Server.Game
 				var result = new RxInventoryEscrow_OperationResult { originalRequest = request };
 				var escrow = session.Player.ForgeEscrow;
 				int slot = System.Array.IndexOf(session.Player.Bag, 0u);
+				bool upgrade = escrow.Item != 0u && session.Player.Items[escrow.Item].summaryInfo.originalName.StartsWith("special_craftingUpgrade_");
 				if (request.operation == RxInventoryEscrow_OperationRequest.OP_COLLECT && request.escrowType == game.inventory.RxInventoryEscrow.Type.forge && request.slotIndex == 0u && escrow.Item != 0u)
 					result.result = session.Now() < escrow.Delivery ? RxInventoryEscrow_OperationResult.RESULT_FAILURE_NOT_READY_YET
-						: slot < 0 ? RxInventoryEscrow_OperationResult.RESULT_FAILURE_INVENTORY_FULL : RxInventoryEscrow_OperationResult.RESULT_SUCCESS;
+						: slot < 0 && !upgrade ? RxInventoryEscrow_OperationResult.RESULT_FAILURE_INVENTORY_FULL : RxInventoryEscrow_OperationResult.RESULT_SUCCESS;
 				if (result.result == RxInventoryEscrow_OperationResult.RESULT_SUCCESS)
 				{
-					session.Player.Bag[slot] = escrow.Item;
+					if (upgrade)
+					{
+						session.Player.Items.Remove(escrow.Item);
+						session.Player.ForgeLevel++;
+						session.SendForgeLevel();
+					}
+					else
+						session.Player.Bag[slot] = escrow.Item;
 					session.Player.ForgeEscrow = default;
 					session.SendBag();
 					session.SendForgeSlot();
@@ -246,7 +258,12 @@ namespace Server.Game
 				return "operation=" + request.operation + " escrowType=" + request.escrowType + " slotIndex=" + request.slotIndex;
 			});
 
-			HeroEntered += session => session.SendForgeSlot();
+			HeroEntered += session =>
+			{
+				session.SendForgeSlot();
+				if (session.Player.ForgeLevel > 0)
+					session.SendForgeLevel();
+			};
 		}
 
 		/// <summary>How long a forge craft takes (the client counts a forge slot delivered more than 5 s from now as ready: its
@@ -270,6 +287,12 @@ namespace Server.Game
 			forge.slotData.creationDate = escrow.Delivery - ForgeMilliseconds;
 			forge.slotData.deliveryDate = escrow.Delivery;
 			Send(forge, "escrowType=forge slotIndex=0 state=active items=" + escrow.Item);
+		}
+
+		/// <summary>Sends the forge's crafting level (the client's recipes and upgrade for that level).</summary>
+		private void SendForgeLevel()
+		{
+			Send(new RxCrafting_LevelUpdateMessage { craftingType = "forge", level = Player.ForgeLevel }, "craftingType=forge level=" + Player.ForgeLevel);
 		}
 
 		/// <summary>Whether an item meets a recipe's input: the item itself, or for special_randomItem_&lt;quality&gt;Equipment an

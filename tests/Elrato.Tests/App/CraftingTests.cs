@@ -46,6 +46,30 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The forge's upgrade: at crafting level 0 the quality select offers the forge's upgrade recipe (craftingrecipes.csv row
+		// 3, its output special_craftingUpgrade_forge, at the _special_forge offer forge_upgrade_forge: 200 gold); its button asks
+		// in the upgrade confirmation (3d_forge's upgradeConfirmation), whose confirm sends the recipe as a craft: the upgrade
+		// goes to the forge's escrow, and its collect raises the forge's crafting level.
+		[Fact]
+		public void Forge_Upgrade_RaisesTheForgesLevel()
+		{
+			using (var run = ToTheForge())
+			{
+				run.Input("tap 200 1017"); // the forge view's Forge mode
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 200 1180"); // the quality select's upgrade button
+				System.Threading.Thread.Sleep(3000);
+				run.Input("tap 360 698"); // the confirmation's confirm
+				run.WaitForAny("<- 60634 message (75 bytes) recipeId=3 operation=0 input1=0"); // logged after its answer
+				Assert.Single(run.Lines("recipeId=3 failureFlags=0 item=special_craftingUpgrade_forge"));
+				Assert.Single(run.Lines("gold=800 platinum=50"));
+				System.Threading.Thread.Sleep(8000); // the timer view until the delivery, then the collect view
+				run.Input("tap 200 1067"); // Collect
+				run.WaitForAny("-> 64379 message (7 bytes) craftingType=forge level=1");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// The forge's evolution (its Evolve mode): the sword (enhancementproperties.csv: it evolves into the Superior Sword with
 		// two ores and 100 gold) goes to the template slot; the bag has no ore, so Fill buys the two at the _special_itemfusion
 		// price (5 gems each), and Evolve turns the sword and the ores into the Superior Sword.

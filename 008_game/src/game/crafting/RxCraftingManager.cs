@@ -128,13 +128,13 @@ namespace game.crafting
 		}
 
 		/// <summary>
-		/// Row numbers of the recipes of a crafting type, in table order. Upgrade recipes (those
-		/// whose output upgrades the crafting level) are left out unless includeUpgradeRecipes.
+		/// Row numbers of the recipes of a crafting type, in table order: with upgradeRecipes the
+		/// upgrade recipes alone (those whose output upgrades the crafting level), else the others.
 		/// With maxLevel above 0 only recipes whose level range meets minLevel to maxLevel are
 		/// taken; with outputQuality only those whose output has that quality; with maxResults 0 or
 		/// more at most that many.
 		/// </summary>
-		public static Array GetCSVRowsForCraftingType(string craftingType, bool includeUpgradeRecipes = false, int minLevel = 0, int maxLevel = 0, string outputQuality = null, int maxResults = -1)
+		public static Array GetCSVRowsForCraftingType(string craftingType, bool upgradeRecipes = false, int minLevel = 0, int maxLevel = 0, string outputQuality = null, int maxResults = -1)
 		{
 			Array rows = new Array();
 			RxAssetCSV recipes = RxGlobalAssets.s_craftingRecipesCSV;
@@ -153,7 +153,7 @@ namespace game.crafting
 					continue;
 				}
 				string output = GetRecipeString(row, "outputItem1");
-				if (!includeUpgradeRecipes && RxInventoryUtils.IsCraftingUpgradeType(output))
+				if (RxInventoryUtils.IsCraftingUpgradeType(output) != upgradeRecipes)
 				{
 					continue;
 				}

@@ -48,13 +48,15 @@ namespace game.ui3d.building{
 		/// <summary>
 		/// The resource name defaults to "", and it overrides the string.Empty set in the body.
 		/// </summary>
-		public RxBuildingInsufficientStorageDialog(RxBuilding buildingToUpgrade, bool isUpgrade = true, bool isBuildingItself = false, string resourceScrollOrToken = "") : base("building_dialog", "insufficient_storage", false, 0)
+		public RxBuildingInsufficientStorageDialog(RxBuilding buildingToUpgrade, bool isUpgrade = true, bool isBuildingItself = false, string resourceScrollOrToken = "") : base(null, null, false, 0)
 		{
 			m_resourceName = string.Empty;
 			m_buildingToUpgrade = buildingToUpgrade;
 			m_isUpgrade = isUpgrade;
 			m_isStorageItself = isBuildingItself;
 			m_resourceName = resourceScrollOrToken;
+			// The layout is made once the building is set: a layout already loaded adds its parts at once.
+			CreateFromXFL("building_dialog", "insufficient_storage");
 		}
 		
 		override protected void OnSkinPartAdded(string name, RxUI3DElement element)
