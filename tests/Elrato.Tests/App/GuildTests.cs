@@ -208,8 +208,9 @@ namespace Elrato.Tests.App
 		}
 
 		// The friends' guilds: Bob, a friend whom the game server holds in his guild, is listed by the find panel's friends
-		// button (RxGuildFriendSearchPanel: the hero's friends in a guild by their player stats, each row his guild); his
-		// row's menu offers to join the open guild, which asks to join (RxGuild_RequestInvite): the hero is let in.
+		// button (RxGuildFriendSearchPanel: the hero's friends in a guild by their player stats, each row his guild) and kept
+		// by a search typed in its field; his row's menu offers to join the open guild, which asks to join
+		// (RxGuild_RequestInvite): the hero is let in.
 		[Fact]
 		public void AFriendsGuild_FoundByTheFriendSearch_IsJoined()
 		{
@@ -234,6 +235,15 @@ namespace Elrato.Tests.App
 				run.Input("tap 527 357"); // the preview's find button
 				Thread.Sleep(2000);
 				run.Input("tap 527 357"); // the find panel's friends button
+				// The search field, tapped until it has the focus: "Bo" keeps Bob's row (RxIncrementalFriendSearch).
+				int focus = run.Lines("GotFocus").Count;
+				for (int i = 0; i < 5 && run.Lines("GotFocus").Count == focus; i++)
+				{
+					Thread.Sleep(3000);
+					run.Input("tap 260 240");
+				}
+				run.Input("text Bo");
+				run.WaitFor("OnEditorAction");
 				// Bob's row opens its menu, whose first item is join: tapped until the hero asks to join.
 				for (int i = 0; i < 5 && run.Lines("<- 34590").Count == 0; i++)
 				{

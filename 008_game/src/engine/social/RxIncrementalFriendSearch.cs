@@ -193,7 +193,7 @@ namespace engine.social{
 				int newLen = @string.Length;
 				// A shorter string means a deletion; step back one level and reuse it if it
 				// matches exactly.
-				if (newLen < m_searchBuffer[m_lastIndex].length) {
+				if (newLen < ((string)m_searchBuffer[m_lastIndex]).Length) {
 					m_searchBuffer.pop();
 					m_searchStack.pop();
 					m_lastIndex--;
