@@ -6,7 +6,7 @@
 // removed as expired, and the one chosen (`label_no_title`, the client's word for none, at first).
 // RxSimulation_PlayerClassOperationRequest (RxHeroLocal.SwitchToClass: the console's "class switch", the class selection
 // panel) switches the hero to the class, or (its debug operation) marks the class played, answered with the class status
-// and the hero's experience; RxSimulation_SetActiveTitleRequest (the update avatar dialog's title) chooses one of the
+// and the hero's experience; the first switch completes the select-class mission tut_talkTo_tavern (the panel's); RxSimulation_SetActiveTitleRequest (the update avatar dialog's title) chooses one of the
 // current class's titles, RxSimulation_RemoveExpiredTitleRequest (a title whose classtitles.csv expiringDate passed, as
 // the title dropdown counts it down) removes it, each answered with the class status.
 using System.Collections.Generic;
@@ -58,6 +58,8 @@ namespace Server.Game
 					player.ClassProgress[player.PlayerClass] = (player.HeroLevel, player.Experience);
 					(player.HeroLevel, player.Experience) = player.ClassProgress.GetValueOrDefault(request.playerClass, (1, 0));
 					player.PlayerClass = request.playerClass;
+					if (!player.CompletedMissions.Contains(SelectClassMission))
+						session.CompleteSelectClassMission();
 				}
 				session.SendClassStatus();
 				session.Send(new RxPlayerStateMessage { playerIndex = PlayerIndex, experience = player.Experience }, "playerIndex=" + PlayerIndex + " experience=" + player.Experience);
@@ -90,6 +92,19 @@ namespace Server.Game
 				session.SendClassStatus();
 				return "title=" + request.title + " removed";
 			});
+		}
+
+		/// <summary>The select-class mission (RxClassSelectionPanel.IsSelectClassMissionComplete): until it is complete the class
+		/// selection panel opens modal with no class chosen; the first class switch completes it.</summary>
+		private const string SelectClassMission = "tut_talkTo_tavern";
+
+		private void CompleteSelectClassMission()
+		{
+			Player.CompletedMissions.Add(SelectClassMission);
+			var update = new game.messages.mission.RxMission_CompletedMissionsUpdate { pageIndex = 0, numPages = 1 };
+			foreach (string mission in Player.CompletedMissions)
+				update.completedMissions.push(mission);
+			Send(update, "completedMissions=" + string.Join(",", Player.CompletedMissions) + " (the select-class mission)");
 		}
 
 		/// <summary>The player's class status (to the hero of playerIndex: the player's own, or a hero the client asks about).</summary>

@@ -60,5 +60,36 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// The town's tavern (an NPC whose script's response plays the sequence event gamePanel "tavern") opens the class
+		// selection panel: modal, its close off, until the select-class mission is done. The archer's row switches the hero
+		// (and completes the mission), the knight's row switches back; closed and opened again, the panel's promote button
+		// opens the class promotion panel.
+		[Fact]
+		public void ClassSelection_TheTavernsPanel_AClassChosen()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.Input("tap 420 980");
+				run.WaitFor("actorId=81 spawner=Tavern npcScript=tavern", 60);
+				run.WaitForAny("GameState = rendering", 60);
+				run.WaitForAny("RxTextInputProxy", 60);
+				AccountTests.TapUntil(run, "tap 247 1055", "binary/ui/json/web/class_selector_3d.bjson"); // the tavern
+				Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 360 233", "playerClass=classArcher"); // the archer's row
+				run.WaitForAny("completedMissions=tutorial_shop,tutorial_daily_login,tutorial_apprentice,tutorial_pets,tut_item_enchanting,tut_talkTo_tavern");
+				Assert.Single(run.Lines("currentClass=archer level=1 promotions=0"));
+				Thread.Sleep(2000);
+				AccountTests.TapUntil(run, "tap 360 500", "playerClass=classKnight"); // the knight's row
+				Assert.Contains("currentClass=knight level=1", run.Lines("currentClass=")[^1]);
+				Thread.Sleep(2000);
+				run.Input("tap 617 50"); // close
+				Thread.Sleep(2000);
+				CombatTests.TapUntilMore(run, "tap 247 1055", "panelId=classselectionpanel");
+				Thread.Sleep(3000);
+				AccountTests.TapUntil(run, "tap 360 975", "binary/ui/json/tablet/class_promotion_3d.bjson"); // promote
+				Assert.Empty(run.Errors);
+			}
+		}
 	}
 }
