@@ -6,7 +6,7 @@
 // RxSimulation_ActorTriggeredQuest names the actor): it is sent complete and its reward items (gold) go to the
 // balance. Then the completed missions and the mission slots (RxMission_SlotStateUpdateMessage): a mission is available
 // until accepted; an accepted one whose quests are all complete waits for its claim (STATE_PENDING_COMPLETION). A mission operation (RxMission_OperationRequest)
-// accepts a mission in a slot, completes it (its reward items given: gold to the balance, items to the bag; the completed list sent again) or plays a bounty
+// accepts a mission in a slot, completes it (its reward items given: gold to the balance, items to the bag; the completed list sent again) or plays a bounty or a dungeon (Dungeons.cs)
 // (scheduled: RxMission_MissionScheduleUpdate; played only on a map the stand-in has, the spawner.csv of the map's folder as
 // levels.csv names it; a bounty's quest is given once it is played, its reward at its claim); one the player
 // can't do is answered with its failing result and nothing changes. The console's debug operations: advance (a slot's mission
@@ -85,6 +85,8 @@ namespace Server.Game
 				{ "startDialogSequence", "deathmatch_timer_1" }, { "associatedMap", "pvp_deathmatch001" }, { "preReqQuests", "" }, { "events", "" }, { "counterType", "" }, { "hintText", "" }, { "failText", "" }, { "disableQuestVfx", "0" }, { "enableContinue", "0" } }),
 			DailyAchievements.Quest("daily_kill_grunt", "b01m001", "Grunt"),
 			DailyAchievements.Quest("daily_visit_ruins", "b01m003", ""),
+			BountyQuest("clear_crypt", "d01m001"),
+			BountyQuest("crypt_bonus", "d01m001"),
 		};
 
 		/// <summary>The missions: each one's slot, the quests it holds, its row of the "mission" table. unlock_shop is the
@@ -148,11 +150,13 @@ namespace Server.Game
 				{ "autoShowMissionUI", "0" }, { "hideMissionSummaryDialog", "0" }, { "groupOrder", "0" }, { "prereqPlayerLevel", "0" }, { "shareable", "0" } }),
 			DailyAchievements.Mission("daily_slayer", 12, new[] { "daily_kill_grunt" }, "30 gold"),
 			DailyAchievements.Mission("daily_explorer", 13, new[] { "visit_town", "daily_visit_ruins" }, "30 gold"),
+			Dungeons.Dungeon("crypt_1", 14, "crypt", "d01m001", "40 gold"),
+			Dungeons.Achievement("find_dungeons", 15, "clear_crypt"),
 		};
 
-		/// <summary>The scheduled bounties (the bounty board's list, category event): each one's schedule row of the
-		/// "missionschedule" table.</summary>
-		public static readonly string[] Scheduled = { "bounty_grunt", "bounty_ruins" };
+		/// <summary>The scheduled bounties (the bounty board's list, category event) and dungeons (the dungeon panel's list): each
+		/// one's schedule row of the "missionschedule" table.</summary>
+		public static readonly string[] Scheduled = { "bounty_grunt", "bounty_ruins", "crypt_1" };
 		/// <summary>The play cost of a mission's schedule row, by mission (the pet raid's raid energy: the raid panel's attack price).</summary>
 		public static readonly Dictionary<string, string> PlayCosts = new Dictionary<string, string> { { "pet_raid", "1 petRaidEnergy" } };
 
@@ -170,7 +174,7 @@ namespace Server.Game
 		}
 
 		/// <summary>A bounty on a map: in its own slot, played from the bounty board (no accept), its quest the grunt's kill there.</summary>
-		private static (string, int, string[], Dictionary<string, string>) Bounty(string id, int slot, string map, string questId, int sortOrder)
+		internal static (string, int, string[], Dictionary<string, string>) Bounty(string id, int slot, string map, string questId, int sortOrder)
 		{
 			return (id, slot, new[] { questId }, new Dictionary<string, string> { { "type", "bounty" }, { "taskType", "quest" },
 				{ "taskArgument", questId }, { "taskCountTarget", "1" }, { "uiTitle", "mission_" + id + "_title" },
@@ -232,10 +236,10 @@ namespace Server.Game
 					uint state;
 					if (!player.Quests.TryGetValue(quest.Id, out state))
 					{
-						var bounties = Quests.Missions.Where(m => (m.Row["subType"] == "bounty" || m.Row["subType"] == "tournament") && m.QuestIds.Contains(quest.Id)).ToList();
+						var bounties = Quests.Missions.Where(m => (m.Row["subType"] == "bounty" || m.Row["subType"] == "tournament" || m.Row["type"] == "dungeon") && m.QuestIds.Contains(quest.Id)).ToList();
 						if (quest.Row["type"] == RxQuest_StateRecord.TASK_TYPE_STRING_TALK || quest.Map != player.Map && (Arena(quest.Map) || Deathmatch(quest.Map))
 							|| bounties.Count > 0 && !bounties.Any(m => player.MissionSlots[m.Slot] == m.Id))
-							continue; // given by its NPC, on entering its arena or deathmatch (the match's), or once its bounty (a champion's difficulty) is played
+							continue; // given by its NPC, on entering its arena or deathmatch (the match's), or once its bounty (a champion's difficulty, a dungeon) is played
 						state = player.Quests[quest.Id] = RxQuest_QuestStateChanged.STATE_IN_PROGRESS;
 					}
 					if (state == RxQuest_QuestStateChanged.STATE_IN_PROGRESS && player.Map == quest.Map && quest.Row["type"] != RxQuest_StateRecord.TASK_TYPE_STRING_KILL
@@ -255,6 +259,7 @@ namespace Server.Game
 						eventId = Quests.Scheduled.Contains(scheduled[i]) ? "" : scheduled[i] });
 				session.Send(schedule, "missions=" + string.Join(",", scheduled));
 				session.SendMissions();
+				session.SendBountiesGranted();
 				session.CreateNpcs();
 			};
 			// A monster's death on a kill quest's map (the spawner of one of its targets) completes it: the server tells
@@ -317,11 +322,12 @@ namespace Server.Game
 					: player.CompletedMissions.Contains(mission.Id) ? RxMission_MissionOperationResult.ALREADY_COMPLETED
 					: request.operation == RxMission_OperationRequest.OP_DEBUG_ADVANCE ? RxMission_MissionOperationResult.SUCCESS
 					: request.operation == RxMission_OperationRequest.OP_ACCEPT && mission.Row["type"] == "deathmatch" ? (player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_PVP_ENERGY] < PvPPlayCost ? RxMission_MissionOperationResult.INSUFFICIENT_FUNDS : RxMission_MissionOperationResult.SUCCESS)
+					: request.operation == RxMission_OperationRequest.OP_ACCEPT && mission.Row["type"] == "dungeon" ? RxMission_MissionOperationResult.INVALID_MISSION // played, not accepted
 					: request.operation == RxMission_OperationRequest.OP_ACCEPT ? (player.MissionSlots[mission.Slot] != null ? RxMission_MissionOperationResult.ALREADY_ACTIVE : RxMission_MissionOperationResult.SUCCESS)
 					: request.operation == RxMission_OperationRequest.OP_COMPLETE ? (player.Accepted(mission.Id, mission.Slot) && session.MissionState(mission.QuestIds) == RxMission_SlotStateUpdateMessage.STATE_PENDING_COMPLETION ? RxMission_MissionOperationResult.SUCCESS : RxMission_MissionOperationResult.PREREQS_NOT_MET)
 					: request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY ? (mission.Row["type"] == "arena" ? (!player.Accepted(mission.Id, mission.Slot) ? RxMission_MissionOperationResult.PREREQS_NOT_MET
 							: player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_ARENA] < ArenaPlayCost ? RxMission_MissionOperationResult.INSUFFICIENT_FUNDS : RxMission_MissionOperationResult.SUCCESS)
-						: mission.Row["type"] != "bounty" ? RxMission_MissionOperationResult.INVALID_MISSION
+						: mission.Row["type"] != "bounty" && mission.Row["type"] != "dungeon" ? RxMission_MissionOperationResult.INVALID_MISSION
 						: mission.Row["subType"] == "tournament" && player.Balances[RxSimulation_CurrencyUpdateMessage.CURRENCY_META_EVENT] < TournamentPlayCost ? RxMission_MissionOperationResult.INSUFFICIENT_FUNDS
 						: PetRaidMap(mission.Row["mapsUnlockedAtStart"]) ? session.StartPetRaid(Quests.PlayCosts[mission.Id])
 						: !File.Exists(Path.Combine(Tables.Folder, "maps", Tables.MapFolder(mission.Row["mapsUnlockedAtStart"]), "spawner.csv")) ? RxMission_MissionOperationResult.MISSION_UNAVAILABLE
@@ -329,6 +335,8 @@ namespace Server.Game
 					: RxMission_MissionOperationResult.UNKNOWN_ERROR;
 				if (result == RxMission_MissionOperationResult.SUCCESS && (request.operation == RxMission_OperationRequest.OP_ACCEPT || request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY) && !PetRaidMap(mission.Row["mapsUnlockedAtStart"]))
 					player.MissionSlots[mission.Slot] = mission.Id;
+				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACTIVATE_BOUNTY)
+					session.GiveQuestsOnMap(mission.QuestIds);
 				// The deathmatch's play (the PvP panel's accept) costs its PvP energy, an arena match's its arena energy, a tournament
 				// champion's play its meta event energy.
 				if (result == RxMission_MissionOperationResult.SUCCESS && request.operation == RxMission_OperationRequest.OP_ACCEPT && mission.Row["type"] == "deathmatch")

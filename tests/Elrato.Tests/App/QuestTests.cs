@@ -142,7 +142,7 @@ namespace Elrato.Tests.App
 				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
 				run.WaitFor("GameState = rendering", 90);
 				ToTheBoard(run);
-				run.WaitForAny("server: [game] -> 61151 message (56 bytes) missions=bounty_grunt,bounty_ruins");
+				run.WaitForAny("server: [game] -> 61151 message (72 bytes) missions=bounty_grunt,bounty_ruins,crypt_1");
 				run.WaitForAny("operation=12", 30);
 				AccountTests.TapUntil(run, "tap 383 950", "operation=4 missionId=bounty_grunt slot=4"); // play: Grunt Hunt, selected
 				run.WaitForAny("server: [game] -> 43136 message (19 bytes) missionId=bounty_grunt slot=4 result=0");
@@ -166,6 +166,47 @@ namespace Elrato.Tests.App
 				run.Input("tap 383 950");
 				run.WaitFor("[ERROR] Received mission error result {\"result\":3,\"operation\":4,\"missionId\":\"bounty_grunt\"}", 20);
 				Assert.All(run.Errors, error => Assert.True(error.Contains("Received mission error result") || error.Contains("Bounty play button clicked but mission is not available.")));
+			}
+		}
+
+		// After the first dungeon, the achievement find_dungeons (the achievements panel's events category) opens by its go-to
+		// button the dungeon panel (RxDungeonPanel), which lists the scheduled dungeon crypt_1 under its dungeon's header; its play
+		// (OP_ACTIVATE_BOUNTY) takes the hero to the dungeon's map, where its quests are given; the grunt's kill leaves it waiting
+		// for its claim, and back in the town the dungeon reward panel's collect claims its reward.
+		[Fact]
+		public void ADungeon_PlayedFromTheDungeonPanel_IsFoughtOnItsMap_AndClaimedInTheTown()
+		{
+			using (var run = HostRun.ToWelcomeScreen())
+			{
+				run.PlayToTheDungeon();
+				Fight(run);
+				run.WaitForAny("maps unlocked, completed b01m001");
+				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
+				run.WaitFor("GameState = rendering", 90);
+				CombatTests.TapUntilMore(run, "tap 623 350", "panelId=achievements");
+				for (int i = 0; i < 10 && run.Lines("panelId=dungeon").Count == 0; i++)
+				{
+					System.Threading.Thread.Sleep(3000);
+					run.Input("tap 110 457"); // the events category
+					System.Threading.Thread.Sleep(2000);
+					run.Input("tap 667 400"); // its achievement's go-to button
+				}
+				run.WaitForAny("operation=12 missionId= slot=-1");
+				System.Threading.Thread.Sleep(5000); // the panel lays out its list and selects the dungeon
+				AccountTests.TapUntil(run, "tap 383 950", "operation=4 missionId=crypt_1 slot=14"); // play
+				run.WaitForAny("server: [game] -> 43136 message (14 bytes) missionId=crypt_1 slot=14 result=0");
+				run.WaitFor("loading map: d01m001", 30);
+				run.WaitFor("GameState = rendering", 90);
+				run.WaitForAny("questId=clear_crypt state=1 (in progress)");
+				Fight(run);
+				run.WaitForAny("slot=14 missionId=crypt_1 state=3", 20);
+				int rendered = run.Lines("GameState = rendering").Count;
+				CombatTests.TapUntilMore(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
+				CombatTests.WaitForMore(run, "GameState = rendering", rendered);
+				AccountTests.TapUntil(run, "tap 360 807", "operation=1 missionId=crypt_1 slot=14"); // the dungeon reward panel's collect
+				run.WaitForAny("server: [game] -> 43136 message (14 bytes) missionId=crypt_1 slot=14 result=0");
+				run.WaitForAny("gold=1240"); // its 40 gold
+				Assert.Empty(run.Errors);
 			}
 		}
 

@@ -978,7 +978,7 @@ namespace game.mission
 			
 			foreach (RxMission_SlotStateUpdateMessage mission in m_activeMissions)
 			{
-				if (mission.missionId != null)
+				if (mission.missionId != null && mission.missionId.Length > 0)
 				{
 					string missionSubType = (string)RxGlobalAssets.s_missionCSV.GetMappedString("subType", mission.missionId);
 					

@@ -44,7 +44,7 @@ namespace game.ui3d.core{
 		/// </summary>
 		public virtual void ShowDungeonRewardDialog(string missionId){
 			if(CanShowMissionInfoDialog()){
-				var rewardDialog = new game.ui3d.quest.RxDungeonRewardsPanel(null, null, false);
+				var rewardDialog = new game.ui3d.quest.RxDungeonRewardsPanel("dungeons", "mc/dungeonRewardsPanel", false);
 				rewardDialog.SetMissionId(missionId);
 				rewardDialog.name = "dungeonReward";
 				// The listener uses a weak reference, so it does not keep the panel alive once it
