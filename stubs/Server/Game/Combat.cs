@@ -1,4 +1,4 @@
-// Stands in for the game server: combat in a dungeon. When the hero enters a map of type "level", "arena" or "dungeon" (levels.csv), the
+// Stands in for the game server: combat in a dungeon. When the hero enters a map of type "level", "arena", "dungeon" or "bounty" (levels.csv), the
 // map's monsters (every row of maps/<map>/spawner.csv of team enemy) are created
 // (RxSimulation_CreateActorMessage), at full health, where the map's layout.xml places their spawner (the client takes
 // the nearest node). The hero's attack on one (RxSimulation_PlayerInputMessage, BUTTON_ATTACK) takes the damage of the
@@ -127,7 +127,7 @@ namespace Server.Game
 			Player.LevelScore = 0;
 			Player.LevelStats.Clear();
 			var level = Tables.Rows("levels.csv").Find(row => row["identifier"] == Player.Map);
-			if (level == null || level["type"] != "level" && level["type"] != "arena" && level["type"] != "guildRaid" && level["type"] != "dungeon")
+			if (level == null || level["type"] != "level" && level["type"] != "arena" && level["type"] != "guildRaid" && level["type"] != "dungeon" && level["type"] != "bounty")
 				return;
 			int actorId = FirstMonsterId;
 			foreach (var spawner in Tables.Rows("maps/" + Player.Map + "/spawner.csv"))

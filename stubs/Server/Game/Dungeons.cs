@@ -7,9 +7,10 @@
 // objective (uiBonusObjectives), are given once it is played, on its map (at once when it is played there); the kill leaves it
 // waiting for its claim, whose reward the town's dungeon reward panel collects. The achievement find_dungeons (the achievements
 // panel's events category) waits for the dungeon's quest; its go-to button opens the dungeon panel (gotoPanel dungeon).
-// On entering a map of type dungeon or bounty (levels.csv), after the mission slots, the server tells the client that its
-// bounties were granted (RxMission_BountiesGranted): there the client offers the map's available dungeon (or bounty), or, with
-// none available and none under way, shows that the map can't be played.
+// A bounty map (levels.csv type bounty, b01m004) holds a bounty of its own (bounty_lair), off the board. On entering a map of
+// type dungeon or bounty, after the mission slots, the server tells the client that its bounties were granted
+// (RxMission_BountiesGranted): there the client offers the map's available bounty or dungeon, or, with none available and none
+// under way, shows that the map can't be played.
 using System.Collections.Generic;
 using System.Linq;
 using game.messages.mission;
@@ -33,6 +34,15 @@ namespace Server.Game
 			mission.Item4["uiObjectives"] = "mission_" + id + "_objectives";
 			mission.Item4["uiBonusObjectives"] = dungeon + "_bonus";
 			mission.Item4["rewardItems"] = rewardItems;
+			return mission;
+		}
+
+		/// <summary>A bounty on a bounty map (levels.csv type bounty): not on the bounty board (no bountyBoardCategory) nor scheduled,
+		/// offered by its prompt on entering its map.</summary>
+		public static (string, int, string[], Dictionary<string, string>) MapBounty(string id, int slot, string map, string questId)
+		{
+			var mission = Quests.Bounty(id, slot, map, questId, 3);
+			mission.Item4["bountyBoardCategory"] = "";
 			return mission;
 		}
 

@@ -87,6 +87,7 @@ namespace Server.Game
 			DailyAchievements.Quest("daily_visit_ruins", "b01m003", ""),
 			BountyQuest("clear_crypt", "d01m001"),
 			BountyQuest("crypt_bonus", "d01m001"),
+			BountyQuest("hunt_lair", "b01m004"),
 		};
 
 		/// <summary>The missions: each one's slot, the quests it holds, its row of the "mission" table. unlock_shop is the
@@ -152,6 +153,7 @@ namespace Server.Game
 			DailyAchievements.Mission("daily_explorer", 13, new[] { "visit_town", "daily_visit_ruins" }, "30 gold"),
 			Dungeons.Dungeon("crypt_1", 14, "crypt", "d01m001", "40 gold"),
 			Dungeons.Achievement("find_dungeons", 15, "clear_crypt"),
+			Dungeons.MapBounty("bounty_lair", 16, "b01m004", "hunt_lair"),
 		};
 
 		/// <summary>The scheduled bounties (the bounty board's list, category event) and dungeons (the dungeon panel's list): each
@@ -187,7 +189,7 @@ namespace Server.Game
 		}
 
 		/// <summary>A bounty's quest: the grunt's kill on the bounty's map (given once the bounty is played; its reward is the bounty's).</summary>
-		private static (string, string, Dictionary<string, string>) BountyQuest(string id, string map)
+		internal static (string, string, Dictionary<string, string>) BountyQuest(string id, string map)
 		{
 			return (id, map, new Dictionary<string, string> { { "type", RxQuest_StateRecord.TASK_TYPE_STRING_KILL }, { "quantity", "1" },
 				{ "descriptionTextId", "quest_" + id + "_description" }, { "rewardItems", "" }, { "knightRewardItems", "" }, { "category", "side" }, { "spawnerTargets", "Grunt" }, { "entityTargets", "" },

@@ -193,14 +193,15 @@ namespace Elrato.Tests.App
 				}
 				run.WaitForAny("operation=12 missionId= slot=-1");
 				System.Threading.Thread.Sleep(5000); // the panel lays out its list and selects the dungeon
+				int rendered = run.Lines("GameState = rendering").Count;
 				AccountTests.TapUntil(run, "tap 383 950", "operation=4 missionId=crypt_1 slot=14"); // play
 				run.WaitForAny("server: [game] -> 43136 message (14 bytes) missionId=crypt_1 slot=14 result=0");
-				run.WaitFor("loading map: d01m001", 30);
-				run.WaitFor("GameState = rendering", 90);
+				run.WaitForAny("loading map: d01m001", 30);
+				CombatTests.WaitForMore(run, "GameState = rendering", rendered);
 				run.WaitForAny("questId=clear_crypt state=1 (in progress)");
 				Fight(run);
 				run.WaitForAny("slot=14 missionId=crypt_1 state=3", 20);
-				int rendered = run.Lines("GameState = rendering").Count;
+				rendered = run.Lines("GameState = rendering").Count;
 				CombatTests.TapUntilMore(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
 				CombatTests.WaitForMore(run, "GameState = rendering", rendered);
 				AccountTests.TapUntil(run, "tap 360 807", "operation=1 missionId=crypt_1 slot=14"); // the dungeon reward panel's collect
