@@ -179,14 +179,7 @@ namespace Elrato.Tests.App
 		[Fact]
 		public void AFriendsGuild_InspectedFromTheFriendsPanel_IsJoined()
 		{
-			Server.Game.Guild elms;
-			lock (Server.Game.Guild.All)
-				if ((elms = Server.Game.Guild.All.Find(g => g.Grades.ContainsKey(FriendsTests.Bob))) == null)
-				{
-					elms = new Server.Game.Guild { Id = System.Guid.NewGuid().ToString("N"), Name = "Elm Hares", Motto = "", Motd = "", MaxMembers = 20 };
-					elms.Grades[FriendsTests.Bob] = 2; // the owner
-					Server.Game.Guild.All.Add(elms);
-				}
+			Server.Game.Guild elms = BobsGuild("Elm Hares");
 			using (var run = HostRun.ToWelcomeScreen())
 			using (var platform = new HttpClient())
 			{
@@ -214,14 +207,7 @@ namespace Elrato.Tests.App
 		[Fact]
 		public void AFriendsGuild_FoundByTheFriendSearch_IsJoined()
 		{
-			Server.Game.Guild pines;
-			lock (Server.Game.Guild.All)
-				if ((pines = Server.Game.Guild.All.Find(g => g.Grades.ContainsKey(FriendsTests.Bob))) == null)
-				{
-					pines = new Server.Game.Guild { Id = System.Guid.NewGuid().ToString("N"), Name = "Pine Foxes", Motto = "", Motd = "", MaxMembers = 20 };
-					pines.Grades[FriendsTests.Bob] = 2; // the owner
-					Server.Game.Guild.All.Add(pines);
-				}
+			Server.Game.Guild pines = BobsGuild("Pine Foxes");
 			using (var run = HostRun.ToWelcomeScreen())
 			using (var platform = new HttpClient())
 			{
@@ -402,6 +388,20 @@ namespace Elrato.Tests.App
 			Thread.Sleep(1500);
 			run.Input("tap 177 873");
 			run.WaitForAny("isJoin=1");
+		}
+
+		/// <summary>The guild that the game server holds Bob in: found, else made with him as its owner.</summary>
+		static Server.Game.Guild BobsGuild(string name)
+		{
+			Server.Game.Guild guild;
+			lock (Server.Game.Guild.All)
+				if ((guild = Server.Game.Guild.All.Find(g => g.Grades.ContainsKey(FriendsTests.Bob))) == null)
+				{
+					guild = new Server.Game.Guild { Id = System.Guid.NewGuid().ToString("N"), Name = name, Motto = "", Motd = "", MaxMembers = 20 };
+					guild.Grades[FriendsTests.Bob] = 2; // the owner
+					Server.Game.Guild.All.Add(guild);
+				}
+			return guild;
 		}
 	}
 }

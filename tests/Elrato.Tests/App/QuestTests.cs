@@ -136,11 +136,7 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.PlayToTheDungeon();
-				Fight(run);
-				run.WaitForAny("maps unlocked, completed b01m001");
-				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
-				run.WaitFor("GameState = rendering", 90);
+				ToTheTownAfterTheDungeon(run);
 				ToTheBoard(run);
 				run.WaitForAny("server: [game] -> 61151 message (72 bytes) missions=bounty_grunt,bounty_ruins,crypt_1");
 				run.WaitForAny("operation=12", 30);
@@ -178,11 +174,7 @@ namespace Elrato.Tests.App
 		{
 			using (var run = HostRun.ToWelcomeScreen())
 			{
-				run.PlayToTheDungeon();
-				Fight(run);
-				run.WaitForAny("maps unlocked, completed b01m001");
-				AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
-				run.WaitFor("GameState = rendering", 90);
+				ToTheTownAfterTheDungeon(run);
 				CombatTests.TapUntilMore(run, "tap 623 350", "panelId=achievements");
 				for (int i = 0; i < 10 && run.Lines("panelId=dungeon").Count == 0; i++)
 				{
@@ -227,6 +219,16 @@ namespace Elrato.Tests.App
 				run.Input(died ? "tap 360 640" : "tap 384 1055");
 			}
 			Assert.NotEqual(kills, run.Lines("actorId=100 health=0/100").Count);
+		}
+
+		/// <summary>The first dungeon played to the grunt's death, then back to the town.</summary>
+		static void ToTheTownAfterTheDungeon(HostRun run)
+		{
+			run.PlayToTheDungeon();
+			Fight(run);
+			run.WaitForAny("maps unlocked, completed b01m001");
+			AccountTests.TapUntil(run, "tap 360 1120", "<- 20030 message (9 bytes) mapName=b01mhub");
+			run.WaitFor("GameState = rendering", 90);
 		}
 
 		/// <summary>In the town, the achievements panel, then the go-to button of find_bounties: the bounty board.</summary>
