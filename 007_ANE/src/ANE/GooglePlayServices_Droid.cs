@@ -170,11 +170,12 @@ namespace ANE
 		{
 			this.DebugLog("Google Play Services - Connection Successful");
 
-			foreach(Action callback in m_signinCallbacks){
+			List<Action> callbacks = new List<Action>(m_signinCallbacks);
+			foreach(Action callback in callbacks){
 				callback();
 			}
-			// Cleared after all run, so each queued action runs once per successful connection.
-			m_signinCallbacks.Clear();
+			// The entries that ran are removed after all run, so each queued action runs once per successful connection.
+			m_signinCallbacks.RemoveRange(0, callbacks.Count);
 		}
 
 		public void OnConnectionSuspended(int cause)
