@@ -37,9 +37,9 @@ namespace ElraTo_Android
 				launchIntent.PutExtra (key, value);
 			}
 
-			// UpdateCurrent with request code 0 means a newer notification's extras replace those
-			// of an earlier pending one still waiting.
-			var pendingIntent = PendingIntent.GetActivity (context, 0, launchIntent, PendingIntentFlags.UpdateCurrent |  PendingIntentFlags.OneShot);
+			// UpdateCurrent with the notification id as request code means a newer notification's
+			// extras replace those of an earlier pending one with the same id still waiting.
+			var pendingIntent = PendingIntent.GetActivity (context, intent.GetIntExtra ("id", 0), launchIntent, PendingIntentFlags.UpdateCurrent |  PendingIntentFlags.OneShot);
 
 			var builder = new Notification.Builder (context);
 			builder.SetContentTitle (intent.GetStringExtra ("title"));
