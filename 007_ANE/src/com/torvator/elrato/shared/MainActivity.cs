@@ -181,7 +181,7 @@ namespace com.torvator.elrato.shared
 
 			// The request code is the notification id, so each id gets its own pending intent;
 			// scheduling the same id again replaces the earlier alarm.
-			var pendingIntent = PendingIntent.GetBroadcast(this, id, intent, 0);
+			var pendingIntent = PendingIntent.GetBroadcast(this, id, intent, PendingIntentFlags.UpdateCurrent);
 			var alarmManager = (AlarmManager)GetSystemService(Context.AlarmService);
 			// RtcWakeup takes when as wall-clock milliseconds since the epoch and wakes the device
 			// to deliver.
