@@ -362,10 +362,10 @@ namespace game.ui3d.core
 		private void UpdateLineCount()
 		{
 			var lines = 1;
-			if (m_multiline)
+			if (m_multiline && m_fontSizePx > 0)
 			{
-				// Number of lines that fit, e.g. height 100px with 24px text gives 4. The font
-				// size must be set first, since zero here divides by zero.
+				// Number of lines that fit, e.g. height 100px with 24px text gives 4. Until a
+				// font size is set, a single line is kept.
 				lines = (int)(m_height / m_fontSizePx);
 			} // if
 			m_editText.SetLines(lines);
