@@ -56,9 +56,12 @@ namespace ANE
 		public void load(string url, Action<string> callback)
 		{
 			loadCallback = callback;
-			// These calls are made directly on the calling thread, not posted like the others.
-			webView.StopLoading();
-			webView.LoadUrl(url);
+			// These calls are posted to the UI thread like the others.
+			Activity a = (Activity)_root.NativeActivity.GetInstance();
+			a.RunOnUiThread(delegate() {
+				webView.StopLoading();
+				webView.LoadUrl(url);
+			});
 		}
 
 		public void PageLoadComplete(string url)
@@ -150,9 +153,8 @@ namespace ANE
 			{
 				m_jsExecCallback = callback;
 				pendingExec = js;
-				// The polling script is installed only when the script differs from the one last
-				// installed; otherwise the running poll picks up pendingExec.
-				if (js != pollJS)
+				// The polling script is installed on every request, since an earlier poll may
+				// already have stopped; a poll still running also picks up pendingExec.
 				{
 					pollJS = js;
 					Activity b = (Activity)_root.NativeActivity.GetInstance();
