@@ -120,6 +120,13 @@ namespace game.ui3d.controls
 		public virtual void Show(object owner, Array elements, Array entities, Array offsets, Array types, Array radii)
 		{
 			m_owner = owner;
+			foreach (RxSpotlightTarget oldTarget in m_targets)
+			{
+				if (oldTarget.uiElement != null)
+					oldTarget.uiElement.removeEventListener("RxBoundsUpdate", new System.Action<Event>(OnUIElementBoundsUpdate), false);
+				if (oldTarget.shape != null)
+					oldTarget.shape.removeFromParent();
+			}
 			m_targets.length = 0;
 
 			Array targets = null;
