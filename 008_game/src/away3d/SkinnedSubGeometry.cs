@@ -158,7 +158,6 @@ namespace away3d
 			uint i;
 			Vector<RxVector4> corners;
 
-            var result = RxVector4.PoolAlloc();
             double INF = Double.PositiveInfinity;
 
 			double bb_min_x, bb_min_y, bb_min_z, bb_max_x, bb_max_y, bb_max_z;
@@ -174,6 +173,7 @@ namespace away3d
             if (p_offset == 2147483648u)
                 return;
 
+            var result = RxVector4.PoolAlloc();
             RxRotTrans transform = RxRotTrans.PoolAlloc();
 			for (uint bb_i = 0; bb_i < m_primaryJointBounds.length; bb_i++)
 			{				
@@ -681,7 +681,7 @@ namespace away3d
             
             // When the fade runs out, the fading clips are dropped and the target plays at weight
             // 1 with no further weight updates until the next play.
-            if (m_crossFadeSecsRemaining < 0.0)
+            if (m_crossFadeSecsRemaining <= 0.0)
             {
                 m_crossFadeSecsRemaining = 0.0;
                 targetRatio = 0.0;
