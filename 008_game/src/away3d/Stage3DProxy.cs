@@ -142,7 +142,7 @@ namespace away3d
 			// A context that arrives without a profile is treated as a failed creation. It gets
 			// one delayed retry before any state is touched. If a retry was already used,
 			// execution falls through to the null check below.
-			if ( m_stage3D.context3D.profile == null )
+			if ( m_stage3D.context3D != null && m_stage3D.context3D.profile == null )
 			{
 				// Rendering context creation failed, most likely trying to render too
 				// much with a software fallback context.
