@@ -44,13 +44,13 @@ namespace away3d
 			// A null own material means the parent mesh's material is used.
 			get{ RxMaterial v = _material; return (v == null)? _parentMesh.material : v; }
 			set {
-                    // Assigning the parent's material leaves the own material unchanged, so the
-                    // fallback in the getter keeps applying.
-                    if (value == _material || value == _parentMesh.material) return;
+                    // Assigning the parent's material clears the own material, so the
+                    // fallback in the getter applies.
+                    if (value == _material) return;
 
                     // It's safe to delete previous material (which may have been internal)
                     if (_material != null) _material.Delete();
-				    _material = value;
+				    _material = (value == _parentMesh.material) ? null : value;
                 }
 		}
 		
