@@ -67,9 +67,8 @@ namespace engine
 			/// </summary>
 			public virtual double Noise1D(double x, uint width)
 			{
-				// The cast truncates toward zero, so for negative x the fraction passed to the
-				// curve is negative, not in [0,1).
-				int int0 = (int)x;
+				// Flooring keeps the fraction passed to the curve in [0,1), also for negative x.
+				int int0 = (int)Math.floor(x);
 				double t = PerlinSCurve(x - int0);
 				// Width is expected to be a power of two; width 64 gives mask 63, and any width
 				// above 256 is clamped to the 256-entry table.
@@ -101,8 +100,8 @@ namespace engine
 			/// </summary>
 			public virtual double Noise2D(double x, double y, uint width, uint height)
 			{
-				int int0 = (int)x;
-				int int1 = (int)y;
+				int int0 = (int)Math.floor(x);
+				int int1 = (int)Math.floor(y);
 				double s = PerlinSCurve(x - int0);
 				double t = PerlinSCurve(y - int1);
 				uint mask0 = ((width - 1) & kPermutationMask);
@@ -139,9 +138,9 @@ namespace engine
 			/// </summary>
 			public virtual double Noise3D(double x, double y, double z, uint width, uint height, uint depth)
 			{
-				int int0 = (int)x;
-				int int1 = (int)y;
-				int int2 = (int)z;
+				int int0 = (int)Math.floor(x);
+				int int1 = (int)Math.floor(y);
+				int int2 = (int)Math.floor(z);
 				double s = PerlinSCurve(x - int0);
 				double t = PerlinSCurve(y - int1);
 				double r = PerlinSCurve(z - int2);
