@@ -231,8 +231,8 @@ namespace engine
 				this.m_totalSquaredDiff += squaredDiff;
 				this.m_average = this.m_totalValue / this.m_valueCount;
 				// Square root of the summed squared differences divided by the count, e.g. sum 400
-				// over 4 values gives 20 / 4 = 5.
-				this.m_stdDev = _root.Math.sqrt(this.m_totalSquaredDiff) / this.m_valueCount;
+				// over 4 values gives sqrt(100) = 10.
+				this.m_stdDev = _root.Math.sqrt(this.m_totalSquaredDiff / this.m_valueCount);
                 this.m_valueMin = RxMath.MinNumber(this.m_valueMin, value);
 				this.m_valueMax = RxMath.MaxNumber(this.m_valueMax, value);
 				this.m_stdDevMax = RxMath.MaxNumber(this.m_stdDevMax, this.m_stdDev);
