@@ -311,10 +311,11 @@ namespace engine
 				// followed by normalizing is used instead.
 				if (Math.abs(cosom) > 0.999)
 				{
-					d.x = (float)(rs0.x + t * (rs1.x - rs0.x));
-					d.y = (float)(rs0.y + t * (rs1.y - rs0.y));;
-					d.z = (float)(rs0.z + t * (rs1.z - rs0.z));
-					d.w = (float)(rs0.w + t * (rs1.w - rs0.w));
+					double sign = cosom < 0.0 ? -1.0 : 1.0;
+					d.x = (float)(rs0.x + t * (sign * rs1.x - rs0.x));
+					d.y = (float)(rs0.y + t * (sign * rs1.y - rs0.y));;
+					d.z = (float)(rs0.z + t * (sign * rs1.z - rs0.z));
+					d.w = (float)(rs0.w + t * (sign * rs1.w - rs0.w));
 					double norm = Math.sqrt((d.x * d.x + d.y * d.y + d.z * d.z + d.w * d.w));
 					double _in = 1.0 / norm;
 					d.x = (float)(d.x * _in);
