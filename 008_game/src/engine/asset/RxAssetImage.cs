@@ -412,6 +412,7 @@ namespace engine.asset
 				RxLog.Error("RxAssetImage: Decompression error", Object_fn.Object(new string[] { "url", "errorMessage" }, new object[] { m_url, error.toString() }));
 				
 				UnloadDecoder();
+				ExecuteCallbacks(false);
 				return true;
 			}
 
