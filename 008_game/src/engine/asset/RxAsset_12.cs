@@ -268,7 +268,7 @@ namespace engine.asset
 		this.m_isLoaded = false;
 		this.m_isCorrupt = false;
 		this.m_isReloading = true;
-		this.m_loader = new RxFileLoader(this.m_url);
+		this.m_loader = new RxFileLoader(GetMappedURL(this.m_url));
 		this.m_loader.SuppressIOError(this.m_suppressIOError);
 		this.m_loader.Queue(PRIORITY_NORMAL, OnLoadComplete);
 	}
@@ -486,35 +486,35 @@ namespace engine.asset
 			
 			// Type
 			rawText = typeName;
-			totalLength = 28 - (uint)_root.String.get_length(rawText);
+			totalLength = (uint)System.Math.Max(0, 28 - (int)_root.String.get_length(rawText));
 			for (; totalLength > 0; totalLength--)
 			{
 				rawText += " ";
 			}
 			// Count
 			rawText += typeStats.m_totalCount;
-			totalLength = 35 - (uint)_root.String.get_length(rawText);
+			totalLength = (uint)System.Math.Max(0, 35 - (int)_root.String.get_length(rawText));
 			for (; totalLength > 0; totalLength--)
 			{
 				rawText += " ";
 			}
 			// Refs
 			rawText += typeStats.m_totalReferences;
-			totalLength = 42 - (uint)_root.String.get_length(rawText);
+			totalLength = (uint)System.Math.Max(0, 42 - (int)_root.String.get_length(rawText));
 			for (; totalLength > 0; totalLength--)
 			{
 				rawText += " ";
 			}
 			// File Size
 			rawText += RxSystemMemory.ToSizeString((uint)typeStats.m_totalSizeFile, 1);
-			totalLength = 54 - (uint)_root.String.get_length(rawText);
+			totalLength = (uint)System.Math.Max(0, 54 - (int)_root.String.get_length(rawText));
 			for (; totalLength > 0; totalLength--)
 			{
 				rawText += " ";
 			}
 			// CPU Size
 			rawText += RxSystemMemory.ToSizeString((uint)typeStats.m_totalSizeCPU, 1);
-			totalLength = 66 - (uint)_root.String.get_length(rawText);
+			totalLength = (uint)System.Math.Max(0, 66 - (int)_root.String.get_length(rawText));
 			for (; totalLength > 0; totalLength--)
 			{
 				rawText += " ";
