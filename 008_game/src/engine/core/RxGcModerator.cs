@@ -72,7 +72,7 @@ RxGcModerator.top = t.m_next;
 
 RxGcModerator.avail = RxGcModerator.avail - RxGcModerator.blockSize;
 
-nbytes = nbytes - RxGcModerator.blockSize;
+nbytes = nbytes > RxGcModerator.blockSize ? nbytes - RxGcModerator.blockSize : 0;
 }
 
 return true;
