@@ -163,18 +163,23 @@ namespace engine.core
 			String stackTrace = errorObject == null ? null : errorObject.getStackTrace();
 			int timestamp = getTimer_fn.getTimer();
 
-			for (int i = 0; i < s_listeners.length; i++)
+			try
 			{
-				Vector<String> types = s_eventTypes[i];
-				if (types.indexOf(type) != -1)
+				for (int i = 0; i < s_listeners.length; i++)
 				{
-					Delegate listener = s_listeners[i];
-					// We use PS invokes here to work around a bug in the PS compiler.
-					s_listenerInvoker.InvokeAction5<String, String, Object, String, int>(listener, type, message, data, stackTrace, timestamp);
+					Vector<String> types = s_eventTypes[i];
+					if (types.indexOf(type) != -1)
+					{
+						Delegate listener = s_listeners[i];
+						// We use PS invokes here to work around a bug in the PS compiler.
+						s_listenerInvoker.InvokeAction5<String, String, Object, String, int>(listener, type, message, data, stackTrace, timestamp);
+					}
 				}
 			}
-
-			s_reentrant = false;
+			finally
+			{
+				s_reentrant = false;
+			}
 		}
 
 		#endregion private
