@@ -295,8 +295,8 @@ namespace engine.core
 			var childrenSize = RxUintv.Get(data);
 			if (childrenSize > 0)
 			{
-				// Fixed length because the child count is known ahead of time.
-				m_children = new Vector<RxXMLNode>(childrenSize, true);
+				// Sized up front because the child count is known ahead of time.
+				m_children = new Vector<RxXMLNode>(childrenSize, false);
 				for (i = 0; i < childrenSize; i++)
 				{
 					var newChild = new RxXMLNode();
