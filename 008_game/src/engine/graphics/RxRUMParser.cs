@@ -452,8 +452,8 @@ namespace engine.graphics
          RxVector4 v0 = new RxVector4();
          int i;
          int subMeshIndex;
-         // These persist across submeshes: a submesh without normals or UVs reuses the previous
-         // submesh's arrays and UV range.
+         // These are declared outside the loop; normals and UVs are cleared for each submesh so a
+         // submesh without them gets none.
          uint flags = 0;
          ByteArray vertexPositions = null;
          ByteArray indices = null;
@@ -466,6 +466,8 @@ namespace engine.graphics
          SubGeometry subMesh = null;
          for ( subMeshIndex = 0; ( subMeshIndex < numSubMeshes ); subMeshIndex++ ) {
             flags = body.readUnsignedInt();
+            normals = null;
+            texCoords = null;
             double posMinX = body.readFloat();
             double posMinY = body.readFloat();
             double posMinZ = body.readFloat();
