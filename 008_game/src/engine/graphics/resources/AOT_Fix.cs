@@ -36,6 +36,7 @@ namespace engine.graphics.resources
 
         private uint m_width;
         private uint m_mipmaps;
+        private bool m_isRenderTarget;
         private Vector<flash.display.BitmapData> m_srcFaceBitmaps;
 
         public RxGPUTextureCube()
@@ -88,7 +89,7 @@ namespace engine.graphics.resources
                 return true;
 
             DeleteResource();
-            CreateResource(stage3DProxy, m_width, m_format, false);
+            CreateResource(stage3DProxy, m_width, m_format, m_isRenderTarget);
             if (m_texture == null)
                 return true;
 
@@ -137,6 +138,7 @@ namespace engine.graphics.resources
                     blank.dispose();
                     blank = null;
                 }
+                m_ready = m_isRenderTarget;
             }
             return true;
         }
@@ -588,6 +590,7 @@ namespace engine.graphics.resources
 
                 m_width = width;
                 m_format = format;
+                m_isRenderTarget = isRenderTarget;
                 m_formatBpp = GetDefaultBitsPerPixel(format);
 
                 uint mipmapCount = 1;
@@ -621,6 +624,8 @@ namespace engine.graphics.resources
         private bool m_isDynamic;
         private ByteArray m_srcByteArray;
         private Vector<double> m_srcNumberArray;
+        private int m_srcStartVertex;
+        private int m_srcNumVertices;
 
         public RxGPUVertexBuffer()
         {
@@ -722,11 +727,11 @@ namespace engine.graphics.resources
             if (m_srcByteArray != null)
             {
                 m_srcByteArray.position = 0;
-                UploadFromByteArray(m_srcByteArray, 0, m_numVertices);
+                UploadFromByteArray(m_srcByteArray, m_srcStartVertex, m_srcNumVertices);
             }
             else if (m_srcNumberArray != null)
             {
-                UploadFromVector(m_srcNumberArray, 0, m_numVertices);
+                UploadFromVector(m_srcNumberArray, m_srcStartVertex, m_srcNumVertices);
             }
             else if (m_isDynamic)
             {
@@ -797,6 +802,8 @@ namespace engine.graphics.resources
 
             m_srcByteArray  = null;
             m_srcNumberArray = data;
+            m_srcStartVertex = startVertex;
+            m_srcNumVertices = numVertices;
         }
 
         /// <summary>
@@ -854,6 +861,8 @@ namespace engine.graphics.resources
 
             m_srcByteArray  = data;
             m_srcNumberArray = null;
+            m_srcStartVertex = startVertex;
+            m_srcNumVertices = numVertices;
         }        
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
