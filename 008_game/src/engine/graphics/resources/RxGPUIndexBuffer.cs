@@ -71,10 +71,9 @@ namespace engine.graphics.resources
 				}
 			}
 
-			// Both sources are dropped even after a failed or skipped upload, so Recreate can only
-			// re-upload data that was never consumed here.
+			// The data is kept as the source, so Recreate can upload it again after a device loss.
 			m_srcByteArray = null;
-			m_srcIndexArray = null;
+			m_srcIndexArray = data;
 		}
 
 		public virtual void UploadFromByteArray(ByteArray data)
@@ -111,7 +110,7 @@ namespace engine.graphics.resources
 				}
 			}
 
-			m_srcByteArray = null;
+			m_srcByteArray = data;
 			m_srcIndexArray = null;
 		}
 
