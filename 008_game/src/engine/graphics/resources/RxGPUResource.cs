@@ -93,6 +93,9 @@ namespace engine.graphics.resources
 		{
 			for (int resourceType = 0; resourceType < s_allResources.length; resourceType++) {
 				var resourcesArray = s_allResources[resourceType];
+				if (resourcesArray == null) {
+					continue;
+				}
 				// A resource whose Recreate returns false is rebuilt by refreshing its asset by
 				// URL instead.
 				foreach (var resource in resourcesArray) {
@@ -121,6 +124,9 @@ namespace engine.graphics.resources
 			string list = string.Empty;
 			for (int resourceType = 0; resourceType < s_allResources.length; resourceType++) {
 				var resourcesArray = s_allResources[resourceType];
+				if (resourcesArray == null) {
+					continue;
+				}
 				foreach (var resource in resourcesArray) {
 					list += s_resourceTypeNames[resourceType] + " " + resource.ToString() + "\n";
 				}
@@ -140,6 +146,9 @@ namespace engine.graphics.resources
 			string leaks = string.Empty;
 			for (int resourceType = 0; resourceType < s_allResources.length; resourceType++) {
 				var resourcesArray = s_allResources[resourceType];
+				if (resourcesArray == null) {
+					continue;
+				}
 				foreach (var resource in resourcesArray) {
 					if (resource.m_identifier >= s_leakIdentifier) {
 						leaks += "[" + resource.m_identifier + "] " + s_resourceTypeNames[resourceType] + " " + resource.ToString() + "\n";
