@@ -234,7 +234,7 @@ namespace engine.graphics.resources
 					_root.trace_fn.trace("Uploading shaders: " + m_vertexShaderURL + ", " + m_fragmentShaderURL);
 				}
 				var microcodeVertex = m_vertexShader.GetMicrocode();
-				var microcodeFragment = m_fragmentShader.GetMicrocodePermutation();
+				var microcodeFragment = m_fragmentShader.GetMicrocodePermutation(permutation);
 				try {
 					uploaded = program.uploadFromShaders(microcodeVertex, microcodeFragment);
 				} catch (Exception err) {
