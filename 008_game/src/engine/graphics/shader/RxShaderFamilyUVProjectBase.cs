@@ -132,7 +132,7 @@ namespace engine.graphics.shader
 				    return false;
 
 			    stage3DProxy.SetTexture(4, m_shaderParameters.m_environmentCubeTexture);
-			    stage3DProxy.SetSamplerState(4, SAMPLER_REPEAT | m_shaderParameters.m_noiseTexture.m_mipFilter);
+			    stage3DProxy.SetSamplerState(4, SAMPLER_REPEAT | m_shaderParameters.m_environmentCubeTexture.m_mipFilter);
 		    }
 
 
