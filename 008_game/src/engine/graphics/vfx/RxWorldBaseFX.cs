@@ -420,6 +420,7 @@ namespace engine.graphics.vfx
 					rect = m_animTexture0.GetNextFrameRect();
 					if (m_animUVTransform0 != null)
 					{
+						m_uvTransform0.FillMatrix4x4(m_texcMatrix1);
 						m_texcMatrix1.PreMulTranslate(rect.x, rect.y, 0);
 						m_texcMatrix1.PreMulScale(rect.width, rect.height, 1);
 					}
