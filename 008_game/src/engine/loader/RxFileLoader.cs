@@ -344,7 +344,7 @@ namespace engine.loader
 				engine.profile.RxProfiler.EndSection(profileSection);
 				// The cache claims to hold the file. Guard the asynchronous read with a 20 s
 				// timeout that falls back to a network download if the callback never fires.
-				if (isInCache)
+				if (isInCache && !m_readFromCache)
 				{
 					if (m_cacheReadTimeoutTimer != null)
 					{
