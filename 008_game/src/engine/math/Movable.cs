@@ -373,11 +373,18 @@ namespace engine.math
 				rt = -t;
 			}
 
-			// W is not blended, since only x, y and z are stored. Example: t = 0.5 with identical
-			// inputs gives the same x, y and z back.
+			// W is blended only to pick the stored hemisphere, since only x, y and z are stored.
+			// Example: t = 0.5 with identical inputs gives the same x, y and z back.
 			double r0 = omt*ax + rt*bx;
 			double r1 = omt*ay + rt*by;
 			double r2 = omt*az + rt*bz;
+			double r3 = omt*aw + rt*bw;
+			if ( r3 < 0 )	// Make sure the quaternion is in the upper hemisphere
+			{
+				r0 = -r0;
+				r1 = -r1;
+				r2 = -r2;
+			}
 
 			// Translation always uses t itself, never rt; rt applies only to the rotation's sign
 			// choice.
