@@ -68,10 +68,10 @@ namespace engine.math
 			
 			// Inverse of QuantizeClamped16: the factor is 1/32767. So 32768 gives 0.0 and 65535
 			// gives 32767 * (1/32767), which is 1.0.
-			rotTrans.rx = ((double) (rx-32768))*3.051850947599719E-05;
-			rotTrans.ry = ((double) (ry-32768))*3.051850947599719E-05;
-			rotTrans.rz = ((double) (rz-32768))*3.051850947599719E-05;
-			rotTrans.rw = ((double) (rw-32768))*3.051850947599719E-05;
+			rotTrans.rx = ((double) ((int)rx-32768))*3.051850947599719E-05;
+			rotTrans.ry = ((double) ((int)ry-32768))*3.051850947599719E-05;
+			rotTrans.rz = ((double) ((int)rz-32768))*3.051850947599719E-05;
+			rotTrans.rw = ((double) ((int)rw-32768))*3.051850947599719E-05;
 			
 			rotTrans.tx = (double) data.readFloat();
 			rotTrans.ty = (double) data.readFloat();
@@ -88,10 +88,10 @@ namespace engine.math
 			uint rz = (uint) li16_fn.li16((int)(addr+4));
 			uint rw = (uint) li16_fn.li16((int)(addr+6));
 
-			rotTrans.rx = ((double) (rx-32768))*3.051850947599719E-05;
-			rotTrans.ry = ((double) (ry-32768))*3.051850947599719E-05;
-			rotTrans.rz = ((double) (rz-32768))*3.051850947599719E-05;
-			rotTrans.rw = ((double) (rw-32768))*3.051850947599719E-05;
+			rotTrans.rx = ((double) ((int)rx-32768))*3.051850947599719E-05;
+			rotTrans.ry = ((double) ((int)ry-32768))*3.051850947599719E-05;
+			rotTrans.rz = ((double) ((int)rz-32768))*3.051850947599719E-05;
+			rotTrans.rw = ((double) ((int)rw-32768))*3.051850947599719E-05;
 			
 			rotTrans.tx = (double) lf32_fn.lf32((int)(addr+8));
 			rotTrans.ty = (double) lf32_fn.lf32((int)(addr+12));
@@ -149,10 +149,10 @@ namespace engine.math
 			double ty = lf32_fn.lf32((int)(srcAddr+12));
 			double tz = lf32_fn.lf32((int)(srcAddr+16));
 
-			double drx = ((double) (rx-32768))*3.051850947599719E-05;
-			double dry = ((double) (ry-32768))*3.051850947599719E-05;
-			double drz = ((double) (rz-32768))*3.051850947599719E-05;
-			double drw = ((double) (rw-32768))*3.051850947599719E-05;
+			double drx = ((double) ((int)rx-32768))*3.051850947599719E-05;
+			double dry = ((double) ((int)ry-32768))*3.051850947599719E-05;
+			double drz = ((double) ((int)rz-32768))*3.051850947599719E-05;
+			double drw = ((double) ((int)rw-32768))*3.051850947599719E-05;
 			
 			// The dequantized pose takes 28 bytes: four float rotation components at offsets 0 to
 			// 12, then translation at 16, 20 and 24. The destination buffer must be larger than
@@ -180,10 +180,10 @@ namespace engine.math
 			double ty = lf32_fn.lf32((int)(addr+12));
 			double tz = lf32_fn.lf32((int)(addr+16));
 
-			double drx = ((double) (rx-32768))*3.051850947599719E-05;
-			double dry = ((double) (ry-32768))*3.051850947599719E-05;
-			double drz = ((double) (rz-32768))*3.051850947599719E-05;
-			double drw = ((double) (rw-32768))*3.051850947599719E-05;
+			double drx = ((double) ((int)rx-32768))*3.051850947599719E-05;
+			double dry = ((double) ((int)ry-32768))*3.051850947599719E-05;
+			double drz = ((double) ((int)rz-32768))*3.051850947599719E-05;
+			double drw = ((double) ((int)rw-32768))*3.051850947599719E-05;
 
 			var xx = drx * drx;
 			var xy = drx * dry;
@@ -233,10 +233,10 @@ namespace engine.math
 			double ty = lf32_fn.lf32((int)(srcAddr0+12));
 			double tz = lf32_fn.lf32((int)(srcAddr0+16));
 
-			double drx = ((double) (rx-32768))*3.051850947599719E-05;
-			double dry = ((double) (ry-32768))*3.051850947599719E-05;
-			double drz = ((double) (rz-32768))*3.051850947599719E-05;
-			double drw = ((double) (rw-32768))*3.051850947599719E-05;
+			double drx = ((double) ((int)rx-32768))*3.051850947599719E-05;
+			double dry = ((double) ((int)ry-32768))*3.051850947599719E-05;
+			double drz = ((double) ((int)rz-32768))*3.051850947599719E-05;
+			double drw = ((double) ((int)rw-32768))*3.051850947599719E-05;
 
 			rx = (uint) li16_fn.li16((int) (srcAddr1+0));
 			ry = (uint) li16_fn.li16((int) (srcAddr1+2));
@@ -246,10 +246,10 @@ namespace engine.math
 			double bty = lf32_fn.lf32((int) (srcAddr1+12));
 			double btz = lf32_fn.lf32((int) (srcAddr1+16));
 
-			double brx = ((double)(rx-32768)) * 3.0518509475997191E-05;
-			double bry = ((double)(ry-32768)) * 3.0518509475997191E-05;
-			double brz = ((double)(rz-32768)) * 3.0518509475997191E-05;
-			double brw = ((double)(rw-32768)) * 3.0518509475997191E-05;
+			double brx = ((double)((int)rx-32768)) * 3.0518509475997191E-05;
+			double bry = ((double)((int)ry-32768)) * 3.0518509475997191E-05;
+			double brz = ((double)((int)rz-32768)) * 3.0518509475997191E-05;
+			double brw = ((double)((int)rw-32768)) * 3.0518509475997191E-05;
 
 			// p is q0 times the pure quaternion (t1, 0). Together with the lines below this
 			// rotates the second translation by the first rotation. The new translation is then t0
@@ -303,10 +303,10 @@ namespace engine.math
 			double ty = lf32_fn.lf32((int) (srcAddr0+12));
 			double tz = lf32_fn.lf32((int) (srcAddr0+16));
 			
-			double drx = ((double)(rx-32768)) * 3.0518509475997191E-05;
-			double dry = ((double)(ry-32768)) * 3.0518509475997191E-05;
-			double drz = ((double)(rz-32768)) * 3.0518509475997191E-05;
-			double drw = ((double)(rw-32768)) * 3.0518509475997191E-05;
+			double drx = ((double)((int)rx-32768)) * 3.0518509475997191E-05;
+			double dry = ((double)((int)ry-32768)) * 3.0518509475997191E-05;
+			double drz = ((double)((int)rz-32768)) * 3.0518509475997191E-05;
+			double drw = ((double)((int)rw-32768)) * 3.0518509475997191E-05;
 
 			rx = (uint) li16_fn.li16((int) (srcAddr1+0));
 			ry = (uint) li16_fn.li16((int) (srcAddr1+2));
@@ -316,10 +316,10 @@ namespace engine.math
 			double bty = lf32_fn.lf32((int) (srcAddr1+12));
 			double btz = lf32_fn.lf32((int) (srcAddr1+16));
 
-			double brx = ((double)(rx-32768)) * 3.0518509475997191E-05;
-			double bry = ((double)(ry-32768)) * 3.0518509475997191E-05;
-			double brz = ((double)(rz-32768)) * 3.0518509475997191E-05;
-			double brw = ((double)(rw-32768)) * 3.0518509475997191E-05;
+			double brx = ((double)((int)rx-32768)) * 3.0518509475997191E-05;
+			double bry = ((double)((int)ry-32768)) * 3.0518509475997191E-05;
+			double brz = ((double)((int)rz-32768)) * 3.0518509475997191E-05;
+			double brw = ((double)((int)rw-32768)) * 3.0518509475997191E-05;
 
 			double ct = t;
 			
@@ -381,10 +381,10 @@ namespace engine.math
 			ty = lf32_fn.lf32((int)(srcAddr+12));
 			tz = lf32_fn.lf32((int)(srcAddr+16));
 			
-			drx = ((double) (rx-32768))*3.051850947599719E-05;
-			dry = ((double) (ry-32768))*3.051850947599719E-05;
-			drz = ((double) (rz-32768))*3.051850947599719E-05;
-			drw = ((double) (rw-32768))*3.051850947599719E-05;
+			drx = ((double) ((int)rx-32768))*3.051850947599719E-05;
+			dry = ((double) ((int)ry-32768))*3.051850947599719E-05;
+			drz = ((double) ((int)rz-32768))*3.051850947599719E-05;
+			drw = ((double) ((int)rw-32768))*3.051850947599719E-05;
 			
 			// A zero-length rotation gives len = 0 and an infinite invlen. Only the rotation is
 			// normalized; translation passes through unchanged.
@@ -428,10 +428,10 @@ namespace engine.math
 			ty = lf32_fn.lf32((int)(srcAddr+12));
 			tz = lf32_fn.lf32((int)(srcAddr+16));
 			
-			drx = ((double) (rx-32768))*3.051850947599719E-05;
-			dry = ((double) (ry-32768))*3.051850947599719E-05;
-			drz = ((double) (rz-32768))*3.051850947599719E-05;
-			drw = ((double) (rw-32768))*3.051850947599719E-05;
+			drx = ((double) ((int)rx-32768))*3.051850947599719E-05;
+			dry = ((double) ((int)ry-32768))*3.051850947599719E-05;
+			drz = ((double) ((int)rz-32768))*3.051850947599719E-05;
+			drw = ((double) ((int)rw-32768))*3.051850947599719E-05;
 			
 			// Both rotation and translation are scaled. After quantization, rotation components
 			// whose scaled value leaves [-1, 1] are clamped, so this is mainly meaningful for
@@ -476,10 +476,10 @@ namespace engine.math
 			ry = (uint) li16_fn.li16((int)(startAddr+2));
 			rz = (uint) li16_fn.li16((int)(startAddr+4));
 			rw = (uint) li16_fn.li16((int)(startAddr+6));
-			str = (double) (rx-32768)*3.051850947599719E-05;
-			sty = (double) (ry-32768)*3.051850947599719E-05;
-			stz = (double) (rz-32768)*3.051850947599719E-05;
-			srw = (double) (rw-32768)*3.051850947599719E-05;
+			str = (double) ((int)rx-32768)*3.051850947599719E-05;
+			sty = (double) ((int)ry-32768)*3.051850947599719E-05;
+			stz = (double) ((int)rz-32768)*3.051850947599719E-05;
+			srw = (double) ((int)rw-32768)*3.051850947599719E-05;
 			
 			rx = (uint) li16_fn.li16((int)(srcAddr+0));
 			ry = (uint) li16_fn.li16((int)(srcAddr+2));
@@ -488,10 +488,10 @@ namespace engine.math
 			dtx = lf32_fn.lf32((int)(srcAddr+8));
 			dty = lf32_fn.lf32((int)(srcAddr+12));
 			dtz = lf32_fn.lf32((int)(srcAddr+16));
-			drx = ((double) (rx-32768))*3.051850947599719E-05;
-			dry = ((double) (ry-32768))*3.051850947599719E-05;
-			drz = ((double) (rz-32768))*3.051850947599719E-05;
-			drw = ((double) (rw-32768))*3.051850947599719E-05;
+			drx = ((double) ((int)rx-32768))*3.051850947599719E-05;
+			dry = ((double) ((int)ry-32768))*3.051850947599719E-05;
+			drz = ((double) ((int)rz-32768))*3.051850947599719E-05;
+			drw = ((double) ((int)rw-32768))*3.051850947599719E-05;
 			
 			// dst is both an input and the output: it must already hold the accumulated pose (for
 			// example, zeroed or the first weighted pose) before the first call. The result is
@@ -503,10 +503,10 @@ namespace engine.math
 			atx = lf32_fn.lf32((int)(dstAddr+8));
 			aty = lf32_fn.lf32((int)(dstAddr+12));
 			atz = lf32_fn.lf32((int)(dstAddr+16));
-			arx = ((double) (rx-32768))*3.051850947599719E-05;
-			ary = ((double) (ry-32768))*3.051850947599719E-05;
-			arz = ((double) (rz-32768))*3.051850947599719E-05;
-			arw = ((double) (rw-32768))*3.051850947599719E-05;
+			arx = ((double) ((int)rx-32768))*3.051850947599719E-05;
+			ary = ((double) ((int)ry-32768))*3.051850947599719E-05;
+			arz = ((double) ((int)rz-32768))*3.051850947599719E-05;
+			arw = ((double) ((int)rw-32768))*3.051850947599719E-05;
 			
 			// The sign is chosen against the pose at startAddr, not against the running sum in
 			// dst. Every contribution is therefore kept in the same hemisphere as that reference
