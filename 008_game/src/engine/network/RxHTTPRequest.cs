@@ -131,6 +131,7 @@ namespace engine.network
 					m_loader.load(m_request);
 				} catch(Exception) {
 					engine.core.RxLog.Error("RxHTTPRequest: Exception on HTTP request", new { request = m_request.url });
+					m_active = false;
 					if(callback != null) {
 						// Cleared before invoking so a later completion event cannot fire the
 						// callback a second time.
