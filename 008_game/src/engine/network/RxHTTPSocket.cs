@@ -208,6 +208,12 @@ namespace engine.network
 		
 		private bool ParseResponse()
 		{
+			if (m_response == null) {
+				// no reply is pending; discard the stray bytes
+				m_socket.readBytes(new ByteArray(), 0);
+				return false;
+			}
+			
 			// Appends all newly arrived socket bytes to the buffered response.
 			m_socket.readBytes(m_response, (uint)m_response.length);
 			
