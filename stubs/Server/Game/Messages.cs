@@ -43,7 +43,7 @@ namespace Server.Game
 		{
 			// Dates go as seconds from now: the client reads them against the time the message arrives.
 			var data = new ByteArray();
-			message.ToBinary(data, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0);
+			message.ToBinary(data, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 			byte[] payload = data.getRawArray();
 			if (message.IsCompressed() && !message.IsFixedSize())
 			{

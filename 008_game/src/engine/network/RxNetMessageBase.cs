@@ -389,7 +389,7 @@ namespace engine.network
 			if (double.IsNaN(value))
 				Write_int32(data, 0);
 			else
-				Write_int32(data, (int)((value / 1000) - referenceDate));
+				Write_int32(data, (int)((value - referenceDate) / 1000));
 		}
 		
 		protected static int GetSize_int8_array(Vector<int> values)
