@@ -41,10 +41,14 @@ namespace engine.network
 				
 				if (i >= 0)
 				{
-					// Removing the last handler swaps in a new empty vector rather than changing
+					// Removing a handler swaps in a new vector (empty for the last) rather than changing
 					// the one already there, which may still be in use by a Distribute loop.
 					if (handlers.length > 1)
-						handlers.splice(i, 1);
+					{
+						Vector<Delegate> remaining = handlers.slice();
+						remaining.splice(i, 1);
+						m_inboundListeners[messageId] = remaining;
+					}
 					else
 						m_inboundListeners[messageId] = new Vector<Delegate>();
 				}
