@@ -221,6 +221,7 @@ namespace engine.network {
 							} catch (Exception ex) {
 								Error e = PlayScript.Support.ConvertException(ex);
 								ReportError("RxNetMessageSocket: Exception decompressing message", _root.Object_fn.Object(new string[] {"id", "length"}, new object[] {m_messageID, m_messageLength}), e);
+								ResetMessage();
 								break;
 							}
 							
@@ -233,6 +234,7 @@ namespace engine.network {
 								ReportError("RxNetMessageSocket: Exception during compressed message deserialization", 
 								_root.Object_fn.Object(new string[] {"messageID", "messageLength", "bufferPosition", "bufferAvailable", "errorID", "bytes"}, new object[] {m_messageID, m_messageLength, buffer.position, buffer.bytesAvailable, e.errorID, s}), 
 								e);
+								ResetMessage();
 								break;
 							}
 							
@@ -259,6 +261,7 @@ namespace engine.network {
 								ReportError("RxNetMessageSocket: Exception during message deserialization", 
 								_root.Object_fn.Object(new string[] {"messageID", "messageLength", "bufferPosition", "bufferAvailable", "errorID", "bytes"}, new object[] {m_messageID, m_messageLength, m_messageBuffer.position, m_messageBuffer.bytesAvailable, e.errorID, s}), 
 								e);
+								ResetMessage();
 								break;
 							}
 							
