@@ -121,6 +121,7 @@ namespace engine.network
 			
 			/* reset attempts */
 			m_attempts = 0;
+			DeleteTimer();
 		}
 		
 		private void _Disconnect()
@@ -135,6 +136,15 @@ namespace engine.network
 				}
 				catch (Exception) {
 					RxLog.Error("RxSocket: Exception on close", Object_fn.Object(new string[] { "host", "port" }, new object[] { m_host, m_port }));
+				}
+			}
+			else if (m_isConnecting == true) {
+				/* abort a pending connect */
+				m_isConnecting = false;
+				try {
+					m_socket.close();
+				}
+				catch (Exception) {
 				}
 			}
 		}
