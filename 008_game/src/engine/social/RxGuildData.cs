@@ -75,9 +75,12 @@ namespace engine.social
 		public RxGuildData(string gukey,  string name = "", string motto = "", string motd = "", string iconName = "",  int score = 0, int xp = 0, uint level = 0, int skillXp = 0,  uint skillLevel = 0,  uint raidCurrency = 0,  string raidId = "",  string raidLeaderboardId = "",  uint invitePermissions = RxGuildManager.INVITE_PERMISSION_MODERATOR,  uint curPlayers = 0,  uint maxPlayers = RxGuildMemberManager.GUILD_MEMBER_CAPACITY_CURRENT_MAX)
 		{
 			// Rank -1 means not known yet; SetRank ignores negative values, so it can never be set
-			// back to -1 later.
+			// back to -1 later. The previous score and rank start unknown the same way, so a merge
+			// from a current-period summary keeps the stored ones.
 			m_rank = -1;
 			m_activityRank = -1;
+			m_previousScore = -1;
+			m_previousRank = -1;
 			SetGukey(gukey);
 			SetName(name);
 			SetMotto(motto);
@@ -144,7 +147,7 @@ namespace engine.social
 			SetRaidId(other.GetRaidId());
 			SetRaidLeaderboardId(other.GetRaidLeaderboardId());
 			SetInvitePermissions(other.GetInvitePermissions());
-			SetPreviousScore(other.GetScore());
+			SetPreviousScore(other.GetPreviousScore());
 			SetPreviousRank(other.GetPreviousRank());
 			// Either side expecting an invite keeps the flag set; SetInvite below clears it once
 			// an invite arrives.
