@@ -251,9 +251,8 @@ namespace engine.social
 					result.OnUpdate();
 				}
 			}
-			// The invite id is passed where RegisterInviteExpected stores player keys, so only a
-			// pending entry stored under this id is cleared.
-			UnregisterInviteExpected(data.id);
+			// The player key is passed, matching how RegisterInviteExpected stores pending entries.
+			UnregisterInviteExpected(data.player);
 			// result is null here when the invite was irrelevant, and isNewOrUpdate was set false,
 			// so the short-circuit keeps result from being dereferenced.
 			if (isNewOrUpdate && result.GetGuild().IsInitialized() && RxGuildManager.instance.hasEventListener("GuildInviteCreated"))
