@@ -1732,6 +1732,10 @@ namespace engine.social
 			cash = guild.GetRaidCash();
 			bool hasRaidPlayable;
 			hasRaidPlayable = false;
+			if ( m_raidData == null )
+			{
+				return false;
+			}
 			RxGuild_RaidData raidData;
 			foreach ( var raidDatum in m_raidData )
 			{
