@@ -96,9 +96,9 @@ namespace engine.social {
 			
 			if (RxGuildManager.instance.IsResetExpected()) 
 			{
-				// When a reset is expected the member's xp is taken off again; this is a double
-				// subtraction, so the result can fall below zero before conversion.
-				memberScore = PSConverter.ToUInt((double)memberScore - (double)member.xp);
+				// When a reset is expected the member's xp is taken off again, floored at zero
+				// before conversion.
+				memberScore = PSConverter.ToUInt(_root.Math.max(0d, (double)memberScore - (double)member.xp));
 			}
 			
 			return memberScore;
@@ -165,7 +165,7 @@ namespace engine.social {
 		}
 		
 		private void ApplyInfo(game.messages.guild.RxGuild_InfoResponse message) {
-			this.m_guild = message.info == null ? null : RxGuildData.Factory(message.info, -1, false);
+			SetGuild(message.info == null ? null : RxGuildData.Factory(message.info, -1, false));
 			SetGrade((int)message.grade);
 		}
 		
