@@ -112,8 +112,8 @@ namespace engine.social{
 					}
 					else {
 						listenToStats = true;
+						if (!PlayScript.Dynamic.hasOwnProperty(m_requested, friend.GetRumKey())) m_requestedCount ++;
 						m_requested[friend.GetRumKey()] = true;
-						m_requestedCount ++;
 						stats.push(friend.GetRumKey());
 						// Requests go out in batches of 101 IDs, since the push happens before the
 						// check.
@@ -235,7 +235,6 @@ namespace engine.social{
 					}
 				}
 				searchList = new Vector<RxFriend>();
-				m_searchBuffer.push(@string);
 				RegExp currentExp = null;
 				try {
 					// Input is treated as a case-insensitive regular expression; a pattern that
@@ -254,6 +253,7 @@ namespace engine.social{
 							searchList.push(f);
 						}
 					}
+					m_searchBuffer.push(@string);
 					m_searchStack.push(searchList);
 					m_lastIndex++;
 				}
