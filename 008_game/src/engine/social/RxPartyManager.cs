@@ -690,6 +690,10 @@ namespace engine.social{
 						// cancel message to the server.
 						CancelMatchmaking();
 					}
+					else
+					{
+						m_partyVector = null;
+					}
 
 					//see if party was joined via common area menus and need to turn off that open menu request
 					if (partyVector.length > 0)
