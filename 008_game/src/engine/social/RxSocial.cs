@@ -710,6 +710,8 @@ namespace engine.social {
 					}
 					else {
 						RxLog.Error("RxSocial: Platform returned null response for social query", "requestUrl: " + RxPlatform.GetPlatformURL() + "social/" + rumKey);
+						m_friendRequestCallbacks[(rumKey)] = null;
+						Support.Delete(m_friendRequestCallbacks, rumKey);
 					}
 				}));
 			}
