@@ -12,7 +12,7 @@ namespace engine.social
 	{
 		/// <summary>
 		/// Set only through the constructor and copied by clone; the removedFriends and newFriends
-		/// lists below are not copied by clone.
+		/// lists below are also copied by clone.
 		/// </summary>
 		public _root.Vector<RxFriend> friends;
 		public _root.Vector<string> removedFriends;
@@ -20,8 +20,8 @@ namespace engine.social
 		public bool online;
 		public string rumKey;
 		/// <summary>
-		/// Defaults to true and is not passed through the constructor or clone, so a cloned event
-		/// always reports success.
+		/// Defaults to true and is not passed through the constructor; clone copies it from the
+		/// original event.
 		/// </summary>
 		public bool success = true;
 		
@@ -87,7 +87,11 @@ namespace engine.social
 		{
 			// Passes the same friends vector, not a copy, so the clone and the original share one
 			// list.
-			return new RxSocialEvent(type, bubbles, cancelable, friends, online, rumKey);
+			RxSocialEvent copy = new RxSocialEvent(type, bubbles, cancelable, friends, online, rumKey);
+			copy.removedFriends = removedFriends;
+			copy.newFriends = newFriends;
+			copy.success = success;
+			return copy;
 		} /* function clone */
 		
 	}
