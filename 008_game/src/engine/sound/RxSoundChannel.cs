@@ -286,9 +286,8 @@ namespace engine.sound
 			if(m_channel != null)
 			{
 				_set3DPosition(position);
-				// The mute state is not checked here, so moving a muted sound gives it audible
-				// volume again.
-				m_transform.volume = m_volume * (1.0 - m_attenuation);
+				// The mute state is checked here, so moving a muted sound keeps it at volume 0.
+				m_transform.volume = (s_muted[m_type] ? 0.0 : m_volume) * (1.0 - m_attenuation);
 				m_transform.pan = m_pan;
 				m_channel.soundTransform = m_transform;
 			}
