@@ -265,6 +265,7 @@ namespace engine.tween
 		private void update()
 		{
 			clear();
+			if(_source == null) return;
 			
 			DisplayObjectContainer parent;
 			if(_source.parent != null)
