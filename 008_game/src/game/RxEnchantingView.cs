@@ -394,6 +394,9 @@ namespace game
 					if (success) {
 						TransitionToCollectView(msg.updatedItemDesc, -1, msg.craftType, originalNumberOfSockets);
 					}
+					else if (m_backButton != null) {
+						m_backButton.SetEnabled(true, true);
+					}
 				}
 
 				protected virtual void OnFusionComplete(bool success, game.messages.crafting.RxCrafting_CraftRecipeResponse msg, int shardLevel)
