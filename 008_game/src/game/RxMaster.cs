@@ -1100,6 +1100,10 @@ namespace game
 
 			s_mapSpawner = null;
 			s_navmesh = null;
+			s_mapInfo = null;
+			s_layout = null;
+			s_sceneAsset = null;
+			s_gigaTextureLoadStartTime = 0;
 
 			// Without a new connection the current server address and socket are reused. Listeners
 			// are still cleared and added again below.
