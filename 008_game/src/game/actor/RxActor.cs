@@ -3208,12 +3208,12 @@ public class RxActor : RxEntity
 					}
 				}
 				
-				victim.UpdateFromHealthState(msg.targetHealthStateAfterAttack, attackingActor);
-				
 				// Health is captured before the update so that the hit percent reflects this
 				// attack's damage as a share of max health. For example, going from 80 to 60 out
 				// of 100 gives 20.
 				double health = victim.m_health;
+				
+				victim.UpdateFromHealthState(msg.targetHealthStateAfterAttack, attackingActor);
 				// Knock state is reset on every committed hit. Only hit type 3 sets a knock path,
 				// toward the destination node given in the message.
 				victim.m_knockPath = null;
@@ -3378,6 +3378,10 @@ public class RxActor : RxEntity
 		for(int i = 0; i < m_queuedAttacks.length; i++)
 		{
 			RxActor targetedActor = RxSimulation.GetRxActorForActorId(m_queuedAttacks[i].targetActorId);
+			if (targetedActor == null)
+			{
+				continue;
+			}
 			
 			distance = RxVector4.DistanceSquared3(attacker, targetedActor.GetPos());
 			if(distance <= radiusSqr)
