@@ -139,7 +139,7 @@ namespace game.actor
 			{
 				currentAdded = this.m_itemModels.GetModel(0);
 			}
-			if (currentAdded != null)
+			if (currentAdded != null && this.m_scene != null)
 			{
 				this.m_scene.AddModel(currentAdded);
 			}
