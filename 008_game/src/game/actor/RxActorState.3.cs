@@ -197,7 +197,7 @@ namespace game.actor
 					deadOrUnclickable = clickable == 0;
 				}
 				if(deadOrUnclickable && m_animLoadHandle >= 0) {
-					loaded = RxActorLoad.instance.IsAnimLoaded(m_animLoadHandle);
+					loaded = loaded && RxActorLoad.instance.IsAnimLoaded(m_animLoadHandle);
 				}
 				if(loaded) {
 					m_loadHandle = -1;
