@@ -98,8 +98,8 @@ namespace game.actor
 		#region Messages ///////////////////////////////////////////////////////////////////////////////
 		/// <summary>
 		/// A positive value stores the counter, while zero or a negative value removes it.
-		/// m_counters is created lazily only on the positive path, so the removal path expects it
-		/// to have been created already.
+		/// m_counters is created lazily only on the positive path, so the removal path does
+		/// nothing until it has been created.
 		/// </summary>
 		public virtual void ReceiveCounterUpdateMessage(RxSimulation_ActorCounterUpdate msg)
 		{
@@ -112,7 +112,7 @@ namespace game.actor
 			}
 			else
 			{
-				if (m_counters.hasOwnProperty(msg.counterName))
+				if (m_counters != null && m_counters.hasOwnProperty(msg.counterName))
 					m_counters.delete(msg.counterName);
 			}
 			RxLog.Debug( "actor '" + m_spawnerName + "' counter update " + msg.counterValue + "  '" + msg.counterName + "'" );
@@ -358,7 +358,7 @@ namespace game.actor
 					{
 						checkVFX = "npcQuestUseTaskTargetVFX";
 					}
-					else if (questType == "use")
+					else if (questType == "talk")
 					{
 						checkVFX = "npcQuestTalkTaskTargetVFX";
 					}
@@ -950,9 +950,12 @@ namespace game.actor
 							m_knockAngle = 180;
 					}
 					
-					string abilityName = GetStringFromAbilitiesDataById("name", (int)reactionMessage.abilityId);
+					if (reactionMessage != null)
+					{
+						string abilityName = GetStringFromAbilitiesDataById("name", (int)reactionMessage.abilityId);
 
-					PlayAbilitySequence(reactSequence, this, this, abilityName, reactionMessage.parentEventUniqueID, 0);
+						PlayAbilitySequence(reactSequence, this, this, abilityName, reactionMessage.parentEventUniqueID, 0);
+					}
 				}
 				break;
 
@@ -965,7 +968,7 @@ namespace game.actor
 				}
 				else
 				{
-					double duration = reactionMessage.duration;
+					double duration = reactionMessage != null ? reactionMessage.duration : 0;
 					// A new silence is ignored while an earlier one is still running, so a silence
 					// never extends or restarts.
 					if (duration > 0 && m_silenceTimeRemaining <= 0)
