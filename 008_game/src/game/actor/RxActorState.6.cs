@@ -732,7 +732,7 @@ namespace game.actor
 						this.PlaySequence("seqSpawnDead", false, true, true);
 						this.m_rotMover.SetRotation((_root.Math.random() * 360));
 					}
-					else if (onDeathAbility != null)
+					else if (onDeathAbility != null && _root.String.get_length(onDeathAbility) > 0)
 					{
 						_root.Array abilityNames = _root.String.split(onDeathAbility, ",", 2147483647);
 						_root.Array.ArrayEnumeratorStruct abilityEnumerator = _root.Array.GetValueEnumerator(abilityNames);
