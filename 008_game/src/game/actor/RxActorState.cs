@@ -371,10 +371,9 @@ namespace game.actor
                 {
                     RxLog.Warning("Idle path has bad node", Object_fn.Object(new[] {"spawnerName", "nodePosX","nodePosZ"}, new object[] {spawnerName, nodePos.x, nodePos.z}));
                 }
-                // Every idle path entry is pushed as uint.MaxValue, whatever node was found;
-                // InitializeActorState swaps each of these for the spawn node, so the XML path
-                // node coordinates set only the length of the idle path.
-                idlePath.push(uint.MaxValue);
+                // Each idle path entry is the nearest node found; a bad node is pushed as
+                // uint.MaxValue, which InitializeActorState swaps for the spawn node.
+                idlePath.push(nodeIndex == -1 ? uint.MaxValue : (uint) nodeIndex);
             }
             RxVector4.PoolFree(nodePos);
             nodePos = null;
