@@ -197,7 +197,10 @@ namespace game.actor
 			}
 			// The XML tree is freed once the tables are built, so the XML node is not available
 			// after parsing.
-			m_xmlNode.Delete();
+			if ((object)m_xmlNode != null)
+			{
+				m_xmlNode.Delete();
+			}
 			m_xmlNode = null;
 			return true;
 		}
