@@ -64,8 +64,7 @@ namespace game.actor
 			m_updated = false;
 			{
 				int _x = 0;
-				// 9 * 3 + 18 = 45 slots. FreeAttackNode clears only the first 27, while GetIndex
-				// scans all 45.
+				// 9 * 3 + 18 = 45 slots. FreeAttackNode and GetIndex both scan all 45.
 				int _xMax = (int)(NUM_ATTACK_SPOTS * 3 + NUM_LARGE_SPOTS);
 				while (_x < _xMax)
 				{
@@ -91,8 +90,7 @@ namespace game.actor
 		
 		public virtual void AllocateSpecificAttackNode(RxActor  actor, int  index, int  node)
 		{
-			// Removing the actor from any earlier slot first keeps it in at most one of the first
-			// 27 slots.
+			// Removing the actor from any earlier slot first keeps it in at most one slot.
 			FreeAttackNode(actor);
 			// index is not range-checked, so a caller must keep it within the 45 slots.
 			m_attackSpot[index] = actor;
@@ -104,7 +102,7 @@ namespace game.actor
 			m_updated = true;
 			{
 				int _x = 0;
-				int _xMax = (int)(NUM_ATTACK_SPOTS * 3);
+				int _xMax = (int)(NUM_ATTACK_SPOTS * 3 + NUM_LARGE_SPOTS);
 				while (_x < _xMax)
 				{
 					int x = _x++;
