@@ -158,8 +158,9 @@ public class RxAutobot : _root.Object
 		{
 			this.GetAllWaypoints();
 		}
-		// If the parameter exists but is empty, m_incompatibleAbilities stays null. Later indexOf
+		// If the parameter exists but is empty, m_incompatibleAbilities stays empty. Later indexOf
 		// calls on it assume it is non-null.
+		this.m_incompatibleAbilities = new _root.Array();
 		if (engine.core.RxLaunchParameters.Exists("autoplayIncompatibleAbilities"))
 		{
 			string incompatibleAbilities = engine.core.RxLaunchParameters.GetString("autoplayIncompatibleAbilities");
@@ -461,10 +462,11 @@ public class RxAutobot : _root.Object
 							}
 							bestAbilityChoice = testIndex;
 							// A helpful ability is aimed at the hero itself. The method returns at
-							// once, so the selection sync and the target click below do not run
+							// once, so the action bar sync and the target click below do not run
 							// this frame.
 							if ((attackType == "helpfriendly"))
 							{
+								this.m_heroLocal.SetSelectedAbilityIndex(bestAbilityChoice);
 								this.ClickOnHero(controller, nav);
 								return true;
 							}
