@@ -315,7 +315,7 @@ namespace game.actor
 				double posY1 = tmpVec.y;
 				
 
-				if((spawnerFilter == null || spawnerFilter == actor.GetSpawnerName()) && (showStats == 1 || showVFX == 1 || showSequences == 1 || showCounters == 1 || RxUI.GetDisplayActorInfo()))
+				if((spawnerFilter == null || (actor != null && spawnerFilter == actor.GetSpawnerName())) && (showStats == 1 || showVFX == 1 || showSequences == 1 || showCounters == 1 || RxUI.GetDisplayActorInfo()))
 				{
 					if(bound.m_debugStats == null)
 					{
