@@ -56,6 +56,7 @@ public                 	class RxCharacterPartsAssembler : _root.Object
 			}
 		}
 		
+		copy.m_prioritizedClearSlots = m_prioritizedClearSlots;
 		copy.m_model = m_model;
 		// The copy shares the model but never owns it, so only the original deletes it.
 		copy.m_ownsModel = false;
