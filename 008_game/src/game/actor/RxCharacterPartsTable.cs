@@ -128,8 +128,8 @@ namespace game.actor
 			{
 				return null;
 			}
-			// Falls back to loading directly when no asset manager is set; GetMesh and GetTexture
-			// have no such fallback.
+			// Falls back to loading directly when no asset manager is set; GetTexture has no such
+			// fallback.
 			if (this.m_assetManager != null)
 			{
 				RxAssetModel asset = this.m_assetManager.LoadAsset(typeof(RxAssetModel), url, 3, new object [] {false, this.m_shaderFamily}) as RxAssetModel;
@@ -147,7 +147,7 @@ namespace game.actor
 			{
 				return null;
 			}
-			RxAssetModel model = this.m_assetManager.LoadAsset(typeof(RxAssetModel), url, 3, new object [] {false, this.m_shaderFamily}) as RxAssetModel;
+			RxAssetModel model = this.m_assetManager != null ? this.m_assetManager.LoadAsset(typeof(RxAssetModel), url, 3, new object [] {false, this.m_shaderFamily}) as RxAssetModel : RxAssetModel.Load(url, 3, false, this.m_shaderFamily);
 			return model;
 		}
 		
