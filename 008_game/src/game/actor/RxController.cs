@@ -695,9 +695,8 @@ namespace game.actor
                     m_ignoreTargets = true;
                 }
 
-                // In PvP a silenced hero cannot pick targets. This line dereferences
-                // controllingHero without a null check.
-                if (RxMaster.IsPVP() && controllingHero.IsSilenced())
+                // In PvP a silenced hero cannot pick targets. Only a local hero is checked.
+                if (RxMaster.IsPVP() && controllingHero != null && controllingHero.IsSilenced())
                 {
                     m_ignoreTargets = true;
                 }
@@ -912,7 +911,7 @@ namespace game.actor
                         if (m_ignoreTargets && playerActor != null) {
                             playerActor.SetTarget( targetedActor );
                         }
-                        else if (targetedActor != null && playerActor.IsOpponent(targetedActor) && !RxUI.IsSpotlightVisible()) {
+                        else if (targetedActor != null && playerActor != null && playerActor.IsOpponent(targetedActor) && !RxUI.IsSpotlightVisible()) {
                             // Set ourself as attacking!
                             playerActor.SetTarget(targetedActor);
 
