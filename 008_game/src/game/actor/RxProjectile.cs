@@ -481,7 +481,7 @@ namespace game.actor
 					double speedUpAmount = m_eventParams != null ? m_eventParams.GetNumber("speedUpAmount", 0) : 0;
 					
 					// speedup
-					if(distTraveled > slowDownStart)
+					if(slowDownStart > 0 && distTraveled > slowDownStart)
 					{
 						double ratio = (distTraveled-slowDownStart)/slowDownStart;
 						dt -= (dt*(ratio*speedUpAmount));
@@ -668,7 +668,7 @@ namespace game.actor
 					double speedUpAmount = m_eventParams != null ? m_eventParams.GetNumber("speedUpAmount", 0) : 0;
 					
 					// speedup
-					if(distTraveled > slowDownStart)
+					if(slowDownStart > 0 && distTraveled > slowDownStart)
 					{
 						double ratio = (distTraveled-slowDownStart)/slowDownStart;
 						dt -= (dt*(ratio*speedUpAmount));
