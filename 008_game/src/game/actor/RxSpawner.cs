@@ -187,6 +187,8 @@ namespace game.actor
 							case 4:
 							case 6:
 							case 8:
+							case 12:
+							case 13:
 								m_stateMachine.ChangeState("spawning");
 								break;
 							
