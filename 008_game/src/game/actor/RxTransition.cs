@@ -156,9 +156,9 @@ namespace game.actor
 		
 	
 		/// <summary>
-		/// The requested attribute name is passed along as the lookup key, but the fallback to the
-		/// global map happens only when the state-specific transition node is missing. A node that
-		/// exists but lacks the attribute still returns null.
+		/// The requested attribute name is passed along as the lookup key, and the fallback to the
+		/// global map happens when the state-specific transition node is missing or lacks that
+		/// attribute.
 		/// </summary>
 		public static string GetTransitionParamString(int type, RxState state, string transition, string name)
 		{
@@ -207,13 +207,13 @@ namespace game.actor
 		{			
 			RxXMLNode node = transitionArray != null ? transitionArray[transition] as RxXMLNode : null;
 	
-			// drop a node whose attributes have no name
+			// drop a node whose attributes lack the requested attribute
 			if(node != null)
 			{
 				dynamic attrs = node.GetAttributes();
 				// Attributes that are null keep the node, and only a present attribute set without
-				// "name" causes it to be dropped.
-				if(attrs != null && attrs.hasOwnProperty("name") == false)
+				// the requested attribute causes it to be dropped.
+				if(attrs != null && attrs.hasOwnProperty(name) == false)
 				{
 					node = null;
 				}
