@@ -198,6 +198,7 @@ namespace game.asset
 			// Chains are keyed by their "name" attribute. A duplicate name overwrites the earlier
 			// entry, while m_firstChain still points to the first chain parsed.
 			m_chains = new _root.Object();
+			m_firstChain = null;
 			
 			//chains
 			foreach (RxXMLNode child in rootNode.GetChildren() ?? new _root.Vector<RxXMLNode>())
