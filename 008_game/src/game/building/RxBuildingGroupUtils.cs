@@ -184,14 +184,14 @@ namespace game.building
 			{
 				foreach (RxBuilding groupBuilding in RxBuildingManager.instance.GetOrderedBuildingGroup(groupMember.GetBuildingGroup()))
 				{
-					item = (groupMember is RxScrollLibraryBuilding)
+					item = (groupBuilding is RxScrollLibraryBuilding)
 						? RxScrollLibraryBuilding.s_scrollLibraryItemGenerated
-						: groupMember.GetItemGenerated();
+						: groupBuilding.GetItemGenerated();
 					
 					amount = 0;
-					if (groupMember is RxScrollLibraryBuilding)
+					if (groupBuilding is RxScrollLibraryBuilding)
 					{
-						libraryBuilding = groupMember as RxScrollLibraryBuilding;
+						libraryBuilding = groupBuilding as RxScrollLibraryBuilding;
 						amount = libraryBuilding.GetProductionAmountForSlot(libraryBuilding.GetScrollLibraryState().slotIndexCurrentlyProducing);
 					}
 					
