@@ -513,12 +513,12 @@ namespace game.building
 		
 		/// <summary>
 		/// Returns null before the first full state message or for a group no owned building
-		/// belongs to. The two group-condition methods below iterate this result without checking
-		/// it.
+		/// belongs to. The two group-condition methods below treat a null result as an empty
+		/// group.
 		/// </summary>
 		public virtual Vector<RxBuilding> GetOrderedBuildingGroup(string buildingGroup)
 		{
-			return (Vector<RxBuilding>)m_buildingsByOrderedGroup[buildingGroup];
+			return m_buildingsByOrderedGroup == null ? null : (Vector<RxBuilding>)m_buildingsByOrderedGroup[buildingGroup];
 		}
 		
 		public virtual RxBuilding GetBuildingWithId(string instanceId)
@@ -814,7 +814,7 @@ namespace game.building
 		{
 			RxBuilding buildingSatisfyingCondition = null;
 			var buildingGroupObjects = GetOrderedBuildingGroup(buildingGroup);
-			foreach(var buildingObject in buildingGroupObjects)
+			foreach(var buildingObject in buildingGroupObjects ?? new Vector<RxBuilding>())
 			{
 				if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(conditionFunc.DynamicInvoke(buildingObject)))
 				{
@@ -829,7 +829,7 @@ namespace game.building
 		{
 			bool testPassed = false;
 			var buildingGroupObjects = GetOrderedBuildingGroup(buildingGroup);
-			foreach(var buildingObject in buildingGroupObjects)
+			foreach(var buildingObject in buildingGroupObjects ?? new Vector<RxBuilding>())
 			{
 				if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(conditionFunc.DynamicInvoke(buildingObject)))
 				{
