@@ -962,7 +962,10 @@ namespace game.core
 					{
 						printUsage = false;
 						RxItemRecord item = RxInventoryManager.GetLocalPlayerInventory(RxInventoryType.kInventoryType_General).GetItemAtIndex(@params[2]);
-						item.ClearNewFlag();
+						if (item != null)
+						{
+							item.ClearNewFlag();
+						}
 					}
 				}
 				break;
