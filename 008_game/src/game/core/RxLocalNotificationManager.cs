@@ -413,7 +413,7 @@ namespace game.core
 			// an id, and scheduling the second cancels the first.
 			alert.id = RxGlobalAssets.s_localNotificationsCSV.GetColString("id", (int)info.csvRow);
 			
-			string buildingName = paramData.building_name_locale_id;
+			string buildingName = RxLocalizationManager.GetStringByName(paramData.building_name_locale_id);
 			alert.title = RxLocalizationManager.GetStringByName(RxGlobalAssets.s_localNotificationsCSV.GetColString("title", (int)info.csvRow));
 			alert.message = RxLocalizationManager.GetStringByName(RxGlobalAssets.s_localNotificationsCSV.GetColString("message", (int)info.csvRow), Array_fn.Array(buildingName));
 			alert.confirmLabel = RxLocalizationManager.GetStringByName(RxGlobalAssets.s_localNotificationsCSV.GetColString("confirmLabel", (int)info.csvRow));
