@@ -263,9 +263,9 @@ namespace game.core
                 if (accumMemoryCurrentlyVisible)
                     m_accumDualProfiler.GetMemoryProfiler().RemoveFromStage(m_stage);
             }
-            // Set after every state change. On the next UpdateTextFields call this flag returns
-            // the state to PROFILE_NONE, so any non-none view stays active for a single update.
-            m_traceOnce = true;
+            // Set only for the asset view. On the next UpdateTextFields call this flag returns
+            // the state to PROFILE_NONE, so the asset report is logged for a single update.
+            m_traceOnce = m_state == PROFILE_ASSETS;
         }
 
         /// <summary>
@@ -455,8 +455,8 @@ namespace game.core
                 // ever reflect the latest interval.
                 m_frameDualProfiler.ClearProfileData();
             }
-            // Checked after drawing, so the view set by SetState is shown once before falling back
-            // to PROFILE_NONE.
+            // Checked after drawing, so the asset view set by SetState is shown once before falling
+            // back to PROFILE_NONE.
             if (m_traceOnce)
             {
                 m_traceOnce = false;
