@@ -113,7 +113,7 @@ namespace game.core
 			m_animMap = null;
 			m_enableBaseAnims = false;
 			m_parentEventUniqueID = parentEventUniqueID;
-			m_targetNode = ((object)parentSequence == null || (object)parentSequence.m_target == null) ? -1 : parentSequence.m_target.m_pathMover.GetClosestNode();
+			m_targetNode = ((object)parentSequence == null || (object)parentSequence.m_target == null || (object)parentSequence.m_target.m_pathMover == null) ? -1 : parentSequence.m_target.m_pathMover.GetClosestNode();
 			m_targetPos = ((object)parentSequence == null || (object)parentSequence.m_target == null) ? null : parentSequence.m_target.GetPos();
 			string k = (string)("anim");
 			// The last argument marks the handler as instant, so PlayInstant fires it as well.
@@ -1672,7 +1672,7 @@ namespace game.core
 						engine.core.RxLog.Error("sequence event time is not a number", _root.Object_fn.Object(new string[]{"sequenceName"}, new object[]{m_sequence}));
 					}
 					// The first decrease in time is enough to require a sort. An already ordered
-					// array leaves m_eventIndex untouched.
+					// array clears m_eventIndex.
 					if (currentTime < lastTime)
 					{
 						isDone = (bool)false;
@@ -1680,6 +1680,10 @@ namespace game.core
 					}
 					lastTime = (double)currentTime;
 				}
+			}
+			if (isDone && m_eventIndex != null)
+			{
+				m_eventIndex.length = 0;
 			}
 			if (isDone == false)
 			{
