@@ -730,6 +730,9 @@ namespace game.core
 			{
 				// This replaces the list with the lookup result, which may be null.
 				targetActors=RxEntity.GetEntitiesById(entityId);
+				if(targetActors == null) {
+					return;
+				}
 			}
 			else {
 				targetActors.push(sequence.m_origin);
