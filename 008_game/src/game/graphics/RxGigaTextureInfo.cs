@@ -47,7 +47,7 @@ namespace game.graphics
 		{
 			string url = string.Empty;
 			// An empty result means there is no thumbnail.
-			if (m_thumbnail != string.Empty)
+			if (!string.IsNullOrEmpty(m_thumbnail))
 			{
 				url = m_path + m_thumbnail;
 			}
