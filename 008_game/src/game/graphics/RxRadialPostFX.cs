@@ -164,7 +164,7 @@ public class RxRadialPostFX : _root.Object
 
 	public virtual void RenderVignette(Stage3DProxy stage3DProxy)
 	{
-		// Nothing is drawn if mesh creation failed or if either vignette colour has zero alpha.
+		// Nothing is drawn if mesh creation failed or if both vignette colours have zero alpha.
 		if( m_radialMesh == null || IsVignetteIdentity()) return;
 
 		// choose shader
@@ -172,7 +172,6 @@ public class RxRadialPostFX : _root.Object
 		if( m_noiseAmp > 0 && !stage3DProxy.IsConstrainedMode()) {
 			shader = m_vignetteShaderWithNoise;
 		} else shader = m_vignetteShader;
-		shader = m_vignetteShader;
 		if( shader.GetShaderProgram() == null ) return;
 
 		// get constant buffers
@@ -336,9 +335,9 @@ public class RxRadialPostFX : _root.Object
 	public virtual void SetVignettePower( double power ) { m_vignettePower=power; }
 	public virtual double GetVignettePower() { return m_vignettePower; }
 	/// <summary>
-	/// The vignette counts as off when either colour has zero alpha, not only when both do.
+	/// The vignette counts as off only when both colours have zero alpha.
 	/// </summary>
-	public virtual bool IsVignetteIdentity() { return m_vignetteColor0.w == 0 || m_vignetteColor1.w == 0; }
+	public virtual bool IsVignetteIdentity() { return m_vignetteColor0.w == 0 && m_vignetteColor1.w == 0; }
 	public virtual void SetBlurAmount( double blurAmount ) { m_blurAmount=blurAmount; }
 	public virtual double GetBlurAmount() { return m_blurAmount; }
 	public virtual bool IsBlurIdentity() { return m_blurAmount == 0; }
