@@ -27,8 +27,8 @@ namespace game.graphics
 	    public const uint VFX_TRANSLUCENT_LAYER1     = 4u; // for translucent layer 1 effects i.e., rendered before layers 2-15 of translucency and over layer 0
 	    public const uint VFX_REFRACTING             = 8u; // for refractive effects
 	    public const uint VFX_LIGHTS                 = 16u; // for light effects
-	    public const uint VFX_TRANSLUCENT_LAYER2     = 18u; // for translucent layer 2 effects i.e., rendered in front of layer 0 but over layer 1 and in front of layers 3-15
-	    public const uint VFX_TRANSLUCENT_LAYER3     = 20u; // for translucent layer 3 effects i.e., rendered in front of layers 0,1 and 2 but behind all other translucent effects, i.e., layers 4-15
+	    public const uint VFX_TRANSLUCENT_LAYER2     = 32u; // for translucent layer 2 effects i.e., rendered in front of layer 0 but over layer 1 and in front of layers 3-15
+	    public const uint VFX_TRANSLUCENT_LAYER3     = 64u; // for translucent layer 3 effects i.e., rendered in front of layers 0,1 and 2 but behind all other translucent effects, i.e., layers 4-15
 	    public const uint VFX_ALL                    = VFX_OPAQUE | VFX_TRANSLUCENT_LAYER0 | VFX_TRANSLUCENT_LAYER1 | VFX_REFRACTING | VFX_LIGHTS | VFX_TRANSLUCENT_LAYER2 | VFX_TRANSLUCENT_LAYER3;
 
 		// ======================================
@@ -51,6 +51,7 @@ namespace game.graphics
 		Vector<bool> m_translucentLayerChanged;
 		Vector<RxWorldBaseFX>   m_refractingWorldFXArray;
 		Vector<RxWorldBaseFX>   m_worldLightsArray;
+		Vector<RxWorldBaseFX>   m_pendingWorldFXArray;
 		 
 		// visible vfx
 		Vector<RxWorldBaseFX>   m_visibleOpaqueWorldFXArray;
@@ -90,6 +91,7 @@ namespace game.graphics
 			
 			m_refractingWorldFXArray = new Vector<RxWorldBaseFX>();
 			m_worldLightsArray = new Vector<RxWorldBaseFX>();
+			m_pendingWorldFXArray = new Vector<RxWorldBaseFX>();
 
 			m_visibleOpaqueWorldFXArray = new Vector<RxWorldBaseFX>();
 			m_visibleTranslucentLayersWorldFXArray = new Vector<Vector<RxWorldBaseFX>>(4, true);
@@ -123,6 +125,7 @@ namespace game.graphics
 			m_translucentLayerChanged = null;
 			m_refractingWorldFXArray = null;
 			m_worldLightsArray = null;
+			m_pendingWorldFXArray = null;
 
 			// visible vfx
 			m_visibleOpaqueWorldFXArray = null;
@@ -323,6 +326,7 @@ namespace game.graphics
 					cb.m_blendEnabled = blendEnabled;
 					vfxInstance.SetSpawnCallback(cb);
 					m_worker.AddTask(2u, cb, false);
+					m_pendingWorldFXArray.push(vfxInstance);
 				}
 				else
 				{
@@ -340,6 +344,7 @@ namespace game.graphics
 			RxTimerWorkerCallback cb = worldFX.GetSpawnCallback();
 			if (cb != null && cb is RxWorldFXSpawnCallback)
 				cb.Terminate();
+			RemoveArrayElement(worldFX, m_pendingWorldFXArray);
 
 			// An effect lives in exactly one list, so the search stops at the first list that held
 			// it. DeleteInstance still runs when it was in none, for example while its spawn is
@@ -387,6 +392,16 @@ namespace game.graphics
 		{
 			RxWorldBaseFX worldFX;
 			uint i;
+
+			foreach (RxWorldBaseFX current in m_pendingWorldFXArray)
+			{
+				RxTimerWorkerCallback pendingCb = current.GetSpawnCallback();
+				if (pendingCb != null)
+					pendingCb.Terminate();
+				current.SetSpawnCallback(null);
+				current.DeleteInstance();
+			}
+			m_pendingWorldFXArray.length = 0u;
 			
 			// Deletes every tracked instance and clears both the full and visible lists, so no
 			// visible list keeps a deleted effect.
@@ -463,7 +478,7 @@ namespace game.graphics
 				// translucent
 				for (uint layer = 0u; layer < m_translucentLayersWorldFXArray.length; ++layer)
 				{
-					if ((m_vfxEnabledMask & (VFX_TRANSLUCENT_LAYER0 << (int)layer)) != 0u)
+					if ((m_vfxEnabledMask & TranslucentLayerBit(layer)) != 0u)
 					{
 						uint currArrayLength = m_translucentLayersWorldFXArray[layer].length;
 						// perform distance sorting only for translucent layers 2 and 3
@@ -552,7 +567,7 @@ namespace game.graphics
 
 		public virtual uint AddRenderableTranslucentVFX(uint pipelineStage, uint layer, uint passIndex, bool doSort)
 		{
-			if (!m_visible || ((m_vfxEnabledMask & (VFX_TRANSLUCENT_LAYER0 << (int)layer)) == 0u))
+			if (!m_visible || ((m_vfxEnabledMask & TranslucentLayerBit(layer)) == 0u))
 				return 0u;
 
 			uint numRenderables = 0u;
@@ -610,7 +625,7 @@ namespace game.graphics
 			for (uint layer = 0; layer < m_visibleTranslucentLayersWorldFXArray.length; ++layer)
 			{
 				Vector<RxWorldBaseFX> translucentVFXArray = m_visibleTranslucentLayersWorldFXArray[layer];
-				if ((m_vfxEnabledMask & (VFX_TRANSLUCENT_LAYER0 << (int)layer)) != 0 && translucentVFXArray.length > 0)
+				if ((m_vfxEnabledMask & TranslucentLayerBit(layer)) != 0 && translucentVFXArray.length > 0)
 				{
 					for (i = 0; i < translucentVFXArray.length; ++i)
 					{
@@ -827,6 +842,11 @@ namespace game.graphics
 			return count;
 		}
 
+		private uint TranslucentLayerBit(uint layer)
+		{
+			return layer < 2u ? VFX_TRANSLUCENT_LAYER0 << (int)layer : VFX_TRANSLUCENT_LAYER2 << (int)(layer - 2u);
+		}
+
 		private bool SpawnCallback(RxWorldFXSpawnCallback cb)
 		{
 			// this will get called in the RxScene update phaze so its a good place to determine if the texture maps 
@@ -847,6 +867,7 @@ namespace game.graphics
 			// Clears the link before spawning so KillVFX no longer finds a pending callback to
 			// terminate for this effect.
 			worldFX.SetSpawnCallback(null);
+			RemoveArrayElement(worldFX, m_pendingWorldFXArray);
 			
 			SpawnHelper(worldFX, spawnParams, texture0FrameAnim, texture1FrameAnim, refractionFrameAnim, blendEnabled);
 
