@@ -1548,6 +1548,7 @@ namespace game.graphics.away3d {
         /// </summary>
         public virtual void SetGraphicsQuality(int quality)
         {
+            m_graphicsQuality = quality;
             if (_stage3DProxy.backBufferWidth > 0 &&  _stage3DProxy.backBufferHeight > 0)
             {
                 ResizeBackbuffer();
