@@ -15,6 +15,7 @@ namespace game.graphics.shader
 		public const uint FEATURE_COLOR_LUT = 1 << 0;
 
 		private engine.graphics.resources.RxGPUTexture2D m_colorLUT;
+		private bool m_hasDepthNormals;
 
 		public RxShaderFamilyEnvironment(global::away3d.Stage3DProxy stage3DProxy, int lod) : base(stage3DProxy, lod)
 		{
@@ -125,10 +126,10 @@ namespace game.graphics.shader
 				permutation = (features & FEATURE_COLOR_LUT) == 0 ? 0 : 1;
 				break;
 			case 11:
-				permutation = 2;
+				permutation = m_hasDepthNormals ? 2 : -1;
 				break;
 			case 12:
-				permutation = 3;
+				permutation = m_hasDepthNormals ? 3 : -1;
 				break;
 			}
 
@@ -138,7 +139,8 @@ namespace game.graphics.shader
 		protected override void LoadShaderPermutations(global::away3d.Stage3DProxy stage3DProxy, int lod)
 		{
 			// Only LOD 0 loads the depth and normals variants, at indices 2 and 3. At other LODs,
-			// stages 11 and 12 return indices that were not created.
+			// stages 11 and 12 return -1.
+			m_hasDepthNormals = lod == 0;
 			if(lod == 0)
 			{
 				CreatePermutations(4);
