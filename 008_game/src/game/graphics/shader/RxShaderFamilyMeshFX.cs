@@ -234,9 +234,9 @@ namespace game.graphics.shader
 			{
 				LoadShaders(stage3DProxy, 0, "meshfx.vsh", "vfx_base.psh");
 				LoadShaders(stage3DProxy, 1, "meshfx.vsh", "vfx_dual.psh");
+				LoadShaders(stage3DProxy, 2, "meshfx.vsh", "vfx_refract_constrained.psh");
 				LoadShaders(stage3DProxy, 3, "meshfx.vsh", "vfx_frameblend.psh");
-				// At lod 1, slot 2 is never loaded, so an unlit refraction request finds no shader
-				// in that slot.
+				// At lod 1, unlit refraction uses the constrained program, matching the lit slot 8.
 				LoadShaders(stage3DProxy, 4, "meshfx.vsh", "vfx_frameblend_refract_constrained.psh");	// may as well ENFORCE some stuff
 				LoadShaders(stage3DProxy, 5, "meshfx.vsh", "vfx_xray.psh");
 
