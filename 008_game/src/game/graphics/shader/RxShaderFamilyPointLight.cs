@@ -95,8 +95,9 @@ namespace game.graphics.shader
 			}
 			else
 			{
-				// Above lod 0 slot 0 is never loaded, so a request without FEATURE_BASIC finds no
-				// shader there.
+				// Above lod 0 slot 0 also holds the basic shader, so a request without FEATURE_BASIC
+				// falls back to it.
+				LoadShaders(stage3DProxy, 0, "pointlight_basic.vsh", "pointlight_basic.psh");
 				LoadShaders(stage3DProxy, 1, "pointlight_basic.vsh", "pointlight_basic.psh");
 			}
 		}
