@@ -46,7 +46,7 @@ namespace game.graphics.shader
 		/** @private */
 		public override uint GetNumFSConstants()
 		{
-			return base.GetNumFSConstants() + 2u;
+			return base.GetNumFSConstants() + 3u;
 		}
 
 		/** @private */
