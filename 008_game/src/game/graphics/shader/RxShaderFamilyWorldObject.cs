@@ -325,14 +325,14 @@ namespace game.graphics.shader
 				// usedBones holds (first bone index, run length) pairs, and each run is copied
 				// into consecutive registers. For example, [3,2, 10,4] fills bones 3–4 into slots
 				// 0–1 and bones 10–13 into slots 2–5.
-				for (uint i = 0; i < usedBones.length; i += 2)
+				for (uint i = 0; i < usedBones.length && j < m_numUsedBones; i += 2)
 				{
 					uint boneIndex = usedBones[i];
-					uint numBones = usedBones[i+1];
+					uint numBones = RxMath.MinUInt(usedBones[i+1], m_numUsedBones - j);
 					
 					// Fetch the rot and trans from the animation state, and store the matrices in the correct bone index
 					vsBuffer.SetRotTransArrayPtr(BONE_CONSTS_START+BONE_CONSTS_PER_BONE*j, skeletonData, boneIndex, numBones);
-					// The running slot offset is not checked against the cap applied to
+					// The running slot offset is kept within the cap applied to
 					// m_numUsedBones.
 					j += numBones;
 				}
@@ -445,7 +445,7 @@ namespace game.graphics.shader
 					{
 						index = 16;
 					}
-					else if (features == RxShaderFamilyWorldObject.FEATURE_DEFAULT)
+					else if ((features & ~RxShaderFamilyWorldObject.FEATURE_FADE) == RxShaderFamilyWorldObject.FEATURE_DEFAULT)
 					{
 						index = 6;
 					}
