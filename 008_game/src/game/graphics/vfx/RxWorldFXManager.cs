@@ -434,9 +434,9 @@ namespace game.graphics.vfx
             RxWorldLightFX lightFX = new RxWorldLightFX(pointLight, m_pointLightMesh);
             
             string name;
-            // The new name is "light" plus the number of keys already in the table. With three
-            // entries, it returns "light3". The key loop only counts; the name it reads is
-            // overwritten afterwards.
+            // The new name is "light" plus the number of keys already in the table, raised until
+            // the name is unused. With three entries, it usually returns "light3". The key loop
+            // only counts; the name it reads is overwritten afterwards.
             uint i = 0;
             IEnumerator keys = PlayScript.Dynamic.GetKeyEnumerator(m_lightFXArray);
             while (keys.MoveNext())
@@ -445,6 +445,8 @@ namespace game.graphics.vfx
                 i++;
             }
             name = "light" + i;
+            while (PlayScript.Dynamic.hasOwnProperty(m_lightFXArray, name))
+                name = "light" + (++i);
             
             m_lightFXArray[name] = lightFX;
             
