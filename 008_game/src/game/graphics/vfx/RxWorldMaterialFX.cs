@@ -241,23 +241,27 @@ namespace game.graphics.vfx
             m_materialType = ((RxWorldFXSpawnParams)spawnParams).m_materialType;
 
             var matFXParams = spawnParams.m_params as RxWorldFXParams;
+            if(m_materialParams != null)
+                m_materialParams.Delete();
             m_materialParams = matFXParams.GetMaterialParams();
+
+            // The params are instanced so that scaling and timing from this spawn do not
+            // change the shared definition.
+            if(m_materialParams != null)
+                m_materialParams = m_materialParams.Instance();
 
             if(m_materialParams != null && m_materialPass != null)
             {
-                // The params are instanced so that scaling and timing from this spawn do not
-                // change the shared definition.
-                m_materialParams = m_materialParams.Instance();
 
                 var fadePlane = m_materialParams.GetFadePlane();
                 if(fadePlane != null)
                 {
                     var bb = mesh.bounds;
                     // Fade distances are scaled by the extent of the mesh bounds along the
-                    // fade-plane normal: twice the dot product of the normal with the half
-                    // extents, taken as an absolute value. For example, normal (0,1,0) and half
+                    // fade-plane normal: twice the sum of the absolute products of the normal
+                    // components with the half extents. For example, normal (0,1,0) and half
                     // extents (1,3,2) give 6.
-                    double maxDim = _root.Math.abs(2.0 * (fadePlane.v.x * bb._halfExtentsX + fadePlane.v.y * bb._halfExtentsY + fadePlane.v.z * bb._halfExtentsZ));
+                    double maxDim = 2.0 * (_root.Math.abs(fadePlane.v.x * bb._halfExtentsX) + _root.Math.abs(fadePlane.v.y * bb._halfExtentsY) + _root.Math.abs(fadePlane.v.z * bb._halfExtentsZ));
                     m_materialParams.ScaleFadeDistances(maxDim);
                 }
 
