@@ -256,7 +256,7 @@ namespace game.graphics.vfx
 			}
 			
 			bool status = base.CopyFX(vfx);
-			if (status)
+			if (status && vfx.m_model != null)
 			{
 				// Shares the template's model and listener, so each instance resolves its own mesh
 				// and fires the listener with itself.
