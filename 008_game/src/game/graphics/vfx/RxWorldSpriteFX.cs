@@ -111,6 +111,10 @@ namespace game.graphics.vfx
 				obj.InitSpriteFX(m_sprite, m_resources);
 				if (!obj.CopyFX(this) || !obj.InstanceAnimParams(@params))
 				{
+					if (obj.m_sprite == m_sprite)
+					{
+						obj.m_sprite = null;
+					}
 					obj.DeleteInstance();
 					obj = null;
 				}
