@@ -127,9 +127,9 @@ namespace game.inventory
 			string parsedType = (string) parts[4];
 			if (parsedType == ITEM_TYPE_RANDOM)
 			{
-				// This value differs from ITEM_TYPE_RANDOM, so IsTypeIdentifierRandomType returns
-				// false for descriptors built here.
-				itemType = "randomItem";
+				// This value matches ITEM_TYPE_RANDOM, so IsTypeIdentifierRandomType returns
+				// true for descriptors built here.
+				itemType = ITEM_TYPE_RANDOM;
 			}
 			else if (parsedType == ITEM_GROUP_MAIN)
 			{
