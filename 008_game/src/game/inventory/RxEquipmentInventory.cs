@@ -459,9 +459,11 @@ namespace game.inventory
 			if (newItem == null || oldItem == null)
 				return ITEM_COMPARISON_INVALID;
 
-			// This indexes [0] without a null check, so both items must resolve to at least one
-			// equippable index. Items whose first slots differ cannot be compared.
-			if (GetEquippableIndicesByItemRecord(newItem)[0] != GetEquippableIndicesByItemRecord(oldItem)[0])
+			// Items without at least one equippable index cannot be compared. Items whose first
+			// slots differ cannot be compared.
+			Vector<int> newIndices = GetEquippableIndicesByItemRecord(newItem);
+			Vector<int> oldIndices = GetEquippableIndicesByItemRecord(oldItem);
+			if (newIndices == null || oldIndices == null || newIndices[0] != oldIndices[0])
 				return ITEM_COMPARISON_INVALID;
 
 			int newLevel = GetItemComparisonValue(newItem);
