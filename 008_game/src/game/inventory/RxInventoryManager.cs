@@ -1040,6 +1040,10 @@ namespace game.inventory
             if (escrowSlots != null && escrowSlots.length > 0 && slotIndex < escrowSlots.length)
             {
                 var slotData = escrowSlots[slotIndex];
+                if (slotData == null)
+                {
+                    return false;
+                }
                 if (escrowType == RxInventoryEscrow.Type.forge)
                 {
                     return slotData.deliveryDate - RxDate.Now() <= 0 || slotData.deliveryDate - RxDate.Now() > 5000;
@@ -1256,7 +1260,7 @@ namespace game.inventory
                     {
                         foreach (RxInventoryEscrow_SlotData slotData in slotArray)
                         {
-                            if (slotData.state != RxInventoryEscrow.SlotState.crafting)
+                            if (slotData == null || slotData.state != RxInventoryEscrow.SlotState.crafting)
                             {
                                 continue;
                             }
@@ -1303,7 +1307,7 @@ namespace game.inventory
                 return true;
             }
             RxHeroLocal localHero = RxHeroLocal.FindPlayer();
-            return localHero != null && cost <= localHero.platinum;
+            return cost > 0 && localHero != null && cost <= localHero.platinum;
         }
 
         /// <summary>
@@ -1525,6 +1529,7 @@ namespace game.inventory
                     }
                     bool changed = false;
                     RxInventory inv = null;
+                    RxInventory changedInv = null;
 
                     foreach (RxInventory localInventory in s_localPlayerInventories)
                     {
@@ -1534,6 +1539,7 @@ namespace game.inventory
                             if (inv.HandleItemDescriptionUpdateMessage(msg))
                             {
                                 changed = true;
+                                changedInv = inv;
                             }
                         }
                     }
@@ -1544,9 +1550,8 @@ namespace game.inventory
                         if (localHero != null)
                         {
                             RxDeferredCallbackQueue.Push(new Action(localHero.OnInventoryUpdated));
-                            // inv here is the last local inventory visited, not necessarily the
-                            // one that changed.
-                            inv.LoadOrUnloadItemAbilities(item, new Action<string, bool, RxActorState>(RxAbilities.LoadOrUnloadAbilityVFX));
+                            // changedInv here is the last local inventory that changed.
+                            changedInv.LoadOrUnloadItemAbilities(item, new Action<string, bool, RxActorState>(RxAbilities.LoadOrUnloadAbilityVFX));
                         }
                     }
                 };

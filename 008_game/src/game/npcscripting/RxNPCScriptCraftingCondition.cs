@@ -72,7 +72,7 @@ namespace game.npcscripting
 			
 			foreach(RxInventoryEscrow_SlotData item_loopVar in items){
 				var i = item_loopVar;
-				if(i.state == (uint)RxInventoryEscrow.SlotState.crafting){
+				if(i != null && i.state == (uint)RxInventoryEscrow.SlotState.crafting){
 					// An undelivered item counts as ready when a speed-up was bought, when it has
 					// no delivery date (NaN), or when its delivery date is now or already past.
 					if(Double.IsNaN(i.speedUpPurchaseDate) == false || Double.IsNaN(i.deliveryDate) || (i.deliveryDate - RxDate.Now(false))<=0){
