@@ -59,7 +59,8 @@ namespace game.inventory
 			// them goes to the server.
 			if (!IsDynamicRandomItemType(itemName) && PlayScript.Dynamic.hasOwnProperty(s_itemDescriptions, itemName))
 			{
-				((dynamic)callback)(((dynamic)s_itemDescriptions)[itemName]);
+				if (callback != null)
+					((dynamic)callback)(((dynamic)s_itemDescriptions)[itemName]);
 			}
 			else if (s_server.IsLoggedIn())
 			{
@@ -90,7 +91,10 @@ namespace game.inventory
 			// A cached table is handed back at once; loot tables stay cached for the whole
 			// session.
 			if (PlayScript.Dynamic.hasOwnProperty(s_lootTables, tableName))
-				((dynamic)callback)(((dynamic)s_lootTables)[tableName]);
+			{
+				if (callback != null)
+					((dynamic)callback)(((dynamic)s_lootTables)[tableName]);
+			}
 			else
 			{
 				// Unlike item previews, this does not check for a login before sending.
