@@ -405,7 +405,7 @@ namespace game.inventory
 									i));
 						}
 
-						Array statArray = maxLevelItemStatString.split(",");
+						Array statArray = maxLevelItemStatString != null ? maxLevelItemStatString.split(",") : new Array();
 
 						if (statArray == null)
 						{
@@ -559,7 +559,7 @@ namespace game.inventory
 					string maxLevelItemName = GetMaxLevelItemName(itemRecord.GetBaseDefinition());
 					string maxLevelItemStatString = RxGlobalAssets.s_itemCSV.GetMappedString("customAttributes", maxLevelItemName);
 					
-					Array statArray = maxLevelItemStatString.split(",");
+					Array statArray = maxLevelItemStatString != null ? maxLevelItemStatString.split(",") : new Array();
 			
 					if (statArray.length > i)
 					{
