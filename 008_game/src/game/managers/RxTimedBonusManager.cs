@@ -43,6 +43,9 @@ public class RxTimedBonusManager : EventDispatcher {
         id = _root.String.replace(id, "timed_bonus_", string.Empty);
 
         RxPlatform_TimedBonusState bonus = null;
+        if (m_bonusStates == null) {
+            return null;
+        }
         foreach (RxPlatform_TimedBonusState var in m_bonusStates) {
             if (var.id == id) {
                 bonus = var;
@@ -54,6 +57,9 @@ public class RxTimedBonusManager : EventDispatcher {
     
     public virtual RxPlatform_TimedBonusState GetBonusStateForRequirement(string req, string param) {
         RxPlatform_TimedBonusState bonus = null;
+        if (m_bonusStates == null) {
+            return null;
+        }
         foreach (RxPlatform_TimedBonusState var in m_bonusStates) {
             if (var.requirement == req && var.requirementParam == param) {
                 bonus = var;
