@@ -169,6 +169,7 @@ namespace game.messages.inventory {
 				this.staticInfo.GetBinarySize(__referenceDate) +
 				this.summaryInfo.GetBinarySize(__referenceDate) +
 				this.dynamicInfo.GetBinarySize(__referenceDate) +
+				this.presentationInfo.GetBinarySize(__referenceDate) +
 				RxNetMessageBase.GetSize_String_array(this.customAttributeNames) +
 				RxNetMessageBase.GetSize_float_array(this.customAttributeMagnitudes) +
 				RxNetMessageBase.GetSize_String(this.sellItem) +
