@@ -917,9 +917,8 @@ namespace game.mission
 			
 			string groupName = RxGlobalAssets.s_missionCSV.GetMappedString("group", missionId);
 			
-			// An empty group value is not null, so it falls through to a search by empty group
-			// name, which ungrouped schedule vectors can match.
-			if (groupName == null)
+			// A missing or empty group value means the mission belongs to no group.
+			if (groupName == null || groupName.Length == 0)
 			{
 				return null;
 			}
@@ -2427,8 +2426,11 @@ namespace game.mission
 
 		public virtual RxMission_MissionScheduleData GetScheduleDataForMission(string missionId)
 		{
-			// This throws if it is called before any schedule update has arrived; CanPlayMission
-			// calls it too.
+			// Returns null before any schedule update has arrived; CanPlayMission calls it too.
+			if (m_scheduleUpdateMessage == null)
+			{
+				return null;
+			}
 			Vector<RxMission_MissionScheduleData> missions = m_scheduleUpdateMessage.missions;
 			foreach (RxMission_MissionScheduleData missionData in missions)
 			{
