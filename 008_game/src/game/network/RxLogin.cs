@@ -157,7 +157,7 @@ namespace game.network
 							RxLog.Warning("couldn't log in");
 							if (s_lastGoodLoginServer == null)
 							{
-								s_stateMachine.ChangeState("done");
+								s_stateMachine = null;
 								RxSimulation.OnFailedLogin();
 							}
 							else
