@@ -336,6 +336,9 @@ namespace game.network
 				s_cellDialog = null;
 			}
 			if (s_cellDialogComplete != null) {
+				if (s_alertComplete == s_cellDialogComplete) {
+					s_alertComplete = null;
+				}
 				s_cellDialogComplete.InvokeAction0();
 				s_cellDialogComplete = null;
 			}
