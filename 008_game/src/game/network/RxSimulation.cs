@@ -379,12 +379,13 @@ namespace game.network
 			// The live queue is emptied in place, not replaced. QueueViewerMessage keeps pushing
 			// into this same vector.
 			s_viewerMessageQueue.length = 0;
-			if (heroReady && s_deferredViewerMessageQueue != null && 0 <= s_deferredViewerMessageQueue.length) 
+			if (heroReady && s_deferredViewerMessageQueue != null && 0 < s_deferredViewerMessageQueue.length) 
 			{
 				// The deferred messages become the next frame's live queue. They are replayed once
 				// the hero is ready.
+				var emptiedQueue = s_viewerMessageQueue;
 				s_viewerMessageQueue = s_deferredViewerMessageQueue;
-				s_deferredViewerMessageQueue = null;
+				s_deferredViewerMessageQueue = emptiedQueue;
 			}
 			// Viewer time only advances after SetViewerSimulationTime has given it a non-zero
 			// value, so it stays at 0 until the first simulation time arrives.
@@ -656,13 +657,16 @@ namespace game.network
 					{
 						// Immediate sequences play at time 0 and skip the pending-event lookup
 						// entirely.
-						queuedSeq.PlayQueuedSequence (origin, 0, null);
+						if (origin != null) 
+						{
+							queuedSeq.PlayQueuedSequence (origin, 0, null);
+						}
 						RxActor onBehalfOf = null;
 						if (sequenceMessage.interactorId != -1) 
 						{
 							onBehalfOf = (RxActor)PSConverter.UntypedToObject (s_actorLookup [sequenceMessage.interactorId]);
 						}
-						if (onBehalfOf != null) 
+						if (onBehalfOf != null && origin != null) 
 						{
 							var originState = origin as RxActorState;
 							originState.SetTarget (onBehalfOf);
