@@ -300,11 +300,11 @@ namespace game.pathfinding
 			m_offset.Set( -m_navL, 0.0, m_navB, 1.0 );
 			if( nsw < nsh )
 			{
-				m_offset.z = (float)(m_offset.z + (w/scale - (m_navR - m_navL))/2);
+				m_offset.x = (float)(m_offset.x + (w/scale - (m_navR - m_navL))/2);
 			}
 			else
 			{
-				m_offset.x = (float)(m_offset.x + (h/scale - (m_navB - m_navT))/2);
+				m_offset.z = (float)(m_offset.z + (h/scale - (m_navB - m_navT))/2);
 			}
 			
 			return m_offset;
@@ -448,10 +448,11 @@ namespace game.pathfinding
 				{
 					// lookup2 maps node index to grid cell, and the eight offsets in m are the
 					// neighbouring cells in row-major order. Cells in the first or last column
-					// wrap into the neighbouring row, because only the overall range of lookup is
-					// checked.
+					// skip the offsets that would wrap into the neighbouring row.
 					int next = lookup2[i] + m[j];
 					if( next < 0 || next >= lookup.length ) continue;
+					int col = lookup2[i] % m_navWidth;
+					if( (col == 0 && (j == 0 || j == 3 || j == 5)) || (col == m_navWidth-1 && (j == 2 || j == 4 || j == 7)) ) continue;
 					
 					int c = lookup[next];
 					if( c != -1 )
@@ -576,6 +577,8 @@ namespace game.pathfinding
 				{
 					int next = lookup2[i] + m[j];
 					if( next < 0 || next >= lookup.length ) continue;
+					int col = lookup2[i] % m_navWidth;
+					if( (col == 0 && (j == 0 || j == 3 || j == 5)) || (col == m_navWidth-1 && (j == 2 || j == 4 || j == 7)) ) continue;
 					
 					int c = lookup[next];
 					if( c != -1 )
