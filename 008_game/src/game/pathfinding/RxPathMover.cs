@@ -360,6 +360,7 @@ namespace game.pathfinding
 				if (m_index + 1 >= m_path.length)
 				{
 					RxLog.Error ("node index out of bounds", new Object ("nodeIndex", m_index, "pathLength", m_path.length));
+					return 0.0;
 				}
 				int nodeIndex = m_path [(m_index + 1)];
 				RxVector4 pos = m_nav.GetNodePos (nodeIndex);
