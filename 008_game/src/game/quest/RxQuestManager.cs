@@ -690,10 +690,9 @@ namespace game.quest
             RxActor actor = RxSimulation.GetRxActorForActorId( msg.actorId );
 			if (actor != null)
 			{
-				// The dictionary is keyed by the actor, but this existence check uses the actor's
-				// string form. If that string differs from the key, a fresh vector replaces the
-				// old one and earlier triggered quests are lost.
-				if (!s_npcInteractTracker.hasOwnProperty(PlayScript.DynamicRuntime.PSConverter.ImplicitToString(actor)))
+				// The dictionary is keyed by the actor, so the existing vector is looked up by the
+				// actor itself and a fresh one is created only when none is tracked yet.
+				if ((PlayScript.DynamicRuntime.PSConverter.UntypedToObject(s_npcInteractTracker[actor]) as Vector<string>) == null)
 				{
 					s_npcInteractTracker[actor] = new Vector<string>(0u, false); 
 				}
