@@ -613,7 +613,7 @@ namespace game.store
 						}
 					}
 				}
-				
+				return true;
 			}
 			
 			return false;
