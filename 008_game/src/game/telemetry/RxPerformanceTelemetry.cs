@@ -169,22 +169,25 @@ namespace game.telemetry
 				}//End if
 				m_backbufferSizeStats[1] += (currentBackbufferSize - m_backbufferSizeStats[1]) / m_numSampleFrames;
 				
-				int graphicQuality = game.graphics.away3d.RxRenderer.GetInstance().GetGraphicsQuality();
-				// Quality is offset by one so a level of -1 maps to slot 0; the vector grows so
-				// higher levels fit.
-				int graphicQualityIndex = graphicQuality + 1;
-				// increase the vector size if our mode is larger than we've allocated right now
-				while (graphicQualityIndex >= m_timeInGraphicModes.length) {
-					m_timeInGraphicModes.push(0);
-				}
+				if (renderer != null)
+				{
+					int graphicQuality = renderer.GetGraphicsQuality();
+					// Quality is offset by one so a level of -1 maps to slot 0; the vector grows so
+					// higher levels fit.
+					int graphicQualityIndex = graphicQuality + 1;
+					// increase the vector size if our mode is larger than we've allocated right now
+					while (graphicQualityIndex >= m_timeInGraphicModes.length) {
+						m_timeInGraphicModes.push(0);
+					}
 
-				if (graphicQualityIndex >= 0 && graphicQualityIndex < m_timeInGraphicModes.length)
-				{
-					m_timeInGraphicModes[graphicQualityIndex] += currentFrameTime;
-				}//End if
-				else
-				{
-					engine.core.RxLog.Error("Graphic quality level " + graphicQuality + " is out of bounds!");
+					if (graphicQualityIndex >= 0 && graphicQualityIndex < m_timeInGraphicModes.length)
+					{
+						m_timeInGraphicModes[graphicQualityIndex] += currentFrameTime;
+					}//End if
+					else
+					{
+						engine.core.RxLog.Error("Graphic quality level " + graphicQuality + " is out of bounds!");
+					}//End if
 				}//End if
 			}//End if
 			
