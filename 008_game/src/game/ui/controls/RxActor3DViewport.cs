@@ -147,10 +147,9 @@ namespace game.ui.controls
 				double rotY = 0.0;
 				double rotZ = 0.0;
 	
-				// This 45 is in degrees but is passed to SetCameraFOV without conversion, while an
-				// XML "fov" is converted to radians. A value of 45 from XML therefore becomes
-				// about 0.785.
-				double fov = 45.0;
+				// This 45 is in degrees and, like an XML "fov", is converted to radians. A value
+				// of 45 from XML therefore becomes about 0.785.
+				double fov = 45.0 * System.Math.PI / 180;
 				double near = 1.0;
 				double far = 10000.0;
 	
