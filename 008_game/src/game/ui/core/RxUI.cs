@@ -494,7 +494,7 @@ namespace game.ui.core
 			{
 				// A custom boot map skips the intro. This still returns false without marking town
 				// as visited, because the else branch belongs to the outer if.
-				if (RxLaunchParameters.GetString("bootMap") != "default")
+				if (RxLaunchParameters.GetString("bootMap") == "default")
 				{
 					HideLoadingScreen();
 					string cutsceneId = RxLocalizationManager.GetStringByName("id_cinematic_intro");
@@ -945,23 +945,23 @@ namespace game.ui.core
 		/// AddElementToUpdateQueue
 		public static void AddElementToUpdateQueue(RxIUpdatableElement element)
 		{
-			// Adding something already queued does nothing, so an element is never updated twice
-			// per frame.
+			// Re-adding during an update pass cancels a pending removal. Without this, the
+			// element would stay queued only until the pass ends and then be removed.
+			if (s_processingUpdates && s_pendingRemovalQueue.indexOf(element) != -1)
+			{
+				int index = s_pendingRemovalQueue.indexOf(element);
+				// Removal is swap-with-last. The queue order is not kept.
+				RxIUpdatableElement cancelRemove = s_pendingRemovalQueue.pop();
+				if (cancelRemove != element)
+				{
+					s_pendingRemovalQueue[index] = cancelRemove;
+				}
+			}
+
+			// Adding something already queued does nothing else, so an element is never updated
+			// twice per frame.
 			if (s_updateQueue.indexOf(element) == -1)
 			{
-				// Re-adding during an update pass cancels a pending removal. Without this, the
-				// element would be queued again and then removed right after the pass.
-				if (s_processingUpdates && s_pendingRemovalQueue.indexOf(element) != -1)
-				{
-					int index = s_pendingRemovalQueue.indexOf(element);
-					// Removal is swap-with-last. The queue order is not kept.
-					RxIUpdatableElement cancelRemove = s_pendingRemovalQueue.pop();
-					if (cancelRemove != element)
-					{
-						s_pendingRemovalQueue[index] = cancelRemove;
-					}
-				}
-
 				// When adding during the update pass, the element is pushed onto the vector being
 				// iterated. Whether it updates this frame depends on how the vector enumerates.
 				s_updateQueue.push(element);
