@@ -205,9 +205,8 @@ namespace game.ui.data
 				m_source.splice(existingIndex, 1);
 				m_filteredArray.splice(index, 1);
 			} else {
-				// splice returns the removed items as a list, so here the returned and reported
-				// value is that list, not the lone item.
-				obj = m_source.splice(index, 1);
+				// splice returns the removed items as a list, so the lone item is taken from it.
+				obj = m_source.splice(index, 1)[0];
 			}
 			
 			if (hasEventListener("itemRemoved")) {
@@ -258,9 +257,17 @@ namespace game.ui.data
 				return;
 			}
 			
-			dynamic oldObject = m_source[index];
-			// Writes straight to the source and does not refilter.
-			m_source[index] = @object;
+			// Index is a view index, so under a filter the item is found in the source by value.
+			int sourceIndex = index;
+			if (PSConverter.ToBoolean(m_filterToken)) {
+				sourceIndex = m_source.indexOf(m_filteredArray[index]);
+			}
+			dynamic oldObject = m_source[sourceIndex];
+			// Writes to the source, then refilters when a filter is set.
+			m_source[sourceIndex] = @object;
+			if (PSConverter.ToBoolean(m_filterToken)) {
+				ReapplyFilter();
+			}
 			
 			if (hasEventListener("itemReplaced")) {
 				RxDataProviderEvent @event = new RxDataProviderEvent("itemReplaced");
