@@ -703,9 +703,9 @@ namespace game.ui.data
 								isNew = item.IsNew();
 								
 								// This pass handles fewer filters than the inventory pass: the
-								// category filters, the EQUIPMENT_ONLY and SKILL_RUNES_ONLY forge
-								// variants and the dragon-gem tab fall through to the final else
-								// and add every equipped item.
+								// weapon, armor, ring and enchanting filters and the main and
+								// evolution EQUIPMENT_ONLY and SKILL_RUNES_ONLY forge variants fall
+								// through to the final else and add every equipped item.
 								if (m_filter == FILTER_ENCHANTING_RETROFIT)
 								{
 								
@@ -864,7 +864,7 @@ namespace game.ui.data
 									
 									addItem = hasUpgradeProperty;
 								}
-								else if (m_filter == FILTER_FORGE_FUSION_INGREDIENT)
+								else if (m_filter == FILTER_FORGE_FUSION_INGREDIENT || m_filter == FILTER_FORGE_FUSION_INGREDIENT_SKILL_RUNES_ONLY || m_filter == FILTER_FORGE_FUSION_INGREDIENT_EQUIPMENT_ONLY)
 								{
 									// Equipped items are never offered as fusion ingredients.
 									addItem = false;
@@ -898,6 +898,26 @@ namespace game.ui.data
 								else if (m_filter == FILTER_NEW)
 								{
 									addItem = isNew;
+								}
+								else if (m_filter == FILTER_CONSUMABLES || m_filter == FILTER_MAIN_CONSUMABLES)
+								{
+									addItem = compareDefinition == "consumable";
+								}
+								else if (m_filter == FILTER_MAIN_CLOTHING)
+								{
+									addItem = isClothing;
+								}
+								else if (m_filter == FILTER_MAIN_DRAGONSOUL)
+								{
+									addItem = isDragonGem;
+								}
+								else if (m_filter == FILTER_MAIN_OTHER)
+								{
+									addItem = !isEquippable && (compareDefinition != "consumable" && !(type == "shard" || (type == "enchanting" && compareDefinition == "crafting")));
+								}
+								else if (m_filter == FILTER_QUALITY)
+								{
+									addItem = isEquippable && item.GetQuality () == (string)m_filterContext;
 								}
 								else
 								{
