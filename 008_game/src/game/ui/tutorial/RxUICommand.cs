@@ -552,8 +552,8 @@ namespace game.ui.tutorial
 				var targetBuilding = RxBuildingManager.instance.GetBuildingWithId(targetId);
 				var buildingGroupName = buildingInfo.GetBuildingGroup();
 				// Only buildings in the same group as the target are counted. Within a group, any
-				// member at or above the level is enough. A building with no group is tested on
-				// its own level.
+				// member at or above the level is enough. A building with no group counts only if
+				// it is the target, and is tested on its own level.
 				if (buildingGroupName == targetBuilding.GetBuildingGroup())
 				{
 					if (buildingGroupName != null)
@@ -567,7 +567,7 @@ namespace game.ui.tutorial
 							;
 						}
 					}
-					else if (level == -1 || buildingInfo.GetLevel() >= level)
+					else if (buildingInfo == targetBuilding && (level == -1 || buildingInfo.GetLevel() >= level))
 					{
 						return true;
 					}
