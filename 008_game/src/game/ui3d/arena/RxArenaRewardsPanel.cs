@@ -317,10 +317,12 @@ namespace game.ui3d.arena {
         
       if( m_flare != null ) {
         m_flare.visible = false;
+        m_flare.scaleX = 0;
+        m_flare.scaleY = 0;
         // The flare grows from zero scale while fading in, and the show-complete callback fires
         // only from this tween, so without a flare it never fires here.
         Tween.to( m_flare, 0.6, Object_fn.Object( new string[] { "autoAlpha", "scaleX", "scaleY", "ease", "onComplete" },
-                                                  new object[] { 1, 0, 0, new Func<double, double, double, double, double>( Sine.easeInOut ), new Action( OnShowAnimationComplete ) } ) );
+                                                  new object[] { 1, 1, 1, new Func<double, double, double, double, double>( Sine.easeInOut ), new Action( OnShowAnimationComplete ) } ) );
       }
     }
   }

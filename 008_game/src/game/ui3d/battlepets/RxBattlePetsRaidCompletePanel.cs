@@ -342,12 +342,14 @@ public class RxBattlePetsRaidCompletePanel : RxPanel {
 				// The flare is hidden before the tween; autoAlpha fades it in and makes it visible
 				// again.
 				m_flare.visible = false;
+				m_flare.scaleX = 0;
+				m_flare.scaleY = 0;
 				Tween.to(m_flare, 0.6, Object_fn.Object(
 					new string[] { "autoAlpha", "scaleX", "scaleY", "ease", "onComplete" },
 					new object[] {
 						1,
-						0,
-						0,
+						1,
+						1,
 						new Func<double, double, double, double, double>(Sine.easeInOut),
 						new Action(OnShowAnimationComplete)
 					}));

@@ -338,13 +338,15 @@ namespace game.ui3d.hud{
 			this.m_questCompleteLabel.visible = true;
 			if (this.m_flare != null) {
 				this.m_flare.visible = false;
+				this.m_flare.scaleX = 0;
+				this.m_flare.scaleY = 0;
 				// The flare tweens over 0.6 s from hidden and zero scale, easing in and out; the
 				// easing delegate is built once and cached.
 				string[] keys = new string[] { "autoAlpha", "scaleX", "scaleY", "ease" };
 				object[] values = new object[4];
 				values[0] = 1;
-				values[1] = 0;
-				values[2] = 0;
+				values[1] = 1;
+				values[2] = 1;
 				if (RxMissionInfoDialog.s_easeInOut == null) {
 					RxMissionInfoDialog.s_easeInOut = new Func<double, double, double, double, double>(Sine.easeInOut);
 				}
