@@ -1143,9 +1143,10 @@ namespace game.ui3d.arena
                 string lbId = currentActiveLeaderboard == null ? null : currentActiveLeaderboard.platformLeaderboardId;
                 if (lbId != null)
                 {
-                    // This assumes a local friend exists whenever an arena leaderboard is active,
-                    // because GetLocalFriend's result is used without a null check.
-                    RxGuildLeaderboardManager.instance.RequestPlayerLeaderboardPosition(RxSocial.instance.GetLocalFriend().GetRumKey(), lbId);
+                    // The player position is requested only when the local friend is available.
+                    RxFriend localFriend = RxSocial.instance.GetLocalFriend();
+                    if (localFriend != null)
+                        RxGuildLeaderboardManager.instance.RequestPlayerLeaderboardPosition(localFriend.GetRumKey(), lbId);
                 }
 
 				RxHeroLocal hero = RxJoin.GetLocalHero();
