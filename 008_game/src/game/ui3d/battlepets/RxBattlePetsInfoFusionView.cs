@@ -110,6 +110,7 @@ namespace game.ui3d.battlepets
                 // mid-list.
                 m_itemsList.scrollPosition = 0;
                 m_itemsList.SetSelectedIndex();
+                m_itemsList.addEventListener("childAdded", new Action<RxDataGridEvent>(OnRendererAdded), false, 0, true);
             }
         }
 
@@ -305,10 +306,9 @@ namespace game.ui3d.battlepets
                     {
                         m_descLabel.visible = false;
                     }
-                    // These calls dereference both buttons without a null check, unlike the lines
-                    // above.
-                    m_fuseNextLevelBtn.SetPriceValue(0, 1, true, null, false, true);
-                    m_fuseMaxLevelBtn.SetPriceValue(0, 1, true, null, false, true);
+                    // These calls reset the price of each button that the skin provides.
+                    if (m_fuseNextLevelBtn != null) m_fuseNextLevelBtn.SetPriceValue(0, 1, true, null, false, true);
+                    if (m_fuseMaxLevelBtn != null) m_fuseMaxLevelBtn.SetPriceValue(0, 1, true, null, false, true);
                 }
                 else
                 {
