@@ -197,6 +197,8 @@ namespace game.ui3d.battlepets
 			// together.
 			if (m_nameLabel != null && m_icon != null) 
 			{
+				m_nameLabel.visible = false;
+				m_icon.visible = false;
 				if (m_result.opponentIsNPC) {
 					// For an NPC, a literal name takes precedence over a locale id. If both are
 					// empty, the name label stays hidden.
@@ -293,6 +295,11 @@ namespace game.ui3d.battlepets
 				m_dragonResourceInfo.visible = attackerWin;
 			}
 
+			if(m_resourceInfoLabel != null)
+			{
+				m_resourceInfoLabel.visible = attackerWin;
+			}
+
 			if(attackerWin)
 			{
 				bool anyResourceLost = false;
@@ -360,7 +367,7 @@ namespace game.ui3d.battlepets
 				// Show the information label
 				if(m_resourceInfoLabel != null)
 				{
-					// The info label is only ever shown, never hidden, in this method, so it is
+					// The info label is hidden above unless the attacker won, so it is
 					// revealed only on an attacker win.
 					m_resourceInfoLabel.SetLocaleId(anyResourceLost ? "petraid_offline_result_info_lost_resources" : "petraid_offline_result_info_not_lost_resources", null, false);
 					m_resourceInfoLabel.visible = true;
