@@ -433,6 +433,11 @@ using Math = System.Math;
 		{
 			if(m_childrenCreated)
 			{
+				UpdatePageSize();
+				if (m_petGridPage > m_maxPetGridPage)
+				{
+					m_petGridPage = m_maxPetGridPage;
+				}
 				UpdatePetGrid();
 			}
 			else
