@@ -218,8 +218,14 @@ namespace game.ui3d.battlepets {
                 // cost displays are hidden.
                 if(!isLocked && m_skillData.skillLevel < maxSkillLevel) {
                     RxStore_OfferInfo offerInfo = new RxStore_OfferInfo();
-                    // Cost of one upgrade. A negative errCode leaves the cost displays as they
-                    // were before.
+                    if(m_upgradeResourceCostInfo != null) {
+                        m_upgradeResourceCostInfo.visible = false;
+                    }
+                    if(m_dragonResourceCostInfo != null) {
+                        m_dragonResourceCostInfo.visible = false;
+                    }
+                    // Cost of one upgrade. A negative errCode leaves both cost displays
+                    // hidden.
                     int errCode = RxBattlePetsManager.instance.GetUpgradeSkillCostOffer(offerInfo, m_petGroup, m_skillData.id, 1, 1, RxBattlePetsManager.GetPurchasableResourceItemNames());
                     if(errCode >= 0) {
             	        dynamic costDisplayData = null;
