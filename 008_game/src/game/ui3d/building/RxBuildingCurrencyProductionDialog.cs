@@ -155,7 +155,8 @@ namespace game.ui3d.building
                 if (this.m_currencyBuilding != null)
                 {
                     // The building listener is attached only after the skin children are created
-                    // successfully. Refreshes can then rely on the child controls being assigned.
+                    // successfully, and again when the dialog returns to the stage. Refreshes can
+                    // then rely on the child controls being assigned.
                     m_currencyBuilding.addEventListener("buildingStateUpdated", new System.Action<game.building.RxBuildingEvent>(this.OnBuildingStateUpdated));
                 }
 
@@ -180,6 +181,11 @@ namespace game.ui3d.building
         protected override void OnAddedToStage()
         {
             base.OnAddedToStage();
+            if (m_childrenCreated && this.m_currencyBuilding != null)
+            {
+                m_currencyBuilding.addEventListener("buildingStateUpdated", new System.Action<game.building.RxBuildingEvent>(this.OnBuildingStateUpdated));
+            }
+
             // These five response listeners are registered while the dialog is on stage.
             // OnRemovedFromStage removes exactly the same set.
             game.network.RxTransactionServer.instance.AddListener(17265U, new System.Action<game.messages.buildings.RxBuildings_RequestProductionResponseMessage>(this.OnReceiveProductionResponse));
