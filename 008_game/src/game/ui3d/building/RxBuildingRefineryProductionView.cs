@@ -67,6 +67,10 @@ namespace game.ui3d.building {
                     this.m_productionSlotsList.scrollPosition = 0;
                 }
                 this.m_productionSlotsList.SetSelectedIndex(-1, true);
+                this.m_productionSlotsList.addEventListener("childAdded", new System.Action<game.ui3d.events.RxDataGridEvent>(this.OnRendererAdded), false, 0, true);
+            }
+            if (this.m_refineryBuilding != null) {
+                this.m_refineryBuilding.addEventListener("buildingStateUpdated", new System.Action<flash.events.Event>(this.OnBuildingStateUpdated), false, 0, false);
             }
             // The listeners are paired with the removals in OnRemovedFromStage. Their types must
             // match the removal, or handlers would pile up.

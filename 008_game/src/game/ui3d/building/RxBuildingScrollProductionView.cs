@@ -141,6 +141,10 @@ namespace game.ui3d.building
 			RxTransactionServer.instance.AddListener(57307u, new Action<RxBuildings_RequestScrollProductionResponseMessage>(this.OnReceiveScrollProductionResponse));
 			RxTransactionServer.instance.AddListener(10143u, new Action<RxBuildings_RequestScrollProductionSpeedUpResponse>(this.OnReceiveScrollProductionSpeedUpResponse));
 			RxUI.AddElementToUpdateQueue(this);
+			if ((object)this.m_scrollLibraryBuilding != null)
+			{
+				this.m_scrollLibraryBuilding.addEventListener("buildingStateUpdated", new Action<Event>(this.OnBuildingStateUpdated), false, 0, false);
+			}
 		}
 
 		protected override void OnRemovedFromStage()
