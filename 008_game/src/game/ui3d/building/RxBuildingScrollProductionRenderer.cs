@@ -383,7 +383,10 @@ namespace game.ui3d.building
 						m_collectButton.visible = false;
 						
 						// Show unlocks at level X
-						m_unlocksAtLevelLabel.SetLocaleId("building_label_unlocksAtLibraryLevel", _root.Array_fn.Array(new object[]{m_scrollLibraryBuilding.GetBuildingTitleLocaleId(), GetCellIndex() + 1}));
+						if (m_unlocksAtLevelLabel != null)
+						{
+							m_unlocksAtLevelLabel.SetLocaleId("building_label_unlocksAtLibraryLevel", _root.Array_fn.Array(new object[]{m_scrollLibraryBuilding.GetBuildingTitleLocaleId(), GetCellIndex() + 1}));
+						}
 					}
 				}
 				
