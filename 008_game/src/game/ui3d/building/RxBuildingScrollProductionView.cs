@@ -135,6 +135,7 @@ namespace game.ui3d.building
 					this.m_productionSlotsList.scrollPosition = 0.0;
 				}
 				this.m_productionSlotsList.SetSelectedIndex(-1, true);
+				this.m_productionSlotsList.addEventListener("childAdded", new Action<RxDataGridEvent>(this.OnRendererAdded), false, 0, true);
 			}
 			// Server listeners and the per-frame update are registered only while on stage.
 			// OnRemovedFromStage removes the same handlers.
