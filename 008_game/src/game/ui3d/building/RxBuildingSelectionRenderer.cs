@@ -39,6 +39,8 @@ namespace game.ui3d.building
 
 		private RxVector4 m_initialUpgradingIndicatorPosition;
 
+		private Timeline m_upgradingTimeline;
+
 		public RxBuildingSelectionRenderer(string xflFileName = null, string symbolName = null, bool preloadBitmaps = false, uint frame = 0) : base(xflFileName, symbolName, preloadBitmaps, frame)
 		{
 		}
@@ -97,7 +99,9 @@ namespace game.ui3d.building
 		/// </summary>
 		private void AnimateUpgradingIndicator()
 		{
-			Timeline timeline = new Timeline(Object_fn.Object(new string[] { "onComplete" }, new object[] { new Action(this.ResetAnimateUpgradingIndicator) }));
+			Timeline timeline = null;
+			timeline = new Timeline(Object_fn.Object(new string[] { "onComplete" }, new object[] { new Action(() => { if (timeline == this.m_upgradingTimeline) { this.ResetAnimateUpgradingIndicator(); } }) }));
+			this.m_upgradingTimeline = timeline;
 			timeline.append(Tween.to(this.m_upgradingIndicator, 0.5, Object_fn.Object(new string[] { "y", "alpha" }, new object[] { "-49", 0 })));
 			timeline.append(Tween.to(this.m_upgradingIndicator, 0.8, Object_fn.Object(new string[] { "alpha" }, new object[] { 0 })));
 			timeline.play();
@@ -176,14 +180,15 @@ namespace game.ui3d.building
 					{
 						Vector<RxBuildingRequirement> otherBuildingRequirementsToUnlock = RxBuildingManager.instance.GetOtherBuildingRequirementsToUnlock(this.m_buildingInstanceId);
 						// The unlock tooltip is only set when there is exactly one other-building
-						// requirement. With none or several, no tooltip is set here.
+						// requirement. With none or several, no tooltip is set here. The title is
+						// looked up by instance id, so a required building not built yet has one.
 						if (otherBuildingRequirementsToUnlock != null && otherBuildingRequirementsToUnlock.length == 1)
 						{
 							RxBuildingRequirement rxBuildingRequirement = otherBuildingRequirementsToUnlock[0];
 							object tooltipData = Object_fn.Object(new string[] { "titleId", "titleParams" }, new object[]
 							{
 								"building_tooltip_unlocksAtBuildingAtLevel",
-								Array_fn.Array((object)new object[] { RxBuildingManager.instance.GetBuildingWithId(rxBuildingRequirement.GetInstanceId()).GetBuildingTitleLocaleId(), rxBuildingRequirement.GetLevel() })
+								Array_fn.Array((object)new object[] { RxBuildingManager.GetBuildingTitleLocaleIdForInstanceId(rxBuildingRequirement.GetInstanceId()), rxBuildingRequirement.GetLevel() })
 							});
 							this.SetTooltip(tooltipData, "right", null, null, null, null, -1, 0.0, (uint)(RxTarget.IsMobile() ? 1 : 0));
 						}
@@ -191,8 +196,8 @@ namespace game.ui3d.building
 					if ((object)this.m_upgradingIndicator != null)
 					{
 						// The animation only starts when the indicator goes from hidden to
-						// visible. The old tweens are killed first so loops do not stack when the
-						// display refreshes again.
+						// visible. Only the newest timeline restarts itself, so loops do not stack
+						// when the display refreshes again.
 						bool flag = false;
 						if (!this.m_upgradingIndicator.visible)
 						{
