@@ -211,8 +211,8 @@ namespace game.ui3d.building
 			RxHeroLocal player = RxHeroLocal.FindPlayer();
 			if (player != null)
 				{
-				// This listener is not removed in OnRemovedFromStage, so GenerateItemsData can
-				// still run on inventory changes after the dialog is closed.
+				// This listener is removed in OnRemovedFromStage, so GenerateItemsData only runs
+				// on inventory changes while the dialog is on stage.
 				player.addEventListener("RxInventoryUpdated", new Action<RxHeroEvent>(OnInventoryUpdated));
 				}
 			
@@ -247,6 +247,12 @@ namespace game.ui3d.building
 			RemoveFromUpdateQueue();
 			RxStore.instance.removeEventListener("RxStoreUpdateInitiated", (Action<RxStoreEvent>)OnStoreUpdateInitiated);
 			RxStore.instance.removeEventListener("RxStoreUpdated", (Action<RxStoreEvent>)OnStoreUpdated);
+			
+			RxHeroLocal player = RxHeroLocal.FindPlayer();
+			if (player != null)
+				{
+				player.removeEventListener("RxInventoryUpdated", new Action<RxHeroEvent>(OnInventoryUpdated));
+				}
 			
 			base.OnRemovedFromStage();
 		}
@@ -344,11 +350,10 @@ namespace game.ui3d.building
 					numItems = m_itemsData.GetLength();
 					}
 				
-				// The label is only ever switched on here. If items appear later, it stays
-				// visible.
-				if (m_noItemsLabel != null && m_itemsData != null && numItems == 0)
+				// The label is shown while the list is empty and hidden once items appear.
+				if (m_noItemsLabel != null && m_itemsData != null)
 					{
-					m_noItemsLabel.visible = true;
+					m_noItemsLabel.visible = (numItems == 0);
 					}
 				
 				double timeRemainingMS = m_building.GetBuildingUpgradeTimeRemainingMS();
