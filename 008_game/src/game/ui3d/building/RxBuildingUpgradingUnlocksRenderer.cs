@@ -65,9 +65,8 @@ namespace game.ui3d.building
 
                         double upgradeUnlockCount = 0;
                         // Group counts as upgrade-unlocked if any member is not newly unlocked.
-                        // This loop runs before the null check below, so a null group would
-                        // already have failed here.
-                        foreach (RxBuilding building in group)
+                        // A null group is skipped here and then fails the null check below.
+                        if (group != null) foreach (RxBuilding building in group)
                         {
                             if (!building.IsNewlyUnlockedBuilding()) upgradeUnlockCount++;
                         }
