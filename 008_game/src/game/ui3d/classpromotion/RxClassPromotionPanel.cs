@@ -286,6 +286,8 @@ namespace game.ui3d.classpromotion
 				// Reset before each recompute so a currency dropped from the cost table no longer
 				// blocks the promote button.
 				hasEnoughGem = hasEnoughGold = hasEnoughSoul = true;
+				m_requirementsLabel.visible = true;
+				m_promoteButton.enabled = true;
 
 				// get rows col data from csv of cost per level
 				string costColString = RxGlobalAssets.s_classPromotionCostCSV.GetColString("currencycost", nextPromoLevel) as string;
