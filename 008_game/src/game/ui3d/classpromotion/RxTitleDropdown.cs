@@ -89,8 +89,8 @@ namespace game.ui3d.classpromotion
 			{
 				
 				
-				// Registers for per-frame Update calls. It is removed from the queue only when the
-				// title expires.
+				// Registers for per-frame Update calls. It is removed from the queue when the
+				// title expires or the element leaves the stage, and added again when it returns.
 				RxUI.AddElementToUpdateQueue(this);
 				
 				if (m_isNewLabel != null)
@@ -100,8 +100,18 @@ namespace game.ui3d.classpromotion
 			}
 		}
 		
+		protected override void OnAddedToStage()
+		{
+			base.OnAddedToStage();
+			if (m_childrenCreated)
+			{
+				RxUI.AddElementToUpdateQueue(this);
+			}
+		}
+		
 		protected override void OnRemovedFromStage()
 		{
+			RxUI.RemoveElementFromUpdateQueue(this);
 			base.OnRemovedFromStage();
 		}
 		
