@@ -71,6 +71,11 @@ namespace game.ui3d.combattext
 			{
 				ProcessSymbol(json, symbol);
 			}
+
+			if (font != null)
+			{
+				UpdateLabelField();
+			}
 		}
 
 		protected virtual void ProcessSymbol(object json, string symbolName)
@@ -175,8 +180,8 @@ namespace game.ui3d.combattext
 			
 			SetWorldPos(linkedWorldPos);
 			
-			// Without a loaded font the locale id is not set now, and GetText falls back to
-			// showing the raw data.
+			// Without a loaded font the locale id is set once the symbol file has loaded
+			// (OnSymbolFileLoaded).
 			if (font != null)
 			{
 				UpdateLabelField();
