@@ -309,6 +309,10 @@ namespace game.ui3d.controls
                         }
                     }
                 }
+                if (dbname.indexOf("||") > -1)
+                {
+                    dbname = dbname.substring(0, dbname.indexOf("||"));
+                }
                 if (strippedBuffName == dbname)
                 {
                     break;
@@ -349,7 +353,7 @@ namespace game.ui3d.controls
                     isValidBuff = false;
                 }
                 // The icon name is appended only after matching, so the stored string is
-                // "name||icon". The match loop strips this suffix again for ability entries.
+                // "name||icon". The match loop strips this suffix again before comparing.
                 if (msg.iconName != null && msg.iconName != string.Empty)
                 {
                     origBuffName = origBuffName + "||" + msg.iconName;
