@@ -1144,6 +1144,10 @@ namespace game.ui3d.controls
                     ToggleBusyIndicator(false);
                     SetButtonVisible(false); // doing this even if the item is scheduled to be used...
                 } break;
+                default:
+                {
+                    ToggleBusyIndicator(false);
+                } break;
             }
         }
         

@@ -116,13 +116,12 @@ namespace game.ui3d.store{
 
 		private void OnPurchaseResponse(RxStore store, RxStore_PurchaseResponseMessage msg)
 		{
+			// Any response stops the indicator and shows the button again. Only response 0 removes
+			// this inbox message and queues a redeemed notification.
+			this.ToggleBusyIndicator(false);
 			switch (msg.response)
 			{
-			// Only response 0 is handled; it removes this inbox message and queues a redeemed
-			// notification. Every other response leaves the indicator spinning and the button
-			// hidden.
 			case 0:
-				this.ToggleBusyIndicator(false);
 				RxInboxManager.instance.RemoveMessage(_data as RxSocial_InboxItem);
 				RxNotification notification = new RxNotification("globals", "notifications/voucherNotification",false);
 				notification.SetNotificationData ("notification_voucher_redeemed",null);
