@@ -36,6 +36,7 @@ namespace game.ui3d.controls
 			// was missing, so the spin is replayed once children exist.
 			if (success && m_running)
 			{
+				m_running = false;
 				Start();
 			}
 		}
