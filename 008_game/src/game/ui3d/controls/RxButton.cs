@@ -1141,14 +1141,16 @@ namespace game.ui3d.controls
 
 		public virtual void SetAutoSizeMinWidth(double value)
 		{
-			// Only turns auto-size on or off from whether the value is non-zero; the minimum
-			// fields keep their values.
+			// Stores the minimum and turns auto-size on or off from whether the value is
+			// non-zero.
+			this.m_minAutoSizeWidth = value;
 			this.m_autoSizeWidth = PSConverter.ToBoolean(value);
 			InvalidateBounds();
 		}
 
 		public virtual void SetAutoSizeMinHeight(double value)
 		{
+			this.m_minAutoSizeHeight = value;
 			this.m_autoSizeHeight = PSConverter.ToBoolean(value);
 			InvalidateBounds();
 		}
