@@ -182,7 +182,7 @@ namespace game.ui3d.controls
 		/// </summary>
 		public virtual void UpdateTimeLabel()
 		{
-			if (this.m_timeLabel.visible)
+			if (this.m_timeLabel != null && this.m_timeLabel.visible)
 			{
 				double num = (this.m_baseTime - engine.core.RxDate.Now(true)) / 1000.0;
 				if (num < 0.0)
