@@ -142,7 +142,7 @@ namespace game.ui3d.controls
 			}
 			if (this.m_animate)
 			{
-				this.m_angle = value % 360.0;
+				this.m_angle = (value == 360.0) ? value : value % 360.0;
 				if (this.m_angle < 180.0)
 				{
 					this.m_leftContainer.visible = true;
