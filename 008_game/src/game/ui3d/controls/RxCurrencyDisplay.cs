@@ -904,6 +904,8 @@ namespace game.ui3d.controls
 				if ((object)m_hero != null)
 				{
 					
+					m_itemInventoryMax = NO_INVENTORY_MAX_FLAG;
+					
 					if (m_customLimit != null)
 					{
 						
