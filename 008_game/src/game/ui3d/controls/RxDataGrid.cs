@@ -903,6 +903,7 @@ namespace game.ui3d.controls
 					// With recycling off the cell stays mapped and on stage even when out of view,
 					// so cell becomes null and i advances; only recycled cells are disposed here.
 					if (m_recycleCells) cell = RemoveCellFromMap(index, false);
+					else cell = null;
 					
 					if (cell != null)
 					{
