@@ -267,6 +267,7 @@ namespace game.ui3d.controls
 			// instead of animating from a state it never reached.
 			if (!PSUnaryOperation.UntypedEqualsNull(s_dialogsWaitingForInit[this]) || !animate || !m_animationsEnabled)
 			{
+				engine.tween.Tween.killTweensOf(this, false);
 				OnHideAnimationComplete();
 			}
 			else
@@ -417,7 +418,10 @@ namespace game.ui3d.controls
 			// Stops a show tween still in flight so its onComplete cannot run after the hide
 			// begins.
 			engine.tween.Tween.killTweensOf(this, false);
-			SaveAndDisableMouseEnabledState();
+			if (!m_animating)
+			{
+				SaveAndDisableMouseEnabledState();
+			}
 			m_animating = true;
 			PrepareForAnimation();
 			RunHideAnimation();
