@@ -1684,6 +1684,10 @@ namespace game.ui3d.controls{
 
 		private void OnChestItemPreviewResponse(RxInventory_ItemDescription desc)
 		{
+			if (m_itemRecord == null)
+			{
+				return;
+			}
 			RxInventory_ItemDescription outputItemDesc = m_itemRecord.GetInventoryItemDescription();
 			// A featured item is added once, however many responses name it.
 			if (outputItemDesc.staticInfo.lockboxInfo.featuredItems.indexOf(desc.summaryInfo.fullName) == -1)
