@@ -539,16 +539,19 @@ namespace game.ui3d.controls
 			}
 
 			RxGuildData current = this.GetGuildData(value);
-			// Rows without a guild are hidden. The join callback is attached only in this
-			// empty-row case.
+			// Rows without a guild are hidden. The join callback is attached only to rows with a
+			// guild.
 			if (current == null)
 			{
 				this.visible = false;
-				m_joinButton.SetCallback(new Action<RxGuildData>(OnJoin));
 			}
 			else
 			{
 				this.visible = true;
+				if (m_joinButton != null)
+				{
+					m_joinButton.SetCallback(new Action<RxGuildData>(OnJoin), Array_fn.Array(current));
+				}
 				DoGuildUpdate(true);
 				// Listener is added as a weak reference, so the guild object does not keep the row
 				// alive.
