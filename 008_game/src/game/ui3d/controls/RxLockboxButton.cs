@@ -481,10 +481,13 @@ namespace game.ui3d.controls
 		{
 			m_resetLockbox = resetLockbox;
 			m_animCompleteCallback = callback;
-			// Runs the completion check at once, so a caller should set this only after the shake
-			// timer is due; m_animCompleteCallback is cleared afterwards either way, so each
-			// callback fires at most once.
-			OnLockboxAnimComplete();
+			// Runs the completion check at once unless the shake is still animating, in which case
+			// the shake timer runs it; m_animCompleteCallback is cleared afterwards either way, so
+			// each callback fires at most once.
+			if (!m_isAnimating)
+			{
+				OnLockboxAnimComplete();
+			}
 		}
 		
 		public virtual void SetCollectItemCallbak(Delegate callback)
