@@ -480,8 +480,7 @@ namespace game.ui3d.controls
                         if (m_placeLabel != null)
                         {
                             // Rank, rewards and score are only set on a forced update, which comes
-                            // from SetData. Refreshes triggered by a loaded friend update only the
-                            // name, info and portrait.
+                            // from SetData or from a friend that has finished loading.
                             if (isForce)
                             {
                                 rank = GetMyRank();
@@ -553,7 +552,7 @@ namespace game.ui3d.controls
 
         private void OnFriendLoaded(RxFriend friend)
         {
-            UpdateFromData();
+            UpdateFromData(true);
         }
 
         public override void SetData(Object value)
