@@ -82,7 +82,7 @@ namespace game.ui3d.controls {
 		/// the new max, e.g. value 250 with max lowered from 300 to 200 becomes 200 when
 		/// constraining is on.
 		/// </summary>
-		public virtual double maxValue { get { return m_maxValue; } set { if (m_maxValue != value) { if (double.IsNaN(value) || value < 0)  value = 1; m_maxValue = value; this.value = m_value; InvalidateDisplayState(); } } }
+		public virtual double maxValue { get { return m_maxValue; } set { if (m_maxValue != value) { if (double.IsNaN(value) || value < 0)  value = 1; m_maxValue = value; SetValue(m_value, true); InvalidateDisplayState(); } } }
 
 
 		//--------------------------------------------------------------------------
@@ -523,7 +523,7 @@ namespace game.ui3d.controls {
 				barImage.x = m_initialBarBounds.x - (m_initialBarBounds.width - s_tmpRect.width);
 
 				if (m_barEndCap != null)
-					m_barEndCap.x = barImage.x + s_tmpRect.width;
+					m_barEndCap.x = barImage.x + s_tmpRect.x + s_tmpRect.width;
 			}
 			else if (m_barMode == BAR_MODE_SCALE)
 			{
@@ -566,10 +566,9 @@ namespace game.ui3d.controls {
 				{
 					barImage.ClearClipRect();
 
-					// A full bar does not recompute s_tmpRect; the cap uses whatever the shared
-					// rectangle last held.
+					// A full bar has no clip, so the cap sits at the bar's top edge.
 					if (m_barEndCap != null)
-						m_barEndCap.y = s_tmpRect.y;
+						m_barEndCap.y = barImage.y;
 				}
 			}
 			else if (m_barMode == BAR_MODE_SLIDE)
