@@ -376,7 +376,7 @@ namespace game.ui3d.controls
 			if (m_thumb == null)
 				return;
 
-			// Zero when all content fits. The division below then gives NaN for position 0.
+			// Zero when all content fits. The thumb then stays at the track start.
 			int numScrolls = PSConverter.ToInt(Math.max(0, m_contentSize - m_visibleSize));
 			
 			if (m_isVertical)
@@ -385,12 +385,12 @@ namespace game.ui3d.controls
 				// For example, a 200 px track with a 50 px thumb gives 150 px for the full scroll
 				// range.
 				int pixelSpan = PSConverter.ToInt(m_trackRect.height - m_thumbSize);
-				m_thumb.y = m_trackRect.y + Math.floor(pixelSpan*((double)m_scrollPosition/(double)numScrolls));
+				m_thumb.y = m_trackRect.y + (numScrolls > 0 ? Math.floor(pixelSpan*((double)m_scrollPosition/(double)numScrolls)) : 0);
 			}
 			else
 			{
 				int pixelSpan = PSConverter.ToInt(m_trackRect.width - m_thumbSize);
-				m_thumb.x = m_trackRect.x + Math.floor(pixelSpan*((double)m_scrollPosition/(double)numScrolls));
+				m_thumb.x = m_trackRect.x + (numScrolls > 0 ? Math.floor(pixelSpan*((double)m_scrollPosition/(double)numScrolls)) : 0);
 			}
 		}
 		
