@@ -43,7 +43,7 @@ namespace game.ui3d.controls
 			set
 			{
 				base.visible = value;
-				if (IsFocused())
+				if (!value && IsFocused())
 				{
 					EndFocus();
 				}
