@@ -653,9 +653,9 @@ namespace game.ui3d.controls{
 			// any entry it has at or below pointSz overrides the font's closer match.
 			if(smoothingFactorSize != pointSz && useAll == false)
 			{
-				// This assumes an "all" entry exists whenever a font-specific one does.
+				// When there are no "all" entries, the font's own match is kept.
 				heightFactors = (Vector<SmoothingEntry>)PSConverter.UntypedToObject(s_smoothingMap["all"]);
-				len = (int)heightFactors.length;
+				len = heightFactors == null ? 0 : (int)heightFactors.length;
 				for(int cur = 0; cur < len; cur++)
 				{
 					lastEntry = heightFactors[cur];
