@@ -236,8 +236,7 @@ namespace game.ui3d.controls{
 			foreach(var child in m_children)
 			{
 				var label = (RxTextLabel)child;
-				// customLocaleId is not forwarded; children always receive null.
-				label.SetTextToFormattedInt(value, showFreeStringIfZero, maxPossible, null);
+				label.SetTextToFormattedInt(value, showFreeStringIfZero, maxPossible, customLocaleId);
 			}
 		}
 		
