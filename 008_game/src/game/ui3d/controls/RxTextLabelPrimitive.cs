@@ -798,6 +798,14 @@ namespace game.ui3d.controls
 
 				metrics = font.GetCharacter(charCode);
 
+				if (metrics == null && !RxKeyboard.IsCharCodeNewLine(charCode))
+				{
+					// no glyph for this character in the font, so it takes no slot in the line
+					charCode = lastCharCode;
+					++i;
+					continue;
+				}
+
 				if (metrics != null && metrics.isDynamicAtlasPendingLoad)
 				{
 					m_font.AddDynamicAtlasCallback(onDynamicCharacterReady);
