@@ -433,8 +433,8 @@ namespace game.ui3d.core{
 			var continueDialog = GetDialogByName("levelcontinuedialog") as game.ui3d.hud.RxLevelContinueDialog;
 			var completeDialog = GetDialogByName("levelcompletedialog") as game.ui3d.hud.RxLevelCompleteDialog;
 				
-			if(continueDialog != null){
-				// A new continue dialog is built only when a continue dialog already exists and
+			if(continueDialog == null){
+				// A new continue dialog is built only when no continue dialog exists yet and
 				// either there is no complete dialog or it is a fail screen.
 				if (completeDialog == null || completeDialog.IsFailScreen()){
 					engine.social.RxFriend friend = engine.social.RxSocial.instance.GetFriendWithRumKey(msg.paidByPlayerGukey, false, null, null, null);
