@@ -39,6 +39,35 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// The game schedules an id again with its new text (RxLocalNotificationManager cancels, then schedules): the
+		// notification shows the new text. Each posted notification opens the app with its own launch intent, so a tap
+		// on one leaves the other's for its own tap.
+		[Fact]
+		public void RescheduledTextIsShown_AndEachNotificationTakesItsTap()
+		{
+			var activity = TheApp.Create();
+			var alarms = (AlarmManager)activity.GetSystemService(Context.AlarmService);
+			var notifications = (NotificationManager)activity.GetSystemService(Context.NotificationService);
+			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			try
+			{
+				activity.ScheduleNotification(73, now + 3600000, "Energy", "Your energy is half full", "local", null);
+				activity.CancelNotification(73, now + 3600000, "Energy", "Your energy is half full");
+				activity.ScheduleNotification(73, now - 1000, "Energy", "Your energy is full", "local", null);
+				activity.ScheduleNotification(74, now - 1000, "Chest", "A chest is ready", "local", null);
+				Assert.Equal(2, alarms.DeliverDue());
+
+				Assert.Equal("Your energy is full", notifications.ActiveNotifications[73].ContentText);
+				notifications.ActiveNotifications[73].ContentIntent.Send();
+				notifications.ActiveNotifications[74].ContentIntent.Send();
+			}
+			finally
+			{
+				notifications.CancelAll();
+				TheApp.Destroy(activity);
+			}
+		}
+
 		// The game schedules the notifications the game server sends it (RxLocalNotificationManager, the rows of
 		// localnotifications.csv) through the activity; when the user leaves the app, the due one is posted. A tap on the
 		// posted notification starts the app with its launch intent; the app reads the notification's data as launch
