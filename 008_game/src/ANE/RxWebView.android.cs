@@ -27,8 +27,6 @@ namespace ANE
 
 		WebView webView;
 
-		private string pollJS;
-
 		private Action<string> m_jsExecCallback;
 
 		private volatile string pendingExec;
@@ -121,8 +119,6 @@ namespace ANE
 
 		public void close(string context, Action callback)
 		{
-			// Clearing pollJS makes the next getLoginStatus call install the polling script again.
-			pollJS = null;
 			Activity a = (Activity)_root.NativeActivity.GetInstance();
 			a.RunOnUiThread(delegate() {
 				webView.Visibility = global::Android.Views.ViewStates.Invisible;
@@ -155,19 +151,16 @@ namespace ANE
 				pendingExec = js;
 				// The polling script is installed on every request, since an earlier poll may
 				// already have stopped; a poll still running also picks up pendingExec.
-				{
-					pollJS = js;
-					Activity b = (Activity)_root.NativeActivity.GetInstance();
-					b.RunOnUiThread(delegate() {
-						// Polls every 100 ms and stops after about 11 empty checks; a picked-up
-						// request resets the counter to 10.
-						string pollScriptStr = "javascript:var pollCounter = 10; function pollExec() { var exec = rx_util.getPendingExec(); if (exec) { pollCounter = 10; var response = {'ready':false}; try { response = " + js + ";} catch (err) { console.log('js error - ' + err); response = err; } try { rx_util.handleResponse(response); } catch (err) { console.log('rx_util.handleResponse() failed - ' + err); } } pollCounter -= 1; if (pollCounter >= 0) { setTimeout(pollExec, 100); } }" + "function installExecPolling() { setTimeout(pollExec, 100); } installExecPolling();";
-						// Single quotes are swapped for double quotes before the javascript: URL
-						// is loaded.
-						pollScriptStr = pollScriptStr.Replace("\'", "\"");
-						webView.LoadUrl(pollScriptStr);
-					});
-				}
+				Activity b = (Activity)_root.NativeActivity.GetInstance();
+				b.RunOnUiThread(delegate() {
+					// Polls every 100 ms and stops after about 11 empty checks; a picked-up
+					// request resets the counter to 10.
+					string pollScriptStr = "javascript:var pollCounter = 10; function pollExec() { var exec = rx_util.getPendingExec(); if (exec) { pollCounter = 10; var response = {'ready':false}; try { response = " + js + ";} catch (err) { console.log('js error - ' + err); response = err; } try { rx_util.handleResponse(response); } catch (err) { console.log('rx_util.handleResponse() failed - ' + err); } } pollCounter -= 1; if (pollCounter >= 0) { setTimeout(pollExec, 100); } }" + "function installExecPolling() { setTimeout(pollExec, 100); } installExecPolling();";
+					// Single quotes are swapped for double quotes before the javascript: URL
+					// is loaded.
+					pollScriptStr = pollScriptStr.Replace("\'", "\"");
+					webView.LoadUrl(pollScriptStr);
+				});
 			}
 		}
 
