@@ -451,8 +451,7 @@ namespace game.pathfinding
 					// skip the offsets that would wrap into the neighbouring row.
 					int next = lookup2[i] + m[j];
 					if( next < 0 || next >= lookup.length ) continue;
-					int col = lookup2[i] % m_navWidth;
-					if( (col == 0 && (j == 0 || j == 3 || j == 5)) || (col == m_navWidth-1 && (j == 2 || j == 4 || j == 7)) ) continue;
+					if( WrapsIntoNeighbourRow(lookup2[i], j) ) continue;
 					
 					int c = lookup[next];
 					if( c != -1 )
@@ -577,8 +576,7 @@ namespace game.pathfinding
 				{
 					int next = lookup2[i] + m[j];
 					if( next < 0 || next >= lookup.length ) continue;
-					int col = lookup2[i] % m_navWidth;
-					if( (col == 0 && (j == 0 || j == 3 || j == 5)) || (col == m_navWidth-1 && (j == 2 || j == 4 || j == 7)) ) continue;
+					if( WrapsIntoNeighbourRow(lookup2[i], j) ) continue;
 					
 					int c = lookup[next];
 					if( c != -1 )
@@ -591,6 +589,16 @@ namespace game.pathfinding
 		
 		
 		
+		/// <summary>
+		/// True when the neighbour offset j (of the eight, in row-major order) would take a cell in
+		/// the first or last column into the neighbouring row.
+		/// </summary>
+		private bool WrapsIntoNeighbourRow( int cell, int j )
+		{
+			int col = cell % m_navWidth;
+			return (col == 0 && (j == 0 || j == 3 || j == 5)) || (col == m_navWidth-1 && (j == 2 || j == 4 || j == 7));
+		}
+
 		/*
 		 * Partition
 		 */
