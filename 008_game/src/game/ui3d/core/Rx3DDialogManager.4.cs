@@ -531,10 +531,10 @@ namespace game.ui3d.core
 			{
 				return true;
 			}
-			// The account manager is always notified first, but its result is overwritten whenever
-			// a top dialog exists, so the dialog's answer decides handling in that case.
-			keyHandled = RxAccountManager.instance.OnBackKeyPressed();
-			if (topDialog != null)
+			// The account manager is notified first for the back key; when it consumes the press,
+			// the top dialog is not asked, otherwise the dialog's answer decides handling.
+			keyHandled = isBackAction && RxAccountManager.instance.OnBackKeyPressed();
+			if (!keyHandled && topDialog != null)
 			{
 				keyHandled = topDialog._HandleKey(keyCode);
 			}
