@@ -705,9 +705,9 @@ namespace game.ui3d.core{
 			if (dialog.isMobile != null) {
 				string isMobileResult = (dialog.isMobile as dynamic).ToString();
 				bool isMobile = default(bool);
-				// isMobile is fixed to true here. Only the values -1 and 1 let the panel through,
-				// and 0 always rejects it.
-				isMobile = true;
+				// isMobile comes from the build target. -1 lets the panel through anywhere, 1 only
+				// on mobile, and 0 only off mobile.
+				isMobile = global::engine.core.RxTarget.IsMobile();
 				if (isMobileResult == "-1") {}
 				else if (isMobile && isMobileResult == "1") {}
 				else if (!isMobile && isMobileResult == "0") {}
