@@ -426,6 +426,7 @@ namespace game.ui3d.core {
 		}
 		protected virtual void OnStageClickedAfterScrollDown( Event e ) {
 			var evt = ( e as RxMouseEvent );
+			RxUI3DStage.instance.removeEventListener( MouseEvent.CLICK, new Action<Event>( this.OnStageClickedAfterScrollDown ) );
 			// Only releases shorter than 350 count as a tap on the scroller. Scroll start removes
 			// this listener, so drags never report a click.
 			if ( evt != null && evt.duration < 350 && this.m_eventDispatcher != null && this.m_eventDispatcher.hasEventListener( "scrollerClick" ) ) {
@@ -474,10 +475,10 @@ namespace game.ui3d.core {
 			this.m_bouncing = true;
 			this.m_throwDuration = 0;
 			// Chooses an acceleration so that, after BOUNCE_ANIMATION_DURATION, position follows p
-			// + v·t·0.4 + ½·a·t² and lands near the bounce destination. This uses s = ½at² with t
+			// - v·0.4 - ½·a·t² and lands near the bounce destination. This uses s = ½at² with t
 			// = 0.4 s, so the divisor is 0.08.
-			this.m_throwDecel.x = ( double )( ( this.m_bounceDestination.x - this.m_hScrollPosition - this.m_throwVelocity.x * PULL_COEFFICIENT ) / ( 0.5 * BOUNCE_ANIMATION_DURATION * BOUNCE_ANIMATION_DURATION ) );
-			this.m_throwDecel.y = ( double )( ( this.m_bounceDestination.y - this.m_vScrollPosition - this.m_throwVelocity.y * PULL_COEFFICIENT ) / ( 0.5 * BOUNCE_ANIMATION_DURATION * BOUNCE_ANIMATION_DURATION ) );
+			this.m_throwDecel.x = ( double )( ( this.m_hScrollPosition - this.m_bounceDestination.x - this.m_throwVelocity.x * PULL_COEFFICIENT ) / ( 0.5 * BOUNCE_ANIMATION_DURATION * BOUNCE_ANIMATION_DURATION ) );
+			this.m_throwDecel.y = ( double )( ( this.m_vScrollPosition - this.m_bounceDestination.y - this.m_throwVelocity.y * PULL_COEFFICIENT ) / ( 0.5 * BOUNCE_ANIMATION_DURATION * BOUNCE_ANIMATION_DURATION ) );
 		}
 		private Point CalculateInitialThrowVelocity() {
 			// At least two samples are needed. The first is the zero sample recorded on mouse
