@@ -240,6 +240,7 @@ namespace game.ui3d.core{
 		
 			if(point == null) {
 				if(m_anchorWorldCoord != null) m_anchorWorldCoord = null;
+				m_anchorType = -1;
 				RxUI.RemoveElementFromUpdateQueue(this);
 				
 			} else {
