@@ -117,6 +117,7 @@ namespace game.ui3d.core
             this.xflUrl = url;
             this.xflFileName = fileName;
             this.xflSymbolName = symbolName;
+            this.xflLoadedFrame = loadFrame;
             this.m_childrenCreated = false;
             this.SetInitialized(false);
             if (removeChildren && this.numChildren > (uint)0)
@@ -172,6 +173,16 @@ namespace game.ui3d.core
                 if (current != null)
                 {
                     current.removeFromParent();
+                }
+                if (PSConverter.ToBoolean(this.m_skinPartMap))
+                {
+                    RxSkinPartInfo info = ((dynamic)this.m_skinPartMap)[name] as RxSkinPartInfo; //: RxSkinPartInfo
+                    if (info == null)
+                    {
+                        info = new RxSkinPartInfo(false, null, true);
+                        ((dynamic)this.m_skinPartMap)[name] = info;
+                    }
+                    info.element = element;
                 }
                 this.OnSkinPartAdded(name, element);
             }
