@@ -174,7 +174,14 @@ namespace game.ui3d.core
 				}
 			}
 			
-			CommitSelectedIndex(newIndex, item);
+			if (sendEvent)
+			{
+				CommitSelectedIndex(newIndex, item);
+			}
+			else
+			{
+				SetSelectedIndex(newIndex, false);
+			}
 		}
 		
 		/// <summary>
