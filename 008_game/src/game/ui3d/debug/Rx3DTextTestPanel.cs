@@ -122,8 +122,7 @@ namespace game.ui3d.debug
 		{
 			double val = 0.0;
 			
-			// Getters check range and null; the matching setters below only check for a
-			// non-negative index.
+			// Getters check range and null; the matching setters below check the range.
 			if(m_selectedIndex >= 0 && m_textFields != null && m_selectedIndex < (int)m_textFields.length)
 			{
 
@@ -186,7 +185,7 @@ namespace game.ui3d.debug
 		
 		public virtual void SetSelectedTextFieldFontColor(uint color)
 		{
-			if(m_selectedIndex >= 0)
+			if(m_selectedIndex >= 0 && m_selectedIndex < (int)m_textFields.length)
 			{
 				RxTextLabelPrimitive prim = m_textFields[m_selectedIndex];
 				// Unpacks as BGR while the getter packs BGRA, so the byte order of the string and
@@ -215,7 +214,7 @@ namespace game.ui3d.debug
 		
 		public virtual void SetSelectedTextFieldGlowColor(uint color)
 		{
-			if(m_selectedIndex >= 0)
+			if(m_selectedIndex >= 0 && m_selectedIndex < (int)m_textFields.length)
 			{
 				RxTextLabelPrimitive prim = m_textFields[m_selectedIndex];
 				prim.glowColor = color;
@@ -239,7 +238,7 @@ namespace game.ui3d.debug
 		
 		public virtual void SetSelectedTextFieldGlowStrength(double val)
 		{
-			if(m_selectedIndex >= 0)
+			if(m_selectedIndex >= 0 && m_selectedIndex < (int)m_textFields.length)
 			{
 				RxTextLabelPrimitive prim = m_textFields[m_selectedIndex];
 				prim.glowStrength = val;
@@ -263,7 +262,7 @@ namespace game.ui3d.debug
 		
 		public virtual void SetSelectedTextFieldGlowIsOutline(bool val)
 		{
-			if(m_selectedIndex >= 0)
+			if(m_selectedIndex >= 0 && m_selectedIndex < (int)m_textFields.length)
 			{
 				RxTextLabelPrimitive prim = m_textFields[m_selectedIndex];
 				prim.glowIsOutline = val;
@@ -291,7 +290,7 @@ namespace game.ui3d.debug
 		
 		public virtual void SetSelectedTextFieldShadowColor(uint color)
 		{
-			if(m_selectedIndex >= 0)
+			if(m_selectedIndex >= 0 && m_selectedIndex < (int)m_textFields.length)
 			{
 				RxTextLabelPrimitive prim = m_textFields[m_selectedIndex];
 				prim.shadowColor = color;
@@ -315,7 +314,7 @@ namespace game.ui3d.debug
 		
 		public virtual void SetSelectedTextFieldShadowBlur(double val)
 		{
-			if(m_selectedIndex >= 0)
+			if(m_selectedIndex >= 0 && m_selectedIndex < (int)m_textFields.length)
 			{
 				RxTextLabelPrimitive prim = m_textFields[m_selectedIndex];
 				prim.shadowBlur = val;
@@ -340,7 +339,7 @@ namespace game.ui3d.debug
 		
 		public virtual void SetSelectedTextFieldShadowOffset(Point p)
 		{
-			if(m_selectedIndex >= 0)
+			if(m_selectedIndex >= 0 && m_selectedIndex < (int)m_textFields.length)
 			{
 				RxTextLabelPrimitive prim = m_textFields[m_selectedIndex];
 				prim.shadowOffset.setTo(p.x, p.y);
@@ -368,7 +367,7 @@ namespace game.ui3d.debug
 		
 		public virtual void SetSelectedTextFieldShadowAlpha(double val)
 		{
-			if(m_selectedIndex >= 0)
+			if(m_selectedIndex >= 0 && m_selectedIndex < (int)m_textFields.length)
 			{
 				RxTextLabelPrimitive prim = m_textFields[m_selectedIndex];
 				prim.shadowAlpha = val;
@@ -423,7 +422,7 @@ namespace game.ui3d.debug
 		/// </summary>
 		public virtual void SetSelectedTextOffset(double sx, double sy)
 		{
-			if(m_selectedIndex >= 0)
+			if(m_selectedIndex >= 0 && m_selectedIndex < (int)m_textFields.length)
 			{
 				RxTextLabelPrimitive prim = m_textFields[m_selectedIndex];
 				prim.scaleX = sx;
@@ -548,8 +547,8 @@ namespace game.ui3d.debug
 					output += "\n\t\t\tblurX: " + (textPrim.glowStrength * 10.0);
 					output += "\n\t\t\tblurY: " + (textPrim.glowStrength * 10.0);
 					
-					// Uses the text colour, not glowColor, for the logged glow colour.
-					uint color = textPrim.color.PackBGRA();
+					// Uses glowColor for the logged glow colour.
+					uint color = textPrim.glowColor;
 					hexColor = Extensions.toString(color, 16);
 					if(String.get_length(hexColor) > 6)
 						hexColor = String.substr(hexColor, 2.0, int.MaxValue);
@@ -585,12 +584,12 @@ namespace game.ui3d.debug
 					}
 					else
 					{
-						// atan covers only -90..90 degrees, so offsets with negative x give an
-						// angle in the opposite quadrant and a negative distance. Example: offset
-						// (3,4) gives about 53.13 degrees and distance 5.
-						double rads = Math.atan(p.y/p.x);
+						// The angle uses the same y-down convention as the axis cases and lies in
+						// 0..360 degrees. Example: offset (3,4) gives about 306.87 degrees and distance 5.
+						double rads = System.Math.Atan2(-p.y, p.x);
 						ang = 180.0 * rads / System.Math.PI;
-						dist = p.y/Math.sin(rads);
+						if(ang < 0.0) ang += 360.0;
+						dist = System.Math.Sqrt(p.x * p.x + p.y * p.y);
 					}
 					
 					output += "\n\t\tDrop Shadow:";
