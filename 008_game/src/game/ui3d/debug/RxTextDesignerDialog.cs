@@ -412,6 +412,8 @@ namespace game.ui3d.debug
 				// 53.13 degrees and a distance of -5.
 				double atan = _root.Math.atan(shadowOffset.y / shadowOffset.x);
 				angle = 180.0 * atan / _root.Math.PI;
+				if (angle < 0)
+					angle += 360.0;
 				dst = (shadowOffset.y / _root.Math.sin(atan));
 			}
 
@@ -540,7 +542,7 @@ namespace game.ui3d.debug
 
 			selectedIndex = m_layersGrid.GetSelectedIndex();
 
-			if(selectedIndex > m_layersGrid.GetNumItems())
+			if(selectedIndex >= m_layersGrid.GetNumItems())
 				selectedIndex = m_layersGrid.GetNumItems() - 1;
 
 			m_layersGrid.SetSelectedIndex(selectedIndex, true);
