@@ -26,8 +26,8 @@ namespace game.ui3d.dialogs {
             m_backgroundHeightPadding = 10;
             
             m_cashBundle = cashBundle;
-            // The offer is resolved once, at construction. OnChildrenCreated reads m_offer.items
-            // without a null check, so the lookup must find an offer.
+            // The offer is resolved once, at construction. OnChildrenCreated fills nothing when
+            // the lookup finds no offer.
             m_offer = game.store.RxStore.instance.GetOfferByAisleAndTelemetryId("_special_cashbundle", cashBundle.bundleOfferId);
         }
 
@@ -59,7 +59,7 @@ namespace game.ui3d.dialogs {
             base.OnChildrenCreated(success);
 
             // With no items, neither the grid nor the logo is filled.
-            if (success && m_offer.items != null && m_offer.items.length > 0) {
+            if (success && m_offer != null && m_offer.items != null && m_offer.items.length > 0) {
                 if (m_contentGrid != null) {
                     m_contentGrid.SetDataProvider(new game.ui.data.RxArrayCollection(m_offer.items), null, null);
                 }
