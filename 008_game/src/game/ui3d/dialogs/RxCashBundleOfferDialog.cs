@@ -332,7 +332,7 @@ namespace game.ui3d.dialogs
 			{
 				// A non-zero count means the items won't fit in the inventory. The player is sent
 				// to add capacity first, and no purchase is started.
-				int numInventoryNeeded = RxInventoryManager.CalculateCapacityNeededForItems(m_storeoffer.items, false);
+				int numInventoryNeeded = m_storeoffer != null ? RxInventoryManager.CalculateCapacityNeededForItems(m_storeoffer.items, false) : 0;
 				
 				if (numInventoryNeeded != 0)
 				{
