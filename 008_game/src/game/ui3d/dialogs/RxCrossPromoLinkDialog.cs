@@ -63,7 +63,7 @@ namespace game.ui3d.dialogs{
 		}
 		
 		/// <summary>
-		/// Only the Android button is shown, so the container is centred to keep the single button
+		/// Only one button is shown (Android when present), so the container is centred to keep the single button
 		/// in the middle.
 		/// </summary>
 		protected override  void OnChildrenCreated(bool success)
@@ -71,7 +71,7 @@ namespace game.ui3d.dialogs{
 			base.OnChildrenCreated(success);
 			if(success)
 			{
-				if(m_linkButton_ios != null)
+				if(m_linkButton_ios != null && m_linkButton_android != null)
 				{
 					m_linkButton_ios.visible = false;	
 				}
