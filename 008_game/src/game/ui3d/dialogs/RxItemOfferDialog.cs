@@ -316,7 +316,10 @@ namespace game.ui3d.dialogs
 								((RxTextLabel)this.m_savingsLabelGold).visible = ((RxTextLabel)this.m_priceLabelGold).visible = ((RxTextLabel)this.m_originalPriceLabelGold).visible = true;
 							}
 							
-							((RxTextLabel)this.m_savingsLabel).visible = ((RxTextLabel)this.m_priceLabel).visible = ((RxTextLabel)this.m_originalPriceLabel).visible = false;
+							if (((RxTextLabel)this.m_originalPriceLabel) != null && ((RxTextLabel)this.m_priceLabel) != null && ((RxTextLabel)this.m_savingsLabel) != null)
+							{
+								((RxTextLabel)this.m_savingsLabel).visible = ((RxTextLabel)this.m_priceLabel).visible = ((RxTextLabel)this.m_originalPriceLabel).visible = false;
+							}
 						}
 					}
 				}
@@ -642,10 +645,11 @@ namespace game.ui3d.dialogs
 			{
 				// The offer is looked up again by aisle and telemetry id because a refreshed store
 				// replaces offer objects.
-				this.m_offer = RxStore.instance.GetOfferByAisleAndTelemetryId(this.m_offerAisleName, this.m_offer.telemetryId);
+				RxStore_OfferInfo refreshedOffer = RxStore.instance.GetOfferByAisleAndTelemetryId(this.m_offerAisleName, this.m_offer.telemetryId);
 				
-				if (this.m_offer != null)
+				if (refreshedOffer != null)
 				{
+					this.m_offer = refreshedOffer;
 					this.SetOffer(this.m_offer, this.m_offerAisleName);
 				}
 				else if (!this.m_purchased)
