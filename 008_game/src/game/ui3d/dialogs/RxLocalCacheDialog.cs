@@ -73,6 +73,11 @@ namespace game.ui3d.dialogs
 			
 			if (m_childrenCreated)
 			{
+				if (m_tutorialArrow != null)
+				{
+					m_tutorialArrow.removeFromParent();
+					RxUI3DStage.instance.AddElementToLayer(m_tutorialArrow, 11, -1);
+				}
 				ToggleArrowAnimation(true);
 			}	
 		}
