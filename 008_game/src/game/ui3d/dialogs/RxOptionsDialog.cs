@@ -310,6 +310,16 @@ namespace game.ui3d.dialogs
 		protected override void OnAddedToStage()
 		{
 			base.OnAddedToStage();
+			if (this.m_languageDropdown != null && this.m_languageSelectionEnabled)
+			{
+				this.m_languageDropdown.addEventListener("RxSelectionChanged", new Action<RxUISelectionEvent>(this.OnLanguageSelected), false, 0, true);
+				this.m_languageDropdown.addEventListener("open", new Action<flash.events.Event>(this.OnLanguageDropdownToggled), false, 0, true);
+				this.m_languageDropdown.addEventListener("close", new Action<flash.events.Event>(this.OnLanguageDropdownToggled), false, 0, true);
+			}
+			if (this.m_graphicsQualityDropdown != null)
+			{
+				this.m_graphicsQualityDropdown.addEventListener("RxSelectionChanged", new Action<RxUISelectionEvent>(this.OnGraphicsQualitySelected), false, 0, true);
+			}
 			// Refreshes every time the dialog is shown, because settings, login state and blocked
 			// players may have changed while it was hidden.
 			this.UpdateView();
