@@ -279,12 +279,12 @@ namespace game.ui3d.enchanting {
             }
             else if (m_resultType == 16u) {
                 m_resultBonusLabel.visible = false;
-                m_resultDetailsLabel.visible = true;
+                m_resultDetailsLabel.visible = item != null;
                 
-                // Unlike the other branches this one reads the item without a null check;
+                // Like the other branches this one only shows the detail text when there is an item;
                 // m_resultParam holds the socket count before the retrofit. With 3 sockets now and
                 // 1 before, 2 were added; zero or fewer shows the pattern-change text.
-                int socketsAdded = item.GetNumSockets() - m_resultParam;
+                int socketsAdded = item != null ? item.GetNumSockets() - m_resultParam : 0;
                 if (socketsAdded == 1) {
                     m_resultDetailsLabel.SetLocaleId("label_enchant_retrofit_socket_added", Array_fn.Array((object)new [] {socketsAdded}), false);
                 }
