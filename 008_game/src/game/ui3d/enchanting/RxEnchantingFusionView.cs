@@ -601,7 +601,7 @@ public class RxEnchantingFusionView : game.ui3d.core.RxXFLElement, game.ui3d.inv
         game.messages.telemetry.RxTelemetry_UIInfo data = game.ui.core.RxUITelemetry.CreateUITelemetryDataObject(null, m_inventoryPanel.GetPanelTelemetryIdForView(), "craftButton", game.ui3d.core.Rx3DDialogManager.instance.GetActivePanelVendorSpawnerName());
         game.crafting.RxCraftingManager.SendFusionRequestWithMarkedItems(99, 0, data, new System.Action<game.messages.crafting.RxCrafting_CraftRecipeResponse>(OnCraftResponse), 6);
         // Marked in progress so currency updates do not recompute the view or re-enable buttons
-        // while fusing. Only a successful completion clears it.
+        // while fusing. A successful completion or a failed response clears it.
         m_fusionInProgress = true;
         if (m_craftStartCallback != null) {
             m_craftStartCallback.DynamicInvoke();
@@ -737,10 +737,12 @@ public class RxEnchantingFusionView : game.ui3d.core.RxXFLElement, game.ui3d.inv
 
     private void OnCraftResponse(game.messages.crafting.RxCrafting_CraftRecipeResponse msg) {
         m_response = msg;
-        // On failure, the completion callback gets false. m_fusionInProgress is left set here.
+        // On failure, the completion callback gets false. m_fusionInProgress is cleared here.
         if (msg.failureFlags != 0) {
             RxClientError.OnStoreError("Enchanting Fusion: " + PlayScript.DynamicRuntime.PSConverter.ImplicitToString(msg.requestedRecipeId));
             engine.core.RxLog.Error("RxEnchantingView: Failed to complete a fusing operation. recipeId: " + PlayScript.DynamicRuntime.PSConverter.ImplicitToString(msg.requestedRecipeId) + ", operation: " + PlayScript.DynamicRuntime.PSConverter.ImplicitToString(msg.requestedOperation) + ", flags: " + PlayScript.DynamicRuntime.PSConverter.ImplicitToString(msg.failureFlags), null);
+            m_fusionInProgress = false;
+            UpdateViewState();
             SendCompleteCallback(false);
         } else {
             m_updatedItem = msg.updatedItemDesc;
