@@ -885,7 +885,7 @@ namespace game.ui3d.forge
 					// so toLevelForNext is 60; with 150 pending, one step leaves 90, which is then
 					// compared with the next row's full "experiencetolevel". The loop stops when
 					// the remainder no longer exceeds the step or the chain has no next item.
-					while (exp  > toLevelForNext && nextLevelItem != null)
+					while (exp  > toLevelForNext && nextLevelItem != null && nextLevelItem.Length > 0)
 					{
 						currentLevelItem = RxItemRecord.CreateFromObject(nextLevelItem);
 						exp -= toLevelForNext;
