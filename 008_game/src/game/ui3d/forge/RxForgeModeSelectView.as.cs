@@ -85,9 +85,11 @@ namespace game.ui3d.forge
 					inventoryPod.FilterItems(0, null, null, null, null, false, false, 0);
 				}
 				this.m_inventoryPanel.SetSellButtonEnabled(false);
-				// Unlike the check above, this calls GetInventoryPod again without a null check
-				// and relies on a pod being present.
-				this.m_inventoryPanel.GetInventoryPod().SetStoreModeEnabled(true);
+				// Like the check above, store mode is enabled only when a pod is present.
+				if (inventoryPod != null)
+				{
+					inventoryPod.SetStoreModeEnabled(true);
+				}
 			}
 			bool flag = false;
 			// The server exposes separate fusion switches for mobile and web, and any nonzero
