@@ -98,6 +98,7 @@ namespace game.ui3d.forge
 		/// </summary>
 		private  void RunForgeAnimation()
 		{
+			this.EndForgeAnimation();
 			this.m_forgeAnimation = new Timeline(null);
 			if (this.m_forgingLabel != null)
 			{
