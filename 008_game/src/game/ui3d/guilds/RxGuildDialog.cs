@@ -427,58 +427,68 @@ namespace game.ui3d.guilds
 						this.PositionElement(this.m_stateTabInvites, this.m_panelTemplateGuild);
 						this.m_contentContainer.addChild(this.m_stateTabInvites);
 					}
-					// Once a guild exists, the no-guild panels are detached but the fields are
-					// kept. They are added again only when their field is null, so they stay
-					// detached if the player later leaves.
+					// Once a guild exists, the no-guild panels are detached and their fields are
+					// cleared. They are added again only when their field is null, so they are
+					// created again if the player later leaves.
 					if (this.m_statePreview != null)
 					{
 						this.m_contentContainer.removeChild(this.m_statePreview);
+						this.m_statePreview = null;
 					}
 					if (this.m_stateFind != null)
 					{
 						this.m_contentContainer.removeChild(this.m_stateFind);
+						this.m_stateFind = null;
 					}
 					if (this.m_stateFriendSearch != null)
 					{
 						this.m_contentContainer.removeChild(this.m_stateFriendSearch);
+						this.m_stateFriendSearch = null;
 					}
 					if (this.m_stateRecommended != null)
 					{
 						this.m_contentContainer.removeChild(this.m_stateRecommended);
+						this.m_stateRecommended = null;
 					}
 				}
 				else
 				{
-					// Without a guild, the guild tab panels are detached. Rewards, members, raid,
-					// contribution and skills keep their references and, being non-null, are not
-					// added back later.
+					// Without a guild, the guild tab panels are detached and their fields are
+					// cleared, so they are created and added again after joining a guild.
 					if (this.m_stateTabEdit != null)
 					{
 						this.m_contentContainer.removeChild(this.m_stateTabEdit);
+						this.m_stateTabEdit = null;
 					}
 					if (this.m_stateTabContribution != null)
 					{
 						this.m_contentContainer.removeChild(this.m_stateTabContribution);
+						this.m_stateTabContribution = null;
 					}
 					if (this.m_stateTabSkills != null)
 					{
 						this.m_contentContainer.removeChild(this.m_stateTabSkills);
+						this.m_stateTabSkills = null;
 					}
 					if (this.m_stateTabRaid != null)
 					{
 						this.m_contentContainer.removeChild(this.m_stateTabRaid);
+						this.m_stateTabRaid = null;
 					}
 					if (this.m_stateTabRewards != null)
 					{
 						this.m_contentContainer.removeChild(this.m_stateTabRewards);
+						this.m_stateTabRewards = null;
 					}
 					if (this.m_stateTabMembers != null)
 					{
 						this.m_contentContainer.removeChild(this.m_stateTabMembers);
+						this.m_stateTabMembers = null;
 					}
 					if (this.m_stateTabInvites != null)
 					{
 						this.m_contentContainer.removeChild(this.m_stateTabInvites);
+						this.m_stateTabInvites = null;
 					}
 				}
 				if (this.m_stateTabRanking == null && RxLaunchParameters.GetBoolean("useGuildScore"))
@@ -607,7 +617,7 @@ namespace game.ui3d.guilds
 						this.m_stateTabSkills
 					});
 				}
-				// Checks the panel as well as the flag. The panel is created once and kept, but it
+				// Checks the panel as well as the flag. The panel is kept while in a guild, but it
 				// is only added to the container while the flag is on.
 				if (this.m_stateTabRaid != null && RxServerVars.instance.GetServerVars().guildRaidsEnabled == 1u)
 				{
@@ -911,6 +921,10 @@ namespace game.ui3d.guilds
 			RxGuildManager.instance.addEventListener("guild_invite_event", new Action<Event>(this.UpdateInvites), false, 0, false);
 			RxGuildManager.instance.addEventListener("GuildInviteDestroyed", new Action<Event>(this.UpdateInvites), false, 0, false);
 			RxUI.AddElementToUpdateQueue(this);
+			if (this.m_tabs != null)
+			{
+				this.m_tabs.addEventListener("RxSelectionChanged", new Action<RxUISelectionEvent>(this.OnPanelTabChanged), false, 0, true);
+			}
 			RxLocalizationManager.AddLocaleChangeCallback(this, new Action<Event>(this.OnLocaleChanged));
 			if (this.m_tabsScrollBar != null)
 			{
