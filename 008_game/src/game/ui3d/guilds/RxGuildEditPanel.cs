@@ -241,6 +241,10 @@ namespace game.ui3d.guilds{	public class RxGuildEditPanel : RxGuildBaseEditPanel
 			if (m_mottoEditState == EDIT_STATE_PENDING) {
 				// Any data arrival after a send counts as the reply, success or failure.
 				m_mottoEditState = EDIT_STATE_UNCHANGED;//Update was processed - either success or failure
+				if (m_mottoSubmitButton != null) {
+					m_mottoSubmitButton.ToggleBusyIndicator(false);
+					m_mottoSubmitButton.visible = false;
+				}
 			}
 
 			RxTextInput motdTextInput = m_motdInput as RxTextInput;
@@ -249,6 +253,10 @@ namespace game.ui3d.guilds{	public class RxGuildEditPanel : RxGuildBaseEditPanel
 			}
 			if (m_motdEditState == EDIT_STATE_PENDING) {
 				m_motdEditState = EDIT_STATE_UNCHANGED;//Update was processed - either success or failure
+				if (m_motdSubmitButton != null) {
+					m_motdSubmitButton.ToggleBusyIndicator(false);
+					m_motdSubmitButton.visible = false;
+				}
 			}
 
 			if (m_iconGrid != null && data != null) {
