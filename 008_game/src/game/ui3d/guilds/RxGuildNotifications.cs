@@ -258,8 +258,11 @@ namespace game.ui3d.guilds
 				Rx3DDialogManager.instance.QueueNotification(notification, 0);
 			}
 
-			// ge is null when the event is not an RxGuildErrorEvent, and this loop then
-			// dereferences it.
+			// ge is null when the event is not an RxGuildErrorEvent, and there are then no
+			// invite ids to walk.
+			if (ge == null) {
+				return;
+			}
 			foreach(var id in ge.GetIds()) {
 				var invite = RxGuildInvite.GetInvite(id);
 				// Only invites that still exist and already have a notification are brought back
