@@ -250,6 +250,7 @@ namespace game.ui3d.guilds.controls
 				if (this.m_guild != null)
 				{
 					this.m_guild.addEventListener("guild_update", new System.Action<flash.events.Event>(UpdateFromData), false, 0, false);
+					this.SetEnabled(true, false);
 					if (stats != null)
 					{
 						// The guild key comes from player stats, not from the guild object. It is
