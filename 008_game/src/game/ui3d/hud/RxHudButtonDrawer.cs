@@ -88,7 +88,10 @@ namespace game.ui3d.hud
 				// The drawer starts open, so a Hide called before the children existed only
 				// cleared the flag; this snaps the parts to the closed layout without animating.
 				if (!m_open)
+				{
+					m_open = true;
 					Hide(false);
+				}
 			}
 			
 			UpdateOpenButtonEnabled();
@@ -259,8 +262,8 @@ namespace game.ui3d.hud
 		{
 			if (m_childrenCreated && m_content != null)
 			{
-				// This stays true until a completion callback runs; only the content tween carries
-				// the callback, so an instant move leaves the flag set.
+				// This stays true until a completion callback runs; the content tween carries the
+				// callback, and an instant move calls it directly.
 				m_animating = true;
 				
 				int slideAmountX = 0;
@@ -315,6 +318,8 @@ namespace game.ui3d.hud
 					{
 						m_openButton.x = newOpenButtonX;
 					}
+					if (callback != null)
+						callback.DynamicInvoke();
 				}
 			}
 		}
