@@ -290,6 +290,7 @@ namespace game.ui3d.hud
 						this.m_backgroundShapes[i].visible = false;
 					}
 				}
+				this.m_dialogContext = null;
 				// Resets the title to the generic announcement text first. Any branch below that
 				// finds nothing specific leaves this in place.
 				this.SetLocaleId("hud_announcement", null);
@@ -1336,8 +1337,8 @@ namespace game.ui3d.hud
 						{
 							object untyped;
 							// A level id set by the gold bonus branch overrides the row's
-							// dialogContext column. It is not reset by a later SetData, so it
-							// carries over to other rows shown on this button.
+							// dialogContext column. Each SetData clears it before the new row is
+							// applied.
 							if (this.m_dialogContext != null)
 							{
 								untyped = this.m_dialogContext;
