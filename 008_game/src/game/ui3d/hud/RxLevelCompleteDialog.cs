@@ -371,7 +371,9 @@ namespace game.ui3d.hud
 		
 		private void OnStoreReceived (RxStoreEvent @event)
 		{
-			OnPlayerContinueData(this.m_continueData);
+			if (this.m_continueData != null) {
+				OnPlayerContinueData(this.m_continueData);
+			}
 		}
 
 		private void OnCloseButtonClicked ()
