@@ -214,6 +214,7 @@ namespace game.ui3d.hud
 		private void OnGuildUpdated(Event evt)
 		{
 			ReloadSymbol();
+			UpdateTextDisplay();
 		}
 
 		public virtual void Show()
