@@ -163,7 +163,7 @@ namespace game.ui3d.hud
 
 			var missionChanged = missionId != m_missionId;
 			// A mission change also counts as a state change so the whole display is rebuilt.
-			var stateChanged = (missionState != m_missionState || missionChanged);
+			var stateChanged = (missionState != m_missionState || missionChanged || taskCount != m_taskCount);
 			var taskCountTarget = RxMissionManager.instance.GetMissionTaskCountTarget(m_missionIndex);
 			var summaryHidden = RxGlobalAssets.s_missionCSV.GetMappedInt("hideMissionSummaryDialog", missionId) == 1;
 
