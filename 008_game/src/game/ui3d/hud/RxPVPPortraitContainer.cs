@@ -155,11 +155,16 @@ namespace game.ui3d.hud
 						PlayGainedLifeAnimation();
 					}
 				}
+				else
+				{
+					m_numLives = num;
+				}
 				m_deathQuestId = activeMaxDeathQuestId;
 			}
 			else
 			{
 				m_numLives = -1;
+				m_deathQuestId = null;
 			}
 			if (m_lifeCountLabel != null)
 			{
