@@ -96,6 +96,7 @@ namespace game.ui3d.hud {
 			}
 			else if (name == "petSummonButton")
 			{
+				m_battlePetSummonButton = element as RxButton;
 				element.visible = false;
 			}
 			else if (name.substr(0, PORTRAIT_PREFIX.length) == PORTRAIT_PREFIX)
@@ -186,6 +187,8 @@ namespace game.ui3d.hud {
 						m_numLives = currentLives;
 						PlayGainedLifeAnimation();
 					}
+				} else {
+					m_numLives = currentLives;
 				}
 				m_deathQuestId = deathQuestId;
 			} else {
