@@ -193,7 +193,7 @@ namespace game.ui3d.hud
 		}
 
 		/// <summary>
-		/// "top" leaves rotation as it is, so the arrow art points down by default. Rotation is
+		/// "top" sets rotation to zero, since the arrow art points down by default. Rotation is
 		/// set, not added, so repeat calls are stable.
 		/// </summary>
 		private void OrientArrow()
@@ -204,7 +204,7 @@ namespace game.ui3d.hud
 			{
 				switch(placement)
 				{
-					case "top"		: break;
+					case "top"		: m_arrow.rotation = 0; break;
 					case "right"	: 
 					{
 						m_arrow.rotation = 90;
