@@ -266,8 +266,8 @@ namespace game.ui3d.hud
 		
 		private void OnUpdateButtonClicked()
 		{
-			// The busy state starts before the local-friend check, and the no-friend branch never
-			// calls it off.
+			// The busy state starts before the local-friend check, and the no-friend branch turns
+			// it off again.
 			ToggleBusyIndicator(true);
 			
 			RxFriend localFriend = RxSocial.instance.GetLocalFriend();
@@ -275,7 +275,7 @@ namespace game.ui3d.hud
 			{
 				string newAvatarID = m_avatarGrid.GetSelectedData() as string;
 				dynamic selectedItem = m_titleDropdown.GetSelectedData();
-				string newTitleID = selectedItem.id as string;
+				string newTitleID = selectedItem == null ? m_currentTitleID : selectedItem.id as string;
 				RxSocial.instance.UpdatePlayerAvatar(m_nameInput.text, newAvatarID, newTitleID, OnUpdateAvatarResponse);
 				// The active title is set locally as soon as the request is sent, without waiting
 				// for the server response.
@@ -287,6 +287,7 @@ namespace game.ui3d.hud
 			else
 			{
 				RxLog.Error("RxUpdateAvatarDialog::OnUpdateButtonClicked - no local friend");
+				ToggleBusyIndicator(false);
 			}
 		}
 
