@@ -308,11 +308,15 @@ namespace game.ui3d.inventory
 		
 		public override bool HandleKey(uint keyCode)
 		{
-			// Both Enter and the close-all shortcut confirm with the current quantity rather than
-			// cancelling.
-			if (keyCode == RxKeyboardShortcuts.SHORTCUT_DIALOG_ENTER || keyCode == RxKeyboardShortcuts.SHORTCUT_CLOSE_ALL_WINDOWS)
+			// Enter confirms with the current quantity, and the close-all shortcut cancels.
+			if (keyCode == RxKeyboardShortcuts.SHORTCUT_DIALOG_ENTER)
 			{
 				OnSellButtonClicked();
+				return true;
+			}
+			if (keyCode == RxKeyboardShortcuts.SHORTCUT_CLOSE_ALL_WINDOWS)
+			{
+				OnCloseButtonClicked();
 				return true;
 			}
 			return false;
