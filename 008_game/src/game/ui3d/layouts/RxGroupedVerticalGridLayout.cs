@@ -207,9 +207,9 @@ namespace game.ui3d.layouts
 			}
 			else
 			{
-				// A null list turns off separator handling, since GetNumSeparators then reports 0
+				// A null list clears the separators, since GetNumSeparators then reports 0
 				// and every method falls back to the base grid.
-				m_separatorIndices = null;
+				m_separatorIndices.length = 0;
 			}
 		}
 		private void AddSeparator(int index)
