@@ -347,6 +347,14 @@ namespace game.ui3d.layouts
 				}
 				this.UpdateContainerPosition();
 			}
+			else if (isRenderPass)
+			{
+				// Nothing is visible, so nothing is animated; renderers kept for a remove
+				// animation are disposed now and the queue is cleared.
+				this.DisposeRemovedCells();
+				this.m_animationQueued = false;
+				this.m_addedIndices = null;
+			}
 			this.m_visibleSizeChanged = false;
 			this.m_dataItemsChanged = false;
 			this.m_layoutInvalidated = false;
