@@ -86,10 +86,10 @@ namespace game.ui3d.layouts
 				}
 				if (this.m_align != null)
 				{
-					int lastRow = (int)(Math.ceil((double)this.m_numItems / this.m_gridWidth));
+					int lastRow = (int)(Math.ceil((double)(this.m_numItems + indexOffset) / this.m_gridWidth));
 					if (row == lastRow - 1)
 					{
-						int emptyCellsBeforeLast = this.m_gridWidth - (this.m_numItems % this.m_gridWidth);
+						int emptyCellsBeforeLast = this.m_gridWidth - ((this.m_numItems + indexOffset) % this.m_gridWidth);
 						if (emptyCellsBeforeLast != this.m_gridWidth)
 						{
 							if (this.m_align == "center")
