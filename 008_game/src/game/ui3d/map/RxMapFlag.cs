@@ -142,7 +142,7 @@ namespace game.ui3d.map
 				}
 				// With difficulty 3, csvRows must hold at least four rows for this index to be
 				// valid.
-				m_csvRow = csvRows[m_difficulty];
+				m_csvRow = csvRows != null ? csvRows[m_difficulty] : -1;
 				ReloadSymbol();
 			}
 		}
