@@ -76,6 +76,7 @@ namespace game.ui3d.panels
 			// children exist.
 			if (success && this.stage != null)
 			{
+				RxUI.addEventListener("PlayerClassChanged", OnPlayerClassChanged);
 				this.UpdateSelectedClass();
 			}
 		}
@@ -179,6 +180,10 @@ namespace game.ui3d.panels
 			if(this.m_childrenCreated)
 			{
 				RxUI.addEventListener("PlayerClassChanged", OnPlayerClassChanged);
+				if (this.m_classGrid != null)
+				{
+					this.m_classGrid.addEventListener("RxSelectionChanged", (Action<RxUISelectionEvent>) this.OnClassSelected, false, 0, true);
+				}
 				UpdateSelectedClass();
 
 				if (!IsSelectClassMissionComplete() && this.m_closeButton != null)
