@@ -356,7 +356,7 @@ namespace game.ui3d.panels
 		
 		private void UpdateRequiredMasteryLabel ()
 		{
-			if (m_requiredMasteryLabel == null)
+			if (m_requiredMasteryLabel == null || m_masteryReqs == null)
 			{
 				return;
 			}
