@@ -236,6 +236,10 @@ namespace game.ui3d.panels
 			{
 				m_itemGrid.visible = false;
 			}
+			if (m_chestClosed == null)
+			{
+				RunChestOpenAnimation();
+			}
 		}
 
 		private void RunChestRotationAnimationLoop()
