@@ -286,6 +286,7 @@ namespace game.ui3d.pvp
 					m_playButton.enabled = canPlay;
 					if (canPlay)
 					{
+						m_playButton.visible = !RxPartyManager.instance.IsMatchmaking();
 						// A negative price (NO_PRICE) leaves the previous label in place. The
 						// field still becomes -1, so any hero energy of zero or more passes the
 						// play check.
