@@ -66,6 +66,9 @@ namespace game.ui3d.pvp{
 				m_playerName.SetLocaleId("pvp_player_name", _root.Array_fn.Array((object)new string[]{m_nameString}), false);
 			} else if(name=="portrait"){
 				m_portrait = element as RxBitmap;
+				if(m_portrait!=null && m_friendInfo!=null){
+					m_portrait.SetUrlToFriendPortrait(m_friendInfo);
+				}
 			} else if(name=="arenaLevel"){
 				m_playerLevel = element as RxTextLabel;
 				// Stays hidden; nothing in this class ever shows the level label.
