@@ -67,17 +67,16 @@ namespace game.ui3d.quest
 			var categoryName = data as string;			
 			if(categoryName != null)
 			{
-				// Any category whose name contains "_special" uses the special skin; this needs
-				// both inner buttons to exist.
-				if(categoryName.IndexOf("_special", StringComparison.Ordinal) >= 0)
+				// Any category whose name contains "_special" uses the special skin; an inner
+				// button that has not been added yet is skipped.
+				var isSpecial = categoryName.IndexOf("_special", StringComparison.Ordinal) >= 0;
+				if(m_specialButton != null)
 				{
-					m_specialButton.visible = true;
-					m_normalButton.visible = false;
+					m_specialButton.visible = isSpecial;
 				}
-				else
+				if(m_normalButton != null)
 				{
-					m_specialButton.visible = false;
-					m_normalButton.visible = true;
+					m_normalButton.visible = !isSpecial;
 				}
 				
 				_root.Vector<RxMission_SlotStateUpdateMessage> achievements = RxMissionManager.instance.GetActiveAchievementsInCategory(categoryName);
