@@ -280,6 +280,7 @@ namespace game.ui3d.quest
 				if (RxGlobalAssets.s_missionCSV.RowExists(scheduleData.missionId))
 				{
 					this.m_missionRowLoaded = true;
+					this.ToggleBusyIndicator(false);
 					this.UpdateDisplayInfo();
 				}
 				else
