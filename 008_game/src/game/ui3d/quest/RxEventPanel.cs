@@ -1389,7 +1389,7 @@ namespace game.ui3d.quest
 
 				if (m_playerEventLeaderboardButton != null)
 				{
-					m_playerEventLeaderboardButton.visible = !m_busy;
+					m_playerEventLeaderboardButton.visible = !m_busy && RxGuildManager.instance.IsShowGuildUIButton() && RxMissionManager.instance.IsMissionCompleted("main_090_beat_b01m03b") && RxSpecialEventsManager.instance.IsLeaderboardEventActive() == true;
 				}
 
 				if (m_achievementsButton != null)
