@@ -283,9 +283,9 @@ namespace game.ui3d.shop
 			}
 			else
 			{
-				// Before the children exist, the call is queued and replayed after creation. Only
-				// localeId is passed to the queued call, so localeParams is not kept.
-				this.AddInternalInitCallback(new Action<string, _root.Array>(SetHeaderFieldId), Array_fn.Array(localeId));
+				// Before the children exist, the call is queued and replayed after creation with
+				// both localeId and localeParams.
+				this.AddInternalInitCallback(new Action<string, _root.Array>(SetHeaderFieldId), Array_fn.Array(localeId, localeParams));
 			}
 		}
 
