@@ -498,11 +498,11 @@ namespace game.ui3d.skills
 		{
 			RxAbilitiesForPlayer abilities = GetAbilitiesForPlayer();
 			int offset = 0; 
-			if (abilities != null && abilities.IsSkillBarToggled())
+			if (abilities != null && abilities.IsSkillBarToggled() && m_selectionHelper.GetSelectedIndex() >= 4)
 			{
 				// Mirrors the offset in NotifyHeroOfAbilitySelection: the helper only knows slot
 				// indices 0–8, so toggled skills get 5 added. Example: helper index 7 becomes
-				// ability 12. Deselected (-1) becomes 4 when toggled.
+				// ability 12. Deselected (-1) stays -1.
 				offset = 5;
 			}
 			return m_selectionHelper.GetSelectedIndex() + offset;
