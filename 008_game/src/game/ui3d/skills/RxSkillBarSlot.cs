@@ -360,10 +360,9 @@ namespace game.ui3d.skills
 				}
 				
 				RxInventory localPlayerInventory = RxInventoryManager.GetLocalPlayerInventory (InventoryType.CHARACTER_INVENTORY);
-				// This assumes the inventory exists. A name that is not held produces a
-				// placeholder record with quantity 0, so the item tooltip still has something to
-				// show.
-				RxItemRecord itemRecord = localPlayerInventory.GetItemByName (m_actionName);
+				// A missing inventory or a name that is not held produces a placeholder record
+				// with quantity 0, so the item tooltip still has something to show.
+				RxItemRecord itemRecord = (localPlayerInventory != null) ? localPlayerInventory.GetItemByName (m_actionName) : null;
 				if (itemRecord == null) 
 				{
 					RxInventory_ItemDescription itemEntry = new RxInventory_ItemDescription ();
@@ -1070,6 +1069,7 @@ namespace game.ui3d.skills
 		
 		override protected void OnRemovedFromStage()
 		{
+			Rx3DDragManager.removeEventListener("dragEnd", new Action<RxDragEvent>(OnDragEndEvent));
 			RxUI.removeEventListener("ProgressionRecordStateChanged", new Action<RxUIEvent>(OnProgressionRecordStateUpdated));
 			KillTweens();
 		}
