@@ -471,8 +471,8 @@ namespace game.ui3d.skills
 			// We need to match the class and type of the existing skill, so that
 			// the player is only seeing skills of the same kind
 
-			bool			activeSkill			= m_abilityElement.GetSkillId() != 0;
-			bool			passiveSkill		= m_passiveElement.GetSkillId() != 0;
+			bool			activeSkill			= m_abilityElement.visible;
+			bool			passiveSkill		= m_passiveElement.visible;
 
 			// We should always have an exclusive type, otherwise bail out
 			if ( activeSkill == passiveSkill )
