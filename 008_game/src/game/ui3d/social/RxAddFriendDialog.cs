@@ -162,7 +162,7 @@ namespace game.ui3d.social {
 			}
 			if ( m_screenNameInputField != null ) {
 				m_screenNameInputField.mouseEnabled = false;
-				screenName = m_screenNameInputField.text;
+				screenName = RxTextInputManager.instance.IsFocused(m_screenNameInputField) ? RxTextInputManager.instance.GetCurrentText() : m_screenNameInputField.text;
 			}
 			if ( m_busyIndicator != null ) {
 				m_busyIndicator.Start();
@@ -195,7 +195,7 @@ namespace game.ui3d.social {
 				if ( m_screenNameInputField != null ) {
 					// The name is read before the field is cleared, so the success message can
 					// include it.
-					name = m_screenNameInputField.text;
+					name = RxTextInputManager.instance.IsFocused(m_screenNameInputField) ? RxTextInputManager.instance.GetCurrentText() : m_screenNameInputField.text;
 					m_screenNameInputField.EndFocus();
 					m_screenNameInputField.text = null;
 				}
