@@ -190,7 +190,7 @@ namespace game.ui3d.social
 			if (m_emailInputField != null)
 			{
 				m_emailInputField.mouseEnabled = false;
-				emailString = m_emailInputField.text;
+				emailString = RxTextInputManager.instance.IsFocused(m_emailInputField) ? RxTextInputManager.instance.GetCurrentText() : m_emailInputField.text;
 				m_emailInputField.EndFocus();
 			}
 
