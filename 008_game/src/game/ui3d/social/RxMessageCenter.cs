@@ -375,6 +375,12 @@ namespace game.ui3d.social
 			base.OnAddedToStage();
 			UpdateListData();
 
+			if (m_childrenCreated)
+			{
+				RxInboxManager.instance.addEventListener("inboxUpdated", new System.Action<RxInboxManagerEvent>(OnInboxUpdated), false, 0, false);
+				RxBattlePetsManager.instance.addEventListener("offlineRaidResultsReceived", new System.Action<RxBattlePetsEvent>(OnOfflineRaidResultsReceived), false, 0, false);
+			}
+
 			RxLocalizationManager.AddLocaleChangeCallback(this, OnLocaleChanged);
 		}
 
