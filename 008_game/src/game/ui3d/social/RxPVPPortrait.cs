@@ -61,6 +61,9 @@ namespace game.ui3d.social {
 			} else if (name == "addFriendIcon") {
 				this.m_addFriendIcon = element as game.ui3d.controls.RxBitmap;
 				this.m_addFriendIcon.includeInBounds = false;
+			} else if (name == "scoreLabel") {
+				this.m_scoreLabel = element as game.ui3d.controls.RxTextLabel;
+				this.m_scoreLabel.includeInBounds = false;
 			} else if (name == "currencyDisplay") {
 				this.m_currencyDisplay = element as game.ui3d.controls.RxCurrencyDisplay;
 				this.m_currencyDisplay.SetCanPurchase( false );
