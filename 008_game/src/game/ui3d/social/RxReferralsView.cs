@@ -227,9 +227,11 @@ namespace game.ui3d.social{
 		/// </summary>
 		public virtual void SetupReferralsList(_root.Array referrals){
 			m_referralsData = new RxArrayCollection();
-			// sort is called on referrals before the null check below, so a null array fails here
-			// rather than showing the empty label.
-			m_referralsData.SetSource(referrals.sort(orderPlayerLevel),true);
+			// sort is only called on a non-null array; a null array is left unsorted and shows the
+			// empty label below.
+			if(referrals != null) {
+				m_referralsData.SetSource(referrals.sort(orderPlayerLevel),true);
+			}
 			if(referrals == null || referrals.length == 0)
 			{
 				m_noreferralLabel.visible = true;
