@@ -80,7 +80,7 @@ namespace game.ui3d.social{
 				else{
 					player = RxSocial.instance.GetFriendWithRumKey (value.rumPlayer);
 
-					if(player != null){
+					if(player != null && m_nameLabel != null){
 						m_nameLabel.text = player.GetScreenName ();
 					}
 				}
@@ -125,8 +125,9 @@ namespace game.ui3d.social{
 
 				m_progressBar.value = m_stats.playerLevel;
 
-				// Once set, showCompleted is never reset, so a reused cell keeps "completed" for
-				// later data.
+				// showCompleted is recomputed for each data, so a reused cell reflects the current
+				// friend.
+				showCompleted = false;
 				if(m_progressBar.value >= m_progressBar.maxValue){
 					showCompleted = true;
 				}
