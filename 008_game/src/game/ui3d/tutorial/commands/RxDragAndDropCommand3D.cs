@@ -85,9 +85,13 @@ namespace game.ui3d.tutorial.commands
 			
 			bool isInvalidValue = false;
 			// These names are accepted and ignored, so old content still loads without an error.
-			if (name == "sourceid" || name == "targetid" || name == "eventtarget" || name == "eventname") 
+			if (name == "sourceid" || name == "targetid" || name == "eventtarget") 
 			{
 				// These are no longer used.  Update workbench content to use 3D equivalents.
+			}
+			else if (name == "eventname")
+			{
+				m_tutorialEventName = value;
 			}
 			else if (name == "textid") 
 			{
