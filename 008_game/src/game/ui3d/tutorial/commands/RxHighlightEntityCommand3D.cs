@@ -32,6 +32,8 @@ namespace game.ui3d.tutorial.commands
 		protected RxCallback m_deathCallback;
 		/** @private */
 		protected RxCallback m_interactCallback;
+		/** @private */
+		private bool m_ended;
 
 		/// <summary>
 		/// Tooltip bounds are not checked because it follows a world actor; a layer not set in the
@@ -96,6 +98,7 @@ namespace game.ui3d.tutorial.commands
 		public override void Execute()
 		{
 			// Only the first item found that matches by name or type is used.
+			m_ended = false;
 			CollectMouseResponders(false);
 			
 			if (!string.IsNullOrEmpty(m_entityId))
@@ -127,7 +130,7 @@ namespace game.ui3d.tutorial.commands
 			{
 				if (!string.IsNullOrEmpty(m_entityId))
 				{
-					RxActor.WaitForEntityToSpawn(m_entityId, new System.Action<RxActor>(OnEntitySpawned));
+					RxActor.WaitForEntityToSpawn(m_entityId, new System.Action<RxActor>(OnWaitedEntitySpawned));
 				}
 				else if (!string.IsNullOrEmpty(m_itemId) || !string.IsNullOrEmpty(m_itemType))
 				{
@@ -216,11 +219,20 @@ namespace game.ui3d.tutorial.commands
 			End(true);
 		}
 
+		private void OnWaitedEntitySpawned(RxActor actor)
+		{
+			if (!m_ended)
+			{
+				OnEntitySpawned(actor);
+			}
+		}
+
 		public override void End(bool markCompleted)
 		{
 			// Base cleanup runs first; actor callbacks and the actor restriction are removed
 			// afterwards.
 			base.End(markCompleted);
+			m_ended = true;
 			
 			if (m_actor != null)
 			{
