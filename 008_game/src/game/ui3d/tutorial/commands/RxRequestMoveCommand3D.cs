@@ -250,6 +250,10 @@ namespace game.ui3d.tutorial.commands{
 			this.Execute();
 		}
 		private void OnMouseInteract(RxCallback cb){
+			// The pooled vectors are null once End has run, so a late click does nothing.
+			if (this.m_targetPosition == null){
+				return;
+			}
 			this.OnTrigger();
 		}
 		private void OnTrigger(){
@@ -262,8 +266,9 @@ namespace game.ui3d.tutorial.commands{
 			RxGameEventDispatcher.instance.removeEventListener("enterPetHub", new Action<Event>(OnEnteredOrExitedPetHub), false);
 			RxGameEventDispatcher.instance.removeEventListener("exitPetHub", new Action<Event>(OnEnteredOrExitedPetHub), false);
 			if (this.m_modelLoadCallback != null){
-				if (this.m_actor != null){
-					this.m_actor.RemoveItemChangeCallback(this.m_modelLoadCallback);
+				RxActorState waitingActor = RxActor.GetFirstActorWithEntityId(this.m_entityId) as RxActorState;
+				if (waitingActor != null){
+					waitingActor.RemoveItemChangeCallback(this.m_modelLoadCallback);
 				}
 				this.m_modelLoadCallback = null;
 			}
