@@ -205,6 +205,13 @@ namespace game.ui3d.tutorial.commands
 		
 		public override void Execute()
 		{
+			// Shown before the branches, so a branch that ends the step at once also hides it.
+			if (PSConverter.ToBoolean(m_textId))
+			{
+				m_tooltip3d = Rx3DDialogManager.instance.ShowBasicNotification(m_textId, m_tooltipLayer, m_duration);
+				m_tooltip3d.SetPositionOffset(m_tooltipOffset);
+			}
+			
 			if (m_action == "panelclose")
 			{
 				// Closing can only be matched by panel name, so a missing name ends the step as
@@ -277,14 +284,6 @@ namespace game.ui3d.tutorial.commands
 			else
 			{
 				Execute2D();
-			}
-			
-			// Runs after every branch, including ones that already called End, so the notification
-			// can appear even for a step that has finished.
-			if (PSConverter.ToBoolean(m_textId))
-			{
-				m_tooltip3d = Rx3DDialogManager.instance.ShowBasicNotification(m_textId, m_tooltipLayer, m_duration);
-				m_tooltip3d.SetPositionOffset(m_tooltipOffset);
 			}
 		}
 		
@@ -423,6 +422,10 @@ namespace game.ui3d.tutorial.commands
 		
 		private void DecrementEntityCounter(RxCallback cb = null)
 		{
+			if (m_actionCallback == null)
+			{
+				return;
+			}
 			m_entityCounter--;
 			if (m_entityCounter <= 0)
 			{
@@ -553,6 +556,8 @@ namespace game.ui3d.tutorial.commands
 			Rx3DDialogManager.instance.removeEventListener("dialogShow", new Action<RxUIEvent>(OnDialogShown));
 			Rx3DDialogManager.instance.removeEventListener("dialogHide", new Action<RxUIEvent>(OnDialogHidden));
 			RxUI.removeEventListener("RxButtonEnableChanged", new Action<RxUIEvent>(OnButtonEnableChanged));
+			RxGameEventDispatcher.instance.removeEventListener("enterPetHub", new Action<Event>(OnEnterPetHub));
+			RxGameEventDispatcher.instance.removeEventListener("exitPetHub", new Action<Event>(OnExitPetHub));
 			
 			if (m_tooltip3d != null)
 			{
@@ -569,7 +574,7 @@ namespace game.ui3d.tutorial.commands
 				m_timer.removeEventListener("TIMER_COMPLETE", new Action<TimerEvent>(OnTimerComplete));
 			}
 			// Death callbacks are removed only from actors present now; interact callbacks are not
-			// removed here, though nulling m_actionCallback stops new ones from being added.
+			// removed here, but nulling m_actionCallback stops new ones and makes old ones do nothing.
 			if (m_action == "death" && PSConverter.ToBoolean(m_entities))
 			{
 				var entityIds = _root.String.split(m_entities, ",");
