@@ -160,6 +160,7 @@ namespace game.ui3d.util
 			m_originalPointSize = other.m_originalPointSize;
 			m_autoScaledPointSize = other.m_autoScaledPointSize;
 			// Assigned through the setter so smoothing is recomputed for the copied size and font.
+			m_smoothing = -1;
 			this.sizePx = other.sizePx;
 		}
 	}
