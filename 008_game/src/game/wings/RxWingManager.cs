@@ -324,8 +324,9 @@ namespace game.wings
 
         public virtual string GetEquippedWingItemId(int playerIndex) {
 
-            // The last value found is kept in a shared static, so an out-of-range index returns
-            // whatever an earlier call stored.
+            // The last value found is kept in a shared static; it is cleared first, so an index
+            // without a status entry returns null.
+            s_equippedWingId = null;
             if (playerIndex >= 0 && playerIndex < s_statusMessages.length && s_statusMessages[playerIndex] != null) {
                 s_equippedWingId = s_statusMessages[playerIndex].currentClassWingId;
             }
