@@ -7,7 +7,7 @@ namespace Com.Platform101xp.Sdk.Api.Http {
 		/// <summary>
 		/// Sends the request; the listener receives the parsed model or the error when the answer
 		/// arrives. The callback delegate for Java overrides is GetExecute_..._Handler in
-		/// Platform101XPHttpRequest.4.cs.
+		/// Platform101XPHttpRequest.Binding.cs.
 		/// </summary>
 		[global::Android.Runtime.RegisterAttribute ("execute", "(Lcom/platform101xp/sdk/api/http/Platform101XPHttpRequest$HttpRequestListener;)V", "GetExecute_Lcom_platform101xp_sdk_api_http_Platform101XPHttpRequest_HttpRequestListener_Handler")]
 		public virtual unsafe void Execute (global::Com.Platform101xp.Sdk.Api.Http.Platform101XPHttpRequest.IHttpRequestListener p0)
