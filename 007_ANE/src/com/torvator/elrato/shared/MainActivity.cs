@@ -77,11 +77,11 @@ namespace com.torvator.elrato.shared
 			// of growing slowly.
 			ThreadPool.SetMaxThreads(12, 8);
 			ThreadPool.SetMinThreads(12, 8);
-			int max1, max2;
-			ThreadPool.GetMaxThreads(out max1, out max2);
-			Console.WriteLine("INFO: max threads: "+max1+" "+max2);
-			ThreadPool.GetMinThreads(out max1, out max2);
-			Console.WriteLine("INFO: min threads: "+max1+" "+max2);
+			int workerThreads, completionPortThreads;
+			ThreadPool.GetMaxThreads(out workerThreads, out completionPortThreads);
+			Console.WriteLine("INFO: max threads: "+workerThreads+" "+completionPortThreads);
+			ThreadPool.GetMinThreads(out workerThreads, out completionPortThreads);
+			Console.WriteLine("INFO: min threads: "+workerThreads+" "+completionPortThreads);
 			// Allows up to 16 concurrent connections per host.
 			ServicePointManager.DefaultConnectionLimit = 16;
 			Console.WriteLine("INFO: DefaultConnectionLimit: "+ServicePointManager.DefaultConnectionLimit);
@@ -124,8 +124,8 @@ namespace com.torvator.elrato.shared
 			game.ui3d.core.RxTextInputProxy_Droid.Init();
 
 				
-				var ai = PackageManager.GetActivityInfo(this.ComponentName, PackageInfoFlags.Activities | PackageInfoFlags.MetaData);
-				var bundle2 = ai.MetaData;
+				var activityInfo = PackageManager.GetActivityInfo(this.ComponentName, PackageInfoFlags.Activities | PackageInfoFlags.MetaData);
+				var metaData = activityInfo.MetaData;
 				
 				// The view is created after the native activity and store setup, and OnPause,
 				// OnResume and OnBackPressed assume it exists.
