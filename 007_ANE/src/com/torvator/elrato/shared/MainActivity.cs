@@ -262,7 +262,7 @@ namespace com.torvator.elrato.shared
 			var activeSession = Xamarin.Facebook.Session.ActiveSession;
 			if (activeSession != null)
 			{
-				Xamarin.Facebook.Session.ActiveSession.OnActivityResult(this, requestCode, (int)resultCode, data);
+				activeSession.OnActivityResult(this, requestCode, (int)resultCode, data);
 			}
 
 			ANE.GooglePlayServices_Droid.OnActivityResult(this, requestCode, resultCode, data);
