@@ -21,8 +21,7 @@ namespace ANE
 	{
 		public static void Init()
 		{
-			GooglePlayServices_Droid ane = new GooglePlayServices_Droid ();
-			GooglePlayServices.s_instance = ane;
+			GooglePlayServices.s_instance = new GooglePlayServices_Droid ();
 		}
 
 		public override void OnReady(Delegate callback)
@@ -146,8 +145,7 @@ namespace ANE
 					// OnConnected running the queued callbacks.
 					m_apiClient.Connect();
 				}
-				int gpsResult = (int)result;
-				switch(gpsResult){
+				switch((int)result){
 				case 10002: 
 					this.DebugLog("GPS: Sign In Failed");
 					break;
