@@ -140,7 +140,7 @@ namespace ANE
 			// Only sign-in resolution results are handled here; returns false so other request
 			// codes go to the caller's handling.
 			if(requestCode == RC_SIGN_IN) {
-				if(((int)result) == ((int)Result.Ok)) {
+				if(result == Result.Ok) {
 					// After a successful resolution the same client reconnects, which ends in
 					// OnConnected running the queued callbacks.
 					m_apiClient.Connect();
