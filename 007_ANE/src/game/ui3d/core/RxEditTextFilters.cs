@@ -113,7 +113,7 @@ namespace game.ui3d.core
 			{
 				// allow back
 				PlayScriptActivity.s_swallowBackButtonPress = true;
-				RxTextInputManager.instance.SetTextInput((RxTextInput)null, (Delegate)null, (Delegate)null, (Delegate)null);
+				RxTextInputManager.instance.SetTextInput(null, null, null, null);
 				return false;
 			}
 			
