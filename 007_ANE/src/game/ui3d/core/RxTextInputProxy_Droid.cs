@@ -72,7 +72,7 @@ namespace game.ui3d.core
             s_instanceGenerator = () => {return new RxTextInputProxy_Droid();};
         } // func
 
-		private void OnFocusChange(Object o, Android.Views.View.FocusChangeEventArgs args)
+		private void OnFocusChange(Object sender, Android.Views.View.FocusChangeEventArgs args)
 		{
 			if (args.HasFocus) {
 				Console.WriteLine("GotFocus");
@@ -90,7 +90,7 @@ namespace game.ui3d.core
 			} // else
 		} // function
 		
-		private void OnEditorAction(Object o, Android.Widget.TextView.EditorActionEventArgs args)
+		private void OnEditorAction(Object sender, Android.Widget.TextView.EditorActionEventArgs args)
 		{
 			Console.WriteLine("OnEditorAction");
 			if (args.ActionId == Android.Views.InputMethods.ImeAction.Done)
@@ -154,9 +154,9 @@ namespace game.ui3d.core
 			// View and keyboard changes must run on the UI thread, so this part happens after
 			// Focus returns.
 			activity.RunOnUiThread(() => {
-				var d = activity.WindowManager.DefaultDisplay;
-				var s = new Android.Graphics.Point();
-				d.GetSize(s);
+				var display = activity.WindowManager.DefaultDisplay;
+				var displaySize = new Android.Graphics.Point();
+				display.GetSize(displaySize);
 				m_editText.Visibility = Android.Views.ViewStates.Visible;
 				var imm = (Android.Views.InputMethods.InputMethodManager)activity.GetSystemService(Android.Content.Context.InputMethodService);
 				imm.ShowSoftInput(m_editText, 0);
@@ -167,10 +167,10 @@ namespace game.ui3d.core
 				if (RxTextInputManager.instance != null) {
 					// Fixed keyboard heights passed on to the manager (450 on phones, 384
 					// otherwise) rather than measured.
-					var startH = 384;
+					var keyboardHeight = 384;
 					var isPhone = RxTarget.IsPhone();
-					if (isPhone) startH = 450;
-					RxTextInputManager.instance.KeyboardWillChange(0.1, startH);
+					if (isPhone) keyboardHeight = 450;
+					RxTextInputManager.instance.KeyboardWillChange(0.1, keyboardHeight);
 				} // if
 			});
 		} // function
@@ -226,8 +226,8 @@ namespace game.ui3d.core
 			{
 				// Reports whether the view was ever added to the content view, not the last value
 				// set; a hidden view still counts as visible.
-				var p = m_editText.Parent;
-				if (p == null)
+				var parent = m_editText.Parent;
+				if (parent == null)
 				{
 					return false;
 				}
