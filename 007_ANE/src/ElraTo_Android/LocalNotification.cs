@@ -51,7 +51,7 @@ namespace ElraTo_Android
 			notification.Flags |= NotificationFlags.AutoCancel;
 
 			// show notification:
-			var notificationManager = (NotificationManager) context.GetSystemService ("notification");
+			var notificationManager = (NotificationManager) context.GetSystemService (Context.NotificationService);
 			// Notifications with the same "id" replace each other; a missing id falls back to 0,
 			// so such notifications overwrite one another.
 			notificationManager.Notify (intent.GetIntExtra ("id", 0), notification);
