@@ -27,9 +27,9 @@ namespace broadcast
 		public override void OnReceive (Context context, Intent intent)
 		{
 			// A missing network extra is treated as disconnected.
-			var extra = (NetworkInfo)intent.GetParcelableExtra (Android.Net.ConnectivityManager.ExtraNetworkInfo);
-			if (extra != null) {
-				if (extra.IsConnected) {
+			var networkInfo = (NetworkInfo)intent.GetParcelableExtra (Android.Net.ConnectivityManager.ExtraNetworkInfo);
+			if (networkInfo != null) {
+				if (networkInfo.IsConnected) {
 					isConnected = true;
 					// Restarts the delay timer on every connected broadcast.
 					connectTimer = Stopwatch.StartNew ();
