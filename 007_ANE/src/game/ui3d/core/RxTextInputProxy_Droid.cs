@@ -271,7 +271,7 @@ namespace game.ui3d.core
 			{
 				var ratio = (float)RxUI.rootScaleFactor;
 				int x = (int)(value * ratio);
-				m_editText.SetX((float)x);
+				m_editText.SetX(x);
 			}
 		} // property
 		
@@ -282,7 +282,7 @@ namespace game.ui3d.core
 			{
 				var ratio = (float)RxUI.rootScaleFactor;
 				int y = (int)(value * ratio);
-				m_editText.SetY((float)y);
+				m_editText.SetY(y);
 			}
 		} // property
 
