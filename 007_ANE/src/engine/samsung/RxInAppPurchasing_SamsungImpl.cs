@@ -149,9 +149,9 @@ namespace engine.samsung
 		override protected void DoLoadCatalog(Vector<RxInAppPurchasingOffer> offers, Delegate callback)
 		{
 			Array offerIds = new Array();
-			foreach (RxInAppPurchasingOffer evt in offers)
+			foreach (RxInAppPurchasingOffer offer in offers)
 			{
-				offerIds.push(evt.offerId);
+				offerIds.push(offer.offerId);
 			}
 			
 			var context = new SamsungIAPContext();
