@@ -397,9 +397,8 @@ namespace ANE
 		_root.Array _LoadCatalog (_root.Array itemIds)
 		{
 			var ids = new List<string>();
-			foreach (object i in itemIds) {
-				string o = (string)i;
-				ids.Add(o);
+			foreach (object itemId in itemIds) {
+				ids.Add((string)itemId);
 			}
 
            	var iaps = new Android.OS.Bundle();
