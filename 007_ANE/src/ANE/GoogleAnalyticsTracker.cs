@@ -48,13 +48,11 @@ namespace ANE
 
 		private static string GetTransactionId()
 		{
-			Int64 currTime = startTime;
 			// Built from the process start value plus current seconds; two purchases in the same
 			// second get the same id.
-			Int64 s = (Int64)
+			Int64 seconds = (Int64)
 									((DateTime.UtcNow - gameEpoch).TotalSeconds);
-			string topad = "T" + currTime + "" + s;
-			return topad;
+			return "T" + startTime + "" + seconds;
 		}
 
 		public static void TestTransactionId()
