@@ -65,13 +65,13 @@ namespace ANE
 		/// </summary>
 		public static void TrackPurchase(string productId, float price)
 		{
-			Product p = new Product ().SetName(productId).SetPrice(price);
+			Product product = new Product ().SetName(productId).SetPrice(price);
 			string transactionId = GetTransactionId ();
-			ProductAction pa = new ProductAction ("purchase").SetTransactionId (transactionId);
-			EventBuilder e = new EventBuilder().SetCategory("In-Game Store").SetAction("Purchase");
-			e.AddProduct(p);
-			e.SetProductAction(pa);
-			gaTracker.Send (e.Build());
+			ProductAction productAction = new ProductAction ("purchase").SetTransactionId (transactionId);
+			EventBuilder eventBuilder = new EventBuilder().SetCategory("In-Game Store").SetAction("Purchase");
+			eventBuilder.AddProduct(product);
+			eventBuilder.SetProductAction(productAction);
+			gaTracker.Send (eventBuilder.Build());
 		}
 	}
 }
