@@ -71,8 +71,7 @@ namespace PlayScript
 			if (e is InvalidCastException) return new _root.TypeError("Error #1034: Type Coercion failed: " + e.Message, 1034);
 			if (e is ArgumentOutOfRangeException || e is IndexOutOfRangeException) return new _root.RangeError(e.Message, 1125);
 			if (e is ArgumentException) return new _root.ArgumentError(e.Message, 0);
-			var wrapped = new _root.Error(e.Message, 0, e);
-			return wrapped;
+			return new _root.Error(e.Message, 0, e);
 		}
 	}
 

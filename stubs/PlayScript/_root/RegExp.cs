@@ -89,8 +89,7 @@ namespace _root
 		{
 			if (!m_global)
 			{
-				var r = exec(s);
-				return r;
+				return exec(s);
 			}
 			var result = new Array();
 			foreach (Match m in m_regex.Matches(s)) result.push(m.Value);
