@@ -160,18 +160,18 @@ public class Decompress7Zip: flash.events.EventDispatcher {
 	{
 		try {
 			await Decompress7ZipAsync(input);
-			flash.net.URLLoader.enqueueAction(fe);
+			flash.net.URLLoader.enqueueAction(DispatchComplete);
 		} catch (Exception) {
 			input.clear();
-			flash.net.URLLoader.enqueueAction(ff);
+			flash.net.URLLoader.enqueueAction(DispatchIOError);
 		}
 	}
 
-	void fe() {
+	void DispatchComplete() {
 		dispatchEvent(new Event("complete", false, false));
 	}
 
-	void ff() {
+	void DispatchIOError() {
 		dispatchEvent(new IOErrorEvent("ioError", false, false, string.Empty));
 	}
 
@@ -205,7 +205,7 @@ public class Decompress7Zip: flash.events.EventDispatcher {
 		p = input.readByte();
 		if (p != (byte)PropertyID.kPackInfo) throw new NotImplementedException();
 
-		var nextHeaderOffset2 = ReadCodedLong(input);
+		var packPosition = ReadCodedLong(input);
 		var numPackStreams = ReadCodedLong(input);          // 0x1
 		if (numPackStreams != 1) throw new NotImplementedException();
 
@@ -284,7 +284,7 @@ public class Decompress7Zip: flash.events.EventDispatcher {
 		dataStream.mLeakDebug = "r 7zip 381";
 		dataStream.length = (uint)uncompressedLength;
 
-		var inStream = new MemoryStream(input.getRawArray(), (int)nextHeaderOffset2 + 32, (int)compressedLength, false);
+		var inStream = new MemoryStream(input.getRawArray(), (int)packPosition + 32, (int)compressedLength, false);
 		var outStream = new MemoryStream(dataStream.getRawArray(), true);
 		await DecompressLZMAAsync(inStream, (int)uncompressedLength, prop1, outStream, Decompress7Zip.SECONDARY_COMPRESSOR).ConfigureAwait(false);
 
