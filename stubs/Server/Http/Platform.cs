@@ -275,14 +275,14 @@ namespace Server.Http
 			return Reply.NotFound(request.Path);
 		}
 
-		/// <summary>The players as the friend list's entries (gukey, screenName, channel rg), under name (and name2).</summary>
-		private static Reply FriendsReply(string name, List<Accounts.Account> players, string name2, List<Accounts.Account> players2)
+		/// <summary>The players as the friend list's entries (gukey, screenName, channel rg), under name (and secondPlayers under secondName).</summary>
+		private static Reply FriendsReply(string name, List<Accounts.Account> players, string secondName, List<Accounts.Account> secondPlayers)
 		{
 			Func<List<Accounts.Account>, object> entries = list => list.ConvertAll(a => new Dictionary<string, object> { { "gukey", a.Id }, { "screenName", a.ScreenName ?? "" }, { "channel", "rg" } });
 			var reply = new Dictionary<string, object> { { "success", true }, { name, entries(players) } };
-			if (name2 != null)
+			if (secondName != null)
 			{
-				reply[name2] = entries(players2);
+				reply[secondName] = entries(secondPlayers);
 			}
 			return Reply.Json(JsonSerializer.Serialize(reply));
 		}
