@@ -21,7 +21,7 @@ namespace playscript.utils
             System.Collections.Generic.Dictionary<string, string> output = null;
             if (src != null)
             {
-                IEnumerator enumerator = ((IEnumerator)src.GetEnumerator());
+                IEnumerator enumerator = src.GetEnumerator();
                 output = new System.Collections.Generic.Dictionary<string, string>();
                 while (enumerator.MoveNext())
                 {
