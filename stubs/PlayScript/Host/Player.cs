@@ -67,12 +67,12 @@ namespace PlayScript
 
 		public void OnKeyDown(uint keyCode)
 		{
-			Guard(() => (m_stage.focus ?? (InteractiveObject)m_stage).dispatchEvent(new KeyboardEvent(KeyboardEvent.KEY_DOWN, true, false, keyCode)));
+			Guard(() => (m_stage.focus ?? m_stage).dispatchEvent(new KeyboardEvent(KeyboardEvent.KEY_DOWN, true, false, keyCode)));
 		}
 
 		public void OnKeyUp(uint keyCode)
 		{
-			Guard(() => (m_stage.focus ?? (InteractiveObject)m_stage).dispatchEvent(new KeyboardEvent(KeyboardEvent.KEY_UP, true, false, keyCode)));
+			Guard(() => (m_stage.focus ?? m_stage).dispatchEvent(new KeyboardEvent(KeyboardEvent.KEY_UP, true, false, keyCode)));
 		}
 
 		public void OnMouseDown(float x, float y)

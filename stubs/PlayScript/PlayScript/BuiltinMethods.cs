@@ -29,7 +29,7 @@ namespace PlayScript
 				return false;
 			}
 			var all = new object[args.Length + 1];
-			all[0] = target is string ? target : (object)PSConverter.ToNumber(target);
+			all[0] = target is string ? target : PSConverter.ToNumber(target);
 			System.Array.Copy(args, 0, all, 1, args.Length);
 			var method = Dynamic.FindMethod(holder, name, all.Length);
 			if (method == null || !method.IsStatic) return false;

@@ -337,7 +337,7 @@ namespace PlayScript
 			if (arr != null)
 			{
 				for (int i = 0; i < arr.Count; i++) keys.Add(i.ToString());
-				foreach (var k in ((_root.Object)arr).DynamicKeys()) keys.Add(k);
+				foreach (var k in arr.DynamicKeys()) keys.Add(k);
 				return keys;
 			}
 			var vec = target as _root.IVector;
@@ -393,7 +393,7 @@ namespace PlayScript
 			if (arr != null)
 			{
 				values.AddRange(arr.List);
-				foreach (var k in ((_root.Object)arr).DynamicKeys()) values.Add((object)arr[k]);
+				foreach (var k in arr.DynamicKeys()) values.Add((object)arr[k]);
 				return values;
 			}
 			var xml = target as _root.XML;
