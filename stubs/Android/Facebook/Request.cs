@@ -25,9 +25,9 @@ namespace Xamarin.Facebook
 		{
 			var response = new Response(new FacebookRequestError("Facebook server not reachable"));
 			if (m_userCallback != null)
-				m_userCallback.OnCompleted((IGraphUser)null, response);
+				m_userCallback.OnCompleted(null, response);
 			if (m_listCallback != null)
-				m_listCallback.OnCompleted((IList<IGraphUser>)null, response);
+				m_listCallback.OnCompleted(null, response);
 		}
 
 		public interface IGraphUserCallback : Android.Runtime.IJavaObject
