@@ -457,7 +457,7 @@ namespace Server.Game
 					slot.state = Player.Accepted(mission.Id, mission.Slot) ? MissionState(mission.QuestIds) : RxMission_SlotStateUpdateMessage.STATE_AVAILABLE;
 					foreach (string id in mission.QuestIds.Where(id => Player.Quests.GetValueOrDefault(id) == RxQuest_QuestStateChanged.STATE_COMPLETE))
 						slot.completedQuestIds.push(id);
-					slot.taskCount = (uint)slot.completedQuestIds.length;
+					slot.taskCount = slot.completedQuestIds.length;
 				}
 				Send(slot, "slot=" + mission.Slot + " missionId=" + slot.missionId + " state=" + slot.state);
 			}
