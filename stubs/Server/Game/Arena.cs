@@ -286,13 +286,13 @@ namespace Server.Game
 			});
 			On<RxGuild_Search>((session, request) =>
 			{
-				if (request.searchLeaderboardEntityType != 1)
+				if (request.searchLeaderboardEntityType != RxGuild_LeaderboardEntityType.LEADERBOARD_PLAYER)
 					return "";
 				string asked = "leaderboard=" + request.searchLeaderboardId + " type=" + request.type + " offset=" + request.offset;
 				List<Player> players = Player.Leaderboard(request.searchLeaderboardId);
 				var response = new RxGuild_SearchResponse { query = request, totalResults = players.Count };
 				IEnumerable<Player> results = players.Skip(Math.Max(request.offset, 0)).Take((int)request.pageSize);
-				if (request.type == 2)
+				if (request.type == RxGuild_SearchType.SEARCH_GUILD_RANK)
 				{
 					int place = players.FindIndex(p => p.Gukey == request.searchGuildGukey);
 					request.offset = place + 1;

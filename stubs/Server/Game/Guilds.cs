@@ -354,7 +354,7 @@ namespace Server.Game
 						invited.Guild = guild;
 						invited.GuildsJoined++;
 						joined.Add(gukey);
-						made.invites.push(new RxGuild_Invite { id = System.Guid.NewGuid().ToString("N"), guild = guild.Id, player = gukey, type = 1 });
+						made.invites.push(new RxGuild_Invite { id = System.Guid.NewGuid().ToString("N"), guild = guild.Id, player = gukey, type = RxGuild_InviteType.GUILD_TO_PLAYER });
 					}
 				}
 				if (joined.Count > 0)

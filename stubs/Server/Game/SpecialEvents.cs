@@ -57,13 +57,13 @@ namespace Server.Game
 			if (SpecialEvent == "guild_event" && Player.Guild != null && !Player.LeaderboardRewardsCollected.Contains(GuildLeaderboardId))
 				update.data.push(new RxSpecialEvents_ClientLeaderboardData
 				{
-					participatingData = new RxSpecialEvents_ParticipatingLeaderboardData { name = GuildLeaderboardId, endDate = ended, type = 1, rank = GuildLeaderboard().FindIndex(e => e.Guild == Player.Guild) + 1 },
+					participatingData = new RxSpecialEvents_ParticipatingLeaderboardData { name = GuildLeaderboardId, endDate = ended, type = RxSpecialEvents_LeaderboardType.GUILD, rank = GuildLeaderboard().FindIndex(e => e.Guild == Player.Guild) + 1 },
 					expiresAt = ended + 7 * 86400000.0, rewardId = "guild_event", leaderboardImage = "", announceheader_id = "guild_event_title"
 				});
 			if (SpecialEvent == "arena_event" && !Player.LeaderboardRewardsCollected.Contains(ArenaLeaderboardId))
 				update.data.push(new RxSpecialEvents_ClientLeaderboardData
 				{
-					participatingData = new RxSpecialEvents_ParticipatingLeaderboardData { name = ArenaLeaderboardId, endDate = ended, type = 0, rank = Player.Leaderboard(ArenaLeaderboardId).IndexOf(Player) + 1 },
+					participatingData = new RxSpecialEvents_ParticipatingLeaderboardData { name = ArenaLeaderboardId, endDate = ended, type = RxSpecialEvents_LeaderboardType.SOLO, rank = Player.Leaderboard(ArenaLeaderboardId).IndexOf(Player) + 1 },
 					expiresAt = ended + 7 * 86400000.0, rewardId = "arena_event", leaderboardImage = "", announceheader_id = "arena_event_title"
 				});
 			return update;
@@ -118,7 +118,7 @@ namespace Server.Game
 			// The guild board: a page of the run's guilds (types 0 and 1: this week and last, the same scores), or a guild's place (type 2).
 			On<RxGuild_Search>((session, request) =>
 			{
-				if (request.searchLeaderboardEntityType != 0 || request.searchLeaderboardId != GuildLeaderboardId || request.type > RxGuild_SearchType.SEARCH_GUILD_RANK)
+				if (request.searchLeaderboardEntityType != RxGuild_LeaderboardEntityType.LEADERBOARD_GUILD || request.searchLeaderboardId != GuildLeaderboardId || request.type > RxGuild_SearchType.SEARCH_GUILD_RANK)
 					return "";
 				string asked = "leaderboard=" + request.searchLeaderboardId + " type=" + request.type + " offset=" + request.offset;
 				var guilds = GuildLeaderboard();
