@@ -27,7 +27,7 @@ namespace Server.Game
 		}
 		/// <summary>The actor id the player's hero is created with, and the wire's "no node".</summary>
 		public const int HeroActorId = 1;
-		public const uint NoNode = 65535;
+		public const uint NoNode = RxSimulation_ActorStateMessage.INVALID_NODE;
 
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void RegisterMaps()
