@@ -112,8 +112,7 @@ ba.writeUnsignedInt(this.c3);
 
 public virtual bool IsZero()
 {
-bool __as__return = (bool)(this.c0 == 0 && this.c1 == 0 && this.c2 == 0 && this.c3 == 0);
-return __as__return;
+return this.c0 == 0 && this.c1 == 0 && this.c2 == 0 && this.c3 == 0;
 }
 
 public virtual bool equals(RxGukey other)
@@ -123,9 +122,7 @@ if (other == null)
 return false;
 }
 
-bool __as__return = (bool)(this.c0 == other.c0 && this.c1 == other.c1 && this.c2 == other.c2 && this.c3 == other.c3);
-
-return __as__return;
+return this.c0 == other.c0 && this.c1 == other.c1 && this.c2 == other.c2 && this.c3 == other.c3;
 }
 }
 }

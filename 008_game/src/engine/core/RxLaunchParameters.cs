@@ -27,9 +27,7 @@ private static PSSetIndex s_setIndex = new PSSetIndex();
 
 public static bool GetEchoParameters()
 {
-bool __as__return = (bool)RxLaunchParameters.s_echoParameters;
-
-return __as__return;
+return RxLaunchParameters.s_echoParameters;
 }
 
 public static void SetEchoParameters(bool value)
