@@ -21,16 +21,16 @@ private uint c2;
 
 private uint c3;
 
-public RxGukey(uint t0, uint t1, uint t2, uint t3) : base()
+public RxGukey(uint c0, uint c1, uint c2, uint c3) : base()
 {
 
-this.c0 = t0;
+this.c0 = c0;
 
-this.c1 = t1;
+this.c1 = c1;
 
-this.c2 = t2;
+this.c2 = c2;
 
-this.c3 = t3;
+this.c3 = c3;
 }
 
 private static uint FromHex(string s, uint off)
