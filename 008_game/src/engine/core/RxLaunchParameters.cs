@@ -67,9 +67,7 @@ if (PSConverter.ToBoolean(data))
 // Base64 text is decoded to bytes, and the bytes are then read as JSON text.
 ByteArray ba = RxBase64.Decode(data);
 
-string danger = ba.toString();
-
-RxLaunchParameters.AddJSON(danger);
+RxLaunchParameters.AddJSON(ba.toString());
 }
 }
 
@@ -98,9 +96,7 @@ return PlayScript.Dynamic.hasOwnProperty(RxLaunchParameters.s_parameters, key);
 
 public static string GetString(string key)
 {
-string val = RxLaunchParameters.s_getIndex.GetIndexImplicitToString(RxLaunchParameters.s_parameters, key);
-
-return val;
+return RxLaunchParameters.s_getIndex.GetIndexImplicitToString(RxLaunchParameters.s_parameters, key);
 }
 
 public static int GetInt(string key)
@@ -110,12 +106,10 @@ return RxLaunchParameters.s_getIndex.GetIndexToInt(RxLaunchParameters.s_paramete
 
 public static double GetNumber(string key)
 {
-double num = (double)RxLaunchParameters.s_getIndex.GetIndexToNumber(RxLaunchParameters.s_parameters, key);
-
-var isNa = isNaN_fn.isNaN(num);
+double num = RxLaunchParameters.s_getIndex.GetIndexToNumber(RxLaunchParameters.s_parameters, key);
 
 // A missing or non-numeric value reads as 0.
-if (isNa)
+if (isNaN_fn.isNaN(num))
 {
 return 0;
 }
@@ -244,9 +238,7 @@ var key = PSConverter.ToString(e.Current);
 bytes.writeUTFBytes(key + " is " + RxLaunchParameters.s_getIndex.GetIndexImplicitToString(RxLaunchParameters.s_parameters, key) + "\n");
 }
 
-string s = bytes.toString();
-
-return s;
+return bytes.toString();
 }
 
 private static void parseXML(RxXMLNode node)
