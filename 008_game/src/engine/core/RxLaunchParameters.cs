@@ -149,19 +149,19 @@ if (trim)
 {
 for (int i = 0; i < parts.length; i++)
 {
-var nest = PSConverter.ImplicitToString(parts[i]);
+var part = PSConverter.ImplicitToString(parts[i]);
 
-parts[i] = (object)_root.String.replace(nest, new RegExp("^\\s+|\\s+$", "g"), string.Empty);
+parts[i] = (object)_root.String.replace(part, new RegExp("^\\s+|\\s+$", "g"), string.Empty);
 }
 }
 
 if (lowerCase)
 {
-for (int g = 0; g < parts.length; g++)
+for (int i = 0; i < parts.length; i++)
 {
-var test = PSConverter.ImplicitToString(parts[g]);
+var part = PSConverter.ImplicitToString(parts[i]);
 
-parts[g] = (object)_root.String.toLowerCase(test);
+parts[i] = (object)_root.String.toLowerCase(part);
 }
 }
 return parts;
@@ -173,13 +173,13 @@ return null;
 public static Vector<int> GetVectorOfInt(string key)
 {
 // Items are not trimmed here, and a missing key gives an empty vector.
-var v1 = RxLaunchParameters.GetArray(key);
+var parts = RxLaunchParameters.GetArray(key);
 
 var v = new Vector<int>(0, false);
 
-if (v1 != null)
+if (parts != null)
 {
-var enumerator = _root.Array.GetValueEnumerator(v1);
+var enumerator = _root.Array.GetValueEnumerator(parts);
 
 while (enumerator.MoveNext())
 {
@@ -194,13 +194,13 @@ return v;
 
 public static Vector<string> GetVectorOfString(string key)
 {
-var v1 = RxLaunchParameters.GetArray(key);
+var parts = RxLaunchParameters.GetArray(key);
 
 var v = new Vector<string>(0, false);
 
-if (v1 != null)
+if (parts != null)
 {
-var enumerator = _root.Array.GetValueEnumerator(v1);
+var enumerator = _root.Array.GetValueEnumerator(parts);
 
 while (enumerator.MoveNext())
 {
@@ -249,19 +249,19 @@ var enumerator = Vector<RxXMLNode>.GetValueEnumerator(node.GetChildren());
 
 while (enumerator.MoveNext())
 {
-var e = enumerator.Current;
+var child = enumerator.Current;
 
-string tag = _root.String.toLowerCase(e.GetTag());
+string tag = _root.String.toLowerCase(child.GetTag());
 
 // Every attribute of a var-style tag becomes its own key, whatever the tag's prefix.
 if (tag == "var" || tag == "ivar" || tag == "nvar" || tag == "svar")
 {
-object atts = e.GetAttributes();
+object atts = child.GetAttributes();
 
-var e2 = PlayScript.Dynamic.GetKeyEnumerator(atts);
-while (e2.MoveNext())
+var e = PlayScript.Dynamic.GetKeyEnumerator(atts);
+while (e.MoveNext())
 {
-var key = PSConverter.ToString(e2.Current);
+var key = PSConverter.ToString(e.Current);
 
 var value = RxLaunchParameters.s_getIndex.GetIndexImplicitToString(atts, key);
 
@@ -274,12 +274,12 @@ else if (tag == "web" || tag == "mobile" || tag == "desktop" || tag == "tablet" 
 // target is a mobile one.
 if (tag == target || (tag == "mobile" && RxTarget.IsMobile()))
 {
-RxLaunchParameters.parseXML(e);
+RxLaunchParameters.parseXML(child);
 }
 }
 else if (tag == "xamarin")
 {
-RxLaunchParameters.parseXML(e);
+RxLaunchParameters.parseXML(child);
 }
 else if (tag == "flash")
 {
@@ -291,19 +291,19 @@ continue;
 }
 else if (tag == "android")
 {
-RxLaunchParameters.parseXML(e);
+RxLaunchParameters.parseXML(child);
 }
 else
 {
 // enableTags is read each time an unknown tag is met, so a var set earlier in the same XML can
 // enable a later section.
-var enabledtags = RxLaunchParameters.GetArray("enableTags", true, true);
+var enabledTags = RxLaunchParameters.GetArray("enableTags", true, true);
 
-if (enabledtags != null)
+if (enabledTags != null)
 {
-if (enabledtags.indexOf(tag, 0) != -1)
+if (enabledTags.indexOf(tag, 0) != -1)
 {
-RxLaunchParameters.parseXML(e);
+RxLaunchParameters.parseXML(child);
 }
 }
 }
