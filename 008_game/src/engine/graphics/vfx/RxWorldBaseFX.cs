@@ -415,7 +415,7 @@ namespace engine.graphics.vfx
 				}
 				
 				// Setup texture matrix for secondary primary texture.
-				if ((m_shaderFeatures & 4u) != 0)
+				if ((m_shaderFeatures & RxShaderFamilyBaseFX.FEATURE_FRAME_BLEND) != 0)
 				{
 					rect = m_animTexture0.GetNextFrameRect();
 					if (m_animUVTransform0 != null)
@@ -1418,9 +1418,10 @@ namespace engine.graphics.vfx
 		}
 		
 		/// <summary>
-		/// Returns flag 1 when a second texture is present and flag 2 when a refraction texture is
-		/// present. A plain texture takes priority over a sprite sheet for each slot. Without a
-		/// primary texture the method warns and returns 0, and the other slots are not set.
+		/// Returns FEATURE_DUAL_TEXTURE when a second texture is present and FEATURE_REFRACTING when
+		/// a refraction texture is present. A plain texture takes priority over a sprite sheet for
+		/// each slot. Without a primary texture the method warns and returns 0, and the other slots
+		/// are not set.
 		/// </summary>
 		protected virtual uint ParseTexturesFromXML(RxXMLNode node, string xmlURL, dynamic imageMap, dynamic spriteSheetMap)
 		{
@@ -1506,7 +1507,7 @@ namespace engine.graphics.vfx
 			
 			if (m_texture1Asset != null)
 			{
-				texFlags |= 1u;
+				texFlags |= RxShaderFamilyBaseFX.FEATURE_DUAL_TEXTURE;
 				
 				if (m_texture1Asset is RxAssetSpriteSheet)
 				{
@@ -1527,7 +1528,7 @@ namespace engine.graphics.vfx
 			
 			if (m_textureRefractionAsset != null)
 			{
-				texFlags |= 2u;
+				texFlags |= RxShaderFamilyBaseFX.FEATURE_REFRACTING;
 				
 				if (m_textureRefractionAsset is RxAssetSpriteSheet)
 				{
