@@ -276,9 +276,8 @@ namespace engine.math
 			lenSqr = ax*ax + ay*ay + az*az;
 			double aw = lenSqr >= 1.0 ? 0.0 : Math.sqrt( 1.0 - lenSqr );
 
-			// Computes the quaternion product of rot1 and rot0 into (a0, a1, a2, a3). Keep the
-			// operand order: quaternion products do not commute, and Mul appears to be built on
-			// it.
+			// Computes the quaternion product rot0 * rot1 into (a0, a1, a2, a3). Keep the operand
+			// order: quaternion products do not commute.
 			double a0 = bw*ax + aw*bx + ( by*az - bz*ay );
 			double a1 = bw*ay + aw*by + ( bz*ax - bx*az );
 			double a2 = bw*az + aw*bz + ( bx*ay - by*ax );
