@@ -68,24 +68,24 @@ namespace engine
 
 			private static engine.core.RxObjectPool s_pool = null;
 
-			new public static void CreatePool(uint initSize, uint growSize)
+			public static void CreatePool(uint initSize, uint growSize)
 			{
 				Delegate alloc = (Func<System.Object>) delegate(){ return new RxPlane(0, 0, 0, 0); };
 				s_pool = new engine.core.RxObjectPool(alloc, null, initSize, growSize, "PlanePool");
 			}
 
-			new public static void DeletePool()
+			public static void DeletePool()
 			{
 				s_pool.Delete();
 				s_pool = null;
 			}
 
-			new public static RxPlane PoolAlloc()
+			public static RxPlane PoolAlloc()
 			{
 				return (RxPlane)s_pool.Alloc();
 			}
 
-			new public static void PoolFree(RxPlane obj)
+			public static void PoolFree(RxPlane obj)
 			{
 				s_pool.Free(obj);
 			}		

@@ -371,25 +371,25 @@ namespace engine
 				d.w = (float)(d.w * _in);
 			}
 
-			new public static void CreatePool(uint initSize, uint growSize)
+			public static void CreatePool(uint initSize, uint growSize)
 			{
 				Delegate alloc = (Func<System.Object>) delegate(){ return new RxQuaternion(); };
 
 				s_pool = new engine.core.RxObjectPool(alloc, null, initSize, growSize, "QuaternionPool");
 			}
 
-			new public static void DeletePool()
+			public static void DeletePool()
 			{
 				s_pool.Delete();
 				s_pool = null;
 			}
 
-			new public static RxQuaternion PoolAlloc()
+			public static RxQuaternion PoolAlloc()
 			{
 				return (RxQuaternion)s_pool.Alloc();
 			}
 
-			new public static void PoolFree(RxQuaternion obj)
+			public static void PoolFree(RxQuaternion obj)
 			{
 				s_pool.Free(obj);
 			}		
