@@ -100,30 +100,30 @@ namespace engine
 			{
 				// Builds a point on the plane, -d times the normal, and the normal as a direction;
 				// both are moved by the matrix, then d is rebuilt from them.
-				RxVector4 tmp0 = s_tmp0.v;
-				RxVector4 tmp1 = s_tmp1.v;
+				RxVector4 point = s_tmp0.v;
+				RxVector4 normal = s_tmp1.v;
 
-				tmp0.x = -src.v.w * src.v.x;
-				tmp0.y = -src.v.w * src.v.y;
-				tmp0.z = -src.v.w * src.v.z;
+				point.x = -src.v.w * src.v.x;
+				point.y = -src.v.w * src.v.y;
+				point.z = -src.v.w * src.v.z;
 				// w=1 so the point takes the translation, while the normal below uses w=0 and
 				// ignores it.
-				tmp0.w = 1.0f;
+				point.w = 1.0f;
 
-				tmp1.x = src.v.x;
-				tmp1.y = src.v.y;
-				tmp1.z = src.v.z;
-				tmp1.w = 0.0f;
+				normal.x = src.v.x;
+				normal.y = src.v.y;
+				normal.z = src.v.z;
+				normal.w = 0.0f;
 
-				engine.math.RxVector4.MulMatrix4x3W1(tmp0, tmp0, matrix);
-				engine.math.RxVector4.MulMatrix4x3W0(tmp1, tmp1, matrix);
+				engine.math.RxVector4.MulMatrix4x3W1(point, point, matrix);
+				engine.math.RxVector4.MulMatrix4x3W0(normal, normal, matrix);
 
-				dst.v.x = tmp1.x;
-				dst.v.y = tmp1.y;
-				dst.v.z = tmp1.z;
+				dst.v.x = normal.x;
+				dst.v.y = normal.y;
+				dst.v.z = normal.z;
 				// The new offset is minus the dot of the moved point with the moved normal, so the
 				// moved point still lies on the plane.
-				dst.v.w = (float)(-RxVector4.DotProduct3(tmp0, tmp1));
+				dst.v.w = (float)(-RxVector4.DotProduct3(point, normal));
 			}
 		}
 	}
