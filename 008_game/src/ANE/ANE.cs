@@ -44,8 +44,7 @@ namespace ANE
 		
 		public string getAndroidId()
 		{
-			var id = NativeActivity.GetInstance().GetDeviceId();
-			return id;
+			return NativeActivity.GetInstance().GetDeviceId();
 		}
 		
 		public string getAndroidAdId()
@@ -111,8 +110,7 @@ namespace ANE
 		public static string GetDictionaryString(string key) 
 		{
 			RxGlobalStringDictionary.Init();
-			string value = engine.localization.RxGlobalStringDictionary.GetStringByName(key);
-			return value;
+			return engine.localization.RxGlobalStringDictionary.GetStringByName(key);
 		}
 
 		/// <summary>
@@ -152,8 +150,7 @@ namespace ANE
 		/// Total memory is returned in bytes, widened from long to double.
 		/// </summary>
 		public static double GetPhysicalMemory() {
-			long totalBytes = NativeActivity.GetInstance().GetTotalMemory();
-			return totalBytes;
+			return NativeActivity.GetInstance().GetTotalMemory();
 		}
 
 		static flash.events.EventDispatcher sStatusTarget = null;
@@ -286,8 +283,7 @@ namespace ANE
 		}		
 		
 		public static Array GetSystemLogs() {
-			Array log = new Array();
-			return log;
+			return new Array();
 		}
 	}
 }

@@ -13,8 +13,7 @@ public class RxPackageInfo : Object{
 	/// </summary>
 	static public engine.core.RxXMLNode GetXMLNode()
 	{
-		var config = new engine.core.RxXMLNode(null);
-		return config;
+		return new engine.core.RxXMLNode(null);
 	}
 
 }

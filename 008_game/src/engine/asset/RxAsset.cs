@@ -391,8 +391,7 @@ namespace engine.asset
 	
 	static protected RxAsset LookupWithType(string url, Type classType)
 	{
-		RxAsset asset = s_lookupWithTypeSite.GetIndexToReference<RxAsset>(s_assets, url);
-		return asset;
+		return s_lookupWithTypeSite.GetIndexToReference<RxAsset>(s_assets, url);
 	}
 
 	static protected RxAsset LookupIgnoreType(string url)

@@ -136,8 +136,7 @@ namespace engine.asset
 		public virtual double GetNumber( int x, int y )
 		{
 			String str = GetString(x,y);
-			double value = RxString.ConvertToNumber( str, 0 );
-			return value;
+			return RxString.ConvertToNumber( str, 0 );
 		}
 		
 		// Returns a string for the cell at x,y. This method assumes you're

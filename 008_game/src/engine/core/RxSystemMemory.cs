@@ -68,9 +68,7 @@ namespace engine.core
 			}
 			
 			// The sign is kept, so -2048 becomes "-2.00KB".
-			var output = Number.toFixed(size, (uint) decimalPlaces) + suffix;
-			
-			return output;
+			return Number.toFixed(size, (uint) decimalPlaces) + suffix;
 		}
 	}
 }

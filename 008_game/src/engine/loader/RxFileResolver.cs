@@ -198,8 +198,7 @@ namespace engine.loader
 				s_mobileFile.url = GetCDNPreCacheName(hash);
 				// Answered from the listing taken in Initialize, not from the disk, so files added
 				// later are not seen.
-				var result = PlayScript.Dynamic.hasOwnProperty(s_precached, hash);
-				return result;
+				return PlayScript.Dynamic.hasOwnProperty(s_precached, hash);
 			}
 			
 			return false;
@@ -207,8 +206,7 @@ namespace engine.loader
 		
 		public static string GetCDNPreCacheName(string hash)
 		{
-			var result = s_precache_prefix + hash + s_precache_suffix;
-			return result;
+			return s_precache_prefix + hash + s_precache_suffix;
 		}
 		
 		private Delegate m_callback;

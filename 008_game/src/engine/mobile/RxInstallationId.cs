@@ -55,8 +55,7 @@ namespace engine.mobile {
 			double r = _root.Math.random() * double.MaxValue;
 			string s = Capabilities.serverString as string;
 			RxSHA1 hash = RxSHA1.ComputeFromString("" + PSConverter.ImplicitToString((object)t) + PSConverter.ImplicitToString((object)r) + s);
-			string id = hash.toString();
-			return id;
+			return hash.toString();
 		}
 		
 		private static string GetDeviceId() {

@@ -109,8 +109,7 @@ namespace engine.network
 		
 		protected static uint Read_uint16(ByteArray dataIn)
 		{
-			uint result = dataIn.readUnsignedShort();
-			return result;
+			return dataIn.readUnsignedShort();
 		}
 
 		protected static void Write_uint16(ByteArray dataOut, uint value)

@@ -195,8 +195,7 @@ namespace engine.social{
 		{
 			// An unjoined state (null key), the no-party bucket, and a party holding only the
 			// local player are all treated as empty.
-			Boolean result = ((m_partyKey == null) || (m_partyKey == NO_PARTY_IDENTIFIER) || ((m_partyVector != null) && (m_partyVector.length == 1)));
-			return result;
+			return ((m_partyKey == null) || (m_partyKey == NO_PARTY_IDENTIFIER) || ((m_partyVector != null) && (m_partyVector.length == 1)));
 		}
 
 		public virtual Boolean IsPlayerInParty(string rumPlayerKey)
