@@ -110,9 +110,7 @@ namespace engine.core
 			colorG = PSConverter.ToUInt(m.greenMultiplier * colorG + m.greenOffset);
 			colorB = PSConverter.ToUInt(m.blueMultiplier * colorB + m.blueOffset);
 			
-			var result = (uint)((colorR << 16) | (colorG << 8) | colorB);
-			
-			return result;
+			return (colorR << 16) | (colorG << 8) | colorB;
 		}
 		
 		/// <summary>Clears the text value.</summary>
