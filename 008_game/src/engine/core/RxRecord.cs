@@ -65,7 +65,7 @@ namespace engine.core
 			// Inflating must come before readUTFBytes, because the decoded bytes are compressed
 			// XML text.
 			binary.inflate();
-			string xmlString = (string)binary.readUTFBytes((uint)binary.length);
+			string xmlString = binary.readUTFBytes(binary.length);
 			global::_root.XML xml = global::_root.XML_fn.XML(xmlString);
 			s_playback = new global::_root.Array();
 			if (global::engine.core.RxRecord.Playback2FrameSite.Site0 == null)

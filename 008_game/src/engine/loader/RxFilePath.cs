@@ -38,7 +38,7 @@ namespace engine.loader
 			int b = _root.String.lastIndexOf(basePath, "\\", +2.147483647E+9);
 			int c = a <= b ? b : a;
 			
-			string path = (string)string.Empty;
+			string path = string.Empty;
 			// A separator at index 0 is treated as no directory: "/a" with "b" gives "b".
 			if (c > 0)
 			{
@@ -127,7 +127,7 @@ namespace engine.loader
 			}
 			
 			url = _root.String.toLowerCase(url);
-			url = (string)_root.String.replace(url, new RegExp("\\\\", "g"), "/");
+			url = _root.String.replace(url, new RegExp("\\\\", "g"), "/");
 			
 			var array = new _root.Array();
 			var tokens = _root.String.split(url, "/");
@@ -187,10 +187,10 @@ namespace engine.loader
 			
 			if(subPath == null) subPath = urlParts[0];
 			string textureExt = "7z";
-			int i = (int)_root.String.lastIndexOf(urlParts[1], ".", +2.147483647E+9);
+			int i = _root.String.lastIndexOf(urlParts[1], ".", +2.147483647E+9);
 			if (i != -1)
 			{
-				urlParts[1] = (string)_root.String.substring(urlParts[1], 0.0, (double)(i + 1)) + textureExt;
+				urlParts[1] = _root.String.substring(urlParts[1], 0.0, (double)(i + 1)) + textureExt;
 			}
 			else
 			{
