@@ -34,15 +34,15 @@ namespace engine.loader
 				return resourcePath;
 			}
 			
-			int a = _root.String.lastIndexOf(basePath, "/", +2.147483647E+9);
-			int b = _root.String.lastIndexOf(basePath, "\\", +2.147483647E+9);
-			int c = a <= b ? b : a;
+			int lastSlash = _root.String.lastIndexOf(basePath, "/", +2.147483647E+9);
+			int lastBackslash = _root.String.lastIndexOf(basePath, "\\", +2.147483647E+9);
+			int lastSeparator = lastSlash <= lastBackslash ? lastBackslash : lastSlash;
 			
 			string path = string.Empty;
 			// A separator at index 0 is treated as no directory: "/a" with "b" gives "b".
-			if (c > 0)
+			if (lastSeparator > 0)
 			{
-				path = _root.String.substring(basePath, 0.0, (double)(c + 1));
+				path = _root.String.substring(basePath, 0.0, (double)(lastSeparator + 1));
 			}
 			
 			path += resourcePath;
@@ -54,14 +54,14 @@ namespace engine.loader
 		/// </summary>
 		public static string GetBaseName(string path, bool includeExtension = true)
 		{
-			int a = _root.String.lastIndexOf(path, "/", +2.147483647E+9);
-			int b = _root.String.lastIndexOf(path, "\\", +2.147483647E+9);
-			int c = a <= b ? b : a;
+			int lastSlash = _root.String.lastIndexOf(path, "/", +2.147483647E+9);
+			int lastBackslash = _root.String.lastIndexOf(path, "\\", +2.147483647E+9);
+			int lastSeparator = lastSlash <= lastBackslash ? lastBackslash : lastSlash;
 			
 			var name = path;
-			if (c > 0)
+			if (lastSeparator > 0)
 			{
-				name = _root.String.substring(path, (double)(c + 1), +2.147483647E+9);
+				name = _root.String.substring(path, (double)(lastSeparator + 1), +2.147483647E+9);
 			}
 			
 			if (!includeExtension && name != null)
@@ -76,10 +76,10 @@ namespace engine.loader
 		{
 			if (path != null)
 			{
-				int a = _root.String.lastIndexOf(path, ".", +2.147483647E+9);
-				if (a != -1)
+				int lastDot = _root.String.lastIndexOf(path, ".", +2.147483647E+9);
+				if (lastDot != -1)
 				{
-					path = _root.String.substring(path, 0.0, (double)a);
+					path = _root.String.substring(path, 0.0, (double)lastDot);
 				}
 			}
 			
@@ -92,14 +92,14 @@ namespace engine.loader
 		/// </summary>
 		public static Vector<string> SplitPath(string path)
 		{
-			int a = _root.String.lastIndexOf(path, "/", +2.147483647E+9);
-			int b = _root.String.lastIndexOf(path, "\\", +2.147483647E+9);
-			int c = a <= b ? b : a;
+			int lastSlash = _root.String.lastIndexOf(path, "/", +2.147483647E+9);
+			int lastBackslash = _root.String.lastIndexOf(path, "\\", +2.147483647E+9);
+			int lastSeparator = lastSlash <= lastBackslash ? lastBackslash : lastSlash;
 			string directory, filename;
-			if (c > 0)
+			if (lastSeparator > 0)
 			{
-				directory = _root.String.substring(path, 0.0, (double)(c + 1));
-				filename = _root.String.substring(path, (double)(c + 1), +2.147483647E+9);
+				directory = _root.String.substring(path, 0.0, (double)(lastSeparator + 1));
+				filename = _root.String.substring(path, (double)(lastSeparator + 1), +2.147483647E+9);
 			}
 			else
 			{
