@@ -228,15 +228,15 @@ public static void Initialize(Stage stage)
 RxKeyboard.s_keyDown = new ByteArray();
 
 // 32 bytes give 256 bits, one per key code 0-255.
-RxKeyboard.s_keyDown.length = RxKeyboard.KEY_SPACE;
+RxKeyboard.s_keyDown.length = 32;
 
 RxKeyboard.s_keyPressed = new ByteArray();
 
-RxKeyboard.s_keyPressed.length = RxKeyboard.KEY_SPACE;
+RxKeyboard.s_keyPressed.length = 32;
 
 RxKeyboard.s_keyReleased = new ByteArray();
 
-RxKeyboard.s_keyReleased.length = RxKeyboard.KEY_SPACE;
+RxKeyboard.s_keyReleased.length = 32;
 
 stage.addEventListener("keyDown",(System.Action<KeyboardEvent> )((@event) => RxKeyboard.OnKeyDown(@event)), false, 0, false);
 
