@@ -350,9 +350,9 @@ for (int i = 0; i < RxKeyboard.s_keyPressed.length; i++)
 RxKeyboard.s_keyPressed[i] = 0;
 }
 
-for (int e = 0; e < RxKeyboard.s_keyReleased.length; e++)
+for (int i = 0; i < RxKeyboard.s_keyReleased.length; i++)
 {
-RxKeyboard.s_keyReleased[e] = 0;
+RxKeyboard.s_keyReleased[i] = 0;
 }
 }
 
