@@ -62,13 +62,13 @@ if (RxGcModerator.top == null)
 break;
 }
 
-RxGcModerator t = RxGcModerator.top;
+RxGcModerator released = RxGcModerator.top;
 
 RxGcModerator.top.m_bytes.clear();
 
 RxGcModerator.top.m_bytes = null;
 
-RxGcModerator.top = t.m_next;
+RxGcModerator.top = released.m_next;
 
 RxGcModerator.avail = RxGcModerator.avail - RxGcModerator.blockSize;
 
@@ -83,11 +83,11 @@ public static void BeginLevel()
 ActionScriptDate date = new ActionScriptDate(null);
 
 // A runtime whose Date does not keep a time of -4 marks the collector as modified.
-double t = -4;
+double time = -4;
 
-date.setTime(t);
+date.setTime(time);
 
-if (date.getTime() != t)
+if (date.getTime() != time)
 {
 RxGcModerator.s_modified = true;
 }
