@@ -66,13 +66,13 @@ namespace engine.loader
 			int prefixLen = s_precache_prefix.Length;
 			foreach (File item in list)
 			{
-				var p = item.nativePath;
+				var path = item.nativePath;
 				// Skips names too short to hold the prefix plus the suffix.
-				if (p.Length < prefixLen + 4)
+				if (path.Length < prefixLen + 4)
 					continue;
 
-				var h = _root.String.slice(p, prefixLen, -4);
-				((dynamic)s_precached)[h] = true;
+				var hash = _root.String.slice(path, prefixLen, -4);
+				((dynamic)s_precached)[hash] = true;
 			}
 		}
 		
