@@ -170,7 +170,7 @@ namespace away3d
             uint p_offset;
             p_offset = animState.GetSkeletonSpaceRotTransPtr(0);
             // This offset marks a state with no skeleton-space pose; the box is left as it was.
-            if (p_offset == 2147483648u)
+            if (p_offset == engine.core.RxDomainHeap.INVALID_ADDRESS)
                 return;
 
             var result = RxVector4.PoolAlloc();
@@ -248,7 +248,7 @@ namespace away3d
 			// Get params
             uint p_offset;
             p_offset = animState.GetSkeletonSpaceRotTransPtr(0);
-            if (p_offset == 2147483648u)
+            if (p_offset == engine.core.RxDomainHeap.INVALID_ADDRESS)
                 return;
 			
             // Only a transform is pooled here; no result vector is needed because corners are
