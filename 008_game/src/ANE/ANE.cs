@@ -229,7 +229,7 @@ namespace ANE
 			DispatchReachabilityStarted();
 		}
 		
-		private static void OnReachabilityChanged(object obj, EventArgs ptr) {
+		private static void OnReachabilityChanged(object sender, EventArgs args) {
 			NetworkStatus status = Reachability.instance.RemoteHostStatus();
 			DispatchReachabiltyStatus(status);
 		}
