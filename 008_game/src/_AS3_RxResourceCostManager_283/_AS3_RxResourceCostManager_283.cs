@@ -122,12 +122,12 @@ namespace game{
 							// Looks in the "_special" aisle first and falls back to
 							// "_special_promote". A shortfall with no offer in either aisle is
 							// skipped entirely.
-							messages.store.RxStore_OfferInfo costOffer2 = game.store.RxStore.instance.GetOfferByAisleAndTelemetryId("_special",offerName);
+							messages.store.RxStore_OfferInfo storeOffer = game.store.RxStore.instance.GetOfferByAisleAndTelemetryId("_special",offerName);
 							
-							if (costOffer2 == null) {
-								costOffer2 = game.store.RxStore.instance.GetOfferByAisleAndTelemetryId("_special_promote",offerName);
+							if (storeOffer == null) {
+								storeOffer = game.store.RxStore.instance.GetOfferByAisleAndTelemetryId("_special_promote",offerName);
 							}
-							if (costOffer2 != null) {
+							if (storeOffer != null) {
 								
 							messages.inventory.RxInventory_ItemDescription deficitItem = new messages.inventory.RxInventory_ItemDescription();
 							deficitItem.summaryInfo.fullName = itemName;
@@ -138,16 +138,16 @@ namespace game{
 							// 4294967295 (uint max) means no currency has been picked yet, so the
 							// first priced shortfall sets the currency for the whole offer.
 							if (deficitOffer.currencies[0].currency==4294967295) {
-								deficitOffer.currencies[0].currency = costOffer2.currencies[0].currency;
+								deficitOffer.currencies[0].currency = storeOffer.currencies[0].currency;
 							}
 							// Only shortfalls sold in the chosen currency add to the price. Others
 							// are logged, and their items stay in the offer without any cost.
-							if (deficitOffer.currencies[0].currency==costOffer2.currencies[0].currency) {
-								messages.store.RxStore_CurrencyInfo currencyInfo2 = deficitOffer.currencies[0];
+							if (deficitOffer.currencies[0].currency==storeOffer.currencies[0].currency) {
+								messages.store.RxStore_CurrencyInfo deficitCurrency = deficitOffer.currencies[0];
 								// Adds this shortfall's share of the store offer's price, scaled
 								// by quantity. For example, an offer of 1000 units for 50 gives
 								// 300 missing units a cost of 300*50/1000 = 15.
-								currencyInfo2.price = PSConverter.ToUInt(currencyInfo2.price+((double)(deficitAmount*((long)((ulong)(costOffer2.currencies[0].price)))))/((double)(costOffer2.items[0].dynamicInfo.quantity)));
+								deficitCurrency.price = PSConverter.ToUInt(deficitCurrency.price+((double)(deficitAmount*((long)((ulong)(storeOffer.currencies[0].price)))))/((double)(storeOffer.items[0].dynamicInfo.quantity)));
 							} else {
 								engine.core.RxLog.Error("can not purchase multiple deficit resources with different currency",global::_root.Object_fn.Object(new string[] {"costOffer"},new object[] {costOffer}));
 							}
