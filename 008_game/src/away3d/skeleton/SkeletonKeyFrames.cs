@@ -97,12 +97,12 @@ namespace away3d.skeleton
 		{
 			// Values are read as floats, so translations carry float precision even though they
 			// are stored as doubles.
-			double x0 = (double)((float)(data.readFloat()));
-			double y0 = (double)((float)(data.readFloat()));
-			double z0 = (double)((float)(data.readFloat()));
-			double x1 = (double)((float)(data.readFloat()));
-			double y1 = (double)((float)(data.readFloat()));
-			double z1 = (double)((float)(data.readFloat()));
+			double x0 = data.readFloat();
+			double y0 = data.readFloat();
+			double z0 = data.readFloat();
+			double x1 = data.readFloat();
+			double y1 = data.readFloat();
+			double z1 = data.readFloat();
 			
 			m_x0 = x0;
 			m_y0 = y0;
