@@ -143,7 +143,7 @@ string val = RxLaunchParameters.s_getIndex.GetIndexImplicitToString(RxLaunchPara
 // "b"].
 if (PSConverter.ToBoolean(val))
 {
-_root.Array parts = _root.String.split(val, separator, 2147483647);
+_root.Array parts = _root.String.split(val, separator, int.MaxValue);
 
 if (trim)
 {
