@@ -32,9 +32,9 @@ namespace engine.math
 			uint u1 = data.readUnsignedShort();
 			uint u2 = data.readUnsignedShort();
 
-			double d3 = data.readFloat();
-			double d4 = data.readFloat();
-			double d5 = data.readFloat();
+			double tx = data.readFloat();
+			double ty = data.readFloat();
+			double tz = data.readFloat();
 
 			// The raw quantized shorts are copied unchanged, so the stream must already use this
 			// class's encoding. The fields are read in a fixed order: three shorts, then three
@@ -43,9 +43,9 @@ namespace engine.math
 			si16_fn.si16((int)u1, (int)(addr+ryOffset));
 			si16_fn.si16((int)u2, (int)(addr+rzOffset));
 
-			sf32_fn.sf32(d3, (int)(addr+txOffset));
-			sf32_fn.sf32(d4, (int)(addr+tyOffset));
-			sf32_fn.sf32(d5, (int)(addr+tzOffset));
+			sf32_fn.sf32(tx, (int)(addr+txOffset));
+			sf32_fn.sf32(ty, (int)(addr+tyOffset));
+			sf32_fn.sf32(tz, (int)(addr+tzOffset));
 		}
 
 		static public void LoadFromByteArray(RxRotTrans rotTrans, ByteArray data)
@@ -146,9 +146,9 @@ namespace engine.math
 			uint u2 = (uint)li16_fn.li16((int)(srcAddr+rzOffset));
 
 			// Trans
-			double d3 = lf32_fn.lf32( (int)(srcAddr+txOffset) );
-			double d4 = lf32_fn.lf32( (int)(srcAddr+tyOffset) );
-			double d5 = lf32_fn.lf32( (int)(srcAddr+tzOffset) );
+			double tx = lf32_fn.lf32( (int)(srcAddr+txOffset) );
+			double ty = lf32_fn.lf32( (int)(srcAddr+tyOffset) );
+			double tz = lf32_fn.lf32( (int)(srcAddr+tzOffset) );
 
 			//
 			// Expand rot to quaternion
@@ -168,9 +168,9 @@ namespace engine.math
 			sf32_fn.sf32( z0, (int)(dstAddr+8) );
 			sf32_fn.sf32( w0, (int)(dstAddr+12) );
 
-			sf32_fn.sf32( d3, (int)(dstAddr+16) );
-			sf32_fn.sf32( d4, (int)(dstAddr+20) );
-			sf32_fn.sf32( d5, (int)(dstAddr+24) );
+			sf32_fn.sf32( tx, (int)(dstAddr+16) );
+			sf32_fn.sf32( ty, (int)(dstAddr+20) );
+			sf32_fn.sf32( tz, (int)(dstAddr+24) );
 		}
 
 		[InlineAttribute]
