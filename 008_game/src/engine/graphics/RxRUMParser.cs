@@ -304,7 +304,7 @@ namespace engine.graphics
                assetImage = m_assetManager.LoadAsset(typeof(RxAssetImage), atfUrl, 1, 512u) as RxAssetImage;
 }
             else {
-               assetImage = RxAssetImage.Load(atfUrl, 1, 512);
+               assetImage = RxAssetImage.Load(atfUrl, 1, RxAssetImage.TYPE_GPU_TEXTURE);
 }
 }
          

@@ -63,11 +63,11 @@ namespace engine.ui
 				uint flags = 0;
 				if (_root.String.substr(url, -4) == ".atf")
 				{
-					flags = 512;
+					flags = RxAssetImage.TYPE_GPU_TEXTURE;
 				}
 				else
 				{
-					flags = 3072;
+					flags = RxAssetImage.FORMAT_GPU_BGRA | RxAssetImage.TYPE_MAKE_POWER_OF_TWO;
 				}
 				m_asset = RxAssetImage.Load(url, priority, flags);
 				// The texture is taken at once so the sprite can bind it while loading continues.

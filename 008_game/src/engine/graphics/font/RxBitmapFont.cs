@@ -485,7 +485,7 @@ namespace engine.graphics.font
 				RxLog.Debug( "url " + url );
 			}
 			
-			engine.asset.RxAssetImage image = RxAssetImage.Load( url, 2, 512 );
+			engine.asset.RxAssetImage image = RxAssetImage.Load( url, 2, RxAssetImage.TYPE_GPU_TEXTURE );
 			
 			// Runs asynchronously; page, row and col are captured here, so the slot stays fixed
 			// even though more requests may be made before this fires.
@@ -794,7 +794,7 @@ namespace engine.graphics.font
 									}
 									imgFilePath = urlBase + imgFile;
 									imgFilePath = RxFilePath.GetGpuTextureUrl( imgFilePath );
-									m_atlases[id] = RxAssetImage.Load( imgFilePath, 2, 512 );
+									m_atlases[id] = RxAssetImage.Load( imgFilePath, 2, RxAssetImage.TYPE_GPU_TEXTURE );
 								}
 								else
 								{

@@ -141,7 +141,7 @@ namespace engine.graphics.material
 					}
 					else
 					{
-						asset = RxAssetImage.Load(url, 1, 512);
+						asset = RxAssetImage.Load(url, 1, RxAssetImage.TYPE_GPU_TEXTURE);
 					}
 					ReleaseTextureAsset();
 					m_textureAsset = asset;
