@@ -126,9 +126,9 @@ namespace engine.social {
 				return false;
 			}
 			
-			// Flag 2 marks a local item; RemoveMessage relies on it to avoid asking the server to
+			// FLAG_LOCAL marks a local item; RemoveMessage relies on it to avoid asking the server to
 			// delete it.
-			message.flags |= 2u;
+			message.flags |= RxSocial_InboxItem.FLAG_LOCAL;
 				
 			AddMessageToDictionary(message, m_inbox);
 			AddMessageToDictionary(message, m_localInbox);
@@ -175,7 +175,7 @@ namespace engine.social {
 				int index;
 				// A local item is removed from both lists, and no delete request goes to the
 				// server.
-				var isLocalMessage = ((message.flags & 2u) != 0);
+				var isLocalMessage = ((message.flags & RxSocial_InboxItem.FLAG_LOCAL) != 0);
 				if (isLocalMessage && localMessages != null) 
 				{
 					index = localMessages.indexOf(message);
