@@ -203,7 +203,7 @@ namespace engine.social
 					msg.offset = (int)(page * guildsNumberToShowOnLeaderboard);
 					// Type 0 asks for the current week and type 1 for the previous one. The
 					// response handler maps these back to the update event it dispatches.
-					msg.type = (uint)(isCurrentWeek ? 0 : 1);
+					msg.type = (uint)(isCurrentWeek ? RxGuild_SearchType.SEARCH_TOP : RxGuild_SearchType.SEARCH_TOP_PREVIOUS);
 					msg.searchLeaderboardId = leaderboardId;
 					msg.searchLeaderboardEntityType = 0;
 					m_server.SendMessage(msg);
@@ -232,7 +232,7 @@ namespace engine.social
 					msg.offset = (int)(page * numberToShowOnLeaderboard);
 					// Raid boards use type 6, which the response handler treats as current-week
 					// data.
-					msg.type = (uint)(isRaidLeaderboard ? 6 : 0);
+					msg.type = (uint)(isRaidLeaderboard ? RxGuild_SearchType.SEARCH_RAID_LEADERBOARD : RxGuild_SearchType.SEARCH_TOP);
 					msg.searchLeaderboardId = leaderboardId;
 					msg.searchLeaderboardEntityType = 1;
 					m_server.SendMessage(msg);
@@ -253,7 +253,7 @@ namespace engine.social
 				RxGuild_Search msg = new RxGuild_Search();
 				msg.pageSize = 1;
 				msg.offset = 0;
-				msg.type = 2;
+				msg.type = RxGuild_SearchType.SEARCH_GUILD_RANK;
 				msg.searchGuildGukey = guildGukey;
 				msg.searchLeaderboardId = leaderboardId;
 				msg.searchLeaderboardEntityType = 0;
@@ -272,7 +272,7 @@ namespace engine.social
 				RxGuild_Search msg = new RxGuild_Search();
 				msg.pageSize = 1;
 				msg.offset = 0;
-				msg.type = 2;
+				msg.type = RxGuild_SearchType.SEARCH_GUILD_RANK;
 				msg.searchGuildGukey = guildGukey;
 				msg.searchLeaderboardId = leaderboardId;
 				msg.searchLeaderboardEntityType = 1;
@@ -309,13 +309,13 @@ namespace engine.social
 						{
 							// Types 0 and 2 update the current rank, and type 1 updates the
 							// previous rank. Any other type leaves the guild unchanged.
-							if (message.query.type == 0 ||
-								message.query.type == 2)
+							if (message.query.type == RxGuild_SearchType.SEARCH_TOP ||
+								message.query.type == RxGuild_SearchType.SEARCH_GUILD_RANK)
 							{
 								guild.SetScore(record.score);
 								guild.SetRank(rank, true);
 							}
-							else if (message.query.type == 1)
+							else if (message.query.type == RxGuild_SearchType.SEARCH_TOP_PREVIOUS)
 							{
 								guild.SetScore(record.score);
 								guild.SetPreviousRank(rank);
@@ -323,13 +323,13 @@ namespace engine.social
 						}
 						else
 						{
-							if (message.query.type == 0 ||
-								message.query.type == 2)
+							if (message.query.type == RxGuild_SearchType.SEARCH_TOP ||
+								message.query.type == RxGuild_SearchType.SEARCH_GUILD_RANK)
 							{
 								guild.SetActivityScore(record.score);
 								guild.SetActivityRank(rank, true);
 							}
-							else if (message.query.type == 1)
+							else if (message.query.type == RxGuild_SearchType.SEARCH_TOP_PREVIOUS)
 							{
 								guild.SetActivityScore(record.score);
 								guild.SetPreviousActivityRank(rank);
@@ -353,12 +353,12 @@ namespace engine.social
 				}
 				else if (message.query.searchLeaderboardEntityType == 1)
 				{
-					if (message.query.type == 2)
+					if (message.query.type == RxGuild_SearchType.SEARCH_GUILD_RANK)
 					{
 						RxGuildManager.instance.dispatchEvent(new RxLeaderboardEvent(rank, record.score, message.query.searchLeaderboardId, "onPlayerLeaderboardRank"));
 					}
 				}
-				else if (message.query.type == 2)
+				else if (message.query.type == RxGuild_SearchType.SEARCH_GUILD_RANK)
 				{
 					var my_guild = RxGuildManager.instance.GetSeenGuild(record.guild);
 					if (my_guild == RxGuildManager.instance.GetMyGuild())
@@ -373,8 +373,8 @@ namespace engine.social
 		{
 			// Types 0 and 6 count as current, so any other type raises "previousLeaderboardUpdate"
 			// instead.
-			var isCurrentWeek = message.query.type == 0 ||
-					message.query.type == 6;
+			var isCurrentWeek = message.query.type == RxGuild_SearchType.SEARCH_TOP ||
+					message.query.type == RxGuild_SearchType.SEARCH_RAID_LEADERBOARD;
 			var records = ReadSearchResponse(message);
 			// The cache is chosen by the response offset: page 0 (offset 0) is the top board, as
 			// the request caches it; every other offset lands in the paged m_leaderboards cache.
@@ -527,26 +527,26 @@ namespace engine.social
 			// other combination is ignored.
 			if (msg.query.searchLeaderboardEntityType == 0)
 			{
-				if (msg.query.type == 0 ||
-						msg.query.type == 1 ||
-						msg.query.type == 6)
+				if (msg.query.type == RxGuild_SearchType.SEARCH_TOP ||
+						msg.query.type == RxGuild_SearchType.SEARCH_TOP_PREVIOUS ||
+						msg.query.type == RxGuild_SearchType.SEARCH_RAID_LEADERBOARD)
 				{
 					OnTopGuildsResponse(msg);
 				}
-				else if (msg.query.type == 2)
+				else if (msg.query.type == RxGuild_SearchType.SEARCH_GUILD_RANK)
 				{
 					OnGuildRankResponse(msg);
 				}
 			}
 			else if (msg.query.searchLeaderboardEntityType == 1)
 			{
-				if (msg.query.type == 0 ||
-						msg.query.type == 1 ||
-						msg.query.type == 6)
+				if (msg.query.type == RxGuild_SearchType.SEARCH_TOP ||
+						msg.query.type == RxGuild_SearchType.SEARCH_TOP_PREVIOUS ||
+						msg.query.type == RxGuild_SearchType.SEARCH_RAID_LEADERBOARD)
 				{
 					OnTopPlayersResponse(msg);
 				}
-				else if (msg.query.type == 2)
+				else if (msg.query.type == RxGuild_SearchType.SEARCH_GUILD_RANK)
 				{
 					OnPlayerRankResponse(msg);
 				}
