@@ -181,7 +181,7 @@ namespace engine.social
 		public static bool IsPlayerInvited(string player)
 		{
 			RxGuildInvite invite = GetInviteForPlayer(player);
-			return IsInvitePendingForPlayer(player) || (invite != null && invite.m_invite.type == 1);
+			return IsInvitePendingForPlayer(player) || (invite != null && invite.m_invite.type == RxGuild_InviteType.GUILD_TO_PLAYER);
 		}
 
 		public static RxGuildInvite GetInviteForPlayer(string player)
@@ -381,12 +381,12 @@ namespace engine.social
 
 		public virtual bool IsGuildToPlayer()
 		{
-			return m_invite.type == 1;
+			return m_invite.type == RxGuild_InviteType.GUILD_TO_PLAYER;
 		}
 
 		public virtual bool WasInviteSentToFriendable()
 		{
-			if (m_invite.type == 1)
+			if (m_invite.type == RxGuild_InviteType.GUILD_TO_PLAYER)
 			{
 				return RxGuildManager.instance.GetMyGuild() != null && RxGuildManager.instance.GetMyGuild().GetRumKey() == m_guild.GetRumKey();
 			}
@@ -426,7 +426,7 @@ namespace engine.social
 		public override string toString()
 		{
 			// Only type 0 prints "-->". Types 1 and 2 both print "<--".
-			return "{id: " + GetRumKey() + " player: " + m_friend.GetUILabel(true) + " " + (m_invite.type == 0 ? "-->" : "<--") + " guild: " + m_guild.GetName() + "}";
+			return "{id: " + GetRumKey() + " player: " + m_friend.GetUILabel(true) + " " + (m_invite.type == RxGuild_InviteType.PLAYER_TO_GUILD ? "-->" : "<--") + " guild: " + m_guild.GetName() + "}";
 		}
 	}
 }

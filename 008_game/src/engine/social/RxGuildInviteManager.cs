@@ -290,7 +290,7 @@ namespace engine.social
 			foreach (RxGuild_Invite data in msg.invites)
 			{
 				RxGuildData guildData = RxGuildData.Request(data.guild);
-				if (data.type == 0)
+				if (data.type == RxGuild_InviteType.PLAYER_TO_GUILD)
 				{
 					// guildData is read without a null check, so a guild missing from the
 					// summaries throws here.
@@ -345,7 +345,7 @@ namespace engine.social
 				// idType chooses what the ids mean: 1 means invite ids, handled by reusing the
 				// change-list path; 2 means guild ids whose expected-invite flag is cleared; 0
 				// means player keys that are no longer pending.
-				if (msg.idType == 1)
+				if (msg.idType == RxGuild_InviteResponseIdType.INVITE)
 				{
 					RxGuild_InviteInfoResponse removedIds = new RxGuild_InviteInfoResponse();
 					removedIds.type = 1u;
@@ -354,7 +354,7 @@ namespace engine.social
 				}
 				else
 				{
-					if (msg.idType == 2)
+					if (msg.idType == RxGuild_InviteResponseIdType.GUILD)
 					{
 						foreach (string guildGuki in badInvites)
 						{
