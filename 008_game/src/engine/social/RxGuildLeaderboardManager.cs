@@ -205,7 +205,7 @@ namespace engine.social
 					// response handler maps these back to the update event it dispatches.
 					msg.type = (uint)(isCurrentWeek ? RxGuild_SearchType.SEARCH_TOP : RxGuild_SearchType.SEARCH_TOP_PREVIOUS);
 					msg.searchLeaderboardId = leaderboardId;
-					msg.searchLeaderboardEntityType = 0;
+					msg.searchLeaderboardEntityType = RxGuild_LeaderboardEntityType.LEADERBOARD_GUILD;
 					m_server.SendMessage(msg);
 				}
 			}
@@ -234,7 +234,7 @@ namespace engine.social
 					// data.
 					msg.type = (uint)(isRaidLeaderboard ? RxGuild_SearchType.SEARCH_RAID_LEADERBOARD : RxGuild_SearchType.SEARCH_TOP);
 					msg.searchLeaderboardId = leaderboardId;
-					msg.searchLeaderboardEntityType = 1;
+					msg.searchLeaderboardEntityType = RxGuild_LeaderboardEntityType.LEADERBOARD_PLAYER;
 					m_server.SendMessage(msg);
 				}
 			}
@@ -256,7 +256,7 @@ namespace engine.social
 				msg.type = RxGuild_SearchType.SEARCH_GUILD_RANK;
 				msg.searchGuildGukey = guildGukey;
 				msg.searchLeaderboardId = leaderboardId;
-				msg.searchLeaderboardEntityType = 0;
+				msg.searchLeaderboardEntityType = RxGuild_LeaderboardEntityType.LEADERBOARD_GUILD;
 				m_server.SendMessage(msg);
 			}
 		}
@@ -275,7 +275,7 @@ namespace engine.social
 				msg.type = RxGuild_SearchType.SEARCH_GUILD_RANK;
 				msg.searchGuildGukey = guildGukey;
 				msg.searchLeaderboardId = leaderboardId;
-				msg.searchLeaderboardEntityType = 1;
+				msg.searchLeaderboardEntityType = RxGuild_LeaderboardEntityType.LEADERBOARD_PLAYER;
 				m_server.SendMessage(msg);
 			}
 		}
@@ -299,7 +299,7 @@ namespace engine.social
 				var activity_leaderboard = RxSpecialEventsManager.instance.GetGuildActivityLeaderboardId();
 				// Only guild entities on the event score or activity boards update the cached
 				// guild's score and rank.
-				if (message.query.searchLeaderboardEntityType == 0 &&
+				if (message.query.searchLeaderboardEntityType == RxGuild_LeaderboardEntityType.LEADERBOARD_GUILD &&
 						(score_leaderboard == message.query.searchLeaderboardId || activity_leaderboard == message.query.searchLeaderboardId))
 				{
 					var guild = RxGuildManager.instance.GetSeenGuild(record.guild);
@@ -351,7 +351,7 @@ namespace engine.social
 						}
 					}
 				}
-				else if (message.query.searchLeaderboardEntityType == 1)
+				else if (message.query.searchLeaderboardEntityType == RxGuild_LeaderboardEntityType.LEADERBOARD_PLAYER)
 				{
 					if (message.query.type == RxGuild_SearchType.SEARCH_GUILD_RANK)
 					{
@@ -525,7 +525,7 @@ namespace engine.social
 			// Responses are routed by entity type, where 0 means guilds and 1 means players, and
 			// then by query type. Types 0, 1 and 6 are pages and type 2 is a single position; any
 			// other combination is ignored.
-			if (msg.query.searchLeaderboardEntityType == 0)
+			if (msg.query.searchLeaderboardEntityType == RxGuild_LeaderboardEntityType.LEADERBOARD_GUILD)
 			{
 				if (msg.query.type == RxGuild_SearchType.SEARCH_TOP ||
 						msg.query.type == RxGuild_SearchType.SEARCH_TOP_PREVIOUS ||
@@ -538,7 +538,7 @@ namespace engine.social
 					OnGuildRankResponse(msg);
 				}
 			}
-			else if (msg.query.searchLeaderboardEntityType == 1)
+			else if (msg.query.searchLeaderboardEntityType == RxGuild_LeaderboardEntityType.LEADERBOARD_PLAYER)
 			{
 				if (msg.query.type == RxGuild_SearchType.SEARCH_TOP ||
 						msg.query.type == RxGuild_SearchType.SEARCH_TOP_PREVIOUS ||
