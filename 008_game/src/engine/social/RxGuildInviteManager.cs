@@ -58,8 +58,8 @@ namespace engine.social
 			m_server = server;
 			// Handlers are added on every Reset call; calling Reset twice on the same server would
 			// register them twice.
-			m_server.AddListener(49813u, new Action<game.messages.guild.RxGuild_InviteInfoResponse>(OnInviteInfoResponse));
-			m_server.AddListener(26731u, new Action<game.messages.guild.RxGuild_InviteError>(OnInviteError));
+			m_server.AddListener(game.messages.guild.RxGuild_InviteInfoResponse.messageId, new Action<game.messages.guild.RxGuild_InviteInfoResponse>(OnInviteInfoResponse));
+			m_server.AddListener(game.messages.guild.RxGuild_InviteError.messageId, new Action<game.messages.guild.RxGuild_InviteError>(OnInviteError));
 		}
 
 		public virtual void RequestServerUpdate()

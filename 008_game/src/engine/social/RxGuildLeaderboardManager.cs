@@ -47,7 +47,7 @@ namespace engine.social
 			}
 			m_server = server;
 			// Search responses for both guilds and players arrive through this one listener.
-			m_server.AddListener(63893u, OnSearchResponse);
+			m_server.AddListener(RxGuild_SearchResponse.messageId, OnSearchResponse);
 		}
 		public static bool GetShowSeparateGuildAndEventLeaderboards()
 		{

@@ -510,30 +510,30 @@ namespace engine.social
 			m_leaderboardManager.Reset( server );
 
 			m_server = server;
-			m_server.AddListener(23733u, new Action<RxGuild_CreateResponse>(OnCreateResponse));
-			m_server.AddListener(38497u, new Action<RxGuild_InfoResponse>(OnInfoResponse));
-			m_server.AddListener(28813u, new Action<RxGuild_FlagChange>(OnFlagChange));
-			m_server.AddListener(63169u, new Action<RxGuild_GuildMemberXpSync>(OnXpSync));
-			m_server.AddListener(62791u, new Action<RxGuild_MembersResponse>(OnMembersResponse));
-			m_server.AddListener(50647u, new Action<RxGuild_GuildInfoResponse>(OnGuildResponse));
-			m_server.AddListener(38975u, new Action<RxGuild_Levelup>(OnLevelup));
-			m_server.AddListener(37242u, new Action<RxGuild_GradeChange>(OnGradeChange));
-			m_server.AddListener(6758u, new Action<RxGuild_MembershipChange>(OnMembershipChange));
-			m_server.AddListener(31061u, new Action<RxGuild_NumGuildsJoined>(OnNumGuildsJoinedChanged));
-			m_server.AddListener(60680u, new Action<RxGuild_PurchaseXpResponse>(OnPurchaseXpResponse));
-			m_server.AddListener(39816u, new Action<RxGuild_GuildMembersResponse>(OnRequestMembersForGuildResponse));
+			m_server.AddListener(RxGuild_CreateResponse.messageId, new Action<RxGuild_CreateResponse>(OnCreateResponse));
+			m_server.AddListener(RxGuild_InfoResponse.messageId, new Action<RxGuild_InfoResponse>(OnInfoResponse));
+			m_server.AddListener(RxGuild_FlagChange.messageId, new Action<RxGuild_FlagChange>(OnFlagChange));
+			m_server.AddListener(RxGuild_GuildMemberXpSync.messageId, new Action<RxGuild_GuildMemberXpSync>(OnXpSync));
+			m_server.AddListener(RxGuild_MembersResponse.messageId, new Action<RxGuild_MembersResponse>(OnMembersResponse));
+			m_server.AddListener(RxGuild_GuildInfoResponse.messageId, new Action<RxGuild_GuildInfoResponse>(OnGuildResponse));
+			m_server.AddListener(RxGuild_Levelup.messageId, new Action<RxGuild_Levelup>(OnLevelup));
+			m_server.AddListener(RxGuild_GradeChange.messageId, new Action<RxGuild_GradeChange>(OnGradeChange));
+			m_server.AddListener(RxGuild_MembershipChange.messageId, new Action<RxGuild_MembershipChange>(OnMembershipChange));
+			m_server.AddListener(RxGuild_NumGuildsJoined.messageId, new Action<RxGuild_NumGuildsJoined>(OnNumGuildsJoinedChanged));
+			m_server.AddListener(RxGuild_PurchaseXpResponse.messageId, new Action<RxGuild_PurchaseXpResponse>(OnPurchaseXpResponse));
+			m_server.AddListener(RxGuild_GuildMembersResponse.messageId, new Action<RxGuild_GuildMembersResponse>(OnRequestMembersForGuildResponse));
 
 			// For Recommendations
-			m_server.AddListener(57811u, new Action<RxGuild_RecommendationResponse>(OnReceiveGuildRecommendations));
+			m_server.AddListener(RxGuild_RecommendationResponse.messageId, new Action<RxGuild_RecommendationResponse>(OnReceiveGuildRecommendations));
 
 			// Guild Contribution
-			m_server.AddListener(51133u, new Action<RxGuild_ContributionListMessage>(OnContributionListMessage));
+			m_server.AddListener(RxGuild_ContributionListMessage.messageId, new Action<RxGuild_ContributionListMessage>(OnContributionListMessage));
 
 			// Guild Raid
-			m_server.AddListener(57407u, new Action<RxGuild_RaidOptionsMessage>(OnRaidOptionsList));
-			m_server.AddListener(55451u, new Action<RxGuild_RaidStateMessage>(OnRaidStateMessage));
-			m_server.AddListener(11798u, new Action<RxGuild_RaidEnergyUpdate>(OnRaidEnergyUpdateMessage));
-			m_server.AddListener(41875u, new Action<RxGuild_RaidRewardsMessage>(OnRaidRewardsMessage));
+			m_server.AddListener(RxGuild_RaidOptionsMessage.messageId, new Action<RxGuild_RaidOptionsMessage>(OnRaidOptionsList));
+			m_server.AddListener(RxGuild_RaidStateMessage.messageId, new Action<RxGuild_RaidStateMessage>(OnRaidStateMessage));
+			m_server.AddListener(RxGuild_RaidEnergyUpdate.messageId, new Action<RxGuild_RaidEnergyUpdate>(OnRaidEnergyUpdateMessage));
+			m_server.AddListener(RxGuild_RaidRewardsMessage.messageId, new Action<RxGuild_RaidRewardsMessage>(OnRaidRewardsMessage));
 		}
 
 		/// <summary>

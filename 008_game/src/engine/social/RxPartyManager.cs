@@ -93,14 +93,14 @@ namespace engine.social{
 			m_partyVector = null;
 			m_partyMap = _root.Object_fn.Object();
 			m_rumKeyToPartyKeyMap = _root.Object_fn.Object();
-			m_server.AddListener(40586, new Action<RxParty_AcceptInviteFailed>(OnAcceptInviteFailed));
-			m_server.AddListener(21951, new Action<RxParty_GotInvite>(OnPartyInviteReceived));
-			m_server.AddListener(39156, new Action<RxParty_PlayerJoined>(OnPlayerJoinParty));
-			m_server.AddListener(11418, new Action<RxParty_PlayerLeft>(OnPlayerLeaveParty));
-			m_server.AddListener(4595, new Action<RxParty_RecentPlayers>(OnPartyRecentPlayers));
-			m_server.AddListener(5599, new Action<RxParty_ServerVoteRequest>(OnReceiveVoteRequest));
-			m_server.AddListener(50346, new Action<RxParty_ServerVoteCancel>(OnReceiveVoteCancel));
-			m_server.AddListener(60517, new Action<RxParty_ServerVoteResult>(OnReceiveVoteResult));
+			m_server.AddListener(RxParty_AcceptInviteFailed.messageId, new Action<RxParty_AcceptInviteFailed>(OnAcceptInviteFailed));
+			m_server.AddListener(RxParty_GotInvite.messageId, new Action<RxParty_GotInvite>(OnPartyInviteReceived));
+			m_server.AddListener(RxParty_PlayerJoined.messageId, new Action<RxParty_PlayerJoined>(OnPlayerJoinParty));
+			m_server.AddListener(RxParty_PlayerLeft.messageId, new Action<RxParty_PlayerLeft>(OnPlayerLeaveParty));
+			m_server.AddListener(RxParty_RecentPlayers.messageId, new Action<RxParty_RecentPlayers>(OnPartyRecentPlayers));
+			m_server.AddListener(RxParty_ServerVoteRequest.messageId, new Action<RxParty_ServerVoteRequest>(OnReceiveVoteRequest));
+			m_server.AddListener(RxParty_ServerVoteCancel.messageId, new Action<RxParty_ServerVoteCancel>(OnReceiveVoteCancel));
+			m_server.AddListener(RxParty_ServerVoteResult.messageId, new Action<RxParty_ServerVoteResult>(OnReceiveVoteResult));
 		}
 		
 		public virtual int GetPvPMode()

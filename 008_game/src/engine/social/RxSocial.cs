@@ -112,11 +112,11 @@ namespace engine.social {
 
 		public virtual void AddTransactionServerListeners() {
 
-			RxTransactionServer.instance.AddListener(39780, new Action<RxPlatform_PlayerAvatarUpdated>(OnPlayerAvatarUpdated));
-			RxTransactionServer.instance.AddListener(36454, new Action<RxPlatform_SocialAONotification>(RequestPlatformSocialUpdate));
-			RxTransactionServer.instance.AddListener(19347, new Action<RxSocial_FriendsReferredUpdateMessage>(OnFriendsReferredUpdate));
-			RxTransactionServer.instance.AddListener(41156, new Action<RxSocial_GetAccountsByScreenNameResponseMessage>(OnGetAccountsByScreenNameResponse));
-			RxTransactionServer.instance.AddListener(17450, new Action<RxSocial_ReferralCreatedMessage>(OnReferredByUpdate));
+			RxTransactionServer.instance.AddListener(RxPlatform_PlayerAvatarUpdated.messageId, new Action<RxPlatform_PlayerAvatarUpdated>(OnPlayerAvatarUpdated));
+			RxTransactionServer.instance.AddListener(RxPlatform_SocialAONotification.messageId, new Action<RxPlatform_SocialAONotification>(RequestPlatformSocialUpdate));
+			RxTransactionServer.instance.AddListener(RxSocial_FriendsReferredUpdateMessage.messageId, new Action<RxSocial_FriendsReferredUpdateMessage>(OnFriendsReferredUpdate));
+			RxTransactionServer.instance.AddListener(RxSocial_GetAccountsByScreenNameResponseMessage.messageId, new Action<RxSocial_GetAccountsByScreenNameResponseMessage>(OnGetAccountsByScreenNameResponse));
+			RxTransactionServer.instance.AddListener(RxSocial_ReferralCreatedMessage.messageId, new Action<RxSocial_ReferralCreatedMessage>(OnReferredByUpdate));
 		}
 
 		/// <summary>
@@ -124,8 +124,8 @@ namespace engine.social {
 		/// </summary>
 		private void ClearTransactionServerListeners() {
 
-			RxTransactionServer.instance.RemoveListener(39780, new Action<RxPlatform_PlayerAvatarUpdated>(OnPlayerAvatarUpdated));
-			RxTransactionServer.instance.RemoveListener(36454, new Action<RxPlatform_SocialAONotification>(RequestPlatformSocialUpdate));
+			RxTransactionServer.instance.RemoveListener(RxPlatform_PlayerAvatarUpdated.messageId, new Action<RxPlatform_PlayerAvatarUpdated>(OnPlayerAvatarUpdated));
+			RxTransactionServer.instance.RemoveListener(RxPlatform_SocialAONotification.messageId, new Action<RxPlatform_SocialAONotification>(RequestPlatformSocialUpdate));
 		}
 
 		public static bool ShouldPartyInterfaceBeVisible() {
