@@ -28,7 +28,7 @@ namespace engine.social {
 		
 		public virtual void Reset(game.network.RxTransactionServer server) {
 			server.AddListener(
-				44963u, 
+				RxSocial_InboxUpdateMessage.messageId, 
 				new Action<RxSocial_InboxUpdateMessage>(OnInboxUpdateMessage)
 			);
 		}
