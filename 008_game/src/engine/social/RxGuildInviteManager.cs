@@ -364,7 +364,7 @@ namespace engine.social
 					}
 					else
 					{
-						if (msg.idType == 0)
+						if (msg.idType == RxGuild_InviteResponseIdType.PLAYER)
 						{
 							foreach (string userGukey in badInvites)
 							{
