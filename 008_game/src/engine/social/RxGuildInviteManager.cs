@@ -356,9 +356,9 @@ namespace engine.social
 				{
 					if (msg.idType == RxGuild_InviteResponseIdType.GUILD)
 					{
-						foreach (string guildGuki in badInvites)
+						foreach (string guildGukey in badInvites)
 						{
-							RxGuildData guildData = RxGuildData.Request(guildGuki);
+							RxGuildData guildData = RxGuildData.Request(guildGukey);
 							guildData.SetIsExpectingInvite(false);
 						}
 					}
