@@ -67,7 +67,7 @@ namespace engine.social
 			if (m_inviteRequestThrottle.TryRequest())
 			{
 				RxGuild_Action rxg = new RxGuild_Action();
-				rxg.action = 3u;
+				rxg.action = RxGuild_ClientAction.INVITES;
 				m_server.SendMessage(rxg);
 			}
 		}
@@ -376,8 +376,8 @@ namespace engine.social
 			}
 			else
 			{
-				// Error 3 without removal ids asks the manager for fresh guild info.
-				if (msg.error == 3)
+				// NO_INVITE_GUILDLESS without removal ids asks the manager for fresh guild info.
+				if (msg.error == RxGuild_InviteErrorType.NO_INVITE_GUILDLESS)
 				{
 					manager.InfoGuild();
 				}
