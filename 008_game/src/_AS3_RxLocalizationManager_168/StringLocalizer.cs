@@ -131,22 +131,22 @@ namespace _AS3_RxLocalizationManager_168 {
 			string replaceChar = PlayScript.DynamicRuntime.PSConverter.ImplicitToString(argsArray[1]);
 			// Without an explicit index, placeholders take parameters in order; an explicit one
 			// still advances the counter, so "%s1 %s" reads indexes 1 then 1.
-			int paramIndexString = this.m_paramIndex;
+			int paramIndex = this.m_paramIndex;
 
 			// Some params contain the index to be accessed. EG: %s1 where 1 is the index.
 			if (PlayScript.DynamicRuntime.PSBinaryOperation.GreaterThanObjInt(StringLocalizer.s_lengthSite.GetMemberToUntyped(argsArray[2]), 0)) {
-				paramIndexString = PlayScript.DynamicRuntime.PSConverter.ToInt(argsArray[2]);
+				paramIndex = PlayScript.DynamicRuntime.PSConverter.ToInt(argsArray[2]);
 				// If the param index cannot be found, use the current param index.
-				if (paramIndexString >= this.m_stringParams.length) {
+				if (paramIndex >= this.m_stringParams.length) {
 					// An explicit index past the end falls back to the running counter instead of
 					// failing.
-					paramIndexString = this.m_paramIndex;
+					paramIndex = this.m_paramIndex;
 				}
 			}
 
 			// The running counter itself can pass the end when there are more placeholders than
 			// parameters; that read then takes the null branch.
-			object param = this.m_stringParams[paramIndexString];
+			object param = this.m_stringParams[paramIndex];
 
 			this.m_paramIndex++;
 
