@@ -281,7 +281,7 @@ namespace engine.graphics
             // Embedded, load from RUM data.
             ByteArray textureData = new ByteArray();
             body.readBytes(textureData, 0, textureSize);
-            assetImage = new RxAssetImage(16384u);
+            assetImage = new RxAssetImage(RxAssetImage.FORMAT_GPU_COMPRESSED_AUTO);
             assetImage.InitFromByteArray(m_url + " (embedded)", textureData, (int) textureData.length);
             if ( m_assetManager != null ) {
                m_assetManager.AddAssetReference(assetImage);
@@ -301,7 +301,7 @@ namespace engine.graphics
             if ( m_assetManager != null ) {
                // External textures load from the GPU-format URL derived from the stored path, not
                // from the path itself.
-               assetImage = m_assetManager.LoadAsset(typeof(RxAssetImage), atfUrl, 1, 512u) as RxAssetImage;
+               assetImage = m_assetManager.LoadAsset(typeof(RxAssetImage), atfUrl, 1, RxAssetImage.TYPE_GPU_TEXTURE) as RxAssetImage;
 }
             else {
                assetImage = RxAssetImage.Load(atfUrl, 1, RxAssetImage.TYPE_GPU_TEXTURE);

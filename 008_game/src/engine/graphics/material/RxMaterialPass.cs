@@ -137,7 +137,7 @@ namespace engine.graphics.material
 					RxAssetImage asset;
 					if (assetManager != null)
 					{
-						asset = assetManager.LoadAsset(typeof(RxAssetImage), url, 1, 512u) as RxAssetImage;
+						asset = assetManager.LoadAsset(typeof(RxAssetImage), url, 1, RxAssetImage.TYPE_GPU_TEXTURE) as RxAssetImage;
 					}
 					else
 					{
