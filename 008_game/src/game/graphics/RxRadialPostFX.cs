@@ -192,8 +192,7 @@ public class RxRadialPostFX : _root.Object
 		} else stage3DProxy.SetTexture( 0, null );
 
 		// set up constants
-		double temp2 = 0;
-		vscb.SetFloat4( 0, m_centerX, m_centerY, temp2, 0 );
+		vscb.SetFloat4( 0, m_centerX, m_centerY, 0, 0 );
 		// The second value is the ring width, outer minus inner. The defaults 0.5 and √2 give
 		// about 0.914.
 		vscb.SetFloat4( 1, m_innerRadius, (m_outerRadius-m_innerRadius), 0, 0 );
@@ -260,8 +259,7 @@ public class RxRadialPostFX : _root.Object
 
 		// set up constants
 		Rectangle rect = renderTarget.GetNormalizedViewportRect();
-		double temp2 = 0;
-		vscb.SetFloat4( 0, m_centerX, m_centerY, temp2, m_blurAmount );
+		vscb.SetFloat4( 0, m_centerX, m_centerY, 0, m_blurAmount );
 		// The z and w values carry the render target's normalized viewport size.
 		vscb.SetFloat4( 1, m_innerRadius, (m_outerRadius-m_innerRadius), rect.width, rect.height );
 		fscb.SetFloat4(0, m_noiseFreq, m_noiseAmp, m_noisePhase, 0 );
