@@ -137,24 +137,24 @@ public class RxRadialPostFX : _root.Object
 
 		// create mesh
 		m_radialMesh = new RxMesh();
-		RxGPUVertexBuffer data = m_radialMesh.GetVertexBuffer();
+		RxGPUVertexBuffer vertexBuffer = m_radialMesh.GetVertexBuffer();
 		// One float3 per vertex. On any buffer failure the mesh is released and cleared, so later
 		// render calls skip it.
-		if( !data.Create( stage3DProxy, (int)num_vertices, Vector_fn.Vector<string>(Array_fn.Array(new string[] { "float3" })) )) {
+		if( !vertexBuffer.Create( stage3DProxy, (int)num_vertices, Vector_fn.Vector<string>(Array_fn.Array(new string[] { "float3" })) )) {
 			m_radialMesh.Release();
 			m_radialMesh = null;
 			return false;
 		}
-		data.UploadFromVector( vertices, 0, 0 );
+		vertexBuffer.UploadFromVector( vertices, 0, 0 );
 
 		// set indices (order is correct)
-		RxGPUIndexBuffer tdata = m_radialMesh.GetIndexBuffer();
-		if( !tdata.Create( stage3DProxy, (int)num_indices )) {
+		RxGPUIndexBuffer indexBuffer = m_radialMesh.GetIndexBuffer();
+		if( !indexBuffer.Create( stage3DProxy, (int)num_indices )) {
 			m_radialMesh.Release();
 			m_radialMesh = null;
 			return false;
 		}	
-		tdata.UploadFromVector( indices );
+		indexBuffer.UploadFromVector( indices );
 
 		// prep for binding
 		m_radialMesh.PrepareForBinding( stage3DProxy, Vector_fn.Vector<uint>(Array_fn.Array(new int[] { 1 })) );
