@@ -242,10 +242,9 @@ namespace game.network
 		public virtual bool IsDynamicOrRandomItem()
 		{
 			game.inventory.RxDynamicItemDescriptor typeInfo = this.m_dynamicTypeInfo;
-			game.inventory.RxDynamicItemDescriptor typeInfoValue = typeInfo;
 			// A parsed dynamic descriptor alone counts as dynamic; otherwise the base name is
 			// tested against the random item types.
-			return PlayScript.DynamicRuntime.PSConverter.ToBoolean((object)typeInfo == null ? (object)(game.inventory.RxInventoryUtils.IsRandomItemType(this.GetBaseDefinition()) || game.inventory.RxInventoryUtils.IsDynamicRandomItemType(this.GetBaseDefinition())) : typeInfoValue);
+			return PlayScript.DynamicRuntime.PSConverter.ToBoolean((object)typeInfo == null ? (object)(game.inventory.RxInventoryUtils.IsRandomItemType(this.GetBaseDefinition()) || game.inventory.RxInventoryUtils.IsDynamicRandomItemType(this.GetBaseDefinition())) : typeInfo);
 		}
 		
 		public virtual string GetOfferId()
@@ -489,7 +488,7 @@ namespace game.network
 		
 		public virtual string GetAttributeDisplayName(int index)
 		{
-			return game.asset.RxGlobalAssets.s_itemAttributesCSV.GetMappedString(this.GetAttributeName(index), (string)"tooltipLabel");
+			return game.asset.RxGlobalAssets.s_itemAttributesCSV.GetMappedString(this.GetAttributeName(index), "tooltipLabel");
 		}
 		
 		public virtual double GetCustomAttributeValue(int index)
@@ -548,7 +547,7 @@ namespace game.network
 				{
 					return this.m_desc.staticInfo.customAttributeMagnitudes[index];
 				}
-				int itemLevel = game.asset.RxGlobalAssets.s_itemCSV.GetMappedInt("level", (string)this.m_desc.summaryInfo.fullName, 0);
+				int itemLevel = game.asset.RxGlobalAssets.s_itemCSV.GetMappedInt("level", this.m_desc.summaryInfo.fullName, 0);
 				return game.asset.RxGlobalAssets.s_itemAttributesCSV.GetMappedNumber(this.GetAttributeName(index), _root.@int.toString(itemLevel), 0.0);
 			}
 			if (this.m_desc.staticInfo.attributeMagnitudes != null)
@@ -607,26 +606,25 @@ namespace game.network
 		{
 			int sellOverridePrice = game.inventory.RxInventoryUtils.GetItemSellOverridePrice(this.GetBaseDefinition());
 			string sellItem = game.inventory.RxInventoryUtils.GetItemSellItem(this.GetBaseDefinition());
-			bool flag = sellOverridePrice != 0;
-			if (flag && sellItem != null && sellItem != string.Empty)
+			bool canSell = sellOverridePrice != 0;
+			if (canSell && sellItem != null && sellItem != string.Empty)
 			{
-				uint num = game.asset.RxGlobalAssets.s_itemCSV.GetMappedUInt("inventoryMax", (string)sellItem, 0u);
+				uint inventoryMax = game.asset.RxGlobalAssets.s_itemCSV.GetMappedUInt("inventoryMax", sellItem, 0u);
 				// The guild bonus is added before the zero test, so a bonus alone can turn an
 				// unlimited item into a capped one.
-				num = (uint)((long)num + game.managers.RxGuildSkillManager.instance.GetGuildInventoryMaxIncreaseValue(sellItem));
-				if (num > 0u)
+				inventoryMax = (uint)((long)inventoryMax + game.managers.RxGuildSkillManager.instance.GetGuildInventoryMaxIncreaseValue(sellItem));
+				if (inventoryMax > 0u)
 				{
 					game.inventory.RxInventory localPlayerInventory = game.inventory.RxInventoryManager.GetLocalPlayerInventory((byte)(0));
-					int num2 = 0;
+					int heldQuantity = 0;
 					game.network.RxItemRecord itemAtIndex = null;
 					int index = 0;
-					index = 0;
 					while (index < localPlayerInventory.GetCapacity())
 					{
 						itemAtIndex = localPlayerInventory.GetItemAtIndex(index);
 						if (itemAtIndex != null && itemAtIndex.GetBaseDefinition() == sellItem)
 						{
-							num2 = (int)((long)num2 + (long)itemAtIndex.GetQuantity());
+							heldQuantity = (int)((long)heldQuantity + (long)itemAtIndex.GetQuantity());
 						}
 						index++;
 					}
@@ -637,23 +635,22 @@ namespace game.network
 						itemAtIndex = localPlayerInventory.GetItemAtIndex(index);
 						if (itemAtIndex != null && itemAtIndex.GetBaseDefinition() == sellItem)
 						{
-							num2 = (int)((long)num2 + (long)itemAtIndex.GetQuantity());
+							heldQuantity = (int)((long)heldQuantity + (long)itemAtIndex.GetQuantity());
 						}
 						index++;
 					}
-					if (num2 >= num)
+					if (heldQuantity >= inventoryMax)
 					{
-						flag = false;
+						canSell = false;
 					}
 				}
 			}
-			return flag;
+			return canSell;
 		}
 		
 		public virtual bool CanSell()
 		{
-			bool flag = game.inventory.RxInventoryUtils.GetItemSellOverridePrice(this.GetBaseDefinition()) != 0;
-			return flag;
+			return game.inventory.RxInventoryUtils.GetItemSellOverridePrice(this.GetBaseDefinition()) != 0;
 		}
 		
 		public virtual bool GetIdentified()
@@ -875,9 +872,9 @@ namespace game.network
 		public virtual double GetRemainingCooldown()
 		{
 			game.actor.RxHeroLocal localHero = game.actor.RxHeroLocal.FindPlayer();
-			bool flag = this.IsConsumable() && (this.GetQuantity() > 0u && localHero != null);
+			bool isUsableConsumable = this.IsConsumable() && (this.GetQuantity() > 0u && localHero != null);
 			double remainingCooldown = double.NaN;
-			if (flag)
+			if (isUsableConsumable)
 			{
 				string cooldownClass = game.asset.RxGlobalAssets.s_itemCSV.GetMappedString("useCooldownClass", this.GetBaseDefinition());
 				if (cooldownClass != null)
@@ -1133,17 +1130,17 @@ namespace game.network
 			{
 				this.m_desc.dynamicInfo.modelVisible = 0u;
 			}
-			game.messages.inventory.RxInventory_SetItemModelVisibility isiModelvisibleMsg = new game.messages.inventory.RxInventory_SetItemModelVisibility();
-			@isiModelvisibleMsg.id = this.GetNetId();
+			game.messages.inventory.RxInventory_SetItemModelVisibility visibilityMessage = new game.messages.inventory.RxInventory_SetItemModelVisibility();
+			visibilityMessage.id = this.GetNetId();
 			if (isVisible)
 			{
-				@isiModelvisibleMsg.visible = 1u;
+				visibilityMessage.visible = 1u;
 			}
 			else
 			{
-				@isiModelvisibleMsg.visible = 0u;
+				visibilityMessage.visible = 0u;
 			}
-			RxTransactionServer.instance.SendMessage(isiModelvisibleMsg);
+			RxTransactionServer.instance.SendMessage(visibilityMessage);
 		}
 		
 		public virtual bool IsModelVisible()
@@ -1153,7 +1150,7 @@ namespace game.network
 		
 		private int GetInventoryMaxFromCSV()
 		{
-			return (int)game.asset.RxGlobalAssets.s_itemCSV.GetMappedInt("inventoryMax", this.GetBaseDefinition(), 0);
+			return game.asset.RxGlobalAssets.s_itemCSV.GetMappedInt("inventoryMax", this.GetBaseDefinition(), 0);
 		}
 		
 		/// <summary>
@@ -1182,7 +1179,7 @@ namespace game.network
 				int reqLevel = game.asset.RxGlobalAssets.s_skillsCSV.GetMappedInt("reqLevel", skillName, 0);
 				return PlayScript.DynamicRuntime.PSConverter.ToInt(_root.Math.max((double)reqLevel, (double)equipLevelFromCSV));
 			}
-			return (int)equipLevelFromCSV;
+			return equipLevelFromCSV;
 		}
 		
 		public virtual int GetEquipLevel()
@@ -1198,7 +1195,7 @@ namespace game.network
 		
 		public virtual int GetItemLevelFromCSV()
 		{
-			return (int)game.asset.RxGlobalAssets.s_itemCSV.GetMappedInt("level", this.GetBaseDefinition(), 0);
+			return game.asset.RxGlobalAssets.s_itemCSV.GetMappedInt("level", this.GetBaseDefinition(), 0);
 		}
 		
 		public virtual int GetItemLevel()
