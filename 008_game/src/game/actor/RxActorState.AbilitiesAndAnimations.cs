@@ -52,7 +52,7 @@ m_noHealthBarOverride=noHealthBar;InitHealthBar();}protected virtual bool CanCre
 text=text+rxWorldFXChain.GetName()+"\n";}}return text;}public virtual void SetDebugNode(int node){m_simNode=node;}public virtual void SetDebugPos(double x,double z){if(m_simPosition!=null){m_simPosition.x=((float)x);m_simPosition.z=((float)z);}}public virtual void SetDebugTargetActor(RxActor target){m_simTarget=target;}public virtual void SetDebugTargetPos(double x,double z){if(m_simTargetPosition!=null){m_simTargetPosition.x=((float)x);m_simTargetPosition.z=((float)z);}}private void RequestEquipmentModelsRefresh(){m_refreshEquipmentModels=true;}
 }}
 
-namespace game.actor{public class RxActorStateBuffData:Object{public string m_sourceName;public double m_remainingDuration;public double m_statBonus;public int m_stat=500+16;public string m_basicAttackOverride;public string m_duplicateGroupId;}}
+namespace game.actor{public class RxActorStateBuffData:Object{public string m_sourceName;public double m_remainingDuration;public double m_statBonus;public int m_stat=game.messages.abilities.RxAbilities_StatType.STAT_LAST;public string m_basicAttackOverride;public string m_duplicateGroupId;}}
 
 namespace game.actor{public class RxAnimation:Object{private RxModel m_model;private string m_animSuite;
 /// <summary>
