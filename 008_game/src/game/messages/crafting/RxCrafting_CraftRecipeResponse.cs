@@ -81,8 +81,7 @@ namespace game.messages.crafting
 		{
 			// 14 fixed bytes: int32 4 + uint8 1 + int32 4 + uint16 2 + uint16 2 + uint8 1. The
 			// item description adds its own variable size.
-			int num = this.updatedItemDesc.GetBinarySize(__referenceDate) + 14;
-			return num;
+			return this.updatedItemDesc.GetBinarySize(__referenceDate) + 14;
 		}
 
 		public override int GetId()

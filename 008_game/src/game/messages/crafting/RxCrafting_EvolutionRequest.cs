@@ -28,8 +28,7 @@ namespace game.messages.crafting
 		{
 			// The 1 is the operation byte. The arrays carry their own length, so an empty vector
 			// still counts toward the size.
-			int num = engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + engine.network.RxNetMessageBase.GetSize_uint8_array(this.baseItemSlotIndices) + this.telemetryInfo.GetBinarySize(__referenceDate) + 1;
-			return num;
+			return engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + engine.network.RxNetMessageBase.GetSize_uint8_array(this.baseItemSlotIndices) + this.telemetryInfo.GetBinarySize(__referenceDate) + 1;
 		}
 
 		public override int GetId()

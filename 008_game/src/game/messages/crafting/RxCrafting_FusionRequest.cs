@@ -35,8 +35,7 @@ namespace game.messages.crafting
 		public override int GetBinarySize(double __referenceDate)
 		{
 			// 1 byte for the operation; everything else is sized per array plus telemetry.
-			int num = engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + engine.network.RxNetMessageBase.GetSize_uint8_array(this.baseItemSocketIndices) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys) + engine.network.RxNetMessageBase.GetSize_uint8_array(this.inputItemSocketIndices) + this.telemetryInfo.GetBinarySize(__referenceDate) + 1;
-			return num;
+			return engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + engine.network.RxNetMessageBase.GetSize_uint8_array(this.baseItemSocketIndices) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys) + engine.network.RxNetMessageBase.GetSize_uint8_array(this.inputItemSocketIndices) + this.telemetryInfo.GetBinarySize(__referenceDate) + 1;
 		}
 
 		public override int GetId()

@@ -26,8 +26,7 @@ namespace game.messages.crafting
 		public override int GetBinarySize(double __referenceDate)
 		{
 			// The extra 1 is the operation byte.
-			int num = engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + engine.network.RxNetMessageBase.GetSize_uint8_array(this.baseItemSocketIndices) + this.telemetryInfo.GetBinarySize(__referenceDate) + 1;
-			return num;
+			return engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + engine.network.RxNetMessageBase.GetSize_uint8_array(this.baseItemSocketIndices) + this.telemetryInfo.GetBinarySize(__referenceDate) + 1;
 		}
 
 		public override int GetId()

@@ -24,8 +24,7 @@ namespace game.messages.crafting
 		public override int GetBinarySize(double __referenceDate)
 		{
 			// 1 byte for the operation plus the key array and telemetry sizes.
-			int num = engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + this.telemetryInfo.GetBinarySize(__referenceDate) + 1;
-			return num;
+			return engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + this.telemetryInfo.GetBinarySize(__referenceDate) + 1;
 		}
 
 		public override int GetId()

@@ -31,8 +31,7 @@ namespace game.messages.crafting
 		public override int GetBinarySize(double __referenceDate)
 		{
 			// Both key arrays are sized the same way; the 1 is the operation.
-			int num = engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys) + this.telemetryInfo.GetBinarySize(__referenceDate) + 1;
-			return num;
+			return engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys) + this.telemetryInfo.GetBinarySize(__referenceDate) + 1;
 		}
 
 		public override int GetId()

@@ -22,8 +22,7 @@ namespace game.messages.crafting
 		public override int GetBinarySize(double __referenceDate)
 		{
 			// The 1 is the level byte, so levels above 255 do not survive the round trip.
-			int num = engine.network.RxNetMessageBase.GetSize_String(this.craftingType) + 1;
-			return num;
+			return engine.network.RxNetMessageBase.GetSize_String(this.craftingType) + 1;
 		}
 
 		public override int GetId()

@@ -27,8 +27,7 @@ namespace game.messages.crafting
 		{
 			// No constant term: every field is variable sized, including the variable-length
 			// baseType.
-			int num = engine.network.RxNetMessageBase.GetSize_uintv(this.baseType) + engine.network.RxNetMessageBase.GetSize_String(this.baseItemName) + engine.network.RxNetMessageBase.GetSize_String(this.ingredientToBuy) + this.telemetryInfo.GetBinarySize(__referenceDate);
-			return num;
+			return engine.network.RxNetMessageBase.GetSize_uintv(this.baseType) + engine.network.RxNetMessageBase.GetSize_String(this.baseItemName) + engine.network.RxNetMessageBase.GetSize_String(this.ingredientToBuy) + this.telemetryInfo.GetBinarySize(__referenceDate);
 		}
 
 		public override int GetId()

@@ -24,8 +24,7 @@ namespace game.messages.crafting
 		public override int GetBinarySize(double __referenceDate)
 		{
 			// 2 bytes for the uint16 failureFlags; the other two fields are variable length.
-			int num = engine.network.RxNetMessageBase.GetSize_uintv(this.baseType) + engine.network.RxNetMessageBase.GetSize_uintv(this.purchaseResult) + 2;
-			return num;
+			return engine.network.RxNetMessageBase.GetSize_uintv(this.baseType) + engine.network.RxNetMessageBase.GetSize_uintv(this.purchaseResult) + 2;
 		}
 
 		public override int GetId()

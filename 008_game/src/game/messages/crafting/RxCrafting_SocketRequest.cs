@@ -35,8 +35,7 @@ namespace game.messages.crafting
 		{
 			// 2 bytes for the operation and shouldRemoveJewels flag bytes; all five arrays are
 			// variable sized.
-			int num = engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys1) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys2) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys3) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys4) + this.telemetryInfo.GetBinarySize(__referenceDate) + 2;
-			return num;
+			return engine.network.RxNetMessageBase.GetSize_uintv_array(this.baseItemGukeys) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys1) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys2) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys3) + engine.network.RxNetMessageBase.GetSize_uintv_array(this.inputItemGukeys4) + this.telemetryInfo.GetBinarySize(__referenceDate) + 2;
 		}
 
 		public override int GetId()

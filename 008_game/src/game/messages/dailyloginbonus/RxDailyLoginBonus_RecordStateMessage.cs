@@ -34,8 +34,7 @@ namespace game.messages.dailyloginbonus
 		{
 			// 16 is four int32 fields; the string and the date add their own sizes, and the date's
 			// size depends on the reference date.
-			int num = engine.network.RxNetMessageBase.GetSize_String(this.rewardSetId) + engine.network.RxNetMessageBase.GetSize_RxDate(this.expirationTime, __referenceDate) + 16;
-			return num;
+			return engine.network.RxNetMessageBase.GetSize_String(this.rewardSetId) + engine.network.RxNetMessageBase.GetSize_RxDate(this.expirationTime, __referenceDate) + 16;
 		}
 
 		public override int GetId()
