@@ -355,7 +355,7 @@ namespace game.mission
 		public virtual string GetUnlockMissionForVendor(string vendorId, bool checkCompleteColumn)
 		{
 			string column = checkCompleteColumn ? "unlockMissionComplete" : "unlockMissionNew";
-			string missionID = (string)RxGlobalAssets.s_vendorsCSV.GetMappedString(column, vendorId);
+			string missionID = RxGlobalAssets.s_vendorsCSV.GetMappedString(column, vendorId);
 			return missionID;
 		}
 		

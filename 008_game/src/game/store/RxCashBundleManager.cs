@@ -135,7 +135,7 @@ namespace game.store
 					return null;
 				}
 
-				RxCashBundle cashBundle = (RxCashBundle)((RxCashBundle)m_activeBundlesData[bundleId]);
+				RxCashBundle cashBundle = (RxCashBundle)m_activeBundlesData[bundleId];
 				return cashBundle;
 			}
 
@@ -146,7 +146,7 @@ namespace game.store
 		{
 			if (m_activeBundlesList.indexOf(bundleId, 0) != -1)
 			{
-				RxCashBundle cashBundle = (RxCashBundle)((RxCashBundle)m_activeBundlesData[bundleId]);
+				RxCashBundle cashBundle = (RxCashBundle)m_activeBundlesData[bundleId];
 
 				// Only the value "samsung" picks the Samsung offer; any other or absent store type
 				// uses mobileOfferGP.
