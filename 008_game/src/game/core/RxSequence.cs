@@ -1419,11 +1419,11 @@ namespace game.core
 			bool canInterrupt = (bool)false;
 			if (PlayScript.Dynamic.hasOwnProperty(s_defaultInterruptibleBy, condition))
 			{
-				canInterrupt = (bool)((bool)(PlayScript.Dynamic.GetIndex(s_defaultInterruptibleBy, condition)));
+				canInterrupt = (bool)(PlayScript.Dynamic.GetIndex(s_defaultInterruptibleBy, condition));
 			}
 			if (PlayScript.Dynamic.hasOwnProperty(m_interruptibleBy, condition))
 			{
-				canInterrupt = (bool)((bool)(PlayScript.Dynamic.GetIndex(m_interruptibleBy, condition)));
+				canInterrupt = (bool)(PlayScript.Dynamic.GetIndex(m_interruptibleBy, condition));
 			}
 			if (canInterrupt)
 			{
