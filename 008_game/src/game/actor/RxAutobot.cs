@@ -1450,8 +1450,7 @@ public class RxAutobot : _root.Object
 				break;
 			}
 		}
-		int num = PlayScript.DynamicRuntime.PSConverter.ToInt(_root.String.substr(numberString, i, 2.147483647E+09));
-		return num;
+		return PlayScript.DynamicRuntime.PSConverter.ToInt(_root.String.substr(numberString, i, 2.147483647E+09));
 	}
 
 

@@ -1603,9 +1603,8 @@ namespace game.network
 				return 0;
 			}
 			var rxActor = @object as RxActor;
-			var num = rxActor.m_creationID;
-			var number = PSConverter.ToUInt ((object)s_actorIdReverseLookup [num]);
-			return number;
+			var creationId = rxActor.m_creationID;
+			return PSConverter.ToUInt ((object)s_actorIdReverseLookup [creationId]);
 		}
 		public static void SetViewerSimulationTime(double simTime) 
 		{
