@@ -653,7 +653,7 @@ namespace game.actor
 					{
 						// onDeathAbility is a comma-separated list; every ability in it plays on
 						// death.
-						_root.Array abilityNames = _root.String.split(onDeathAbility, ",", 2147483647);
+						_root.Array abilityNames = _root.String.split(onDeathAbility, ",", int.MaxValue);
 						_root.Array.ArrayEnumeratorStruct abilityEnumerator = _root.Array.GetValueEnumerator(abilityNames);
 						while (abilityEnumerator.MoveNext())
 						{
@@ -734,7 +734,7 @@ namespace game.actor
 					}
 					else if (onDeathAbility != null && _root.String.get_length(onDeathAbility) > 0)
 					{
-						_root.Array abilityNames = _root.String.split(onDeathAbility, ",", 2147483647);
+						_root.Array abilityNames = _root.String.split(onDeathAbility, ",", int.MaxValue);
 						_root.Array.ArrayEnumeratorStruct abilityEnumerator = _root.Array.GetValueEnumerator(abilityNames);
 						while (abilityEnumerator.MoveNext())
 						{

@@ -1450,7 +1450,7 @@ public class RxAutobot : _root.Object
 				break;
 			}
 		}
-		return PlayScript.DynamicRuntime.PSConverter.ToInt(_root.String.substr(numberString, i, 2.147483647E+09));
+		return PlayScript.DynamicRuntime.PSConverter.ToInt(_root.String.substr(numberString, i, int.MaxValue));
 	}
 
 

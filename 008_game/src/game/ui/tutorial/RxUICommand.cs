@@ -168,7 +168,7 @@ namespace game.ui.tutorial
 
 			// The attribute name is split on its base name, so "bypasscondition2" gives the pieces
 			// "" and "2", and index 2. A bare "bypasscondition" gives "" and "", and index 0.
-			Array vars = String.split(name, basename, 2147483647);
+			Array vars = String.split(name, basename, int.MaxValue);
 			if (vars != null && vars.length == 2)
 			{
 				var strVar = PlayScript.DynamicRuntime.PSConverter.ImplicitToString(vars[1]);
@@ -450,7 +450,7 @@ namespace game.ui.tutorial
 					{
 						// The argument has the form "buildingId|level", for example "forge|3".
 						// Without the "|level" part, level stays -1, which accepts any level.
-						var vars = String.split(bypassCondition.argument, "|", 2147483647);
+						var vars = String.split(bypassCondition.argument, "|", int.MaxValue);
 						if (vars.length == 2)
 						{
 							level = PlayScript.DynamicRuntime.PSConverter.ToInt(vars[1]);
@@ -496,7 +496,7 @@ namespace game.ui.tutorial
 					{
 						// The argument has the form "petName|level". Without a level, petLevel
 						// stays -1, and any pet that is found passes the level test.
-						var petVars = String.split(bypassCondition.argument, "|", 2147483647);
+						var petVars = String.split(bypassCondition.argument, "|", int.MaxValue);
 						if (petVars.length == 2)
 						{
 							petLevel = PlayScript.DynamicRuntime.PSConverter.ToInt(petVars[1]);
