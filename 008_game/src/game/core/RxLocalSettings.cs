@@ -48,12 +48,12 @@ namespace game.core
 		public static bool GetBoolean(string key)
 		{
 			dynamic d= GetData();
-			bool flag = false;
+			bool value = false;
 			if (d!=null && Dynamic.hasOwnProperty(d, key))
 			{
-				flag = (d)[key];
+				value = (d)[key];
 			}
-			return flag;
+			return value;
 		}
 		
 		/// <summary>
@@ -62,12 +62,12 @@ namespace game.core
 		public static int GetInt(string key)
 		{
 			dynamic d = GetData();
-			int num = 0;
+			int value = 0;
 			if (d != null && Dynamic.hasOwnProperty(d, key))
 			{
-				num = (d)[key];
+				value = (d)[key];
 			}
-			return num;
+			return value;
 		}
 		
 		/// <summary>
@@ -76,12 +76,12 @@ namespace game.core
 		public static Array GetArray(string key)
 		{
 			dynamic d = GetData();
-			Array array = null;
+			Array value = null;
 			if (d != null && Dynamic.hasOwnProperty(d, key))
 			{
-				array = (Array)(d)[key];
+				value = (Array)(d)[key];
 			}
-			return array;
+			return value;
 		}
 		
 		public static void SetArray(string key, Array value)
@@ -154,8 +154,8 @@ namespace game.core
 				IEnumerator enumerator = Dynamic.GetKeyEnumerator(sharedData);
 				while (enumerator.MoveNext())
 				{
-					string text = PlayScript.DynamicRuntime.PSConverter.ToString(enumerator.Current);
-					s_data[text] = (sharedData)[text];
+					string key = PlayScript.DynamicRuntime.PSConverter.ToString(enumerator.Current);
+					s_data[key] = (sharedData)[key];
 				}
 			}
 			return s_data;
