@@ -18,8 +18,8 @@ namespace game.core
 			{
 				return true;
 			}
-			double num = RxDate.Now(false);
-			return this.m_timestamp + this.m_duration * 1000.0 > num;
+			double now = RxDate.Now(false);
+			return this.m_timestamp + this.m_duration * 1000.0 > now;
 		}
 		
 		public virtual bool IsPastDue()
@@ -28,16 +28,16 @@ namespace game.core
 			{
 				return false;
 			}
-			double num = RxDate.Now(false);
+			double now = RxDate.Now(false);
 			// Past due means 3 seconds beyond the end. For a timestamp of 10000 and a duration of
 			// 2, it is running until 12000 and past due after 15000. Every call that returns true
 			// adds to the counter again.
-			bool flag = this.m_timestamp + this.m_duration * 1000.0 + 3000.0 < num;
-			if (flag)
+			bool isPastDue = this.m_timestamp + this.m_duration * 1000.0 + 3000.0 < now;
+			if (isPastDue)
 			{
 				RxSimulation.s_sequenceEventPastDueCount++;
 			}
-			return flag;
+			return isPastDue;
 		}
 
 		public int m_originActorId;
