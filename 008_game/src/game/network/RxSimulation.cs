@@ -1251,36 +1251,35 @@ namespace game.network
 				var expectedPingId = PSConverter.ToUInt (s_pingId - 1d) & 65535;
 				if (rxSimulation_Pong.pingId == expectedPingId) 
 				{
-					double num = getTimer_fn.getTimer() - s_pingSendTime;
-					if (num >= s_pingLagThreshold) 
+					double roundTripTime = getTimer_fn.getTimer() - s_pingSendTime;
+					if (roundTripTime >= s_pingLagThreshold) 
 					{
 						s_pingLagCount++;
 					}
 					// Round trips are floored at 0.1 ms so the filter never takes a zero sample.
-					if (num < 0.1) 
+					if (roundTripTime < 0.1) 
 					{
-						num = 0.1;
+						roundTripTime = 0.1;
 					}
 					// Buckets are 100 ms wide, and the last one also holds every longer round
 					// trip. With 11 buckets, 250 ms goes to bucket 2 and 1500 ms to bucket 10.
-					var index = PSConverter.ToInt (num / 100);
+					var index = PSConverter.ToInt (roundTripTime / 100);
 					if (index >= s_pingBucketCount.length) 
 					{
 						index = PSConverter.ToInt (s_pingBucketCount.length - 1d);
 					}
-					var vector = s_pingBucketCount;
-					vector[index] = vector [index] + 1;
+					s_pingBucketCount[index] = s_pingBucketCount [index] + 1;
 					// The first sample seeds the filter directly. Its error starts at the sample
 					// divided by the filter scale.
 					if (s_pingFirst) 
 					{
 						s_pingFirst = false;
-						s_pingResponseTime = num;
-						s_pingResponseTimeError = num / RxServerVars.instance.GetServerVars().pingFilterScale;
+						s_pingResponseTime = roundTripTime;
+						s_pingResponseTimeError = roundTripTime / RxServerVars.instance.GetServerVars().pingFilterScale;
 					} 
 					else
 					{
-						UpdatePing(num);
+						UpdatePing(roundTripTime);
 					}
 				} 
 				else 
