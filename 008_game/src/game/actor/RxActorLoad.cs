@@ -331,8 +331,8 @@ namespace game.actor
 				{
 					s_noteLoadGetIndex = new PlayScript.DynamicRuntime.PSGetIndex();
 				}
-				_root.Array array = s_noteLoadGetIndex.GetIndexToReference<_root.Array>(m_loadedCharacters, name);
-				array[1] = PlayScript.DynamicRuntime.PSBinaryOperation.AdditionObjInt(array[1], 1);
+				_root.Array loadedEntry = s_noteLoadGetIndex.GetIndexToReference<_root.Array>(m_loadedCharacters, name);
+				loadedEntry[1] = PlayScript.DynamicRuntime.PSBinaryOperation.AdditionObjInt(loadedEntry[1], 1);
 				return;
 			}
 			
@@ -353,9 +353,9 @@ namespace game.actor
 				{
 					s_unloadGetIndex = new PlayScript.DynamicRuntime.PSGetIndex();
 				}
-				_root.Array array = s_unloadGetIndex.GetIndexToReference<_root.Array>(m_loadedCharacters, key);
-				RxAssetCharacter asset = ((RxAssetCharacter)(PlayScript.DynamicRuntime.PSConverter.UntypedToObject( array[0] )) );
-				int refCount = PlayScript.DynamicRuntime.PSConverter.ToInt( array[1] );
+				_root.Array loadedEntry = s_unloadGetIndex.GetIndexToReference<_root.Array>(m_loadedCharacters, key);
+				RxAssetCharacter asset = ((RxAssetCharacter)(PlayScript.DynamicRuntime.PSConverter.UntypedToObject( loadedEntry[0] )) );
+				int refCount = PlayScript.DynamicRuntime.PSConverter.ToInt( loadedEntry[1] );
 				int j;
 				// Unload is called once per recorded reference.
 				for (j = 0;( j < refCount );++( j ))

@@ -758,9 +758,9 @@ namespace game.building
 		{
 			m_buildingRequirementsByInstanceId = new Dictionary();
 			
-			for(uint num = 1; num < RxGlobalAssets.s_battlePetBuildingsCSV.rows; num++)
+			for(uint row = 1; row < RxGlobalAssets.s_battlePetBuildingsCSV.rows; row++)
 			{
-				string instanceId = RxGlobalAssets.s_battlePetBuildingsCSV.GetColString("buildingId", (int)num);
+				string instanceId = RxGlobalAssets.s_battlePetBuildingsCSV.GetColString("buildingId", (int)row);
 				var reqBuildings = new Vector<RxBuildingRequirement>();
 				string csvCol = RxGlobalAssets.s_battlePetBuildingsCSV.GetMappedString("buildingReqsWithInstanceId", instanceId);
 				if(csvCol != null)

@@ -100,9 +100,9 @@ namespace game.pathfinding
 				throw new ArgumentError(String.Empty);
 			}
 			
-			int num = m_numConnect_ & 15;
+			int connectCount = m_numConnect_ & 15;
 			// push to high?
-			if( (num & 1) != 0 )
+			if( (connectCount & 1) != 0 )
 			{
 				value <<= 16;
 			}
@@ -111,7 +111,7 @@ namespace game.pathfinding
 				value &= 0xFFFF;
 			}
 			
-			switch( num >> 1 )
+			switch( connectCount >> 1 )
 			{
 				case 0: 
 					m_connect0 |= value;
