@@ -480,82 +480,82 @@ namespace game.core
 			string seqName;
 			string itemPackageUrl;
 			string spawnName;
-			string command = (string)eventParams.GetString("command", null);
+			string command = eventParams.GetString("command", null);
 			if (command == "vfx")
 			{
-				vfxName = (string)eventParams.GetString("vfx", null);
+				vfxName = eventParams.GetString("vfx", null);
 				LoadOrUnloadVFX(vfxName, assetManager, loading);
 			}
 			else
 			{
 				if (command == "targetvfx")
 				{
-					vfxName = (string)eventParams.GetString("targetvfx", null);
+					vfxName = eventParams.GetString("targetvfx", null);
 					LoadOrUnloadVFX(vfxName, assetManager, loading);
 				}
 				else
 				{
 					if (command == "ownervfx")
 					{
-						vfxName = (string)eventParams.GetString("ownervfx", null);
+						vfxName = eventParams.GetString("ownervfx", null);
 						LoadOrUnloadVFX(vfxName, assetManager, loading);
 					}
 					else
 					{
 						if (command == "newvfx")
 						{
-							vfxName = (string)eventParams.GetString("vfx", null);
+							vfxName = eventParams.GetString("vfx", null);
 							LoadOrUnloadVFX(vfxName, assetManager, loading);
 						}
 						else
 						{
 							if (command == "overridepartvfx")
 							{
-								vfxName = (string)eventParams.GetString("vfx", null);
+								vfxName = eventParams.GetString("vfx", null);
 								LoadOrUnloadVFX(vfxName, assetManager, loading);
 							}
 							else
 							{
 								if (command == "goto")
 								{
-									seqName = (string)eventParams.GetString("seq", null);
+									seqName = eventParams.GetString("seq", null);
 									LoadOrUnloadSeq(seqName, assetManager, loading);
 								}
 								else
 								{
 									if (command == "playontarget")
 									{
-										seqName = (string)eventParams.GetString("playontarget", null);
+										seqName = eventParams.GetString("playontarget", null);
 										LoadOrUnloadSeq(seqName, assetManager, loading);
 									}
 									else
 									{
 										if (command == "pushsequence")
 										{
-											seqName = (string)eventParams.GetString("sequence", null);
+											seqName = eventParams.GetString("sequence", null);
 											LoadOrUnloadSeq(seqName, assetManager, loading);
 										}
 										else
 										{
 											if (command == "aoe")
 											{
-												seqName = (string)eventParams.GetString("sequence", null);
+												seqName = eventParams.GetString("sequence", null);
 												LoadOrUnloadSeq(seqName, assetManager, loading);
 											}
 											else
 											{
 												if (command == "aura")
 												{
-													seqName = (string)eventParams.GetString("sequence", null);
+													seqName = eventParams.GetString("sequence", null);
 													LoadOrUnloadSeq(seqName, assetManager, loading);
 												}
 												else
 												{
 													if (command == "playsequence")
 													{
-														seqName = (string)eventParams.GetString("sequence", null);
+														seqName = eventParams.GetString("sequence", null);
 														LoadOrUnloadSeq(seqName, assetManager, loading);
-														seqName = (string)eventParams.GetString("altsequence", null);
+														seqName = eventParams.GetString("altsequence", null);
 														// An empty altsequence is skipped. A missing one
 														// still reaches the call, which ignores null names.
 														if (seqName != "")
@@ -567,19 +567,19 @@ namespace game.core
 													{
 														if (command == "timerplaysequence")
 														{
-															seqName = (string)eventParams.GetString("sequence", null);
+															seqName = eventParams.GetString("sequence", null);
 															LoadOrUnloadSeq(seqName, assetManager, loading);
 														}
 														else
 														{
 															if (command == "playsequenceonhit")
 															{
-																seqName = (string)eventParams.GetString("targetsequence", null);
+																seqName = eventParams.GetString("targetsequence", null);
 																if (seqName != "")
 																{
 																	LoadOrUnloadSeq(seqName, assetManager, loading);
 																}
-																seqName = (string)eventParams.GetString("attackersequence", null);
+																seqName = eventParams.GetString("attackersequence", null);
 																if (seqName != "")
 																{
 																	LoadOrUnloadSeq(seqName, assetManager, loading);
@@ -591,7 +591,7 @@ namespace game.core
 																{
 																	if (!eventParams.IsVariable("spawnerName"))
 																	{
-																		spawnName = (string)eventParams.GetString("spawnerName", null);
+																		spawnName = eventParams.GetString("spawnerName", null);
 																		if (spawnName != null && _root.String.substr(spawnName, 0, 4) != "var:")
 																		{
 																			LoadOrUnloadSpawner(spawnName, assetManager, loading);
@@ -602,22 +602,22 @@ namespace game.core
 																{
 																	if (command == "spawnprojectile")
 																	{
-																		seqName = (string)eventParams.GetString("onSpawnSequence", null);
+																		seqName = eventParams.GetString("onSpawnSequence", null);
 																		if (seqName != null)
 																		{
 																			LoadOrUnloadSeq(seqName, assetManager, loading);
 																		}
-																		seqName = (string)eventParams.GetString("onHitSequence", null);
+																		seqName = eventParams.GetString("onHitSequence", null);
 																		if (seqName != null)
 																		{
 																			LoadOrUnloadSeq(seqName, assetManager, loading);
 																		}
-																		seqName = (string)eventParams.GetString("onDeathSequence", null);
+																		seqName = eventParams.GetString("onDeathSequence", null);
 																		if (seqName != null)
 																		{
 																			LoadOrUnloadSeq(seqName, assetManager, loading);
 																		}
-																		itemPackageUrl = (string)eventParams.GetString("projectile", null);
+																		itemPackageUrl = eventParams.GetString("projectile", null);
 																		// These two projectile values name the hand items,
 																		// not package urls.
 																		if (itemPackageUrl != null && itemPackageUrl != "leftHandItem" && itemPackageUrl != "rightHandItem")
@@ -629,7 +629,7 @@ namespace game.core
 																	{
 																		if (command == "hitreact")
 																		{
-																			seqName = (string)eventParams.GetString("overrideSequence", null);
+																			seqName = eventParams.GetString("overrideSequence", null);
 																			if (seqName != null)
 																			{
 																				LoadOrUnloadSeq(seqName, assetManager, loading);
@@ -639,17 +639,17 @@ namespace game.core
 																		{
 																			if (command == "charge")
 																			{
-																				seqName = (string)eventParams.GetString("targetsequence", null);
+																				seqName = eventParams.GetString("targetsequence", null);
 																				if (seqName != "")
 																				{
 																					LoadOrUnloadSeq(seqName, assetManager, loading);
 																				}
-																				seqName = (string)eventParams.GetString("attackersequence", null);
+																				seqName = eventParams.GetString("attackersequence", null);
 																				if (seqName != "")
 																				{
 																					LoadOrUnloadSeq(seqName, assetManager, loading);
 																				}
-																				seqName = (string)eventParams.GetString("onEndSequence", null);
+																				seqName = eventParams.GetString("onEndSequence", null);
 																				if (seqName != null)
 																				{
 																					LoadOrUnloadSeq(seqName, assetManager, loading);
@@ -659,7 +659,7 @@ namespace game.core
 																			{
 																				if (command == "characterswap")
 																				{
-																					string heroName = (string)eventParams.GetString("name", null);
+																					string heroName = eventParams.GetString("name", null);
 																					if (heroName != null)
 																					{
 																						// A character swap is queued for loading even on
@@ -671,7 +671,7 @@ namespace game.core
 																				{
 																					if (command == "chain")
 																					{
-																						seqName = (string)eventParams.GetString("sequence", null);
+																						seqName = eventParams.GetString("sequence", null);
 																						if (seqName != null)
 																						{
 																							LoadOrUnloadSeq(seqName, assetManager, loading);
