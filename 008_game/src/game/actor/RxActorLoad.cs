@@ -140,7 +140,7 @@ namespace game.actor
 			RxAssetCSV spawnerCSV = RxMaster.GetSpawnerCSV();
 			if (( spawnerCSV.RowExists(spawnerName) ))
 			{
-				string character = ((string)(spawnerCSV.GetMappedString("character", spawnerName)) );
+				string character = spawnerCSV.GetMappedString("character", spawnerName);
 				if (( RxActor.IsCharacterValid(character) ))
 				{
 					if (!LoadCharacter(character, loadArray))
@@ -175,7 +175,7 @@ namespace game.actor
 					else
 					{
 						// regular Spawner
-						string script = ((string)(spawnerCSV.GetMappedString("spawnerScript", s)) );
+						string script = spawnerCSV.GetMappedString("spawnerScript", s);
 						if (( script != null ))
 						{
 							if (( _root.String.get_length(script) > 0 ))
@@ -194,8 +194,8 @@ namespace game.actor
 					}
 				}
 				
-				string main = ((string)(spawnerCSV.GetMappedString("main", spawnerName)) );
-				string off = ((string)(spawnerCSV.GetMappedString("off", spawnerName)) );
+				string main = spawnerCSV.GetMappedString("main", spawnerName);
+				string off = spawnerCSV.GetMappedString("off", spawnerName);
 				if (( null != main ))
 				{
 					// The name is pushed to the group even when it was already loading, so that
@@ -261,19 +261,19 @@ namespace game.actor
 				return false;
 			}
 			
-			string mesh = ((string)(RxGlobalAssets.s_characterCSV.GetMappedString("mesh", character)) );
+			string mesh = RxGlobalAssets.s_characterCSV.GetMappedString("mesh", character);
 			// Characters without a mesh add nothing to the group and still return true.
 			if (( mesh != null ))
 			{
-				string model = ((string)(RxGlobalAssets.s_characterCSV.GetMappedString("model", character)) );
+				string model = RxGlobalAssets.s_characterCSV.GetMappedString("model", character);
 				loadArray.push(model);
 				if (!PlayScript.Support.DynamicIn(m_modelLoaded, model))
 				{
-					string bitmap = ((string)(RxGlobalAssets.s_characterCSV.GetMappedString("bitmap", character)) );
-					string anim1 = ((string)(RxGlobalAssets.s_characterCSV.GetMappedString("anim1", character)) );
-					string anim2 = ((string)(RxGlobalAssets.s_characterCSV.GetMappedString("anim2", character)) );
-					string anim3 = ((string)(RxGlobalAssets.s_characterCSV.GetMappedString("anim3", character)) );
-					string shader = ((string)(RxGlobalAssets.s_characterCSV.GetMappedString("shader", character)) );
+					string bitmap = RxGlobalAssets.s_characterCSV.GetMappedString("bitmap", character);
+					string anim1 = RxGlobalAssets.s_characterCSV.GetMappedString("anim1", character);
+					string anim2 = RxGlobalAssets.s_characterCSV.GetMappedString("anim2", character);
+					string anim3 = RxGlobalAssets.s_characterCSV.GetMappedString("anim3", character);
+					string shader = RxGlobalAssets.s_characterCSV.GetMappedString("shader", character);
 					double attachScale = RxGlobalAssets.s_characterCSV.GetMappedNumber("attachScale", character, 0d);
 					RxAssetCharacter asset = game.asset.RxAssetCharacter.Create(string.Empty, model, shader, m_assetManager);
 					asset.SetAttachmentScale(attachScale);
