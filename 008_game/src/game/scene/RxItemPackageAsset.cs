@@ -91,11 +91,11 @@ namespace game.scene{
 			string image = default(string);
 			if( itemType == "gold" || itemType == "scalingGold" )
 			{
-				image = game.store.RxStore.GetIconUrlForCurrency(0, false);
+				image = game.store.RxStore.GetIconUrlForCurrency(game.store.RxStore.CURRENCY_GOLD, false);
 			}
 			else if( itemType == "platinum" )
 			{
-				image = game.store.RxStore.GetIconUrlForCurrency(1, false);
+				image = game.store.RxStore.GetIconUrlForCurrency(game.store.RxStore.CURRENCY_GEMS, false);
 			}
 			;
 			return image;

@@ -1451,12 +1451,12 @@ namespace game.store
 			// shares the default.
 			switch (currency)
 			{
-				case 0:
+				case CURRENCY_GOLD:
 				{
 					return 15318893;
 				}
 				
-				case 1:
+				case CURRENCY_GEMS:
 				{
 					return 52479;
 				}
@@ -1471,12 +1471,12 @@ namespace game.store
 		{
 			switch (currency)
 			{
-				case 0:
+				case CURRENCY_GOLD:
 				{
 					return smallImage ? "icons/icon_coins_sm.jxr" : "icons/icon_coins_lg.jxr";
 				}
 				
-				case 1:
+				case CURRENCY_GEMS:
 				{
 					return smallImage ? "icons/currency_gem.jxr" : "icons/currency_gem_lg.jxr";
 				}
@@ -1497,12 +1497,12 @@ namespace game.store
 		{
 			switch (currency)
 			{
-				case 0:
+				case CURRENCY_GOLD:
 				{
 					return game.localization.RxLocalizationManager.GetStringByName("LABEL_CURRENCY_GOLD_PLURAL_LOWER", null);
 				}
 				
-				case 1:
+				case CURRENCY_GEMS:
 				{
 					return game.localization.RxLocalizationManager.GetStringByName("LABEL_CURRENCY_PLATINUM_PLURAL_LOWER", null);
 				}
@@ -1627,12 +1627,12 @@ namespace game.store
 			switch (currency)
 			{
 			
-				case 0:
+				case CURRENCY_GOLD:
 				{
 					return "gold";
 				}
 				
-				case 1:
+				case CURRENCY_GEMS:
 				{
 					return "platinum";
 				}
