@@ -33,7 +33,7 @@ namespace game.messages.guild
         /// </summary>
         public const int __ENUM_MEMBER_COUNT = 7;
 
-		private static Dictionary<string, int> bph;
+		private static Dictionary<string, int> nameToValue;
 
 		public RxGuild_PersistedFlags()
 		{
@@ -54,7 +54,7 @@ namespace game.messages.guild
 				Dictionary<string, int> a;
 				// The name table is built on first use and then kept in the static field for later
 				// calls.
-				if (bph == null)
+				if (nameToValue == null)
 				{
 					a = new Dictionary<string, int>(7);
 					a.Add("CREATE_UNLOCKED", 0);
@@ -64,10 +64,10 @@ namespace game.messages.guild
 					a.Add("EARLY_ACCESS_ONLY", 4);
 					a.Add("IS_EMERGENCY_SHUTOFF", 5);
 					a.Add("USING_NEW_FLOW", 6);
-					bph = a;
+					nameToValue = a;
 				}
 
-				if (bph.TryGetValue(s, out int b))
+				if (nameToValue.TryGetValue(s, out int b))
 				{
 					switch (b)
 					{

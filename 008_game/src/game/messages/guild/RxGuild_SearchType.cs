@@ -50,7 +50,7 @@ namespace game.messages.guild
         /// </summary>
         public const int __ENUM_MEMBER_COUNT = 7;
 
-		private static Dictionary<string, int> bpi;
+		private static Dictionary<string, int> nameToValue;
 
 		public RxGuild_SearchType()
 		{
@@ -70,7 +70,7 @@ namespace game.messages.guild
 			{
 				Dictionary<string, int> a;
 				// The name table is built on the first call and then reused from the static field.
-				if (bpi == null)
+				if (nameToValue == null)
 				{
 					a = new Dictionary<string, int>(7);
 					a.Add("SEARCH_TOP", 0);
@@ -80,10 +80,10 @@ namespace game.messages.guild
 					a.Add("SEARCH_PLAYER", 4);
 					a.Add("SEARCH_RECOMMENDATION", 5);
 					a.Add("SEARCH_RAID_LEADERBOARD", 6);
-					bpi = a;
+					nameToValue = a;
 				}
 				int b;
-				if (bpi.TryGetValue(s, out b))
+				if (nameToValue.TryGetValue(s, out b))
 				{
 					switch (b)
 					{

@@ -18,7 +18,7 @@ namespace game.messages.party
 		public const int inQueue = 6;
 		public const int incompatibleServer = 7;
 		public const int __ENUM_MEMBER_COUNT = 8;
-		private static Dictionary<string, int> bpm;
+		private static Dictionary<string, int> nameToValue;
 
 		public RxParty_AcceptInviteFailedReason()
 		{
@@ -37,7 +37,7 @@ namespace game.messages.party
 			{
 				// The map is built lazily on the first call. Nothing guards it against concurrent
 				// first use.
-				if ((object)RxParty_AcceptInviteFailedReason.bpm == null)
+				if ((object)RxParty_AcceptInviteFailedReason.nameToValue == null)
 				{
 					Dictionary<string, int> a = new Dictionary<string, int>(8);
 					a.Add("full", 0);
@@ -48,10 +48,10 @@ namespace game.messages.party
 					a.Add("inGuildRaid", 5);
 					a.Add("inQueue", 6);
 					a.Add("incompatibleServer", 7);
-					RxParty_AcceptInviteFailedReason.bpm = a;
+					RxParty_AcceptInviteFailedReason.nameToValue = a;
 				}
 				int b;
-				if (RxParty_AcceptInviteFailedReason.bpm.TryGetValue(s, out b))
+				if (RxParty_AcceptInviteFailedReason.nameToValue.TryGetValue(s, out b))
 				{
 					switch (b)
 					{

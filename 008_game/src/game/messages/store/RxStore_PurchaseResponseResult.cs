@@ -14,7 +14,7 @@ namespace game.messages.store
         /// Built lazily the first time valueOf is called. It is not locked, so two threads may each
         /// build a map, but both give identical contents.
         /// </summary>
-        private static Dictionary<string, int> __staticInitializedDict__ = null;
+        private static Dictionary<string, int> nameToValue = null;
         
         // Constants
         public const int RESPONSE_SUCCESS = 0;
@@ -44,7 +44,7 @@ namespace game.messages.store
 
             if (s != null)
             {
-                Dictionary<string, int> dict = __staticInitializedDict__;
+                Dictionary<string, int> dict = nameToValue;
                 if (dict == null)
                 {
                     // Capacity is set to the member count because exactly ten names are added.
@@ -59,7 +59,7 @@ namespace game.messages.store
                     dict.Add("RESPONSE_FAILURE_NO_APPOINTMENT_SLOTS", 7);
                     dict.Add("RESPONSE_FAILURE_PURCHASE_LIMIT_REACHED", 8);
                     dict.Add("RESPONSE_FAILURE_PLATFORM_ERROR", 9);
-                    __staticInitializedDict__ = dict;
+                    nameToValue = dict;
                 }
 
                 int value = 0;
