@@ -93,16 +93,16 @@ namespace game.network
 		}
 		public static int GetRxActorIdForActor (RxActor actor) 
 		{
-			var num = -1;
+			var actorId = -1;
 			for (var i = 0; i < s_actorLookup.length; i++) 
 			{
 				if (PSBinaryOperation.EqualityObjObj (actor, s_actorLookup [i])) 
 				{
-					num = i;
+					actorId = i;
 					break;
 				}
 			}
-			return num;
+			return actorId;
 		}
 		public static RxActor GetRxActorWithSpawnerName (string spawnerName) 
 		{
@@ -120,19 +120,19 @@ namespace game.network
 		}
 		public static Array GetRxActorsByType (int typeToCheck) 
 		{
-			var array = new Array ();
+			var actors = new Array ();
 			for (var i = 0; i < s_actorLookup.length; i++) 
 			{
 				if (PSConverter.ToBoolean (s_actorLookup [i])) 
 				{
-					var num = (s_actorLookup [i] as RxActor).GetActorType ();
-					if (num == typeToCheck) 
+					var actorType = (s_actorLookup [i] as RxActor).GetActorType ();
+					if (actorType == typeToCheck) 
 					{
-						array.push (s_actorLookup [i]);
+						actors.push (s_actorLookup [i]);
 					}
 				}
 			}
-			return array;
+			return actors;
 		}
 		public static void Initialize (RxTransactionServer server) 
 		{
@@ -1198,18 +1198,18 @@ namespace game.network
 		}
 		static void OnNextServer(RxProgression_NextServer nextServer) 
 		{
-			var text = nextServer.server;
-			var num = nextServer.port;
-			// The flag reflects whether the server sent a non-empty host, checked before "default"
+			var host = nextServer.server;
+			var port = nextServer.port;
+			// newConnection reflects whether the server sent a non-empty host, checked before "default"
 			// is replaced.
-			var flag = text != null && String.get_length (text) > 0;
-			RxLog.Info("got next server: " + text + ":" + num, null);
+			var newConnection = host != null && String.get_length (host) > 0;
+			RxLog.Info("got next server: " + host + ":" + port, null);
 			// "default" means staying on the current server URL with the new port.
-			if (text == "default") 
+			if (host == "default") 
 			{
-				text = s_server.GetURL();
+				host = s_server.GetURL();
 			}
-			RxMaster.ChangeMap(text, (int)num, flag, false);
+			RxMaster.ChangeMap(host, (int)port, newConnection, false);
 		}
 		static void OnServerStatus(RxNetMessageBase msg) 
 		{
@@ -1299,14 +1299,14 @@ namespace game.network
 		static void UpdatePing(double responseTime) 
 		{
 			var pingResponseTime = s_pingResponseTime;
-			var num = responseTime - s_pingResponseTime;
-			if (num < 0) 
+			var deviation = responseTime - s_pingResponseTime;
+			if (deviation < 0) 
 			{
-				num = -num;
+				deviation = -deviation;
 			}
 			double pingFilterScale = RxServerVars.instance.GetServerVars().pingFilterScale;
 			s_pingResponseTime += (responseTime - s_pingResponseTime) / pingFilterScale;
-			s_pingResponseTimeError += (num - s_pingResponseTimeError) / pingFilterScale;
+			s_pingResponseTimeError += (deviation - s_pingResponseTimeError) / pingFilterScale;
 			// The UI is notified only when the filtered value actually changes.
 			if (s_pingResponseTime != pingResponseTime) 
 			{
@@ -1669,11 +1669,11 @@ namespace game.network
 				return;
 			}
 			var nodePos = RxActor.GetNodePos(closestNode);
-			var b = RxActor.GetNodePos((int)attackingNode);
-			var num = RxVector4.Distance3(nodePos, b);
+			var attackingNodePos = RxActor.GetNodePos((int)attackingNode);
+			var distance = RxVector4.Distance3(nodePos, attackingNodePos);
 			// Running average with a weight of 1/4. For example, a previous 40 and a sample of 80
 			// give 50.
-			s_attackDistance += (num - s_attackDistance) / 4;
+			s_attackDistance += (distance - s_attackDistance) / 4;
 			s_attackDistancePos = nodePos;
 		}
 		public static bool IsChangingMap() 
