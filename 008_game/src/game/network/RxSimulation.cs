@@ -1286,8 +1286,7 @@ namespace game.network
 				{
 					s_pingLagCount++;
 					var index = PSConverter.ToInt (s_pingBucketCount.length - 1d);
-					var vector = s_pingBucketCount;
-					vector[index] = vector[index] + 1;
+					s_pingBucketCount[index] = s_pingBucketCount[index] + 1;
 				}
 			}
 		}
