@@ -46,29 +46,27 @@ namespace game.asset
 		{ 
 			// Reuse the asset already registered for this URL so one file is never parsed into two
 			// instances.
-			RxAssetVFX inst = Lookup(url);
-			RxAssetVFX inst2;
-			var inst3 = inst;
-			inst2 = inst == null ? new RxAssetVFX() : inst3;
+			RxAssetVFX existing = Lookup(url);
+			RxAssetVFX asset = existing == null ? new RxAssetVFX() : existing;
 			
 			// Only the first non-empty name sticks; later loads under another name keep the
 			// original registration.
-			if (PSConverter.ToBoolean(name) && inst2.m_name == null)
+			if (PSConverter.ToBoolean(name) && asset.m_name == null)
 			{
-				inst2.m_name = name;
+				asset.m_name = name;
 				
 				if(RxAssetVFX.NameSetSite.Site0 == null){
 					RxAssetVFX.NameSetSite.Site0 = new PSSetIndex();
 				}
 				
-				RxAssetVFX.NameSetSite.Site0.SetIndexToReference<RxAssetVFX>(RxAssetVFX.s_names, name, inst2);
+				RxAssetVFX.NameSetSite.Site0.SetIndexToReference<RxAssetVFX>(RxAssetVFX.s_names, name, asset);
 			}
 			
 			// Queued even when an existing instance was found, so every caller goes through the
 			// same queue path.
-			inst2.Queue(url, priority);
+			asset.Queue(url, priority);
 			
-			return inst2;
+			return asset;
 		}
 		
 		//------------------------------------------------------------------------
