@@ -366,7 +366,7 @@ namespace game.actor{
 							// With minQuantity 0 the inventory is not read, so the first slot of
 							// the type is returned even if the player holds none.
 							if(minQuantity != 0) {
-								RxInventory inventory = RxInventoryManager.GetLocalPlayerInventory(0);
+								RxInventory inventory = RxInventoryManager.GetLocalPlayerInventory(RxInventoryType.kInventoryType_General);
 								if (inventory != null) {
 									int quantity = inventory.CountTotalQuantityByName(row.actionName);
 									if(quantity < minQuantity){

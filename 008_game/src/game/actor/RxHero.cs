@@ -922,7 +922,7 @@ namespace game.actor
 				foreach (RxSequence endSequence in m_abilitySequences.Values) endSequence.EndSequence();
 				
 				// Play client-side equip action
-				localInventory = (IsLocalHero()) ? RxInventoryManager.GetLocalPlayerInventory(0) : null;
+				localInventory = (IsLocalHero()) ? RxInventoryManager.GetLocalPlayerInventory(RxInventoryType.kInventoryType_General) : null;
 				if (localInventory != null)
 				{
 					localInventory.LoadOrUnloadItemsAbilities(RxAbilities.LoadOrUnloadAbilityVFX);

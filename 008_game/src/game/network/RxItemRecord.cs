@@ -599,8 +599,8 @@ namespace game.network
 		
 		/// <summary>
 		/// Selling gives a reward item; selling is refused when the player already holds at least
-		/// that item's inventory max (table value plus guild bonus) across both local inventories 0
-		/// and 1. A max of 0 means no limit.
+		/// that item's inventory max (table value plus guild bonus) across the local general and
+		/// vault inventories. A max of 0 means no limit.
 		/// </summary>
 		public virtual bool CanSellCheckInventoryMax()
 		{
@@ -615,7 +615,7 @@ namespace game.network
 				inventoryMax = (uint)((long)inventoryMax + game.managers.RxGuildSkillManager.instance.GetGuildInventoryMaxIncreaseValue(sellItem));
 				if (inventoryMax > 0u)
 				{
-					game.inventory.RxInventory localPlayerInventory = game.inventory.RxInventoryManager.GetLocalPlayerInventory((byte)(0));
+					game.inventory.RxInventory localPlayerInventory = game.inventory.RxInventoryManager.GetLocalPlayerInventory(game.inventory.RxInventoryType.kInventoryType_General);
 					int heldQuantity = 0;
 					game.network.RxItemRecord itemAtIndex = null;
 					int index = 0;
@@ -628,7 +628,7 @@ namespace game.network
 						}
 						index++;
 					}
-					localPlayerInventory = game.inventory.RxInventoryManager.GetLocalPlayerInventory((byte)(1));
+					localPlayerInventory = game.inventory.RxInventoryManager.GetLocalPlayerInventory(game.inventory.RxInventoryType.kInventoryType_Vault);
 					index = 0;
 					while (index < localPlayerInventory.GetCapacity())
 					{

@@ -1982,7 +1982,7 @@ namespace game.ui.core
 			{
 				// Inventory 0 is used here, unlike CheckCondition, which looks up the local player
 				// index.
-				RxInventory inventory = RxInventoryManager.GetLocalPlayerInventory(0);
+				RxInventory inventory = RxInventoryManager.GetLocalPlayerInventory(RxInventoryType.kInventoryType_General);
 				if(inventory != null && inventory.GetNumOpenSlots() == 0)
 				{
 					CheckStartTutorialScript("inventoryfull");

@@ -330,7 +330,7 @@ namespace game.ui.tutorial
 					;
 					if (recordRewards != null && recordRewards.length > 0)
 					{
-						var inventory = RxInventoryManager.GetLocalPlayerInventory(0);
+						var inventory = RxInventoryManager.GetLocalPlayerInventory(RxInventoryType.kInventoryType_General);
 						if (inventory != null)
 						{
 							heroItems = inventory.CountItemsWithRecords(recordRewards, null);
