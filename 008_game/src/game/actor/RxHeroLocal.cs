@@ -248,7 +248,7 @@ namespace game.actor
 		{
 			// The cooldown is set and the item is marked dirty only after the inventory request is
 			// accepted.
-			if (RxInventoryManager.RequestItemOperation(item, 6, null, 1))
+			if (RxInventoryManager.RequestItemOperation(item, game.messages.inventory.RxInventory_ItemAction.ACTION_USE, null, 1))
 			{
 				RxAssetCSV itemCsv = RxGlobalAssets.s_itemCSV;
 

@@ -594,7 +594,7 @@ namespace game.inventory
                         break;
                     }
                     case RxInventory_ItemAction.ACTION_UPDATE:
-                    case 5:
+                    case RxInventory_ItemAction.ACTION_IDENTIFY:
                     case RxInventory_ItemAction.ACTION_MARK_SEEN:
                     case RxInventory_ItemAction.ACTION_BYPASS_LEVEL:
                     {

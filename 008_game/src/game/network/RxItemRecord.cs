@@ -680,7 +680,7 @@ namespace game.network
 		{
 			if (this.IsNew())
 			{
-				if (game.inventory.RxInventoryManager.RequestItemOperation(this, 3u, null, 1u))
+				if (game.inventory.RxInventoryManager.RequestItemOperation(this, game.messages.inventory.RxInventory_ItemAction.ACTION_MARK_SEEN, null, 1u))
 				{
 					// Clears bit 0 (the "new" flag) and keeps all other presentation flags.
 					this.m_desc.presentationInfo.flags &= 4294967294u;
