@@ -1298,11 +1298,11 @@ namespace game
 					if (RxProgressionManager.IsMapAutoplayEnabled(GetMapName()))
 					{
 						// first check nemesis instance is in the map
-						_root.Vector<RxEntity> players = RxEntity.FindByType(2);
+						_root.Vector<RxEntity> neutralEntities = RxEntity.FindByType(RxEntityType.ENTITY_TYPE_NEUTRAL);
 						bool nemesisInstancePresent = false;
-						foreach (RxEntity player in players)
+						foreach (RxEntity entity in neutralEntities)
 						{
-							RxActorState actorState = player as RxActorState;
+							RxActorState actorState = entity as RxActorState;
 							if (actorState != null && actorState.GetActorType() == 14)
 							{
 								nemesisInstancePresent = true;

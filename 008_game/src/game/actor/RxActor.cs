@@ -3121,9 +3121,9 @@ public class RxActor : RxEntity
 				}
 			}
 			
-			// Text for friendly attackers is shown when the entity type is non-zero and the
+			// Text for friendly attackers is shown when the entity type is not hero and the
 			// attacker is not a remote player's pet, or when the attacker is the local hero.
-			if ((GetEntityType() != 0 && !isBattlePetRemote) || RxJoin.GetLocalHero() == this)
+			if ((GetEntityType() != RxEntityType.ENTITY_TYPE_HERO && !isBattlePetRemote) || RxJoin.GetLocalHero() == this)
 			{
 				RxUICombatTextManager.ShowCombatTextAtActorPosition(target, (uint)flyingCritType, damage, true, damageType, elementalBonus);
 			}

@@ -26,9 +26,9 @@ namespace game.actor
 	{
 		public virtual string GetIdleSequence()
 		{
-			// Only entity type 1 can fall back to the non-combat idle; every other entity type
+			// Only enemy entities can fall back to the non-combat idle; every other entity type
 			// always plays m_idleSequenceName.
-			if (this.GetEntityType() == 1)
+			if (this.GetEntityType() == RxEntityType.ENTITY_TYPE_ENEMY)
 			{
 				// An actor that already has a target, or whose m_type is 2, keeps the combat idle
 				// without checking how close the heroes are.

@@ -427,7 +427,7 @@ namespace game.actor
 			}
 
 			RxActor targetedActor = RxBound.GetTargetedActor();
-			if (targetedActor != null && targetedActor.GetEntityType() == 4 && RxMouse.leftClicked)
+			if (targetedActor != null && targetedActor.GetEntityType() == RxEntityType.ENTITY_TYPE_ITEM && RxMouse.leftClicked)
 			{
 				targetedActor.QueueMessage(new RxMessage_PickupRequested());
 			}
@@ -1385,8 +1385,8 @@ namespace game.actor
 				}
 				if (showPurchaseConfirmation)
 				{
-					// Entity type 7 in a party starts a map vote instead of entering directly.
-					if (target.GetEntityType() == 7)
+					// A portal in a party starts a map vote instead of entering directly.
+					if (target.GetEntityType() == RxEntityType.ENTITY_TYPE_PORTAL)
 					{
 						if (!RxPartyManager.instance.IsPartyEmpty())
 						{
@@ -2523,9 +2523,9 @@ namespace game.actor
 			{
 				case "enter":
 					CheckForAttack(deltaTime);
-					// Needs a target of entity type 0; otherwise the state is popped right away.
+					// Needs a hero target; otherwise the state is popped right away.
 					// The target is cleared after the cast so the help is applied once.
-					if (m_target != null && m_target.GetEntityType() == 0)
+					if (m_target != null && m_target.GetEntityType() == RxEntityType.ENTITY_TYPE_HERO)
 					{
 						// Latch the pick node to keep current pick if the mouse moves.
 						uint inputId = SendAttackInputAction(m_pickNode);

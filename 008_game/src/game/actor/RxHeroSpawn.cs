@@ -169,7 +169,7 @@ namespace game.actor {
 					m_score = 0.0;
 
 					RxVector4 pos = m_pos;
-					Vector<RxEntity> actorsVec = RxEntity.FindByType(0);
+					Vector<RxEntity> actorsVec = RxEntity.FindByType(RxEntityType.ENTITY_TYPE_HERO);
 
 					foreach(RxActor actor in actorsVec)
 					{
@@ -211,7 +211,7 @@ namespace game.actor {
 			double bestScore = double.NaN;
 			RxHeroSpawn bestSpawner = null;
 
-			Vector<RxEntity> spawnersVec = RxEntity.FindByType(6);
+			Vector<RxEntity> spawnersVec = RxEntity.FindByType(RxEntityType.ENTITY_TYPE_HEROSPAWN);
 			foreach(RxHeroSpawn spawner in spawnersVec)
 			{
 				double score = spawner.m_score;

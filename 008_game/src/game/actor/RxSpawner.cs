@@ -398,7 +398,7 @@ namespace game.actor
 		{
 			double nearestDistSq = double.NaN;
 			RxActor nearestHero = null;
-			var heroes = game.core.RxEntity.FindByType(0 /* RxEntity.ACTOR */);
+			var heroes = game.core.RxEntity.FindByType(RxEntityType.ENTITY_TYPE_HERO);
 			foreach (var entity in heroes)
 			{
 				var hero = (RxActorState)entity;

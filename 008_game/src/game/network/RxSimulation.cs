@@ -927,10 +927,10 @@ namespace game.network
 		static void OnQuestStateChanged(RxQuest_QuestStateChanged message) 
 		{
 			RxQuestManager.OnQuestStateChanged(message);
-			// Quest state 2 also notifies every entity of type 4 as an item.
+			// Quest state 2 also notifies every item entity.
 			if (message.state == 2) 
 			{
-				var entities = RxEntity.FindByType(4);
+				var entities = RxEntity.FindByType(RxEntityType.ENTITY_TYPE_ITEM);
 				foreach (RxItem entity in entities)
 				{
 					entity.OnQuestCompleted(message.questId);

@@ -678,9 +678,9 @@ namespace game.ui.controls
 		{
 			int index = m_actors.indexOf(actor);
 	
-			// An actor of entity type 0 is cast to RxHero. While it has no abilities, changes are
+			// A hero entity is cast to RxHero. While it has no abilities, changes are
 			// ignored.
-			if ((actor.GetEntityType() == 0) && ((actor as RxHero).GetAbilities() == null))
+			if ((actor.GetEntityType() == RxEntityType.ENTITY_TYPE_HERO) && ((actor as RxHero).GetAbilities() == null))
 				return;
 	
 			if (index != -1)
