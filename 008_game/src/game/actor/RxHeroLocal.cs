@@ -1975,7 +1975,7 @@ namespace game.actor
 					m_newPathDest = -1;
 					//we would like to only do the logic below if the target type is a portal but the attack transition has yet to run and injected the
 					//specialAbility into this object this could possilbly change when we introduce ladders and barrels.
-					if (m_target.GetActorType() == 8)
+					if (m_target.GetActorType() == RxSimulation_ActorType.portal)
 					{
 						m_path = RxPath.Create(RxActor.s_nav, m_pathMover.GetClosestNode(), targetCurrentNode);
 						if (m_path != null)
