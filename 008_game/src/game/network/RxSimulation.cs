@@ -1476,11 +1476,11 @@ namespace game.network
 			{
 				RxLog.Error("spawnerData is null in OnCreateActorMessage", null);
 			}
-			// The message's team is used only for actor type 3. For other types the team starts at
+			// The message's team is used only for movable pets. For other types the team starts at
 			// 0, and the spawner CSV "team" column overrides it when present.
-			var team = PSConverter.ToInt((createActor.actorType != 3) ? (object)0 : (object)createActor.team);
+			var team = PSConverter.ToInt((createActor.actorType != RxSimulation_ActorType.petMoveable) ? (object)0 : (object)createActor.team);
 			var mappedString = csv.GetMappedString("team", createActor.entitySpawner);
-			if (mappedString != null && String.get_length(mappedString) > 0 && createActor.actorType != 3)
+			if (mappedString != null && String.get_length(mappedString) > 0 && createActor.actorType != RxSimulation_ActorType.petMoveable)
 			{
 				try
 				{
@@ -1510,7 +1510,7 @@ namespace game.network
 			// An owner id of 0 means no owner.
 			var owner = (createActor.ownerId != 0) ? ((RxActor)PSConverter.UntypedToObject(s_actorLookup[createActor.ownerId])) : null;
 			RxActorState rxActorState;
-			if (createActor.actorType == 12)
+			if (createActor.actorType == RxSimulation_ActorType.building)
 			{
 				rxActorState = new RxBuildingActor(3, faction, createActor.entityId, owner);
 			}
