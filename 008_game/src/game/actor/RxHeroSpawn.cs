@@ -23,7 +23,7 @@ namespace game.actor {
 		private double m_score = double.NaN;
 
 		public RxHeroSpawn()
-			: base(4, 6, null, 0xFFA0A0)
+			: base(RxEntityPhase.ENTITY_PHASE_SCENE, RxEntityType.ENTITY_TYPE_HEROSPAWN, null, 0xFFA0A0)
 		{
 		}
 

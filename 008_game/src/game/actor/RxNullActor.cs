@@ -10,7 +10,7 @@ namespace game.actor
 	/// </summary>
 	public class RxNullActor : RxActor
 	{
-		public RxNullActor() : base(0, 13, null, 0x808080, null, -1) { }
+		public RxNullActor() : base(RxEntityPhase.ENTITY_PHASE_NAV, RxEntityType.ENTITY_TYPE_UTILITY, null, 0x808080, null, -1) { }
 
 		override protected void Update(double deltaTime) { }
 	}

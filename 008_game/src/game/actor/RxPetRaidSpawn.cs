@@ -25,7 +25,7 @@ namespace game.actor
 		//--------------------------------------------------
 		// Ctor
 		//--------------------------------------------------
-		public RxPetRaidSpawn() : base(4, 14, null, 0x808080, null, -1) { }
+		public RxPetRaidSpawn() : base(RxEntityPhase.ENTITY_PHASE_SCENE, RxEntityType.ENTITY_TYPE_PETRAIDSPAWN, null, 0x808080, null, -1) { }
 		
 		//--------------------------------------------------
 		// Interface for setup

@@ -33,7 +33,7 @@ namespace game.actor
 		
 		private bool m_activated = false;
 
-		public RxPortal() : base(4, 7, null, 0xFFFF, null, -1) { }
+		public RxPortal() : base(RxEntityPhase.ENTITY_PHASE_SCENE, RxEntityType.ENTITY_TYPE_PORTAL, null, 0xFFFF, null, -1) { }
 
 		/*
 			Portal Interface

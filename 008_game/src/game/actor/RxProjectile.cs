@@ -27,7 +27,7 @@ namespace game.actor
 		//--------------------------------------------------
 		// Ctor
 		//--------------------------------------------------
-		public RxProjectile() : base(4, 3, null, 0xFFFF, null, -1)
+		public RxProjectile() : base(RxEntityPhase.ENTITY_PHASE_SCENE, RxEntityType.ENTITY_TYPE_PROJECTILE, null, 0xFFFF, null, -1)
 		{
 			// Both vectors come from the pool and are returned to it in Delete; they must not be
 			// handed out for other code to keep.

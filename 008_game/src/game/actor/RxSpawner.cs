@@ -41,7 +41,7 @@ namespace game.actor
 		private double m_spawnTime = double.NaN;
 
 
-		public RxSpawner() : base(4, 5, null, 0xffff00, null, -1)
+		public RxSpawner() : base(RxEntityPhase.ENTITY_PHASE_SCENE, RxEntityType.ENTITY_TYPE_SPAWNER, null, 0xffff00, null, -1)
 		{
 		}
 
@@ -263,7 +263,7 @@ namespace game.actor
 									}
 									
 									var ownerFaction = (m_owner == null) ? -1 : m_owner.GetFaction();
-									var state = new RxActorState(3 /* ACTOR */, actorType, null, null, -1);
+									var state = new RxActorState(RxEntityPhase.ENTITY_PHASE_NPC, actorType, null, null, -1);
 									
 									state.InitializeActorStateFromXML(m_view, m_gameCamera, m_entityXML, m_spawnerName, team, ownerFaction, 1, 1, m_nodeIndex, 0, null);
 									

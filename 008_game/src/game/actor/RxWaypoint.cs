@@ -21,7 +21,7 @@ namespace game.actor
 	public class RxWaypoint : RxActor
 	{
 		public RxWaypoint()
-		: base(4, 15, null, 0x808080, null, -1)
+		: base(RxEntityPhase.ENTITY_PHASE_SCENE, RxEntityType.ENTITY_TYPE_WAYPOINT, null, 0x808080, null, -1)
 		{
 		}
 

@@ -1512,11 +1512,11 @@ namespace game.network
 			RxActorState rxActorState;
 			if (createActor.actorType == RxSimulation_ActorType.building)
 			{
-				rxActorState = new RxBuildingActor(3, faction, createActor.entityId, owner);
+				rxActorState = new RxBuildingActor(RxEntityPhase.ENTITY_PHASE_NPC, faction, createActor.entityId, owner);
 			}
 			else
 			{
-				rxActorState = new RxActorState(3, faction, createActor.entityId, owner, createActor.spawnedSeqAbilityId);
+				rxActorState = new RxActorState(RxEntityPhase.ENTITY_PHASE_NPC, faction, createActor.entityId, owner, createActor.spawnedSeqAbilityId);
 			}
 			if (createActor.spawnerOverrides != null)
 			{

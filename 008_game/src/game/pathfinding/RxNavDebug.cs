@@ -61,7 +61,7 @@ namespace game.pathfinding
 		/// Sets the shared debug scale and offset so the nav mesh fits the debug screen before any
 		/// origin is converted.
 		/// </summary>
-		public RxNavDebug(View3D view, RxNavMesh navmesh) : base(0, 10, null, 0x808080)
+		public RxNavDebug(View3D view, RxNavMesh navmesh) : base(RxEntityPhase.ENTITY_PHASE_NAV, RxEntityType.ENTITY_TYPE_NAV, null, 0x808080)
 		{
 			m_debugSprite = null;
 			m_debugPicker = null;

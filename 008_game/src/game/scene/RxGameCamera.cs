@@ -57,7 +57,7 @@ namespace game.scene {
 		private Vector<RxPlane> m_boundaryClipPlanes;
 		private RxActor m_targetedActor;
 
-		public RxGameCamera(View3D view):base(2, 9, null, 0x808080) {
+		public RxGameCamera(View3D view):base(RxEntityPhase.ENTITY_PHASE_CAMERA, RxEntityType.ENTITY_TYPE_CAMERA, null, 0x808080) {
 			s_instance = this;
 
 			m_view = view;
