@@ -1493,18 +1493,19 @@ namespace game.network
 					RxLog.Error("Unrecognized team name on spawner, defaulting to enemy", Object_fn.Object(new string[]{"teamName", "spawnerName"}, new object[]{mappedString, createActor.entitySpawner}));
 				}
 			}
-			var faction = 1;
-			// Team 1 maps to faction 8 and team 3 to faction 2; every other team uses faction 1.
+			var faction = RxEntityType.ENTITY_TYPE_ENEMY;
+			// Friendly and neutral teams get the friendly and neutral entity types; every other
+			// team is an enemy.
 			switch (team)
 			{
-			case 1:
-				faction = 8;
+			case RxSimulation_ActorTeam.friendly:
+				faction = RxEntityType.ENTITY_TYPE_FRIENDLY;
 				break;
-			case 3:
-				faction = 2;
+			case RxSimulation_ActorTeam.neutral:
+				faction = RxEntityType.ENTITY_TYPE_NEUTRAL;
 				break;
 			default:
-				faction = 1;
+				faction = RxEntityType.ENTITY_TYPE_ENEMY;
 				break;
 			}
 			// An owner id of 0 means no owner.
