@@ -1742,7 +1742,7 @@ public class RxActor : RxEntity
 		{
 			string fname = RxFilePath.GetGpuTextureUrl("engine/dot_shadow.atf", null);
 			RxAssetImage image = RxAssetImage.Lookup(fname);
-			RxMaterial material = renderer.MakeWorldObjectMaterial(image, 0x4);
+			RxMaterial material = renderer.MakeWorldObjectMaterial(image, RxShaderFamilyWorldObject.FEATURE_UNLIT);
 			RxMaterialPass materialPass = material.GetPass(0);
 			materialPass.SetBlendMode(1, 9);
 			Plane plane = new Plane(material, 75, 75, 1, 1);

@@ -677,7 +677,7 @@ namespace game.actor
                 if (RxLaunchParameters.GetBoolean("layoutEditor"))
                 {
                     RxRenderer renderer = (RxRenderer) m_view.renderer;
-                    m_editorMaterial = renderer.MakeWorldObjectMaterial(null, 8);
+                    m_editorMaterial = renderer.MakeWorldObjectMaterial(null, game.graphics.shader.RxShaderFamilyWorldObject.FEATURE_SOLID_COLOR);
                     RxMaterialPass pass = m_editorMaterial.GetPass(0);
                     pass.SetColorRGBA(1, 1, 1, 0.9);
                     m_editorModel = new RxModel();

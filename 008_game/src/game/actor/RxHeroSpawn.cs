@@ -47,7 +47,7 @@ namespace game.actor {
 			{
 				var renderer = (RxRenderer)m_view.renderer;
 
-				m_editorMaterial = renderer.MakeWorldObjectMaterial(null, (uint)(8));
+				m_editorMaterial = renderer.MakeWorldObjectMaterial(null, game.graphics.shader.RxShaderFamilyWorldObject.FEATURE_SOLID_COLOR);
 
 				RxMaterialPass editorPass = m_editorMaterial.GetPass(0);
 				editorPass.SetColorRGBA(1.0, 1.0, 0.0, 0.9);
@@ -62,7 +62,7 @@ namespace game.actor {
 
 				m_editorModel.CreateGPUResources(renderer.GetStage3DProxy());
 
-				RxMaterial cylinderMaterial = renderer.MakeWorldObjectMaterial(null, (uint)(8));
+				RxMaterial cylinderMaterial = renderer.MakeWorldObjectMaterial(null, game.graphics.shader.RxShaderFamilyWorldObject.FEATURE_SOLID_COLOR);
 				editorPass = cylinderMaterial.GetPass(0);
 				editorPass.SetColorRGBA(1.0, 0.5, 0.0, 0.9);
 
