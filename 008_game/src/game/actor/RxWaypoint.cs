@@ -46,7 +46,7 @@ namespace game.actor
 			if(RxLaunchParameters.GetBoolean("layoutEditor"))
 			{
 				var renderer = (RxRenderer)m_view.renderer;
-				m_editorMaterial = renderer.MakeWorldObjectMaterial(null, 0x8);
+				m_editorMaterial = renderer.MakeWorldObjectMaterial(null, game.graphics.shader.RxShaderFamilyWorldObject.FEATURE_SOLID_COLOR);
 				var pass = m_editorMaterial.GetPass(0);
 				pass.SetColorRGBA(1, 0.5, 0, 0.9);
 				
@@ -61,7 +61,7 @@ namespace game.actor
 				m_editorModel.CreateGPUResources(renderer.GetStage3DProxy());
 				
 				{
-					var material = renderer.MakeWorldObjectMaterial(null, 0x8);
+					var material = renderer.MakeWorldObjectMaterial(null, game.graphics.shader.RxShaderFamilyWorldObject.FEATURE_SOLID_COLOR);
 					pass = material.GetPass(0);
 					pass.SetColorRGBA(1.0, 0.8, 0.0, 0.9);
 					var model = new RxModel();

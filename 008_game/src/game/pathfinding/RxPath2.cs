@@ -670,7 +670,7 @@ namespace game.pathfinding
 							RxModel model = (RxModel)s_freeCubes.pop();
 							if (null == model)
 							{
-								RxMaterial mat = renderer.MakeWorldObjectMaterial(null, 1);
+								RxMaterial mat = renderer.MakeWorldObjectMaterial(null, game.graphics.shader.RxShaderFamilyWorldObject.FEATURE_NO_ZKILL);
 								RxMaterialPass pass = mat.GetPass(0);
 								model = new RxModel();
 								pass.SetColorRGBA(1, 0, 1, 0);
