@@ -229,7 +229,7 @@ namespace game.graphics
 			
 			// Blend factors, colour mask and sampler values are passed straight through to
 			// stage3DProxy as raw numbers.
-			stage3DProxy.SetBlendFactors(2, 9);
+			stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_ONE, Stage3DProxy.BLEND_FACTOR_ZERO);
 			stage3DProxy.SetColorMask(7);
           
 			// prepare shaders, constants, etc...
@@ -246,7 +246,7 @@ namespace game.graphics
 				uint yEnd    		    = (uint)m_virtualTexture.GetMappedGridY1();
 				
 				// set certain texture sampler states:
-				stage3DProxy.SetSamplerState(0, 4);
+				stage3DProxy.SetSamplerState(0, Stage3DProxy.SAMPLER_FILTER_LINEAR);
 		
 				for (uint texY=yStart; texY < yEnd; ++texY)
 				{
@@ -295,7 +295,7 @@ namespace game.graphics
 								// The sampler state is only changed when the texture has a mip
 								// filter. Once changed, it stays that way for later slices until
 								// another texture sets it again.
-								stage3DProxy.SetSamplerState(0, 4u | texture.m_mipFilter);
+								stage3DProxy.SetSamplerState(0, Stage3DProxy.SAMPLER_FILTER_LINEAR | texture.m_mipFilter);
 							}
 						}
 						

@@ -179,7 +179,7 @@ public class RxRadialPostFX : _root.Object
 		RxConstantBuffer fscb = stage3DProxy.fsConstBuffer;
 
 		// set opengl state for rendering
-		stage3DProxy.SetBlendFactors( 7, 5 );
+		stage3DProxy.SetBlendFactors( Stage3DProxy.BLEND_FACTOR_SOURCE_ALPHA, Stage3DProxy.BLEND_FACTOR_ONE_MINUS_SOURCE_ALPHA );
 
 		// check texture inputs
 		uint usage = shader.GetFragmentShader().GetRegUsage();
@@ -188,7 +188,7 @@ public class RxRadialPostFX : _root.Object
 			// blend state has already been set.
 			if( m_noiseTexture == null || !m_noiseTexture.IsReady() ) return;
 			stage3DProxy.SetTexture( 0, m_noiseTexture );				
-			stage3DProxy.SetSamplerState( 0, 7 );
+			stage3DProxy.SetSamplerState( 0, Stage3DProxy.SAMPLER_WRAP_UV | Stage3DProxy.SAMPLER_FILTER_LINEAR );
 		} else stage3DProxy.SetTexture( 0, null );
 
 		// set up constants
@@ -240,7 +240,7 @@ public class RxRadialPostFX : _root.Object
 		RxConstantBuffer fscb = stage3DProxy.fsConstBuffer;
 		
 		// set opengl state for rendering
-		stage3DProxy.SetBlendFactors( 7, 5 );
+		stage3DProxy.SetBlendFactors( Stage3DProxy.BLEND_FACTOR_SOURCE_ALPHA, Stage3DProxy.BLEND_FACTOR_ONE_MINUS_SOURCE_ALPHA );
 
 		// check texture inputs
 		uint usage = shader.GetFragmentShader().GetRegUsage();
@@ -249,12 +249,12 @@ public class RxRadialPostFX : _root.Object
 			// sampler 1. A missing input skips the draw.
 			if( renderTarget == null || renderTarget.GetTexture() == null ) return;
 			stage3DProxy.SetTexture( 0, renderTarget.GetTexture() );					
-			stage3DProxy.SetSamplerState( 0, 4 );
+			stage3DProxy.SetSamplerState( 0, Stage3DProxy.SAMPLER_FILTER_LINEAR );
 		} else stage3DProxy.SetTexture( 0, null );
 		if((usage & RxFragmentShaderRegUsage.NOISE ) != 0 ) {
 			if( m_noiseTexture == null || !m_noiseTexture.IsReady() ) return;
 			stage3DProxy.SetTexture( 1, m_noiseTexture );			
-			stage3DProxy.SetSamplerState( 1, 7 );
+			stage3DProxy.SetSamplerState( 1, Stage3DProxy.SAMPLER_WRAP_UV | Stage3DProxy.SAMPLER_FILTER_LINEAR );
 		} else stage3DProxy.SetTexture( 1, null );
 
 		// set up constants

@@ -262,7 +262,7 @@ namespace game.graphics
 				
 				// decal texture
 				filter.SetTexture(0u, m_backgroundTexture);
-				stage3DProxy.SetSamplerState(0u, (4u
+				stage3DProxy.SetSamplerState(0u, (Stage3DProxy.SAMPLER_FILTER_LINEAR
 								| m_backgroundTexture.m_mipFilter)); //or repeat if necessary
 			}
 			else
