@@ -1744,7 +1744,7 @@ public class RxActor : RxEntity
 			RxAssetImage image = RxAssetImage.Lookup(fname);
 			RxMaterial material = renderer.MakeWorldObjectMaterial(image, RxShaderFamilyWorldObject.FEATURE_UNLIT);
 			RxMaterialPass materialPass = material.GetPass(0);
-			materialPass.SetBlendMode(1, 9);
+			materialPass.SetBlendMode(Stage3DProxy.BLEND_FACTOR_DESTINATION_COLOR, Stage3DProxy.BLEND_FACTOR_ZERO);
 			Plane plane = new Plane(material, 75, 75, 1, 1);
 			
 			s_shadowPlane = new RxModel();

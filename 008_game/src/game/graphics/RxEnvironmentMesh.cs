@@ -230,7 +230,7 @@ namespace game.graphics
 			// Blend factors, colour mask and sampler values are passed straight through to
 			// stage3DProxy as raw numbers.
 			stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_ONE, Stage3DProxy.BLEND_FACTOR_ZERO);
-			stage3DProxy.SetColorMask(7);
+			stage3DProxy.SetColorMask(Stage3DProxy.COLOR_MASK_RGB);
           
 			// prepare shaders, constants, etc...
 			if (m_shaderFamily.SetupConstants(stage3DProxy, permutation, null) &&

@@ -283,7 +283,7 @@ namespace game.graphics
 			filter.Render(stage3DProxy);
 			
 			//3. restore to known state
-			stage3DProxy.SetColorMask(0x0Fu); //RGBA mask
+			stage3DProxy.SetColorMask(Stage3DProxy.COLOR_MASK_RGBA); //RGBA mask
 			// Put back the usual state, with full RGBA writes and depth testing on, so later draws
 			// do not inherit the masks set for the clear.
 			stage3DProxy.SetDepthTest(true, 5u);

@@ -498,9 +498,9 @@ namespace game.graphics.away3d {
         /// </summary>
         public virtual void SetDefaultStates()
         {
-            _stage3DProxy.SetBlendFactors(2u, 9u);
-            _stage3DProxy.SetColorMask(15u);
-            _stage3DProxy.SetCulling(1u);
+            _stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_ONE, Stage3DProxy.BLEND_FACTOR_ZERO);
+            _stage3DProxy.SetColorMask(Stage3DProxy.COLOR_MASK_RGBA);
+            _stage3DProxy.SetCulling(Stage3DProxy.TRIANGLE_FACE_BACK);
             _stage3DProxy.SetDepthTest(true, 5u);
             if (m_doStencil)
             {
@@ -590,9 +590,9 @@ namespace game.graphics.away3d {
         {
             RxCamera3D camera = scene.GetCamera();
 
-            _stage3DProxy.SetBlendFactors(7u, 2u);
+            _stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_SOURCE_ALPHA, Stage3DProxy.BLEND_FACTOR_ONE);
             _stage3DProxy.SetDepthTest(false, 5u);
-            _stage3DProxy.SetColorMask(7u);
+            _stage3DProxy.SetColorMask(Stage3DProxy.COLOR_MASK_RGB);
             RxVector4 frontColor = RxVector4.PoolAlloc();
             RxVector4 backColor = RxVector4.PoolAlloc();
             frontColor.Set(0.2d, 0.8d, 0.2d, 0.2d);
@@ -650,7 +650,7 @@ namespace game.graphics.away3d {
                 }
             }
             // Restores all four colour channels, because the overlay drew with the mask set to 7.
-            _stage3DProxy.SetColorMask(15u);
+            _stage3DProxy.SetColorMask(Stage3DProxy.COLOR_MASK_RGBA);
             RxVector4.PoolFree(backColor);
             backColor = null;
             RxVector4.PoolFree(frontColor);
@@ -738,7 +738,7 @@ namespace game.graphics.away3d {
 
                 // Composites the light accumulation over the albedo with a full-target blit, with
                 // depth testing off so every pixel is covered.
-                _stage3DProxy.SetBlendFactors(1u, 2u);
+                _stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_DESTINATION_COLOR, Stage3DProxy.BLEND_FACTOR_ONE);
                 _stage3DProxy.SetDepthTest(false, 0u);
                 if (m_doStencil)
                 {
@@ -750,7 +750,7 @@ namespace game.graphics.away3d {
                 blitter.SetColorRGBA(1.0, 1.0, 1.0, 1.0);
                 blitter.SetDepth(0.0);
                 blitter.SetTexture(0u, dstRenderTarget.GetTexture());
-                _stage3DProxy.SetSamplerState(0u, 4u);
+                _stage3DProxy.SetSamplerState(0u, Stage3DProxy.SAMPLER_FILTER_LINEAR);
                 blitter.Render(_stage3DProxy);
 
                 UnbindResources();
@@ -839,7 +839,7 @@ namespace game.graphics.away3d {
                 blitter.SetDstRect(null);
                 blitter.SetColorRGBA(1.0, 1.0, 1.0, 1.0);
                 blitter.SetDepth(0.0);
-                _stage3DProxy.SetSamplerState(0u, 4u);
+                _stage3DProxy.SetSamplerState(0u, Stage3DProxy.SAMPLER_FILTER_LINEAR);
                 blitter.Filter(_stage3DProxy, null, positionDepthBuffer, false, 0u);
                 if (!radialPostFX.IsBlurIdentity())
                 {
@@ -934,7 +934,7 @@ namespace game.graphics.away3d {
             SetDefaultStates();
             UnbindResources();
 
-            _stage3DProxy.SetCulling(0u);
+            _stage3DProxy.SetCulling(Stage3DProxy.TRIANGLE_FACE_NONE);
             // Render a test triangle
             RxRenderTarget renderTarget = m_gbuffer.GetRenderTarget(0u);
             renderTarget.SetClearColor(0d, 1d, 0d, 0d);
@@ -946,7 +946,7 @@ namespace game.graphics.away3d {
             _stage3DProxy.Clear(0d, 0d, 1d, 0d, 1d, 0u, 7u);
             _stage3DProxy.SetScissorRect(0d, 0d, _stage3DProxy.backBufferWidth, _stage3DProxy.backBufferHeight);
             _stage3DProxy.SetDepthTest(true, 0u);
-            _stage3DProxy.SetBlendFactors(2u, 9u);
+            _stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_ONE, Stage3DProxy.BLEND_FACTOR_ZERO);
 
             blitter.SetDstRectCoords(0.25, 0.25, 0.5, 0.5);
             blitter.SetColorRGBA(1, 1, 1, 1);
@@ -1841,7 +1841,7 @@ namespace game.graphics.away3d {
             }
 
             _stage3DProxy.SetDepthTest(true, 0u);
-            _stage3DProxy.SetBlendFactors(2u, 9u);
+            _stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_ONE, Stage3DProxy.BLEND_FACTOR_ZERO);
             RxTextureBlitter blitter = _stage3DProxy.GetTextureBlitter();
             blitter.SetDstRectCoords(0.25, 0.25, 0.5, 0.5);
             blitter.SetSrcRectCoords(0u, 0.0, 0.0, 1.0, 1.0);
@@ -1949,7 +1949,7 @@ namespace game.graphics.away3d {
                 return null;
             }
 
-            _stage3DProxy.SetBlendFactors(2u, 9u);
+            _stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_ONE, Stage3DProxy.BLEND_FACTOR_ZERO);
             _stage3DProxy.SetDepthTest(true, 5u);
 
             RxScene viewportScene;
@@ -2090,7 +2090,7 @@ namespace game.graphics.away3d {
         private void RenderLightsBasic(RxScene scene)
         {
             _stage3DProxy.SetDepthTest(false, 5u);
-            _stage3DProxy.SetBlendFactors(1u, 2u);
+            _stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_DESTINATION_COLOR, Stage3DProxy.BLEND_FACTOR_ONE);
 
             RxPointLightMesh pointLightMesh = m_fxManager.GetPointLightMesh();
             pointLightMesh.SetShaderFeatures(1u);
@@ -2132,8 +2132,8 @@ namespace game.graphics.away3d {
             RxRenderTarget dstRenderTarget = PrepareGBufferRenderTarget(3u, 0u, 0d, 0d, 0d, 0d);
 
             _stage3DProxy.SetDepthTest(false, 5u);
-            _stage3DProxy.SetBlendFactors(2u, 2u);
-            _stage3DProxy.SetCulling(2u);
+            _stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_ONE, Stage3DProxy.BLEND_FACTOR_ONE);
+            _stage3DProxy.SetCulling(Stage3DProxy.TRIANGLE_FACE_FRONT);
 
             RxPointLightMesh pointLightMesh = m_fxManager.GetPointLightMesh();
             pointLightMesh.SetShaderFeatures(0u);
@@ -2165,7 +2165,7 @@ namespace game.graphics.away3d {
                 }
             }
 
-            _stage3DProxy.SetCulling(1u);
+            _stage3DProxy.SetCulling(Stage3DProxy.TRIANGLE_FACE_BACK);
 
             return dstRenderTarget;
         }
@@ -2397,7 +2397,7 @@ namespace game.graphics.away3d {
 
             // Show virtual texture stream
             _stage3DProxy.SetDepthTest(true, 0u);
-            _stage3DProxy.SetBlendFactors(7u, 5u);
+            _stage3DProxy.SetBlendFactors(Stage3DProxy.BLEND_FACTOR_SOURCE_ALPHA, Stage3DProxy.BLEND_FACTOR_ONE_MINUS_SOURCE_ALPHA);
             m_virtualTextureDebugRect.height = 0.1;
             m_virtualTextureDebugRect.width = m_virtualTextureDebugRect.height * m_gigaTexture.GetTotalWidth() / m_gigaTexture.GetTotalHeight();
             m_virtualTextureDebugRect.x = 0.5 - 0.5 * m_virtualTextureDebugRect.width;

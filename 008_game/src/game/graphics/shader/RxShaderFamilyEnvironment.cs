@@ -95,7 +95,7 @@ namespace game.graphics.shader
 				if(m_colorLUT == null)
 					return false;
 				stage3DProxy.SetTexture(1, m_colorLUT);
-				stage3DProxy.SetSamplerState(1u, 4u);
+				stage3DProxy.SetSamplerState(1u, global::away3d.Stage3DProxy.SAMPLER_FILTER_LINEAR);
 			}
 
 			return true;

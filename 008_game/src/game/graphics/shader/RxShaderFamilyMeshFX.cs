@@ -115,7 +115,7 @@ namespace game.graphics.shader
 				// A missing colour texture still binds with mip filter 0 rather than reading a
 				// field from null.
 				uint mipFilter = m_shaderParameters.GetColorTexture() != null ? m_shaderParameters.GetColorTexture().m_mipFilter : 0u;
-				stage3DProxy.SetSamplerState(4u, 4u | mipFilter);
+				stage3DProxy.SetSamplerState(4u, Stage3DProxy.SAMPLER_FILTER_LINEAR | mipFilter);
 			}
 
 			return true;
@@ -142,7 +142,7 @@ namespace game.graphics.shader
 			base.RestoreDefaults(stage3DProxy);
 
 			// revert back to standard backface
-			stage3DProxy.SetCulling(1u);
+			stage3DProxy.SetCulling(Stage3DProxy.TRIANGLE_FACE_BACK);
 		}
 
 		//

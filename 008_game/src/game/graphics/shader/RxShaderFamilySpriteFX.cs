@@ -94,7 +94,7 @@ namespace game.graphics.shader
 			{
 				stage3DProxy.SetTexture(4, m_shaderParameters.GetColorTexture());
 				uint mipFilter = m_shaderParameters.GetColorTexture() != null ? m_shaderParameters.GetColorTexture().m_mipFilter : 0u;
-				stage3DProxy.SetSamplerState(4u, 4u | mipFilter);
+				stage3DProxy.SetSamplerState(4u, Stage3DProxy.SAMPLER_FILTER_LINEAR | mipFilter);
 			}
 
 			return true;
