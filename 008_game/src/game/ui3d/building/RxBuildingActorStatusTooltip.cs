@@ -62,78 +62,78 @@ namespace game.ui3d.building
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element)
 		{
 			base.OnSkinPartAdded(name, element);
-			bool flag = name == "labelField";
-			if (flag)
+			bool isLabelField = name == "labelField";
+			if (isLabelField)
 			{
 				m_durationLabel = (((object)element) as RxTextLabel);
 			}
 			else
 			{
-				bool flag2 = name == "fullIcon";
-				if (flag2)
+				bool isFullIcon = name == "fullIcon";
+				if (isFullIcon)
 				{
 					m_fullIcon = (((object)element) as RxBitmap);
 				}
 				else
 				{
-					bool flag3 = name == "upgradingMeter";
-					if (flag3)
+					bool isUpgradingMeter = name == "upgradingMeter";
+					if (isUpgradingMeter)
 					{
 						m_upgradingProgressBar = (((object)element) as RxProgressBar);
 					}
 					else
 					{
-						bool flag4 = name == "collectIcon";
-						if (flag4)
+						bool isCollectIcon = name == "collectIcon";
+						if (isCollectIcon)
 						{
 							m_collectIcon = (((object)element) as RxBitmap);
 						}
 						else
 						{
-							bool flag5 = name == "upgradingIcon";
-							if (flag5)
+							bool isUpgradingIcon = name == "upgradingIcon";
+							if (isUpgradingIcon)
 							{
 								m_upgradingIcon = (((object)element) as RxBitmap);
 							}
 							else
 							{
-								bool flag6 = name == "fullBG";
-								if (flag6)
+								bool isFullBackground = name == "fullBG";
+								if (isFullBackground)
 								{
 									m_fullBG = element;
 								}
 								else
 								{
-									bool flag7 = name == "collectBG";
-									if (flag7)
+									bool isCollectBackground = name == "collectBG";
+									if (isCollectBackground)
 									{
 										m_collectBG = element;
 									}
 									else
 									{
-										bool flag8 = name == "boundingRect";
-										if (flag8)
+										bool isBoundingRect = name == "boundingRect";
+										if (isBoundingRect)
 										{
 											m_xflSpecifiedBounds = element;
 										}
 										else
 										{
-											bool flag9 = name == "collectSpinner";
-											if (flag9)
+											bool isCollectSpinner = name == "collectSpinner";
+											if (isCollectSpinner)
 											{
 												m_collectSpinner = (((object)element) as RxBitmap);
 											}
 											else
 											{
-												bool flag10 = name == "issueBG";
-												if (flag10)
+												bool isIssueBackground = name == "issueBG";
+												if (isIssueBackground)
 												{
 													m_issueBG = element;
 												}
 												else
 												{
-													bool flag11 = name == "clawBG";
-													if (flag11)
+													bool isClawBackground = name == "clawBG";
+													if (isClawBackground)
 													{
 														// The claw badge starts hidden and is only shown by
 														// Update when a refinery has excess claws to show.
@@ -142,8 +142,8 @@ namespace game.ui3d.building
 													}
 													else
 													{
-														bool flag12 = name == "clawSpinner";
-														if (flag12)
+														bool isClawSpinner = name == "clawSpinner";
+														if (isClawSpinner)
 														{
 															m_clawSpinner = (((object)element) as RxBitmap);
 														}
@@ -167,40 +167,39 @@ namespace game.ui3d.building
 		protected override void OnChildrenCreated(bool success)
 		{
 			base.OnChildrenCreated(success);
-			bool flag = success;
-			if (flag)
+			if (success)
 			{
 				// "boundingRect" only gives the layout size: its width and height become the
 				// tooltip's size, then the part is dropped so it never draws or takes clicks.
-				bool flag2 = m_xflSpecifiedBounds != null;
-				if (flag2)
+				bool hasBounds = m_xflSpecifiedBounds != null;
+				if (hasBounds)
 				{
 					m_width = m_xflSpecifiedBounds.width;
 					m_height = m_xflSpecifiedBounds.height;
 					m_xflSpecifiedBounds.removeFromParent();
 					m_xflSpecifiedBounds = null;
 				}
-				bool flag3 = m_collectSpinner != null;
-				if (flag3)
+				bool hasCollectSpinner = m_collectSpinner != null;
+				if (hasCollectSpinner)
 				{
 					AnimateSpinner(m_collectSpinner);
 				}
-				bool flag4 = m_collectIcon != null;
-				if (flag4)
+				bool hasCollectIcon = m_collectIcon != null;
+				if (hasCollectIcon)
 				{
 					// The icons are made clickable here because collecting starts from a click on
 					// either of them.
 					m_collectIcon.mouseEnabled = true;
 					m_collectIcon.mouseChildren = true;
 				}
-				bool flag5 = m_fullIcon != null;
-				if (flag5)
+				bool hasFullIcon = m_fullIcon != null;
+				if (hasFullIcon)
 				{
 					m_fullIcon.mouseEnabled = true;
 					m_fullIcon.mouseChildren = true;
 				}
-				bool flag6 = m_clawSpinner != null;
-				if (flag6)
+				bool hasClawSpinner = m_clawSpinner != null;
+				if (hasClawSpinner)
 				{
 					AnimateSpinner(m_clawSpinner);
 				}
@@ -246,13 +245,13 @@ namespace game.ui3d.building
 		/// </summary>
 		protected virtual void InitializeChildMouseListeners()
 		{
-			bool flag = m_fullIcon != null;
-			if (flag)
+			bool hasFullIcon = m_fullIcon != null;
+			if (hasFullIcon)
 			{
 				m_fullIcon.addEventListener("click", new Action<Event>(OnCollectClicked), false, 0, true);
 			}
-			bool flag2 = m_collectIcon != null;
-			if (flag2)
+			bool hasCollectIcon = m_collectIcon != null;
+			if (hasCollectIcon)
 			{
 				m_collectIcon.addEventListener("click", new Action<Event>(OnCollectClicked), false, 0, true);
 			}
@@ -264,13 +263,13 @@ namespace game.ui3d.building
 		/// </summary>
 		protected override void OnRemovedFromStage()
 		{
-			bool flag = m_fullIcon != null;
-			if (flag)
+			bool hasFullIcon = m_fullIcon != null;
+			if (hasFullIcon)
 			{
 				m_fullIcon.removeEventListener("click", new Action<Event>(OnCollectClicked), false);
 			}
-			bool flag2 = m_collectIcon != null;
-			if (flag2)
+			bool hasCollectIcon = m_collectIcon != null;
+			if (hasCollectIcon)
 			{
 				m_collectIcon.removeEventListener("click", new Action<Event>(OnCollectClicked), false);
 			}
@@ -282,8 +281,8 @@ namespace game.ui3d.building
 		protected virtual void OnCollectClicked(Event @event)
 		{
 			base.OnMouseClick();
-			bool flag = m_buildingActor != null;
-			if (flag)
+			bool hasBuildingActor = m_buildingActor != null;
+			if (hasBuildingActor)
 			{
 				m_buildingActor.CollectBuildingActor();
 			}
@@ -301,66 +300,63 @@ namespace game.ui3d.building
 			{
 				// Without an actor the whole badge is hidden and nothing below runs.
 				visible = (m_buildingActor != null);
-				bool flag = m_buildingActor == null;
-				if (!flag)
+				bool actorMissing = m_buildingActor == null;
+				if (!actorMissing)
 				{
-					bool flag2 = false;
-					bool flag3 = m_issueBG != null;
-					if (flag3)
+					bool needsAttention = false;
+					bool hasIssueBackground = m_issueBG != null;
+					if (hasIssueBackground)
 					{
-						// flag2 is the "needs attention" state: storage is full, a scroll library
+						// The building needs attention when storage is full, a scroll library
 						// or refinery has nothing pending, or a currency building's group is free
 						// to start work.
-						flag2 = (m_buildingActor.IsStorageFull() || (m_buildingActor.GetBuilding() != null && m_buildingActor.GetBuilding() is RxScrollLibraryBuilding && !(m_buildingActor.GetBuilding() as RxScrollLibraryBuilding).IsPendingResources()) || (m_buildingActor.GetBuilding() != null && m_buildingActor.GetBuilding() is RxRefineryBuilding && !(m_buildingActor.GetBuilding() as RxRefineryBuilding).IsPendingResources()) || (m_buildingActor.GetBuilding() != null && m_buildingActor.GetBuilding() is RxCurrencyBuilding && RxBuildingGroupUtils.IsGroupAvailable(m_buildingActor.GetBuilding())));
-						m_issueBG.visible = flag2;
+						needsAttention = (m_buildingActor.IsStorageFull() || (m_buildingActor.GetBuilding() != null && m_buildingActor.GetBuilding() is RxScrollLibraryBuilding && !(m_buildingActor.GetBuilding() as RxScrollLibraryBuilding).IsPendingResources()) || (m_buildingActor.GetBuilding() != null && m_buildingActor.GetBuilding() is RxRefineryBuilding && !(m_buildingActor.GetBuilding() as RxRefineryBuilding).IsPendingResources()) || (m_buildingActor.GetBuilding() != null && m_buildingActor.GetBuilding() is RxCurrencyBuilding && RxBuildingGroupUtils.IsGroupAvailable(m_buildingActor.GetBuilding())));
+						m_issueBG.visible = needsAttention;
 					}
-					bool flag4 = m_buildingActor.IsUpgrading();
-					bool flag5 = m_buildingActor.GetBuilding() != null && m_buildingActor.GetBuilding().IsAutoCollectOnInteract();
-					bool flag6 = m_durationLabel != null;
-					if (flag6)
+					bool isUpgrading = m_buildingActor.IsUpgrading();
+					bool autoCollects = m_buildingActor.GetBuilding() != null && m_buildingActor.GetBuilding().IsAutoCollectOnInteract();
+					bool hasDurationLabel = m_durationLabel != null;
+					if (hasDurationLabel)
 					{
-						m_durationLabel.visible = flag4;
+						m_durationLabel.visible = isUpgrading;
 					}
-					bool flag7 = m_upgradingIcon != null;
-					if (flag7)
+					bool hasUpgradingIcon = m_upgradingIcon != null;
+					if (hasUpgradingIcon)
 					{
-						m_upgradingIcon.visible = flag4;
+						m_upgradingIcon.visible = isUpgrading;
 					}
-					bool flag8 = m_upgradingProgressBar != null;
-					if (flag8)
+					bool hasUpgradingProgressBar = m_upgradingProgressBar != null;
+					if (hasUpgradingProgressBar)
 					{
-						m_upgradingProgressBar.visible = flag4;
+						m_upgradingProgressBar.visible = isUpgrading;
 						// Upgrade progress runs from 0 to 1, e.g. 30 s passed of 120 s total gives
 						// 0.25. When not upgrading the value is still set, but the bar is hidden.
 						m_upgradingProgressBar.value = m_buildingActor.GetUpgradeTimePassed() / m_buildingActor.GetTotalUpgradeTime();
 					}
-					bool flag9 = flag4;
-					if (flag9)
+					if (isUpgrading)
 					{
 						// m_durationLabel is used here with no null check. Remaining time is made
 						// a whole number of seconds before formatting with preset 11.
 						m_durationLabel.SetText(RxLocalizedDate.SecondsFormattedWithPreset(PSConverter.ToInt(m_buildingActor.GetUpgradeTimeRemaining()), 11));
 					}
-					bool flag10 = flag5 && m_buildingActor.IsReadyToCollect();
-					bool flag11 = flag10;
-					// flag12 means full: either the shared storage or the building itself.
-					bool flag12 = m_buildingActor.IsStorageFull() || m_buildingActor.IsBuildingFull();
-					bool flag13 = false;
-					bool flag14 = m_collectIcon != null;
-					if (flag14)
+					bool readyToCollect = autoCollects && m_buildingActor.IsReadyToCollect();
+					// Full means either the shared storage or the building itself.
+					bool isFull = m_buildingActor.IsStorageFull() || m_buildingActor.IsBuildingFull();
+					bool showsClawBadge = false;
+					bool hasCollectIcon = m_collectIcon != null;
+					if (hasCollectIcon)
 					{
 						// The collect icon is shown when there is something to collect, or when
 						// the building needs attention and is not full.
-						m_collectIcon.visible = (flag11 || (flag2 && !flag12));
-						bool flag15 = m_buildingActor.GetBuilding() != null;
-						if (flag15)
+						m_collectIcon.visible = (readyToCollect || (needsAttention && !isFull));
+						bool hasBuilding = m_buildingActor.GetBuilding() != null;
+						if (hasBuilding)
 						{
 							RxBuilding building = m_buildingActor.GetBuilding();
-							bool flag16 = building is RxCurrencyBuilding;
-							if (flag16)
+							bool isCurrencyBuilding = building is RxCurrencyBuilding;
+							if (isCurrencyBuilding)
 							{
-								bool flag17 = flag2;
-								if (flag17)
+								if (needsAttention)
 								{
 									// In the attention state the icon shows a "make" prompt;
 									// otherwise it shows the ready item.
@@ -373,11 +369,10 @@ namespace game.ui3d.building
 							}
 							else
 							{
-								bool flag18 = building is RxScrollLibraryBuilding;
-								if (flag18)
+								bool isScrollLibrary = building is RxScrollLibraryBuilding;
+								if (isScrollLibrary)
 								{
-									bool flag19 = flag2;
-									if (flag19)
+									if (needsAttention)
 									{
 										m_collectIcon.SetUrl(RxLaunchParameters.GetString("buildingScrollLibraryMakeIcon"), true);
 									}
@@ -388,26 +383,25 @@ namespace game.ui3d.building
 								}
 								else
 								{
-									bool flag20 = building is RxRefineryBuilding;
-									if (flag20)
+									bool isRefinery = building is RxRefineryBuilding;
+									if (isRefinery)
 									{
-										bool flag21 = flag2;
-										if (flag21)
+										if (needsAttention)
 										{
 											// Excess claws win over dragon dust. The claw badge
-											// replaces the issue background, and flag13 then keeps
+											// replaces the issue background, and showsClawBadge then keeps
 											// the collect background hidden.
-											bool flag22 = RxBattlePetsManager.instance.GetExcessiveClaws().length > 0u;
-											if (flag22)
+											bool hasExcessClaws = RxBattlePetsManager.instance.GetExcessiveClaws().length > 0u;
+											if (hasExcessClaws)
 											{
 												m_collectIcon.SetUrl(RxLaunchParameters.GetString("buildingRefineryClawIcon"), true);
-												flag13 = true;
+												showsClawBadge = true;
 												m_issueBG.visible = false;
 											}
 											else
 											{
-												bool flag23 = (m_buildingActor.GetBuilding() as RxRefineryBuilding).HasAnyDragonDust();
-												if (flag23)
+												bool hasDragonDust = (m_buildingActor.GetBuilding() as RxRefineryBuilding).HasAnyDragonDust();
+												if (hasDragonDust)
 												{
 													m_collectIcon.SetUrl(RxLaunchParameters.GetString("buildingRefineryMakeIcon"), true);
 												}
@@ -425,21 +419,21 @@ namespace game.ui3d.building
 										{
 											m_collectIcon.SetUrl(RxBuildingGroupUtils.GetReadyItem(m_buildingActor.GetBuilding()), false);
 										}
-										bool flag24 = m_clawBG != null;
-										if (flag24)
+										bool hasClawBackground = m_clawBG != null;
+										if (hasClawBackground)
 										{
 											// The claw badge shows only when nothing ready to
 											// collect and no full state are already on display.
-											m_clawBG.visible = (flag13 && !flag11 && !flag12);
+											m_clawBG.visible = (showsClawBadge && !readyToCollect && !isFull);
 										}
 									}
 									else
 									{
-										bool flag25 = building.CanGenerateCollectibleResources();
-										if (flag25)
+										bool generatesResources = building.CanGenerateCollectibleResources();
+										if (generatesResources)
 										{
-											bool flag26 = building.GetBuildingType() == "fishery";
-											if (flag26)
+											bool isFishery = building.GetBuildingType() == "fishery";
+											if (isFishery)
 											{
 												m_collectIcon.SetUrl(RxLaunchParameters.GetString("buildingFisheryCollectIcon"), true);
 											}
@@ -453,24 +447,24 @@ namespace game.ui3d.building
 							}
 						}
 					}
-					bool flag27 = m_fullBG != null;
-					if (flag27)
+					bool hasFullBackground = m_fullBG != null;
+					if (hasFullBackground)
 					{
 						// The full and collect backgrounds give way to the attention state, so no
 						// two backgrounds draw at once.
-						m_fullBG.visible = (flag12 && !flag2);
+						m_fullBG.visible = (isFull && !needsAttention);
 					}
-					bool flag28 = m_collectBG != null;
-					if (flag28)
+					bool hasCollectBackground = m_collectBG != null;
+					if (hasCollectBackground)
 					{
-						m_collectBG.visible = (flag11 && !flag12 && !flag2 && !flag13);
+						m_collectBG.visible = (readyToCollect && !isFull && !needsAttention && !showsClawBadge);
 					}
-					bool flag29 = m_fullIcon != null;
-					if (flag29)
+					bool hasFullIcon = m_fullIcon != null;
+					if (hasFullIcon)
 					{
 						// The full icon is held back while a collection is ready, so the collect
 						// prompt wins over the full warning.
-						m_fullIcon.visible = (flag12 && !m_buildingActor.IsReadyToCollect());
+						m_fullIcon.visible = (isFull && !m_buildingActor.IsReadyToCollect());
 					}
 				}
 			}
