@@ -72,8 +72,7 @@ namespace game.ui3d.guilds
 		protected override void OnChildrenCreated(bool success)
 		{
 			base.OnChildrenCreated(success);
-			bool flag = success;
-			if (flag)
+			if (success)
 			{
 				RxGuildManager.instance.addEventListener("leaderboardUpdate", new Func<Event, int>(this.RefreshGrid), false, 0, false);
 				this.m_grid.addEventListener("childAdded", new Action<RxDataGridEvent>(this.OnRendererAdded), false, 0, true);
@@ -96,23 +95,23 @@ namespace game.ui3d.guilds
 			// The busy indicator is cleared even when no data arrived, so a failed update does not
 			// leave it spinning.
 			this.ToggleBusyIndicator(false);
-			bool flag = this.m_grid != null;
-			if (flag)
+			bool hasGrid = this.m_grid != null;
+			if (hasGrid)
 			{
 				double scrollPosition = (double)this.m_grid.scrollPosition;
-				Vector<RxGuild_LeaderboardRecord> array = RxGuildLeaderboardManager.instance.GetLeaderboard(this.m_leaderboardId, true);
-				bool flag2 = array != null;
-				if (flag2)
+				Vector<RxGuild_LeaderboardRecord> records = RxGuildLeaderboardManager.instance.GetLeaderboard(this.m_leaderboardId, true);
+				bool hasRecords = records != null;
+				if (hasRecords)
 				{
-					this.m_content.SetSource(array, true);
+					this.m_content.SetSource(records, true);
 					this.m_grid.SetDataProvider(this.m_content, null, null);
-					bool flag3 = this.m_scrollBar != null;
-					if (flag3)
+					bool hasScrollBar = this.m_scrollBar != null;
+					if (hasScrollBar)
 					{
 						this.m_scrollBar.x = this.m_grid.right;
 					}
 					this.m_grid.scrollPosition = scrollPosition;
-					return (int)array.length;
+					return (int)records.length;
 				}
 			}
 			return 0;
@@ -125,8 +124,8 @@ namespace game.ui3d.guilds
 			// keeps the user on the same page.
 			RxGuildLeaderboardManager.instance.RequestTopGuilds((uint)RxGuildLeaderboardManager.instance.GetPage(this.m_leaderboardId), this.m_leaderboardId, true);
 			// The busy indicator is shown only when no cached rows exist yet.
-			bool flag = this.Refresh(null) <= 0;
-			if (flag)
+			bool hasNoRows = this.Refresh(null) <= 0;
+			if (hasNoRows)
 			{
 				this.ToggleBusyIndicator(true);
 			}
@@ -136,8 +135,8 @@ namespace game.ui3d.guilds
 		private void OnRendererAdded(RxDataGridEvent @event)
 		{
 			RxGuildListRenderer rxGuildListRenderer = @event.child as RxGuildListRenderer;
-			bool flag = rxGuildListRenderer != null;
-			if (flag)
+			bool isGuildRenderer = rxGuildListRenderer != null;
+			if (isGuildRenderer)
 			{
 				rxGuildListRenderer.SetLeaderboardId(this.m_leaderboardId);
 				rxGuildListRenderer.SetDisplayPreviousWeek(false);
@@ -152,8 +151,8 @@ namespace game.ui3d.guilds
 		private new int Refresh(Event e = null)
 		{
 			Vector<RxGuild_LeaderboardRecord> leaderboard = RxGuildLeaderboardManager.instance.GetLeaderboard(this.m_leaderboardId, true);
-			bool flag = leaderboard != null;
-			if (flag)
+			bool hasLeaderboard = leaderboard != null;
+			if (hasLeaderboard)
 			{
 				// The length is set first so that rows left over from an earlier, longer page are
 				// dropped.
@@ -165,28 +164,22 @@ namespace game.ui3d.guilds
 			}
 			this.ToggleBusyIndicator(false);
 			base.Refresh(e);
-			bool flag2 = this.m_index != null;
-			bool flag3 = flag2;
-			bool flag4 = flag3;
-			if (flag4)
+			bool hasIndexLabel = this.m_index != null;
+			if (hasIndexLabel)
 			{
 				// Pages are stored from zero but shown from one, so page 0 of 4 reads "1 / 4".
 				this.m_index.text = (RxGuildLeaderboardManager.instance.GetPage(this.m_leaderboardId) + 1) + " / " + RxGuildLeaderboardManager.instance.GetNumPages(this.m_leaderboardId);
 			}
 			// Event mode applies only when guild and event boards are shared and a leaderboard
 			// event is running.
-			bool flag5 = !RxGuildLeaderboardManager.GetShowSeparateGuildAndEventLeaderboards() && RxSpecialEventsManager.instance.IsLeaderboardEventActive();
-			bool flag6 = this.m_lastWeekButton != null;
-			bool flag7 = flag6;
-			bool flag8 = flag7;
-			if (flag8)
+			bool eventActive = !RxGuildLeaderboardManager.GetShowSeparateGuildAndEventLeaderboards() && RxSpecialEventsManager.instance.IsLeaderboardEventActive();
+			bool hasLastWeekButton = this.m_lastWeekButton != null;
+			if (hasLastWeekButton)
 			{
 				// m_isEvent stops this block from running again on each refresh; it runs only when
 				// event mode starts.
-				bool flag9 = flag5 && !this.m_isEvent;
-				bool flag10 = flag9;
-				bool flag11 = flag10;
-				if (flag11)
+				bool eventStarting = eventActive && !this.m_isEvent;
+				if (eventStarting)
 				{
 					this.m_isEvent = true;
 					this.m_lastWeekButton.visible = false;
@@ -211,10 +204,8 @@ namespace game.ui3d.guilds
 				}
 				else
 				{
-					bool flag12 = !flag5 && this.m_isEvent;
-					bool flag13 = flag12;
-					bool flag14 = flag13;
-					if (flag14)
+					bool eventEnding = !eventActive && this.m_isEvent;
+					if (eventEnding)
 					{
 						// Leaving event mode hides only the event button; the description and
 						// timer labels stay visible.
@@ -229,10 +220,8 @@ namespace game.ui3d.guilds
 						// While an event stays active, the button's enabled state is checked again
 						// on every refresh, because mission progress or the hub state may have
 						// changed.
-						bool flag15 = flag5 && this.m_eventButton != null;
-						bool flag16 = flag15;
-						bool flag17 = flag16;
-						if (flag17)
+						bool updatesEventButton = eventActive && this.m_eventButton != null;
+						if (updatesEventButton)
 						{
 							this.m_eventButton.enabled = (RxMissionManager.instance.IsMissionCompleted("main_090_beat_b01m03b") && RxMain.InHub());
 						}
@@ -241,10 +230,8 @@ namespace game.ui3d.guilds
 			}
 			else
 			{
-				bool flag18 = flag5 && this.m_eventButton != null;
-				bool flag19 = flag18;
-				bool flag20 = flag19;
-				if (flag20)
+				bool updatesEventButton = eventActive && this.m_eventButton != null;
+				if (updatesEventButton)
 				{
 					this.m_eventButton.enabled = (RxMissionManager.instance.IsMissionCompleted("main_090_beat_b01m03b") && RxMain.InHub());
 				}
@@ -257,13 +244,12 @@ namespace game.ui3d.guilds
 		{
 			// Counts down to the event end while in event mode, otherwise to the next weekly
 			// reset; a value of 0 or less leaves the label unchanged.
-			double num = (!this.m_isEvent) ? RxGuildManager.instance.GetNextLeaderboardReset() : this.m_eventEndDate;
-			bool flag = this.m_timerLabel != null && num > 0.0;
-			bool flag2 = flag;
-			if (flag2)
+			double endTime = (!this.m_isEvent) ? RxGuildManager.instance.GetNextLeaderboardReset() : this.m_eventEndDate;
+			bool showsTimer = this.m_timerLabel != null && endTime > 0.0;
+			if (showsTimer)
 			{
-				double num2 = RxDate.Now(true);
-				this.m_timerLabel.text = RxLocalizationManager.GetStringByName("dialog_special_event_time_remaining", null) + " " + RxLocalizedDate.GetDateString(num, num2, 105, false);
+				double now = RxDate.Now(true);
+				this.m_timerLabel.text = RxLocalizationManager.GetStringByName("dialog_special_event_time_remaining", null) + " " + RxLocalizedDate.GetDateString(endTime, now, 105, false);
 			}
 		}
 		
@@ -271,79 +257,67 @@ namespace game.ui3d.guilds
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element)
 		{
 			base.OnSkinPartAdded(name, element);
-			bool flag = name == "buttonLeft";
-			bool flag2 = flag;
-			bool flag3 = flag2;
-			if (flag3)
+			bool isLeftButton = name == "buttonLeft";
+			if (isLeftButton)
 			{
 				this.m_leftButton = (element as RxButton);
 				this.m_leftButton.SetCallback(delegate ()
 				{
-					int num = RxGuildLeaderboardManager.instance.GetPage(this.m_leaderboardId) - 1;
+					int previousPage = RxGuildLeaderboardManager.instance.GetPage(this.m_leaderboardId) - 1;
 					// The left button does nothing on the first page, and the right button does
 					// nothing on the last page.
-					bool flag9 = num >= 0;
-					if (flag9)
+					bool hasPreviousPage = previousPage >= 0;
+					if (hasPreviousPage)
 					{
 						this.ToggleBusyIndicator(true);
-						RxGuildLeaderboardManager.instance.RequestTopGuilds((uint)num, this.m_leaderboardId, false);
+						RxGuildLeaderboardManager.instance.RequestTopGuilds((uint)previousPage, this.m_leaderboardId, false);
 					}
 				}, null);
 			}
 			else
 			{
-				bool flag4 = name == "buttonRight";
-				bool flag5 = flag4;
-				bool flag6 = flag5;
-				if (flag6)
+				bool isRightButton = name == "buttonRight";
+				if (isRightButton)
 				{
 					this.m_rightButton = (element as RxButton);
 					// The right button reuses the left arrow image, mirrored horizontally.
 					this.m_rightButton.FlipBackgroundImage(true, false);
 					this.m_rightButton.SetCallback(delegate ()
 					{
-						int num = RxGuildLeaderboardManager.instance.GetPage(this.m_leaderboardId) + 1;
-						bool flag9 = num < RxGuildLeaderboardManager.instance.GetNumPages(this.m_leaderboardId);
-						if (flag9)
+						int nextPage = RxGuildLeaderboardManager.instance.GetPage(this.m_leaderboardId) + 1;
+						bool hasNextPage = nextPage < RxGuildLeaderboardManager.instance.GetNumPages(this.m_leaderboardId);
+						if (hasNextPage)
 						{
 							this.ToggleBusyIndicator(true);
-							RxGuildLeaderboardManager.instance.RequestTopGuilds((uint)num, this.m_leaderboardId, false);
+							RxGuildLeaderboardManager.instance.RequestTopGuilds((uint)nextPage, this.m_leaderboardId, false);
 						}
 					}, null);
 				}
 				else
 				{
-					bool flag7 = name == "index";
-					bool flag8 = flag7;
-					bool flag9 = flag8;
-					if (flag9)
+					bool isIndexLabel = name == "index";
+					if (isIndexLabel)
 					{
 						this.m_index = (element as RxTextLabel);
 					}
 					else
 					{
-						bool flag10 = name == "columnBg1";
-						bool flag11 = flag10;
-						bool flag12 = flag11;
-						if (flag12)
+						bool isPlaceColumn = name == "columnBg1";
+						if (isPlaceColumn)
 						{
 							this.SetupColumnHeader(element as RxTextLabel, "guild_label_place");
 						}
 						else
 						{
-							bool flag13 = name == "columnBg2";
-							bool flag14 = flag13;
-							bool flag15 = flag14;
-							if (flag15)
+							bool isNameColumn = name == "columnBg2";
+							if (isNameColumn)
 							{
 								this.SetupColumnHeader(element as RxTextLabel, "guild_label_guild_name");
 							}
 							else
 							{
-								bool flag16 = name == "columnBg4";
-								bool flag17 = flag16;
-								bool flag18 = flag17;
-								if (flag18)
+								bool isScoreColumn = name == "columnBg4";
+								if (isScoreColumn)
 								{
 									// The score column label depends on whether guild and event
 									// leaderboards are shown separately.
@@ -352,29 +326,23 @@ namespace game.ui3d.guilds
 								}
 								else
 								{
-									bool flag19 = name == "eventDescriptionLabel";
-									bool flag20 = flag19;
-									bool flag21 = flag20;
-									if (flag21)
+									bool isEventDescriptionLabel = name == "eventDescriptionLabel";
+									if (isEventDescriptionLabel)
 									{
 										this.m_eventDescriptionLabel = (element as RxTextLabel);
 										this.m_eventDescriptionLabel.SetLocaleId("guild_leaderboard_description", null, false);
 									}
 									else
 									{
-										bool flag22 = name == "timerLabel";
-										bool flag23 = flag22;
-										bool flag24 = flag23;
-										if (flag24)
+										bool isTimerLabel = name == "timerLabel";
+										if (isTimerLabel)
 										{
 											this.m_timerLabel = (element as RxTextLabel);
 										}
 										else
 										{
-											bool flag25 = name == "top100Prev";
-											bool flag26 = flag25;
-											bool flag27 = flag26;
-											if (flag27)
+											bool isLastWeekButton = name == "top100Prev";
+											if (isLastWeekButton)
 											{
 												this.m_lastWeekButton = (element as RxButton);
 												this.m_lastWeekButton.SetLocaleId("guild_leaderboards_prev", null);
@@ -388,10 +356,8 @@ namespace game.ui3d.guilds
 											}
 											else
 											{
-												bool flag28 = name == "eventButton";
-												bool flag29 = flag28;
-												bool flag30 = flag29;
-												if (flag30)
+												bool isEventButton = name == "eventButton";
+												if (isEventButton)
 												{
 													this.m_eventButton = (element as RxButton);
 													this.m_eventButton.visible = false;
@@ -410,8 +376,8 @@ namespace game.ui3d.guilds
 		
 		private void SetupColumnHeader(RxTextLabel header, string localeId)
 		{
-			bool flag = header != null;
-			if (flag)
+			bool hasHeader = header != null;
+			if (hasHeader)
 			{
 				header.SetLocaleId(localeId, null, false);
 				this.m_headerButtons.push(header);
