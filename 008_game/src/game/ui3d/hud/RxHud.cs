@@ -618,11 +618,11 @@ namespace game.ui3d.hud
 			{
 				return true;
 			}
-			Array array = RxLaunchParameters.GetArray("hudToasterTestGroups");
-			if (array != null)
+			Array testGroups = RxLaunchParameters.GetArray("hudToasterTestGroups");
+			if (testGroups != null)
 			{
 				string value = default(string);
-				foreach (object item in array)
+				foreach (object item in testGroups)
 				{
 					value = Convert.ToString(item);
 					if (RxABTestManager.instance.IsInTestGroup(value))
@@ -958,39 +958,39 @@ namespace game.ui3d.hud
 		private void LayoutChildren()
 		{
 			LayoutCurrencyDisplays();
-			double num = 15.0;
+			double stackGap = 15.0;
 			// The stack starts 15 px below the event currency display. It starts at TOP_MARGIN
 			// only when that display is absent, so even a hidden display's bottom is used.
-			double num2 = (m_eventCurrencyDisplay == null) ? TOP_MARGIN : (m_eventCurrencyDisplay.bottom + num);
+			double stackY = (m_eventCurrencyDisplay == null) ? TOP_MARGIN : (m_eventCurrencyDisplay.bottom + stackGap);
 			if (RxTarget.IsWeb())
 			{
 				RxButton dailyLoginButton = m_hudButtonController.GetDailyLoginButton();
 				if (dailyLoginButton != null && dailyLoginButton.visible)
 				{
 					dailyLoginButton.x = width - dailyLoginButton.width - RIGHT_MARGIN - 9.0;
-					dailyLoginButton.y = num2;
+					dailyLoginButton.y = stackY;
 					// Each stacked button moves the next item down by its own height plus 6 px.
-					num2 += dailyLoginButton.height + 6.0;
+					stackY += dailyLoginButton.height + 6.0;
 				}
 			}
 			RxButton dailyAchievementsButton = m_hudButtonController.GetDailyAchievementsButton();
 			if (dailyAchievementsButton != null && dailyAchievementsButton.visible)
 			{
 				dailyAchievementsButton.x = width - dailyAchievementsButton.width - RIGHT_MARGIN - 9.0;
-				dailyAchievementsButton.y = num2;
-				num2 += dailyAchievementsButton.height + 6.0;
+				dailyAchievementsButton.y = stackY;
+				stackY += dailyAchievementsButton.height + 6.0;
 			}
 			if (m_missionIconContainer != null)
 			{
 				// The mission icon container sits 90 px in from the right edge. It shares its y
 				// with the quest tracker button, since the two are not visible on the same map.
 				m_missionIconContainer.x = width - 90.0 - RIGHT_MARGIN;
-				m_missionIconContainer.y = num2;
+				m_missionIconContainer.y = stackY;
 			}
 			if (m_questTrackerButton != null)
 			{
 				m_questTrackerButton.x = width - m_questTrackerButton.width - 5.0;
-				m_questTrackerButton.y = num2;
+				m_questTrackerButton.y = stackY;
 			}
 			if (m_actionBar != null)
 			{
@@ -1104,7 +1104,7 @@ namespace game.ui3d.hud
 		}
 
 		/// <summary>
-		/// Packs the top-right strip from right to left. num is the running left edge, and each
+		/// Packs the top-right strip from right to left. stripLeft is the running left edge, and each
 		/// placed element becomes the new edge for the next. The order is: notifications and
 		/// options buttons (mobile), settings bar, buy-gems button, gems, gold, event currency, the
 		/// Google Play button, and the network status. The pet hub resource displays form a
@@ -1121,87 +1121,87 @@ namespace game.ui3d.hud
 			}
 			// Uses the stage width, not the HUD width like LayoutChildren. The two only agree when
 			// the HUD fills the stage.
-			double num = stage.width - RIGHT_MARGIN;
+			double stripLeft = stage.width - RIGHT_MARGIN;
 			if (RxTarget.IsMobile() && m_hudButtonController != null)
 			{
 				RxButton notificationsButton = m_hudButtonController.GetNotificationsButton();
 				if (notificationsButton != null)
 				{
-					notificationsButton.x = num - (double)m_hudButtonController.GetNotificationsButton().width;
+					notificationsButton.x = stripLeft - (double)m_hudButtonController.GetNotificationsButton().width;
 					notificationsButton.y = TOP_MARGIN;
-					num = notificationsButton.x;
+					stripLeft = notificationsButton.x;
 				}
 				RxButton optionsButton = m_hudButtonController.GetOptionsButton();
 				if (optionsButton != null)
 				{
-					optionsButton.x = num - (double)m_hudButtonController.GetOptionsButton().width;
+					optionsButton.x = stripLeft - (double)m_hudButtonController.GetOptionsButton().width;
 					optionsButton.y = TOP_MARGIN;
-					num = optionsButton.x;
+					stripLeft = optionsButton.x;
 				}
 			}
 			if (m_settingsBar != null)
 			{
-				m_settingsBar.x = num - m_settingsBar.width;
-				num = m_settingsBar.x;
+				m_settingsBar.x = stripLeft - m_settingsBar.width;
+				stripLeft = m_settingsBar.x;
 				m_settingsBar.y = TOP_MARGIN;
 			}
 			if (m_buyGemsButton != null)
 			{
-				m_buyGemsButton.x = num - m_buyGemsButton.width;
+				m_buyGemsButton.x = stripLeft - m_buyGemsButton.width;
 				if (m_buyGemsBanner != null)
 				{
 					m_buyGemsBanner.x = m_buyGemsButton.x + 6.0;
 					m_buyGemsBanner.y = m_buyGemsButton.y + 2.0;
 				}
-				num = m_buyGemsButton.x;
+				stripLeft = m_buyGemsButton.x;
 			}
-			double num4 = stage.width - RIGHT_MARGIN;
+			double columnRight = stage.width - RIGHT_MARGIN;
 			// This start value is used only if the gem display is missing, but that case already
 			// returned above. In practice the column always starts at the gem display's bottom.
-			double num5 = stage.height + TOP_MARGIN;
+			double columnY = stage.height + TOP_MARGIN;
 			if (m_gemCurrencyDisplay != null)
 			{
-				m_gemCurrencyDisplay.x = num - m_gemCurrencyDisplay.width;
-				num = m_gemCurrencyDisplay.x;
-				num5 = m_gemCurrencyDisplay.y + m_gemCurrencyDisplay.height;
+				m_gemCurrencyDisplay.x = stripLeft - m_gemCurrencyDisplay.width;
+				stripLeft = m_gemCurrencyDisplay.x;
+				columnY = m_gemCurrencyDisplay.y + m_gemCurrencyDisplay.height;
 			}
 			if (m_dragonResourceCurrencyDisplay != null)
 			{
-				m_dragonResourceCurrencyDisplay.x = num4 - m_dragonResourceCurrencyDisplay.width;
-				m_dragonResourceCurrencyDisplay.y = num5;
-				num5 += m_dragonResourceCurrencyDisplay.height;
+				m_dragonResourceCurrencyDisplay.x = columnRight - m_dragonResourceCurrencyDisplay.width;
+				m_dragonResourceCurrencyDisplay.y = columnY;
+				columnY += m_dragonResourceCurrencyDisplay.height;
 			}
 			if (m_buildingResourceACurrencyDisplay != null)
 			{
-				m_buildingResourceACurrencyDisplay.x = num4 - m_buildingResourceACurrencyDisplay.width;
-				m_buildingResourceACurrencyDisplay.y = num5;
-				num5 += m_buildingResourceACurrencyDisplay.height;
+				m_buildingResourceACurrencyDisplay.x = columnRight - m_buildingResourceACurrencyDisplay.width;
+				m_buildingResourceACurrencyDisplay.y = columnY;
+				columnY += m_buildingResourceACurrencyDisplay.height;
 			}
 			if (m_buildingResourceBCurrencyDisplay != null)
 			{
-				m_buildingResourceBCurrencyDisplay.x = num4 - m_buildingResourceBCurrencyDisplay.width;
-				m_buildingResourceBCurrencyDisplay.y = num5;
-				num5 += m_buildingResourceBCurrencyDisplay.height;
+				m_buildingResourceBCurrencyDisplay.x = columnRight - m_buildingResourceBCurrencyDisplay.width;
+				m_buildingResourceBCurrencyDisplay.y = columnY;
+				columnY += m_buildingResourceBCurrencyDisplay.height;
 			}
 			if (m_buildingResourceCCurrencyDisplay != null)
 			{
-				m_buildingResourceCCurrencyDisplay.x = num4 - m_buildingResourceCCurrencyDisplay.width;
-				m_buildingResourceCCurrencyDisplay.y = num5;
-				num5 += m_buildingResourceCCurrencyDisplay.height;
+				m_buildingResourceCCurrencyDisplay.x = columnRight - m_buildingResourceCCurrencyDisplay.width;
+				m_buildingResourceCCurrencyDisplay.y = columnY;
+				columnY += m_buildingResourceCCurrencyDisplay.height;
 			}
 			if (m_goldCurrencyDisplay != null)
 			{
-				m_goldCurrencyDisplay.x = num - m_goldCurrencyDisplay.width;
-				num = m_goldCurrencyDisplay.x;
+				m_goldCurrencyDisplay.x = stripLeft - m_goldCurrencyDisplay.width;
+				stripLeft = m_goldCurrencyDisplay.x;
 			}
 			if (m_eventCurrencyDisplay != null)
 			{
 				// On stages 900 px wide or narrower, a visible event display drops below the gold
 				// display, right-aligned to it, and does not take space in the strip. A hidden
-				// display is still positioned in the strip but does not move num.
+				// display is still positioned in the strip but does not move stripLeft.
 				if (stage.width > 900.0 || !m_eventCurrencyDisplay.visible)
 				{
-					m_eventCurrencyDisplay.x = num - m_eventCurrencyDisplay.width;
+					m_eventCurrencyDisplay.x = stripLeft - m_eventCurrencyDisplay.width;
 					m_eventCurrencyDisplay.y = TOP_MARGIN;
 				}
 				else if (m_goldCurrencyDisplay != null)
@@ -1211,22 +1211,22 @@ namespace game.ui3d.hud
 				}
 				if (m_eventCurrencyDisplay.visible)
 				{
-					num = m_eventCurrencyDisplay.x;
+					stripLeft = m_eventCurrencyDisplay.x;
 				}
 			}
 			if (m_googlePlayAchievementsButton != null)
 			{
-				m_googlePlayAchievementsButton.x = num - m_googlePlayAchievementsButton.width;
+				m_googlePlayAchievementsButton.x = stripLeft - m_googlePlayAchievementsButton.width;
 				// A hidden Google Play button does not take space, so the network status moves up
 				// against the previous element.
 				if (m_googlePlayAchievementsButton.visible)
 				{
-					num = m_googlePlayAchievementsButton.x;
+					stripLeft = m_googlePlayAchievementsButton.x;
 				}
 			}
 			if (m_networkStatusDisplay != null)
 			{
-				m_networkStatusDisplay.x = num - m_networkStatusDisplay.width;
+				m_networkStatusDisplay.x = stripLeft - m_networkStatusDisplay.width;
 				m_networkStatusDisplay.y = TOP_MARGIN;
 			}
 		}
@@ -1238,24 +1238,24 @@ namespace game.ui3d.hud
 		/// </summary>
 		public virtual void UpdateMobileDebugUI()
 		{
-			bool flag = RxTarget.IsMobile() && RxTransactionServer.instance.AllowDebugPanelDisplay() && RxLocalSettings.GetBoolean("mobileDebugUi");
+			bool debugAllowed = RxTarget.IsMobile() && RxTransactionServer.instance.AllowDebugPanelDisplay() && RxLocalSettings.GetBoolean("mobileDebugUi");
 			if (m_debugButton != null)
 			{
-				m_debugButton.visible = flag;
+				m_debugButton.visible = debugAllowed;
 			}
 			if (!RxTransactionServer.instance.AllowCommandConsoleDisplay())
 			{
-				flag = false;
+				debugAllowed = false;
 			}
 			if (m_consoleButton != null)
 			{
-				m_consoleButton.visible = flag;
+				m_consoleButton.visible = debugAllowed;
 			}
-			// flag is false here, so the console is hidden. Nothing forces it visible when it is
+			// debugAllowed is false here, so the console is hidden. Nothing forces it visible when it is
 			// allowed.
-			if (!flag)
+			if (!debugAllowed)
 			{
-				RxGameCommandConsole.instance.SetVisible(flag);
+				RxGameCommandConsole.instance.SetVisible(debugAllowed);
 			}
 		}
 
@@ -1347,10 +1347,10 @@ namespace game.ui3d.hud
 			CloseDrawers(animate: false);
 			if (m_arenaScorePod != null)
 			{
-				bool flag = RxProgressionManager.IsArenaMap(mapName);
+				bool isArenaMap = RxProgressionManager.IsArenaMap(mapName);
 				// Only turns the arena pod on. Leaving an arena is handled by OnChangingMap and
 				// OnLevelComplete.
-				if (flag)
+				if (isArenaMap)
 				{
 					m_arenaScorePod.visible = true;
 				}
@@ -1400,15 +1400,15 @@ namespace game.ui3d.hud
 			}
 			// The quest tracker is shown only outside the hub, on a real map, and when the levels
 			// table enables it for that map.
-			bool flag2 = !RxMain.InHub() && "none" != mapName && RxGlobalAssets.s_levelsCSV.GetMappedInt("showQuestTracker", mapName) > 0;
+			bool showsQuestTracker = !RxMain.InHub() && "none" != mapName && RxGlobalAssets.s_levelsCSV.GetMappedInt("showQuestTracker", mapName) > 0;
 			if (m_questTracker != null)
 			{
-				m_questTracker.visible = flag2;
+				m_questTracker.visible = showsQuestTracker;
 				m_questTracker.SetMapId(mapName);
 			}
 			if (m_questTrackerButton != null)
 			{
-				m_questTrackerButton.visible = flag2;
+				m_questTrackerButton.visible = showsQuestTracker;
 			}
 			ConsiderShowBuffPanel();
 			// Both tutorial checks start disabled on each map. UpdateUIWithHero lets them run
@@ -1492,20 +1492,20 @@ namespace game.ui3d.hud
 				string mappedString = RxGlobalAssets.s_vendorsCSV.GetMappedString("unlockMissionComplete", "queensBlessing");
 				if (RxLaunchParameters.GetBoolean("unlockReturnBonus") || RxMissionManager.instance.IsMissionCompleted(mappedString))
 				{
-					bool flag = false;
+					bool showsBuffPanel = false;
 					if (RxLaunchParameters.GetBoolean("allowBuffPanelReturnBonusUnavailable"))
 					{
-						flag = true;
+						showsBuffPanel = true;
 					}
-					if (!flag && RxReturnBonusManager.GetState() == 2)
+					if (!showsBuffPanel && RxReturnBonusManager.GetState() == 2)
 					{
-						int num = RxReturnBonusManager.ComputeSpeedUpCost();
-						if (0 >= num)
+						int speedUpCost = RxReturnBonusManager.ComputeSpeedUpCost();
+						if (0 >= speedUpCost)
 						{
-							flag = true;
+							showsBuffPanel = true;
 						}
 					}
-					if (flag)
+					if (showsBuffPanel)
 					{
 						ShowBuffPanel();
 					}
@@ -1602,11 +1602,11 @@ namespace game.ui3d.hud
 		/// </summary>
 		public virtual void UpdateHudNotificationVisiblity(bool reset)
 		{
-			bool flag = RxMissionManager.instance.IsMissionCompleted(RxLaunchParameters.GetString("showHudReminderIconsPrereq"));
-			ToggleHudIcons((RxMain.InHub() && flag) ? true : false);
+			bool remindersUnlocked = RxMissionManager.instance.IsMissionCompleted(RxLaunchParameters.GetString("showHudReminderIconsPrereq"));
+			ToggleHudIcons((RxMain.InHub() && remindersUnlocked) ? true : false);
 			if (m_hudToasterContainer != null)
 			{
-				m_hudToasterContainer.visible = (!m_hudToasterContainer.IsHidden() && (RxMain.InHub() && flag));
+				m_hudToasterContainer.visible = (!m_hudToasterContainer.IsHidden() && (RxMain.InHub() && remindersUnlocked));
 				if (reset)
 				{
 					m_hudToasterContainer.Reset();
@@ -1644,14 +1644,14 @@ namespace game.ui3d.hud
 
 		private void UpdateDrawerVisibility()
 		{
-			bool flag = RxMaster.GetMapName() != "b01m001";
+			bool showsDrawers = RxMaster.GetMapName() != "b01m001";
 			if (m_leftDrawer != null)
 			{
-				m_leftDrawer.visible = flag;
+				m_leftDrawer.visible = showsDrawers;
 			}
 			if (m_rightDrawer != null)
 			{
-				m_rightDrawer.visible = flag;
+				m_rightDrawer.visible = showsDrawers;
 			}
 		}
 
@@ -1693,7 +1693,7 @@ namespace game.ui3d.hud
 			{
 				return;
 			}
-			int num = (int)RxMissionManager.instance.GetSlotState(@event.slotIndex);
+			int slotState = (int)RxMissionManager.instance.GetSlotState(@event.slotIndex);
 			int taskCount = RxMissionManager.instance.GetMissionTaskCount(@event.slotIndex);
 			if (m_hudButtonController != null)
 			{
@@ -1705,7 +1705,7 @@ namespace game.ui3d.hud
 				if (rxMissionIcon != null)
 				{
 					UpdateVisiblityOfMissionIcon(@event.slotIndex);
-					rxMissionIcon.UpdateMissionState(@event.missionId, (uint)num, @event.initialUpdate, (uint)taskCount);
+					rxMissionIcon.UpdateMissionState(@event.missionId, (uint)slotState, @event.initialUpdate, (uint)taskCount);
 				}
 			}
 			if (m_findPartyPod != null)
@@ -1853,44 +1853,44 @@ namespace game.ui3d.hud
 		/// </summary>
 		private void OnEnterOrExitPetRaid(Event @event)
 		{
-			bool flag = @event.type == "enterPetRaid";
+			bool enteringRaid = @event.type == "enterPetRaid";
 			if (m_missionIconContainer != null)
 			{
-				m_missionIconContainer.visible = !flag;
+				m_missionIconContainer.visible = !enteringRaid;
 			}
 			if (m_hudToasterContainer != null)
 			{
-				m_hudToasterContainer.SetHidden(flag);
+				m_hudToasterContainer.SetHidden(enteringRaid);
 			}
 			if (m_eventCurrencyDisplay != null)
 			{
-				m_eventCurrencyDisplay.visible = !flag;
+				m_eventCurrencyDisplay.visible = !enteringRaid;
 			}
 			if (m_gemCurrencyDisplay != null)
 			{
-				m_gemCurrencyDisplay.visible = !flag;
+				m_gemCurrencyDisplay.visible = !enteringRaid;
 			}
 			if (m_goldCurrencyDisplay != null)
 			{
-				m_goldCurrencyDisplay.visible = !flag;
+				m_goldCurrencyDisplay.visible = !enteringRaid;
 			}
 			if (m_hudButtons != null)
 			{
-				m_hudButtons.visible = !flag;
+				m_hudButtons.visible = !enteringRaid;
 			}
 			if (m_portraitContainer != null)
 			{
-				m_portraitContainer.visible = !flag;
+				m_portraitContainer.visible = !enteringRaid;
 			}
 			if (m_buyGemsButton != null)
 			{
-				m_buyGemsButton.visible = !flag;
+				m_buyGemsButton.visible = !enteringRaid;
 			}
 			if (m_hudButtonController != null)
 			{
 				if (m_hudButtonController.GetAchievementsButton() != null)
 				{
-					m_hudButtonController.GetAchievementsButton().visible = !flag;
+					m_hudButtonController.GetAchievementsButton().visible = !enteringRaid;
 				}
 				m_hudButtonController.RefreshDailyLoginButton();
 			}
@@ -1905,22 +1905,22 @@ namespace game.ui3d.hud
 		/// </summary>
 		private void RefreshPetHubSpecificElements()
 		{
-			bool flag = RxMaster.IsInPetHub();
+			bool inPetHub = RxMaster.IsInPetHub();
 			if (m_dragonResourceCurrencyDisplay != null)
 			{
-				m_dragonResourceCurrencyDisplay.visible = flag;
+				m_dragonResourceCurrencyDisplay.visible = inPetHub;
 			}
 			if (m_buildingResourceACurrencyDisplay != null)
 			{
-				m_buildingResourceACurrencyDisplay.visible = flag;
+				m_buildingResourceACurrencyDisplay.visible = inPetHub;
 			}
 			if (m_buildingResourceBCurrencyDisplay != null)
 			{
-				m_buildingResourceBCurrencyDisplay.visible = flag;
+				m_buildingResourceBCurrencyDisplay.visible = inPetHub;
 			}
 			if (m_buildingResourceCCurrencyDisplay != null)
 			{
-				m_buildingResourceCCurrencyDisplay.visible = flag;
+				m_buildingResourceCCurrencyDisplay.visible = inPetHub;
 			}
 			UpdateActionBarVisiblity();
 			if (m_hudButtonController != null)
@@ -1933,11 +1933,11 @@ namespace game.ui3d.hud
 			}
 			if (m_missionIconContainer != null)
 			{
-				m_missionIconContainer.visible = !flag;
+				m_missionIconContainer.visible = !inPetHub;
 			}
 			if (m_hudToasterContainer != null)
 			{
-				m_hudToasterContainer.SetHidden(flag);
+				m_hudToasterContainer.SetHidden(inPetHub);
 				UpdateHudNotificationVisiblity(reset: false);
 			}
 			uint battlePetsEnabled = RxServerVars.instance.GetServerVars().battlePetsEnabled;
@@ -1945,11 +1945,11 @@ namespace game.ui3d.hud
 			{
 				// Pet hub buttons need the server's battlePetsEnabled to be non-zero and the
 				// player to be in the pet hub.
-				m_battlePetHubButtons.visible = (battlePetsEnabled > 0 && flag);
+				m_battlePetHubButtons.visible = (battlePetsEnabled > 0 && inPetHub);
 			}
 			if (m_battlePetListButton != null)
 			{
-				if (battlePetsEnabled > 0 && flag)
+				if (battlePetsEnabled > 0 && inPetHub)
 				{
 					m_battlePetListButton.visible = true;
 					m_battlePetListButton.SetTooltip("battlepet_hud_bestiary_button_tooltip", "top", null, null, null, null, 5, 0.0, RxTarget.IsMobile() ? 1u : 0u);
@@ -1974,7 +1974,7 @@ namespace game.ui3d.hud
 			}
 			if (m_battlePetRaidButton != null)
 			{
-				m_battlePetRaidButton.visible = (battlePetsEnabled > 0 && flag);
+				m_battlePetRaidButton.visible = (battlePetsEnabled > 0 && inPetHub);
 				m_battlePetRaidButton.SetEnabled(RxBattlePetsManager.instance.IsRaidEnabled());
 				if (!m_battlePetRaidButton.enabled)
 				{
@@ -1985,7 +1985,7 @@ namespace game.ui3d.hud
 					m_battlePetRaidButton.SetTooltip("battlepet_hud_raid_button_tooltip", "top");
 					RxPetRaiding_MatchData currentRaidMatch = RxBattlePetsManager.instance.GetCurrentRaidMatch();
 					string missionId = "pet_raid";
-					bool flag2 = true;
+					bool canAffordReroll = true;
 					// A reroll is affordable when there is no reroll cost, or when the current
 					// resource amount covers the price. The price is truncated to int before the
 					// comparison.
@@ -1993,22 +1993,22 @@ namespace game.ui3d.hud
 					if (raidRerollCost != null)
 					{
 						string currencyItem = raidRerollCost.currencyItem;
-						int num = (int)raidRerollCost.price;
-						if (RxBuildingManager.instance.GetCurrentResourceAmount(currencyItem) < num)
+						int rerollPrice = (int)raidRerollCost.price;
+						if (RxBuildingManager.instance.GetCurrentResourceAmount(currencyItem) < rerollPrice)
 						{
-							flag2 = false;
+							canAffordReroll = false;
 						}
 					}
 					Vector<RxItemRecord> playCostForScheduledMission = RxMissionManager.instance.GetPlayCostForScheduledMission(missionId);
-					bool flag3 = RxPurchaseManager3D.CheckPurchaseRequirementsForItems(playCostForScheduledMission);
+					bool canPayPlayCost = RxPurchaseManager3D.CheckPurchaseRequirementsForItems(playCostForScheduledMission);
 					// The raid badge shows when there is no match, or a match in state 0, and a
 					// reroll is affordable. It also shows when a match is in state 1 and the
 					// scheduled pet_raid mission's play cost can be paid.
-					if ((currentRaidMatch == null || currentRaidMatch.matchState == 0) && flag2)
+					if ((currentRaidMatch == null || currentRaidMatch.matchState == 0) && canAffordReroll)
 					{
 						m_battlePetRaidButton.SetCounterValue(1, true);
 					}
-					else if (currentRaidMatch != null && currentRaidMatch.matchState == 1 && flag3)
+					else if (currentRaidMatch != null && currentRaidMatch.matchState == 1 && canPayPlayCost)
 					{
 						m_battlePetRaidButton.SetCounterValue(1, true);
 					}
@@ -2020,7 +2020,7 @@ namespace game.ui3d.hud
 			}
 			if (m_battlePetDefenseButton != null)
 			{
-				m_battlePetDefenseButton.visible = (battlePetsEnabled > 0 && flag);
+				m_battlePetDefenseButton.visible = (battlePetsEnabled > 0 && inPetHub);
 				m_battlePetDefenseButton.SetEnabled(RxBattlePetsManager.instance.IsRaidEnabled());
 				if (!m_battlePetDefenseButton.enabled)
 				{
@@ -2112,7 +2112,7 @@ namespace game.ui3d.hud
 		/// </summary>
 		public virtual void OnHeroTargetChanged(RxActor actor)
 		{
-			int num = -1;
+			int barType = -1;
 			if (actor != null)
 			{
 				int team = actor.GetTeam();
@@ -2122,44 +2122,44 @@ namespace game.ui3d.hud
 					string @class = actor.GetClass();
 					if (RxActor.IsBarrelClass(@class))
 					{
-						num = 1;
+						barType = 1;
 					}
 					else if (RxActor.IsBossClass(@class))
 					{
-						num = 4;
+						barType = 4;
 					}
 					else if (RxActor.IsChampionClass(@class))
 					{
-						num = 5;
+						barType = 5;
 					}
 					else if (RxActor.IsLieutenantClass(@class))
 					{
-						num = 3;
+						barType = 3;
 					}
 					else
 					{
-						num = 2;
+						barType = 2;
 					}
 				}
 				else if (actor is RxBuildingActor)
 				{
-					num = -1;
+					barType = -1;
 				}
 				else if (entityType == 2)
 				{
-					num = 0;
+					barType = 0;
 				}
 				else if (actor is RxActorState && (actor as RxActorState).healthBarOverride)
 				{
-					num = 0;
+					barType = 0;
 				}
 			}
 			// The bar is swapped only when its type changes. Retargeting between two actors of the
 			// same type keeps the current bar on stage and only refreshes its text and values
 			// below.
-			if (num != m_targetHealthBarType)
+			if (barType != m_targetHealthBarType)
 			{
-				m_targetHealthBarType = num;
+				m_targetHealthBarType = barType;
 				if (m_targetHealthBar != null)
 				{
 					// The old bar is taken off its layer only if it is still on a stage.
@@ -2173,7 +2173,7 @@ namespace game.ui3d.hud
 				// before then leaves m_targetHealthBar null while m_targetHealthBarType already
 				// holds the new type. A later change to the same type will then not create the
 				// bar.
-				if (num != -1 && m_healthBars != null && m_healthBars.length > 0)
+				if (barType != -1 && m_healthBars != null && m_healthBars.length > 0)
 				{
 					m_targetHealthBar = m_healthBars[m_targetHealthBarType];
 					m_targetHealthBar.visible = true;
@@ -2207,33 +2207,33 @@ namespace game.ui3d.hud
 				m_targetHealthBar.SetTitleTextLocaleId(actor.GetDisplayNameLocaleId());
 				string mappedString = RxGlobalAssets.s_levelsCSV.GetMappedString("damageProtectionType", RxMaster.GetMapName());
 				string healthBarInfoLabelId = actor.GetHealthBarInfoLabelId();
-				string text = string.Empty;
-				int num2 = 0;
-				Array array = new Array();
+				string infoText = string.Empty;
+				int i = 0;
+				Array protectionLabelIds = new Array();
 				// Cleared before SetInfoText so a locale id from a previous target cannot take
 				// precedence over the text set here.
 				m_targetHealthBar.SetInfoTextLocaleId(string.Empty);
 				if (mappedString != null && mappedString != string.Empty && !RxActor.IsBarrelClass(actor.GetClass()))
 				{
-					array.push("protection_type_" + mappedString);
+					protectionLabelIds.push("protection_type_" + mappedString);
 				}
-				for (num2 = 0; num2 < array.length; num2++)
+				for (i = 0; i < protectionLabelIds.length; i++)
 				{
-					if (num2 > 0)
+					if (i > 0)
 					{
-						text += ", ";
+						infoText += ", ";
 					}
-					text += RxLocalizationManager.GetStringByName(Convert.ToString(array[num2]));
+					infoText += RxLocalizationManager.GetStringByName(Convert.ToString(protectionLabelIds[i]));
 				}
 				if (healthBarInfoLabelId != null)
 				{
-					if (array.length > 0)
+					if (protectionLabelIds.length > 0)
 					{
-						text += " / ";
+						infoText += " / ";
 					}
-					text += RxLocalizationManager.GetStringByName(healthBarInfoLabelId);
+					infoText += RxLocalizationManager.GetStringByName(healthBarInfoLabelId);
 				}
-				m_targetHealthBar.SetInfoText(text);
+				m_targetHealthBar.SetInfoText(infoText);
 				// Health is rounded up, so a target on 0.2 health still shows 1 and does not look
 				// dead.
 				m_targetHealthBar.maxValue = Math.ceil(actor.GetMaxHealth());
@@ -2297,13 +2297,13 @@ namespace game.ui3d.hud
 							// The angle runs from the screen centre to the hero. For example, a
 							// hero straight below the centre gives atan2(positive, 0) = π/2, which
 							// is 90 degrees.
-							double num = Math.atan2(v2, v);
+							double angle = Math.atan2(v2, v);
 							rxBitmap.visible = true;
 							rxBitmap.x = intersectionOnRect.x;
 							rxBitmap.y = intersectionOnRect.y;
 							// Radians are converted to degrees because display-object rotation is
 							// in degrees. For example, π/4 becomes 45.
-							rxBitmap.rotation = num / 3.1415926535897931 * 180.0;
+							rxBitmap.rotation = angle / 3.1415926535897931 * 180.0;
 						}
 					}
 				}
@@ -2373,9 +2373,9 @@ namespace game.ui3d.hud
 
 		/// <summary>
 		/// Solves for where the infinite line through A and B crosses the infinite line through E
-		/// and F, using the general form a*x + b*y + c = 0 for each. For A→B, num is a, num2 is b
-		/// and num3 is c; num4, num5 and num6 are the same for E→F. num7 is the determinant: when
-		/// it is exactly zero the lines are parallel or identical and null is returned. With
+		/// and F, using the general form a*x + b*y + c = 0 for each. a1, b1 and c1 are a, b and c
+		/// for A→B; a2, b2 and c2 are the same for E→F. When the determinant
+		/// is exactly zero the lines are parallel or identical and null is returned. With
 		/// segmentCompare set, the crossing must also lie inside both segments' x and y spans; a
 		/// positive product (r - A)*(r - B) means r falls outside that span. For example, A=(0,0),
 		/// B=(10,10), E=(0,10), F=(10,0) gives the point (5,5).
@@ -2383,22 +2383,22 @@ namespace game.ui3d.hud
 		private Point Check2DLineIntersects2DLine(Point A, Point B, Point E, Point F, bool segmentCompare = true)
 		{
 			Point result;
-			double num = B.y - A.y;
-			double num2 = A.x - B.x;
-			double num3 = B.x * A.y - A.x * B.y;
-			double num4 = F.y - E.y;
-			double num5 = E.x - F.x;
-			double num6 = F.x * E.y - E.x * F.y;
-			double num7 = num * num5 - num4 * num2;
+			double a1 = B.y - A.y;
+			double b1 = A.x - B.x;
+			double c1 = B.x * A.y - A.x * B.y;
+			double a2 = F.y - E.y;
+			double b2 = E.x - F.x;
+			double c2 = F.x * E.y - E.x * F.y;
+			double determinant = a1 * b2 - a2 * b1;
 			// An exact floating-point zero test. Lines that are nearly parallel still produce a
 			// very large, distant point, which the segment check below then rejects.
-			if (num7 == 0.0)
+			if (determinant == 0.0)
 			{
 				return null;
 			}
 			result = new Point(0.0, 0.0);
-			result.x = (num2 * num6 - num5 * num3) / num7;
-			result.y = (num4 * num3 - num * num6) / num7;
+			result.x = (b1 * c2 - b2 * c1) / determinant;
+			result.y = (a2 * c1 - a1 * c2) / determinant;
 			// The span checks include their end points, so a crossing that lands exactly on a
 			// corner of the bounds is accepted.
 			if (segmentCompare && ((result.x - A.x) * (result.x - B.x) > 0.0 || (result.y - A.y) * (result.y - B.y) > 0.0 || (result.x - E.x) * (result.x - F.x) > 0.0 || (result.y - E.y) * (result.y - F.y) > 0.0))
@@ -2450,7 +2450,7 @@ namespace game.ui3d.hud
 		public virtual void UpdateUIWithHero(RxHeroLocal hero, double deltaTime)
 		{
 			double health = hero.GetHealth();
-			double num = Math.ceil(hero.GetMaxHealth());
+			double maxHealth = Math.ceil(hero.GetMaxHealth());
 			double energy = hero.GetEnergy();
 			double maxEnergy = hero.GetMaxEnergy();
 			// Positive health after a death counts as a revive. It undoes what OnHeroDeath did and
@@ -2469,14 +2469,14 @@ namespace game.ui3d.hud
 				m_heroDead = false;
 				Rx3DDialogManager.instance.CloseReviveDialog();
 			}
-			double @float = RxLaunchParameters.GetNumber("lowHealthVFXTrigger");
-			// num2 is the health ratio, or 0 while dead. With lowHealthVFXTrigger at 0.3 and the
+			double lowHealthVfxTrigger = RxLaunchParameters.GetNumber("lowHealthVFXTrigger");
+			// ratio is first the health ratio, or 0 while dead. With lowHealthVFXTrigger at 0.3 and the
 			// hero at 15 percent, the effect strength is 0.15 / 0.3 = 0.5. At or above the
 			// trigger, 1.0 is passed.
-			double num2 = (!m_heroDead) ? (health / num) : 0.0;
-			if (num2 < @float && !m_heroDead)
+			double ratio = (!m_heroDead) ? (health / maxHealth) : 0.0;
+			if (ratio < lowHealthVfxTrigger && !m_heroDead)
 			{
-				RxUIUtils.SetLowHealthPostFX(num2 / @float);
+				RxUIUtils.SetLowHealthPostFX(ratio / lowHealthVfxTrigger);
 			}
 			else
 			{
@@ -2484,31 +2484,31 @@ namespace game.ui3d.hud
 			}
 			if (!RxMain.InHub() && !m_heroDead)
 			{
-				ToggleHealthLowCombatText(num2 < RxLaunchParameters.GetNumber("lowHealthTrigger"));
+				ToggleHealthLowCombatText(ratio < RxLaunchParameters.GetNumber("lowHealthTrigger"));
 				// Once a tutorial has started, or the ratio sits at 0.9 or below, it stays
 				// disabled. It is re-armed only after the ratio goes above 0.9, so each tutorial
 				// can fire once per dip.
 				if (!m_disableHealthTutorial)
 				{
-					m_disableHealthTutorial = RxUI.CheckStartTutorialScript("health", num2, RxCompareTutorialHealthTriggerArguments.instance);
+					m_disableHealthTutorial = RxUI.CheckStartTutorialScript("health", ratio, RxCompareTutorialHealthTriggerArguments.instance);
 				}
 				else
 				{
-					m_disableHealthTutorial = (num2 <= 0.9);
+					m_disableHealthTutorial = (ratio <= 0.9);
 				}
-				// num2 is reused for the energy ratio. With maxEnergy at 0 this is NaN or
+				// ratio is reused for the energy ratio. With maxEnergy at 0 this is NaN or
 				// infinite, so the start check is skipped in that case.
-				num2 = energy / maxEnergy;
+				ratio = energy / maxEnergy;
 				if (!m_disableEnergyTutorial)
 				{
 					if (maxEnergy > 0.0)
 					{
-						m_disableEnergyTutorial = RxUI.CheckStartTutorialScript("mana", num2, RxCompareTutorialHealthTriggerArguments.instance);
+						m_disableEnergyTutorial = RxUI.CheckStartTutorialScript("mana", ratio, RxCompareTutorialHealthTriggerArguments.instance);
 					}
 				}
 				else
 				{
-					m_disableEnergyTutorial = (num2 <= 0.9);
+					m_disableEnergyTutorial = (ratio <= 0.9);
 				}
 			}
 			if (m_targetHealthBar != null && m_targetHealthBar.visible)
@@ -2776,18 +2776,18 @@ namespace game.ui3d.hud
 				m_autoplayOptionsButton.SetSelected(true);
 				// The open x puts the panel's right part overlapping the autoplay button up to its
 				// centre. The options button sits directly to the panel's left.
-				int num = (int)(m_autoplayButton.x + (double)m_autoplayButton.width / 2.0 - m_autoplayOptionsWidth);
-				int num2 = (int)(num - m_autoplayOptionsButton.width);
+				int panelX = (int)(m_autoplayButton.x + (double)m_autoplayButton.width / 2.0 - m_autoplayOptionsWidth);
+				int buttonX = (int)(panelX - m_autoplayOptionsButton.width);
 				if (animate)
 				{
 					Tween.to(m_autoplayOptionsPanel, 0.25, new
 					{
-						x = num,
+						x = panelX,
 						ease = s_easeInOut
 					});
 					Tween.to(m_autoplayOptionsButton, 0.25, new
 					{
-						x = num2,
+						x = buttonX,
 						ease = s_easeInOut
 					});
 					Tween.to(m_autoplayOptionsPanelBg, 0.25, new
@@ -2823,8 +2823,8 @@ namespace game.ui3d.hud
 				}
 				else
 				{
-					m_autoplayOptionsButton.x = num2;
-					m_autoplayOptionsPanel.x = num;
+					m_autoplayOptionsButton.x = buttonX;
+					m_autoplayOptionsPanel.x = panelX;
 					m_autoplayOptionsPanelBg.width = m_autoplayOptionsWidth;
 					m_autoplayOptionsLabel.alpha = 1.0;
 					m_autoplayOptionsPanelHighlight.alpha = 1.0;
@@ -2862,24 +2862,24 @@ namespace game.ui3d.hud
 				Tween.killTweensOf(m_autoplayOptionsPanel);
 				Tween.killTweensOf(m_autoplayOptionsButton);
 				m_autoplayOptionsButton.SetSelected(false);
-				int num = (int)m_autoplayButton.x;
-				int num2 = (int)(num - m_autoplayOptionsButton.width);
-				double num3 = (double)m_autoplayButton.width / 2.0;
+				int panelX = (int)m_autoplayButton.x;
+				int buttonX = (int)(panelX - m_autoplayOptionsButton.width);
+				double backgroundWidth = (double)m_autoplayButton.width / 2.0;
 				if (animate)
 				{
 					Tween.to(m_autoplayOptionsPanel, 0.25, new
 					{
-						x = num,
+						x = panelX,
 						ease = s_easeInOut
 					});
 					Tween.to(m_autoplayOptionsButton, 0.25, new
 					{
-						x = num2,
+						x = buttonX,
 						ease = s_easeInOut
 					});
 					Tween.to(m_autoplayOptionsPanelBg, 0.25, new
 					{
-						width = num3,
+						width = backgroundWidth,
 						ease = s_easeInOut
 					});
 					Tween.to(m_autoplayOptionsLabel, 0.125, new
@@ -2910,9 +2910,9 @@ namespace game.ui3d.hud
 				}
 				else
 				{
-					m_autoplayOptionsButton.x = num2;
-					m_autoplayOptionsPanel.x = num;
-					m_autoplayOptionsPanelBg.width = num3;
+					m_autoplayOptionsButton.x = buttonX;
+					m_autoplayOptionsPanel.x = panelX;
+					m_autoplayOptionsPanelBg.width = backgroundWidth;
 					m_autoplayOptionsLabel.alpha = 0.0;
 					m_autoplayOptionsPanelHighlight.alpha = 0.0;
 					m_autoplayConsumablesButton.alpha = 0.0;
@@ -2978,26 +2978,26 @@ namespace game.ui3d.hud
 			{
 				return;
 			}
-			Array array = RxLaunchParameters.GetArray("tester_bundle_ids");
-			if (array == null)
+			Array bundleIds = RxLaunchParameters.GetArray("tester_bundle_ids");
+			if (bundleIds == null)
 			{
 				return;
 			}
-			int num = 0;
-			string text = default(string);
+			int buttonIndex = 0;
+			string bundleId = default(string);
 			RxCashBundle rxCashBundle = default(RxCashBundle);
-			int num2 = default(int);
-			int num3 = default(int);
-			foreach (object item in array)
+			int buttonX = default(int);
+			int buttonY = default(int);
+			foreach (object item in bundleIds)
 			{
-				text = Convert.ToString(item);
-				rxCashBundle = RxCashBundleManager.instance.GetBundle(text);
+				bundleId = Convert.ToString(item);
+				rxCashBundle = RxCashBundleManager.instance.GetBundle(bundleId);
 				if (rxCashBundle != null)
 				{
-					num2 = (int)(m_debugPod.x - num * 110);
-					num3 = (int)(m_debugPod.y - 120.0);
-					GenerateCashBundleDebugButton(num, num2, num3, rxCashBundle);
-					num++;
+					buttonX = (int)(m_debugPod.x - buttonIndex * 110);
+					buttonY = (int)(m_debugPod.y - 120.0);
+					GenerateCashBundleDebugButton(buttonIndex, buttonX, buttonY, rxCashBundle);
+					buttonIndex++;
 				}
 			}
 		}
