@@ -2303,7 +2303,7 @@ namespace game.ui3d.hud
 							rxBitmap.y = intersectionOnRect.y;
 							// Radians are converted to degrees because display-object rotation is
 							// in degrees. For example, π/4 becomes 45.
-							rxBitmap.rotation = angle / 3.1415926535897931 * 180.0;
+							rxBitmap.rotation = angle / Math.PI * 180.0;
 						}
 					}
 				}
