@@ -63,8 +63,8 @@ namespace game.ui3d.building
 
 		public static void Close()
 		{
-			bool flag = s_instance != null;
-			if (flag)
+			bool isOpen = s_instance != null;
+			if (isOpen)
 			{
 				s_instance.Hide(false);
 			}
@@ -76,8 +76,8 @@ namespace game.ui3d.building
 		/// </summary>
 		public static void Open(RxBuildingActor buildingActor)
 		{
-			bool flag = s_instance != null;
-			if (flag)
+			bool isOpen = s_instance != null;
+			if (isOpen)
 			{
 				s_instance.m_selectedBuildingActor = buildingActor;
 				s_instance.ConfigureButtonsForSelectedBuilding();
@@ -112,53 +112,53 @@ namespace game.ui3d.building
 		protected override void OnSkinPartAdded(string name, RxUI3DElement element)
 		{
 			base.OnSkinPartAdded(name, element);
-			string text = "bottom";
-			bool flag = name == "infoButton";
-			if (flag)
+			string tooltipAlign = "bottom";
+			bool isInfoButton = name == "infoButton";
+			if (isInfoButton)
 			{
 				m_infoButton = (((object)element) as RxButton);
 				m_infoButton.SetCallback(new Action(OnInfoSelected), null);
 				m_infoButton.SetAutoLayoutLabel(false, false);
-				m_infoButton.SetTooltip("building_tooltip_info", text, null, null, null, null, -1, 0.0, 0u);
+				m_infoButton.SetTooltip("building_tooltip_info", tooltipAlign, null, null, null, null, -1, 0.0, 0u);
 				m_infoButton.SetLocaleId("building_button_info", null);
 			}
 			else
 			{
-				bool flag2 = name == "upgradeButton";
-				if (flag2)
+				bool isUpgradeButton = name == "upgradeButton";
+				if (isUpgradeButton)
 				{
 					m_upgradeButton = (((object)element) as RxButton);
 					m_upgradeButton.SetCallback(new Action(OnUpgradeSelected), null);
 					m_upgradeButton.SetAutoLayoutLabel(false, false);
-					m_upgradeButton.SetTooltip("building_tooltip_upgrade", text, null, null, null, null, -1, 0.0, 0u);
+					m_upgradeButton.SetTooltip("building_tooltip_upgrade", tooltipAlign, null, null, null, null, -1, 0.0, 0u);
 					m_upgradeButton.SetLocaleId("building_button_upgrade", null);
 				}
 				else
 				{
-					bool flag3 = name == "instantButton";
-					if (flag3)
+					bool isInstantButton = name == "instantButton";
+					if (isInstantButton)
 					{
 						m_instantButton = (((object)element) as RxButton);
 						m_instantButton.SetCallback(new Action(OnInstantSelected), null);
 						m_instantButton.SetAutoLayoutLabel(false, false);
-						m_instantButton.SetTooltip("building_label_instant", text, null, null, null, null, -1, 0.0, 0u);
+						m_instantButton.SetTooltip("building_label_instant", tooltipAlign, null, null, null, null, -1, 0.0, 0u);
 						m_instantButton.SetLocaleId("building_button_instant", null);
 					}
 					else
 					{
-						bool flag4 = name == "speedUpButton";
-						if (flag4)
+						bool isSpeedUpButton = name == "speedUpButton";
+						if (isSpeedUpButton)
 						{
 							m_speedUpButton = (((object)element) as RxButton);
 							m_speedUpButton.SetCallback(new Action(OnSpeedUpSelected), null);
 							m_speedUpButton.SetAutoLayoutLabel(false, false);
-							m_speedUpButton.SetTooltip("building_tooltip_speedup", text, null, null, null, null, -1, 0.0, 0u);
+							m_speedUpButton.SetTooltip("building_tooltip_speedup", tooltipAlign, null, null, null, null, -1, 0.0, 0u);
 							m_speedUpButton.SetLocaleId("building_button_speedup", null);
 						}
 						else
 						{
-							bool flag5 = name == "makeScrollsButton";
-							if (flag5)
+							bool isMakeScrollsButton = name == "makeScrollsButton";
+							if (isMakeScrollsButton)
 							{
 								m_makeScrollsButton = (((object)element) as RxButton);
 								m_makeScrollsButton.SetCallback(new Action(OnMakeSelected), null);
@@ -166,26 +166,26 @@ namespace game.ui3d.building
 								// The label and tooltip of the make button depend on the building
 								// type when the skin is built. They are not changed if Open later
 								// picks a building of another type.
-								bool flag6 = m_selectedBuildingActor.GetBuilding() is RxScrollLibraryBuilding;
-								if (flag6)
+								bool isScrollLibrary = m_selectedBuildingActor.GetBuilding() is RxScrollLibraryBuilding;
+								if (isScrollLibrary)
 								{
-									m_makeScrollsButton.SetTooltip("building_tooltip_makeScrolls", text, null, null, null, null, -1, 0.0, 0u);
+									m_makeScrollsButton.SetTooltip("building_tooltip_makeScrolls", tooltipAlign, null, null, null, null, -1, 0.0, 0u);
 									m_makeScrollsButton.SetLocaleId("building_button_makeScrolls", null);
 								}
 								else
 								{
-									bool flag7 = m_selectedBuildingActor.GetBuilding() is RxCurrencyBuilding;
-									if (flag7)
+									bool isCurrencyBuilding = m_selectedBuildingActor.GetBuilding() is RxCurrencyBuilding;
+									if (isCurrencyBuilding)
 									{
-										m_makeScrollsButton.SetTooltip("building_tooltip_makeCurrency", text, null, null, null, null, -1, 0.0, 0u);
+										m_makeScrollsButton.SetTooltip("building_tooltip_makeCurrency", tooltipAlign, null, null, null, null, -1, 0.0, 0u);
 										m_makeScrollsButton.SetLocaleId("building_button_makeCurrency", null);
 									}
 									else
 									{
-										bool flag8 = m_selectedBuildingActor.GetBuilding() is RxRefineryBuilding;
-										if (flag8)
+										bool isRefinery = m_selectedBuildingActor.GetBuilding() is RxRefineryBuilding;
+										if (isRefinery)
 										{
-											m_makeScrollsButton.SetTooltip("building_tooltip_makeRefinery", text, null, null, null, null, -1, 0.0, 0u);
+											m_makeScrollsButton.SetTooltip("building_tooltip_makeRefinery", tooltipAlign, null, null, null, null, -1, 0.0, 0u);
 											m_makeScrollsButton.SetLocaleId("building_button_makeRefinery", null);
 										}
 									}
@@ -193,38 +193,38 @@ namespace game.ui3d.building
 							}
 							else
 							{
-								bool flag9 = name == "collectButton";
-								if (flag9)
+								bool isCollectButton = name == "collectButton";
+								if (isCollectButton)
 								{
 									m_collectButton = (((object)element) as RxButton);
 									m_collectButton.SetCallback(new Action(OnCollectSelected), null);
 									m_collectButton.SetAutoLayoutLabel(false, false);
-									m_collectButton.SetTooltip("building_tooltip_collect", text, null, null, null, null, -1, 0.0, 0u);
+									m_collectButton.SetTooltip("building_tooltip_collect", tooltipAlign, null, null, null, null, -1, 0.0, 0u);
 									m_collectButton.SetLocaleId("building_button_collect", null);
 								}
 								else
 								{
-									bool flag10 = name == "storageButton";
-									if (flag10)
+									bool isStorageButton = name == "storageButton";
+									if (isStorageButton)
 									{
 										m_storageButton = (((object)element) as RxButton);
 										m_storageButton.SetCallback(new Action(OnStorageSelected), null);
 										m_storageButton.SetAutoLayoutLabel(false, false);
-										m_storageButton.SetTooltip("building_tooltip_storage", text, null, null, null, null, -1, 0.0, 0u);
+										m_storageButton.SetTooltip("building_tooltip_storage", tooltipAlign, null, null, null, null, -1, 0.0, 0u);
 										m_storageButton.SetLocaleId("building_button_storage", null);
 									}
 									else
 									{
-										bool flag11 = name == "buildingTitle";
-										if (flag11)
+										bool isTitleLabel = name == "buildingTitle";
+										if (isTitleLabel)
 										{
 											m_buildingTitleLabel = (((object)element) as RxTextLabel);
 											m_buildingTitleLabel.SetLocaleId(GetBuilding().GetBuildingTitleLocaleId(), null, false);
 										}
 										else
 										{
-											bool flag12 = name == "buttonsGroup";
-											if (flag12)
+											bool isButtonsGroup = name == "buttonsGroup";
+											if (isButtonsGroup)
 											{
 												m_buttonsGroup = (((object)element) as RxUIElementContainer);
 												// The buttons group is recentred every time it
@@ -234,8 +234,8 @@ namespace game.ui3d.building
 											}
 											else
 											{
-												bool flag13 = name == "singleBuildingLevelLabel";
-												if (flag13)
+												bool isLevelLabel = name == "singleBuildingLevelLabel";
+												if (isLevelLabel)
 												{
 													m_buildingLevelLabel = (((object)element) as RxTextLabel);
 												}
@@ -270,8 +270,8 @@ namespace game.ui3d.building
 			RxBuildingManager.instance.removeEventListener("buildingSelected", new Action<RxBuildingEvent>(OnBuildingSelected), false);
 			RxBuildingManager.instance.removeEventListener("buildingStateReset", new Action<Event>(OnBuildingStateReset), false);
 			RxTransactionServer.instance.RemoveListener(62577u, new Action<RxBuildings_BuildingUpgradeSpeedUpResponse>(OnSpeedUpResponse));
-			bool flag = m_buttonsGroup != null;
-			if (flag)
+			bool hasButtonsGroup = m_buttonsGroup != null;
+			if (hasButtonsGroup)
 			{
 				m_buttonsGroup.removeEventListener("resize", new Action<RxUIEvent>(RecenterButtonsGroup), false);
 			}
@@ -291,8 +291,8 @@ namespace game.ui3d.building
 		{
 			// The menu is only docked to the stage while it is parented and has not been dragged,
 			// since a NaN m_draggedX means it was never moved.
-			bool flag = parent != null && isNaN_fn.isNaN(m_draggedX);
-			if (flag)
+			bool shouldDock = parent != null && isNaN_fn.isNaN(m_draggedX);
+			if (shouldDock)
 			{
 				AnchorToStage();
 				RecenterButtonsGroup(null);
@@ -314,8 +314,8 @@ namespace game.ui3d.building
 		private void AnchorToBuilding()
 		{
 			RxBuildingActor selectedBuildingActor = m_selectedBuildingActor;
-			bool flag = selectedBuildingActor != null;
-			if (flag)
+			bool hasSelectedActor = selectedBuildingActor != null;
+			if (hasSelectedActor)
 			{
 				AnchorToActor(selectedBuildingActor, "bottom", null, true);
 			}
@@ -351,70 +351,70 @@ namespace game.ui3d.building
 			if (childrenCreated)
 			{
 				RxBuildingActor selectedBuildingActor = m_selectedBuildingActor;
-				bool flag = m_infoButton != null;
-				if (flag)
+				bool hasInfoButton = m_infoButton != null;
+				if (hasInfoButton)
 				{
 					// Info and upgrade are never shown together: info appears only when the group
 					// has no further upgrade level.
 					m_infoButton.visible = !RxBuildingGroupUtils.GroupHasNextUpgradeLevel(GetBuilding());
 				}
-				bool flag2 = m_buildingLevelLabel != null;
-				if (flag2)
+				bool hasLevelLabel = m_buildingLevelLabel != null;
+				if (hasLevelLabel)
 				{
 					m_buildingLevelLabel.SetLocaleId("building_label_level", Array_fn.Array(new double[]
 					{
 						GetBuilding().GetLevel()
 					}), false);
 				}
-				bool flag3 = m_buildingTitleLabel != null;
-				if (flag3)
+				bool hasTitleLabel = m_buildingTitleLabel != null;
+				if (hasTitleLabel)
 				{
 					m_buildingTitleLabel.SetLocaleId(GetBuilding().GetBuildingTitleLocaleId(), null, false);
 				}
 				RxStore_OfferInfo rxStore_OfferInfo = null;
-				bool flag4 = selectedBuildingActor.IsUpgrading();
-				if (flag4)
+				bool isUpgrading = selectedBuildingActor.IsUpgrading();
+				if (isUpgrading)
 				{
 					rxStore_OfferInfo = RxBuildingGroupUtils.GetSpeedUpOfferForUpgradingGroup(GetBuilding());
 				}
-				bool flag5 = m_upgradeButton != null;
-				if (flag5)
+				bool hasUpgradeButton = m_upgradeButton != null;
+				if (hasUpgradeButton)
 				{
 					m_upgradeButton.visible = RxBuildingGroupUtils.GroupHasNextUpgradeLevel(GetBuilding());
 				}
-				bool flag6 = m_instantButton != null;
-				if (flag6)
+				bool hasInstantButton = m_instantButton != null;
+				if (hasInstantButton)
 				{
 					m_instantButton.visible = selectedBuildingActor.IsUpgrading();
-					bool flag7 = rxStore_OfferInfo != null;
-					if (flag7)
+					bool hasSpeedUpOffer = rxStore_OfferInfo != null;
+					if (hasSpeedUpOffer)
 					{
 						// The instant button shows only the first currency in the offer, with
 						// price and currency cast to int.
 						m_instantButton.SetPriceValue((int)rxStore_OfferInfo.currencies[0].price, (int)rxStore_OfferInfo.currencies[0].currency, false, null, false, true);
 					}
 				}
-				bool flag8 = m_speedUpButton != null;
-				if (flag8)
+				bool hasSpeedUpButton = m_speedUpButton != null;
+				if (hasSpeedUpButton)
 				{
 					m_speedUpButton.visible = selectedBuildingActor.IsUpgrading();
 				}
-				bool flag9 = m_makeScrollsButton != null;
-				if (flag9)
+				bool hasMakeScrollsButton = m_makeScrollsButton != null;
+				if (hasMakeScrollsButton)
 				{
 					// Production is hidden while upgrading and only offered for scroll library,
 					// currency and refinery buildings.
 					m_makeScrollsButton.visible = (!selectedBuildingActor.IsUpgrading() && (GetBuilding() is RxScrollLibraryBuilding || GetBuilding() is RxCurrencyBuilding || GetBuilding() is RxRefineryBuilding));
 				}
-				bool flag10 = m_collectButton != null;
-				if (flag10)
+				bool hasCollectButton = m_collectButton != null;
+				if (hasCollectButton)
 				{
 					m_collectButton.visible = GetBuilding().CanCollectResources();
 					// Collect can be visible yet disabled until the actor is ready to collect.
 					m_collectButton.enabled = (GetBuilding().CanCollectResources() && selectedBuildingActor.IsReadyToCollect());
 				}
-				bool flag11 = m_storageButton != null;
-				if (flag11)
+				bool hasStorageButton = m_storageButton != null;
+				if (hasStorageButton)
 				{
 					m_storageButton.visible = (GetBuilding().GetBuildingType() == "fishStorage");
 				}
@@ -424,8 +424,8 @@ namespace game.ui3d.building
 		private void OnInfoSelected()
 		{
 			RxBuilding building = GetBuilding();
-			bool flag = building.GetBuildingType() == "fishStorage";
-			if (flag)
+			bool isFishStorage = building.GetBuildingType() == "fishStorage";
+			if (isFishStorage)
 			{
 				Rx3DDialogManager.instance.ShowGamePanel("buildingFishstorageInfo", GetBuilding(), null, -1, true);
 			}
@@ -438,29 +438,29 @@ namespace game.ui3d.building
 		private void OnUpgradeSelected()
 		{
 			RxBuilding building = GetBuilding();
-			bool flag = building is RxScrollLibraryBuilding;
-			if (flag)
+			bool isScrollLibrary = building is RxScrollLibraryBuilding;
+			if (isScrollLibrary)
 			{
 				Rx3DDialogManager.instance.ShowGamePanel("buildingUpgradeScrollLibrary", building, null, -1, true);
 			}
 			else
 			{
-				bool flag2 = building.GetBuildingType() == "fishery";
-				if (flag2)
+				bool isFishery = building.GetBuildingType() == "fishery";
+				if (isFishery)
 				{
 					Rx3DDialogManager.instance.ShowGamePanel("buildingFisheryUpgrade", building, null, -1, true);
 				}
 				else
 				{
-					bool flag3 = building.GetBuildingType() == "fishStorage";
-					if (flag3)
+					bool isFishStorage = building.GetBuildingType() == "fishStorage";
+					if (isFishStorage)
 					{
 						Rx3DDialogManager.instance.ShowGamePanel("buildingFishstorageUpgrade", building, null, -1, true);
 					}
 					else
 					{
-						bool flag4 = building.GetBuildingType() == "refinery";
-						if (flag4)
+						bool isRefinery = building.GetBuildingType() == "refinery";
+						if (isRefinery)
 						{
 							Rx3DDialogManager.instance.ShowGamePanel("buildingRefineryUpgrade", building, null, -1, true);
 						}
@@ -476,22 +476,22 @@ namespace game.ui3d.building
 		private void OnMakeSelected()
 		{
 			RxBuilding building = GetBuilding();
-			bool flag = building is RxScrollLibraryBuilding;
-			if (flag)
+			bool isScrollLibrary = building is RxScrollLibraryBuilding;
+			if (isScrollLibrary)
 			{
 				Rx3DDialogManager.instance.ShowGamePanel("buildingScrollProduction", building, null, -1, true);
 			}
 			else
 			{
-				bool flag2 = building is RxCurrencyBuilding;
-				if (flag2)
+				bool isCurrencyBuilding = building is RxCurrencyBuilding;
+				if (isCurrencyBuilding)
 				{
 					Rx3DDialogManager.instance.ShowGamePanel("buildingCurrencyProduction", building, null, -1, true);
 				}
 				else
 				{
-					bool flag3 = building is RxRefineryBuilding;
-					if (flag3)
+					bool isRefinery = building is RxRefineryBuilding;
+					if (isRefinery)
 					{
 						Rx3DDialogManager.instance.ShowGamePanel("buildingRefineryProduction", building, null, -1, true);
 					}
@@ -502,8 +502,8 @@ namespace game.ui3d.building
 		private void OnStorageSelected()
 		{
 			RxBuilding building = GetBuilding();
-			bool flag = building.GetBuildingType() == "fishStorage";
-			if (flag)
+			bool isFishStorage = building.GetBuildingType() == "fishStorage";
+			if (isFishStorage)
 			{
 				Rx3DDialogManager.instance.ShowGamePanel("buildingFishstorage", building, null, -1, true);
 			}
@@ -529,8 +529,8 @@ namespace game.ui3d.building
 		/// </summary>
 		private void OnBuildingDialogButtonClicked(RxAlert dialog, int result)
 		{
-			bool flag = (long)result == 0L;
-			if (flag)
+			bool isConfirmed = (long)result == 0L;
+			if (isConfirmed)
 			{
 				GetBuilding().Upgrade();
 			}
@@ -541,8 +541,8 @@ namespace game.ui3d.building
 			// Speed-up works on whichever building in the group is upgrading, which may not be the
 			// one selected.
 			RxBuilding upgradingBuildingInGroup = RxBuildingGroupUtils.GetUpgradingBuildingInGroup(GetBuilding());
-			bool flag = upgradingBuildingInGroup != null;
-			if (flag)
+			bool hasUpgradingBuilding = upgradingBuildingInGroup != null;
+			if (hasUpgradingBuilding)
 			{
 				Rx3DDialogManager.instance.ShowGamePanel("buildingSpeedup", upgradingBuildingInGroup, null, -1, true);
 			}
@@ -551,8 +551,8 @@ namespace game.ui3d.building
 		private void ShowInstantDialog()
 		{
 			RxBuilding buildingToSpeedUp = RxBuildingGroupUtils.GetUpgradingBuildingInGroup(GetBuilding());
-			bool flag = buildingToSpeedUp != null;
-			if (flag)
+			bool hasBuildingToSpeedUp = buildingToSpeedUp != null;
+			if (hasBuildingToSpeedUp)
 			{
 				RxStore_OfferInfo speedUpOffer = buildingToSpeedUp.GetSpeedUpOffer(false);
 				m_offerDialog = new RxOfferDialog("purchase_dialogs", "mc/itemListDialog", true, 10);
@@ -566,8 +566,8 @@ namespace game.ui3d.building
 				// response closes it.
 				m_offerDialog.SetBuyButtonCallback(delegate(RxOfferDialog dialog)
 				{
-					bool flag2 = speedUpOffer != null && buildingToSpeedUp != null && m_offerDialog != null && RxPurchaseManager3D.CheckOfferRequirements(speedUpOffer, null, false, null);
-					if (flag2)
+					bool canBuy = speedUpOffer != null && buildingToSpeedUp != null && m_offerDialog != null && RxPurchaseManager3D.CheckOfferRequirements(speedUpOffer, null, false, null);
+					if (canBuy)
 					{
 						buildingToSpeedUp.PurchaseSpeedUpBuildingUpgrade();
 						m_offerDialog.ToggleBusyState(true, null, true);
@@ -582,8 +582,8 @@ namespace game.ui3d.building
 		/// </summary>
 		private void OnSpeedUpResponse(RxBuildings_BuildingUpgradeSpeedUpResponse msg)
 		{
-			bool flag = m_offerDialog != null;
-			if (flag)
+			bool hasOfferDialog = m_offerDialog != null;
+			if (hasOfferDialog)
 			{
 				m_offerDialog.Hide(true);
 				m_offerDialog = null;
