@@ -146,24 +146,24 @@ namespace game.ui3d.guilds
 			this.SetupHeader(this.m_rankHeader, "guild_label_rank");
 			this.SetupHeader(this.m_nameHeader, "guild_label_guild_name");
 			this.SetupHeader(this.m_scoreHeader, "guild_label_score");
-			bool flag = this.m_grid != null;
-			if (flag)
+			bool hasGrid = this.m_grid != null;
+			if (hasGrid)
 			{
 				this.CreateScrollBar(this.m_grid);
 				// Each new row renderer needs the same leaderboard id and week as this dialog, or
 				// it would show data for the wrong board.
 				this.m_grid.addEventListener("childAdded", new Action<RxDataGridEvent>(this.OnGuildAdded), false, 0, true);
 			}
-			bool flag2 = this.m_closeButton != null;
-			if (flag2)
+			bool hasCloseButton = this.m_closeButton != null;
+			if (hasCloseButton)
 			{
 				this.m_closeButton.SetCallback(delegate ()
 				{
 					// Hide runs before the callback, so the callback sees the dialog already
 					// closing.
 					this.Hide(true);
-					bool flag3 = this.m_closeCallback != null;
-					if (flag3)
+					bool hasCloseCallback = this.m_closeCallback != null;
+					if (hasCloseCallback)
 					{
 						this.m_closeCallback.DynamicInvoke();
 					}
@@ -175,8 +175,8 @@ namespace game.ui3d.guilds
 		private void OnGuildAdded(RxDataGridEvent @event)
 		{
 			RxGuildListRenderer rxGuildListRenderer = @event.child as RxGuildListRenderer;
-			bool flag = rxGuildListRenderer != null;
-			if (flag)
+			bool isGuildRenderer = rxGuildListRenderer != null;
+			if (isGuildRenderer)
 			{
 				rxGuildListRenderer.SetLeaderboardId(this.m_leaderboardId);
 				rxGuildListRenderer.SetDisplayPreviousWeek(this.m_isLastWeek);
@@ -189,8 +189,8 @@ namespace game.ui3d.guilds
 			base.OnSkinPartAdded(name, element);
 			// Only names found in s_elements are handled; other skin parts are left to the base
 			// class.
-			bool flag = PlayScript.Dynamic.hasOwnProperty(RxGuildLeaderboardDialog.s_elements, name);
-			if (flag)
+			bool isKnownElement = PlayScript.Dynamic.hasOwnProperty(RxGuildLeaderboardDialog.s_elements, name);
+			if (isKnownElement)
 			{
 				RxGuildLeaderboardDialog.s_elements[name](this, element);
 			}
@@ -200,8 +200,7 @@ namespace game.ui3d.guilds
 		protected override void OnChildrenCreated(bool success)
 		{
 			base.OnChildrenCreated(success);
-			bool flag = success;
-			if (flag)
+			if (success)
 			{
 				// Listens for the current or previous week update event to match the dialog mode;
 				// this listener is strong and is not removed anywhere in this class.
@@ -242,8 +241,8 @@ namespace game.ui3d.guilds
 		
 		private void SetupHeader(RxTextLabel header, string labelId)
 		{
-			bool flag = labelId != null && header != null;
-			if (flag)
+			bool hasLabelAndHeader = labelId != null && header != null;
+			if (hasLabelAndHeader)
 			{
 				header.SetLocaleId(labelId, null, false);
 			}
@@ -253,8 +252,8 @@ namespace game.ui3d.guilds
 		public virtual void SetLeaderboardId(string leaderboardId)
 		{
 			// Setting the same id again sends no new request.
-			bool flag = this.m_leaderboardId != leaderboardId;
-			if (flag)
+			bool isNewId = this.m_leaderboardId != leaderboardId;
+			if (isNewId)
 			{
 				this.m_leaderboardId = leaderboardId;
 				RxGuildLeaderboardManager.instance.RequestTopGuilds(0u, this.m_leaderboardId, !this.m_isLastWeek);
@@ -269,25 +268,25 @@ namespace game.ui3d.guilds
 		/// </summary>
 		protected virtual int RefreshGrid(Event @event = null)
 		{
-			bool flag = this.m_grid != null;
-			if (flag)
+			bool hasGrid = this.m_grid != null;
+			if (hasGrid)
 			{
 				double scrollPosition = (double)this.m_grid.scrollPosition;
-				Vector<RxGuild_LeaderboardRecord> array = RxGuildLeaderboardManager.instance.GetLeaderboard(this.m_leaderboardId, true);
-				bool flag2 = array != null;
-				if (flag2)
+				Vector<RxGuild_LeaderboardRecord> records = RxGuildLeaderboardManager.instance.GetLeaderboard(this.m_leaderboardId, true);
+				bool hasRecords = records != null;
+				if (hasRecords)
 				{
-					this.m_guildData.SetSource(array, true);
+					this.m_guildData.SetSource(records, true);
 					this.m_grid.SetDataProvider(this.m_guildData, null, null);
-					bool flag3 = this.m_scrollBar != null;
-					if (flag3)
+					bool hasScrollBar = this.m_scrollBar != null;
+					if (hasScrollBar)
 					{
 						// Setting a new data provider can change the grid width, so the scroll bar
 						// is moved back to the grid's right edge.
 						this.m_scrollBar.x = this.m_grid.right;
 					}
 					this.m_grid.scrollPosition = scrollPosition;
-					return (int)array.length;
+					return (int)records.length;
 				}
 			}
 			return 0;
@@ -306,15 +305,15 @@ namespace game.ui3d.guilds
 		
 		private void CreateScrollBar(RxDataGrid dataGrid)
 		{
-			bool flag = dataGrid != null;
-			if (flag)
+			bool hasGrid = dataGrid != null;
+			if (hasGrid)
 			{
 				RxVerticalGridLayout rxVerticalGridLayout = dataGrid.GetLayout() as RxVerticalGridLayout;
 				int rowHeight = rxVerticalGridLayout.GetRowHeight();
 				// Phones get no separate scroll bar, so m_scrollBar stays null and null is passed
 				// to the grid.
-				bool flag2 = !RxTarget.IsPhone();
-				if (flag2)
+				bool usesScrollBar = !RxTarget.IsPhone();
+				if (usesScrollBar)
 				{
 					this.m_scrollBar = new RxScrollBarBase(null, null, true);
 					this.m_scrollBar.x = dataGrid.right;
