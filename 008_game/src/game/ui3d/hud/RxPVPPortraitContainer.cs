@@ -87,12 +87,12 @@ namespace game.ui3d.hud
 					return;
 				}
 				string s = _root.String.substr(name, _root.String.get_length("playerDisplay"));
-				int num = PSConverter.ToInt(s);
-				if (m_playerDisplays.length <= num)
+				int displayIndex = PSConverter.ToInt(s);
+				if (m_playerDisplays.length <= displayIndex)
 				{
-					m_playerDisplays.length = (uint)(num + 1);
+					m_playerDisplays.length = (uint)(displayIndex + 1);
 				}
-				RxPVPPlayerDisplay rxPVPPlayerDisplay = (m_playerDisplays[num] = element as RxPVPPlayerDisplay);
+				RxPVPPlayerDisplay rxPVPPlayerDisplay = (m_playerDisplays[displayIndex] = element as RxPVPPlayerDisplay);
 				rxPVPPlayerDisplay.SetAutoUpdateInfo(true);
 			}
 			else
@@ -117,12 +117,12 @@ namespace game.ui3d.hud
 			{
 				return;
 			}
-			int num = 0;
-			while ((long)num < (long)m_playerDisplays.length)
+			int partyIndex = 0;
+			while ((long)partyIndex < (long)m_playerDisplays.length)
 			{
-				RxFriend friendForPartyIndex = RxPartyManager.instance.GetFriendForPartyIndex(num);
-				UpdatePartyPortrait(friendForPartyIndex, num);
-				num++;
+				RxFriend friendForPartyIndex = RxPartyManager.instance.GetFriendForPartyIndex(partyIndex);
+				UpdatePartyPortrait(friendForPartyIndex, partyIndex);
+				partyIndex++;
 			}
 		}
 
@@ -140,24 +140,24 @@ namespace game.ui3d.hud
 			if (activeMaxDeathQuestId != null)
 			{
 				// Lives are required progress minus current progress, for example 5 - 2 = 3.
-				int num = RxQuestManager.GetQuestRequiredProgress(activeMaxDeathQuestId) - RxQuestManager.GetQuestProgress(activeMaxDeathQuestId);
+				int livesLeft = RxQuestManager.GetQuestRequiredProgress(activeMaxDeathQuestId) - RxQuestManager.GetQuestProgress(activeMaxDeathQuestId);
 				// Animations play only when the quest matches the one seen last time.
 				if (m_deathQuestId == activeMaxDeathQuestId)
 				{
-					if (m_numLives > num)
+					if (m_numLives > livesLeft)
 					{
-						m_numLives = num;
+						m_numLives = livesLeft;
 						PlayLostLifeAnimation();
 					}
-					else if (m_numLives < num)
+					else if (m_numLives < livesLeft)
 					{
-						m_numLives = num;
+						m_numLives = livesLeft;
 						PlayGainedLifeAnimation();
 					}
 				}
 				else
 				{
-					m_numLives = num;
+					m_numLives = livesLeft;
 				}
 				m_deathQuestId = activeMaxDeathQuestId;
 			}
@@ -204,25 +204,21 @@ namespace game.ui3d.hud
 				// Earlier tweens are killed and the position reset, so repeated losses restart the
 				// effect from y 0.
 				Tween.killTweensOf(m_livesLostIndicator);
-				object obj = m_livesLostIndicator;
 				if (LivesLostSites.SetY == null)
 				{
 					LivesLostSites.SetY = new PSSetMember("y");
 				}
-				LivesLostSites.SetY.SetMemberToNumber(obj, 0.0);
-				object obj2 = m_livesLostIndicator;
+				LivesLostSites.SetY.SetMemberToNumber(m_livesLostIndicator, 0.0);
 				if (LivesLostSites.SetAlpha == null)
 				{
 					LivesLostSites.SetAlpha = new PSSetMember("alpha");
 				}
-				LivesLostSites.SetAlpha.SetMemberToInt(obj2, 0);
-				object obj3 = m_livesLostIndicator;
+				LivesLostSites.SetAlpha.SetMemberToInt(m_livesLostIndicator, 0);
 				if (LivesLostSites.SetVisible == null)
 				{
 					LivesLostSites.SetVisible = new PSSetMember("visible");
 				}
-				LivesLostSites.SetVisible.SetMemberToBoolean(obj3, true);
-				object obj4 = m_livesLostIndicator;
+				LivesLostSites.SetVisible.SetMemberToBoolean(m_livesLostIndicator, true);
 				double target = 0.7;
 				string[] names = new string[5] { "alpha", "y", "scaleX", "scaleY", "ease" };
 				object[] values = new object[5] { 1.0, -15.0, 1.2, 1.2, null };
@@ -230,7 +226,7 @@ namespace game.ui3d.hud
 				values[4] = ease;
 				// Rises to -15 with scale 1.2 over 0.7 s using Back easing. After a 0.8 s delay it
 				// drifts to -25 and fades out through autoAlpha, which also hides it.
-				Tween.to(obj4, target, Object_fn.Object(names, values));
+				Tween.to(m_livesLostIndicator, target, Object_fn.Object(names, values));
 				Tween.to(m_livesLostIndicator, 1.0, Object_fn.Object(new string[3] { "delay", "y", "autoAlpha" }, new object[3] { 0.8, -25.0, 0.0 }));
 			}
 			PlayLivesRemainingAnimation();
@@ -261,18 +257,16 @@ namespace game.ui3d.hud
 				}
 				LivesRemainingSites.SetLocaleId.InvokeAction1(m_livesRemainingLabel, "hud_label_revive_lives_singular");
 			}
-			object obj = m_livesRemainingLabel;
 			if (LivesRemainingSites.SetVisible == null)
 			{
 				LivesRemainingSites.SetVisible = new PSSetMember("visible");
 			}
-			LivesRemainingSites.SetVisible.SetMemberToBoolean(obj, true);
-			object obj2 = m_livesRemainingLabel;
+			LivesRemainingSites.SetVisible.SetMemberToBoolean(m_livesRemainingLabel, true);
 			if (LivesRemainingSites.SetAlpha == null)
 			{
 				LivesRemainingSites.SetAlpha = new PSSetMember("alpha");
 			}
-			LivesRemainingSites.SetAlpha.SetMemberToNumber(obj2, 0.0);
+			LivesRemainingSites.SetAlpha.SetMemberToNumber(m_livesRemainingLabel, 0.0);
 			// repeat 3 plays the cycle four times. Each cycle is a 1 s fade in and a 1 s fade out,
 			// followed by a 1 s pause.
 			Timeline timeline = new Timeline(Object_fn.Object(new string[2] { "repeat", "repeatDelay" }, new object[2] { 3, 1.0 }));
