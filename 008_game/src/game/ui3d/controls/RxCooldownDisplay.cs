@@ -184,23 +184,23 @@ namespace game.ui3d.controls
 
 		public override bool UpdateBounds()
 		{
-			double num = this.width * 0.5;
-			double num2 = this.height * 0.5;
+			double halfWidth = this.width * 0.5;
+			double halfHeight = this.height * 0.5;
 			if (this.m_leftContainer != null)
 			{
-				this.m_leftContainer.x = num;
-				this.m_leftContainer.y = num2;
+				this.m_leftContainer.x = halfWidth;
+				this.m_leftContainer.y = halfHeight;
 				// The left clip covers x from -w/2 to 0 and the right clip covers 0 to w/2. Each
 				// shape is twice the height so its rotation still fills the clip.
-				this.m_leftContainer.SetClipRect(-num, -num2, num, this.height, true);
+				this.m_leftContainer.SetClipRect(-halfWidth, -halfHeight, halfWidth, this.height, true);
 				this.m_leftShape.width = this.width;
 				this.m_leftShape.height = this.height * 2.0;
 			}
 			if (this.m_rightContainer != null)
 			{
-				this.m_rightContainer.x = num;
-				this.m_rightContainer.y = num2;
-				this.m_rightContainer.SetClipRect(0.0, -num2, num, this.height, true);
+				this.m_rightContainer.x = halfWidth;
+				this.m_rightContainer.y = halfHeight;
+				this.m_rightContainer.SetClipRect(0.0, -halfHeight, halfWidth, this.height, true);
 				this.m_rightShape.width = this.width;
 				this.m_rightShape.height = this.height * 2.0;
 			}
