@@ -114,17 +114,16 @@ namespace game.ui3d.building
 			if (!string.IsNullOrEmpty(resourceId))
 			{
 				double currentResourceAmount = RxBuildingManager.instance.GetCurrentResourceAmount(resourceId);
-				bool flag = false;
-				bool flag2 = false;
+				bool isUnlocked = false;
+				bool isCurrentLevel = false;
 				RxBuilding buildingWithId = RxBuildingManager.instance.GetBuildingWithId("fishery");
-				// Row index maps to fishery level: row 0 needs level 1. flag means unlocked, flag2
-				// means this row is the current level.
+				// Row index maps to fishery level: row 0 needs level 1.
 				double requiredLevel = GetCellIndex() + 1;
 				// With no fishery building every row shows as locked.
 				if (buildingWithId != null)
 				{
-					flag = requiredLevel <= buildingWithId.GetLevel();
-					flag2 = requiredLevel == buildingWithId.GetLevel();
+					isUnlocked = requiredLevel <= buildingWithId.GetLevel();
+					isCurrentLevel = requiredLevel == buildingWithId.GetLevel();
 				}
 				if (m_icon != null)
 				{
@@ -143,7 +142,7 @@ namespace game.ui3d.building
 				}
 				if (m_capacityLabel != null)
 				{
-					m_capacityLabel.visible = flag;
+					m_capacityLabel.visible = isUnlocked;
 				}
 				if (m_titleLabel != null)
 				{
@@ -153,30 +152,30 @@ namespace game.ui3d.building
 				{
 					double resourceLimit = RxBuildingManager.instance.GetResourceLimit(resourceId);
 					m_amountAndCapacityLabel.SetLocaleId("building_label_amountAndCapacity", new Array(currentResourceAmount, resourceLimit));
-					m_amountAndCapacityLabel.visible = flag;
+					m_amountAndCapacityLabel.visible = isUnlocked;
 				}
 				if (m_lockedIcon != null)
 				{
-					m_lockedIcon.visible = !flag;
+					m_lockedIcon.visible = !isUnlocked;
 				}
 				if (m_unlocksAtLevelLabel != null)
 				{
-					m_unlocksAtLevelLabel.visible = !flag;
+					m_unlocksAtLevelLabel.visible = !isUnlocked;
 					m_unlocksAtLevelLabel.SetLocaleId("building_label_unlocksAtFisheryLevel", new Array(RxBuildingManager.GetBuildingTitleLocaleIdForInstanceId("fishery"), requiredLevel));
 				}
 				// Locked rows are darkened, and the lock icon plus required level are shown
 				// instead of stock and capacity.
-				if (!flag)
+				if (!isUnlocked)
 				{
 					AddColorMatrix(RxColorMatrixConstants.DARK_TRANSFORM);
 				}
 				if (m_availableInLabel != null)
 				{
-					m_availableInLabel.visible = flag2;
+					m_availableInLabel.visible = isCurrentLevel;
 				}
 				if (m_availableCountDownLabel != null)
 				{
-					m_availableCountDownLabel.visible = flag2;
+					m_availableCountDownLabel.visible = isCurrentLevel;
 				}
 			}
 		}
@@ -208,14 +207,14 @@ namespace game.ui3d.building
 		/// </summary>
 		private void UpdateCountdownTimerLabel()
 		{
-			bool flag = false;
+			bool isCurrentLevel = false;
 			RxBuilding buildingWithId = RxBuildingManager.instance.GetBuildingWithId("fishery");
-			double num = GetCellIndex() + 1;
+			double rowLevel = GetCellIndex() + 1;
 			if (buildingWithId != null)
 			{
-				flag = num == buildingWithId.GetLevel();
+				isCurrentLevel = rowLevel == buildingWithId.GetLevel();
 			}
-			if (m_availableCountDownLabel != null && flag)
+			if (m_availableCountDownLabel != null && isCurrentLevel)
 			{
 				double timeLeftUntilNextResource = buildingWithId.GetTimeLeftUntilNextResource();
 				// Zero or negative time shows "--" instead of a duration.
