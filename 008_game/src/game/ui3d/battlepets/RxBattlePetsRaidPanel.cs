@@ -746,26 +746,26 @@ namespace game.ui3d.battlepets
 					// Before the rewards are applied, all four resource displays are reset to
 					// zero, so a resource missing from this package does not keep the amount from
 					// an earlier match.
-					dynamic obj = Object_fn.Object(new string[]{"amount"}, new object[]{0});
+					dynamic zeroAmount = Object_fn.Object(new string[]{"amount"}, new object[]{0});
 
 					if (m_rewardCurrencyDisplay1 != null)
 					{
-						m_rewardCurrencyDisplay1.SetData(obj);
+						m_rewardCurrencyDisplay1.SetData(zeroAmount);
 					}
 					
 					if (m_rewardCurrencyDisplay2 != null)
 					{
-						m_rewardCurrencyDisplay2.SetData(obj); 
+						m_rewardCurrencyDisplay2.SetData(zeroAmount); 
 					}
 					
 					if (m_rewardCurrencyDisplay3 != null)
 					{
-						m_rewardCurrencyDisplay3.SetData(obj);
+						m_rewardCurrencyDisplay3.SetData(zeroAmount);
 					}
 					
 					if (m_rewardCurrencyDisplay4 != null)
 					{
-						m_rewardCurrencyDisplay4.SetData(obj);
+						m_rewardCurrencyDisplay4.SetData(zeroAmount);
 					}
 					
 					Vector<RxPetRaiding_Reward> rewards = data.rewardPackage.resourceRewards;
@@ -774,7 +774,7 @@ namespace game.ui3d.battlepets
 						RxPetRaiding_Reward reward = rewards[i];
 						if (reward != null)
 						{
-							dynamic obj2 = Object_fn.Object(new string[]{"amount"}, new object[]{reward.quantity});
+							dynamic rewardAmount = Object_fn.Object(new string[]{"amount"}, new object[]{reward.quantity});
 							
 							// Reward types are matched to displays by name. A type that is not one
 							// of these four is skipped, and a repeated type overwrites the earlier
@@ -783,28 +783,28 @@ namespace game.ui3d.battlepets
 							{
 								if (m_rewardCurrencyDisplay1 != null)
 								{
-									m_rewardCurrencyDisplay1.SetData(obj2);
+									m_rewardCurrencyDisplay1.SetData(rewardAmount);
 								}
 							}
 							else if ((reward.resourceType) == ("buildingResourceB"))
 							{
 								if (m_rewardCurrencyDisplay2 != null)
 								{
-									m_rewardCurrencyDisplay2.SetData(obj2);
+									m_rewardCurrencyDisplay2.SetData(rewardAmount);
 								}
 							}
 							else if ((reward.resourceType) == ("buildingResourceC"))
 							{
 								if (m_rewardCurrencyDisplay3 != null)
 								{
-									m_rewardCurrencyDisplay3.SetData(obj2);
+									m_rewardCurrencyDisplay3.SetData(rewardAmount);
 								}
 							}
 							else if ((reward.resourceType) == ("dragonResource"))
 							{
 								if (m_rewardCurrencyDisplay4 != null)
 								{
-									m_rewardCurrencyDisplay4.SetData(obj2);
+									m_rewardCurrencyDisplay4.SetData(rewardAmount);
 								}
 							}
 						}
