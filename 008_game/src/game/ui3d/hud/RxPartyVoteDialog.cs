@@ -264,7 +264,7 @@ namespace game.ui3d.hud
 			}
 			string playerLabel = null;
 			_root.Array messageArgs = null;
-			string text = null;
+			string messageId = null;
 			string titleId = null;
 			if (m_isVoteInitiator)
 			{
@@ -288,41 +288,39 @@ namespace game.ui3d.hud
 				// never does.
 				if (voteParams == "b01mhub" || (difficultyForMap != 0 && difficultyForMap != 1 && difficultyForMap != 2))
 				{
-					text = "dialog_message_change_map_request";
+					messageId = "dialog_message_change_map_request";
 					messageArgs = _root.Array_fn.Array(playerLabel, mapDisplayNameStringId);
 				}
 				else
 				{
-					text = "dialog_message_change_map_request_with_difficulty";
+					messageId = "dialog_message_change_map_request_with_difficulty";
 					messageArgs = _root.Array_fn.Array(playerLabel, mapDisplayNameStringId, stringIdForDifficultyLabel);
 				}
 				titleId = "dialog_title_change_map_request";
 			}
 			else if (m_mode == 1)
 			{
-				string text2;
 				// Only a non-initiator in waiting mode sees the proposer named. That happens after
 				// pressing accept.
 				if (m_isVoteInitiator)
 				{
-					text2 = "dialog_message_propose_map_change";
+					messageId = "dialog_message_propose_map_change";
 				}
 				else
 				{
-					text2 = "dialog_message_change_map_waiting";
+					messageId = "dialog_message_change_map_waiting";
 					messageArgs = _root.Array_fn.Array(playerLabel);
 				}
-				text = text2;
 				titleId = "dialog_title_change_map_request";
 			}
 			else if (m_mode == 2)
 			{
-				text = "dialog_message_change_map_request_declined";
+				messageId = "dialog_message_change_map_request_declined";
 				titleId = "dialog_title_change_map_declined";
 			}
 			else if (m_mode == 3)
 			{
-				text = "dialog_message_change_map_request_accepted";
+				messageId = "dialog_message_change_map_request_accepted";
 				titleId = "dialog_title_change_map_approved";
 			}
 			if (m_mode != 0)
@@ -371,7 +369,7 @@ namespace game.ui3d.hud
 			{
 				if (m_mode == 3)
 				{
-					m_travelingField.SetLocaleId(text);
+					m_travelingField.SetLocaleId(messageId);
 					m_travelingField.visible = true;
 				}
 				else
@@ -383,7 +381,7 @@ namespace game.ui3d.hud
 			{
 				if (m_mode != 3)
 				{
-					m_statusField.SetLocaleId(text, messageArgs);
+					m_statusField.SetLocaleId(messageId, messageArgs);
 					m_statusField.visible = true;
 				}
 				else
@@ -417,13 +415,13 @@ namespace game.ui3d.hud
 			}
 			if (m_timeRemainingField != null)
 			{
-				double num = RxDate.Now();
-				double time = m_voteRequest.endTime - num;
+				double now = RxDate.Now();
+				double time = m_voteRequest.endTime - now;
 				string dateString = null;
 				// Once the end time has passed the label text becomes null.
-				if (m_voteRequest.endTime > num)
+				if (m_voteRequest.endTime > now)
 				{
-					dateString = RxLocalizedDate.GetDateString(m_voteRequest.endTime, num);
+					dateString = RxLocalizedDate.GetDateString(m_voteRequest.endTime, now);
 				}
 				// The pulse runs only while voting, with under 10000 left (same unit as endTime),
 				// and is created once. It uses repeat -1 with yoyo, so it loops until EndPulse,
