@@ -371,8 +371,8 @@ using Math = System.Math;
 					int yAdjust = -1 * dragBattlePetIcon.GetFrameY();
 					// Centering example: a 100-wide target with an 80-wide frame adds 10 to the
 					// offset.
-					xAdjust = PSConverter.ToInt(xAdjust + (double)(dragTarget.width - dragBattlePetIcon.GetFrameWidth()) / 2);
-					yAdjust = PSConverter.ToInt(yAdjust + (double)(dragTarget.height - dragBattlePetIcon.GetFrameHeight()) / 2);
+					xAdjust = PSConverter.ToInt(xAdjust + (dragTarget.width - dragBattlePetIcon.GetFrameWidth()) / 2);
+					yAdjust = PSConverter.ToInt(yAdjust + (dragTarget.height - dragBattlePetIcon.GetFrameHeight()) / 2);
 					destPos.x += xAdjust;
 					destPos.y += yAdjust;
 				}

@@ -341,7 +341,7 @@ namespace game.ui3d.building
 			bool childrenCreated = m_childrenCreated;
 			if (childrenCreated)
 			{
-				m_buttonsGroup.x = width / 2.0 - (double)m_buttonsGroup.width / 2.0;
+				m_buttonsGroup.x = width / 2.0 - m_buttonsGroup.width / 2.0;
 			}
 		}
 
@@ -529,7 +529,7 @@ namespace game.ui3d.building
 		/// </summary>
 		private void OnBuildingDialogButtonClicked(RxAlert dialog, int result)
 		{
-			bool isConfirmed = (long)result == 0L;
+			bool isConfirmed = result == 0;
 			if (isConfirmed)
 			{
 				GetBuilding().Upgrade();

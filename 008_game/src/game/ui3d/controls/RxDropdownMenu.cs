@@ -546,7 +546,7 @@ namespace game.ui3d.controls
 				if (m_autoLayoutHeaderField && m_dropdownHeader != null)
 				{
 					// Header is centred, e.g. panel 200 wide and header 80 gives x 60.
-					m_dropdownHeader.x = PSConverter.ToInt(((double)m_dropdown.width - m_dropdownHeader.width) * 0.5d);
+					m_dropdownHeader.x = PSConverter.ToInt((m_dropdown.width - m_dropdownHeader.width) * 0.5d);
 				}
 			}
 			return base.UpdateBounds();

@@ -406,7 +406,7 @@ namespace game.ui3d.core{
 					this.ConsiderVerboseOutput("Rx3DTimedDialogsManager.CanTriggerToaster toaster ( " + Convert.ToString( id) + " ) not valid because repeat num is zero");
 					return false;
 				}
-				else if (c != null && (long)c.count >= repeatNum) {
+				else if (c != null && c.count >= repeatNum) {
 					this.ConsiderVerboseOutput("Rx3DTimedDialogsManager.CanTriggerToaster toaster ( " + Convert.ToString( id) + " ) not valid because repeat num ( " + Convert.ToString((repeatNum)) + " )  <= shown num ( " + Convert.ToString((c.count)) + " )");
 					return false;
 				}
@@ -675,7 +675,7 @@ namespace game.ui3d.core{
 						this.ConsiderVerboseOutput("panel ( " + Convert.ToString((dialog.id)) + " ) not valid because panel repeat num is zero");
 						return false;
 					}
-					else if (prevTimeShown != null && (long)prevTimeShown.count >= (PSConverter.ToInt((object)dialog.repeatNum))) {
+					else if (prevTimeShown != null && prevTimeShown.count >= (PSConverter.ToInt((object)dialog.repeatNum))) {
 						this.ConsiderVerboseOutput("panel ( " + Convert.ToString((dialog.id)) + " ) not valid because panel repeat num ( " + Convert.ToString((dialog.repeatNum)) + " )  <= shown num ( " + PSConverter.ImplicitToString((object)prevTimeShown.count) + " )");
 						return false;
 					}

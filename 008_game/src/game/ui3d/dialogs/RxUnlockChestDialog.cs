@@ -465,7 +465,7 @@ namespace game.ui3d.dialogs
 			// index is decremented after a splice so the row that shifts into slot i is still
 			// visited.
 			_root.Vector<RxInventory_LootTableRow> clonedResponse = response.concat();
-			for (int i = 0; i < (long)clonedResponse.length; i++)
+			for (int i = 0; i < clonedResponse.length; i++)
 			{
 				if (this.m_setName == null && this.m_featuredItemName == null && clonedResponse[i].isFeatured > 0)
 				{
@@ -483,7 +483,7 @@ namespace game.ui3d.dialogs
 			if (itemList != null && _root.String.get_length(itemList) > 0)
 			{
 				_root.Vector<RxItemRecord> itemRecords = RxInventoryUtils.ParseRewardString(itemList, "unlock_chest");
-				for (int i = 0; i < (long)itemRecords.length; i++)
+				for (int i = 0; i < itemRecords.length; i++)
 				{
 					this.m_chanceData.AddItem(itemRecords[i]);
 				}
@@ -507,7 +507,7 @@ namespace game.ui3d.dialogs
 		protected virtual void OnLootTableFeatureResponse(_root.Vector<RxInventory_LootTableRow> response)
 		{
 			_root.Vector<RxInventory_LootTableRow> clonedResponse = response.concat();
-			for (int i = 0; i < (long)clonedResponse.length; i++)
+			for (int i = 0; i < clonedResponse.length; i++)
 			{
 				if (this.m_featuredItemName == null)
 				{
@@ -659,7 +659,7 @@ namespace game.ui3d.dialogs
 			RxBitmap flare = default(RxBitmap);
 			int dir = 0;
 			int delay = 0;
-			for (int i = 0; i < (long)this.m_flares.length; i++)
+			for (int i = 0; i < this.m_flares.length; i++)
 			{
 				flare = PSConverter.UntypedToObject(this.m_flares[i]) as RxBitmap;
 				if (flare != null)
@@ -677,7 +677,7 @@ namespace game.ui3d.dialogs
 		private void EndShineAnimation()
 		{
 			RxBitmap flare = default(RxBitmap);
-			for (int i = 0; i < (long)this.m_flares.length; i++)
+			for (int i = 0; i < this.m_flares.length; i++)
 			{
 				flare = PSConverter.UntypedToObject(this.m_flares[i]) as RxBitmap;
 				if (flare != null)

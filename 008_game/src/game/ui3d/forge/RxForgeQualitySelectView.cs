@@ -350,7 +350,7 @@ namespace game.ui3d.forge
 				RxSpecialEvent_EventScheduleData a2 = null;
 				if (a1.length > 0)
 				{
-					for (int i = 0; i < (long)(a1.length); i++)
+					for (int i = 0; i < a1.length; i++)
 					{
 						RxSpecialEvent_EventScheduleData a3 = RxSpecialEventsManager.instance.GetEventData(PSConverter.ToString(a1[i]));
 						if (a3.announcedialog_context == "forge")
@@ -468,7 +468,7 @@ namespace game.ui3d.forge
 			uint a2 = RxCraftingManager.GetCraftingLevel(a);
 			if (a1 != null)
 			{
-				for (int i = 0; i < (long)(a1.length); i++)
+				for (int i = 0; i < a1.length; i++)
 				{
 					c = RxCraftingManager.GetRowDataForRecipe(PSConverter.ToInt(a1[i]));
 					if (PSConverter.ToBoolean((object)c))

@@ -98,7 +98,7 @@ namespace game.ui3d.guilds
 			bool hasGrid = this.m_grid != null;
 			if (hasGrid)
 			{
-				double scrollPosition = (double)this.m_grid.scrollPosition;
+				double scrollPosition = this.m_grid.scrollPosition;
 				Vector<RxGuild_LeaderboardRecord> records = RxGuildLeaderboardManager.instance.GetLeaderboard(this.m_leaderboardId, true);
 				bool hasRecords = records != null;
 				if (hasRecords)

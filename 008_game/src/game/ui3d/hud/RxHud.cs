@@ -1038,15 +1038,15 @@ namespace game.ui3d.hud
 				{
 					// For example, with the autoplay button at x=900, width 80, and a panel width
 					// of 200, the open panel is at 900 + 40 - 200 = 740.
-					m_autoplayOptionsPanel.x = m_autoplayButton.x + (double)m_autoplayButton.width / 2.0 - m_autoplayOptionsWidth;
-					m_autoplayOptionsPanel.y = m_autoplayButton.y + ((double)m_autoplayButton.height - m_autoplayOptionsPanel.height) / 2.0;
+					m_autoplayOptionsPanel.x = m_autoplayButton.x + m_autoplayButton.width / 2.0 - m_autoplayOptionsWidth;
+					m_autoplayOptionsPanel.y = m_autoplayButton.y + (m_autoplayButton.height - m_autoplayOptionsPanel.height) / 2.0;
 					m_autoplayOptionsButton.x = m_autoplayOptionsPanel.x - m_autoplayOptionsButton.width;
 					m_autoplayOptionsButton.y = m_autoplayOptionsPanel.y;
 				}
 				else
 				{
 					m_autoplayOptionsPanel.x = m_autoplayButton.x;
-					m_autoplayOptionsPanel.y = m_autoplayButton.y + ((double)m_autoplayButton.height - m_autoplayOptionsPanel.height) / 2.0;
+					m_autoplayOptionsPanel.y = m_autoplayButton.y + (m_autoplayButton.height - m_autoplayOptionsPanel.height) / 2.0;
 					m_autoplayOptionsButton.x = m_autoplayOptionsPanel.x - m_autoplayOptionsButton.width;
 					m_autoplayOptionsButton.y = m_autoplayOptionsPanel.y;
 				}
@@ -1127,14 +1127,14 @@ namespace game.ui3d.hud
 				RxButton notificationsButton = m_hudButtonController.GetNotificationsButton();
 				if (notificationsButton != null)
 				{
-					notificationsButton.x = stripLeft - (double)m_hudButtonController.GetNotificationsButton().width;
+					notificationsButton.x = stripLeft - m_hudButtonController.GetNotificationsButton().width;
 					notificationsButton.y = TOP_MARGIN;
 					stripLeft = notificationsButton.x;
 				}
 				RxButton optionsButton = m_hudButtonController.GetOptionsButton();
 				if (optionsButton != null)
 				{
-					optionsButton.x = stripLeft - (double)m_hudButtonController.GetOptionsButton().width;
+					optionsButton.x = stripLeft - m_hudButtonController.GetOptionsButton().width;
 					optionsButton.y = TOP_MARGIN;
 					stripLeft = optionsButton.x;
 				}
@@ -2776,7 +2776,7 @@ namespace game.ui3d.hud
 				m_autoplayOptionsButton.SetSelected(true);
 				// The open x puts the panel's right part overlapping the autoplay button up to its
 				// centre. The options button sits directly to the panel's left.
-				int panelX = (int)(m_autoplayButton.x + (double)m_autoplayButton.width / 2.0 - m_autoplayOptionsWidth);
+				int panelX = (int)(m_autoplayButton.x + m_autoplayButton.width / 2.0 - m_autoplayOptionsWidth);
 				int buttonX = (int)(panelX - m_autoplayOptionsButton.width);
 				if (animate)
 				{
@@ -2864,7 +2864,7 @@ namespace game.ui3d.hud
 				m_autoplayOptionsButton.SetSelected(false);
 				int panelX = (int)m_autoplayButton.x;
 				int buttonX = (int)(panelX - m_autoplayOptionsButton.width);
-				double backgroundWidth = (double)m_autoplayButton.width / 2.0;
+				double backgroundWidth = m_autoplayButton.width / 2.0;
 				if (animate)
 				{
 					Tween.to(m_autoplayOptionsPanel, 0.25, new

@@ -118,7 +118,7 @@ namespace game.ui3d.hud
 				return;
 			}
 			int partyIndex = 0;
-			while ((long)partyIndex < (long)m_playerDisplays.length)
+			while (partyIndex < m_playerDisplays.length)
 			{
 				RxFriend friendForPartyIndex = RxPartyManager.instance.GetFriendForPartyIndex(partyIndex);
 				UpdatePartyPortrait(friendForPartyIndex, partyIndex);
@@ -311,7 +311,7 @@ namespace game.ui3d.hud
 				// is not a pet raid map, and the button is unlocked.
 				m_battlePetSummonButton.visible = battlePetsEnabled > 0 && !RxMain.InHub() && !RxProgressionManager.IsMapAPetRaidMap(RxMaster.GetMapName()) && (RxServerVars.instance.GetServerVars().battlePetsEnabled > 0 || !RxProgressionManager.IsArenaMap(RxMaster.GetMapName())) && RxMissionManager.instance.IsPetSummonButtonUnlocked();
 			}
-			for (int i = 0; (long)i < (long)m_playerDisplays.length; i++)
+			for (int i = 0; i < m_playerDisplays.length; i++)
 			{
 				RxPVPPlayerDisplay rxPVPPlayerDisplay = m_playerDisplays[i];
 				if (rxPVPPlayerDisplay != null && rxPVPPlayerDisplay.GetPortrait() != null)

@@ -1030,7 +1030,7 @@ namespace game.ui3d.hud
 				string idString;
 				string regionString;
 
-				for (int i = 0; i < (long)regionServers.length; i++)
+				for (int i = 0; i < regionServers.length; i++)
 				{
 					regionString = regionServers[i] as string;
 

@@ -160,7 +160,7 @@ namespace game.ui3d.leaderboards
 					{
 						tempAry = Array_fn.Array();
 					}
-					for (int member = 0; member < (long)(ulong)tempAry.length; member++)
+					for (int member = 0; member < tempAry.length; member++)
 					{
 						rewards.push(PSConverter.ToString(tempAry[member]));
 					}
@@ -171,7 +171,7 @@ namespace game.ui3d.leaderboards
 				{
 					tempAry = (Array)(String.split((string)(rewardString), (object)(","), (int)(2147483647)));
 				}
-				for (int member = 0; member < (long)(ulong)tempAry.length; member++)
+				for (int member = 0; member < tempAry.length; member++)
 				{
 					rewards.push(PSConverter.ToString(tempAry[member]));
 				}
@@ -228,7 +228,7 @@ namespace game.ui3d.leaderboards
 				{
 					tempAry = (Array)(String.split((string)(rewardStringPartic), (object)(","), (int)(2147483647)));
 				}
-				for (int member = 0; member < (long)(ulong)tempAry.length; member++)
+				for (int member = 0; member < tempAry.length; member++)
 				{
 					rewards.push(PSConverter.ToString(tempAry[member]));
 				}

@@ -809,7 +809,7 @@ namespace game.ui3d.skills
 			{
 				// m_lastXp starts at -1, so the XP section also runs on the first frame regardless
 				// of the level check.
-				if (leveledUp || m_lastXp != (long)hero.GetXP())
+				if (leveledUp || m_lastXp != hero.GetXP())
 				{
 					int nextLevelXp = hero.GetXPForLevel(((uint)(m_heroLevel + 1)));
 					uint previousLevelXp = 0;

@@ -318,7 +318,7 @@ namespace game.ui3d.skills {
 						// 65535 is the marker for "no rune slot" and is compared again just below,
 						// so these two values have to match.
 						int lInventorySlot = (int) game.asset.RxGlobalAssets.s_skillsCSV.GetMappedInt( "inventorySlot", skillName, 65535 );
-						if ( (long) lInventorySlot != 65535L ) {
+						if ( lInventorySlot != 65535 ) {
 							game.inventory.RxEquipmentInventory inventory = localHero.GetEquipmentInventory();
 							if ( inventory != null ) {
 								runeItemRecord = (game.network.RxItemRecord) inventory.GetItemAtIndex( lInventorySlot );
@@ -385,7 +385,7 @@ namespace game.ui3d.skills {
 						_root.Array descriptions = _root.String.split( (string) description, new _root.RegExp( @"\s*\n+\s*", "" ), int.MaxValue );
 						_root.Array values = _root.String.split( (string) value, new _root.RegExp( @"\s*\n+\s*", "" ), int.MaxValue );
 						_root.Vector<object> dataSource = new _root.Vector<object>( 0u, false );
-						for ( int i = 0; i < (long) descriptions.length; i++ ) {
+						for ( int i = 0; i < descriptions.length; i++ ) {
 							dataSource.push( _root.Object_fn.Object( new [] {"text","statString"}, new object[] {descriptions[ i ],values[ i ]} ) );
 						}
 						(this.m_statsGrid).UpdateDataProviderWithSource( (object) dataSource );
