@@ -255,7 +255,7 @@ namespace game.ui3d.building
 			base.OnAddedToStage();
 			// 62577 is the transaction id the speed-up response arrives on, and OnSpeedUpResponse
 			// uses it to close the offer dialog.
-			RxTransactionServer.instance.AddListener(62577u, new Action<RxBuildings_BuildingUpgradeSpeedUpResponse>(OnSpeedUpResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_BuildingUpgradeSpeedUpResponse.messageId, new Action<RxBuildings_BuildingUpgradeSpeedUpResponse>(OnSpeedUpResponse));
 			RxBuildingManager.instance.addEventListener("buildingStateReset", new Action<Event>(OnBuildingStateReset), false, 0, false);
 			RxBuildingManager.instance.addEventListener("buildingSelected", new Action<RxBuildingEvent>(OnBuildingSelected), false, 0, false);
 			AddToUpdateQueue();
@@ -269,7 +269,7 @@ namespace game.ui3d.building
 			RemoveFromUpdateQueue();
 			RxBuildingManager.instance.removeEventListener("buildingSelected", new Action<RxBuildingEvent>(OnBuildingSelected), false);
 			RxBuildingManager.instance.removeEventListener("buildingStateReset", new Action<Event>(OnBuildingStateReset), false);
-			RxTransactionServer.instance.RemoveListener(62577u, new Action<RxBuildings_BuildingUpgradeSpeedUpResponse>(OnSpeedUpResponse));
+			RxTransactionServer.instance.RemoveListener(RxBuildings_BuildingUpgradeSpeedUpResponse.messageId, new Action<RxBuildings_BuildingUpgradeSpeedUpResponse>(OnSpeedUpResponse));
 			bool hasButtonsGroup = m_buttonsGroup != null;
 			if (hasButtonsGroup)
 			{

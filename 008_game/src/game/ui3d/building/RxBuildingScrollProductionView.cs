@@ -139,8 +139,8 @@ namespace game.ui3d.building
 			}
 			// Server listeners and the per-frame update are registered only while on stage.
 			// OnRemovedFromStage removes the same handlers.
-			RxTransactionServer.instance.AddListener(57307u, new Action<RxBuildings_RequestScrollProductionResponseMessage>(this.OnReceiveScrollProductionResponse));
-			RxTransactionServer.instance.AddListener(10143u, new Action<RxBuildings_RequestScrollProductionSpeedUpResponse>(this.OnReceiveScrollProductionSpeedUpResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_RequestScrollProductionResponseMessage.messageId, new Action<RxBuildings_RequestScrollProductionResponseMessage>(this.OnReceiveScrollProductionResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_RequestScrollProductionSpeedUpResponse.messageId, new Action<RxBuildings_RequestScrollProductionSpeedUpResponse>(this.OnReceiveScrollProductionSpeedUpResponse));
 			RxUI.AddElementToUpdateQueue(this);
 			if ((object)this.m_scrollLibraryBuilding != null)
 			{
@@ -165,8 +165,8 @@ namespace game.ui3d.building
 			{
 				this.m_scrollLibraryBuilding.removeEventListener("buildingStateUpdated", new Action<Event>(this.OnBuildingStateUpdated), false);
 			}
-			RxTransactionServer.instance.RemoveListener(57307u, new Action<RxBuildings_RequestScrollProductionResponseMessage>(this.OnReceiveScrollProductionResponse));
-			RxTransactionServer.instance.RemoveListener(10143u, new Action<RxBuildings_RequestScrollProductionSpeedUpResponse>(this.OnReceiveScrollProductionSpeedUpResponse));
+			RxTransactionServer.instance.RemoveListener(RxBuildings_RequestScrollProductionResponseMessage.messageId, new Action<RxBuildings_RequestScrollProductionResponseMessage>(this.OnReceiveScrollProductionResponse));
+			RxTransactionServer.instance.RemoveListener(RxBuildings_RequestScrollProductionSpeedUpResponse.messageId, new Action<RxBuildings_RequestScrollProductionSpeedUpResponse>(this.OnReceiveScrollProductionSpeedUpResponse));
 			RxUI.RemoveElementFromUpdateQueue(this);
 			base.OnRemovedFromStage();
 		}

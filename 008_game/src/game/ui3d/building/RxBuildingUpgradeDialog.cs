@@ -767,11 +767,11 @@ namespace game.ui3d.building
 			// message ids.
 			RxBuildingManager.instance.addEventListener("buildingStateUpdated", new Action<Event>(this.OnBuildingStateUpdated));
 			
-			RxTransactionServer.instance.AddListener(6679u, new Action<RxBuildings_StartBuildingUpgradeResponse>(this.OnStartBuildingUpgradeResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_StartBuildingUpgradeResponse.messageId, new Action<RxBuildings_StartBuildingUpgradeResponse>(this.OnStartBuildingUpgradeResponse));
 			
-			RxTransactionServer.instance.AddListener(59416u, new Action<RxBuildings_PurchaseUpgradeMaterialsResponse>(this.OnPurchaseUpgradeMaterialsResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_PurchaseUpgradeMaterialsResponse.messageId, new Action<RxBuildings_PurchaseUpgradeMaterialsResponse>(this.OnPurchaseUpgradeMaterialsResponse));
 				                                         
-			RxTransactionServer.instance.AddListener(62577u, new Action<RxBuildings_BuildingUpgradeSpeedUpResponse>(this.OnSpeedUpResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_BuildingUpgradeSpeedUpResponse.messageId, new Action<RxBuildings_BuildingUpgradeSpeedUpResponse>(this.OnSpeedUpResponse));
 
 			// While this dialog is queued for updates, Update refreshes its state every frame.
 			AddToUpdateQueue();
@@ -809,9 +809,9 @@ namespace game.ui3d.building
 		{
 			RemoveFromUpdateQueue();
 			RxBuildingManager.instance.removeEventListener("buildingStateUpdated", new Action<Event>(this.OnBuildingStateUpdated));
-			RxTransactionServer.instance.RemoveListener(59416u, new Action<RxBuildings_PurchaseUpgradeMaterialsResponse>(this.OnPurchaseUpgradeMaterialsResponse));
-			RxTransactionServer.instance.RemoveListener(6679u, new Action<RxBuildings_StartBuildingUpgradeResponse>(this.OnStartBuildingUpgradeResponse));
-			RxTransactionServer.instance.RemoveListener(62577u, new Action<RxBuildings_BuildingUpgradeSpeedUpResponse>(this.OnSpeedUpResponse));
+			RxTransactionServer.instance.RemoveListener(RxBuildings_PurchaseUpgradeMaterialsResponse.messageId, new Action<RxBuildings_PurchaseUpgradeMaterialsResponse>(this.OnPurchaseUpgradeMaterialsResponse));
+			RxTransactionServer.instance.RemoveListener(RxBuildings_StartBuildingUpgradeResponse.messageId, new Action<RxBuildings_StartBuildingUpgradeResponse>(this.OnStartBuildingUpgradeResponse));
+			RxTransactionServer.instance.RemoveListener(RxBuildings_BuildingUpgradeSpeedUpResponse.messageId, new Action<RxBuildings_BuildingUpgradeSpeedUpResponse>(this.OnSpeedUpResponse));
 
 			
 			// An offer that is still open is closed along with this dialog.

@@ -705,14 +705,14 @@ namespace game.ui3d.enchanting
 			
 			// The purchase-response listener lives only while the view is on stage. Responses that
 			// arrive after removal are not handled here.
-			RxTransactionServer.instance.AddListener(1111u, new Action<RxCrafting_PurchaseEvoMaterialResponse>(OnPurchaseResponse));
+			RxTransactionServer.instance.AddListener(RxCrafting_PurchaseEvoMaterialResponse.messageId, new Action<RxCrafting_PurchaseEvoMaterialResponse>(OnPurchaseResponse));
 		}
 		
 		protected override void OnRemovedFromStage()
 		{
 			base.OnRemovedFromStage();
 			
-			RxTransactionServer.instance.RemoveListener(1111u, new Action<RxCrafting_PurchaseEvoMaterialResponse>(OnPurchaseResponse));
+			RxTransactionServer.instance.RemoveListener(RxCrafting_PurchaseEvoMaterialResponse.messageId, new Action<RxCrafting_PurchaseEvoMaterialResponse>(OnPurchaseResponse));
 		}
 		
 	}

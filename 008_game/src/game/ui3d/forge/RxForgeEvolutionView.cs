@@ -989,14 +989,14 @@ namespace game.ui3d.forge
 		{
 			base.OnAddedToStage();
 			this.AddToUpdateQueue();
-			RxTransactionServer.instance.AddListener(1111u, new Action<RxCrafting_PurchaseEvoMaterialResponse>(this.OnPurchaseResponse));
+			RxTransactionServer.instance.AddListener(RxCrafting_PurchaseEvoMaterialResponse.messageId, new Action<RxCrafting_PurchaseEvoMaterialResponse>(this.OnPurchaseResponse));
 		}
 		
 		protected override void OnRemovedFromStage()
 		{
 			base.OnRemovedFromStage();
 			this.RemoveFromUpdateQueue();
-			RxTransactionServer.instance.RemoveListener(1111u, new Action<RxCrafting_PurchaseEvoMaterialResponse>(this.OnPurchaseResponse));
+			RxTransactionServer.instance.RemoveListener(RxCrafting_PurchaseEvoMaterialResponse.messageId, new Action<RxCrafting_PurchaseEvoMaterialResponse>(this.OnPurchaseResponse));
 		}
 		
 		private RxButton m_backButton = null;

@@ -66,7 +66,7 @@ namespace game.ui3d.tutorial.commands
 
 				// The listener is registered before the request is sent so a fast response is not
 				// missed.
-				RxTransactionServer.instance.AddListener(39246u, new System.Action<RxProgression_TutorialGrantResponse>(OnGrantResponse));
+				RxTransactionServer.instance.AddListener(RxProgression_TutorialGrantResponse.messageId, new System.Action<RxProgression_TutorialGrantResponse>(OnGrantResponse));
 				RxProgression_TutorialGrantRequest request = new RxProgression_TutorialGrantRequest();
 				request.grantId = m_grantId;
 				RxTransactionServer.instance.SendMessage(request);
@@ -117,7 +117,7 @@ namespace game.ui3d.tutorial.commands
 			}
 			
 			// Remove listeners.
-			RxTransactionServer.instance.RemoveListener(39246u, new System.Action<RxProgression_TutorialGrantResponse>(OnGrantResponse));
+			RxTransactionServer.instance.RemoveListener(RxProgression_TutorialGrantResponse.messageId, new System.Action<RxProgression_TutorialGrantResponse>(OnGrantResponse));
 			
 			base.End(markCompleted);
 		}
