@@ -297,15 +297,15 @@ namespace game.ui3d.guilds
 
 		private void PositionElement(RxUI3DElement elemToPosition, RxUI3DElement elemToPositionTo)
 		{
-			double num = 0;
-			double num2 = 0;
+			double targetX = 0;
+			double targetY = 0;
 			if (elemToPositionTo != null)
 			{
-				num = elemToPositionTo.x;
-				num2 = elemToPositionTo.y;
+				targetX = elemToPositionTo.x;
+				targetY = elemToPositionTo.y;
 			}
-			elemToPosition.x = num;
-			elemToPosition.y = num2;
+			elemToPosition.x = targetX;
+			elemToPosition.y = targetY;
 		}
 
 		protected override void PositionDialog()
