@@ -302,14 +302,14 @@ namespace game.ui3d.building
 				}
 				// The unlocks label and view are shown only when upgrading unlocks at least one
 				// building.
-				bool flag = m_building.GetBuildingIdsUnlockedByUpgrading().length != 0;
+				bool unlocksBuildings = m_building.GetBuildingIdsUnlockedByUpgrading().length != 0;
 				if (m_upgradingUnlocksLabel != null)
 				{
-					m_upgradingUnlocksLabel.visible = flag;
+					m_upgradingUnlocksLabel.visible = unlocksBuildings;
 				}
 				if (m_upgradingUnlocksView != null)
 				{
-					m_upgradingUnlocksView.visible = flag;
+					m_upgradingUnlocksView.visible = unlocksBuildings;
 				}
 				if (m_timedBonusDisplay != null)
 				{

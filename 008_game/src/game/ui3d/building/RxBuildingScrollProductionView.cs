@@ -121,8 +121,8 @@ namespace game.ui3d.building
 					Vector<double> slots = (Vector<double>)PSConverter.UntypedToObject(this.m_productionSlotsData.GetSource());
 					for (int i = 0; i < slots.length; i++)
 					{
-						int num = PSConverter.ToInt(slots[i]);
-						if (this.m_scrollLibraryBuilding.GetScrollLibraryState().slotIndexCurrentlyProducing == num)
+						int slotIndex = PSConverter.ToInt(slots[i]);
+						if (this.m_scrollLibraryBuilding.GetScrollLibraryState().slotIndexCurrentlyProducing == slotIndex)
 						{
 							value = i;
 							break;

@@ -123,23 +123,23 @@ namespace game.ui3d.building
 				{
 					this.RemoveAllColorMatrices();
 					RxBuilding rxBuilding = RxBuildingManager.instance.GetBuildingWithId(this.m_buildingInstanceId);
-					string text = RxBuildingManager.GetBuildingTypeForInstanceId(this.m_buildingInstanceId);
+					string buildingType = RxBuildingManager.GetBuildingTypeForInstanceId(this.m_buildingInstanceId);
 					// A building that is not built has no instance, so level 1 is used for its
 					// locale id and portrait.
-					double num = PSConverter.ToNumber((rxBuilding != null) ? (object)rxBuilding.GetLevel() : (object)1);
+					double level = PSConverter.ToNumber((rxBuilding != null) ? (object)rxBuilding.GetLevel() : (object)1);
 					if ((object)this.m_descriptionLabel != null)
 					{
-						this.m_descriptionLabel.SetLocaleId(RxBuilding.GetBuildingWorkerLocaleIdForTypeAndLevel(text, num), null, false);
+						this.m_descriptionLabel.SetLocaleId(RxBuilding.GetBuildingWorkerLocaleIdForTypeAndLevel(buildingType, level), null, false);
 					}
 					if ((object)this.m_levelLabel != null)
 					{
 						this.m_levelLabel.visible = ((object)rxBuilding != null);
-						this.m_levelLabel.SetTextToFormattedInt(PSConverter.ToInt(num), false, -1, null);
+						this.m_levelLabel.SetTextToFormattedInt(PSConverter.ToInt(level), false, -1, null);
 					}
 					if ((object)this.m_portrait != null)
 					{
 						this.m_portrait.RemoveAllColorMatrices();
-						this.m_portrait.SetUrl(RxBuilding.GetBuildingWorkerPortraitURLForTypeAndLevel(text, num, true), false);
+						this.m_portrait.SetUrl(RxBuilding.GetBuildingWorkerPortraitURLForTypeAndLevel(buildingType, level, true), false);
 						// Color matrices are cleared before the grey filter is applied, so a
 						// reused cell that was locked does not stay grey once the building exists.
 						if (rxBuilding == null)
@@ -198,13 +198,13 @@ namespace game.ui3d.building
 						// The animation only starts when the indicator goes from hidden to
 						// visible. Only the newest timeline restarts itself, so loops do not stack
 						// when the display refreshes again.
-						bool flag = false;
+						bool wasHidden = false;
 						if (!this.m_upgradingIndicator.visible)
 						{
-							flag = true;
+							wasHidden = true;
 						}
 						this.m_upgradingIndicator.visible = (rxBuilding != null && rxBuilding.IsBuildingUpgrading());
-						if (flag && this.m_upgradingIndicator.visible)
+						if (wasHidden && this.m_upgradingIndicator.visible)
 						{
 							Tween.killChildTweensOf(this.m_upgradingIndicator, false);
 							this.AnimateUpgradingIndicator();

@@ -606,7 +606,7 @@ namespace game.ui3d.combattext
 		
 		protected virtual void ExecuteTweens(_root.Array tweens, bool removeAfterAnimation = true)
 		{
-			object obj = null;
+			object timelineVars = null;
 			
 			// Null or empty tween lists start no timeline, so OnAnimationComplete never runs and
 			// the manager keeps the item.
@@ -614,9 +614,9 @@ namespace game.ui3d.combattext
 			{
 				if (removeAfterAnimation)
 				{
-					obj = _root.Object_fn.Object(new string[] { "onComplete" }, new object[] { new System.Action(OnAnimationComplete) });
+					timelineVars = _root.Object_fn.Object(new string[] { "onComplete" }, new object[] { new System.Action(OnAnimationComplete) });
 				}
-				var timeline = new engine.tween.Timeline(obj);
+				var timeline = new engine.tween.Timeline(timelineVars);
 				// Appends every tween at offset 0; the delay values inside each tween set when it
 				// starts.
 				timeline.appendMultiple(tweens, 0, "normal", 0);

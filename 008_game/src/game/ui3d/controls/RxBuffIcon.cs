@@ -602,7 +602,7 @@ namespace game.ui3d.controls
             }
 
 
-            string text = "<font color='" + qualityHex + "'>" + tooltipTitleText + "</font>" + "\n" + tooltipMainText + "\n";
+            string tooltipText = "<font color='" + qualityHex + "'>" + tooltipTitleText + "</font>" + "\n" + tooltipMainText + "\n";
 
             // Times under one second are raised to 1, for example 0.4 shows as 1 second. This
             // stops a truncated 0 from appearing while the buff is still active.
@@ -612,12 +612,12 @@ namespace game.ui3d.controls
                     timeRemaining1 = 1;
                 }
 
-                text += "<font color='#FF6600'>" + RxLocalizationManager.GetStringByName("label_buff_time_remaining",
+                tooltipText += "<font color='#FF6600'>" + RxLocalizationManager.GetStringByName("label_buff_time_remaining",
                         Array_fn.Array(new string[] { RxLocalizedDate.ConvertSecondsToString(PSConverter.ToInt(timeRemaining1), 105) })) + "</font>";
             }
 
             // The tooltip is a fixed 260 wide and multiline, and is rendered from the HTML text.
-            return Object_fn.Object(new string[] { "htmlText", "width", "multiline" }, new object[] { text, 260, true });
+            return Object_fn.Object(new string[] { "htmlText", "width", "multiline" }, new object[] { tooltipText, 260, true });
         }
 
         override protected void OnRemovedFromStage()

@@ -184,12 +184,12 @@ namespace game.ui3d.controls
 		{
 			if (this.m_timeLabel != null && this.m_timeLabel.visible)
 			{
-				double num = (this.m_baseTime - engine.core.RxDate.Now(true)) / 1000.0;
-				if (num < 0.0)
+				double secondsLeft = (this.m_baseTime - engine.core.RxDate.Now(true)) / 1000.0;
+				if (secondsLeft < 0.0)
 				{
-					num = 0.0;
+					secondsLeft = 0.0;
 				}
-				string str = engine.localization.RxLocalizedDate.ConvertSecondsToString(PlayScript.DynamicRuntime.PSConverter.ToInt(num), 100, false);
+				string str = engine.localization.RxLocalizedDate.ConvertSecondsToString(PlayScript.DynamicRuntime.PSConverter.ToInt(secondsLeft), 100, false);
 				this.m_timeLabel.SetLocaleId("label_emma_unlock_time_remaining", _root.Array_fn.Array((object)new string[]
 				{
 					str

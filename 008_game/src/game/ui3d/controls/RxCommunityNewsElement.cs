@@ -112,7 +112,7 @@ namespace game.ui3d.controls
 		/// </summary>
 		private string GetUrlForLocale(string locale)
 		{
-			string text = null;
+			string url = null;
 			if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(this.m_urls))
 			{
 				if (PlayScript.Dynamic.hasOwnProperty(this.m_urls, locale))
@@ -121,7 +121,7 @@ namespace game.ui3d.controls
 					{
 						RxCommunityNewsElement.s_localeUrlGetter = new PlayScript.DynamicRuntime.PSGetIndex();
 					}
-					text = RxCommunityNewsElement.s_localeUrlGetter.GetIndexImplicitToString(this.m_urls, locale);
+					url = RxCommunityNewsElement.s_localeUrlGetter.GetIndexImplicitToString(this.m_urls, locale);
 				}
 				else if (PlayScript.Dynamic.hasOwnProperty(this.m_urls, game.localization.RxLocalizationManager.GetDefaultLocale()))
 				{
@@ -129,14 +129,14 @@ namespace game.ui3d.controls
 					{
 						RxCommunityNewsElement.s_defaultUrlGetter = new PlayScript.DynamicRuntime.PSGetIndex();
 					}
-					text = RxCommunityNewsElement.s_defaultUrlGetter.GetIndexImplicitToString(this.m_urls, game.localization.RxLocalizationManager.GetDefaultLocale());
+					url = RxCommunityNewsElement.s_defaultUrlGetter.GetIndexImplicitToString(this.m_urls, game.localization.RxLocalizationManager.GetDefaultLocale());
 				}
-				if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(text))
+				if (PlayScript.DynamicRuntime.PSConverter.ToBoolean(url))
 				{
-					text = _root.String.replace(text, "__player_gukey__", engine.network.RxUserCredentials.GetID());
+					url = _root.String.replace(url, "__player_gukey__", engine.network.RxUserCredentials.GetID());
 				}
 			}
-			return text;
+			return url;
 		}
 
 		/// <summary>
@@ -148,8 +148,8 @@ namespace game.ui3d.controls
 			engine.core.RxXMLNode firstChildWithTag = node.GetFirstChildWithTag("url");
 			if (firstChildWithTag != null)
 			{
-				string text = firstChildWithTag.GetText();
-				this.SetUrlForLocale(game.localization.RxLocalizationManager.GetDefaultLocale(), text);
+				string url = firstChildWithTag.GetText();
+				this.SetUrlForLocale(game.localization.RxLocalizationManager.GetDefaultLocale(), url);
 			}
 			engine.asset.RxAssetCSV localesCSV = game.asset.RxGlobalAssets.s_localesCSV;
 			// Starts at row 1, so CSV row 0 is never read as a locale.
@@ -160,8 +160,8 @@ namespace game.ui3d.controls
 				firstChildWithTag = node.GetFirstChildWithTag(tag);
 				if (firstChildWithTag != null)
 				{
-					string text = firstChildWithTag.GetText();
-					this.SetUrlForLocale(colString, text);
+					string url = firstChildWithTag.GetText();
+					this.SetUrlForLocale(colString, url);
 				}
 			}
 		}

@@ -175,7 +175,7 @@ namespace game.ui3d.controls
 			{
 				RxButton shownButton;
 				RxButton hiddenButton;
-				uint num = 0u;
+				uint currency = 0u;
 				string url = null;
 				bool changeSale = true;
 				this.m_platinumButton.SetBackgroundColorMatrix(null);
@@ -185,7 +185,7 @@ namespace game.ui3d.controls
 				{
 					shownButton = this.m_platinumButton;
 					hiddenButton = this.m_goldButton;
-					num = this.m_currentCurrency.currency;
+					currency = this.m_currentCurrency.currency;
 					url = game.scene.RxItemPackageAsset.GetInventoryImageUrl(this.m_currentCurrency.currencyItem, false, 3u, false);
 					shownButton.SetBackgroundColorMatrix(game.ui3d.graphics.utils.RxColorMatrixConstants.BLACK_AND_WHITE_FILTER);
 					changeSale = true;
@@ -194,7 +194,7 @@ namespace game.ui3d.controls
 				{
 					shownButton = this.m_platinumButton;
 					hiddenButton = this.m_goldButton;
-					num = ((this.m_currentCurrency == null) ? 0u : this.m_currentCurrency.currency);
+					currency = ((this.m_currentCurrency == null) ? 0u : this.m_currentCurrency.currency);
 				}
 				else if (this.m_currentCurrency.currency == 0u)
 				{
@@ -202,13 +202,13 @@ namespace game.ui3d.controls
 					changeSale = false;
 					shownButton = this.m_goldButton;
 					hiddenButton = this.m_platinumButton;
-					num = this.m_currentCurrency.currency;
+					currency = this.m_currentCurrency.currency;
 				}
 				else
 				{
 					shownButton = this.m_platinumButton;
 					hiddenButton = this.m_goldButton;
-					num = this.m_currentCurrency.currency;
+					currency = this.m_currentCurrency.currency;
 					string currencyItemNameFromCurrency = game.store.RxStore.GetCurrencyItemNameFromCurrency((int)this.m_currentCurrency.currency);
 					url = game.scene.RxItemPackageAsset.GetInventoryImageUrl(currencyItemNameFromCurrency, false, 3u, false);
 					shownButton.SetBackgroundColorMatrix(game.ui3d.graphics.utils.RxColorMatrixConstants.BLACK_AND_WHITE_FILTER);
@@ -230,7 +230,7 @@ namespace game.ui3d.controls
 					{
 						shownButton.SetCounterValue(0, true);
 					}
-					shownButton.SetPriceValue(this.m_priceValue, (int)num, this.m_hideIfZero, url, changeSale, true);
+					shownButton.SetPriceValue(this.m_priceValue, (int)currency, this.m_hideIfZero, url, changeSale, true);
 				}
 			}
 		}

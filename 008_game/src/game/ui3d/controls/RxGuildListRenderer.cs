@@ -226,30 +226,30 @@ namespace game.ui3d.controls
 						// Join states 0 to 3 each map to a status string; any other value clears
 						// the label.
 						int joinState = guildData.GetJoinState();
-						string text;
+						string joinStatus;
 						
 						if (joinState == 0)
 						{
-							text = RxLocalizationManager.GetStringByName("guild_invite_request_sent");
+							joinStatus = RxLocalizationManager.GetStringByName("guild_invite_request_sent");
 						}
 						else if (joinState == 1)
 						{
-							text = RxLocalizationManager.GetStringByName("guild_invite_request_pending");
+							joinStatus = RxLocalizationManager.GetStringByName("guild_invite_request_pending");
 						}
 						else if (joinState == 2)
 						{
-							text = RxLocalizationManager.GetStringByName("guild_invite_request_accepting");
+							joinStatus = RxLocalizationManager.GetStringByName("guild_invite_request_accepting");
 						}
 						else if (joinState == 3)
 						{
-							text = RxLocalizationManager.GetStringByName("guild_invite_request_not_accepting");
+							joinStatus = RxLocalizationManager.GetStringByName("guild_invite_request_not_accepting");
 						}
 						else
 						{
-							text = string.Empty;
+							joinStatus = string.Empty;
 						}
 						
-						m_recruitingLabel.text = text;
+						m_recruitingLabel.text = joinStatus;
 					}
 					
 					if (m_placeLabel != null)

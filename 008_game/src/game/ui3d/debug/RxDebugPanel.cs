@@ -1819,8 +1819,8 @@ namespace game.ui3d.debug
 		private void CrashGame()
 		{
 			// Setting a member on null throws at runtime, which deliberately crashes the game.
-			object obj = null;
-			new PSSetMember("x").SetMemberToInt(obj, 100);
+			object nullObject = null;
+			new PSSetMember("x").SetMemberToInt(nullObject, 100);
 		}
 
 		private void ExitGame()

@@ -91,32 +91,32 @@ namespace game.ui3d.forge
 					inventoryPod.SetStoreModeEnabled(true);
 				}
 			}
-			bool flag = false;
+			bool fusionEnabled = false;
 			// The server exposes separate fusion switches for mobile and web, and any nonzero
 			// value counts as enabled.
 			if (RxTarget.IsMobile()) {
-				flag = (RxServerVars.instance.GetServerVars().itemFusionEnabledMobile != 0u);
+				fusionEnabled = (RxServerVars.instance.GetServerVars().itemFusionEnabledMobile != 0u);
 			} 
 			else {
-				flag = (RxServerVars.instance.GetServerVars().itemFusionEnabledWeb != 0u);
+				fusionEnabled = (RxServerVars.instance.GetServerVars().itemFusionEnabledWeb != 0u);
 			}
 			// Fusion stays enabled only while a forge fusion tutorial is active or the
 			// "tut_item_enchanting" mission is done; the server flag alone is not enough.
-			if (flag && !RxMissionManager.instance.IsAForgeFusionTutorialActive() && !RxMissionManager.instance.IsMissionCompleted("tut_item_enchanting")) 
+			if (fusionEnabled && !RxMissionManager.instance.IsAForgeFusionTutorialActive() && !RxMissionManager.instance.IsMissionCompleted("tut_item_enchanting")) 
 			{
-				flag = false;
+				fusionEnabled = false;
 			}
 			// Evolution shares the fusion flag, so both buttons are always enabled or disabled
 			// together. Each button may still be null if its skin part never arrived.
 			if (this.m_fuseModeButton != null) 
 			{
-				this.m_fuseModeButton.enabled = flag;
-				this.m_fuseModeButton.SetApplyMouseOverFilters(flag);
+				this.m_fuseModeButton.enabled = fusionEnabled;
+				this.m_fuseModeButton.SetApplyMouseOverFilters(fusionEnabled);
 			}
 			if (this.m_evolveModeButton != null) 
 			{
-				this.m_evolveModeButton.enabled = flag;
-				this.m_evolveModeButton.SetApplyMouseOverFilters(flag);
+				this.m_evolveModeButton.enabled = fusionEnabled;
+				this.m_evolveModeButton.SetApplyMouseOverFilters(fusionEnabled);
 			}
 		}
 		
@@ -176,21 +176,21 @@ namespace game.ui3d.forge
 		/// </summary>
 		private object GetUpgradeRecipeForNextLevel()
 		{
-			object obj;
-			string text = RxCraftingManager.GetCraftingTypeForView("forge");
-			_root.Array cSVRowsForCraftingType = RxCraftingManager.GetCSVRowsForCraftingType(text, true, 0, 0, null, -1);
-			uint craftingLevel = RxCraftingManager.GetCraftingLevel(text);
+			object recipe;
+			string craftingType = RxCraftingManager.GetCraftingTypeForView("forge");
+			_root.Array cSVRowsForCraftingType = RxCraftingManager.GetCSVRowsForCraftingType(craftingType, true, 0, 0, null, -1);
+			uint craftingLevel = RxCraftingManager.GetCraftingLevel(craftingType);
 			if (cSVRowsForCraftingType != null)
 			{
 				for (int i = 0; i < cSVRowsForCraftingType.length; i++)
 				{
-					obj = RxCraftingManager.GetRowDataForRecipe(PSConverter.ToInt(cSVRowsForCraftingType[i]));
-					if (PSConverter.ToBoolean(obj)
-						&& PSBinaryOperation.GreaterThanOrEqualUIntObj(craftingLevel, s_craftingLevelMinGetter.GetMemberToUntyped(obj))
-						&& PSBinaryOperation.LessThanOrEqualUIntObj(craftingLevel, s_craftingLevelMaxGetter.GetMemberToUntyped(obj))
-						&& PSBinaryOperation.GreaterThanObjInt(s_outputQuantityGetter.GetMemberToUntyped(obj), -1))
+					recipe = RxCraftingManager.GetRowDataForRecipe(PSConverter.ToInt(cSVRowsForCraftingType[i]));
+					if (PSConverter.ToBoolean(recipe)
+						&& PSBinaryOperation.GreaterThanOrEqualUIntObj(craftingLevel, s_craftingLevelMinGetter.GetMemberToUntyped(recipe))
+						&& PSBinaryOperation.LessThanOrEqualUIntObj(craftingLevel, s_craftingLevelMaxGetter.GetMemberToUntyped(recipe))
+						&& PSBinaryOperation.GreaterThanObjInt(s_outputQuantityGetter.GetMemberToUntyped(recipe), -1))
 					{
-						return _root.Object_fn.Object(new string[] { "row", "data" }, new object[] { cSVRowsForCraftingType[i], obj });
+						return _root.Object_fn.Object(new string[] { "row", "data" }, new object[] { cSVRowsForCraftingType[i], recipe });
 					}
 				}
 			}

@@ -815,29 +815,29 @@ namespace game.ui3d.guilds
 			// With guild scores enabled the default is contribute. The contribute tab and state
 			// also depend on guildContributionEnabled, so with that off, the transition targets a
 			// state that was never added.
-			string text = RxLaunchParameters.GetBoolean("useGuildScore") ? "guildContribute" : "guildEdit";
-			this.SetTabIndexToState(text);
-			this.m_stateMachine.TransitionTo(text);
+			string defaultState = RxLaunchParameters.GetBoolean("useGuildScore") ? "guildContribute" : "guildEdit";
+			this.SetTabIndexToState(defaultState);
+			this.m_stateMachine.TransitionTo(defaultState);
 		}
 
 		protected virtual void SetTabIndexToState(string defaultState)
 		{
-			// Counts the hidden tabs seen so far, so that i - num is the row index in the visible
+			// Counts the hidden tabs seen so far, so that i - hiddenCount is the row index in the visible
 			// grid. Example: with ranking hidden, "guildEdit" at s_tabData index 6 selects visible
 			// row 5. This must use the same requirement checks as SetupTabs and OnPanelTabChanged,
 			// or the selection lands on the wrong row.
-			int num = 0;
+			int hiddenCount = 0;
 			for (int i = 0; i < RxGuildDialog.s_tabData.length; i++)
 			{
 				if (RxGuildDialog.s_tabData[i].requirement != null && !RxGuildDialog.s_tabData[i].requirement())
 				{
-					num++;
+					hiddenCount++;
 				}
 				else if (RxGuildDialog.s_tabData[i].state == defaultState && this.m_tabs != null)
 				{
 					// When defaultState names a hidden tab, no row is selected and the grid keeps
 					// its previous selection.
-					this.m_tabs.SetSelectedIndex(i - num, true);
+					this.m_tabs.SetSelectedIndex(i - hiddenCount, true);
 				}
 			}
 		}
@@ -1186,32 +1186,32 @@ namespace game.ui3d.guilds
 		{
 			if (@event != null && this.m_stateMachine != null && @event.newIndex != -1)
 			{
-				int num = @event.newIndex;
+				int tabIndex = @event.newIndex;
 				// Maps the visible tab index back to an s_tabData index by skipping hidden entries
-				// before it. The loop bound grows with num, so each hidden tab extends the scan by
+				// before it. The loop bound grows with tabIndex, so each hidden tab extends the scan by
 				// one. Example: if ranking (0) and raids (1) are hidden and the user picks visible
-				// index 0, num becomes 2 and the state is "guildContribute".
-				for (int i = 0; i <= num; i++)
+				// index 0, tabIndex becomes 2 and the state is "guildContribute".
+				for (int i = 0; i <= tabIndex; i++)
 				{
 					if (i < RxGuildDialog.s_tabData.length)
 					{
 						if (RxGuildDialog.s_tabData[i].requirement != null && !RxGuildDialog.s_tabData[i].requirement())
 						{
-							num++;
+							tabIndex++;
 						}
 					}
 				}
 				// An index past the end of s_tabData yields null, and TransitionTo is still called
 				// with that null below.
-				string text = ((num < RxGuildDialog.s_tabData.length) ? RxGuildDialog.s_tabData[num].state : null) as string;
+				string state = ((tabIndex < RxGuildDialog.s_tabData.length) ? RxGuildDialog.s_tabData[tabIndex].state : null) as string;
 				// Telemetry is only sent when the tab actually changes, so reselecting the current
 				// tab is not counted.
-				if (text != null && this.m_stateMachine.GetState() != text)
+				if (state != null && this.m_stateMachine.GetState() != state)
 				{
-					RxTelemetry_UIInfo data = RxUITelemetry.CreateUITelemetryDataObject(null, text, null, null, null, null);
+					RxTelemetry_UIInfo data = RxUITelemetry.CreateUITelemetryDataObject(null, state, null, null, null, null);
 					RxTelemetry.SendUIShowOfferTelemetryEvent(data, null);
 				}
-				this.m_stateMachine.TransitionTo(text);
+				this.m_stateMachine.TransitionTo(state);
 			}
 		}
 

@@ -309,12 +309,12 @@ namespace game.ui3d.hud{
 		
 		private void UpdateTelemetryIdForDoneButton(){
 			string slotMissionId = RxMissionManager.instance.GetSlotMissionId(this.m_missionIndex);
-			string text = "missioninfodialog.doneButton-" + slotMissionId;
+			string telemetryId = "missioninfodialog.doneButton-" + slotMissionId;
 			if (this.IsShareButtonToggled()) {
-				text += ".shared";
+				telemetryId += ".shared";
 			}
 			if (this.m_doneButton != null) {
-				this.m_doneButton.SetTelemetryId(text);
+				this.m_doneButton.SetTelemetryId(telemetryId);
 			}
 		}
 		
@@ -367,10 +367,10 @@ namespace game.ui3d.hud{
 		/// horizontally, rounded to whole pixels.
 		/// </summary>
 		protected override void LayoutChildren(){
-			double num = (!RxTarget.IsPhone()) ? 5.0 : 15.0;
-			this.m_infoPod.y = this.m_titleField.bottom + num;
+			double spacing = (!RxTarget.IsPhone()) ? 5.0 : 15.0;
+			this.m_infoPod.y = this.m_titleField.bottom + spacing;
 			this.m_taskCountField.y = this.m_descriptionField.bottom;
-			this.m_topLayer.y = PSConverter.ToInt(this.m_infoPod.bottom) + num;
+			this.m_topLayer.y = PSConverter.ToInt(this.m_infoPod.bottom) + spacing;
 			this.m_rewardList.x = PSConverter.ToInt((this.m_rewardContainer.width - this.m_rewardList.width) * 0.5);
 			this.m_returnToTownLabel.y = this.m_rewardList.bottom;
 			this.m_rewardBg.height = this.m_returnToTownLabel.bottom;

@@ -1354,9 +1354,9 @@ namespace game.ui3d.inventory
 		private void UseItem(RxItemRecord itemRecord)
 		{
 			// A use with zero quantity or no local hero is ignored.
-			uint num = itemRecord.GetQuantity();
+			uint quantity = itemRecord.GetQuantity();
 			var hero = RxHeroLocal.FindPlayer();
-			if (num > 0 && hero != null)
+			if (quantity > 0 && hero != null)
 			{
 				hero.UseItem(itemRecord);
 			}

@@ -404,31 +404,31 @@
 			{
 				RxAssetCSV leaderboardTypesCSV = RxGlobalAssets.s_leaderboardTypesCSV;
 				this.m_activeLeaderboardEvents = RxSpecialEventsManager.instance.GetEventsWithActiveLeaderboards();
-				Vector<object> array = new Vector<object>(0u, false);
+				Vector<object> filterEntries = new Vector<object>(0u, false);
 				foreach (RxSpecialEvent_EventScheduleData current in this.m_activeLeaderboardEvents)
 				{
 					RxSpecialEvent_LeaderboardData leaderboardData = RxSpecialEventsManager.instance.GetLeaderboardData(current.eventId);
 					if (leaderboardData != null)
 					{
-						object obj = Object_fn.Object();
+						object filterEntry = Object_fn.Object();
 						if (s_localeIdSetter == null)
 						{
 							s_localeIdSetter = new PSSetMember("localeId");
 						}
 						// Title and icon come from the leaderboard types CSV, keyed by the
 						// leaderboard type.
-						s_localeIdSetter.SetMemberToString(obj, leaderboardTypesCSV.GetMappedString("titleId", leaderboardData.leaderboardType));
+						s_localeIdSetter.SetMemberToString(filterEntry, leaderboardTypesCSV.GetMappedString("titleId", leaderboardData.leaderboardType));
 						if (s_iconSetter == null)
 						{
 							s_iconSetter = new PSSetMember("icon");
 						}
-						s_iconSetter.SetMemberToString(obj, leaderboardTypesCSV.GetMappedString("icon", leaderboardData.leaderboardType));
-						array.push(obj);
+						s_iconSetter.SetMemberToString(filterEntry, leaderboardTypesCSV.GetMappedString("icon", leaderboardData.leaderboardType));
+						filterEntries.push(filterEntry);
 					}
 				}
 				if (this.m_filterTypeDropdown != null)
 				{
-					this.m_filterTypeDropdown.SetDataProvider(new RxArrayCollection(array));
+					this.m_filterTypeDropdown.SetDataProvider(new RxArrayCollection(filterEntries));
 					// The true flag makes the selection fire its change event, so OnFilterSelected
 					// loads the first event's leaderboard.
 					this.m_filterTypeDropdown.SetSelectedIndex(0, true);
@@ -581,14 +581,14 @@
 				Vector<RxGuild_LeaderboardRecord> leaderboard = RxGuildLeaderboardManager.instance.GetLeaderboard(this.m_leaderboardId, false);
 				if (leaderboard != null)
 				{
-					_root.Array array = new _root.Array();
+					_root.Array rows = new _root.Array();
 					int i = 0;
 					for (i = 0; i < leaderboard.length; i++)
 					{
-						array.push(leaderboard[i]);
+						rows.push(leaderboard[i]);
 					}
 					RxArrayCollection rxArrayCollection = new RxArrayCollection(null);
-					rxArrayCollection.SetSource(array, true);
+					rxArrayCollection.SetSource(rows, true);
 					this.m_yourGrid.SetDataProvider(rxArrayCollection, null, null);
 					foreach (int current in this.m_yourGrid.GetVisibleRenderers())
 					{
@@ -854,24 +854,24 @@
 						// Page index = rank / number shown, as an unsigned whole number. With 100
 						// shown: rank 57 gives 0 (top list), rank 100 gives 1, and rank 250 gives
 						// 2.
-						uint num = PSConverter.ToUInt((double)this.m_currentLeaderboardRank / (double)guildsNumberToShowOnLeaderboard);
-						this.m_top100Container.visible = (num == 0u);
+						uint pageIndex = PSConverter.ToUInt((double)this.m_currentLeaderboardRank / (double)guildsNumberToShowOnLeaderboard);
+						this.m_top100Container.visible = (pageIndex == 0u);
 						if (this.m_top100ScrollBar != null)
 						{
-							this.m_top100ScrollBar.visible = (num == 0u);
+							this.m_top100ScrollBar.visible = (pageIndex == 0u);
 						}
-						this.m_notTop100Container.visible = (num != 0u);
+						this.m_notTop100Container.visible = (pageIndex != 0u);
 						if (this.m_scrollBar != null)
 						{
-							this.m_scrollBar.visible = (num != 0u);
+							this.m_scrollBar.visible = (pageIndex != 0u);
 						}
 						// Launch flag that always requests page 0. The containers above have
 						// already been chosen from the real rank.
 						if (RxLaunchParameters.GetBoolean("fakeLeaderboards"))
 						{
-							num = 0u;
+							pageIndex = 0u;
 						}
-						RxGuildLeaderboardManager.instance.RequestTopPlayers(num, this.m_leaderboardId, false);
+						RxGuildLeaderboardManager.instance.RequestTopPlayers(pageIndex, this.m_leaderboardId, false);
 					}
 					else if (this.m_rankNumber.visible)
 					{
@@ -1153,12 +1153,12 @@
 				{
 					return;
 				}
-				int num = this.m_filterTypeDropdown.GetSelectedIndex();
-				if (num < 0)
+				int selectedIndex = this.m_filterTypeDropdown.GetSelectedIndex();
+				if (selectedIndex < 0)
 				{
-					num = 0;
+					selectedIndex = 0;
 				}
-				string eventId = this.m_activeLeaderboardEvents[num].eventId;
+				string eventId = this.m_activeLeaderboardEvents[selectedIndex].eventId;
 				this.ViewLeaderboard(eventId);
 			}
 			
@@ -1227,25 +1227,25 @@
 			/// </summary>
 			private string GetTelemetryPanelId()
 			{
-				string text = "combinedLeaderboard_";
+				string panelId = "combinedLeaderboard_";
 				if (this.GetSelectedTab() == 0)
 				{
-					text += "home";
+					panelId += "home";
 				}
 				else if (this.GetSelectedTab() == 2)
 				{
-					text += "rewards";
+					panelId += "rewards";
 				}
 				else if (this.m_currentLeaderboardEvent != null)
 				{
 					RxSpecialEvent_LeaderboardData leaderboardData = RxSpecialEventsManager.instance.GetLeaderboardData(this.m_currentLeaderboardEvent.eventId);
-					text = text + "leaderboard." + ((leaderboardData == null) ? "unknown" : leaderboardData.leaderboardType);
+					panelId = panelId + "leaderboard." + ((leaderboardData == null) ? "unknown" : leaderboardData.leaderboardType);
 				}
 				else
 				{
-					text += "leaderboard";
+					panelId += "leaderboard";
 				}
-				return text;
+				return panelId;
 			}
 			
 			public static string GetLeaderboardTypeIconUrl(string leaderboardType)

@@ -24,12 +24,12 @@ namespace game.ui3d.social
 
 			if (m_childrenCreated && PlayScript.DynamicRuntime.PSConverter.ToBoolean(_data))
 			{
-				int num = RxInboxManager.instance.GetNumMessages(_data as string);
+				int messageCount = RxInboxManager.instance.GetNumMessages(_data as string);
 				string localeId = RxStringUtils.GetStringIdForInboxItemType(_data as string);
-				if (num > 0)
+				if (messageCount > 0)
 				{
 					// A count of 3 gives the tab label formatted from the type's string id and 3.
-					SetLocaleId("inbox_tab_label", Array_fn.Array((object)new object[] { localeId, num }));
+					SetLocaleId("inbox_tab_label", Array_fn.Array((object)new object[] { localeId, messageCount }));
 				}
 				else
 				{

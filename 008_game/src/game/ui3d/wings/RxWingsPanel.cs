@@ -321,12 +321,12 @@ namespace game.ui3d.wings
 				// grid can be left empty.
 				double statEffect = RxWingManager.instance.GetWingEffectForStat(statType, RxWingManager.instance.GetStatLevel() + 1);
 				
-				dynamic obj = new Object();
-				obj.statType = statType;
+				dynamic statEntry = new Object();
+				statEntry.statType = statType;
 				// Remove them if they are zero.
 				if (statEffect > 0)
 				{
-					allStatsAndSkins.push(obj);
+					allStatsAndSkins.push(statEntry);
 				}
 			}
 			
