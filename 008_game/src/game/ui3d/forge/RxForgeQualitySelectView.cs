@@ -170,7 +170,7 @@ namespace game.ui3d.forge
 		/// </summary>
 		public virtual  void SetBackButtonCallback(Delegate callback)
 		{
-			_root.Array a = PlayScript.Support.CreateArgumentsArray((Delegate)(new Action<Delegate>(this.SetBackButtonCallback)), new object[]{callback});
+			_root.Array initArgs = PlayScript.Support.CreateArgumentsArray((Delegate)(new Action<Delegate>(this.SetBackButtonCallback)), new object[]{callback});
 			if (this.m_childrenCreated)
 			{
 				if (this.m_backButton != null)
@@ -180,7 +180,7 @@ namespace game.ui3d.forge
 			}
 			else
 			{
-				this.AddInternalInitCallback(new Action<Delegate>(this.SetBackButtonCallback), a);
+				this.AddInternalInitCallback(new Action<Delegate>(this.SetBackButtonCallback), initArgs);
 			}
 		}
 
@@ -190,14 +190,14 @@ namespace game.ui3d.forge
 		/// </summary>
 		public virtual  void InitializeView(RxHero hero, RxInventoryPanel owner)
 		{
-			_root.Array a = PlayScript.Support.CreateArgumentsArray((Delegate)(new Action<RxHero, RxInventoryPanel>(this.InitializeView)), new object[]{hero, owner});
+			_root.Array initArgs = PlayScript.Support.CreateArgumentsArray((Delegate)(new Action<RxHero, RxInventoryPanel>(this.InitializeView)), new object[]{hero, owner});
 			if (this.m_childrenCreated)
 			{
 				this.RefreshView();
 			}
 			else
 			{
-				this.AddInternalInitCallback(new Action<RxHero, RxInventoryPanel>(this.InitializeView), a);
+				this.AddInternalInitCallback(new Action<RxHero, RxInventoryPanel>(this.InitializeView), initArgs);
 			}
 		}
 
@@ -220,47 +220,47 @@ namespace game.ui3d.forge
 		/// </summary>
 		public virtual  void RefreshView()
 		{
-			bool a = default(bool);
+			bool canCraft = default(bool);
 			if (this.m_fineQualitySelectButton != null)
 			{
-				a = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("good")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
-				this.m_fineQualitySelectButton.SetEnabled(a, (bool)(false));
-				this.m_fineQualitySelectButton.SetTooltip((!a ? "forge_unlock_fine_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
+				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("good")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
+				this.m_fineQualitySelectButton.SetEnabled(canCraft, (bool)(false));
+				this.m_fineQualitySelectButton.SetTooltip((!canCraft ? "forge_unlock_fine_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
 			}
 			if (this.m_superiorQualitySelectButton != null)
 			{
-				a = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("superior")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
-				this.m_superiorQualitySelectButton.SetEnabled(a, (bool)(false));
-				this.m_superiorQualitySelectButton.SetTooltip((!a ? "forge_unlock_superior_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
+				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("superior")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
+				this.m_superiorQualitySelectButton.SetEnabled(canCraft, (bool)(false));
+				this.m_superiorQualitySelectButton.SetTooltip((!canCraft ? "forge_unlock_superior_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
 			}
 			if (this.m_epicQualitySelectButton != null)
 			{
-				a = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("epic")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
-				this.m_epicQualitySelectButton.SetEnabled(a, (bool)(false));
-				this.m_epicQualitySelectButton.SetTooltip((!a ? "forge_unlock_epic_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
+				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("epic")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
+				this.m_epicQualitySelectButton.SetEnabled(canCraft, (bool)(false));
+				this.m_epicQualitySelectButton.SetTooltip((!canCraft ? "forge_unlock_epic_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
 			}
 			if (this.m_legendaryQualitySelectButton != null)
 			{
-				a = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("legendary")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
-				this.m_legendaryQualitySelectButton.SetEnabled(a, (bool)(false));
-				this.m_legendaryQualitySelectButton.SetTooltip((!a ? "forge_unlock_legendary_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
+				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("legendary")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
+				this.m_legendaryQualitySelectButton.SetEnabled(canCraft, (bool)(false));
+				this.m_legendaryQualitySelectButton.SetTooltip((!canCraft ? "forge_unlock_legendary_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
 			}
 			// A null result, or a result with no row data, means the forge is at its last level.
 			// The upgrade button is then hidden and the mastered label shown.
-			dynamic o = this.GetUpgradeRecipeForNextLevel();
-			if (o != null && !PSUnaryOperation.UntypedEqualsNull((object)o.data))
+			dynamic upgradeRecipe = this.GetUpgradeRecipeForNextLevel();
+			if (upgradeRecipe != null && !PSUnaryOperation.UntypedEqualsNull((object)upgradeRecipe.data))
 			{
-				string a1 = o.data.inputOfferName;
-				RxStore_OfferInfo a2 = RxStore.instance.GetOfferByAisleAndItem("_special_forge", a1, 1, -1);
+				string offerName = upgradeRecipe.data.inputOfferName;
+				RxStore_OfferInfo offer = RxStore.instance.GetOfferByAisleAndItem("_special_forge", offerName, 1, -1);
 				// If the recipe exists but no "_special_forge" offer matches its inputOfferName,
 				// nothing here changes, so the upgrade controls keep their current visibility.
-				if (a2 != null)
+				if (offer != null)
 				{
-					uint a3 = a2.currencies[0].currency;
-					uint a4 = a2.currencies[0].price;
+					uint currency = offer.currencies[0].currency;
+					uint price = offer.currencies[0].price;
 					if (this.m_upgradeForgeButton != null)
 					{
-						this.m_upgradeForgeButton.SetPriceValueToOffer(a2, (bool)(false));
+						this.m_upgradeForgeButton.SetPriceValueToOffer(offer, (bool)(false));
 						this.m_upgradeForgeButton.visible = true;
 					}
 					if (this.m_upgradeUnlockLabel != null)
@@ -277,17 +277,17 @@ namespace game.ui3d.forge
 					}
 					// Only the first recipe unlocked by the next upgrade sets the label's text and
 					// quality style. If the list is empty, the label keeps its previous text.
-					_root.Array a5 = RxCraftingManager.GetRecipesUnlockedAtNextUpgrade((uint)(1));
-					if (a5 != null && a5.length > 0)
+					_root.Array unlockedRecipes = RxCraftingManager.GetRecipesUnlockedAtNextUpgrade((uint)(1));
+					if (unlockedRecipes != null && unlockedRecipes.length > 0)
 					{
-						dynamic a6 = RxCraftingManager.GetRowDataForRecipe(PSConverter.ToInt((object)a5[0]));
-						if (PSConverter.ToBoolean((object)a6))
+						dynamic recipeData = RxCraftingManager.GetRowDataForRecipe(PSConverter.ToInt((object)unlockedRecipes[0]));
+						if (PSConverter.ToBoolean((object)recipeData))
 						{
-							string a7 = RxInventoryUtils.GetQualityForItem(PSConverter.ToString((object)a6.outputItem1), (bool)(true));
+							string quality = RxInventoryUtils.GetQualityForItem(PSConverter.ToString((object)recipeData.outputItem1), (bool)(true));
 							if (this.m_upgradeLabel != null)
 							{
-								this.m_upgradeLabel.SetLocaleId(RxInventoryUtils.GetLocIdForItemQuality(PSConverter.ToString((object)a6.outputItem1)), null, false);
-								this.m_upgradeLabel.StyleForItemQuality(a7);
+								this.m_upgradeLabel.SetLocaleId(RxInventoryUtils.GetLocIdForItemQuality(PSConverter.ToString((object)recipeData.outputItem1)), null, false);
+								this.m_upgradeLabel.StyleForItemQuality(quality);
 							}
 						}
 					}
@@ -343,30 +343,30 @@ namespace game.ui3d.forge
 		/// </summary>
 		private bool UpdateSpecialEventForge()
 		{
-			bool a = (bool)(false);
+			bool hasForgeEvent = (bool)(false);
 			if (this.m_dailyEventLabel != null && this.m_dailyEventDescriptionLabel != null && this.m_dailyEventTimeLabel != null)
 			{
-				_root.Array a1 = RxSpecialEventsManager.instance.GetActiveEvents();
-				RxSpecialEvent_EventScheduleData a2 = null;
-				if (a1.length > 0)
+				_root.Array activeEvents = RxSpecialEventsManager.instance.GetActiveEvents();
+				RxSpecialEvent_EventScheduleData forgeEvent = null;
+				if (activeEvents.length > 0)
 				{
-					for (int i = 0; i < a1.length; i++)
+					for (int i = 0; i < activeEvents.length; i++)
 					{
-						RxSpecialEvent_EventScheduleData a3 = RxSpecialEventsManager.instance.GetEventData(PSConverter.ToString(a1[i]));
-						if (a3.announcedialog_context == "forge")
+						RxSpecialEvent_EventScheduleData eventData = RxSpecialEventsManager.instance.GetEventData(PSConverter.ToString(activeEvents[i]));
+						if (eventData.announcedialog_context == "forge")
 						{
-							a = (bool)(true);
-							a2 = a3;
+							hasForgeEvent = (bool)(true);
+							forgeEvent = eventData;
 							break;
 						}
 					}
 				}
 				if (this.m_childrenCreated)
 				{
-					double a4 = RxDate.Now((bool)(true));
+					double now = RxDate.Now((bool)(true));
 					// An expired event is treated like no event and shows "coming soon". The time
 					// label stays hidden until a live event appears.
-					if (!a || a2 == null || a2 != null && a2.endDate < a4)
+					if (!hasForgeEvent || forgeEvent == null || forgeEvent != null && forgeEvent.endDate < now)
 					{
 						this.m_dailyEventDescriptionLabel.SetLocaleId("label_forge_daily_event_coming_soon", null, false);
 						this.m_dailyEventTimeLabel.visible = (bool)(false);
@@ -376,15 +376,15 @@ namespace game.ui3d.forge
 						this.m_dailyEventLabel.visible = (bool)(true);
 						this.m_dailyEventDescriptionLabel.visible = (bool)(true);
 						this.m_dailyEventTimeLabel.visible = (bool)(true);
-						this.m_dailyEventDescriptionLabel.SetLocaleId("label_forge_daily_event_description", _root.Array_fn.Array(a2.feature_dialog_bonusid), false);
+						this.m_dailyEventDescriptionLabel.SetLocaleId("label_forge_daily_event_description", _root.Array_fn.Array(forgeEvent.feature_dialog_bonusid), false);
 						// The remaining time is formatted from the event end date and the current
 						// time, which was fetched once so the check above and this text agree.
-						string a5 = RxLocalizedDate.GetDateString(a2.endDate, a4, 102, (bool)(false));
-						this.m_dailyEventTimeLabel.SetLocaleId("label_forge_daily_event_time_remaining", _root.Array_fn.Array(a5), false);
+						string timeRemaining = RxLocalizedDate.GetDateString(forgeEvent.endDate, now, 102, (bool)(false));
+						this.m_dailyEventTimeLabel.SetLocaleId("label_forge_daily_event_time_remaining", _root.Array_fn.Array(timeRemaining), false);
 					}
 				}
 			}
-			return a;
+			return hasForgeEvent;
 		}
 
 		protected virtual  void OnQualityButtonSelected(string quality)
@@ -406,15 +406,15 @@ namespace game.ui3d.forge
 
 		protected virtual  void OnUpgradeForgeButtonClicked()
 		{
-			dynamic a = this.GetUpgradeRecipeForNextLevel();
+			dynamic recipe = this.GetUpgradeRecipeForNextLevel();
 			// Logs and stops when no recipe matches the current level, so the dialog is never
 			// opened with row -1.
-			if (!PSConverter.ToBoolean((object)a) || a.row == (int)(-1))
+			if (!PSConverter.ToBoolean((object)recipe) || recipe.row == (int)(-1))
 			{
 				RxLog.Error(("Couldn\'t find valid recipe for forge upgrade"), null);
 				return;
 			}
-			this.m_upgradeRow = PSConverter.ToInt((object)a.row);
+			this.m_upgradeRow = PSConverter.ToInt((object)recipe.row);
 			this.m_upgradeDialog = new RxForgeUpgradeConfirmationDialog();
 			this.m_upgradeDialog.SetRecipeRow((uint)(this.m_upgradeRow));
 			this.m_upgradeDialog.SetConfirmCallback(new Action(this.OnUpgradeConfirmationButtonClicked));
@@ -462,20 +462,20 @@ namespace game.ui3d.forge
 		/// </summary>
 		private dynamic GetUpgradeRecipeForNextLevel()
 		{
-			dynamic c;
-			string a = RxCraftingManager.GetCraftingTypeForView("forge");
-			_root.Array a1 = RxCraftingManager.GetCSVRowsForCraftingType(a, (bool)(true), (int)(0), (int)(0), null, -1);
-			uint a2 = RxCraftingManager.GetCraftingLevel(a);
-			if (a1 != null)
+			dynamic recipe;
+			string craftingType = RxCraftingManager.GetCraftingTypeForView("forge");
+			_root.Array recipeRows = RxCraftingManager.GetCSVRowsForCraftingType(craftingType, (bool)(true), (int)(0), (int)(0), null, -1);
+			uint craftingLevel = RxCraftingManager.GetCraftingLevel(craftingType);
+			if (recipeRows != null)
 			{
-				for (int i = 0; i < a1.length; i++)
+				for (int i = 0; i < recipeRows.length; i++)
 				{
-					c = RxCraftingManager.GetRowDataForRecipe(PSConverter.ToInt(a1[i]));
-					if (PSConverter.ToBoolean((object)c))
+					recipe = RxCraftingManager.GetRowDataForRecipe(PSConverter.ToInt(recipeRows[i]));
+					if (PSConverter.ToBoolean((object)recipe))
 					{
-						if (PSBinaryOperation.GreaterThanOrEqualUIntObj(a2, c.craftingLevelMin) && PSBinaryOperation.LessThanOrEqualUIntObj(a2, c.craftingLevelMax) && PSBinaryOperation.GreaterThanObjInt(c.outputQuantity1, -1))
+						if (PSBinaryOperation.GreaterThanOrEqualUIntObj(craftingLevel, recipe.craftingLevelMin) && PSBinaryOperation.LessThanOrEqualUIntObj(craftingLevel, recipe.craftingLevelMax) && PSBinaryOperation.GreaterThanObjInt(recipe.outputQuantity1, -1))
 						{
-							return _root.Object_fn.Object(new string[]{"row", "data"}, new object[]{a1[i], c});
+							return _root.Object_fn.Object(new string[]{"row", "data"}, new object[]{recipeRows[i], recipe});
 						}
 					}
 				}
