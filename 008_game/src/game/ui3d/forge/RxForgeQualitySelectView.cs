@@ -71,7 +71,7 @@ namespace game.ui3d.forge
 		/// </summary>
 		private int m_upgradeRow = -1;
 
-		public RxForgeQualitySelectView(string xflFileName = null, string symbolName = null, bool preloadBitmaps = (bool)(false), uint frame = (uint)(0)) : base(xflFileName, symbolName, preloadBitmaps, frame)
+		public RxForgeQualitySelectView(string xflFileName = null, string symbolName = null, bool preloadBitmaps = false, uint frame = (uint)(0)) : base(xflFileName, symbolName, preloadBitmaps, frame)
 		{
 		}
 
@@ -223,26 +223,26 @@ namespace game.ui3d.forge
 			bool canCraft = default(bool);
 			if (this.m_fineQualitySelectButton != null)
 			{
-				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("good")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
-				this.m_fineQualitySelectButton.SetEnabled(canCraft, (bool)(false));
+				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("good")), 0, false, true, false, -1) == (uint)(0);
+				this.m_fineQualitySelectButton.SetEnabled(canCraft, false);
 				this.m_fineQualitySelectButton.SetTooltip((!canCraft ? "forge_unlock_fine_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
 			}
 			if (this.m_superiorQualitySelectButton != null)
 			{
-				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("superior")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
-				this.m_superiorQualitySelectButton.SetEnabled(canCraft, (bool)(false));
+				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("superior")), 0, false, true, false, -1) == (uint)(0);
+				this.m_superiorQualitySelectButton.SetEnabled(canCraft, false);
 				this.m_superiorQualitySelectButton.SetTooltip((!canCraft ? "forge_unlock_superior_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
 			}
 			if (this.m_epicQualitySelectButton != null)
 			{
-				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("epic")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
-				this.m_epicQualitySelectButton.SetEnabled(canCraft, (bool)(false));
+				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("epic")), 0, false, true, false, -1) == (uint)(0);
+				this.m_epicQualitySelectButton.SetEnabled(canCraft, false);
 				this.m_epicQualitySelectButton.SetTooltip((!canCraft ? "forge_unlock_epic_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
 			}
 			if (this.m_legendaryQualitySelectButton != null)
 			{
-				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("legendary")), 0, (bool)(false), (bool)(true), (bool)(false), -1) == (uint)(0);
-				this.m_legendaryQualitySelectButton.SetEnabled(canCraft, (bool)(false));
+				canCraft = RxCraftingManager.CanCraftRecipe((uint)(this.GetRecipeRowForQuality("legendary")), 0, false, true, false, -1) == (uint)(0);
+				this.m_legendaryQualitySelectButton.SetEnabled(canCraft, false);
 				this.m_legendaryQualitySelectButton.SetTooltip((!canCraft ? "forge_unlock_legendary_tooltip" : null), "top", null, null, null, null, 11, 0.0, 0);
 			}
 			// A null result, or a result with no row data, means the forge is at its last level.
@@ -260,7 +260,7 @@ namespace game.ui3d.forge
 					uint price = offer.currencies[0].price;
 					if (this.m_upgradeForgeButton != null)
 					{
-						this.m_upgradeForgeButton.SetPriceValueToOffer(offer, (bool)(false));
+						this.m_upgradeForgeButton.SetPriceValueToOffer(offer, false);
 						this.m_upgradeForgeButton.visible = true;
 					}
 					if (this.m_upgradeUnlockLabel != null)
@@ -283,7 +283,7 @@ namespace game.ui3d.forge
 						dynamic recipeData = RxCraftingManager.GetRowDataForRecipe(PSConverter.ToInt((object)unlockedRecipes[0]));
 						if (PSConverter.ToBoolean((object)recipeData))
 						{
-							string quality = RxInventoryUtils.GetQualityForItem(PSConverter.ToString((object)recipeData.outputItem1), (bool)(true));
+							string quality = RxInventoryUtils.GetQualityForItem(PSConverter.ToString((object)recipeData.outputItem1), true);
 							if (this.m_upgradeLabel != null)
 							{
 								this.m_upgradeLabel.SetLocaleId(RxInventoryUtils.GetLocIdForItemQuality(PSConverter.ToString((object)recipeData.outputItem1)), null, false);
@@ -308,7 +308,7 @@ namespace game.ui3d.forge
 			// busy to interactive.
 			if (this.m_upgradeDialog != null)
 			{
-				this.m_upgradeDialog.ToggleBusyState((bool)(false));
+				this.m_upgradeDialog.ToggleBusyState(false);
 			}
 		}
 
@@ -343,7 +343,7 @@ namespace game.ui3d.forge
 		/// </summary>
 		private bool UpdateSpecialEventForge()
 		{
-			bool hasForgeEvent = (bool)(false);
+			bool hasForgeEvent = false;
 			if (this.m_dailyEventLabel != null && this.m_dailyEventDescriptionLabel != null && this.m_dailyEventTimeLabel != null)
 			{
 				_root.Array activeEvents = RxSpecialEventsManager.instance.GetActiveEvents();
@@ -355,7 +355,7 @@ namespace game.ui3d.forge
 						RxSpecialEvent_EventScheduleData eventData = RxSpecialEventsManager.instance.GetEventData(PSConverter.ToString(activeEvents[i]));
 						if (eventData.announcedialog_context == "forge")
 						{
-							hasForgeEvent = (bool)(true);
+							hasForgeEvent = true;
 							forgeEvent = eventData;
 							break;
 						}
@@ -363,23 +363,23 @@ namespace game.ui3d.forge
 				}
 				if (this.m_childrenCreated)
 				{
-					double now = RxDate.Now((bool)(true));
+					double now = RxDate.Now(true);
 					// An expired event is treated like no event and shows "coming soon". The time
 					// label stays hidden until a live event appears.
 					if (!hasForgeEvent || forgeEvent == null || forgeEvent != null && forgeEvent.endDate < now)
 					{
 						this.m_dailyEventDescriptionLabel.SetLocaleId("label_forge_daily_event_coming_soon", null, false);
-						this.m_dailyEventTimeLabel.visible = (bool)(false);
+						this.m_dailyEventTimeLabel.visible = false;
 					}
 					else
 					{
-						this.m_dailyEventLabel.visible = (bool)(true);
-						this.m_dailyEventDescriptionLabel.visible = (bool)(true);
-						this.m_dailyEventTimeLabel.visible = (bool)(true);
+						this.m_dailyEventLabel.visible = true;
+						this.m_dailyEventDescriptionLabel.visible = true;
+						this.m_dailyEventTimeLabel.visible = true;
 						this.m_dailyEventDescriptionLabel.SetLocaleId("label_forge_daily_event_description", _root.Array_fn.Array(forgeEvent.feature_dialog_bonusid), false);
 						// The remaining time is formatted from the event end date and the current
 						// time, which was fetched once so the check above and this text agree.
-						string timeRemaining = RxLocalizedDate.GetDateString(forgeEvent.endDate, now, 102, (bool)(false));
+						string timeRemaining = RxLocalizedDate.GetDateString(forgeEvent.endDate, now, 102, false);
 						this.m_dailyEventTimeLabel.SetLocaleId("label_forge_daily_event_time_remaining", _root.Array_fn.Array(timeRemaining), false);
 					}
 				}
@@ -409,7 +409,7 @@ namespace game.ui3d.forge
 			dynamic recipe = this.GetUpgradeRecipeForNextLevel();
 			// Logs and stops when no recipe matches the current level, so the dialog is never
 			// opened with row -1.
-			if (!PSConverter.ToBoolean((object)recipe) || recipe.row == (int)(-1))
+			if (!PSConverter.ToBoolean((object)recipe) || recipe.row == -1)
 			{
 				RxLog.Error(("Couldn\'t find valid recipe for forge upgrade"), null);
 				return;
@@ -418,7 +418,7 @@ namespace game.ui3d.forge
 			this.m_upgradeDialog = new RxForgeUpgradeConfirmationDialog();
 			this.m_upgradeDialog.SetRecipeRow((uint)(this.m_upgradeRow));
 			this.m_upgradeDialog.SetConfirmCallback(new Action(this.OnUpgradeConfirmationButtonClicked));
-			this.m_upgradeDialog.ShowModal((bool)(true), (bool)(false), -1, (bool)(false));
+			this.m_upgradeDialog.ShowModal(true, false, -1, false);
 		}
 
 		/// <summary>
@@ -429,7 +429,7 @@ namespace game.ui3d.forge
 		{
 			if (this.m_upgradeDialog != null)
 			{
-				this.m_upgradeDialog.ToggleBusyState((bool)(true));
+				this.m_upgradeDialog.ToggleBusyState(true);
 			}
 			this.OnRecipeSelected(this.m_upgradeRow);
 		}
@@ -464,7 +464,7 @@ namespace game.ui3d.forge
 		{
 			dynamic recipe;
 			string craftingType = RxCraftingManager.GetCraftingTypeForView("forge");
-			_root.Array recipeRows = RxCraftingManager.GetCSVRowsForCraftingType(craftingType, (bool)(true), (int)(0), (int)(0), null, -1);
+			_root.Array recipeRows = RxCraftingManager.GetCSVRowsForCraftingType(craftingType, true, 0, 0, null, -1);
 			uint craftingLevel = RxCraftingManager.GetCraftingLevel(craftingType);
 			if (recipeRows != null)
 			{

@@ -44,7 +44,7 @@ namespace game.ui3d.forge
 		
 		private RxBitmap m_forgingLabelBackground;
 
-		public RxForgeTimerView(string xflFileName = null, string symbolName = null, bool preloadBitmaps = (bool)(false), uint frame = (uint)(0)) : base(xflFileName, symbolName, preloadBitmaps, frame)
+		public RxForgeTimerView(string xflFileName = null, string symbolName = null, bool preloadBitmaps = false, uint frame = (uint)(0)) : base(xflFileName, symbolName, preloadBitmaps, frame)
 		{
 		}
 
@@ -53,23 +53,23 @@ namespace game.ui3d.forge
 			if (name == "hammer")
 			{
 				this.m_hammer = element as RxBitmap;
-				this.m_hammer.visible = (bool)(false);
+				this.m_hammer.visible = false;
 			}
 			else if (name == "anvil")
 			{
 				this.m_anvil = element as RxBitmap;
-				this.m_anvil.visible = (bool)(false);
+				this.m_anvil.visible = false;
 			}
 			else if (name == "forgingLabel")
 			{
 				this.m_forgingLabel = element as RxTextLabel;
-				this.m_forgingLabel.visible = (bool)(false);
+				this.m_forgingLabel.visible = false;
 				this.m_forgingLabel.SetLocaleId("label_forge_crafting", null, false);
 			}
 			else if (name == "forgingLabelBackground")
 			{
 				this.m_forgingLabelBackground = element as RxBitmap;
-				this.m_forgingLabelBackground.visible = (bool)(false);
+				this.m_forgingLabelBackground.visible = false;
 				return;
 			}
 		}
@@ -103,13 +103,13 @@ namespace game.ui3d.forge
 			if (this.m_forgingLabel != null)
 			{
 				this.m_forgingLabel.alpha = 0.0;
-				this.m_forgeAnimation.insert(Tween.to(this.m_forgingLabel, 0.6, _root.Object_fn.Object(new string[]{"autoAlpha"}, new object[]{(int)(1)})), 0.0);
-				this.m_forgeAnimation.insert(Tween.to(this.m_forgingLabel, 0.3, _root.Object_fn.Object(new string[]{"repeat", "yoyo", "colorMatrixFilter", "ease"}, new object[]{(int)(-1), true, _root.Object_fn.Object(new string[]{"brightness", "contrast"}, new object[]{1.4, 1.1}), new Func<double, double, double, double, double>(Sine.easeInOut)})), 0.0);
+				this.m_forgeAnimation.insert(Tween.to(this.m_forgingLabel, 0.6, _root.Object_fn.Object(new string[]{"autoAlpha"}, new object[]{1})), 0.0);
+				this.m_forgeAnimation.insert(Tween.to(this.m_forgingLabel, 0.3, _root.Object_fn.Object(new string[]{"repeat", "yoyo", "colorMatrixFilter", "ease"}, new object[]{-1, true, _root.Object_fn.Object(new string[]{"brightness", "contrast"}, new object[]{1.4, 1.1}), new Func<double, double, double, double, double>(Sine.easeInOut)})), 0.0);
 			}
 			if (this.m_forgingLabelBackground != null)
 			{
 				this.m_forgingLabelBackground.alpha = 0.0;
-				this.m_forgeAnimation.insert(Tween.to(this.m_forgingLabelBackground, 0.6, _root.Object_fn.Object(new string[]{"autoAlpha"}, new object[]{(int)(1)})), 0.0);
+				this.m_forgeAnimation.insert(Tween.to(this.m_forgingLabelBackground, 0.6, _root.Object_fn.Object(new string[]{"autoAlpha"}, new object[]{1})), 0.0);
 			}
 			if (this.m_anvil != null)
 			{
@@ -119,20 +119,20 @@ namespace game.ui3d.forge
 				this.m_anvil.scaleX = 1.0;
 				this.m_anvil.scaleY = 1.0;
 				this.m_anvil.alpha = 1.0;
-				this.m_forgeAnimation.insert(Tween.from(this.m_anvil, 0.6, _root.Object_fn.Object(new string[]{"scaleX", "scaleY", "autoAlpha", "ease"}, new object[]{0.1, 0.1, (int)(0), new Func<double, double, double, double, double>(Expo.easeInOut)})), 0.0);
+				this.m_forgeAnimation.insert(Tween.from(this.m_anvil, 0.6, _root.Object_fn.Object(new string[]{"scaleX", "scaleY", "autoAlpha", "ease"}, new object[]{0.1, 0.1, 0, new Func<double, double, double, double, double>(Expo.easeInOut)})), 0.0);
 			}
 			if (this.m_hammer != null)
 			{
 				// Reset so the first repeat, cycle 0, plays the hammer sound.
-				this.m_hammerRepeatCycle = (int)(0);
+				this.m_hammerRepeatCycle = 0;
 				this.m_hammer.rotation = 0.0;
 				this.m_hammer.scaleX = 1.0;
 				this.m_hammer.scaleY = 1.0;
 				this.m_hammer.alpha = 1.0;
-				this.m_forgeAnimation.insert(Tween.from(this.m_hammer, 0.6, _root.Object_fn.Object(new string[]{"scaleX", "scaleY", "autoAlpha", "ease"}, new object[]{0.1, 0.1, (int)(0), new Func<double, double, double, double, double>(Expo.easeInOut)})), 0.0);
+				this.m_forgeAnimation.insert(Tween.from(this.m_hammer, 0.6, _root.Object_fn.Object(new string[]{"scaleX", "scaleY", "autoAlpha", "ease"}, new object[]{0.1, 0.1, 0, new Func<double, double, double, double, double>(Expo.easeInOut)})), 0.0);
 				// Each swing rotates to -45 over 1s and yoyos back. onRepeat fires at each turn,
 				// so sounding every second repeat gives one hit per full swing.
-				this.m_forgeAnimation.insert(Tween.to(this.m_hammer, 1.0, _root.Object_fn.Object(new string[]{"delay", "repeat", "yoyo", "rotation", "ease", "onRepeat"}, new object[]{0.6, (int)(-1), true, (int)(-45), new Func<double, double, double, double, double>(Strong.easeIn), new Action(this.OnHammerRepeat)})), 0.0);
+				this.m_forgeAnimation.insert(Tween.to(this.m_hammer, 1.0, _root.Object_fn.Object(new string[]{"delay", "repeat", "yoyo", "rotation", "ease", "onRepeat"}, new object[]{0.6, -1, true, -45, new Func<double, double, double, double, double>(Strong.easeIn), new Action(this.OnHammerRepeat)})), 0.0);
 			}
 		}
 

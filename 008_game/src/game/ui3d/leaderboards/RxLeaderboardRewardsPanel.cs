@@ -44,12 +44,12 @@ namespace game.ui3d.leaderboards
 			else if (name == "bracketsGrid")
 			{
 				this.m_bracketsGrid = element as RxDataGrid;
-				this.m_bracketsGrid.SetTouchScrollingEnabled((bool)(true), (bool)(true));
+				this.m_bracketsGrid.SetTouchScrollingEnabled(true, true);
 			}
 			else if (name == "titleLabel")
 			{
 				this.m_titleLabel = element as RxTextLabel;
-				this.m_titleLabel.SetLocaleId("leaderboard_rewards_panel_title", null, (bool)(false));
+				this.m_titleLabel.SetLocaleId("leaderboard_rewards_panel_title", null, false);
 			}
 			else if (name == "leaderboardLabel")
 			{
@@ -78,7 +78,7 @@ namespace game.ui3d.leaderboards
 			{
 				// Wired only after all children exist, because grid and scroll bar can arrive in
 				// either order.
-				this.m_bracketsGrid.SetScrollBarComponent((RxScrollBarBase)(this.m_scrollBar), (bool)(false));
+				this.m_bracketsGrid.SetScrollBarComponent((RxScrollBarBase)(this.m_scrollBar), false);
 			}
 		}
 		
@@ -104,7 +104,7 @@ namespace game.ui3d.leaderboards
 			RxSpecialEvent_EventScheduleData events = RxSpecialEventsManager.instance.GetEventData(this.m_leaderboardId);
 			if (events != null && this.m_leaderboardNameLabel != null)
 			{
-				this.m_leaderboardNameLabel.SetLocaleId((string)events.announceheader_id, null, (bool)(false));
+				this.m_leaderboardNameLabel.SetLocaleId((string)events.announceheader_id, null, false);
 			}
 			// The reward table row is found by the leaderboard id in its first column; every
 			// column lookup below reads that row.
@@ -146,15 +146,15 @@ namespace game.ui3d.leaderboards
 				{
 					if (player.GetPlayerClass() == 0U && rewardStringKnight != null)
 					{
-						tempAry = (Array)(String.split((string)(rewardStringKnight), (object)(","), (int)(2147483647)));
+						tempAry = (Array)(String.split((string)(rewardStringKnight), (object)(","), 2147483647));
 					}
 					else if (player.GetPlayerClass() == 1U && rewardStringArcher != null)
 					{
-						tempAry = (Array)(String.split((string)(rewardStringArcher), (object)(","), (int)(2147483647)));
+						tempAry = (Array)(String.split((string)(rewardStringArcher), (object)(","), 2147483647));
 					}
 					else if (player.GetPlayerClass() == 2U && rewardStringWizard != null)
 					{
-						tempAry = (Array)(String.split((string)(rewardStringWizard), (object)(","), (int)(2147483647)));
+						tempAry = (Array)(String.split((string)(rewardStringWizard), (object)(","), 2147483647));
 					}
 					else
 					{
@@ -169,7 +169,7 @@ namespace game.ui3d.leaderboards
 				// tempAry still holds the class split, so those items are pushed a second time.
 				if (rewardString != null)
 				{
-					tempAry = (Array)(String.split((string)(rewardString), (object)(","), (int)(2147483647)));
+					tempAry = (Array)(String.split((string)(rewardString), (object)(","), 2147483647));
 				}
 				for (int member = 0; member < tempAry.length; member++)
 				{
@@ -226,7 +226,7 @@ namespace game.ui3d.leaderboards
 				Array tempAry = Array_fn.Array();
 				if (rewardStringPartic != null)
 				{
-					tempAry = (Array)(String.split((string)(rewardStringPartic), (object)(","), (int)(2147483647)));
+					tempAry = (Array)(String.split((string)(rewardStringPartic), (object)(","), 2147483647));
 				}
 				for (int member = 0; member < tempAry.length; member++)
 				{

@@ -58,7 +58,7 @@ namespace game.ui3d.leaderboards
 			base.OnRemovedFromStage();
 			// Removing a listener that was never added is assumed harmless here, since the reward
 			// icon may never have been shown.
-			RxSpecialEventsManager.instance.removeEventListener((string)("participatedLeaderboardsUpdate"), (Delegate)(new Action<RxMissionEvent>(this.UpdateCounter)), (bool)(false));
+			RxSpecialEventsManager.instance.removeEventListener((string)("participatedLeaderboardsUpdate"), (Delegate)(new Action<RxMissionEvent>(this.UpdateCounter)), false);
 		}
 		
 		/// <summary>
@@ -97,11 +97,11 @@ namespace game.ui3d.leaderboards
 				this.UpdateCounter(null);
 				// A new delegate is built each time; the remove relies on delegate equality over
 				// the same target method.
-				RxSpecialEventsManager.instance.addEventListener((string)("participatedLeaderboardsUpdate"), (Delegate)(new Action<RxMissionEvent>(this.UpdateCounter)), (bool)(false), (int)(0), (bool)(false));
+				RxSpecialEventsManager.instance.addEventListener((string)("participatedLeaderboardsUpdate"), (Delegate)(new Action<RxMissionEvent>(this.UpdateCounter)), false, 0, false);
 			}
 			else
 			{
-				RxSpecialEventsManager.instance.removeEventListener((string)("participatedLeaderboardsUpdate"), (Delegate)(new Action<RxMissionEvent>(this.UpdateCounter)), (bool)(false));
+				RxSpecialEventsManager.instance.removeEventListener((string)("participatedLeaderboardsUpdate"), (Delegate)(new Action<RxMissionEvent>(this.UpdateCounter)), false);
 			}
 		}
 	}

@@ -16,7 +16,7 @@ namespace game.ui3d.leaderboards
 {
 	public class RxSimpleLeaderboardDialog : RxPanel
 	{
-		public RxSimpleLeaderboardDialog() : base((string)("guildpanel"), (string)("simpleLeaderboardDialog"), (bool)(false), (uint)0U)
+		public RxSimpleLeaderboardDialog() : base((string)("guildpanel"), (string)("simpleLeaderboardDialog"), false, (uint)0U)
 		{
 		}
 		
@@ -61,13 +61,13 @@ namespace game.ui3d.leaderboards
 		{
 			base.OnAddedToStage();
 			// Listens only while on stage; the matching remove is in OnRemovedFromStage.
-			RxGuildManager.instance.addEventListener((string)("playerLeaderboardUpdate"), (Delegate)(new Action<Event>(this.OnLeaderboardDataUpdate)), (bool)(false), (int)(0), (bool)(false));
+			RxGuildManager.instance.addEventListener((string)("playerLeaderboardUpdate"), (Delegate)(new Action<Event>(this.OnLeaderboardDataUpdate)), false, 0, false);
 		}
 		
 		protected override void OnRemovedFromStage()
 		{
 			base.OnRemovedFromStage();
-			RxGuildManager.instance.removeEventListener((string)("playerLeaderboardUpdate"), (Delegate)(new Action<Event>(this.OnLeaderboardDataUpdate)), (bool)(false));
+			RxGuildManager.instance.removeEventListener((string)("playerLeaderboardUpdate"), (Delegate)(new Action<Event>(this.OnLeaderboardDataUpdate)), false);
 		}
 		
 		protected override void OnAddedToStageAndInitialized()
@@ -77,15 +77,15 @@ namespace game.ui3d.leaderboards
 			{
 				// The last argument requests a weak reference, so the grid's listener does not
 				// keep this dialog alive.
-				this.m_leaderboardGrid.addEventListener((string)("childAdded"), (Delegate)(new Action<RxDataGridEvent>(this.OnLeaderboardRendererAdded)), (bool)(false), (int)(0), (bool)(true));
+				this.m_leaderboardGrid.addEventListener((string)("childAdded"), (Delegate)(new Action<RxDataGridEvent>(this.OnLeaderboardRendererAdded)), false, 0, true);
 				if (this.m_scrollBar != null)
 				{
-					this.m_leaderboardGrid.SetScrollBarComponent((RxScrollBarBase)(this.m_scrollBar), (bool)(false));
+					this.m_leaderboardGrid.SetScrollBarComponent((RxScrollBarBase)(this.m_scrollBar), false);
 				}
 			}
 			if (this.m_titleBarField != null)
 			{
-				this.m_titleBarField.SetLocaleId("guild_raid_leaderboard_title", null, (bool)(false));
+				this.m_titleBarField.SetLocaleId("guild_raid_leaderboard_title", null, false);
 			}
 			// Requests data as soon as the dialog is ready, in case the id was set earlier.
 			this.ReloadLeaderboardData();
@@ -123,7 +123,7 @@ namespace game.ui3d.leaderboards
 				{
 					this.m_leaderboardData = RxGuildLeaderboardManager.instance.GetLeaderboard((string)this.m_leaderboardId, (bool)true);
 					RxArrayCollection rac = new RxArrayCollection(null);
-					rac.SetSource(this.m_leaderboardData, (bool)(true));
+					rac.SetSource(this.m_leaderboardData, true);
 					this.m_leaderboardGrid.SetDataProvider(rac, null, null);
 					// Renderers already on screen miss childAdded, so they are given the reward id
 					// here.

@@ -56,19 +56,19 @@ namespace game.ui3d.map
 		protected override void RegisterSkinParts()
 		{
 			base.RegisterSkinParts();
-			DefineSkinPart((string)("flag"), (bool)(true), (Action<RxBitmap>)((element) => {
+			DefineSkinPart((string)("flag"), true, (Action<RxBitmap>)((element) => {
 				m_flag = element;
 			}));
-			DefineSkinPart((string)("goldBonusLabel"), (bool)(true), (Action<RxTextLabel>)((element) => {
+			DefineSkinPart((string)("goldBonusLabel"), true, (Action<RxTextLabel>)((element) => {
 				m_goldBonusLabel = element;
 				m_goldBonusLabel.visible = false;
 			}));
-			DefineSkinPart((string)("timeLabel"), (bool)(true), (Action<RxTextLabel>)((element) => {
+			DefineSkinPart((string)("timeLabel"), true, (Action<RxTextLabel>)((element) => {
 				m_timeLabel = element;
 				m_timeLabel.SetLocaleId("level_special_event_time_left", null, false);
 				m_timeLabel.visible = false;
 			}));
-			DefineSkinPart((string)("minutesCountdown"), (bool)(true), (Action<RxTextLabel>)((element) => {
+			DefineSkinPart((string)("minutesCountdown"), true, (Action<RxTextLabel>)((element) => {
 				m_minutesCountdown = element;
 				m_minutesCountdown.visible = false;
 			}));
@@ -202,7 +202,7 @@ namespace game.ui3d.map
 			// every call.
 			if (xflSymbolName != symbolName)
 			{
-				CreateFromXFL((string)("3d_map"), (string)(symbolName), (bool)(false), (uint)(0U), (bool)(true));
+				CreateFromXFL((string)("3d_map"), (string)(symbolName), false, (uint)(0U), true);
 			}
 			return false;
 		}

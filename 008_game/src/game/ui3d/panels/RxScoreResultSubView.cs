@@ -34,7 +34,7 @@ namespace game.ui3d.panels{
 				this._score = value;
 				if((object)(this.m_scoreLabel) != null)
 				{
-					this.m_scoreLabel.SetLocaleId((string)("label_score_result"), (dynamic)(_root.Array_fn.Array((object)(value))), (bool)(false));
+					this.m_scoreLabel.SetLocaleId((string)("label_score_result"), (dynamic)(_root.Array_fn.Array((object)(value))), false);
 				}
 			}
 		}
@@ -54,7 +54,7 @@ namespace game.ui3d.panels{
 				this._gold = value;
 				if((object)(this.m_goldRewardLabel) != null)
 				{
-					this.m_goldRewardLabel.SetLocaleId((string)("label_score_gold_reward"), (dynamic)(_root.Array_fn.Array((object)(value))), (bool)(false));
+					this.m_goldRewardLabel.SetLocaleId((string)("label_score_gold_reward"), (dynamic)(_root.Array_fn.Array((object)(value))), false);
 				}
 			}
 		}
@@ -117,7 +117,7 @@ namespace game.ui3d.panels{
 		private double _gold;
 		
 		
-		public RxScoreResultSubView() : base((string)(null), (string)(null), (bool)(false), (uint)(0))
+		public RxScoreResultSubView() : base((string)(null), (string)(null), false, (uint)(0))
 		{
 		}
 		
@@ -131,7 +131,7 @@ namespace game.ui3d.panels{
 			if((name == "scoreLabel"))
 			{
 				this.m_scoreLabel = element as RxTextLabel;
-				this.m_scoreLabel.visible = (bool)(false);
+				this.m_scoreLabel.visible = false;
 			}
 			else
 			{
@@ -150,7 +150,7 @@ namespace game.ui3d.panels{
 						if((name == "nameField"))
 						{
 							this.m_nameField = element as RxTextLabel;
-							this.m_nameField.SetMaxLines((int)(1), (bool)(false));
+							this.m_nameField.SetMaxLines(1, false);
 						}
 						else
 						{
@@ -174,16 +174,16 @@ namespace game.ui3d.panels{
 									if((name == "goldLabel"))
 									{
 										this.m_goldLabel = element as RxTextLabel;
-										this.m_goldLabel.SetLocaleId((string)("label_score_gold"), (dynamic)(null), (bool)(false));
+										this.m_goldLabel.SetLocaleId((string)("label_score_gold"), (dynamic)(null), false);
 									}
 									else
 									{
 										if((name == "portrait"))
 										{
 											this.m_portrait = element as RxPartyPortrait;
-											this.m_portrait.SetHealthBarVisible((bool)(false));
-											this.m_portrait.mouseChildren = (bool)(false);
-											this.m_portrait.mouseEnabled = (bool)(false);
+											this.m_portrait.SetHealthBarVisible(false);
+											this.m_portrait.mouseChildren = false;
+											this.m_portrait.mouseEnabled = false;
 										}
 										else
 										{
@@ -191,28 +191,28 @@ namespace game.ui3d.panels{
 											{
 												this.m_rewardContainer = element as RxUIElementContainer;
 												this.m_rewardContainer.GetLayout().align = (string)("middle");
-												this.m_rewardContainer.visible = (bool)(false);
+												this.m_rewardContainer.visible = false;
 											}
 											else
 											{
 												if((name == "scoreGrid"))
 												{
 													this.m_scoreGrid = element as RxDataGrid;
-													this.m_scoreGrid.addEventListener((string)("childAdded"), (Delegate)(new Action<RxDataGridEvent>(this.OnScoreRowRendererAdded)), (bool)(false), (int)(0), (bool)(true));
+													this.m_scoreGrid.addEventListener((string)("childAdded"), (Delegate)(new Action<RxDataGridEvent>(this.OnScoreRowRendererAdded)), false, 0, true);
 												}
 												else
 												{
 													if((name == "placeContainer"))
 													{
 														this.m_placeContainer = element;
-														this.m_placeContainer.visible = (bool)(false);
+														this.m_placeContainer.visible = false;
 													}
 													else
 													{
 														if((name == "masteryRewardBox"))
 														{
 															this.m_masteryRewardBox = element;
-															this.m_masteryRewardBox.visible = (bool)(false);
+															this.m_masteryRewardBox.visible = false;
 														}
 														else
 														{
@@ -231,7 +231,7 @@ namespace game.ui3d.panels{
 																	if((name == "pendingFriendshipLabel"))
 																	{
 																		this.m_pendingFriendshipLabel = element as RxTextLabel;
-																		this.m_pendingFriendshipLabel.SetLocaleId((string)("label_friend_request_pending"), (dynamic)(null), (bool)(false));
+																		this.m_pendingFriendshipLabel.SetLocaleId((string)("label_friend_request_pending"), (dynamic)(null), false);
 																	}
 																}
 															}
@@ -258,9 +258,9 @@ namespace game.ui3d.panels{
 			RxFriend friendForPlayerLevelScore = RxSimulationScoreboard.GetFriendForPlayerLevelScore(this.m_scoreData);
 			if((object)(friendForPlayerLevelScore) != null)
 			{
-				RxSocial.instance.OfferRumbleFriendship(friendForPlayerLevelScore.GetRumKey(), (Action<bool>)(null), (string)("score_dialog"), (bool)(false));
-				this.m_addFriendButton.visible = (bool)(false);
-				this.m_pendingFriendshipLabel.visible = (bool)(true);
+				RxSocial.instance.OfferRumbleFriendship(friendForPlayerLevelScore.GetRumKey(), (Action<bool>)(null), (string)("score_dialog"), false);
+				this.m_addFriendButton.visible = false;
+				this.m_pendingFriendshipLabel.visible = true;
 			}
 		}
 		
@@ -273,7 +273,7 @@ namespace game.ui3d.panels{
 			RxProgressBar rxProgressBar = @event.child as RxProgressBar;
 			if((object)(rxProgressBar) != null)
 			{
-				rxProgressBar.SetAutoUpdateLabel((bool)(true));
+				rxProgressBar.SetAutoUpdateLabel(true);
 			}
 		}
 		
@@ -302,7 +302,7 @@ namespace game.ui3d.panels{
 					// UpdateScoresForTab looks rows up in this map by key.
 					this.m_playerStatistics = _root.Object_fn.Object();
 					string nameLabel;
-					Vector<RxStatistics_Statistic> statistics = RxSimulationScoreboard.GetStatisticsForPlayerIndex(this.m_scoreData.playerIndex, (bool)(false));
+					Vector<RxStatistics_Statistic> statistics = RxSimulationScoreboard.GetStatisticsForPlayerIndex(this.m_scoreData.playerIndex, false);
 					RxStatistics_Statistic stat;
 					Vector<RxStatistics_Statistic>.VectorEnumeratorStruct statIterator = Vector<RxStatistics_Statistic>.GetValueEnumerator(statistics);
 					while(statIterator.MoveNext())
@@ -330,13 +330,13 @@ namespace game.ui3d.panels{
 					{
 						// Only the first entry of scores is shown, so scores must not be empty
 						// here.
-						this.m_scoreLabel.SetLocaleId((string)("label_score_result"), (dynamic)(_root.Array_fn.Array((object)(this.m_scoreData.scores[0]))), (bool)(false));
+						this.m_scoreLabel.SetLocaleId((string)("label_score_result"), (dynamic)(_root.Array_fn.Array((object)(this.m_scoreData.scores[0]))), false);
 					}
 					if((object)(this.m_goldRewardLabel) != null)
 					{
-						this.m_goldRewardLabel.SetLocaleId((string)("label_score_gold_reward"), (dynamic)(_root.Array_fn.Array((object)(this.m_scoreData.awardedGold))), (bool)(false));
+						this.m_goldRewardLabel.SetLocaleId((string)("label_score_gold_reward"), (dynamic)(_root.Array_fn.Array((object)(this.m_scoreData.awardedGold))), false);
 					}
-					bool rumbleFriend = (bool)(false);
+					bool rumbleFriend = false;
 					engine.social.RxFriend friend = RxSimulationScoreboard.GetFriendForPlayerLevelScore(this.m_scoreData);
 					if((object)(friend) != null)
 					{
@@ -353,13 +353,13 @@ namespace game.ui3d.panels{
 						}
 						else
 						{
-							nameLabel = friend.GetUILabel((bool)(false));
+							nameLabel = friend.GetUILabel(false);
 						}
 						if((object)(this.m_portrait) != null)
 						{
 							this.m_portrait.SetFriend(friend);
 							this.m_portrait.SetLabel(string.Empty);
-							this.m_portrait.visible = (bool)(true);
+							this.m_portrait.visible = true;
 						}
 						if((object)(this.m_nameField) != null)
 						{
@@ -380,7 +380,7 @@ namespace game.ui3d.panels{
 					{
 						if((object)(this.m_portrait) != null)
 						{
-							this.m_portrait.visible = (bool)(false);
+							this.m_portrait.visible = false;
 						}
 						if((object)(this.m_nameField) != null)
 						{
@@ -388,16 +388,16 @@ namespace game.ui3d.panels{
 						}
 						if((object)(this.m_addFriendButton) != null)
 						{
-							this.m_addFriendButton.visible = (bool)(false);
+							this.m_addFriendButton.visible = false;
 						}
 						if((object)(this.m_pendingFriendshipLabel) != null)
 						{
-							this.m_pendingFriendshipLabel.visible = (bool)(false);
+							this.m_pendingFriendshipLabel.visible = false;
 						}
 					}
 					// Rows are rebuilt for tab 0 every time new data arrives, whichever tab was
 					// showing before.
-					this.UpdateScoresForTab((int)(0));
+					this.UpdateScoresForTab(0);
 				}
 				this.InvalidateDisplayState();
 			}
@@ -408,23 +408,23 @@ namespace game.ui3d.panels{
 		{
 			// This is set before the m_childrenCreated check, so the box dereference assumes the
 			// skin part was already added.
-			this.m_masteryRewardBox.visible = (bool)(true);
+			this.m_masteryRewardBox.visible = true;
 			if((bool)(this.m_childrenCreated))
 			{
 				// If the mastery level is 0 or below, the box still becomes visible but its text
 				// fields keep their earlier content.
 				if(masteryLevel > 0)
 				{
-					this.m_masteryRewardTitleField.SetLocaleId((string)("label_mastery_reward_gained"), (dynamic)(_root.Array_fn.Array((object)(masteryLevel))), (bool)(false));
+					this.m_masteryRewardTitleField.SetLocaleId((string)("label_mastery_reward_gained"), (dynamic)(_root.Array_fn.Array((object)(masteryLevel))), false);
 					// An amount of 1 or less uses the singular text, which takes no count
 					// parameter.
 					if(gemRewardAmount > 1)
 					{
-						this.m_masteryRewardValueField.SetLocaleId((string)("label_gem_reward_plural"), (dynamic)(_root.Array_fn.Array((object)(gemRewardAmount))), (bool)(false));
+						this.m_masteryRewardValueField.SetLocaleId((string)("label_gem_reward_plural"), (dynamic)(_root.Array_fn.Array((object)(gemRewardAmount))), false);
 					}
 					else
 					{
-						this.m_masteryRewardValueField.SetLocaleId((string)("label_gem_reward"), (dynamic)(null), (bool)(false));
+						this.m_masteryRewardValueField.SetLocaleId((string)("label_gem_reward"), (dynamic)(null), false);
 					}
 				}
 			}
@@ -497,7 +497,7 @@ namespace game.ui3d.panels{
 			// Tween.from starts the place badge at triple scale and at its hidden autoAlpha, then
 			// eases it back to its current state. immediateRender is false, so it keeps its
 			// present look until the delay runs out.
-			object vars = _root.Object_fn.Object((string[])(new string[]{"autoAlpha", "delay", "scaleX", "scaleY", "ease", "immediateRender"}), (object[])(new object[]{1, 0.8 + extraDelay, 3, 3, new Func<double, double, double, double, double>(Expo.easeOut), (bool)(false)}));
+			object vars = _root.Object_fn.Object((string[])(new string[]{"autoAlpha", "delay", "scaleX", "scaleY", "ease", "immediateRender"}), (object[])(new object[]{1, 0.8 + extraDelay, 3, 3, new Func<double, double, double, double, double>(Expo.easeOut), false}));
 			Tween.from(elem, (double)(duration), (object)(vars));
 		}
 		
