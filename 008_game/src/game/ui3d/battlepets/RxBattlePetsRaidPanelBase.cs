@@ -126,7 +126,7 @@ using Math = System.Math;
 		{
 			if(String.indexOf(name, elementPrefix, 0) == 0)
 			{
-				string n = (string)String.substr(name, _root.String.length(elementPrefix), 2147483647);
+				string n = (string)String.substr(name, _root.String.length(elementPrefix), int.MaxValue);
 				if(((n != (object)null) && ((double)(_root.String.length(n)) > 0)))
 				{
 					int i = PSConverter.ToInt(n)-1;

@@ -222,8 +222,8 @@ namespace game.ui3d.controls
         /// <returns></returns>
         public static string GetImageUrlBaseName(string url)
         {
-            int start = PSConverter.ToInt(   _root.Math.max(String.lastIndexOf(url, "/", 2147483647), String.lastIndexOf(url, "\\", 2147483647)));
-            int end = String.lastIndexOf(url, ".", 2147483647);
+            int start = PSConverter.ToInt(   _root.Math.max(String.lastIndexOf(url, "/", int.MaxValue), String.lastIndexOf(url, "\\", int.MaxValue)));
+            int end = String.lastIndexOf(url, ".", int.MaxValue);
             {
                 // if there is no extension, just go to the end of the string
                 if ((end < 0))

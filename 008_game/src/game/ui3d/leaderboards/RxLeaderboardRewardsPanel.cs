@@ -146,15 +146,15 @@ namespace game.ui3d.leaderboards
 				{
 					if (player.GetPlayerClass() == 0U && rewardStringKnight != null)
 					{
-						tempAry = (Array)(String.split((string)(rewardStringKnight), (object)(","), 2147483647));
+						tempAry = (Array)(String.split((string)(rewardStringKnight), (object)(","), int.MaxValue));
 					}
 					else if (player.GetPlayerClass() == 1U && rewardStringArcher != null)
 					{
-						tempAry = (Array)(String.split((string)(rewardStringArcher), (object)(","), 2147483647));
+						tempAry = (Array)(String.split((string)(rewardStringArcher), (object)(","), int.MaxValue));
 					}
 					else if (player.GetPlayerClass() == 2U && rewardStringWizard != null)
 					{
-						tempAry = (Array)(String.split((string)(rewardStringWizard), (object)(","), 2147483647));
+						tempAry = (Array)(String.split((string)(rewardStringWizard), (object)(","), int.MaxValue));
 					}
 					else
 					{
@@ -169,7 +169,7 @@ namespace game.ui3d.leaderboards
 				// tempAry still holds the class split, so those items are pushed a second time.
 				if (rewardString != null)
 				{
-					tempAry = (Array)(String.split((string)(rewardString), (object)(","), 2147483647));
+					tempAry = (Array)(String.split((string)(rewardString), (object)(","), int.MaxValue));
 				}
 				for (int member = 0; member < tempAry.length; member++)
 				{
@@ -226,7 +226,7 @@ namespace game.ui3d.leaderboards
 				Array tempAry = Array_fn.Array();
 				if (rewardStringPartic != null)
 				{
-					tempAry = (Array)(String.split((string)(rewardStringPartic), (object)(","), 2147483647));
+					tempAry = (Array)(String.split((string)(rewardStringPartic), (object)(","), int.MaxValue));
 				}
 				for (int member = 0; member < tempAry.length; member++)
 				{

@@ -596,7 +596,7 @@ namespace game.ui3d.skills
 						// current and upgrade values come from the same expression without
 						// overwriting each other.
 						Array expression1 = expression0.concat();
-						string scaleFlag = String.substr(expressionMatch, expEnd + 2, 2147483647);
+						string scaleFlag = String.substr(expressionMatch, expEnd + 2, int.MaxValue);
 						double value0;
 						double value1;
 						// A single operand is always a table parameter name, never a literal.

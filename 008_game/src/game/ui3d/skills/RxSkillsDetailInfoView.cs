@@ -509,7 +509,7 @@ namespace game.ui3d.skills {
 						expressionArray2 = expressionArray.concat();
 						// The suffix is whatever follows the closing "__". With "__dmg__%" that is
 						// "%", and FormatStatValue uses it to choose the output format.
-						suffix = (string) _root.String.substr( (string) s, (int) ( expressionLength + 2 ), (int) ( 2147483647 ) );
+						suffix = (string) _root.String.substr( (string) s, (int) ( expressionLength + 2 ), int.MaxValue );
 						// A single token is always a parameter name and is looked up directly.
 						// Numeric literals are only parsed when the expression contains operators.
 						if ( expressionArray.length == 1 ) {
