@@ -591,37 +591,37 @@ namespace game.ui3d.dialogs
 		{
 			string dialogItem = null;
 			// Check the lockbox for individual item results
-			var item1 = this.m_lockboxItemRecord.GetLockboxFeaturedItems();
+			var featuredItems = this.m_lockboxItemRecord.GetLockboxFeaturedItems();
 			// Entries may be "quantity name". The second token is the item name, e.g. "5 potion"
 			// becomes "potion".
-			foreach (var item2 in item1)
+			foreach (var featuredItem in featuredItems)
 			{
-				string item2String = item2;
-				var splitItem = _root.String.split(item2String, " ");
+				string featuredItemName = featuredItem;
+				var splitItem = _root.String.split(featuredItemName, " ");
 				if (splitItem.length > 1)
 				{
-					item2String = splitItem[1] as string;						
+					featuredItemName = splitItem[1] as string;						
 				}
-				if (RxInventoryManager.IsItemAtInventoryCap(item2String))
+				if (RxInventoryManager.IsItemAtInventoryCap(featuredItemName))
 				{
-					dialogItem = item2String;
+					dialogItem = featuredItemName;
 					break;
 				}
 			}
 			// This loop runs even if a featured item already matched, so a common match replaces
 			// it as the dialog item.
-			var item3 = this.m_lockboxItemRecord.GetLockboxCommonItems();
-			foreach (var item4 in item3)
+			var commonItems = this.m_lockboxItemRecord.GetLockboxCommonItems();
+			foreach (var commonItem in commonItems)
 			{
-				string item4String = item4;
-				var splitItem = _root.String.split(item4String, " ");
+				string commonItemName = commonItem;
+				var splitItem = _root.String.split(commonItemName, " ");
 				if (splitItem.length > 1)
 				{
-					item4String = splitItem[1] as string;						
+					commonItemName = splitItem[1] as string;						
 				}
-				if (RxInventoryManager.IsItemAtInventoryCap(item4String))
+				if (RxInventoryManager.IsItemAtInventoryCap(commonItemName))
 				{
-					dialogItem = item4String;
+					dialogItem = commonItemName;
 					break;
 				}
 			}

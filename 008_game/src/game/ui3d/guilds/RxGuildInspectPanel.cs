@@ -260,9 +260,8 @@ namespace game.ui3d.guilds{	public class RxGuildInspectPanel : RxPanel
 			{
 				if (members.length > 0)
 				{
-					foreach (var cycleVar1 in members)
+					foreach (var member in members)
 					{
-						var member = cycleVar1;
 						m_membersList.push(member);
 					}
 					

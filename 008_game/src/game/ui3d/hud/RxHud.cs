@@ -2265,8 +2265,8 @@ namespace game.ui3d.hud
 		{
 			if (!RxPartyManager.instance.IsPartyEmpty() && !RxMaster.IsInPetHub())
 			{
-				Rectangle rectangle = new Rectangle(102.0, 52.0, RxUI3DStage.instance.width - 104.0, RxUI3DStage.instance.height - 200.0);
-				Point p = new Point(RxUI3DStage.instance.width * 0.5, RxUI3DStage.instance.height * 0.5);
+				Rectangle arrowArea = new Rectangle(102.0, 52.0, RxUI3DStage.instance.width - 104.0, RxUI3DStage.instance.height - 200.0);
+				Point centre = new Point(RxUI3DStage.instance.width * 0.5, RxUI3DStage.instance.height * 0.5);
 				// Every arrow is hidden first, so one that is not repositioned this frame does not
 				// stay at a stale spot.
 				for (int i = 0; i < m_partyArrows.length; i++)
@@ -2284,20 +2284,20 @@ namespace game.ui3d.hud
 					{
 						continue;
 					}
-					Rectangle rectangle2 = heroForPartyIndex.Get2DBounds();
+					Rectangle heroBounds = heroForPartyIndex.Get2DBounds();
 					// An arrow is drawn only when the hero is not visible and bounds are
 					// available. The bottom-right corner of the bounds is the target point.
-					if (!heroForPartyIndex.isVisible() && rectangle2 != null)
+					if (!heroForPartyIndex.isVisible() && heroBounds != null)
 					{
-						IntersectionPoint intersectionOnRect = GetIntersectionOnRect(p, rectangle2.bottomRight, rectangle);
+						IntersectionPoint intersectionOnRect = GetIntersectionOnRect(centre, heroBounds.bottomRight, arrowArea);
 						if (intersectionOnRect != null)
 						{
-							double v = rectangle2.right - p.x;
-							double v2 = rectangle2.bottom - p.y;
+							double dx = heroBounds.right - centre.x;
+							double dy = heroBounds.bottom - centre.y;
 							// The angle runs from the screen centre to the hero. For example, a
 							// hero straight below the centre gives atan2(positive, 0) = π/2, which
 							// is 90 degrees.
-							double angle = Math.atan2(v2, v);
+							double angle = Math.atan2(dy, dx);
 							rxBitmap.visible = true;
 							rxBitmap.x = intersectionOnRect.x;
 							rxBitmap.y = intersectionOnRect.y;
