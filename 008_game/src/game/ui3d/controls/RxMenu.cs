@@ -169,11 +169,11 @@ namespace game.ui3d.controls
                 {
                     // The call site is created lazily on first use and shared by all menus, so the
                     // one-argument invoke is built only once.
-                    if (RxMenu.ale.Site0 == null)
+                    if (RxMenu.SelectionCallbackSites.Site0 == null)
                     {
-                        RxMenu.ale.Site0 = new PSInvoke(1);
+                        RxMenu.SelectionCallbackSites.Site0 = new PSInvoke(1);
                     }
-                    RxMenu.ale.Site0.InvokeAction1(this.m_selectionCallback, data);
+                    RxMenu.SelectionCallbackSites.Site0.InvokeAction1(this.m_selectionCallback, data);
                 }
             }
             this.Hide(false);
@@ -223,11 +223,11 @@ namespace game.ui3d.controls
         {
             if (this.m_setupCallback != null)
             {
-                if (RxMenu.alf.Site0 == null)
+                if (RxMenu.SetupCallbackSites.Site0 == null)
                 {
-                    RxMenu.alf.Site0 = new PSInvoke(0);
+                    RxMenu.SetupCallbackSites.Site0 = new PSInvoke(0);
                 }
-                RxMenu.alf.Site0.InvokeAction0(this.m_setupCallback);
+                RxMenu.SetupCallbackSites.Site0.InvokeAction0(this.m_setupCallback);
             }
         }
 
@@ -292,11 +292,11 @@ namespace game.ui3d.controls
 
         protected double m_paddingBottom;
 
-        private static class ale
+        private static class SelectionCallbackSites
         {
             public static PSInvoke Site0;
         }
-        private static class alf
+        private static class SetupCallbackSites
         {
             public static PSInvoke Site0;
         }

@@ -296,8 +296,8 @@ namespace game.ui3d.enchanting
 			{
                 // The dynamic call site is created once and then reused, so the callback is called
                 // with the slot index, -1 for the base slot.
-                RxEnchantingSlotContainer.atc.Site0 = RxEnchantingSlotContainer.atc.Site0 ?? new PSInvoke(1);
-                RxEnchantingSlotContainer.atc.Site0.InvokeAction1<int>(m_slotClickCallback, index);
+                RxEnchantingSlotContainer.SlotClickSites.Site0 = RxEnchantingSlotContainer.SlotClickSites.Site0 ?? new PSInvoke(1);
+                RxEnchantingSlotContainer.SlotClickSites.Site0.InvokeAction1<int>(m_slotClickCallback, index);
 			}
 		}
 		
@@ -535,7 +535,7 @@ namespace game.ui3d.enchanting
 			m_templateItemSlot.SetComparisonTooltipHeader(comparisonHeaderLocaleId);
 		}
         
-        				private static class atc
+        				private static class SlotClickSites
 				{
 					public static PSInvoke Site0;
 				}
