@@ -237,9 +237,7 @@ namespace game.ui3d.controls
         /// </summary>
         public virtual int IndexOfItemWithData(object data)
         {
-            int _loc2_;
-            _loc2_ = m_dataGrid.GetCellIndexForData(data);
-            return _loc2_;
+            return m_dataGrid.GetCellIndexForData(data);
         }
 
         protected override void OnAddedToStage()

@@ -1250,8 +1250,7 @@
 			
 			public static string GetLeaderboardTypeIconUrl(string leaderboardType)
 			{
-				string result = null;
-				return result;
+				return null;
 			}
 		}
 	}
