@@ -398,7 +398,6 @@ namespace game.actor
             bool isInHub = RxMain.InHub();
             if (isInHub) {
                 // No auto attack behaviors in Hub!
-                // Hacks fix for ticket: PT-5251
                 return false;
             }
 
@@ -426,7 +425,6 @@ namespace game.actor
             bool isInHub = RxMain.InHub();
             if (isInHub) {
                 // No auto attack behaviors in Hub!
-                // Hacks fix for ticket: PT-5251
                 return false;
             }
 
@@ -659,7 +657,6 @@ namespace game.actor
                 // releasing it resumes the move without a new click.
                 if (RxKeyboard.IsPressed((int)Keyboard.SHIFT) || inPetRaid)
                 {
-                    // BUGFIX - PT-5816
                     // Set acceleration to zero while keeping the direction vector (intended path) the same
                     // so that shift can momentarily stop character movement then allowing them to get movement back on without re-clicking on the ground themselves
                     controllingHero.StopMovement();

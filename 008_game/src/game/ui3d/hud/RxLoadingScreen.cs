@@ -311,7 +311,7 @@ public class RxLoadingScreen : RxPanel
 		if(m_logo != null)
 			m_logo.SetUrl(null);
 
-		//QA#1664 - QA found a bug where if you quickly exit back to the menu after playing world boss
+		// A bug: if you quickly exit back to the menu after playing world boss
 		// the splash screen doesn't display when you enter out game again.  This engine change should
 		// fix the issue
 		RxMain.instance.HideBootLogo();
@@ -326,7 +326,7 @@ public class RxLoadingScreen : RxPanel
 	{
 		base.LayoutChildren();
 	
-		// fix y position because hint text changed height by new text set (QA#3639)
+		// fix y position because hint text changed height by new text set
 		if (m_hintField != null) {
 			m_hintField.y = RxUI3DStage.instance.height * 0.5 - m_hintField.height - 20;
 		}
