@@ -598,7 +598,7 @@ namespace game.actor
 			
 			// The listener is registered before the request is sent, so the reply cannot arrive
 			// before a handler exists.
-			RxTransactionServer.instance.AddListener(64356, new Action<RxPlayerStateMessage>(OnPlayerState));
+			RxTransactionServer.instance.AddListener(RxPlayerStateMessage.messageId, new Action<RxPlayerStateMessage>(OnPlayerState));
 			RxRequestPlayerStateMessage msg = new RxRequestPlayerStateMessage();
 			msg.playerIndex = m_playerIndex;
 			RxTransactionServer.instance.SendMessage(msg);

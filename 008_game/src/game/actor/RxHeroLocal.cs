@@ -121,7 +121,7 @@ namespace game.actor
 			RxInventoryManager.OnHeroLocalCreated(this);
 
 			// The listeners added here are removed in Delete with the same ids.
-			RxTransactionServer.instance.AddListener(36680, new Action<RxAbilities_CooldownStateMessage>(OnCooldownStateMessage));
+			RxTransactionServer.instance.AddListener(RxAbilities_CooldownStateMessage.messageId, new Action<RxAbilities_CooldownStateMessage>(OnCooldownStateMessage));
 			RxTransactionServer.instance.AddListener(18597, new Action<RxAbilities_AbilityUseFailed>(OnAbilityUseFailed));
 
 			// Kept last so messages and events raised above are handled before the label appears.
@@ -284,7 +284,7 @@ namespace game.actor
 			RxBound.SetTargetedActor(null);
 			RxEntity.RemoveMessageListener(9, this);
 
-			RxTransactionServer.instance.RemoveListener(36680, new Action<RxAbilities_CooldownStateMessage>(OnCooldownStateMessage));
+			RxTransactionServer.instance.RemoveListener(RxAbilities_CooldownStateMessage.messageId, new Action<RxAbilities_CooldownStateMessage>(OnCooldownStateMessage));
 			RxTransactionServer.instance.RemoveListener(18597, new Action<RxAbilities_AbilityUseFailed>(OnAbilityUseFailed));
 
 			s_playerAbilities = null;

@@ -69,19 +69,19 @@ namespace game.building
 		
 		public virtual void AddTransactionServerListeners()
 		{
-			RxTransactionServer.instance.AddListener(34869u, new Action<RxBuildings_BuildingStateMessage>(OnReceiveBuildingState));
-			RxTransactionServer.instance.AddListener(47145u, new Action<RxBuildings_BuildingUpdatedMessage>(OnReceiveBuildingUpdatedMessage));
+			RxTransactionServer.instance.AddListener(RxBuildings_BuildingStateMessage.messageId, new Action<RxBuildings_BuildingStateMessage>(OnReceiveBuildingState));
+			RxTransactionServer.instance.AddListener(RxBuildings_BuildingUpdatedMessage.messageId, new Action<RxBuildings_BuildingUpdatedMessage>(OnReceiveBuildingUpdatedMessage));
 	
-			RxTransactionServer.instance.AddListener(57307u, new Action<RxBuildings_RequestScrollProductionResponseMessage>(OnReceiveScrollProductionResponse));
-			RxTransactionServer.instance.AddListener(10143u, new Action<RxBuildings_RequestScrollProductionSpeedUpResponse>(OnReceiveScrollProductionSpeedUpResponse));
-			RxTransactionServer.instance.AddListener(49601u, new Action<RxBuildings_RequestRefineryProductionResponseMessage>(OnReceiveRefineryProductionResponse));
-			RxTransactionServer.instance.AddListener(18385u, new Action<RxBuildings_RequestRefineryProductionSpeedUpResponse>(OnReceiveRefineryProductionSpeedUpResponse));
-			RxTransactionServer.instance.AddListener(17265u, new Action<RxBuildings_RequestProductionResponseMessage>(OnReceiveProductionResponse));
-			RxTransactionServer.instance.AddListener(16952u, new Action<RxBuildings_RequestProductionInstantResponse>(OnReceiveProductionInstantResponse));
-			RxTransactionServer.instance.AddListener(25426u, new Action<RxBuildings_RequestProductionSpeedUpResponse>(OnReceiveProductionSpeedUpResponse));
-			RxTransactionServer.instance.AddListener(25711u, new Action<RxBuildings_RequestProductionCooldownBypassResponse>(OnReceiveProductionCooldownBypassResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_RequestScrollProductionResponseMessage.messageId, new Action<RxBuildings_RequestScrollProductionResponseMessage>(OnReceiveScrollProductionResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_RequestScrollProductionSpeedUpResponse.messageId, new Action<RxBuildings_RequestScrollProductionSpeedUpResponse>(OnReceiveScrollProductionSpeedUpResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_RequestRefineryProductionResponseMessage.messageId, new Action<RxBuildings_RequestRefineryProductionResponseMessage>(OnReceiveRefineryProductionResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_RequestRefineryProductionSpeedUpResponse.messageId, new Action<RxBuildings_RequestRefineryProductionSpeedUpResponse>(OnReceiveRefineryProductionSpeedUpResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_RequestProductionResponseMessage.messageId, new Action<RxBuildings_RequestProductionResponseMessage>(OnReceiveProductionResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_RequestProductionInstantResponse.messageId, new Action<RxBuildings_RequestProductionInstantResponse>(OnReceiveProductionInstantResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_RequestProductionSpeedUpResponse.messageId, new Action<RxBuildings_RequestProductionSpeedUpResponse>(OnReceiveProductionSpeedUpResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_RequestProductionCooldownBypassResponse.messageId, new Action<RxBuildings_RequestProductionCooldownBypassResponse>(OnReceiveProductionCooldownBypassResponse));
 	
-			RxTransactionServer.instance.AddListener(33369u, new Action<RxBuildings_BuildingUpgradeSpeedUpWithOfferResponse>(OnReceiveBuildingUpgradeSpeedUpWithOfferResponse));
+			RxTransactionServer.instance.AddListener(RxBuildings_BuildingUpgradeSpeedUpWithOfferResponse.messageId, new Action<RxBuildings_BuildingUpgradeSpeedUpWithOfferResponse>(OnReceiveBuildingUpgradeSpeedUpWithOfferResponse));
 		}
 		
 		public virtual void Reset()

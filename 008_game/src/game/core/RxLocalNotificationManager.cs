@@ -77,12 +77,12 @@ namespace game.core
 		{
 			// The message id 29190 must be the same one used in RemoveTransactionServerListeners,
 			// or the listener is never removed.
-			RxTransactionServer.instance.AddListener(29190u, new System.Action<RxNotifications_LocalNotificationUpdate>(OnNotificationUpdateMessage));
+			RxTransactionServer.instance.AddListener(RxNotifications_LocalNotificationUpdate.messageId, new System.Action<RxNotifications_LocalNotificationUpdate>(OnNotificationUpdateMessage));
 		}
 
 		public virtual void RemoveTransactionServerListeners()
 		{
-			RxTransactionServer.instance.RemoveListener(29190u, new System.Action<RxNotifications_LocalNotificationUpdate>(OnNotificationUpdateMessage));
+			RxTransactionServer.instance.RemoveListener(RxNotifications_LocalNotificationUpdate.messageId, new System.Action<RxNotifications_LocalNotificationUpdate>(OnNotificationUpdateMessage));
 		}
 
 		#region Telemetry

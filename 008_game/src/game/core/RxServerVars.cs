@@ -43,7 +43,7 @@ namespace game.core
         {
             // Message 13376 carries the server tuning variables; each one received replaces the
             // stored set.
-            server.AddListener(13376u, new System.Action<RxGameData_ServerTuningVariables>(ReceivedServerVars));
+            server.AddListener(RxGameData_ServerTuningVariables.messageId, new System.Action<RxGameData_ServerTuningVariables>(ReceivedServerVars));
         }
 
         // private functions

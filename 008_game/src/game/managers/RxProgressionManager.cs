@@ -549,7 +549,7 @@ public class RxProgressionManager : _root.Object {
         m_unlockMessageReceived = false;
         // Registers the handler each time Reset runs; repeated calls on one server may add it more
         // than once.
-        server.AddListener(59005u, new System.Action<game.messages.progression.RxProgression_MapsUnlockedMessage>(OnMapsUnlockedMessage));
+        server.AddListener(game.messages.progression.RxProgression_MapsUnlockedMessage.messageId, new System.Action<game.messages.progression.RxProgression_MapsUnlockedMessage>(OnMapsUnlockedMessage));
     }
 
     public virtual bool MapsUnlockedMessageReceived() {

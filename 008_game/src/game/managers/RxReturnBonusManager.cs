@@ -43,8 +43,8 @@ public class RxReturnBonusManager : EventDispatcher {
 		
 		game.network.RxTransactionServer server = game.network.RxTransactionServer.instance;
 		
-		server.AddListener(23583u, new System.Action<game.messages.simulation.RxSimulation_ReturnBonusStatus>(OnStatusMessage));
-		server.AddListener(45153u, new System.Action<game.messages.simulation.RxSimulation_ReturnBonusResult>(OnResultMessage));
+		server.AddListener(game.messages.simulation.RxSimulation_ReturnBonusStatus.messageId, new System.Action<game.messages.simulation.RxSimulation_ReturnBonusStatus>(OnStatusMessage));
+		server.AddListener(game.messages.simulation.RxSimulation_ReturnBonusResult.messageId, new System.Action<game.messages.simulation.RxSimulation_ReturnBonusResult>(OnResultMessage));
 	}
 
 

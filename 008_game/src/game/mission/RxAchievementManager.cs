@@ -21,7 +21,7 @@ namespace game.mission
         public virtual void Init()
         {
             // 41092 is the id the transaction server routes to this handler.
-            RxTransactionServer.instance.AddListener(41092u, new Action<RxAchievement_ProgressUpdate>(OnAchievementProgressUpdate));
+            RxTransactionServer.instance.AddListener(RxAchievement_ProgressUpdate.messageId, new Action<RxAchievement_ProgressUpdate>(OnAchievementProgressUpdate));
         }
 
         private void OnAchievementProgressUpdate(RxAchievement_ProgressUpdate msg)

@@ -35,7 +35,7 @@ namespace game.network
 		public static void SetServer(RxTransactionServer server)
 		{
 			s_server = server;
-			s_server.AddListener(51740, (RxGameData_UpdateMessage gameData) => { OnGameDataUpdate(gameData); });
+			s_server.AddListener(RxGameData_UpdateMessage.messageId, (RxGameData_UpdateMessage gameData) => { OnGameDataUpdate(gameData); });
 		}
 		
 		private static void OnGameDataUpdate(RxGameData_UpdateMessage gameData)

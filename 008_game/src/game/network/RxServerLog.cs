@@ -10,8 +10,8 @@ namespace game.network
 
 		public static void Reset()
 		{
-			RxTransactionServer.instance.RemoveListener(18301, new System.Action<RxLog_Message>(OnLogMessage));
-			RxTransactionServer.instance.AddListener(18301, new System.Action<RxLog_Message>(OnLogMessage));
+			RxTransactionServer.instance.RemoveListener(RxLog_Message.messageId, new System.Action<RxLog_Message>(OnLogMessage));
+			RxTransactionServer.instance.AddListener(RxLog_Message.messageId, new System.Action<RxLog_Message>(OnLogMessage));
 		}
 
 		public static void RequestLevel(int level)

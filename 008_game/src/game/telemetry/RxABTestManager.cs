@@ -57,7 +57,7 @@ namespace game.telemetry
 
 		public virtual void AddTransactionServerListeners()
 		{
-			game.network.RxTransactionServer.instance.AddListener(24077u, new System.Action<game.messages.testgroups.RxTestGroups_PlayerRecordMessage>(this.OnPlayerRecord));
+			game.network.RxTransactionServer.instance.AddListener(game.messages.testgroups.RxTestGroups_PlayerRecordMessage.messageId, new System.Action<game.messages.testgroups.RxTestGroups_PlayerRecordMessage>(this.OnPlayerRecord));
 		}
 
 		private void OnPlayerRecord(game.messages.testgroups.RxTestGroups_PlayerRecordMessage msg)

@@ -24,7 +24,7 @@ namespace game.telemetry
 		public static void Initialize()
 		{
 			var transactionServer = game.network.RxTransactionServer.instance;
-			transactionServer.AddListener(26891u, new System.Action<game.messages.telemetry.RxTelemetry_GameSessionStartedMessage>(OnGameSessionStartedMessage));
+			transactionServer.AddListener(game.messages.telemetry.RxTelemetry_GameSessionStartedMessage.messageId, new System.Action<game.messages.telemetry.RxTelemetry_GameSessionStartedMessage>(OnGameSessionStartedMessage));
 		}
 		
 		private static void OnGameSessionStartedMessage(game.messages.telemetry.RxTelemetry_GameSessionStartedMessage msg)

@@ -70,8 +70,8 @@ namespace game.wings
 
         public virtual void AddTransactionServerListeners()
         {
-            RxTransactionServer.instance.AddListener(7135u, new System.Action<RxSimulation_PlayerWingsStateMessage>(OnReceiveWingState));
-            RxTransactionServer.instance.AddListener(42897u, new System.Action<RxSimulation_PlayerWingStatus>(OnPlayerWingStatusMessage));
+            RxTransactionServer.instance.AddListener(RxSimulation_PlayerWingsStateMessage.messageId, new System.Action<RxSimulation_PlayerWingsStateMessage>(OnReceiveWingState));
+            RxTransactionServer.instance.AddListener(RxSimulation_PlayerWingStatus.messageId, new System.Action<RxSimulation_PlayerWingStatus>(OnPlayerWingStatusMessage));
         }
 
         /// <summary>

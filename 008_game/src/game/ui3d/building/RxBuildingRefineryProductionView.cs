@@ -74,8 +74,8 @@ namespace game.ui3d.building {
             }
             // The listeners are paired with the removals in OnRemovedFromStage. Their types must
             // match the removal, or handlers would pile up.
-            game.network.RxTransactionServer.instance.AddListener(49601, new System.Action<game.messages.buildings.RxBuildings_RequestRefineryProductionResponseMessage>(this.OnReceiveRefineryProductionResponse));
-            game.network.RxTransactionServer.instance.AddListener(18385, new System.Action<game.messages.buildings.RxBuildings_RequestRefineryProductionSpeedUpResponse>(this.OnReceiveRefineryProductionSpeedUpResponse));
+            game.network.RxTransactionServer.instance.AddListener(game.messages.buildings.RxBuildings_RequestRefineryProductionResponseMessage.messageId, new System.Action<game.messages.buildings.RxBuildings_RequestRefineryProductionResponseMessage>(this.OnReceiveRefineryProductionResponse));
+            game.network.RxTransactionServer.instance.AddListener(game.messages.buildings.RxBuildings_RequestRefineryProductionSpeedUpResponse.messageId, new System.Action<game.messages.buildings.RxBuildings_RequestRefineryProductionSpeedUpResponse>(this.OnReceiveRefineryProductionSpeedUpResponse));
             game.ui.core.RxUI.AddElementToUpdateQueue(this);
         }
         protected override void OnRemovedFromStage() {
@@ -89,8 +89,8 @@ namespace game.ui3d.building {
             if (this.m_refineryBuilding != null) {
                 this.m_refineryBuilding.removeEventListener("buildingStateUpdated", new System.Action<flash.events.Event>(this.OnBuildingStateUpdated), false);
             }
-            game.network.RxTransactionServer.instance.RemoveListener(49601, new System.Action<game.messages.buildings.RxBuildings_RequestRefineryProductionResponseMessage>(this.OnReceiveRefineryProductionResponse));
-            game.network.RxTransactionServer.instance.RemoveListener(18385, new System.Action<game.messages.buildings.RxBuildings_RequestRefineryProductionSpeedUpResponse>(this.OnReceiveRefineryProductionSpeedUpResponse));
+            game.network.RxTransactionServer.instance.RemoveListener(game.messages.buildings.RxBuildings_RequestRefineryProductionResponseMessage.messageId, new System.Action<game.messages.buildings.RxBuildings_RequestRefineryProductionResponseMessage>(this.OnReceiveRefineryProductionResponse));
+            game.network.RxTransactionServer.instance.RemoveListener(game.messages.buildings.RxBuildings_RequestRefineryProductionSpeedUpResponse.messageId, new System.Action<game.messages.buildings.RxBuildings_RequestRefineryProductionSpeedUpResponse>(this.OnReceiveRefineryProductionSpeedUpResponse));
             game.ui.core.RxUI.RemoveElementFromUpdateQueue(this);
             base.OnRemovedFromStage();
         }

@@ -312,12 +312,12 @@ namespace game.ui3d.pvp{
 			base.OnRemovedFromStage();
 			// This must be the same message id used in OnAddedToStage, or the listener will stay
 			// attached after the panel closes.
-			RxTransactionServer.instance.RemoveListener(37160, new Action<RxMission_GetRewardResponse>(this.OnReceiveRewardsResult));
+			RxTransactionServer.instance.RemoveListener(RxMission_GetRewardResponse.messageId, new Action<RxMission_GetRewardResponse>(this.OnReceiveRewardsResult));
 		}
 
 		override protected void OnAddedToStage(){
 			base.OnAddedToStage();
-			RxTransactionServer.instance.AddListener(37160, new Action<RxMission_GetRewardResponse>(this.OnReceiveRewardsResult));
+			RxTransactionServer.instance.AddListener(RxMission_GetRewardResponse.messageId, new Action<RxMission_GetRewardResponse>(this.OnReceiveRewardsResult));
 		}
 
 		private void ToggleBusyIndicator(bool value){

@@ -247,7 +247,7 @@ namespace game.ui3d.guilds.controls
 					{
 						// Registers for the server reply with the same handler that is also passed
 						// to the purchase call.
-						RxTransactionServer.instance.AddListener(38281, new Action<RxGuild_ContributionResponse>(OnContributionComplete));
+						RxTransactionServer.instance.AddListener(RxGuild_ContributionResponse.messageId, new Action<RxGuild_ContributionResponse>(OnContributionComplete));
 						// m_responsePending keeps the button disabled in Update until the reply
 						// arrives.
 						m_responsePending = true;
@@ -277,7 +277,7 @@ namespace game.ui3d.guilds.controls
 				// once.
 				offer.count = msg.purchaseCount;
 				offer.lastPurchaseAt = msg.lastPurchaseAt;
-				RxTransactionServer.instance.RemoveListener(38281, new Action<RxGuild_ContributionResponse>(OnContributionComplete));
+				RxTransactionServer.instance.RemoveListener(RxGuild_ContributionResponse.messageId, new Action<RxGuild_ContributionResponse>(OnContributionComplete));
 				SendContributionMessage();
 				RxGuildManager.instance.UpdateContributionsData();
 			}
