@@ -118,22 +118,22 @@ namespace game.asset {
 
 					string fullyQualifiedImageUrl	= RxFilePath.MergePath(m_url, imageUrl);
 
-					uint imageSize;
+					uint imageFlags;
 					// The "colorlut" image loads at size 2048 from its plain url; every other
 					// image loads at 512 from its GPU texture url.
 					if (imageName == "colorlut") {
-						imageSize = 2048;
+						imageFlags = RxAssetImage.FORMAT_GPU_BGRA;
 					} else {
-						imageSize = 512;
+						imageFlags = RxAssetImage.TYPE_GPU_TEXTURE;
 						fullyQualifiedImageUrl = RxFilePath.GetGpuTextureUrl(fullyQualifiedImageUrl, null);
 					}
 					
 					RxAssetImage loadImageAsset;
 					if (m_assetManager != null) {
-						loadImageAsset = m_assetManager.LoadAsset(typeof(RxAssetImage), fullyQualifiedImageUrl, PRIORITY_NORMAL, new object[] {imageSize}) as RxAssetImage;
+						loadImageAsset = m_assetManager.LoadAsset(typeof(RxAssetImage), fullyQualifiedImageUrl, PRIORITY_NORMAL, new object[] {imageFlags}) as RxAssetImage;
 					}
 					else {
-						loadImageAsset = RxAssetImage.Load(fullyQualifiedImageUrl, PRIORITY_NORMAL, imageSize);
+						loadImageAsset = RxAssetImage.Load(fullyQualifiedImageUrl, PRIORITY_NORMAL, imageFlags);
 					}
 					loadAssets.Add(loadImageAsset);
 					m_imageAssetMap[imageName] = loadImageAsset;

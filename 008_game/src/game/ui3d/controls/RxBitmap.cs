@@ -618,22 +618,22 @@ namespace game.ui3d.controls
                     }
                 }
                 this.texture = null;
-                uint reserveSize = 0;
+                uint imageFlags = 0;
                 bool isHttp = String.indexOf(url, "http", 0) == 0;
                 bool isItem = String.indexOf(url, "items/", 0) == 0;
                 bool isLocal = false;
                 if (RxFilePath.IsGpuTextureUrl(url) || isItem || (!isHttp && !isLocal))
                 {
-                    reserveSize = INVALIDATE_SIZE;
+                    imageFlags = RxAssetImage.TYPE_GPU_TEXTURE;
                 }
                 else
                 {
-                    reserveSize = 3 * 1024;
+                    imageFlags = RxAssetImage.FORMAT_GPU_BGRA | RxAssetImage.TYPE_MAKE_POWER_OF_TWO;
                 }
                 RxAssetImage newAsset = null;
                 if (isHttp)
                 {
-                    newAsset = RxAssetImage.Load(url, 5, reserveSize);
+                    newAsset = RxAssetImage.Load(url, 5, imageFlags);
                 }
                 else
                 {
@@ -656,13 +656,13 @@ namespace game.ui3d.controls
                             {
                                 m_atlasUrl = RxFilePath.GetGpuTextureUrl(UI_ATLAS_DIR + m_atlasInfo.atlasUrl);
                             }
-                            newAsset = RxAssetImage.Load(m_atlasUrl, GetUILoadPriority(), reserveSize);
+                            newAsset = RxAssetImage.Load(m_atlasUrl, GetUILoadPriority(), imageFlags);
                         }
                     }
                     if (newAsset == null)
                     {
                         m_url = RxFilePath.GetGpuTextureUrl(m_shortUrl, !isItem ? "ui/atlases/" : null);
-                        newAsset = RxAssetImage.Load(m_url, GetUILoadPriority(), reserveSize);
+                        newAsset = RxAssetImage.Load(m_url, GetUILoadPriority(), imageFlags);
                         if (isItem)
                         {
                             m_isOpaque = false;
