@@ -326,7 +326,7 @@ public                 	class RxCharacterPartsAssembler : _root.Object
 				}
 				url = slotDef.GetTextureURL();
 				if (!string.IsNullOrEmpty(url)) {
-					engine.asset.RxAssetImage texture = m_assetManager.LoadAsset(typeof(engine.asset.RxAssetImage), url, 3, new object[]{512u}) as engine.asset.RxAssetImage;
+					engine.asset.RxAssetImage texture = m_assetManager.LoadAsset(typeof(engine.asset.RxAssetImage), url, 3, new object[]{engine.asset.RxAssetImage.TYPE_GPU_TEXTURE}) as engine.asset.RxAssetImage;
 					if (texture != null) {
 						slotDef.SetTexture(texture);
 						m_modelGroup.Add(texture);

@@ -161,7 +161,7 @@ namespace game.actor
 				return null;
 			}
 			// Textures are requested with the argument 512 alongside the URL.
-			return this.m_assetManager.LoadAsset(typeof(RxAssetImage), url, 3, new object [] {512u}) as RxAssetImage;
+			return this.m_assetManager.LoadAsset(typeof(RxAssetImage), url, 3, new object [] {RxAssetImage.TYPE_GPU_TEXTURE}) as RxAssetImage;
 		}
 		
 		//=========================================================================

@@ -371,7 +371,7 @@ namespace game.actor{
 					{
 						foreach (RxWorldBaseFX fx in ((IEnumerable)vfx_chain.GetVFXArray()))
 						{
-							fx.SetShaderFeatures(8);
+							fx.SetShaderFeatures(engine.graphics.shader.RxShaderFamilyBaseFX.FEATURE_XRAY);
 						}
 					}
 					else

@@ -377,10 +377,10 @@ namespace game.graphics.away3d {
             m_assetGroup = new RxAssetGroup();
 
             url = RxFilePath.GetGpuTextureUrl("engine/dot_shadow.atf", null);
-            m_assetGroup.Add(RxAssetImage.Load(url, 3, 512));
+            m_assetGroup.Add(RxAssetImage.Load(url, 3, RxAssetImage.TYPE_GPU_TEXTURE));
 
             url = RxFilePath.GetGpuTextureUrl("engine/noise.atf", null);
-            m_assetGroup.Add(RxAssetImage.Load(url, 3, 512));
+            m_assetGroup.Add(RxAssetImage.Load(url, 3, RxAssetImage.TYPE_GPU_TEXTURE));
 
             m_assetGroup.Add(RxAssetMaterial.Load("materials/highlight_enemy.xml", 3));
             m_assetGroup.Add(RxAssetMaterial.Load("materials/highlight_friendly.xml", 3));
@@ -1824,7 +1824,7 @@ namespace game.graphics.away3d {
         {
             if (m_testTextureAsset == null)
             {
-                m_testTextureAsset = RxAssetImage.Load("test/prototype_color.png", 3, 2048u);
+                m_testTextureAsset = RxAssetImage.Load("test/prototype_color.png", 3, RxAssetImage.FORMAT_GPU_BGRA);
                 m_testTextureAsset.OnReady(new Action(TestTextureLoaded));
             }
 

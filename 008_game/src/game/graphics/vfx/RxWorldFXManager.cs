@@ -130,9 +130,9 @@ namespace game.graphics.vfx
                         url = RxFilePath.GetGpuTextureUrl(url);
                         RxAssetImage image;
                         if (assetManager != null)
-                            image = assetManager.LoadAsset(typeof(RxAssetImage), url, priority, 512u) as RxAssetImage;
+                            image = assetManager.LoadAsset(typeof(RxAssetImage), url, priority, RxAssetImage.TYPE_GPU_TEXTURE) as RxAssetImage;
                         else
-                            image = RxAssetImage.Load(url, priority, 512u);
+                            image = RxAssetImage.Load(url, priority, RxAssetImage.TYPE_GPU_TEXTURE);
                         assetGroup.Add(image);
                         images[name] = image;
 	                    break;

@@ -480,7 +480,7 @@ namespace game.ui.controls
 					uvCoords = new Rectangle(s_atlasInfoX.GetMemberToNumber(atlasInfo), s_atlasInfoY.GetMemberToNumber(atlasInfo), s_atlasInfoWidth.GetMemberToNumber(atlasInfo), s_atlasInfoHeight.GetMemberToNumber(atlasInfo));
 	
 					path = "ui/atlases/" + RxFilePath.GetGpuTextureUrl(s_atlasInfoUrl.GetMemberToString(atlasInfo));
-					asset = RxAssetImage.Load(path, 2, 512u);
+					asset = RxAssetImage.Load(path, 2, RxAssetImage.TYPE_GPU_TEXTURE);
 				}
 				else
 				{
