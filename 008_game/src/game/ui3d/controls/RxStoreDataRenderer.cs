@@ -268,7 +268,7 @@ namespace game.ui3d.controls
 			var storeData = _data as game.messages.store.RxStore_OfferInfo;
 			
 			// Find the sell currency or just default to gold as a grid color
-			var textColor = game.store.RxStore.GetTextColorForCurrency(0);
+			var textColor = game.store.RxStore.GetTextColorForCurrency(game.store.RxStore.CURRENCY_GOLD);
 			if (storeData.currencies != null && storeData.currencies.length > 0)
 			{
 				// The first currency entry decides the text colour; with no currencies, currency 0

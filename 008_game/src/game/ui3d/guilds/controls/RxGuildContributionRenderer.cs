@@ -76,7 +76,7 @@ namespace game.ui3d.guilds.controls
 			else if (name == "icon")
 			{
 				m_skillPointIcon = element as RxBitmap;
-				m_skillPointIcon.SetUrl(RxStore.GetIconUrlForCurrency(15, true), false);
+				m_skillPointIcon.SetUrl(RxStore.GetIconUrlForCurrency(game.messages.simulation.RxSimulation_CurrencyUpdateMessage.CURRENCY_GUILD_CONTRIBUTION_POINTS, true), false);
 			}
 			else if (name == "contribution_raidcash_reward_label")
 			{
