@@ -36,5 +36,20 @@ namespace Elrato.Tests.App
 				catch (IOException) { }
 			}
 		}
+
+		// A PVR texture's header gives the height before the width: a texture 4 wide and 2 high parses as such.
+		[Fact]
+		public void PvrHeader_GivesTheWidthAndHeightInItsOrder()
+		{
+			var data = new flash.utils.ByteArray();
+			data.endian = flash.utils.Endian.LITTLE_ENDIAN;
+			// version, flags, format (DXT1), colour space, channel type, height, width, depth, surfaces, faces, mipmaps, metadata size
+			foreach (uint word in new uint[] { 0x03525650u, 0, 7, 0, 0, 0, 2, 4, 1, 1, 1, 1, 0 })
+				data.writeUnsignedInt(word);
+			var pvr = new engine.graphics.texture.RxPVR();
+			Assert.True(pvr.Parse(data, "texture.pvr"));
+			Assert.Equal(4u, pvr.GetWidth());
+			Assert.Equal(2u, pvr.GetHeight());
+		}
 	}
 }

@@ -312,8 +312,8 @@ namespace engine.graphics.texture
 					return false;
 				}
 
-				m_width = data.readUnsignedInt();
 				m_height = data.readUnsignedInt();
+				m_width = data.readUnsignedInt();
 				uint depth = data.readUnsignedInt();
 				// Only 2D and cube textures are accepted, so a volume texture fails here.
 				if (depth != 1)
