@@ -253,12 +253,17 @@ namespace engine.sound
 									if(s != null)
 									{
 										int loops = PSConverter.ToInt(mappingAttributes.loops);
-										bool playSuccessful = channel.Play(s, volume, 0, loops, position, new Action(delegate()
+										bool playSuccessful = false;
+										playSuccessful = channel.Play(s, volume, 0, loops, position, new Action(delegate()
 										{
-											// Undoes the increments made when playback succeeded,
+											// Undoes the increments made when playback succeeded
+											// (a failed play calls back inside Play, before any),
 											// then drops this play's hold on the asset.
-											s_numPlaying--;
-											s_playingMappings[mappingName] = s_playingMappings[mappingName] - 1;
+											if(playSuccessful)
+											{
+												s_numPlaying--;
+												s_playingMappings[mappingName] = s_playingMappings[mappingName] - 1;
+											}
 											if(finishedCallback != null)
 												((dynamic)finishedCallback)(channel);
 											
