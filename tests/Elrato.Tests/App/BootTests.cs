@@ -58,6 +58,8 @@ namespace Elrato.Tests.App
 
 				Assert.Empty(errors);
 				Assert.True(WelcomeScreenShown(), "no welcome screen after " + frame + " frames; last stage started: " + stage);
+				// The debug file (RxMain's) gives back the number the boot stored in it: this session's start time, in ms.
+				Assert.InRange(game.RxMain.instance.GetDebugSharedObjectFile().GetNumber("creationDate"), RxDate.Now() - 120000, RxDate.Now());
 			}
 			finally
 			{

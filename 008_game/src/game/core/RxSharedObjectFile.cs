@@ -56,18 +56,14 @@ namespace game.core
             return ret;
         }
 
-        /// <summary>
-        /// The stored value is read as a double and then truncated to an int, so 3.7 comes back as
-        /// 3.
-        /// </summary>
-        public virtual int GetNumber(string key)
+        public virtual double GetNumber(string key)
         {
             object data = GetData();
             double ret = 0.0;
             if (PSConverter.ToBoolean(data) && Dynamic.hasOwnProperty(data, key))
                 ret = s_getNumberSite.GetIndexToNumber(data, key);
             // An absent key gives 0.
-            return PSConverter.ToInt(ret);
+            return ret;
         }
 
         public virtual int GetInt(string key)
