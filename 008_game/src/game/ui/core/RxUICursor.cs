@@ -103,11 +103,10 @@ namespace game.ui.core
 									customCursor.hotSpot = new Point(0,0);
 								}
 							
-								// The cursor is marked registered before the call. So if
-								// registerCursor throws, CommitState will still pass this id to
-								// Mouse.cursor.
-								s_registeredCursors[cursorId] = true;
+								// The cursor is marked registered after the call. So if
+								// registerCursor throws, CommitState falls back to a system cursor.
 								Mouse.registerCursor(cursorId, customCursor);
+								s_registeredCursors[cursorId] = true;
 							}
 							catch (ArgumentError)
 							{
@@ -220,7 +219,7 @@ namespace game.ui.core
 		{
 			string state = GetCursorState();
 		
-			// Only set the registered cursor if we've actually tried to register it.
+			// Only set the registered cursor if we've actually registered it.
 			bool registered;
 			// Ids whose image failed to load never get an entry here, so they fall back to a
 			// system cursor rather than an unregistered name.
