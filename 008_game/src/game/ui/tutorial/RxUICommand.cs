@@ -320,8 +320,8 @@ namespace game.ui.tutorial
 					object heroItems = null;
 
 					// Despite its name, this becomes true as soon as any one listed item has a
-					// count at or below the listed quantity. With a quantity of 3 and 2 owned, 2 -
-					// 3 <= 0 sets it. With 5 owned it stays false.
+					// count at or above the listed quantity. With a quantity of 3 and 5 owned, 5 -
+					// 3 >= 0 sets it. With 2 owned it stays false.
 					var allHaveRequiredQuantity = false;
 					if (bypassCondition.argument != null)
 					{
@@ -343,7 +343,7 @@ namespace game.ui.tutorial
 									{
 										if (((dynamic)heroItems)[name] > 0)
 										{
-											if ((((dynamic)heroItems)[name] - rewardRecord.GetQuantity()) <= 0)
+											if ((((dynamic)heroItems)[name] - rewardRecord.GetQuantity()) >= 0)
 											{
 												allHaveRequiredQuantity = true;
 											}
