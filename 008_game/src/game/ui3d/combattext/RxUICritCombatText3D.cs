@@ -20,7 +20,7 @@ namespace game.ui3d.combattext
 		const uint SUPERCRIT_COLOR = 0xff4242;
 		
 		private RxUICombatTextField3D m_labelContainer;
-		private RxUICombatTextField3D m_damageContainer;
+		private RxUICombatTextField3D m_damageContainer = new RxUICombatTextField3D();
 
 		/// <summary>
 		/// The label shows localeId; type picks the crit or super crit animation.
@@ -29,6 +29,7 @@ namespace game.ui3d.combattext
 		{
 			m_type = type;
 			m_localeId = localeId;
+			m_labelContainer = this;
 		}
 		
 		protected override void ProcessItem(dynamic json, dynamic item)
