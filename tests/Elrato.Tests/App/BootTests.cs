@@ -82,6 +82,15 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// An element's matrix turns by the rotation as set, a fraction of a degree too (a label's -45.7, a tween's steps).
+		[Fact]
+		public void AnElementsMatrix_TurnsByItsFractionalRotation()
+		{
+			var element = new RxUI3DElement();
+			element.rotation = 45.7;
+			Assert.Equal(Math.Sin(45.7 * Math.PI / 180), element.matrix.b, 9);
+		}
+
 		/// <summary>What the game itself asks: whether the welcome screen dialog is on the stage.</summary>
 		static bool WelcomeScreenShown()
 		{

@@ -306,9 +306,7 @@ namespace game.ui3d.core
 				if (m_rotation != value)
 				{
 					m_rotation = value;
-					// The degrees are cast to int before conversion, so fractional rotations such
-					// as 45.7 become 45 degrees in m_rotRad while m_rotation keeps 45.7.
-					m_rotRad = RxMath.DegreesToRadians((int)value);
+					m_rotRad = RxMath.DegreesToRadians(value);
 					InvalidateBounds(false);
 				}
 			}
