@@ -576,7 +576,7 @@ namespace game.ui3d.controls
 			}
 			else
 			{
-				AddInternalInitCallback(new Action<bool, bool>(SetEnabled), new Array(value));
+				AddInternalInitCallback(new Action<bool, bool>(SetEnabled), new Array(value, updateMouseEnabled));
 			}
 		}
 
