@@ -1922,8 +1922,8 @@ namespace game.ui3d.core
 		protected virtual void ValidateColorMatrix(RxColorMatrix parentMatrix) {
 			m_gpuVars.colorMatrix = parentMatrix;
 			
-			// The element's own matrix is concatenated into the parent's matrix object in place,
-			// so the parent's GPU matrix is changed as well.
+			// The sprite info stores a copy of the parent's matrix, so the element's own matrix is
+			// concatenated into that copy and the parent's GPU matrix stays as it is.
 			if( colorMatrix != null && !colorMatrix.IsIdentity() ) {
 				if( m_gpuVars.colorMatrix != null ) {
 					m_gpuVars.colorMatrix.Concat(colorMatrix);
