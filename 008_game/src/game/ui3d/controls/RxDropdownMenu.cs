@@ -190,7 +190,7 @@ namespace game.ui3d.controls
 
 		public virtual void SetButtonCounter (int count)
 		{
-			Array args = new Array(count);
+			Array args = new Array(new object[] { count });
 			if (m_childrenCreated)
 			{
 				if (m_button != null)
