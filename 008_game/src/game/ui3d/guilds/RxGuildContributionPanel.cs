@@ -88,7 +88,7 @@ namespace game.ui3d.guilds
 			else if (name == "guildRaidKeysLabel")
 			{
 				m_guildRaidKeysLabel = element as RxTextLabel;
-				m_guildRaidKeysLabel.SetLocaleId("label_contribution_points");
+				m_guildRaidKeysLabel.SetLocaleId("label_guildRaid_GuildRaidKeys");
 			}
 		}
 
