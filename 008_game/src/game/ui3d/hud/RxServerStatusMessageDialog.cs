@@ -186,7 +186,7 @@ namespace game.ui3d.hud
 				m_measuredHeight += m_messageField.height;
 				// Caps the height when the panel would run past the available stage space; the
 				// scroller view is sized from this capped height.
-				if (m_measuredHeight - dialogYPosition > availableHeight) {
+				if (m_measuredHeight > availableHeight) {
 					m_measuredHeight = availableHeight;
 				}
 				if (m_textScroller != null) {
