@@ -622,16 +622,14 @@ namespace game.ui3d.hud
 
 					if (m_petHubShopButton != null)
 					{
-						numFreeOffers = RxStore.instance.GetNumFreeOffers(Array_fn.Array("pets"));
+						int numPetFreeOffers = RxStore.instance.GetNumFreeOffers(Array_fn.Array("pets"));
 						m_petHubShopButton.SetTooltip(options, "top");
-						m_petHubShopButton.SetCounterValue(numFreeOffers);
+						m_petHubShopButton.SetCounterValue(numPetFreeOffers);
 					}
 				}
 			}
 
-			// The value stored here is the pet-shop count when the pet hub shop button exists and
-			// tooltips are on, because numFreeOffers is reassigned above. Otherwise it is the
-			// general free-offer count.
+			// The main shop button's drawer counter takes the general free-offer count.
 			StoreCounterValue("shopButton", numFreeOffers);
 		}
 
