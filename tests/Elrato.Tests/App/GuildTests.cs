@@ -266,10 +266,8 @@ namespace Elrato.Tests.App
 				Thread.Sleep(2000);
 				CreateAGuild(run, "Stone Bears");
 				Thread.Sleep(4000);
-				run.Input("tap 460 1098"); // invite friends
+				run.Input("tap 460 1098"); // invite friends: the listed friends come ticked (Bob)
 				Thread.Sleep(3000);
-				run.Input("tap 360 430"); // Bob's row
-				Thread.Sleep(1500);
 				run.Input("tap 177 873"); // send
 				run.WaitForAny("joined=" + Bob);
 				Assert.Contains(Bob + ":0", run.Lines("-> 62791")[^1]);
@@ -289,8 +287,6 @@ namespace Elrato.Tests.App
 				Assert.DoesNotContain(Bob, run.Lines("-> 62791")[^1]);
 				run.Input("tap 460 1098"); // Bob invited again
 				Thread.Sleep(3000);
-				run.Input("tap 360 430");
-				Thread.Sleep(1500);
 				run.Input("tap 177 873");
 				run.WaitFor("joined=" + Bob);
 				Thread.Sleep(4000);

@@ -42,10 +42,10 @@ namespace game.ui3d.guilds
 
 		private void OnShow() 
 		{			
-			RefreshGrid();
-			// The selection map is cleared after RefreshGrid has already ticked everyone, so the
-			// renderers can still show ticks while the map is empty until a box is clicked.
+			// The selection map is cleared before RefreshGrid ticks everyone, so each show starts
+			// with every listed friend selected in the map as on screen.
 			m_selected = Object_fn.Object();
+			RefreshGrid();
 			// Comparing a freshly made delegate works because delegate equality compares target
 			// and method, not the instance. Status ascending is forced on each show unless it is
 			// already the active order.
