@@ -256,5 +256,19 @@ namespace Elrato.Tests.App
 				Assert.Empty(run.Errors);
 			}
 		}
+
+		// A grid's layout animator (each grid layout of the bag makes one): an Animate with nothing to tween, while the
+		// last one still runs, ends that one and calls its callback at once.
+		[Fact]
+		public void TheLayoutAnimator_WithNothingToTween_EndsTheRunningAnimation()
+		{
+			var animator = new game.ui3d.layouts.RxLayoutAnimator();
+			var removed = new _root.Vector<game.ui3d.core.RxUI3DElement>(0, false);
+			removed.push(new game.ui3d.core.RxUI3DElement());
+			animator.Animate(null, removed, null);
+			bool done = false;
+			animator.Animate(null, null, null, new System.Action(() => done = true));
+			Assert.True(done);
+		}
 	}
 }

@@ -121,9 +121,8 @@ namespace game.ui3d.layouts
 		{
 			if (m_timeline != null)
 			{
-				// Killing a running timeline does not call OnAnimationComplete here, so the
-				// completion step is skipped.
-				m_timeline.kill();
+				// Completing a running timeline draws its end and calls OnAnimationComplete.
+				m_timeline.complete();
 			}
 			else
 			{
