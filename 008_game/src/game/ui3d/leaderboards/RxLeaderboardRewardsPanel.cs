@@ -165,15 +165,14 @@ namespace game.ui3d.leaderboards
 						rewards.push(PSConverter.ToString(tempAry[member]));
 					}
 				}
-				// Shared rewards are appended after the class rewards. If rewardString is null,
-				// tempAry still holds the class split, so those items are pushed a second time.
+				// Shared rewards are appended after the class rewards.
 				if (rewardString != null)
 				{
 					tempAry = (Array)(String.split((string)(rewardString), (object)(","), int.MaxValue));
-				}
-				for (int member = 0; member < tempAry.length; member++)
-				{
-					rewards.push(PSConverter.ToString(tempAry[member]));
+					for (int member = 0; member < tempAry.length; member++)
+					{
+						rewards.push(PSConverter.ToString(tempAry[member]));
+					}
 				}
 				// Stops when a row has reward columns but none of them applied to this player, so
 				// a later bracket is never shown after an empty one.
