@@ -119,9 +119,9 @@ namespace game.ui3d.quest
 					}
 					if (m_missionDescriptionField != null)
 					{
-						// A set INVALIDATE_RENDER_ORDER bit in the CanPlayMission result picks the
-						// power score message.
-						if (0 != (INVALIDATE_RENDER_ORDER & deny))
+						// A set power score bit in the CanPlayMission result picks the power score
+						// message.
+						if (0 != (RxMissionManager.PLAY_ERROR_POWER_SCORE_PRE_REQ_NOT_MET & deny))
 						{
 							m_missionDescriptionField.SetLocaleId("event_powerscore_deny_message");
 						}
