@@ -38,6 +38,7 @@ namespace Server.Game
 		public static readonly (string Id, int Type, string[] Featured, string[] Common, string OpenAgainCost)[] Rows =
 		{
 			("sun", 1, new[] { "sword_good" }, new[] { "potion", "ore" }, "lockbox_key"),
+			("moon", 1, new[] { "sword_good" }, new string[0], "lockbox_key"),
 		};
 
 		/// <summary>The server's loot tables (chests.csv names them for a chest): item, featured (1) or not, chance.</summary>

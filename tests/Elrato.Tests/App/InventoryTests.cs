@@ -198,6 +198,34 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// A lockbox with no common items (the stand-in's moon lockbox: a featured sword alone) opens from the bag as the sun
+		// lockbox does; collecting its reward shows the dialog's buttons again, so its open again opens another.
+		[Fact]
+		public void FromTheBag_ALockboxWithNoCommonItems_OpensAgain()
+		{
+			using (var run = HostRun.ToTheConsole(out _))
+			{
+				run.Input("text inv debuggrant lockbox_moon");
+				run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
+				run.Input("tap 270 863");
+				Thread.Sleep(1000);
+				run.Input("tap 93 350");
+				run.WaitFor("panelId=inventorypanel");
+				Thread.Sleep(5000);
+				run.Input("tap 425 408"); // the lockbox in the grid's third cell
+				run.WaitFor("lockbox_dialog_02_3d");
+				Thread.Sleep(4000);
+				run.Input("tap 535 1167"); // the dialog's open button
+				Assert.Contains("result=0", run.WaitForAny("item=lockbox_moon reward="));
+				Thread.Sleep(5000);
+				run.Input("tap 328 218"); // the reward, collected
+				Thread.Sleep(3000);
+				run.Input("tap 535 1050"); // open again, for the key's offer
+				run.WaitFor("id=1002 reopen=1");
+				Assert.Empty(run.Errors);
+			}
+		}
+
 		// The debug account's console fills the bag ("inv fill": one item granted per open slot, the stand-in puts each
 		// in the bag); with the bag at its 30 slots a potion bought in the shop does not fit, so the add-capacity offer
 		// dialog (the store's inventory slot offer) shows instead of the purchase; its confirm buys five bag slots, and the potion

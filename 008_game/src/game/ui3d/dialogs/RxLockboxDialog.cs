@@ -798,9 +798,12 @@ namespace game.ui3d.dialogs
 			Tween.allTo(animContainersCom, 0, new {autoAlpha=0});
 			Tween.to(this.m_commonItemsLabel, 0, new {delay=0.5, autoAlpha=1, ease=s_expoEaseInOut});				
 			Tween.allTo(animContainersCom, 0, new {delay=0.5, autoAlpha=1, ease=s_expoEaseInOut}, 0.1);				
-			// The common row has no zero-cell guard like the rare row. If it is empty,
-			// m_commonItemsAnimComplete stays false and later calls to ShowItemGrid return early.
 			Tween.allFrom(animContainersCom, 0.5, new {delay=0.5, x=commonLayout.contentWidth / 2, y=lockboxOriginCoord.y, ease=s_expoEaseInOut}, 0.1, this.OnCommonItemsAnimComplete);
+			// handle missing common items, as the rare ones above
+			if (animContainersCom.length == 0)
+			{
+				this.OnCommonItemsAnimComplete();
+			}
 			// The rare cells are hidden only after the from-tween is set up, then faded in with
 			// the same delay and stagger as their movement.
 			Tween.allTo(animContainers, 0, new {autoAlpha=0}, 0);
