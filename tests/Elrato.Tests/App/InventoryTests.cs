@@ -165,22 +165,7 @@ namespace Elrato.Tests.App
 				run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
 				run.Input("text inv debuggrant chest_gold");
 				run.WaitFor("inventoryType=general inventory=1000,1001,1002,1003 (30 slots)");
-				run.Input("tap 270 863");
-				Thread.Sleep(1000);
-				run.Input("tap 93 350");
-				run.WaitFor("panelId=inventorypanel");
-				Thread.Sleep(5000);
-				run.Input("tap 425 408"); // the lockbox in the grid's third cell
-				run.WaitFor("lockbox_dialog_02_3d");
-				Thread.Sleep(4000);
-				run.Input("tap 535 1167"); // the dialog's open button
-				run.WaitForAny("id=1002 reopen=0 type=2");
-				Assert.Contains("result=0", run.WaitForAny("item=lockbox_sun reward="));
-				Thread.Sleep(5000);
-				run.Input("tap 328 218"); // the reward, collected
-				Thread.Sleep(3000);
-				run.Input("tap 535 1050"); // open again, for the key's offer
-				run.WaitFor("id=1002 reopen=1");
+				OpenTheLockboxInTheThirdCell_AndOpenAgain(run, "lockbox_sun");
 				run.WaitForAny("gold=1000 platinum=40");
 				Thread.Sleep(5000);
 				run.Input("tap 328 218"); // the reward, collected
@@ -207,23 +192,30 @@ namespace Elrato.Tests.App
 			{
 				run.Input("text inv debuggrant lockbox_moon");
 				run.WaitFor("inventoryType=general inventory=1000,1001,1002 (30 slots)");
-				run.Input("tap 270 863");
-				Thread.Sleep(1000);
-				run.Input("tap 93 350");
-				run.WaitFor("panelId=inventorypanel");
-				Thread.Sleep(5000);
-				run.Input("tap 425 408"); // the lockbox in the grid's third cell
-				run.WaitFor("lockbox_dialog_02_3d");
-				Thread.Sleep(4000);
-				run.Input("tap 535 1167"); // the dialog's open button
-				Assert.Contains("result=0", run.WaitForAny("item=lockbox_moon reward="));
-				Thread.Sleep(5000);
-				run.Input("tap 328 218"); // the reward, collected
-				Thread.Sleep(3000);
-				run.Input("tap 535 1050"); // open again, for the key's offer
-				run.WaitFor("id=1002 reopen=1");
+				OpenTheLockboxInTheThirdCell_AndOpenAgain(run, "lockbox_moon");
 				Assert.Empty(run.Errors);
 			}
+		}
+
+		/// <summary>From the console the bag, its lockbox in the grid's third cell opened, its reward collected, then its open again.</summary>
+		static void OpenTheLockboxInTheThirdCell_AndOpenAgain(HostRun run, string lockbox)
+		{
+			run.Input("tap 270 863");
+			Thread.Sleep(1000);
+			run.Input("tap 93 350");
+			run.WaitFor("panelId=inventorypanel");
+			Thread.Sleep(5000);
+			run.Input("tap 425 408"); // the lockbox in the grid's third cell
+			run.WaitFor("lockbox_dialog_02_3d");
+			Thread.Sleep(4000);
+			run.Input("tap 535 1167"); // the dialog's open button
+			run.WaitForAny("id=1002 reopen=0 type=2");
+			Assert.Contains("result=0", run.WaitForAny("item=" + lockbox + " reward="));
+			Thread.Sleep(5000);
+			run.Input("tap 328 218"); // the reward, collected
+			Thread.Sleep(3000);
+			run.Input("tap 535 1050"); // open again, for the key's offer
+			run.WaitFor("id=1002 reopen=1");
 		}
 
 		// The debug account's console fills the bag ("inv fill": one item granted per open slot, the stand-in puts each
