@@ -197,7 +197,7 @@ namespace Elrato.Tests.App
 			}
 		}
 
-		/// <summary>From the console the bag, its lockbox in the grid's third cell opened, its reward collected, then its open again.</summary>
+		/// <summary>From the console: the bag, the lockbox in its grid's third cell opened, its reward collected, then its open again.</summary>
 		static void OpenTheLockboxInTheThirdCell_AndOpenAgain(HostRun run, string lockbox)
 		{
 			run.Input("tap 270 863");
