@@ -516,6 +516,9 @@ namespace engine.graphics.font
 			    	RxRenderTarget characterSDFTarget = new RxRenderTarget();
 			    	RxGPUTexture2D characterTexture = image.GetGPUTexture();
 			    	characterSDFTarget.Create( RxRenderGlobals.GetStage3DProxy(), characterTexture.GetWidth(), characterTexture.GetHeight(), characterTexture.GetFormat() );
+			    	// The texture Create made is released (and the target's count with it) before the
+			    	// character's texture takes its place.
+			    	characterSDFTarget.Delete();
 			    	characterSDFTarget.SetTexture( characterTexture );
 			    	characterSDFTarget.SetViewport( characterTexture.GetWidth(), characterTexture.GetHeight(), 0, 0 );
 			    	
@@ -601,6 +604,7 @@ namespace engine.graphics.font
 	            	RxLog.Debug( "fail char " + m_numDynamicChars + " code 0x" + charCode.toString(16) );
 	            	
 	            	s_allowAddDynamicCharacter = false;
+	            	atlasSDFTarget.Delete();
 	            }
 	            
 	            // The request mark is cleared on failure as well as on success, so a failed code
