@@ -309,6 +309,7 @@ public class Decompress7Zip: flash.events.EventDispatcher {
 			decoder.Code(inStream, outStream, 0, uncompressedSize, window, properties);
 		} catch (Exception) {
 			outStream.SetLength(0);
+			throw;
 		} finally {
 			if (compressor == SECONDARY_COMPRESSOR) {
 				ReleaseDecoder(freeDecoder);
