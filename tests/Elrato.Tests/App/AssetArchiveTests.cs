@@ -37,6 +37,29 @@ namespace Elrato.Tests.App
 			}
 		}
 
+		// An archive whose compressed bytes came corrupted decodes to nothing: its decoder reports ioError, not complete.
+		[Fact]
+		public void CorruptArchive_IsReportedAsAnIOError()
+		{
+			byte[] bytes = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "assets", "cdn", "engine", "etc7z", "dot_shadow.7z"));
+			for (int i = 40; i < 52; i++)
+				bytes[i] ^= 0xFF; // the compressed stream runs from byte 32 for 20 bytes
+			var data = new flash.utils.ByteArray();
+			data.setRawArray(bytes);
+			string result = null;
+			var decoder = new _root.Decompress7Zip();
+			decoder.addEventListener("complete", new Action<flash.events.Event>(e => result = e.type));
+			decoder.addEventListener("ioError", new Action<flash.events.Event>(e => result = e.type));
+			decoder.Decode7ZipAsync(data);
+			for (int wait = 0; result == null && wait < 100; wait++)
+			{
+				System.Threading.Thread.Sleep(50);
+				flash.desktop.NativeApplication.RunQueuedActions();
+			}
+			Assert.Equal("ioError", result);
+			Assert.Equal(0u, data.length);
+		}
+
 		// A PVR texture's header gives the height before the width: a texture 4 wide and 2 high parses as such.
 		[Fact]
 		public void PvrHeader_GivesTheWidthAndHeightInItsOrder()
