@@ -74,11 +74,11 @@ namespace game.ui3d.hud
 				// scroller takes over.
 				m_messageField.maxWidth = m_messageField.width;
 				m_messageField.mouseEnabled = true;
+				m_messageField.addEventListener("resize", new Action<Event>(OnTextContainerResized), false, 0, true);
 			} else if (name == "closeButton") {
 				m_closeButton = element as RxButton;
 				m_closeButton.SetCallback(new Action<Event>(OnCloseButtonClicked), null);
 				m_closeButton.visible = false;
-				m_closeButton.addEventListener("resize", new Action<Event>(OnTextContainerResized), false, 0, true);
 			} else if (name == "textScroller") {
 				m_textScroller = element as RxUIScroller;
 				m_textScroller.addEventListener("scrollerClick", new Action<Event>(OnScrollerClicked), false, 0, true);
