@@ -101,15 +101,14 @@ namespace game.ui3d.pvp{
 			}
 			if(success){
 				InitializeUIElements();
-				UpdateFriendElements();
+				SetFriendInfo(m_friend);
 			}
 		}
 
 		virtual public void SetFriendInfo(RxFriend friend){
 			m_friend = friend;
 			// Before the children exist, only the friend is stored; OnChildrenCreated applies it
-			// later through UpdateFriendElements. The hero lookup done here is skipped in that
-			// case, so the level then waits for a later SetFriendInfo call.
+			// later by calling this method again, so the hero lookup below then runs too.
 			if(m_childrenCreated){
 				if(m_friend!=null){
 					SetHero(RxHero.FindPlayerByIndex(m_friend.GetPlayerIndex()));
